@@ -52,7 +52,7 @@ internal sealed class AddStageOperation : ServerCallOperation {
             body.a("/json/parameters/" + parameterName, value, type);
         }
     }
-    public override void eF(jxh item)
+    public override void eF(OperationItem item)
     {
         // Returns one row holding the Id of the new stage.
         jcf.U(w, 1);

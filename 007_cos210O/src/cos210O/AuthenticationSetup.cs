@@ -12,7 +12,7 @@ namespace cos210O
     {
         public static string[] I = {"ADFS", "OKTA", "OneLogin"};
 
-		public static void a(jxh request, Kz conn)
+		public static void a(OperationItem request, Kz conn)
         {
             mn.H(request, conn);
             bool useSSO = (Bc.Z(I, conn.GetConnectionProperty("authscheme"), true)) || CopyBoolProperty(conn, request, "UseSSO", false);
@@ -44,7 +44,7 @@ namespace cos210O
            
         }
 
-		static private string GetBaseUrl(Kz conn, jxh request)
+		static private string GetBaseUrl(Kz conn, OperationItem request)
         {
             string baseUrl;
             if (!Bc.EE(conn.GetConnectionProperty("Url")))
@@ -70,7 +70,7 @@ namespace cos210O
             return baseUrl;
         }
 
-		static private void Authenticate(Kz conn, jxh request, string user, string password, string baseUrl, string ssoProps, bool useSSO)
+		static private void Authenticate(Kz conn, OperationItem request, string user, string password, string baseUrl, string ssoProps, bool useSSO)
         {
             string authCookie;
             // If we do not already have authentication information, attempt to get it.
@@ -112,7 +112,7 @@ namespace cos210O
             }
         }
 
-        static private string CopyProperty(Kz conn, jxh request, string prop, bool throwIfNullOrEmpty)
+        static private string CopyProperty(Kz conn, OperationItem request, string prop, bool throwIfNullOrEmpty)
         {
             string propVal = conn.GetConnectionProperty(prop);
             // Only set the connection property if it has a value.
@@ -127,12 +127,12 @@ namespace cos210O
             return propVal;
         }
         
-        static private string CopyProperty(Kz conn, jxh request, string prop)
+        static private string CopyProperty(Kz conn, OperationItem request, string prop)
         {
             return CopyProperty(conn, request, prop, false);
         }
 
-        static private bool CopyBoolProperty(Kz conn, jxh request, string prop, bool defaultValue)
+        static private bool CopyBoolProperty(Kz conn, OperationItem request, string prop, bool defaultValue)
         {
             return Bc.DQ(CopyProperty(conn, request, prop), defaultValue);
         }
@@ -142,7 +142,7 @@ namespace cos210O
         /// </summary>
         /// <param name="request"></param>
         /// <param name="propNames"></param>
-        static private void ClearProperties(jxh request, string[] propNames)
+        static private void ClearProperties(OperationItem request, string[] propNames)
         {
             foreach (string s in propNames)
             {
@@ -150,7 +150,7 @@ namespace cos210O
             }
         }
 
-		public static void f(OperationContext operation, jxh request)
+		public static void f(OperationContext operation, OperationItem request)
         {
             Kz conn = ContextAccessors.L(operation);
 
@@ -162,7 +162,7 @@ namespace cos210O
             if (Bc.EE(digestValue) || DigestNeedsRefresh(conn))
             {
                 conn.SetConnectionProperty("_persist_digestheader_timestamp", "" + joU.a());
-                jxh[] response = operation.PI(ServerCallOperation.o(), request);
+                OperationItem[] response = operation.PI(ServerCallOperation.o(), request);
                 if (response.Length > 0)
                 {
                     digestValue = response[0].Fj("formdigestvalue");
@@ -191,7 +191,7 @@ namespace cos210O
             return conVal;
         }
         
-        static private string GetAuthCookie(string user, string password, string baseUrl, string ssoProps, bool useSSO, Kz conn, jxh cont)
+        static private string GetAuthCookie(string user, string password, string baseUrl, string ssoProps, bool useSSO, Kz conn, OperationItem cont)
         {
             string authCookie;
             // use auth cookie from before

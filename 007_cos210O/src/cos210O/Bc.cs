@@ -195,7 +195,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Copies the attributes of source into target; existing values are kept unless overwrite is set.</summary>
-		public static void Dm(jxh source, jxh target, bool overwrite) {
+		public static void Dm(OperationItem source, OperationItem target, bool overwrite) {
 			if (source == null || target == null) {
 				return;
 			}
@@ -207,7 +207,7 @@ namespace cos210O {
 		}
 
 		/// <summary>The attributes of the item whose names match the pattern ("param:*"), as name and value.</summary>
-		public static gcY<string, string> Oa(jxh item, string pattern) {
+		public static gcY<string, string> Oa(OperationItem item, string pattern) {
 			gcY<string, string> values = new gcY<string, string>();
 			if (item != null) {
 				foreach (string name in item.ListAttrs(pattern)) {

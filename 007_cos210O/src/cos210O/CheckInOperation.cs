@@ -17,7 +17,7 @@ internal sealed class CheckInOperation : ServerCallOperation {
         path = Bc.QH(template, args);
         return path;
     }
-    public override void eF(jxh item)
+    public override void eF(OperationItem item)
     {
         // The Success row is returned only when msp_operation is set.
         if (O)

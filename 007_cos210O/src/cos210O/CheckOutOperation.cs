@@ -24,7 +24,7 @@ internal sealed class CheckOutOperation : ServerCallOperation {
         bool handled = false;
         return handled;
     }
-    public override void eF(jxh item)
+    public override void eF(OperationItem item)
     {
         // The response etag is returned when the server sends one.
         object etag = this.Y.U().M().n("etag");

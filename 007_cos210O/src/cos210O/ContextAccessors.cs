@@ -38,7 +38,7 @@ internal class ContextAccessors {
         bool isParentKey = Bc.DQ(columns.Bd(column.GetColumnName(), "other:parentkeys"), false);
         return isParentKey;
     }
-    public static string[] K(jxh item) {
+    public static string[] K(OperationItem item) {
         string[] keys;
         string parentKeys = item.Fj("parentkeys");
         // An empty or missing parentkeys value gives an empty array, never null.

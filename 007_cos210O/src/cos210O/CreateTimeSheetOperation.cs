@@ -23,7 +23,7 @@ internal sealed class CreateTimeSheetOperation : ServerCallOperation {
     {
         AuthenticationSetup.f(this.w, this.a);
     }
-    public override void eF(jxh item)
+    public override void eF(OperationItem item)
     {
         // Returns one row that echoes the PeriodId.
         jcf.U(w, 1);

@@ -39,7 +39,7 @@ namespace cos210O
 		/// <param name="request"></param>
 		/// <param name="next"></param>
 		/// <returns></returns>
-		protected internal override string x(gcY<string, Rjj> responses, TableInfo selectCols, double returnColumns, bool left, jxh request, string next)
+		protected internal override string x(gcY<string, Rjj> responses, TableInfo selectCols, double returnColumns, bool left, OperationItem request, string next)
         {
             if (request != null)
             {
@@ -75,12 +75,12 @@ namespace cos210O
             try
             {
                 // prepare request
-                jxh data = I.FR();
+                OperationItem data = I.FR();
 			    Bc.Dm(cze, data, false);
                 data.RF("url", RequestSetup.y(cze, true));
                 data.RF("urltype", "id");
                 data.RF("httpmethod", "GET");
-                jxh[] response = I.PI(new Rgj(), data);
+                OperationItem[] response = I.PI(new Rgj(), data);
                 b = response.Length != 0 && !Bc.EE(response[0].Fj("id"));
             }
             catch (Exception e)

@@ -26,7 +26,7 @@ namespace cos210O {
 		}
 
 		private RgP Read(OperationContext context) {
-			jxh request = context.FR();
+			OperationItem request = context.FR();
 			Bc.Dm(cze, request, false);
 			EvdeFen.Http.jK settings = new EvdeFen.Http.jK(request);
 			settings.JN("application/xml");

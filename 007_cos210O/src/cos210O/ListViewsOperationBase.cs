@@ -14,7 +14,7 @@ namespace cos210O {
 		public string g;
 
 		/// <summary>Fills the row of one entity set.</summary>
-		protected internal virtual void gV(jos row, jxh item, string tableName, string entitySetName) {
+		protected internal virtual void gV(jos row, OperationItem item, string tableName, string entitySetName) {
 		}
 
 		/// <summary>The name a listed table is shown under.</summary>
@@ -22,7 +22,7 @@ namespace cos210O {
 			return name;
 		}
 
-		public override void eF(jxh item) {
+		public override void eF(OperationItem item) {
 			string name = item.Fj("name");
 			jos row = new jos();
 			gV(row, item, name, name);

@@ -15,7 +15,7 @@ namespace cos210O
 		/// Signs in with user and password against the URL and stores the returned cookie on the
 		/// context. It throws when the URL, user or password is empty.
 		/// </summary>
-		public static void E(OperationContext context, jxh settings)
+		public static void E(OperationContext context, OperationItem settings)
 		{
 			string cookie;
 			if (Bc.EE(settings.Fj("url")))

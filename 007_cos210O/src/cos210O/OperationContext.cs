@@ -8,9 +8,9 @@ namespace cos210O {
 	/// ("connection", "query", "msp_table_info"...) and the calls to other operations. It is the
 	/// shared script runtime's context; operations of the part's own kind (ql) run through lj.
 	/// </summary>
-	internal class OperationContext : ScriptContext<jxh> {
+	internal class OperationContext : ScriptContext<OperationItem> {
 		/// <summary>The item being handed to a callback by Bj, which FC and FO work on while it runs.</summary>
-		private jxh current;
+		private OperationItem current;
 
 		/// <summary>The input value of that name.</summary>
 		public string FN(string name) {
@@ -18,17 +18,17 @@ namespace cos210O {
 		}
 
 		/// <summary>The input item.</summary>
-		public jxh Fe() {
+		public OperationItem Fe() {
 			return GetInputItem();
 		}
 
 		/// <summary>A new empty item.</summary>
-		public jxh FR() {
+		public OperationItem FR() {
 			return CreateItem();
 		}
 
 		/// <summary>The output item: inside a Bj callback, the item being handed on.</summary>
-		public jxh FC() {
+		public OperationItem FC() {
 			return current ?? GetOutputItem();
 		}
 
@@ -61,20 +61,20 @@ namespace cos210O {
 		}
 
 		/// <summary>Runs the operation with the input item; the items it pushes go on to this context's output.</summary>
-		public void Pu(object operation, jxh input) {
+		public void Pu(object operation, OperationItem input) {
 			Call(operation, input);
 		}
 
 		/// <summary>Runs the operation with the input item and returns the items it pushed.</summary>
-		public jxh[] PI(object operation, jxh input) {
+		public OperationItem[] PI(object operation, OperationItem input) {
 			return Query(operation, input);
 		}
 
 		/// <summary>Runs the operation with the input item; each item it pushes is handed to the callback.</summary>
-		public void Bj(object operation, jxh input, lW callback) {
+		public void Bj(object operation, OperationItem input, lW callback) {
 			Call(operation, input, row => {
-				jxh previous = current;
-				current = (jxh)row;
+				OperationItem previous = current;
+				current = (OperationItem)row;
 				try {
 					callback.eF(current);
 				} finally {

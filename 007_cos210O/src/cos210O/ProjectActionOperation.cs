@@ -83,7 +83,7 @@ namespace cos210O
             }
         }
         
-        private void LoadRealmInfo(OperationContext d, jxh g)
+        private void LoadRealmInfo(OperationContext d, OperationItem g)
         {
             cI cIVar = jcj.E(d);
             lock (cIVar)
@@ -100,7 +100,7 @@ namespace cos210O
                 else
                 {
 					JsonRequestOperation rUn = new JsonRequestOperation();
-					jxh data = d.FR();
+					OperationItem data = d.FR();
 					Bc.Dm(g, data, false);
 
 					// Just doing a request to the service root to obtain header information.

@@ -31,7 +31,7 @@ internal sealed class PublishOperation : ServerCallOperation {
         handled = false;
         return handled;
     }
-    public override void eF(jxh item)
+    public override void eF(OperationItem item)
     {
         if (O)
         {

@@ -16,7 +16,7 @@ namespace cos210O
         /// <param name="operation"></param>
         /// <param name="request"></param>
         /// <param name="isMetaData"></param>
-        static private void SetupRequest(TableOperationBase operation, jxh request, bool isMetaData)
+        static private void SetupRequest(TableOperationBase operation, OperationItem request, bool isMetaData)
         {
             operation.c(false);
             request.RF("useidurl", "false");
@@ -34,7 +34,7 @@ namespace cos210O
 		/// <param name="conn"></param>
 		/// <param name="originalCols"></param>
 		/// <param name="request"></param>
-		static private void AddCommonProperties(SqlParser conn, ColumnInfo[] originalCols, jxh request)
+		static private void AddCommonProperties(SqlParser conn, ColumnInfo[] originalCols, OperationItem request)
 		{
 			// pass ProjectID from the 'Projects' table
 			if (conn.GetStatement().GetTableName().Equals("Projects") && !Bc.EE(request.Fj("id")))
@@ -58,7 +58,7 @@ namespace cos210O
 		/// </summary>
 		/// <param name="operation"></param>
 		/// <param name="request"></param>
-		static private void EnableETags(TableOperationBase operation, jxh request)
+		static private void EnableETags(TableOperationBase operation, OperationItem request)
 		{
 			if (operation is UpdateOperation || operation is DeleteOperation)
 			{
@@ -73,7 +73,7 @@ namespace cos210O
 		/// <param name="operation"></param>
 		/// <param name="pds"></param>
 		/// <param name="request"></param>
-		public static void v(TableOperationBase operation, OperationContext pds, jxh request)
+		public static void v(TableOperationBase operation, OperationContext pds, OperationItem request)
         {
             a(operation, pds, request, false);
         }
@@ -85,7 +85,7 @@ namespace cos210O
         /// <param name="pds"></param>
         /// <param name="request"></param>
         /// <param name="isMetaData"></param>
-        public static void a(TableOperationBase operation, OperationContext pds, jxh request, bool isMetaData)
+        public static void a(TableOperationBase operation, OperationContext pds, OperationItem request, bool isMetaData)
         {
             AuthenticationSetup.a(request, ContextAccessors.L(pds));
             SqlParser conn = ContextAccessors.Q(pds);
@@ -143,7 +143,7 @@ namespace cos210O
         /// <param name="conn"></param>
         /// <param name="wt"></param>
         /// <param name="request"></param>
-        static private void AddKeyValues(TableOperationBase operation, SqlParser conn, Wt wt, jxh request)
+        static private void AddKeyValues(TableOperationBase operation, SqlParser conn, Wt wt, OperationItem request)
         {
             for (int i = 0; i < wt.H(); i++)
             {
@@ -173,7 +173,7 @@ namespace cos210O
         /// <param name="operationArgs"></param>
         /// <param name="requestData"></param>
         /// <param name="doAll"></param>
-        public static void D(OperationContext operation, jxh operationArgs, jxh requestData, bool doAll)
+        public static void D(OperationContext operation, OperationItem operationArgs, OperationItem requestData, bool doAll)
         {
             foreach (ColumnInfo origColumnInfo in RequestSetup.H(ContextAccessors.E(operation).y(), true))
             {
@@ -190,14 +190,14 @@ namespace cos210O
         /// Build the RPC String.
         /// </summary>
         /// <returns>RPC String.</returns>
-        public static string G(jxh request)
+        public static string G(OperationItem request)
         {
             string fulllURL = n(request, false, false);
             string baseUrl = joP.H(fulllURL, 0, fulllURL.LastIndexOf("/"));
             return baseUrl;
         }
 
-        public static string y(jxh requestProperties, bool format)
+        public static string y(OperationItem requestProperties, bool format)
         {
             return n(requestProperties, format, true);
         }
@@ -205,11 +205,11 @@ namespace cos210O
         /// <summary>
         /// Builds ODATA url, replacing all the {x} with their values.
         /// </summary>
-        /// <param name="requestProperties">The jxh object containing the url.</param>
+        /// <param name="requestProperties">The OperationItem object containing the url.</param>
         /// <param name="format">True if IDs should be in format (guid'{x}') Input {x} will still stay the same.</param>
         /// <param name="throwOnMissingKey">Not really used properly, but should throw an exxception if the operation requests a key that doesn't exist. (Raw SQL injection)</param>
         /// <returns>The ODATA url.</returns>
-        public static string n(jxh requestProperties,  bool format, bool throwOnMissingKey)
+        public static string n(OperationItem requestProperties,  bool format, bool throwOnMissingKey)
         {
             string url = requestProperties.Fj("other:TableHref");
 
@@ -293,7 +293,7 @@ namespace cos210O
             return false;
         }
 
-        internal static void U(TableOperationBase operation, OperationContext pds, jxh request)
+        internal static void U(TableOperationBase operation, OperationContext pds, OperationItem request)
         {
             AuthenticationSetup.f(pds, request);
 
@@ -306,7 +306,7 @@ namespace cos210O
 
             if (isApplicable)
             {
-                jxh[] response = pds.PI(ServerCallOperation.v(), request);
+                OperationItem[] response = pds.PI(ServerCallOperation.v(), request);
                 request.RF("etag", response[0].Fj("etag"));
                 request.RF("force", "true");
                 // Sometimes specifying force is not enough (dependent on policies), but
@@ -336,7 +336,7 @@ namespace cos210O
             jcf.U(pds, operation.rowsWritten);
         }
 
-        private static void ExecuteOperation(TableOperationBase operation, OperationContext pds, jxh request)
+        private static void ExecuteOperation(TableOperationBase operation, OperationContext pds, OperationItem request)
         {
             try
             {
@@ -405,7 +405,7 @@ namespace cos210O
 		/// <param name="op"></param>
 		/// <param name="operation"></param>
 		/// <param name="request"></param>
-		public static void X(OperationContext pds, mV op, TableOperationBase operation, jxh request)
+		public static void X(OperationContext pds, mV op, TableOperationBase operation, OperationItem request)
 		{
 			string projectId = null;
 			// Verify and load the provided connection/request
@@ -424,7 +424,7 @@ namespace cos210O
 				op.a(tableName);
 				while (ce.el())
 				{
-					jxh req = BuildBatchRequest(pds, ce, task);
+					OperationItem req = BuildBatchRequest(pds, ce, task);
 
 					// For some reason the request might contain binary if we don't remove it here.
 					foreach (string requiredCol in columns)
@@ -477,12 +477,12 @@ namespace cos210O
 		/// <param name="results"></param>
 		/// <param name="task"></param>
 		/// <returns></returns>
-		private static jxh BuildBatchRequest(OperationContext pds, mK results, mo task)
+		private static OperationItem BuildBatchRequest(OperationContext pds, mK results, mo task)
 		{
 			// This is fairly straight-forward, we take the first page in the batch operation and then get
 			// the values (which also are from the first page, hence the method name) from that first page and
 			// set column names to their filter-value ('Id' -> '123') before moving to the next page.
-			jxh req = pds.FR();
+			OperationItem req = pds.FR();
 			int[] indexes = task.Q;
 			// Earler versions have filter-columns -> filter-column value, however, new spec seems to require filter-col-alias -> filter column value, thus we do not need to load
 			// the alias array from task.
@@ -506,12 +506,12 @@ namespace cos210O
             return "";
         }
 
-        public static string n(jxh request)
+        public static string n(OperationItem request)
         {
             return request.Fj("baseurl") + "_api/";
         }
 
-        public static void m(IDataConnection conn, jxh request)
+        public static void m(IDataConnection conn, OperationItem request)
         {
             request.RF("useidurl", "false");
             request.RF("useetags", "false");

@@ -6,7 +6,7 @@ namespace cos210O {
 	/// </summary>
 	internal class Rgj : ql {
 		public void lj(OperationContext context) {
-			jxh request = context.FR();
+			OperationItem request = context.FR();
 			Bc.Dm(context.Fe(), request, false);
 			request.RF("method", Bc.Dx(request.Fj("httpmethod"), "GET"));
 			request.RF("repeatElementXPath", "/");

@@ -7,13 +7,13 @@ namespace cos210O {
 	/// </summary>
 	internal class Rgn : ql {
 		public void lj(OperationContext context) {
-			jxh request = context.FR();
+			OperationItem request = context.FR();
 			Bc.Dm(context.Fe(), request, false);
 			request.RF("method", "GET");
 			request.RF("repeatElementXPath", "/json/value");
 			request.RF("setcustompaths", "/json/value");
-			foreach (jxh set in context.PI(new JsonRequestOperation(), request)) {
-				jxh item = context.FR();
+			foreach (OperationItem set in context.PI(new JsonRequestOperation(), request)) {
+				OperationItem item = context.FR();
 				item.RF("name", set.Fj("name"));
 				item.RF("href", set.Fj("url"));
 				item.RF("kind", Bc.Dx(set.Fj("kind"), "EntitySet"));

@@ -10,7 +10,7 @@ namespace cos210O {
 	/// "name=value; name=value".
 	/// </summary>
 	internal static class Rjl {
-		public static string T(string url, string user, string password, jxh settings) {
+		public static string T(string url, string user, string password, OperationItem settings) {
 			string address = url.TrimEnd('/') + "/_forms/default.aspx?wa=wsignin1.0";
 			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(address);
 			request.Method = "POST";
@@ -56,7 +56,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Single sign-on through ADFS, OKTA or OneLogin: those sign-in services are not available to this provider here.</summary>
-		public static string o(string url, string user, string password, string ssoProperties, bool useSso, jxh settings) {
+		public static string o(string url, string user, string password, string ssoProperties, bool useSso, OperationItem settings) {
 			throw new Uz("MSProject", "Single sign-on is not available; sign in with User and Password or give AuthCookie.");
 		}
 	}

@@ -127,7 +127,7 @@ namespace cos210O
 			return mappings;
 		}
 
-		protected internal override string x(gcY<string, Rjj> values, EvdeFen.Sql.TableInfo table, double version, bool flag, jxh row, string path)
+		protected internal override string x(gcY<string, Rjj> values, EvdeFen.Sql.TableInfo table, double version, bool flag, OperationItem row, string path)
 		{
 			string url = RequestSetup.G(cze);
 			return url;
@@ -151,7 +151,7 @@ namespace cos210O
 			}
 		}
 
-		public override void eF(jxh row)
+		public override void eF(OperationItem row)
 		{
 			if (isStages)
 			{
@@ -162,7 +162,7 @@ namespace cos210O
 			base.eF(row);
 		}
 
-		protected internal override void A(jxh request, bool flag, gcY<string, string> headers, string path, string query, int count, bool option, int limit, gcY<string, string> parameters, gBj<string> fields)
+		protected internal override void A(OperationItem request, bool flag, gcY<string, string> headers, string path, string query, int count, bool option, int limit, gcY<string, string> parameters, gBj<string> fields)
 		{
 			if (expandAll)
 			{
@@ -182,7 +182,7 @@ namespace cos210O
 		/// Joins projectdetailpages_0_id, _1_id and so on into a comma list, stopping at the first
 		/// empty id. No column is added when the first id is empty.
 		/// </summary>
-		private void AddLinkedDetailPages(jxh row)
+		private void AddLinkedDetailPages(OperationItem row)
 		{
 			int index = 0;
 			string pageId;

@@ -31,7 +31,7 @@ namespace cos210O {
 		private bool inlineCount;
 		private int counted;
 		private int skipped;
-		private readonly List<jxh> held = new List<jxh>();
+		private readonly List<OperationItem> held = new List<OperationItem>();
 
 		/// <summary>Runs the search of the context's SELECT.</summary>
 		public void T(OperationContext context) {
@@ -102,7 +102,7 @@ namespace cos210O {
 				l += pageRows;
 			} while (D && tl() && (fetchLimit < 0 || rowsHanded < fetchLimit));
 			if (inlineCount) {
-				foreach (jxh row in held) {
+				foreach (OperationItem row in held) {
 					foreach (SqlColumn column in select.GetColumns()) {
 						if (column is SqlFormulaColumn && Bc.DY(column.GetColumnName(), "count")) {
 							row.RF(column.GetColumnName(), counted.ToString(CultureInfo.InvariantCulture));
@@ -136,12 +136,12 @@ namespace cos210O {
 		}
 
 		/// <summary>The address of the entity of a row (compile-only here).</summary>
-		protected internal virtual string x(gcY<string, Rjj> values, TableInfo table, double version, bool flag, jxh row, string path) {
+		protected internal virtual string x(gcY<string, Rjj> values, TableInfo table, double version, bool flag, OperationItem row, string path) {
 			return null;
 		}
 
 		/// <summary>Reads one page: the entity set at path with the query options, at most limit rows (0: no $top).</summary>
-		protected internal virtual void A(jxh request, bool flag, gcY<string, string> headers, string path, string query, int count, bool option, int limit, gcY<string, string> parameters, gBj<string> fields) {
+		protected internal virtual void A(OperationItem request, bool flag, gcY<string, string> headers, string path, string query, int count, bool option, int limit, gcY<string, string> parameters, gBj<string> fields) {
 			string url = path;
 			if (!Bc.EE(query)) {
 				url += (url.Contains("?") ? "&" : "?") + query;
@@ -173,7 +173,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Each row: its values under the column names, handed on.</summary>
-		public override void eF(jxh row) {
+		public override void eF(OperationItem row) {
 			pageRows++;
 			if (countOnly) {
 				counted++;

@@ -9,7 +9,7 @@ namespace cos210O {
 /// </summary>
 internal abstract class ServerCallOperation : ql, lW {
     protected internal bool O = false;
-    protected internal jxh a = null;
+    protected internal OperationItem a = null;
     protected internal OperationContext w = null;
     protected internal JsonRequestOperation Y = null;
     protected internal string dfl = null;
@@ -92,7 +92,7 @@ internal abstract class ServerCallOperation : ql, lW {
 
     protected internal abstract string tY();
 
-    public virtual void eF(jxh item) {
+    public virtual void eF(OperationItem item) {
         w.FO();
     }
 

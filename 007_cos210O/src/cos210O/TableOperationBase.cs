@@ -13,7 +13,7 @@ namespace cos210O {
 	/// </summary>
 	internal class TableOperationBase : lW {
 		/// <summary>The request item: the input values and the request settings (url, method, format...).</summary>
-		protected internal jxh cze;
+		protected internal OperationItem cze;
 		/// <summary>The data connection.</summary>
 		protected internal Kz czi;
 		/// <summary>The context the operation runs in.</summary>
@@ -62,7 +62,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Each item a server call returns: handed on as an output row.</summary>
-		public virtual void eF(jxh item) {
+		public virtual void eF(OperationItem item) {
 			I.FO();
 		}
 

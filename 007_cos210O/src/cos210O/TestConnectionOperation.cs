@@ -27,7 +27,7 @@ internal class TestConnectionOperation : TestConnectionOperationBase, ql {
         context.Bj(new JsonRequestOperation(), this.cze, this);
         context.Pw("success", "true");
     }
-    public override void eF(jxh item)
+    public override void eF(OperationItem item)
     {
         item.RF("Success", "true");
         I.FO();

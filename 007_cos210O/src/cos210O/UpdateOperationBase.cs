@@ -24,7 +24,7 @@ namespace cos210O {
 			fields.Clear();
 			u(parser, schema, table, "", null);
 			string url = x(null, table, 3.0, false, null, null);
-			jxh request = I.FR();
+			OperationItem request = I.FR();
 			Bc.Dm(cze, request, false);
 			request.RF("url", url);
 			request.RF("method", Bc.Dx(M, "PATCH"));
@@ -45,7 +45,7 @@ namespace cos210O {
 				RequestSetup.X(context, czi.ld(), this, cze);
 			}
 			rowsWritten = 0;
-			foreach (jxh row in czi.ld().Take(source)) {
+			foreach (OperationItem row in czi.ld().Take(source)) {
 				rowsWritten++;
 				string url = x(null, table, 3.0, false, row, null);
 				fields.Clear();
@@ -54,7 +54,7 @@ namespace cos210O {
 						h(schema.c(name), s(null, row.Fj(name) == null ? SqlValue.GetNullValueInstance() : new SqlValue(row.Fj(name))), table, "", null);
 					}
 				}
-				jxh request = I.FR();
+				OperationItem request = I.FR();
 				Bc.Dm(cze, request, false);
 				request.RF("url", url);
 				request.RF("method", Bc.Dx(M, "PATCH"));
@@ -67,8 +67,8 @@ namespace cos210O {
 		}
 
 		/// <summary>The batch request of an UPDATE with a SELECT (compile-only: the batch is sent by Batch, one request a row).</summary>
-		protected internal virtual jxh[] gu(string url, string content, gBj<Rjj> fields, double version) {
-			return new jxh[0];
+		protected internal virtual OperationItem[] gu(string url, string content, gBj<Rjj> fields, double version) {
+			return new OperationItem[0];
 		}
 
 		/// <summary>The entity address of the criteria (the subclass knows it).</summary>
@@ -77,7 +77,7 @@ namespace cos210O {
 		}
 
 		/// <summary>The entity address of the row (the subclass knows it).</summary>
-		protected internal virtual string x(gcY<string, Rjj> values, TableInfo table, double version, bool flag, jxh row, string path) {
+		protected internal virtual string x(gcY<string, Rjj> values, TableInfo table, double version, bool flag, OperationItem row, string path) {
 			return null;
 		}
 

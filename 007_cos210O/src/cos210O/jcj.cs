@@ -19,7 +19,7 @@ namespace cos210O {
 		private readonly jen relations;
 		private TableInfo[] tables;
 		private TableInfo[] views;
-		private jxh[] columns;
+		private OperationItem[] columns;
 
 		private jcj(Kz connection, DataAccessOptions options, jen relations) {
 			this.connection = connection;
@@ -59,14 +59,14 @@ namespace cos210O {
 		}
 
 		/// <summary>Runs the operation of that name with the input values; the rows it pushes.</summary>
-		internal jxh[] Run(string operationName, jxh input) {
+		internal OperationItem[] Run(string operationName, OperationItem input) {
 			Type type = ProviderConfiguration.U.n(Prefix + operationName.ToUpperInvariant());
 			if (type == null) {
 				throw new Uz("500", "Operation not supported: " + operationName);
 			}
 			OperationContext context = new OperationContext();
 			context.Ph("connection", connection);
-			return context.PI(Activator.CreateInstance(type, true), input ?? new jxh());
+			return context.PI(Activator.CreateInstance(type, true), input ?? new OperationItem());
 		}
 
 		public void TestConnection() {
@@ -96,10 +96,10 @@ namespace cos210O {
 		}
 
 		private TableInfo[] List(string operationName, string tableType) {
-			jxh input = new jxh();
+			OperationItem input = new OperationItem();
 			input.RF("tabletype", tableType);
 			List<TableInfo> list = new List<TableInfo>();
-			foreach (jxh row in Run(operationName, input)) {
+			foreach (OperationItem row in Run(operationName, input)) {
 				List<string> extras = new List<string>();
 				foreach (string name in row.ListAttrs()) {
 					if (!Bc.DY(name, "TableName") && !Bc.DY(name, "TableType") && !Bc.DY(name, "Description")) {
@@ -118,7 +118,7 @@ namespace cos210O {
 				columns = Run(IsODataV1() ? "ODATAV1LISTCOLUMNS" : "PROJECTLISTCOLUMNS", null);
 			}
 			List<ColumnInfo> result = new List<ColumnInfo>();
-			foreach (jxh row in columns) {
+			foreach (OperationItem row in columns) {
 				if (table != null && !Bc.DY(row.Fj("TableName"), table)) {
 					continue;
 				}
@@ -211,9 +211,9 @@ namespace cos210O {
 		public SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procedure) {
 			List<SpParameterInfo> parameters = new List<SpParameterInfo>();
 			foreach (SpInfo sp in GetProcedures(catalog, schema, procedure)) {
-				jxh input = new jxh();
+				OperationItem input = new OperationItem();
 				input.RF("@info", "");
-				foreach (jxh field in RunScript(sp.GetProcedureName(), input)) {
+				foreach (OperationItem field in RunScript(sp.GetProcedureName(), input)) {
 					if (!Bc.DY(field.Fj("info:type"), "input")) {
 						continue;
 					}
@@ -248,19 +248,19 @@ namespace cos210O {
 			OperationContext context = new OperationContext();
 			context.Ph("connection", connection);
 			if (parser.GetStatementType() == StatementType.SELECT) {
-				jxh[] rows = Sliced(parser) ?? Search(parser);
+				OperationItem[] rows = Sliced(parser) ?? Search(parser);
 				// The trial row cap (axn, set on the DataSync_ OEM path) bounds every SELECT.
 				if (connection.axn > 0 && rows.Length > connection.axn) Array.Resize(ref rows, connection.axn);
 				return new Rows(Columns(parser.GetSelect()), rows, -1);
 			}
 			if (parser.GetExec() != null) {
 				SqlExecStatement exec = parser.GetExec();
-				jxh input = new jxh();
+				OperationItem input = new OperationItem();
 				input.RF("operationname", exec.GetProcedureName());
 				foreach (SqlColumn argument in exec.GetColumns()) {
 					input.RF(argument.GetColumnName(), argument.GetValueExpr() == null ? null : argument.GetValueExpr().Evaluate().GetValueAsString(null));
 				}
-				jxh[] rows = RunScript(exec.GetProcedureName(), input);
+				OperationItem[] rows = RunScript(exec.GetProcedureName(), input);
 				List<ColumnInfo> columns = new List<ColumnInfo>();
 				if (rows.Length > 0) {
 					foreach (string name in rows[0].ListAttrs()) {
@@ -285,13 +285,13 @@ namespace cos210O {
 					connection.ld().Add(insert.GetTableName(), names.ToArray(), row);
 					added++;
 				}
-				return new Rows(new ColumnInfo[0], new jxh[0], added);
+				return new Rows(new ColumnInfo[0], new OperationItem[0], added);
 			}
 			string writeOperation = parser.GetStatementType() == StatementType.UPDATE ? "EXECUTEUPDATE" : parser.GetStatementType() == StatementType.DELETE ? "EXECUTEDELETE" : parser.GetInsert() != null ? "EXECUTEINSERT" : null;
 			if (writeOperation != null) {
 				context.Ph("query", parser);
 				Type write = ProviderConfiguration.U.n(Prefix + writeOperation);
-				jxh[] rows = context.PI(Activator.CreateInstance(write, true), new jxh());
+				OperationItem[] rows = context.PI(Activator.CreateInstance(write, true), new OperationItem());
 				object affected = context.Fu("rowsaffected");
 				// The rows the write gives back (an INSERT's created entity, with the Id the site assigned) are read by the table's columns.
 				return new Rows(GetColumns(null, null, parser.GetStatement().GetTableName()), rows, affected is int ? (int)affected : rows.Length);
@@ -304,7 +304,7 @@ namespace cos210O {
 		/// IS NULL, a range on a guid...) are tested here on each row, their columns read as well;
 		/// the service still filters by the parts it can take.
 		/// </summary>
-		private jxh[] Search(SqlParser parser) {
+		private OperationItem[] Search(SqlParser parser) {
 			SqlQueryStatement select = parser.GetSelect();
 			Type evaluationClass = connection.GetDbOption(DbOptions.QueryEvaluation) as Type;
 			if (evaluationClass == null || select == null || select.GetCriteria() == null) {
@@ -345,7 +345,7 @@ namespace cos210O {
 			SqlExpression limitExpr = select.GetLimitExpr(), offsetExpr = select.GetOffsetExpr();
 			select.SetLimitExpr(null);
 			select.SetOffsetExpr(null);
-			jxh[] rows;
+			OperationItem[] rows;
 			try {
 				rows = Run(parser);
 			} finally {
@@ -355,9 +355,9 @@ namespace cos210O {
 				select.SetLimitExpr(limitExpr);
 				select.SetOffsetExpr(offsetExpr);
 			}
-			List<jxh> kept = new List<jxh>();
+			List<OperationItem> kept = new List<OperationItem>();
 			int matched = 0;
-			foreach (jxh row in rows) {
+			foreach (OperationItem row in rows) {
 				if (!Test(criteria, row)) {
 					continue;
 				}
@@ -369,9 +369,9 @@ namespace cos210O {
 			// A COUNT counts the rows that meet the criteria here: one row for counts alone.
 			if (counts.Count > 0 && (!countOnly || added.Count > 0)) {
 				if (countOnly) {
-					kept = new List<jxh> { new jxh() };
+					kept = new List<OperationItem> { new OperationItem() };
 				}
-				foreach (jxh row in kept) {
+				foreach (OperationItem row in kept) {
 					foreach (string name in counts) {
 						row.RF(name, matched.ToString(System.Globalization.CultureInfo.InvariantCulture));
 					}
@@ -424,7 +424,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Whether the row meets the criteria: each compared column takes the row's value.</summary>
-		private static bool Test(SqlExpression expression, jxh row) {
+		private static bool Test(SqlExpression expression, OperationItem row) {
 			if (expression is SqlCondition) {
 				SqlCondition condition = (SqlCondition)expression;
 				return condition.GetLogicOp() == SqlLogicalOperator.Or ? Test(condition.GetLeft(), row) || Test(condition.GetRight(), row) : Test(condition.GetLeft(), row) && Test(condition.GetRight(), row);
@@ -436,7 +436,7 @@ namespace cos210O {
 			return new SqlCriteria(RowValue(criteria.GetLeft(), row), criteria.GetOperator(), criteria.GetCustomOp(), RowValue(criteria.GetRight(), row), criteria.GetEscape()).Evaluate().GetValueAsBool();
 		}
 
-		private static SqlExpression RowValue(SqlExpression expression, jxh row) {
+		private static SqlExpression RowValue(SqlExpression expression, OperationItem row) {
 			SqlColumn column = expression as SqlColumn;
 			if (column == null || column is SqlFormulaColumn) {
 				return expression;
@@ -446,12 +446,12 @@ namespace cos210O {
 		}
 
 		/// <summary>Runs the SELECT through the search operation; the rows it returns.</summary>
-		private jxh[] Run(SqlParser parser) {
+		private OperationItem[] Run(SqlParser parser) {
 			OperationContext context = new OperationContext();
 			context.Ph("connection", connection);
 			context.Ph("query", parser);
 			Type search = ProviderConfiguration.U.n(Prefix + (IsODataV1() ? "ODATAV1EXECUTESEARCH" : "EXECUTESEARCH"));
-			return context.PI(Activator.CreateInstance(search, true), new jxh());
+			return context.PI(Activator.CreateInstance(search, true), new OperationItem());
 		}
 
 		/// <summary>
@@ -462,7 +462,7 @@ namespace cos210O {
 		/// ("Projects{0}/Tasks{1}/Calendar"), read one level after another. Null when no slicing is
 		/// needed.
 		/// </summary>
-		private jxh[] Sliced(SqlParser parser) {
+		private OperationItem[] Sliced(SqlParser parser) {
 			Type slicerClass = connection.GetDbOption(DbOptions.QuerySlicer) as Type;
 			SqlQueryStatement select = parser.GetSelect();
 			if (slicerClass == null || select == null || select.GetTableName() == null) {
@@ -519,7 +519,7 @@ namespace cos210O {
 				foreach (List<KeyValuePair<string, string>> known in parents) {
 					SqlParser parentQuery = new SqlParser("SELECT Id FROM [" + parentTable + "]");
 					parentQuery.GetSelect().SetCriteria(And(KnownCriteria(criteria, keys, i), Equal(known)));
-					foreach (jxh parent in Sliced(parentQuery) ?? Search(parentQuery)) {
+					foreach (OperationItem parent in Sliced(parentQuery) ?? Search(parentQuery)) {
 						List<KeyValuePair<string, string>> values = new List<KeyValuePair<string, string>>(known);
 						values.Add(new KeyValuePair<string, string>(keys[i], parent.Fj("Id")));
 						next.Add(values);
@@ -531,7 +531,7 @@ namespace cos210O {
 			// when the query selects counts alone, else set in every row.
 			List<string> counts = CountColumns(select);
 			long total = 0;
-			List<jxh> rows = new List<jxh>();
+			List<OperationItem> rows = new List<OperationItem>();
 			// LIMIT, OFFSET and ORDER BY hold for the rows of all slices together: each slice is read
 			// whole, and the rows are sorted and cut here.
 			int limit = select.GetLimit(), offset = Math.Max(select.GetOffset(), 0);
@@ -557,7 +557,7 @@ namespace cos210O {
 			try {
 				foreach (List<KeyValuePair<string, string>> values in parents) {
 					select.SetCriteria(And(criteria, Equal(values)));
-					jxh[] slice;
+					OperationItem[] slice;
 					try {
 						slice = Search(parser);
 					} catch (Pj) {
@@ -586,9 +586,9 @@ namespace cos210O {
 			}
 			if (counts.Count > 0) {
 				if (counts.Count == select.GetColumns().Size()) {
-					rows = new List<jxh> { new jxh() };
+					rows = new List<OperationItem> { new OperationItem() };
 				}
-				foreach (jxh row in rows) {
+				foreach (OperationItem row in rows) {
 					foreach (string name in counts) {
 						row.RF(name, total.ToString(System.Globalization.CultureInfo.InvariantCulture));
 					}
@@ -598,10 +598,10 @@ namespace cos210O {
 		}
 
 		/// <summary>The rows in the order of the ORDER BY columns (null first, numbers and dates by value, text without regard to case); equal rows keep their order.</summary>
-		private static List<jxh> OrderBy(List<jxh> rows, SqlCollection<SqlOrderSpec> order) {
-			List<KeyValuePair<int, jxh>> numbered = new List<KeyValuePair<int, jxh>>();
+		private static List<OperationItem> OrderBy(List<OperationItem> rows, SqlCollection<SqlOrderSpec> order) {
+			List<KeyValuePair<int, OperationItem>> numbered = new List<KeyValuePair<int, OperationItem>>();
 			for (int i = 0; i < rows.Count; i++) {
-				numbered.Add(new KeyValuePair<int, jxh>(i, rows[i]));
+				numbered.Add(new KeyValuePair<int, OperationItem>(i, rows[i]));
 			}
 			numbered.Sort((a, b) => {
 				foreach (SqlOrderSpec spec in order) {
@@ -670,17 +670,17 @@ namespace cos210O {
 		}
 
 		/// <summary>Runs the stored procedure's script (CheckOut.rsb, Publish.rsb...) with the input; the rows it pushes.</summary>
-		private jxh[] RunScript(string procedure, jxh input) {
+		private OperationItem[] RunScript(string procedure, OperationItem input) {
 			string text = ScriptResources.GetForProvider(IsODataV1() ? "ODATAV1" : "ODATAV2").GetScript(procedure + ".rsb");
 			if (text == null) {
 				throw new Uz("500", "The stored procedure does not exist: " + procedure + ".");
 			}
-			List<jxh> rows = new List<jxh>();
+			List<OperationItem> rows = new List<OperationItem>();
 			OperationContext context = new OperationContext();
 			context.Operations = Operations;
 			context.Ph("connection", connection);
 			context.SetInputItem(input);
-			context.SetSink(row => rows.Add((jxh)row));
+			context.SetSink(row => rows.Add((OperationItem)row));
 			try {
 				EvdeFen.Script.ScriptDocument.Parse(procedure.ToUpperInvariant() + ".RSB", text).Run(context);
 			} catch (EvdeFen.Script.ScriptException e) {
@@ -738,11 +738,11 @@ namespace cos210O {
 		/// <summary>The rows of an operation as a result set: each value read by column name and typed by the column.</summary>
 		private sealed class Rows : ResultSetBase {
 			private readonly ColumnInfo[] columns;
-			private readonly jxh[] rows;
+			private readonly OperationItem[] rows;
 			private readonly int affected;
 			private int position = -1;
 
-			public Rows(ColumnInfo[] columns, jxh[] rows, int affected) {
+			public Rows(ColumnInfo[] columns, OperationItem[] rows, int affected) {
 				this.columns = columns;
 				this.rows = rows;
 				this.affected = affected;

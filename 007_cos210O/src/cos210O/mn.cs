@@ -98,7 +98,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Copies the transport settings of the connection (timeout, proxy, firewall, certificate) into the request.</summary>
-		public static void H(jxh request, Kz connection) {
+		public static void H(OperationItem request, Kz connection) {
 			foreach (string name in new string[] { "Timeout", "ProxyAutoDetect", "ProxyServer", "ProxyPort", "ProxyAuthScheme", "ProxyUser", "ProxyPassword", "ProxySSLType", "ProxyExceptions", "FirewallType", "FirewallServer", "FirewallPort", "FirewallUser", "FirewallPassword", "SSLServerCert" }) {
 				string value = connection.GetConnectionProperty(name);
 				if (!Bc.EE(value)) {
@@ -108,7 +108,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Adds a cookie to the request.</summary>
-		public static void T(jxh request, string name, string value) {
+		public static void T(OperationItem request, string name, string value) {
 			request.Rd("cookie:name", name);
 			request.Rd("cookie:value", value);
 		}

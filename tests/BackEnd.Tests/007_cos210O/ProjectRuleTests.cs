@@ -5,7 +5,7 @@ using EvdeFen.Sql;
 using Xunit;
 using Kz = global::cos210O.Kz;
 using OperationContext = global::cos210O.OperationContext;
-using jxh = global::cos210O.jxh;
+using OperationItem = global::cos210O.OperationItem;
 using AuthenticationSetup = global::cos210O.AuthenticationSetup;
 using ProjectActionOperation = global::cos210O.ProjectActionOperation;
 using AddStageOperation = global::cos210O.AddStageOperation;
@@ -22,7 +22,7 @@ namespace BackEnd.Tests.cos210O {
       f.Dispose();
     }
 
-    private static jxh[] Run(MicrosoftProjectConnection conn, object operation, jxh input) {
+    private static OperationItem[] Run(MicrosoftProjectConnection conn, object operation, OperationItem input) {
       OperationContext context = new OperationContext();
       context.Ph("connection", conn.DataConnection);
       return context.PI(operation, input);
@@ -59,7 +59,7 @@ namespace BackEnd.Tests.cos210O {
     public void CheckOut_OfAProjectCheckedOutElsewhere_ForcesACheckInAndAsksForARetry() {
       f.Server.Find("Projects", f.ProjectId)["IsCheckedOut"] = true;
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
-        jxh input = new jxh();
+        OperationItem input = new OperationItem();
         input.RF("operationname", "CheckOut");
         input.RF("ProjectId", f.ProjectId);
         Assert.Throws<Bx>(() => Run(conn, new ProjectActionOperation(), input));
@@ -71,7 +71,7 @@ namespace BackEnd.Tests.cos210O {
     [Fact]
     public void Actions_OfAMissingProject_ReportTheServerMessage() {
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
-        jxh input = new jxh();
+        OperationItem input = new OperationItem();
         input.RF("operationname", "Publish");
         input.RF("ProjectId", Guid.NewGuid().ToString());
         Uz e = Assert.Throws<Uz>(() => Run(conn, new ProjectActionOperation(), input));
@@ -171,7 +171,7 @@ namespace BackEnd.Tests.cos210O {
       Uz other = Assert.Throws<Uz>(() => new CreateTimeSheetOperation(new SqlParser("INSERT INTO TimeSheets (PeriodId, Name) VALUES ('x', 'y')").GetInsert().GetColumns()));
       Assert.Contains("ProjectId, PeriodId", other.Message);
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
-        jxh input = new jxh();
+        OperationItem input = new OperationItem();
         AuthenticationSetup.a(input, (Kz)conn.DataConnection);
         Uz noPeriod = Assert.Throws<Uz>(() => Run(conn, new CreateTimeSheetOperation(new SqlParser("INSERT INTO TimeSheets (ProjectId) VALUES ('x')").GetInsert().GetColumns()), input));
         Assert.Contains("'PeriodId' is required", noPeriod.Message);

@@ -103,12 +103,12 @@ namespace EvdeFen.Http {
 		}
 
 		private void Push(object element) {
-			jxh item = context.FR();
+			OperationItem item = context.FR();
 			Flatten(item, "", element);
 			context.PushItem(item);
 		}
 
-		private static void Flatten(jxh item, string prefix, object value) {
+		private static void Flatten(OperationItem item, string prefix, object value) {
 			IDictionary<string, object> obj = value as IDictionary<string, object>;
 			object[] list = value as object[];
 			if (obj != null) {

@@ -8,12 +8,12 @@ namespace EvdeFen.Http {
 	/// the Authorization header, JN the Accept header and f the content type.
 	/// </summary>
 	internal class jK {
-		internal readonly jxh settings;
+		internal readonly OperationItem settings;
 		internal string authorization;
 		internal string accept;
 		internal string contentType;
 
-		internal jK(jxh settings) {
+		internal jK(OperationItem settings) {
 			this.settings = settings;
 			contentType = settings.Fj("contenttype");
 			// "authentication" Bearer with no token: an empty bearer header, which the site answers

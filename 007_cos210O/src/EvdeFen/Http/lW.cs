@@ -6,6 +6,6 @@ namespace EvdeFen.Http {
 	/// Receives each item an operation called through OperationContext.Bj pushes.
 	/// </summary>
 	internal interface lW {
-		void eF(jxh item);
+		void eF(OperationItem item);
 	}
 }

@@ -9,7 +9,7 @@ using EvdeFen.Sql;
 namespace EvdeFen.Tabular {
 	/// <summary>Base of the connection test (TestConnectionOperation): the part of TableOperationBase it needs.</summary>
 	internal class TestConnectionOperationBase : TableOperationBase {
-		public virtual void eF(jxh item) {
+		public virtual void eF(OperationItem item) {
 		}
 }
 }

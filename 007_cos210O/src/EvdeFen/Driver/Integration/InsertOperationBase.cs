@@ -24,7 +24,7 @@ namespace EvdeFen.Driver.Integration {
 			}
 			fields.Clear();
 			u(parser, schema, table, "", null);
-			jxh request = I.FR();
+			OperationItem request = I.FR();
 			Bc.Dm(cze, request, false);
 			request.RF("url", RequestSetup.y(cze, false));
 			request.RF("method", "POST");
@@ -45,7 +45,7 @@ namespace EvdeFen.Driver.Integration {
 				RequestSetup.X(context, czi.ld(), this, cze);
 			}
 			rowsWritten = 0;
-			foreach (jxh row in czi.ld().Take(source)) {
+			foreach (OperationItem row in czi.ld().Take(source)) {
 				rowsWritten++;
 				fields.Clear();
 				foreach (string name in row.ListAttrs()) {
@@ -53,7 +53,7 @@ namespace EvdeFen.Driver.Integration {
 						h(schema.c(name), s(null, row.Fj(name) == null ? SqlValue.GetNullValueInstance() : new SqlValue(row.Fj(name))), null, "", null);
 					}
 				}
-				jxh request = I.FR();
+				OperationItem request = I.FR();
 				Bc.Dm(cze, request, false);
 				request.RF("url", url);
 				request.RF("method", "POST");
@@ -65,8 +65,8 @@ namespace EvdeFen.Driver.Integration {
 		}
 
 		/// <summary>The batch request of an INSERT with a SELECT (compile-only: the batch is sent by Batch, one request a row).</summary>
-		protected internal virtual jxh[] gu(string verb, string url, gBj<Rjj> responses, double concurrency) {
-			return new jxh[0];
+		protected internal virtual OperationItem[] gu(string verb, string url, gBj<Rjj> responses, double concurrency) {
+			return new OperationItem[0];
 		}
 
 		/// <summary>Collects the VALUES (the subclass decides which).</summary>

@@ -25,7 +25,7 @@ namespace EvdeFen.Sql.Dom {
 					RequestSetup.X(context, czi.ld(), this, cze);
 				}
 				rowsWritten = 0;
-				foreach (jxh row in czi.ld().Take(source)) {
+				foreach (OperationItem row in czi.ld().Take(source)) {
 					rowsWritten++;
 					Delete(x(null, ContextAccessors.n(context), 3.0, false, row, null), "*");
 				}
@@ -35,7 +35,7 @@ namespace EvdeFen.Sql.Dom {
 		}
 
 		private void Delete(string url, string etag) {
-			jxh request = I.FR();
+			OperationItem request = I.FR();
 			Bc.Dm(cze, request, false);
 			request.RF("url", url);
 			request.RF("method", "DELETE");
@@ -51,7 +51,7 @@ namespace EvdeFen.Sql.Dom {
 		}
 
 		/// <summary>The entity address of the row (the subclass knows it).</summary>
-		protected internal virtual string x(gcY<string, Rjj> responses, TableInfo selectCols, double returnColumns, bool left, jxh request, string next) {
+		protected internal virtual string x(gcY<string, Rjj> responses, TableInfo selectCols, double returnColumns, bool left, OperationItem request, string next) {
 			return null;
 		}
 	}

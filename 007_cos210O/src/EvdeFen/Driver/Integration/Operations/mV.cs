@@ -15,7 +15,7 @@ namespace EvdeFen.Driver.Integration.Operations {
 	/// </summary>
 	internal class mV {
 		private readonly gcY<string, mK> temporary = new gcY<string, mK>();
-		private readonly gcY<string, List<jxh>> requests = new gcY<string, List<jxh>>();
+		private readonly gcY<string, List<OperationItem>> requests = new gcY<string, List<OperationItem>>();
 
 		/// <summary>The rows of the temporary table.</summary>
 		public EvdeFen.Driver.Integration.Operations.mK H(EvdeFen.Sql.SqlTable p0) {
@@ -28,11 +28,11 @@ namespace EvdeFen.Driver.Integration.Operations {
 
 		/// <summary>Opens the batch of requests of the source table.</summary>
 		public void a(string p0) {
-			requests.T(Bc.hg(p0), new List<jxh>());
+			requests.T(Bc.hg(p0), new List<OperationItem>());
 		}
 
 		/// <summary>Adds a request to the batch of the source table.</summary>
-		public void p(string p0, cos210O.jxh p1) {
+		public void p(string p0, cos210O.OperationItem p1) {
 			requests.n(Bc.hg(p0)).Add(p1);
 		}
 
@@ -52,8 +52,8 @@ namespace EvdeFen.Driver.Integration.Operations {
 		}
 
 		/// <summary>The requests of the source table's batch; the batch and the temporary rows are used up.</summary>
-		internal List<jxh> Take(string table) {
-			List<jxh> batch = requests.n(Bc.hg(table)) ?? new List<jxh>();
+		internal List<OperationItem> Take(string table) {
+			List<OperationItem> batch = requests.n(Bc.hg(table)) ?? new List<OperationItem>();
 			requests.Remove(Bc.hg(table));
 			temporary.Remove(Bc.hg(table));
 			return batch;

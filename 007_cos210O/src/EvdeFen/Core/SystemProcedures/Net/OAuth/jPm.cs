@@ -36,14 +36,14 @@ namespace EvdeFen.Core.SystemProcedures.Net.OAuth {
 			foreach (System.Collections.Generic.KeyValuePair<string, string> entry in settings.tk()) {
 				Append(body, entry.Key, entry.Value);
 			}
-			jxh request = context.FR();
+			OperationItem request = context.FR();
 			Bc.Dm(context.Fe(), request, false);
 			request.RF("url", settings.TokenUrl());
 			request.RF("method", "POST");
 			request.RF("postdata", body.ToString());
 			request.RF("contenttype", "application/x-www-form-urlencoded");
 			request.RF("repeatElementXPath", "/json");
-			jxh[] answer = context.PI(new JsonRequestOperation(), request);
+			OperationItem[] answer = context.PI(new JsonRequestOperation(), request);
 			if (answer.Length == 0 || string.IsNullOrEmpty(answer[0].Fj("access_token"))) {
 				return false;
 			}

@@ -8,7 +8,7 @@ namespace EvdeFen.Driver.Integration.Authentication.State {
 	/// holds, given as inputs of a procedure, win over the connection's.
 	/// </summary>
 	internal static class jel {
-		public static void T(Kz connection, jxh request, string clientId, string clientSecret) {
+		public static void T(Kz connection, OperationItem request, string clientId, string clientSecret) {
 			Copy(request, "oauthclientid", clientId ?? connection.GetConnectionProperty("OAuthClientId"));
 			Copy(request, "oauthclientsecret", clientSecret ?? connection.GetConnectionProperty("OAuthClientSecret"));
 			Copy(request, "callbackurl", connection.GetConnectionProperty("CallbackURL"));
@@ -21,7 +21,7 @@ namespace EvdeFen.Driver.Integration.Authentication.State {
 		}
 
 		/// <summary>A value the request already holds (an input of the procedure) is kept.</summary>
-		private static void Copy(jxh request, string name, string value) {
+		private static void Copy(OperationItem request, string name, string value) {
 			if (Bc.EE(request.Fj(name))) {
 				request.RF(name, value);
 			}

@@ -6,7 +6,7 @@ namespace cos210O {
 	/// An item of the operation engine: named attributes, some with several values
 	/// ("header:name"). It is the shared script runtime's item under the part's short names.
 	/// </summary>
-	internal class jxh : ScriptItem {
+	internal class OperationItem : ScriptItem {
 		/// <summary>The attribute's value, or null.</summary>
 		public string Fj(string name) {
 			return GetAttr(name);
