@@ -5,7 +5,7 @@ using EvdeFen.Sql;
 
 namespace cos210O
 {
-    class DeleteOperation : DeleteOperationBase, ql
+    class DeleteOperation : DeleteOperationBase, IOperation
     {
 		private string projectId;
 

@@ -7,7 +7,7 @@ using EvdeFen.Sql.Dom;
 
 namespace cos210O
 {
-    class InsertOperation : InsertOperationBase, ql
+    class InsertOperation : InsertOperationBase, IOperation
     {
 		private bool hasCheckInPolicy;
 		private string tableUrl;

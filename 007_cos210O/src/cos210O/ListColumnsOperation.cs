@@ -5,7 +5,7 @@ using EvdeFen.Sql;
 namespace cos210O
 {
 	// Data schema for the Microsoft Project Server data source.
-	internal partial class ListColumnsOperation : ListColumnsOperationBase, ql
+	internal partial class ListColumnsOperation : ListColumnsOperationBase, IOperation
 	{
 		private Rjo serviceSchema;
 		private string pendingKeyColumn;

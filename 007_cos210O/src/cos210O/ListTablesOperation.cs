@@ -3,7 +3,7 @@ using EvdeFen.Sql;
 
 namespace cos210O
 {
-	internal class ListTablesOperation : ql
+	internal class ListTablesOperation : IOperation
 	{
 		public void lj(OperationContext context)
 		{

@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 
 namespace cos210O
 {
-	internal class ListViewsOperation : ql
+	internal class ListViewsOperation : IOperation
 	{
 		public void lj(OperationContext context)
 		{

@@ -4,7 +4,7 @@ using EvdeFen.Sql;
 using EvdeFen.Tabular;
 
 namespace cos210O {
-internal class OAuthAccessTokenOperation : ql {
+internal class OAuthAccessTokenOperation : IOperation {
     private OperationContext context;
     private jPl oauth;
 

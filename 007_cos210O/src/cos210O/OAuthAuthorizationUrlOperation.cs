@@ -5,7 +5,7 @@ namespace cos210O {
 	/// GetOAuthAuthorizationURL: the authorize address with the client id, scope, callback and
 	/// state, as one row (URL).
 	/// </summary>
-	internal class OAuthAuthorizationUrlOperation : ql {
+	internal class OAuthAuthorizationUrlOperation : IOperation {
 		public void lj(OperationContext context) {
 			string url = context.FN("authorize_url")
 				+ "?client_id=" + Uri.EscapeDataString(context.FN("oauthclientid") ?? "")

@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 
 namespace cos210O
 {
-	internal class ODataV1ListColumnsOperation : ListColumnsOperationBase, ql
+	internal class ODataV1ListColumnsOperation : ListColumnsOperationBase, IOperation
 	{
 		/// <summary>
 		/// Column listing with the S, R, dbh and q options turned off.

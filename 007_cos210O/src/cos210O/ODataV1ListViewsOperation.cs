@@ -3,7 +3,7 @@ using EvdeFen.Sql;
 
 namespace cos210O
 {
-	internal class ODataV1ListViewsOperation : ListViewsOperationBase, ql
+	internal class ODataV1ListViewsOperation : ListViewsOperationBase, IOperation
 	{
 		internal bool useSimpleNames;
 

@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 
 namespace cos210O
 {
-	internal class ODataV1SearchOperation : SearchOperationBase, ql
+	internal class ODataV1SearchOperation : SearchOperationBase, IOperation
 	{
 		/// <summary>
 		/// Lists items without the S/R options.

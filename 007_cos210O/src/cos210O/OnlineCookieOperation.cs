@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 
 namespace cos210O
 {
-	internal class OnlineCookieOperation : TableOperationBase, ql
+	internal class OnlineCookieOperation : TableOperationBase, IOperation
 	{
 		public void lj(OperationContext context)
 		{

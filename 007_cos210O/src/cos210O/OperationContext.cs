@@ -6,7 +6,7 @@ namespace cos210O {
 	/// <summary>
 	/// The context an operation runs in: its input item, its output item, the shared objects
 	/// ("connection", "query", "msp_table_info"...) and the calls to other operations. It is the
-	/// shared script runtime's context; operations of the part's own kind (ql) run through lj.
+	/// shared script runtime's context; operations of the part's own kind (IOperation) run through lj.
 	/// </summary>
 	internal class OperationContext : ScriptContext<OperationItem> {
 		/// <summary>The item being handed to a callback by Bj, which FC and FO work on while it runs.</summary>
@@ -84,7 +84,7 @@ namespace cos210O {
 		}
 
 		protected override void Execute(object operation) {
-			ql own = operation as ql;
+			IOperation own = operation as IOperation;
 			if (own != null) {
 				own.lj(this);
 				return;

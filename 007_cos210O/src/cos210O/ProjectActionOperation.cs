@@ -5,7 +5,7 @@ using EvdeFen.Driver.Integration.Authentication.State;
 
 namespace cos210O
 {
-    class ProjectActionOperation : ExecuteOperationBase, ql
+    class ProjectActionOperation : ExecuteOperationBase, IOperation
     {
 		/// <summary>
 		/// Execute an operation on the connector.

@@ -8,7 +8,7 @@ namespace cos210O
 	/// an offset; other tables build their URL from the primary key, and a set primary key fetches
 	/// one entity instead of a list.
 	/// </summary>
-	internal class SearchOperation : SearchOperationBase, ql
+	internal class SearchOperation : SearchOperationBase, IOperation
 	{
 		private string tableName;
 		private bool expandAll;

@@ -7,7 +7,7 @@ namespace cos210O {
 /// Base class for single server operations. It builds the URL from the operation path and runs the
 /// request with JsonRequestOperation.
 /// </summary>
-internal abstract class ServerCallOperation : ql, lW {
+internal abstract class ServerCallOperation : IOperation, lW {
     protected internal bool O = false;
     protected internal OperationItem a = null;
     protected internal OperationContext w = null;
@@ -16,39 +16,39 @@ internal abstract class ServerCallOperation : ql, lW {
 
     internal ServerCallOperation() { }
 
-    public static ql b()
+    public static IOperation b()
     {
-        ql operation = new CheckInOperation();
+        IOperation operation = new CheckInOperation();
         return operation;
     }
 
-    public static ql v()
+    public static IOperation v()
     {
-        ql operation = new CheckOutOperation();
+        IOperation operation = new CheckOutOperation();
         return operation;
     }
 
-    public static ql L()
+    public static IOperation L()
     {
-        ql operation = new PublishOperation();
+        IOperation operation = new PublishOperation();
         return operation;
     }
 
-    public static ql o()
+    public static IOperation o()
     {
-        ql operation = new ContextInfoOperation();
+        IOperation operation = new ContextInfoOperation();
         return operation;
     }
 
-    public static ql wg(SqlCollection<SqlColumn> columns)
+    public static IOperation wg(SqlCollection<SqlColumn> columns)
     {
-        ql operation = new CreateTimeSheetOperation(columns);
+        IOperation operation = new CreateTimeSheetOperation(columns);
         return operation;
     }
 
-    public static ql wB(SqlCollection<SqlColumn> columns)
+    public static IOperation wB(SqlCollection<SqlColumn> columns)
     {
-        ql operation = new AddStageOperation(columns);
+        IOperation operation = new AddStageOperation(columns);
         return operation;
     }
 

@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 using EvdeFen.Tabular;
 
 namespace cos210O {
-internal class TestConnectionOperation : TestConnectionOperationBase, ql {
+internal class TestConnectionOperation : TestConnectionOperationBase, IOperation {
     /// <summary>
     /// Tests the connection by requesting a single project key; any reply without an error counts
     /// as success.

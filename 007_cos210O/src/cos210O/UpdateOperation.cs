@@ -7,7 +7,7 @@ namespace cos210O
 	/// Writes rows. The server answers writes with 204. When a table sets updateHttpMethod, that
 	/// method is used for updates.
 	/// </summary>
-	internal class UpdateOperation : UpdateOperationBase, ql
+	internal class UpdateOperation : UpdateOperationBase, IOperation
 	{
 		public void lj(OperationContext context)
 		{

@@ -5,7 +5,7 @@ namespace cos210O {
 	/// An operation the engine runs: lj reads its input from the context and pushes its output
 	/// items; eI names the script it stands for, empty for the built-in ones.
 	/// </summary>
-	internal interface ql {
+	internal interface IOperation {
 		void lj(OperationContext context);
 
 		string eI();
