@@ -200,7 +200,7 @@ namespace cos210O
                 return null;
             }
 
-            jKj apply = new jKj();
+            TextBuilder apply = new TextBuilder();
             AppendTransformation(apply, "compute", aggregation.V);
             if (!Bc.EE(aggregation.m))
             {
@@ -273,16 +273,16 @@ namespace cos210O
         {
             gBj<string> selectedNames = new gBj<string>();
             gBj<string> remainingColumns = new gBj<string>();
-            jKj selectList = new jKj();
-            jKj computeList = new jKj();
+            TextBuilder selectList = new TextBuilder();
+            TextBuilder computeList = new TextBuilder();
             bool hasNavigation = false;
             // In mode a the main navigation path dci is registered as the first expansion, always
             // expanded.
             if (a)
             {
                 dcc.W.Add((object)dci);
-                dcc.a.Add((object)new jKj());
-                dcc.E.Add((object)new jKj());
+                dcc.a.Add((object)new TextBuilder());
+                dcc.E.Add((object)new TextBuilder());
                 dcc.P.Add((object)true);
             }
 
@@ -304,8 +304,8 @@ namespace cos210O
                 {
                     hasNavigation = true;
                     dcc.W.Add((object)navigationProperty);
-                    dcc.a.Add((object)new jKj());
-                    dcc.E.Add((object)new jKj());
+                    dcc.a.Add((object)new TextBuilder());
+                    dcc.E.Add((object)new TextBuilder());
                     dcc.P.Add((object)false);
                 }
             }
@@ -365,7 +365,7 @@ namespace cos210O
             }
             else if (!hasWildcard && a && remainingColumns.RF() > 0 && ((odataVersion < 4d && selectList.y("/") == -1) || (odataVersion >= 4d && dcc.a.G() > 0)))
             {
-                jKj target = selectList;
+                TextBuilder target = selectList;
                 if (odataVersion >= 4d && dcc.a.G(0).H() == 0)
                 {
                     target = dcc.a.G(0);
@@ -401,7 +401,7 @@ namespace cos210O
             return selectList.ToString();
         }
 
-        private void AddAllColumns(gBj<string> addedColumns, jKj selectList, gBj<string> selectedNames)
+        private void AddAllColumns(gBj<string> addedColumns, TextBuilder selectList, gBj<string> selectedNames)
         {
             for (int index = 0; index < dcd.H(); index++)
             {
@@ -438,7 +438,7 @@ namespace cos210O
             }
         }
 
-        private static void ExpandNavigationColumns(jKj selectList, double version, Wt table, ODataQueryBuilder.FE expansions)
+        private static void ExpandNavigationColumns(TextBuilder selectList, double version, Wt table, ODataQueryBuilder.FE expansions)
         {
             for (int index = 0; index < table.H(); index++)
             {
@@ -468,7 +468,7 @@ namespace cos210O
             }
         }
 
-        protected internal virtual void H(EvdeFen.Sql.SqlQueryStatement statement, EvdeFen.Sql.SqlGeneralColumn column, gBj<string> selectedNames, gBj<string> remainingColumns, jKj selectList)
+        protected internal virtual void H(EvdeFen.Sql.SqlQueryStatement statement, EvdeFen.Sql.SqlGeneralColumn column, gBj<string> selectedNames, gBj<string> remainingColumns, TextBuilder selectList)
         {
             EvdeFen.Sql.SqlTable table = statement.GetResolvedTable(column.GetTableName());
             if (!dcd.f(column.GetColumnName()))
@@ -529,9 +529,9 @@ namespace cos210O
 
         private void BuildAggregates(EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns)
         {
-            jKj aggregate = new jKj();
-            jKj aggregates = new jKj();
-            jKj computes = new jKj();
+            TextBuilder aggregate = new TextBuilder();
+            TextBuilder aggregates = new TextBuilder();
+            TextBuilder computes = new TextBuilder();
             foreach (EvdeFen.Sql.SqlColumn column in columns)
             {
                 // The per-column buffer is reset so aggregate text from one column never leaks
@@ -568,7 +568,7 @@ namespace cos210O
             }
         }
 
-        private void AppendAggregate(EvdeFen.Sql.SqlFormulaColumn formula, EvdeFen.Sql.SqlFormulaColumn parent, jKj builder)
+        private void AppendAggregate(EvdeFen.Sql.SqlFormulaColumn formula, EvdeFen.Sql.SqlFormulaColumn parent, TextBuilder builder)
         {
             string name = AggregateName(formula, parent);
             if (!ContainsIgnoreCase(name, aggregateFunctions))
@@ -614,7 +614,7 @@ namespace cos210O
             }
         }
 
-        private void InsertColumnName(EvdeFen.Sql.SqlGeneralColumn column, jKj builder)
+        private void InsertColumnName(EvdeFen.Sql.SqlGeneralColumn column, TextBuilder builder)
         {
             string name = QualifiedColumnName(column, dcd, dci);
             if (builder.H() > 0)
@@ -623,7 +623,7 @@ namespace cos210O
             }
         }
 
-        private void InsertValue(EvdeFen.Sql.SqlValueExpression expression, jKj builder)
+        private void InsertValue(EvdeFen.Sql.SqlValueExpression expression, TextBuilder builder)
         {
             string value = expression.GetParameterValueAsString();
             // Numeric-looking values are inserted bare; everything else is quoted.
@@ -637,7 +637,7 @@ namespace cos210O
             }
         }
 
-        protected internal virtual void M(EvdeFen.Sql.SqlQueryStatement statement, EvdeFen.Sql.SqlFormulaColumn formula, gBj<string> selectedNames, gBj<string> remainingColumns, jKj selectList)
+        protected internal virtual void M(EvdeFen.Sql.SqlQueryStatement statement, EvdeFen.Sql.SqlFormulaColumn formula, gBj<string> selectedNames, gBj<string> remainingColumns, TextBuilder selectList)
         {
             foreach (EvdeFen.Sql.SqlExpression parameter in formula.GetParameters())
             {
@@ -716,12 +716,12 @@ namespace cos210O
             return false;
         }
 
-        protected internal virtual void X(EvdeFen.Sql.ColumnInfo column, string name, jKj selectList, gBj<string> selectedNames)
+        protected internal virtual void X(EvdeFen.Sql.ColumnInfo column, string name, TextBuilder selectList, gBj<string> selectedNames)
         {
             W(column, name, selectList, selectedNames, dci, a, odataVersion, dcc);
         }
 
-        protected internal static void W(EvdeFen.Sql.ColumnInfo column, string name, jKj selectList, gBj<string> selectedNames, string navigationProperty, bool expandNavigation, double version, ODataQueryBuilder.FE expansions)
+        protected internal static void W(EvdeFen.Sql.ColumnInfo column, string name, TextBuilder selectList, gBj<string> selectedNames, string navigationProperty, bool expandNavigation, double version, ODataQueryBuilder.FE expansions)
         {
             if (!expandNavigation)
             {
@@ -765,7 +765,7 @@ namespace cos210O
 
         protected internal virtual string Qc(EvdeFen.Sql.SqlQueryStatement statement)
         {
-            jKj sort = new jKj();
+            TextBuilder sort = new TextBuilder();
             gcY<string, string> aliases = null;
             if (dcl)
             {
@@ -804,7 +804,7 @@ namespace cos210O
             }
             else if (spec.GetExpr() is EvdeFen.Sql.SqlFormulaColumn && p((EvdeFen.Sql.SqlFormulaColumn)spec.GetExpr(), functions))
             {
-                jKj key = new jKj();
+                TextBuilder key = new TextBuilder();
                 W((EvdeFen.Sql.SqlFormulaColumn)spec.GetExpr(), key);
                 // Aggregate sort keys resolve only through an alias from the select list;
                 // otherwise the order item is dropped.
@@ -819,13 +819,13 @@ namespace cos210O
 
         private string BuildExpand()
         {
-            jKj expandList = new jKj();
+            TextBuilder expandList = new TextBuilder();
             for (int index = 0; index < dcc.W.G(); index++)
             {
-                jKj options = new jKj();
+                TextBuilder options = new TextBuilder();
                 if (dcc.a.G() > index)
                 {
-                    jKj selectList = dcc.a.G(index);
+                    TextBuilder selectList = dcc.a.G(index);
                     if (selectList.H() > 0)
                     {
                         options.dk(string.Concat("$select=", selectList));
@@ -835,7 +835,7 @@ namespace cos210O
                 // Expand filters are read only if any were created.
                 if (dcc.E.G() > 0)
                 {
-                    jKj filterList = dcc.E.G(index);
+                    TextBuilder filterList = dcc.E.G(index);
                     if (filterList.H() > 0)
                     {
                         options.dk(string.Concat(options.H() > 0 ? ";" : "", "$filter=", filterList));
@@ -860,8 +860,8 @@ namespace cos210O
 
         public virtual string Qp(EvdeFen.Sql.SqlQueryStatement statement)
         {
-            jKj criteria = new jKj();
-            jKj specialFilter = new jKj();
+            TextBuilder criteria = new TextBuilder();
+            TextBuilder specialFilter = new TextBuilder();
             if (a)
             {
                 keyLookup.dcv = null;
@@ -890,8 +890,8 @@ namespace cos210O
 
         public bool Qv(EvdeFen.Sql.SqlQueryStatement statement)
         {
-            jKj criteria = new jKj();
-            jKj specialFilter = new jKj();
+            TextBuilder criteria = new TextBuilder();
+            TextBuilder specialFilter = new TextBuilder();
             if (a)
             {
                 keyLookup.dcv = null;
@@ -920,18 +920,18 @@ namespace cos210O
             return result != ODataQueryBuilder.FN.Unsupported && filterSupported;
         }
 
-        protected internal virtual ODataQueryBuilder.FN X(jKj builder, jKj specialFilter, EvdeFen.Sql.SqlExpression expression, bool inExpand, gcY<string, string> aliases)
+        protected internal virtual ODataQueryBuilder.FN X(TextBuilder builder, TextBuilder specialFilter, EvdeFen.Sql.SqlExpression expression, bool inExpand, gcY<string, string> aliases)
         {
             return this.H(builder, specialFilter, expression, inExpand, aliases, dci);
         }
 
-        protected internal virtual ODataQueryBuilder.FN H(jKj builder, jKj specialFilter, EvdeFen.Sql.SqlExpression expression, bool inExpand, gcY<string, string> aliases, string navigationPath)
+        protected internal virtual ODataQueryBuilder.FN H(TextBuilder builder, TextBuilder specialFilter, EvdeFen.Sql.SqlExpression expression, bool inExpand, gcY<string, string> aliases, string navigationPath)
         {
             ODataQueryBuilder.FN result = ODataQueryBuilder.FN.Supported;
             if (expression is EvdeFen.Sql.SqlCondition)
             {
                 EvdeFen.Sql.SqlCondition condition = (EvdeFen.Sql.SqlCondition)expression;
-                jKj left = new jKj();
+                TextBuilder left = new TextBuilder();
                 ODataQueryBuilder.FN leftResult = this.H(left, specialFilter, condition.GetLeft(), inExpand, aliases, navigationPath);
                 EvdeFen.Sql.SqlLogicalOperator logicOperator = condition.GetLogicOp();
                 string separator = "";
@@ -947,9 +947,9 @@ namespace cos210O
                     keyLookup.dcv = null;
                 }
 
-                jKj right = new jKj();
+                TextBuilder right = new TextBuilder();
                 ODataQueryBuilder.FN rightResult = this.H(right, specialFilter, condition.GetRight(), inExpand, aliases, navigationPath);
-                jKj combined = new jKj();
+                TextBuilder combined = new TextBuilder();
                 if (leftResult != ODataQueryBuilder.FN.Unsupported && left.H() > 0)
                 {
                     // Filter text is capped below 1000 characters; anything longer is treated as
@@ -1294,7 +1294,7 @@ namespace cos210O
                     {
                         if (right.q != null && right.q.RF() > 0)
                         {
-                            jKj values = new jKj();
+                            TextBuilder values = new TextBuilder();
                             if (left.U == mn.MH.String || left.U == mn.MH.Number || left.U == mn.MH.Date || left.U == mn.MH.Guid || left.U == mn.MH.Boolean)
                             {
                                 left.T = this.c(left.T, dataType, left.U == mn.MH.String ? enumPrefix : "");
@@ -1657,7 +1657,7 @@ namespace cos210O
             }
             else
             {
-                jKj key = new jKj();
+                TextBuilder key = new TextBuilder();
                 W(formula, key);
                 // An aggregate used in HAVING must also appear in SELECT so its alias can be
                 // found; otherwise this throws.
@@ -1677,7 +1677,7 @@ namespace cos210O
 
         private static string BuildGroupBy(EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlExpression> expressions, Wt table, bool option, string navigationPath)
         {
-            jKj groupBy = new jKj();
+            TextBuilder groupBy = new TextBuilder();
             foreach (EvdeFen.Sql.SqlExpression expression in expressions)
             {
                 string name = D(expression, table, option, navigationPath);
@@ -1719,7 +1719,7 @@ namespace cos210O
             }
 
             gcY<string, string> aliases = s(statement.GetColumns(), aggregateFunctions);
-            jKj key = new jKj();
+            TextBuilder key = new TextBuilder();
             foreach (EvdeFen.Sql.SqlColumn column in statement.GetColumns())
             {
                 if (column is EvdeFen.Sql.SqlFormulaColumn && p((EvdeFen.Sql.SqlFormulaColumn)column, aggregateFunctions))
@@ -1730,15 +1730,15 @@ namespace cos210O
                 }
             }
 
-            jKj having = new jKj();
-            X(having, new jKj(), ((EvdeFen.Sql.SqlSelectStatement)statement).GetHavingClause(), false, aliases);
+            TextBuilder having = new TextBuilder();
+            X(having, new TextBuilder(), ((EvdeFen.Sql.SqlSelectStatement)statement).GetHavingClause(), false, aliases);
             return having.ToString();
         }
 
         public static gcY<string, string> s(EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns, string[] functions)
         {
             gcY<string, string> aliases = new gcY<string, string>();
-            jKj key = new jKj();
+            TextBuilder key = new TextBuilder();
             foreach (EvdeFen.Sql.SqlColumn column in columns)
             {
                 if (column is EvdeFen.Sql.SqlFormulaColumn && p((EvdeFen.Sql.SqlFormulaColumn)column, functions))
@@ -1752,7 +1752,7 @@ namespace cos210O
             return aliases;
         }
 
-        public static void W(EvdeFen.Sql.SqlColumn column, jKj key)
+        public static void W(EvdeFen.Sql.SqlColumn column, TextBuilder key)
         {
             key.dk(column.GetColumnName());
             if (column is EvdeFen.Sql.SqlFormulaColumn)
@@ -1774,10 +1774,10 @@ namespace cos210O
 
         private string FormatFunction(EvdeFen.Sql.SqlFormulaColumn formula)
         {
-            return BuildFunction(new jKj(), formula);
+            return BuildFunction(new TextBuilder(), formula);
         }
 
-        private string BuildFunction(jKj builder, EvdeFen.Sql.SqlFormulaColumn formula)
+        private string BuildFunction(TextBuilder builder, EvdeFen.Sql.SqlFormulaColumn formula)
         {
             string name = MapFunctionName(formula.GetColumnName());
             string[] argumentTypes = ArgumentTypes(name);
@@ -1827,7 +1827,7 @@ namespace cos210O
             return builder.ToString();
         }
 
-        private void AppendArgument(EvdeFen.Sql.SqlExpression expression, string type, jKj builder)
+        private void AppendArgument(EvdeFen.Sql.SqlExpression expression, string type, TextBuilder builder)
         {
             if (expression is EvdeFen.Sql.SqlFormulaColumn)
             {
@@ -2218,7 +2218,7 @@ namespace cos210O
             return name;
         }
 
-        private static void AppendTransformation(jKj builder, string name, string value)
+        private static void AppendTransformation(TextBuilder builder, string name, string value)
         {
             if (!Bc.EE(value))
             {
@@ -2226,7 +2226,7 @@ namespace cos210O
             }
         }
 
-        private void AppendArithmetic(jKj builder, EvdeFen.Sql.SqlFormulaColumn formula, EvdeFen.Sql.SqlExpression left, EvdeFen.Sql.SqlExpression operatorExpression, EvdeFen.Sql.SqlExpression right)
+        private void AppendArithmetic(TextBuilder builder, EvdeFen.Sql.SqlFormulaColumn formula, EvdeFen.Sql.SqlExpression left, EvdeFen.Sql.SqlExpression operatorExpression, EvdeFen.Sql.SqlExpression right)
         {
             string operatorName = OperatorName(operatorExpression);
             ODataQueryBuilder.FF leftType = OperandType(left, "edm.double");
@@ -2536,9 +2536,9 @@ namespace cos210O
 
             public jot<string> W = new jot<string>();
 
-            public jot<jKj> a = new jot<jKj>();
+            public jot<TextBuilder> a = new jot<TextBuilder>();
 
-            public jot<jKj> E = new jot<jKj>();
+            public jot<TextBuilder> E = new jot<TextBuilder>();
 
             public FE()
             {
@@ -2606,7 +2606,7 @@ namespace cos210O
                     entityUrl = serviceUrl + (serviceUrl.EndsWith("/") ? "" : "/") + tableName;
                 }
 
-                jKj url = new jKj();
+                TextBuilder url = new TextBuilder();
                 // The entity is addressed by key only when every key column, counted once by a,
                 // got exactly one equality and no other criterion spoiled the lookup.
                 if (dcv != null && dcv.H() > 0 && dcv.H() == dcu && dcu == C)

@@ -9,12 +9,12 @@ namespace cos210O {
 internal class ProjectQueryBuilder : ODataQueryBuilder {
     protected internal override string tu(SqlQueryStatement statement) {
         gBj<string> expanded = new gBj<string>();
-        jKj builder = new jKj(base.tu(statement));
+        TextBuilder builder = new TextBuilder(base.tu(statement));
         // A star query under ExpandAll lists every known column except pseudo columns and
         // ProjectId, so the server never gets a bare asterisk.
         if (dby.Equals("ExpandAll") && statement.IsAsteriskQuery())
         {
-            builder = new jKj();
+            builder = new TextBuilder();
             foreach (ColumnInfo column in dcd.y())
             {
                 if (tV(column.GetColumnName()) || Bc.DY("ProjectId", column.GetColumnName()))
@@ -28,7 +28,7 @@ internal class ProjectQueryBuilder : ODataQueryBuilder {
         // out pseudo columns and ProjectId.
         if (Bc.DY(statement.GetTableName(), "Stages"))
         {
-            builder = new jKj();
+            builder = new TextBuilder();
             foreach (SqlColumn column in statement.GetColumns())
             {
                 string name = column.GetColumnName();
@@ -61,7 +61,7 @@ internal class ProjectQueryBuilder : ODataQueryBuilder {
         }
         else
         {
-            jKj builder = new jKj();
+            TextBuilder builder = new TextBuilder();
             foreach (SqlColumn column in parser.GetSelect().GetColumns())
             {
                 string name = column.GetColumnName();

@@ -186,7 +186,7 @@ namespace cos210O
 		{
 			int index = 0;
 			string pageId;
-			jKj builder = new jKj(111);
+			TextBuilder builder = new TextBuilder(111);
 			while (true)
 			{
 				pageId = row.Fj(string.Concat("projectdetailpages_", index++, "_id"));

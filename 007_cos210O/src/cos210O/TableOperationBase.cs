@@ -144,7 +144,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Adds the name to the select list once.</summary>
-		public static void T(string name, jKj builder, gBj<string> selected) {
+		public static void T(string name, TextBuilder builder, gBj<string> selected) {
 			if (string.IsNullOrEmpty(name) || (selected != null && selected.Contains(name))) {
 				return;
 			}

@@ -14,7 +14,7 @@ namespace cos210O {
 		}
 
 		/// <summary>The builder's text from start up to (not including) end.</summary>
-		public static string y(jKj builder, int start, int end) {
+		public static string y(TextBuilder builder, int start, int end) {
 			return H(builder.ToString(), start, end);
 		}
 

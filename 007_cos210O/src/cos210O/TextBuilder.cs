@@ -6,32 +6,32 @@ namespace cos210O {
 	/// The part's text builder: dk appends, H is the length, p sets the length, RV inserts,
 	/// y and c find text from the start and from the end.
 	/// </summary>
-	internal class jKj {
+	internal class TextBuilder {
 		private readonly StringBuilder text;
 
-		public jKj() {
+		public TextBuilder() {
 			text = new StringBuilder();
 		}
 
-		public jKj(int capacity) {
+		public TextBuilder(int capacity) {
 			text = new StringBuilder(Math.Max(capacity, 0));
 		}
 
-		public jKj(string value) {
+		public TextBuilder(string value) {
 			text = new StringBuilder(value ?? "");
 		}
 
-		public jKj dk(string value) {
+		public TextBuilder dk(string value) {
 			text.Append(value);
 			return this;
 		}
 
-		public jKj dk(jKj value) {
+		public TextBuilder dk(TextBuilder value) {
 			text.Append(value == null ? null : value.ToString());
 			return this;
 		}
 
-		public jKj dk(object value) {
+		public TextBuilder dk(object value) {
 			text.Append(value);
 			return this;
 		}
@@ -47,13 +47,13 @@ namespace cos210O {
 		}
 
 		/// <summary>Removes the text from start up to (not including) end.</summary>
-		public jKj H(int start, int end) {
+		public TextBuilder H(int start, int end) {
 			text.Remove(start, end - start);
 			return this;
 		}
 
 		/// <summary>Inserts the value at the position.</summary>
-		public jKj RV(int position, string value) {
+		public TextBuilder RV(int position, string value) {
 			text.Insert(position, value);
 			return this;
 		}
