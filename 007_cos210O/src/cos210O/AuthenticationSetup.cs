@@ -14,7 +14,7 @@ namespace cos210O
 
 		public static void a(OperationItem request, Kz conn)
         {
-            mn.H(request, conn);
+            OperationHelpers.H(request, conn);
             bool useSSO = (Bc.Z(I, conn.GetConnectionProperty("authscheme"), true)) || CopyBoolProperty(conn, request, "UseSSO", false);
             string ssoProps = CopyProperty(conn, request, "SSODomain");
             string baseURL = GetBaseUrl(conn, request);
@@ -107,7 +107,7 @@ namespace cos210O
 
             if (!Bc.EE(authCookie) && authCookie.IndexOf('=') > -1)
             {
-                mn.T(request, authCookie.Substring(0, authCookie.IndexOf('=')), authCookie.Substring(authCookie.IndexOf('=') + 1));
+                OperationHelpers.T(request, authCookie.Substring(0, authCookie.IndexOf('=')), authCookie.Substring(authCookie.IndexOf('=') + 1));
                 request.RF("usesponlineauth", "false");
             }
         }

@@ -7,7 +7,7 @@ namespace cos210O {
 	/// column it names (I) and, for IN, the list of values (q).
 	/// </summary>
 	internal class Dq {
-		public mn.MH U;
+		public OperationHelpers.MH U;
 		public string T;
 		public ColumnInfo I;
 		public gBj<string> q;

@@ -7,7 +7,7 @@ namespace cos210O
 	{
 		public void lj(OperationContext context)
 		{
-			if (!mn.Hk(context))
+			if (!OperationHelpers.Hk(context))
 			{
 				return;
 			}

@@ -6,7 +6,7 @@ namespace cos210O
 	{
 		public void lj(OperationContext context)
 		{
-			if (!mn.HN(context))
+			if (!OperationHelpers.HN(context))
 			{
 				return;
 			}

@@ -790,7 +790,7 @@ namespace cos210O
             if (spec.GetExpr() is EvdeFen.Sql.SqlGeneralColumn)
             {
                 EvdeFen.Sql.SqlGeneralColumn column = (EvdeFen.Sql.SqlGeneralColumn)spec.GetExpr();
-                EvdeFen.Sql.ColumnInfo info = mn.HO(column.GetColumnName(), table);
+                EvdeFen.Sql.ColumnInfo info = OperationHelpers.HO(column.GetColumnName(), table);
                 if (!Bc.DQ(info.GetExtraInfo("other:iscollection"), false) && !Bc.DQ(info.GetExtraInfo("other:isnavigation"), false) && Bc.DQ(info.GetExtraInfo("other:supportsorderby"), true))
                 {
                     string name = QualifiedColumnName(column, table, navigationPath);
@@ -1056,7 +1056,7 @@ namespace cos210O
                     }
                     else if (criteria.GetLeft() is EvdeFen.Sql.SqlValueExpression)
                     {
-                        left = (ODataQueryBuilder.FA)mn.HH((EvdeFen.Sql.SqlValueExpression)criteria.GetLeft(), new ODataQueryBuilder.FA());
+                        left = (ODataQueryBuilder.FA)OperationHelpers.HH((EvdeFen.Sql.SqlValueExpression)criteria.GetLeft(), new ODataQueryBuilder.FA());
                     }
                     else if (criteria.GetLeft() is EvdeFen.Sql.SqlFormulaColumn)
                     {
@@ -1076,7 +1076,7 @@ namespace cos210O
                     }
                     else if (criteria.GetRight() is EvdeFen.Sql.SqlValueExpression)
                     {
-                        right = (ODataQueryBuilder.FA)mn.HH((EvdeFen.Sql.SqlValueExpression)criteria.GetRight(), new ODataQueryBuilder.FA());
+                        right = (ODataQueryBuilder.FA)OperationHelpers.HH((EvdeFen.Sql.SqlValueExpression)criteria.GetRight(), new ODataQueryBuilder.FA());
                     }
                     else if (criteria.GetRight() is EvdeFen.Sql.SqlFormulaColumn)
                     {
@@ -1091,7 +1091,7 @@ namespace cos210O
                     }
                     else if (criteria.GetRight() is EvdeFen.Sql.SqlExpressionList)
                     {
-                        right = (ODataQueryBuilder.FA)mn.HM((EvdeFen.Sql.SqlExpressionList)criteria.GetRight(), new ODataQueryBuilder.FA());
+                        right = (ODataQueryBuilder.FA)OperationHelpers.HM((EvdeFen.Sql.SqlExpressionList)criteria.GetRight(), new ODataQueryBuilder.FA());
                     }
                     else if (criteria.GetRight() is EvdeFen.Sql.SqlSubQueryExpression)
                     {
@@ -1114,12 +1114,12 @@ namespace cos210O
                 // A direct key lookup is collected only from "key column = literal" (either side)
                 // on a real, non-pseudo key, each key once; any other criterion clears the lookup
                 // map so the request falls back to a filtered query.
-                if (keyLookup.dcv != null && criteria.GetOperator() == EvdeFen.Sql.ComparisonType.EQUAL && criteria.GetLeft() is EvdeFen.Sql.SqlGeneralColumn && left.I != null && left.I.GetIsKey() && left.U != mn.MH.Pseudo && criteria.GetRight() is EvdeFen.Sql.SqlValueExpression && !keyLookup.dcv.ContainsKey((object)left.I))
+                if (keyLookup.dcv != null && criteria.GetOperator() == EvdeFen.Sql.ComparisonType.EQUAL && criteria.GetLeft() is EvdeFen.Sql.SqlGeneralColumn && left.I != null && left.I.GetIsKey() && left.U != OperationHelpers.MH.Pseudo && criteria.GetRight() is EvdeFen.Sql.SqlValueExpression && !keyLookup.dcv.ContainsKey((object)left.I))
                 {
                     keyLookup.dcv.T(left.I, right.T);
                     keyLookup.C += 1;
                 }
-                else if (keyLookup.dcv != null && criteria.GetOperator() == EvdeFen.Sql.ComparisonType.EQUAL && criteria.GetRight() is EvdeFen.Sql.SqlGeneralColumn && right.I != null && right.I.GetIsKey() && right.U != mn.MH.Pseudo && criteria.GetLeft() is EvdeFen.Sql.SqlValueExpression && !keyLookup.dcv.ContainsKey((object)right.I))
+                else if (keyLookup.dcv != null && criteria.GetOperator() == EvdeFen.Sql.ComparisonType.EQUAL && criteria.GetRight() is EvdeFen.Sql.SqlGeneralColumn && right.I != null && right.I.GetIsKey() && right.U != OperationHelpers.MH.Pseudo && criteria.GetLeft() is EvdeFen.Sql.SqlValueExpression && !keyLookup.dcv.ContainsKey((object)right.I))
                 {
                     keyLookup.dcv.T(right.I, left.T);
                     keyLookup.C += 1;
@@ -1149,11 +1149,11 @@ namespace cos210O
                 {
                     result = ODataQueryBuilder.FN.Unsupported;
                 }
-                else if (!inExpand && criteria.GetOperator() == EvdeFen.Sql.ComparisonType.EQUAL && ((left.U == mn.MH.Pseudo && Bc.DY("EvdeFen.Filter", left.T) && right.U == mn.MH.String) || (right.U == mn.MH.Pseudo && Bc.DY("EvdeFen.Filter", right.T) && left.U == mn.MH.String)))
+                else if (!inExpand && criteria.GetOperator() == EvdeFen.Sql.ComparisonType.EQUAL && ((left.U == OperationHelpers.MH.Pseudo && Bc.DY("EvdeFen.Filter", left.T) && right.U == OperationHelpers.MH.String) || (right.U == OperationHelpers.MH.Pseudo && Bc.DY("EvdeFen.Filter", right.T) && left.U == OperationHelpers.MH.String)))
                 {
                     string pseudoName;
                     string value;
-                    if (left.U == mn.MH.Pseudo)
+                    if (left.U == OperationHelpers.MH.Pseudo)
                     {
                         pseudoName = left.T;
                         value = right.T;
@@ -1170,7 +1170,7 @@ namespace cos210O
                         specialFilter.dk(value);
                     }
                 }
-                else if (left.U == mn.MH.Pseudo || right.U == mn.MH.Pseudo)
+                else if (left.U == OperationHelpers.MH.Pseudo || right.U == OperationHelpers.MH.Pseudo)
                 {
                     result = ODataQueryBuilder.FN.Ignored;
                 }
@@ -1190,7 +1190,7 @@ namespace cos210O
                 bool isRoot = false;
                 if (a || hasNavigationPath)
                 {
-                    if (left.U == mn.MH.Column)
+                    if (left.U == OperationHelpers.MH.Column)
                     {
                         EvdeFen.Sql.ColumnInfo info = dcd.c(((EvdeFen.Sql.SqlGeneralColumn)criteria.GetLeft()).GetColumnName());
                         bool isNavigation = Bc.DQ(info.GetExtraInfo("other:isnavigation"), false);
@@ -1224,7 +1224,7 @@ namespace cos210O
                         }
                     }
 
-                    if (right.U == mn.MH.Column)
+                    if (right.U == OperationHelpers.MH.Column)
                     {
                         EvdeFen.Sql.ColumnInfo info = dcd.c(((EvdeFen.Sql.SqlGeneralColumn)criteria.GetRight()).GetColumnName());
                         bool isNavigation = Bc.DQ(info.GetExtraInfo("other:isnavigation"), false);
@@ -1267,7 +1267,7 @@ namespace cos210O
                     // For enumeration columns the qualifier before ".Edm." becomes the enum type
                     // prefix, taken after the last '|' when there are several; e.g.
                     // "a|Ns.Color.Edm.Int32" gives "Ns.Color".
-                    if (left.U == mn.MH.Column && left.I != null && Bc.DQ(left.I.GetExtraInfo("other:isenumeration"), false) && left.P.IndexOf(".Edm.") > -1)
+                    if (left.U == OperationHelpers.MH.Column && left.I != null && Bc.DQ(left.I.GetExtraInfo("other:isenumeration"), false) && left.P.IndexOf(".Edm.") > -1)
                     {
                         enumPrefix = left.P;
                         if (enumPrefix.IndexOf('|') > -1)
@@ -1277,7 +1277,7 @@ namespace cos210O
 
                         enumPrefix = joP.H(enumPrefix, 0, enumPrefix.IndexOf(".Edm."));
                     }
-                    else if (right.U == mn.MH.Column && right.I != null && Bc.DQ(right.I.GetExtraInfo("other:isenumeration"), false) && right.P.IndexOf(".Edm.") > -1)
+                    else if (right.U == OperationHelpers.MH.Column && right.I != null && Bc.DQ(right.I.GetExtraInfo("other:isenumeration"), false) && right.P.IndexOf(".Edm.") > -1)
                     {
                         enumPrefix = right.P;
                         if (enumPrefix.IndexOf('|') > -1)
@@ -1290,14 +1290,14 @@ namespace cos210O
 
                     string clause = "";
                     // A column whose resolved name is empty produces no clause at all.
-                    if ((left.U != mn.MH.Column || !left.T.Equals("")) && (right.U != mn.MH.Column || !right.T.Equals("")))
+                    if ((left.U != OperationHelpers.MH.Column || !left.T.Equals("")) && (right.U != OperationHelpers.MH.Column || !right.T.Equals("")))
                     {
                         if (right.q != null && right.q.RF() > 0)
                         {
                             TextBuilder values = new TextBuilder();
-                            if (left.U == mn.MH.String || left.U == mn.MH.Number || left.U == mn.MH.Date || left.U == mn.MH.Guid || left.U == mn.MH.Boolean)
+                            if (left.U == OperationHelpers.MH.String || left.U == OperationHelpers.MH.Number || left.U == OperationHelpers.MH.Date || left.U == OperationHelpers.MH.Guid || left.U == OperationHelpers.MH.Boolean)
                             {
-                                left.T = this.c(left.T, dataType, left.U == mn.MH.String ? enumPrefix : "");
+                                left.T = this.c(left.T, dataType, left.U == OperationHelpers.MH.String ? enumPrefix : "");
                             }
 
                             // IN expands to a chain of eq tests, e.g. x IN (1,2) becomes "(x eq 1
@@ -1307,7 +1307,7 @@ namespace cos210O
                             {
                                 while (items.MoveNext())
                                 {
-                                    string value = this.c(items.get_Current(), dataType, right.U == mn.MH.String ? enumPrefix : "");
+                                    string value = this.c(items.get_Current(), dataType, right.U == OperationHelpers.MH.String ? enumPrefix : "");
                                     values.dk(string.Concat(values.H() > 0 ? " or " : "", left.T, " eq ", value));
                                 }
                             }
@@ -1353,7 +1353,7 @@ namespace cos210O
                                 // The lambda form needs the collection on the left, so swapping
                                 // operands mirrors the comparison, e.g. 5 < tags becomes tags gt
                                 // 5.
-                                if (left.U != mn.MH.Column)
+                                if (left.U != OperationHelpers.MH.Column)
                                 {
                                     ODataQueryBuilder.FA swap = right;
                                     right = left;
@@ -1381,7 +1381,7 @@ namespace cos210O
                                 if (operatorName.Equals("like"))
                                 {
                                     operatorName = "eq";
-                                    if (right.U == mn.MH.String)
+                                    if (right.U == OperationHelpers.MH.String)
                                     {
                                         string pattern = right.T;
                                         if (pattern.IndexOf('%') == 0)
@@ -1398,7 +1398,7 @@ namespace cos210O
                                     }
                                 }
 
-                                clause = string.Concat(new string[] { left.T, "/", lambdaOperator, "(x: x ", operatorName, " ", this.c(right.T, dataType, right.U == mn.MH.String ? enumPrefix : ""), ")" });
+                                clause = string.Concat(new string[] { left.T, "/", lambdaOperator, "(x: x ", operatorName, " ", this.c(right.T, dataType, right.U == OperationHelpers.MH.String ? enumPrefix : ""), ")" });
                             }
                         }
                         else if (operatorName.Equals("like"))
@@ -1407,9 +1407,9 @@ namespace cos210O
                             // filter is marked unsupported.
                             if (dco)
                             {
-                                if (left.U == mn.MH.String || left.U == mn.MH.Number || left.U == mn.MH.Date || left.U == mn.MH.Guid || left.U == mn.MH.Boolean)
+                                if (left.U == OperationHelpers.MH.String || left.U == OperationHelpers.MH.Number || left.U == OperationHelpers.MH.Date || left.U == OperationHelpers.MH.Guid || left.U == OperationHelpers.MH.Boolean)
                                 {
-                                    left.T = this.c(left.T, dataType, left.U == mn.MH.String ? enumPrefix : "");
+                                    left.T = this.c(left.T, dataType, left.U == OperationHelpers.MH.String ? enumPrefix : "");
                                 }
 
                                 clause = BuildLike(left.T, right.T);
@@ -1434,9 +1434,9 @@ namespace cos210O
                             }
                             else
                             {
-                                if (right.U == mn.MH.String || right.U == mn.MH.Number || right.U == mn.MH.Date || right.U == mn.MH.Guid || right.U == mn.MH.Boolean)
+                                if (right.U == OperationHelpers.MH.String || right.U == OperationHelpers.MH.Number || right.U == OperationHelpers.MH.Date || right.U == OperationHelpers.MH.Guid || right.U == OperationHelpers.MH.Boolean)
                                 {
-                                    right.T = this.c(right.T, dataType, right.U == mn.MH.String ? enumPrefix : "");
+                                    right.T = this.c(right.T, dataType, right.U == OperationHelpers.MH.String ? enumPrefix : "");
                                 }
 
                                 clause = string.Concat(left.T, " eq ", right.T);
@@ -1444,14 +1444,14 @@ namespace cos210O
                         }
                         else
                         {
-                            if (left.U == mn.MH.String || left.U == mn.MH.Number || left.U == mn.MH.Date || left.U == mn.MH.Guid || left.U == mn.MH.Boolean)
+                            if (left.U == OperationHelpers.MH.String || left.U == OperationHelpers.MH.Number || left.U == OperationHelpers.MH.Date || left.U == OperationHelpers.MH.Guid || left.U == OperationHelpers.MH.Boolean)
                             {
-                                left.T = this.c(left.T, dataType, left.U == mn.MH.String ? enumPrefix : "");
+                                left.T = this.c(left.T, dataType, left.U == OperationHelpers.MH.String ? enumPrefix : "");
                             }
 
-                            if (right.U == mn.MH.String || right.U == mn.MH.Number || right.U == mn.MH.Date || right.U == mn.MH.Guid || right.U == mn.MH.Boolean)
+                            if (right.U == OperationHelpers.MH.String || right.U == OperationHelpers.MH.Number || right.U == OperationHelpers.MH.Date || right.U == OperationHelpers.MH.Guid || right.U == OperationHelpers.MH.Boolean)
                             {
-                                right.T = this.c(right.T, dataType, right.U == mn.MH.String ? enumPrefix : "");
+                                right.T = this.c(right.T, dataType, right.U == OperationHelpers.MH.String ? enumPrefix : "");
                             }
 
                             clause = string.Concat(new string[] { left.T, " ", operatorName, " ", right.T });
@@ -1535,7 +1535,7 @@ namespace cos210O
             // side is a number.
             if (Bc.EE(dataType))
             {
-                if (right.U == mn.MH.Number || left.U == mn.MH.Number)
+                if (right.U == OperationHelpers.MH.Number || left.U == OperationHelpers.MH.Number)
                 {
                     dataType = TableOperationBase.v(8);
                 }
@@ -1618,8 +1618,8 @@ namespace cos210O
         private ODataQueryBuilder.FA ColumnOperand(EvdeFen.Sql.SqlGeneralColumn column)
         {
             ODataQueryBuilder.FA operand = new ODataQueryBuilder.FA();
-            operand.U = mn.MH.Column;
-            EvdeFen.Sql.ColumnInfo info = mn.HO(column.GetColumnName(), dcd);
+            operand.U = OperationHelpers.MH.Column;
+            EvdeFen.Sql.ColumnInfo info = OperationHelpers.HO(column.GetColumnName(), dcd);
             operand.I = info;
             operand.O = Bc.DQ(info.GetExtraInfo("other:iscollection"), operand.O);
             operand.P = info.GetExtraInfo("other:internaldatatype");
@@ -1631,7 +1631,7 @@ namespace cos210O
 
             if (name.StartsWith("EvdeFen."))
             {
-                operand.U = mn.MH.Pseudo;
+                operand.U = OperationHelpers.MH.Pseudo;
             }
             else if (name.IndexOf('.') > -1 && !Bc.EE(operand.P) && operand.P.Contains("|"))
             {
@@ -1641,7 +1641,7 @@ namespace cos210O
             operand.T = name;
             if (IsPseudoColumn(column.GetColumnName()))
             {
-                operand.U = mn.MH.Pseudo;
+                operand.U = OperationHelpers.MH.Pseudo;
             }
 
             return operand;
@@ -1650,7 +1650,7 @@ namespace cos210O
         private ODataQueryBuilder.FA FormulaOperand(EvdeFen.Sql.SqlFormulaColumn formula, gcY<string, string> aliases)
         {
             ODataQueryBuilder.FA operand = new ODataQueryBuilder.FA();
-            operand.U = mn.MH.Formula;
+            operand.U = OperationHelpers.MH.Formula;
             if (!p(formula, aggregateFunctions))
             {
                 operand.T = FormatFunction(formula);
@@ -2159,7 +2159,7 @@ namespace cos210O
         private string ColumnDataType(string name)
         {
             string type = "";
-            EvdeFen.Sql.ColumnInfo info = mn.HO(name, dcd);
+            EvdeFen.Sql.ColumnInfo info = OperationHelpers.HO(name, dcd);
             if (info != null)
             {
                 type = InternalDataType(info);
@@ -2182,7 +2182,7 @@ namespace cos210O
         protected internal static string HM(string name, Wt table)
         {
             string internalName = name;
-            EvdeFen.Sql.ColumnInfo info = mn.HO(name, table);
+            EvdeFen.Sql.ColumnInfo info = OperationHelpers.HO(name, table);
             if (info != null)
             {
                 internalName = TableOperationBase.HH(info);
@@ -2194,7 +2194,7 @@ namespace cos210O
         private static string QualifiedColumnName(EvdeFen.Sql.SqlGeneralColumn column, Wt table, string navigationPath)
         {
             string name;
-            EvdeFen.Sql.ColumnInfo info = mn.HO(column.GetColumnName(), table);
+            EvdeFen.Sql.ColumnInfo info = OperationHelpers.HO(column.GetColumnName(), table);
             if (Bc.EE(navigationPath))
             {
                 name = HM(column.GetColumnName(), table);

@@ -8,11 +8,11 @@ namespace cos210O
 		internal bool useSimpleNames;
 
 		/// <summary>
-		/// Does nothing unless mn.HN accepts the context.
+		/// Does nothing unless OperationHelpers.HN accepts the context.
 		/// </summary>
 		public void lj(OperationContext context)
 		{
-			if (!mn.HN(context))
+			if (!OperationHelpers.HN(context))
 			{
 				return;
 			}

@@ -117,7 +117,7 @@ internal class ProjectQueryBuilder : ODataQueryBuilder {
         SqlCriteria criteria = (SqlCriteria)expression;
         ComparisonType op = criteria.GetOperator();
         Dq target = new Dq();
-        bool resolved = mn.x(criteria, target, new Dq(), columns, op, "other:internalname");
+        bool resolved = OperationHelpers.x(criteria, target, new Dq(), columns, op, "other:internalname");
         // IS and IS NOT are never supported. Columns whose type is Edm.Guid allow only EQUAL and
         // IN, and a criterion that cannot be resolved is also unsupported.
         bool supported = resolved && op != ComparisonType.IS && op != ComparisonType.IS_NOT

@@ -47,7 +47,7 @@ namespace cos210O
 				{
 					if (Bc.EE(request.Fj(ci.GetColumnName())))
 					{
-						request.RF(ci.GetColumnName(), mn.HI(conn.GetSelect().GetCriteria(), ci.GetColumnName()));
+						request.RF(ci.GetColumnName(), OperationHelpers.HI(conn.GetSelect().GetCriteria(), ci.GetColumnName()));
 					}
 				}
 			}
@@ -93,8 +93,8 @@ namespace cos210O
             SetupRequest(operation, request, isMetaData);
             if (conn != null && !conn.IsStoredProcedure())
             {
-                TableInfo tinfo = mn.G(pds, conn.GetStatement().GetTableName(), true);
-                Wt wt = mn.W(pds, tinfo.GetTableName());
+                TableInfo tinfo = OperationHelpers.G(pds, conn.GetStatement().GetTableName(), true);
+                Wt wt = OperationHelpers.W(pds, tinfo.GetTableName());
                 AddKeyValues(operation, conn, wt, request);
 
                 // Add optional parameters.
@@ -152,11 +152,11 @@ namespace cos210O
 
                 if (operation is InsertOperationBase)
                 {
-                    valName = mn.Hk(conn.GetInsert().GetColumns(), colName);
+                    valName = OperationHelpers.Hk(conn.GetInsert().GetColumns(), colName);
                 }
                 else
                 {
-                    valName = mn.HI(conn.GetStatement().GetCriteria(), colName);
+                    valName = OperationHelpers.HI(conn.GetStatement().GetCriteria(), colName);
                 }
                 
                 if (!Bc.EE(valName))

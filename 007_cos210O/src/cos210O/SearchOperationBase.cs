@@ -38,7 +38,7 @@ namespace cos210O {
 			SqlParser parser = ContextAccessors.Q(context);
 			SqlQueryStatement select = parser.GetSelect();
 			string tableName = select.GetTableName();
-			columns = ContextAccessors.E(context) ?? mn.W(context, tableName);
+			columns = ContextAccessors.E(context) ?? OperationHelpers.W(context, tableName);
 			if (P == null) {
 				P = new ProjectQueryBuilder();
 			}

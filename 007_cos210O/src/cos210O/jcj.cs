@@ -313,7 +313,7 @@ namespace cos210O {
 			OperationContext context = new OperationContext();
 			context.Ph("connection", connection);
 			RnY evaluation = (RnY)Activator.CreateInstance(evaluationClass, true);
-			evaluation.x = mn.W(context, select.GetTableName());
+			evaluation.x = OperationHelpers.W(context, select.GetTableName());
 			ProjectQueryBuilder builder = new ProjectQueryBuilder();
 			builder.n(evaluation.x);
 			builder.L(select);
@@ -478,7 +478,7 @@ namespace cos210O {
 			bool[] given = new bool[keys.Length];
 			bool missing = false;
 			for (int i = 0; i < keys.Length; i++) {
-				given[i] = (criteria != null && mn.HI(criteria, keys[i]) != null) || (Bc.DY(keys[i], "ProjectId") && !Bc.EE(connection.GetConnectionProperty("ProjectId")));
+				given[i] = (criteria != null && OperationHelpers.HI(criteria, keys[i]) != null) || (Bc.DY(keys[i], "ProjectId") && !Bc.EE(connection.GetConnectionProperty("ProjectId")));
 				missing |= !given[i];
 			}
 			if (!missing) {
@@ -486,7 +486,7 @@ namespace cos210O {
 			}
 			OperationContext context = new OperationContext();
 			context.Ph("connection", connection);
-			string[] segments = Bc.Qa(mn.G(context, select.GetTableName(), true).GetExtraInfo("other:TableHref"), "/");
+			string[] segments = Bc.Qa(OperationHelpers.G(context, select.GetTableName(), true).GetExtraInfo("other:TableHref"), "/");
 			// Each combination of parent key values, the keys given by the criteria left out.
 			List<List<KeyValuePair<string, string>>> parents = new List<List<KeyValuePair<string, string>>> { new List<KeyValuePair<string, string>>() };
 			for (int i = 0; i < keys.Length; i++) {
@@ -638,7 +638,7 @@ namespace cos210O {
 		private static SqlConditionNode KnownCriteria(SqlConditionNode criteria, string[] keys, int index) {
 			List<KeyValuePair<string, string>> values = new List<KeyValuePair<string, string>>();
 			for (int i = 0; i < index; i++) {
-				string value = criteria == null ? null : mn.HI(criteria, keys[i]);
+				string value = criteria == null ? null : OperationHelpers.HI(criteria, keys[i]);
 				if (value != null) {
 					values.Add(new KeyValuePair<string, string>(keys[i], value));
 				}

@@ -63,7 +63,7 @@ namespace cos210O {
 
 		/// <summary>The CLR type of an engine data type number (a DbType).</summary>
 		internal static Type FieldType(int dataType) {
-			switch (mn.HO(dataType)) {
+			switch (OperationHelpers.HO(dataType)) {
 				case DbType.Boolean: return typeof(bool);
 				case DbType.Byte: return typeof(byte);
 				case DbType.SByte: return typeof(sbyte);

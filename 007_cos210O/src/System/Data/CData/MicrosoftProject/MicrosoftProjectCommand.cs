@@ -277,7 +277,7 @@ namespace System.Data.CData.MicrosoftProject
         // attached, which leaves the event unchanged.
         EventHandler closeConnectionEventHandler = (behavior & CommandBehavior.CloseConnection) != 0 ? new System.EventHandler(this.OnDataReaderClosed) : null;
 
-        _adoStatement.v(mn.p(behavior));
+        _adoStatement.v(OperationHelpers.p(behavior));
 
         string alias;
         if (_adoStatement.i() == null)
@@ -285,7 +285,7 @@ namespace System.Data.CData.MicrosoftProject
         else
           alias = _adoStatement.i().GetAlias();
 
-        reader = new MicrosoftProjectDataReader(_adoStatement.lk(DeriveParameters()), alias, mn.p(behavior));
+        reader = new MicrosoftProjectDataReader(_adoStatement.lk(DeriveParameters()), alias, OperationHelpers.p(behavior));
         if (_adoStatement.D())
         {
           reader.L(1);
@@ -314,7 +314,7 @@ namespace System.Data.CData.MicrosoftProject
       IResultSet resultSet = null;
       try
       {
-        this._adoStatement.v(mn.p(behavior));
+        this._adoStatement.v(OperationHelpers.p(behavior));
         resultSet = this._adoStatement.lk(DeriveParameters());
 
         if (resultSet != null)
@@ -546,7 +546,7 @@ namespace System.Data.CData.MicrosoftProject
           foreach (DataRow row in schema.Rows)
           {
             string name = row["PARAMETER_NAME"] as string;
-            DbType dbType = mn.H(row["PROVIDER_TYPE"] as Type);
+            DbType dbType = OperationHelpers.H(row["PROVIDER_TYPE"] as Type);
             MicrosoftProjectParameter parameter = new MicrosoftProjectParameter(name, dbType);
             string mode = row["PARAMETER_MODE"] as string;
             ParameterDirection direction = ParameterDirection.Input;
@@ -583,7 +583,7 @@ namespace System.Data.CData.MicrosoftProject
               // first occurrence's value and type.
               if (!Parameters.Contains(param.GetName()))
               {
-                MicrosoftProjectParameter parameter = new MicrosoftProjectParameter(param.GetName(), param.GetOriginalValue(), (DbType)mn.HO(param.GetDataType()));
+                MicrosoftProjectParameter parameter = new MicrosoftProjectParameter(param.GetName(), param.GetOriginalValue(), (DbType)OperationHelpers.HO(param.GetDataType()));
                 Parameters.Add(parameter);
               }
             }
@@ -733,8 +733,8 @@ namespace System.Data.CData.MicrosoftProject
         if (value != null)
         {
           // With DbType.Object the type is inferred from the runtime value, so a boxed int maps
-          // through mn.H. Any other DbType is passed as its numeric enum value.
-          type = (int)(parameter.DbType == DbType.Object ? mn.H(value.GetType()) : parameter.DbType);
+          // through OperationHelpers.H. Any other DbType is passed as its numeric enum value.
+          type = (int)(parameter.DbType == DbType.Object ? OperationHelpers.H(value.GetType()) : parameter.DbType);
         }
 
         // Cache slots are matched by position, not by name. An entry left over from an earlier,
@@ -903,7 +903,7 @@ namespace System.Data.CData.MicrosoftProject
               param.Value = spResult.GetOutputValue(param.J(), (int)param.DbType);
               if (param.Value is IResultSet)
               {
-                MicrosoftProjectDataReader reader = new MicrosoftProjectDataReader((IResultSet)(param.Value), param.J(), mn.p(CommandBehavior.Default));
+                MicrosoftProjectDataReader reader = new MicrosoftProjectDataReader((IResultSet)(param.Value), param.J(), OperationHelpers.p(CommandBehavior.Default));
                 reader.W();
                 param.Value = reader;
               }

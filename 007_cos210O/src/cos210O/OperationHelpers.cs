@@ -9,7 +9,7 @@ namespace cos210O {
 	/// context, the values a statement gives for a column, and the type mappings of the ADO.NET
 	/// classes.
 	/// </summary>
-	internal static class mn {
+	internal static class OperationHelpers {
 		/// <summary>The kind of one side of a criterion.</summary>
 		internal enum MH {
 			String,
