@@ -34,14 +34,14 @@ internal class OAuthAccessTokenOperation : IOperation {
         // A token is requested only when none is already held.
         if (Bc.EE(oauth.dj()))
         {
-            success = jPm.X(oauth, context);
+            success = OAuthTokenRequests.X(oauth, context);
         }
         if (!success)
         {
             throw jPI.a("OAuthException", "Failed to retrieve OAuth token information.");
         }
         OAuthAccessTokenOperation.E(context, oauth);
-        jPm.X(oauth, context, true);
+        OAuthTokenRequests.X(oauth, context, true);
     }
 
     public static void E(OperationContext request, jPl settings) {

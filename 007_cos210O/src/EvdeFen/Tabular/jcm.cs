@@ -11,7 +11,7 @@ namespace EvdeFen.Tabular {
 		public void lj(OperationContext context) {
 			jPl settings = jPl.FK(context);
 			Rq(context, settings);
-			jPm.X(settings, context, true);
+			OAuthTokenRequests.X(settings, context, true);
 			context.Pw("OAuthAccessToken", settings.tO());
 			context.Pw("OAuthRefreshToken", settings.ww());
 			context.Pw("ExpiresIn", settings.wk());

@@ -8,7 +8,7 @@ namespace EvdeFen.Core.SystemProcedures.Net.OAuth {
 	/// The OAuth token requests: X asks the token endpoint for a token with the verifier or the
 	/// client credentials (or the refresh token when refresh is set) and keeps the answer in the settings.
 	/// </summary>
-	internal static class jPm {
+	internal static class OAuthTokenRequests {
 		public static bool X(jPl settings, OperationContext context) {
 			return Request(settings, context, false);
 		}
