@@ -27,7 +27,7 @@ namespace cos210O
 
             if (isOauth)
             {
-                jel.T(conn, request, null, null);
+                OAuthSettingsCopy.T(conn, request, null, null);
                 CopyProperty(conn, request, "state");
                 CopyProperty(conn, request, "scope");
                 ClearProperties(request, new string[] {"User", "Password"});

@@ -7,7 +7,7 @@ namespace EvdeFen.Driver.Integration.Authentication.State {
 	/// the tokens held (the access token goes out as the bearer token). Values the request already
 	/// holds, given as inputs of a procedure, win over the connection's.
 	/// </summary>
-	internal static class jel {
+	internal static class OAuthSettingsCopy {
 		public static void T(Kz connection, OperationItem request, string clientId, string clientSecret) {
 			Copy(request, "oauthclientid", clientId ?? connection.GetConnectionProperty("OAuthClientId"));
 			Copy(request, "oauthclientsecret", clientSecret ?? connection.GetConnectionProperty("OAuthClientSecret"));
