@@ -15,7 +15,7 @@ internal class JsonRequestOperation : IOperation, gh, gU {
     private Bn responsePreview = new Bn();
     private string method = "POST";
     private gW http;
-    private Rg parser;
+    private JsonResponseParser parser;
     public void lj(OperationContext context) {
         if (dfj == null)
         {
@@ -36,7 +36,7 @@ internal class JsonRequestOperation : IOperation, gh, gU {
         this.http = new gW(dfj);
         this.http.E(this);
         this.http.b(context.FN("postdata"));
-        parser = new Rg(context);
+        parser = new JsonResponseParser(context);
         parser.Q(true);
         parser.q((string)null, I, true);
         dfj.JN("application/json");

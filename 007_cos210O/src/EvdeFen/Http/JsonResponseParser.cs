@@ -15,14 +15,14 @@ namespace EvdeFen.Http {
 	/// "setcustompaths" overrides the repeat path. Nested values are flattened into attribute
 	/// names joined by "_": {"A":{"B":1},"L":[{"Id":2}]} gives A_B=1 and L_0_Id=2.
 	/// </summary>
-	internal class Rg {
+	internal class JsonResponseParser {
 		private readonly OperationContext context;
 		private readonly MemoryStream body = new MemoryStream();
 		private string repeatPath;
 		private string contentType;
 		private bool pushRows = true;
 
-		internal Rg(OperationContext context) {
+		internal JsonResponseParser(OperationContext context) {
 			this.context = context;
 		}
 
