@@ -25,7 +25,7 @@ internal sealed class AddStageOperation : ServerCallOperation {
 
     public override void tN() {
         AuthenticationSetup.f(base.w, base.a);
-        Rm body = new Rm();
+        JsonBodyBuilder body = new JsonBodyBuilder();
         // Optional parameters are added only when a value is given, so empty values are never
         // sent.
         this.AddParameter(body, "PhaseId", "LinkedPhase", RU<RB>.p);
@@ -45,7 +45,7 @@ internal sealed class AddStageOperation : ServerCallOperation {
         this.AddParameter(body, "Description", "Description", RU<RB>.p);
         base.a.RF("postdata", body.ToString());
     }
-    private void AddParameter(Rm body, string parameterName, string columnName, int type) {
+    private void AddParameter(JsonBodyBuilder body, string parameterName, string columnName, int type) {
         string value = base.a.Fj(columnName);
         if (!Bc.EE(value))
         {

@@ -2,7 +2,7 @@ using System;
 
 namespace EvdeFen.Http {
 	/// <summary>
-	/// The kinds of a value written into a body by Rm, for the body format T (RB: JSON).
+	/// The kinds of a value written into a body by JsonBodyBuilder, for the body format T (RB: JSON).
 	/// </summary>
 	internal static class RU<T> {
 		/// <summary>A text value, written quoted.</summary>

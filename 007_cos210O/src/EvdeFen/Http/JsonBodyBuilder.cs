@@ -8,7 +8,7 @@ namespace EvdeFen.Http {
 	/// Builds a JSON request body from paths and values: "/json/parameters/Name" sets
 	/// {"parameters":{"Name":...}}, "/json/a/List[0]/Id" sets the Id of the first item of List.
 	/// </summary>
-	internal class Rm {
+	internal class JsonBodyBuilder {
 		private readonly Dictionary<string, object> root = new Dictionary<string, object>();
 
 		/// <summary>Sets the value at the path, as the kind says (RU&lt;RB&gt;).</summary>
