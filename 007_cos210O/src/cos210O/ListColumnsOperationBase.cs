@@ -160,7 +160,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Collects the text of the metadata response.</summary>
-		private sealed class MetadataReader : EvdeFen.Http.gU {
+		private sealed class MetadataReader : EvdeFen.Http.IResponseBodyReceiver {
 			private readonly System.IO.MemoryStream body = new System.IO.MemoryStream();
 
 			public void g(int kind, long position, int count, byte[] data) {

@@ -24,7 +24,7 @@ namespace EvdeFen.Http {
 			this.settings = settings;
 		}
 
-		/// <summary>Sets the listener (gh for headers, gU for the body).</summary>
+		/// <summary>Sets the listener (gh for headers, IResponseBodyReceiver for the body).</summary>
 		public void E(object listener) {
 			this.listener = listener;
 		}
@@ -134,7 +134,7 @@ namespace EvdeFen.Http {
 					byte[] chunk = new byte[read];
 					Array.Copy(buffer, chunk, read);
 					all.Write(chunk, 0, read);
-					gU bodyListener = listener as gU;
+					IResponseBodyReceiver bodyListener = listener as IResponseBodyReceiver;
 					if (bodyListener != null) {
 						bodyListener.g(1, position, read, chunk);
 					}

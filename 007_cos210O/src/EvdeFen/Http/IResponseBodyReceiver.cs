@@ -4,7 +4,7 @@ namespace EvdeFen.Http {
 	/// <summary>
 	/// Receives the response body of a gW request in chunks; kind 1 is body data.
 	/// </summary>
-	internal interface gU {
+	internal interface IResponseBodyReceiver {
 		void g(int kind, long position, int count, byte[] data);
 	}
 }
