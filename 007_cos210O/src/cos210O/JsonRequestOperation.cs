@@ -7,7 +7,7 @@ namespace cos210O {
 /// <summary>
 /// Sends one JSON HTTP request and streams the response body into a parser.
 /// </summary>
-internal class JsonRequestOperation : IOperation, gh, IResponseBodyReceiver {
+internal class JsonRequestOperation : IOperation, IResponseHeaderReceiver, IResponseBodyReceiver {
     protected internal jK dfj;
     protected internal string I = null;
     private System.Exception failure = null;

@@ -24,7 +24,7 @@ namespace EvdeFen.Http {
 			this.settings = settings;
 		}
 
-		/// <summary>Sets the listener (gh for headers, IResponseBodyReceiver for the body).</summary>
+		/// <summary>Sets the listener (IResponseHeaderReceiver for headers, IResponseBodyReceiver for the body).</summary>
 		public void E(object listener) {
 			this.listener = listener;
 		}
@@ -100,7 +100,7 @@ namespace EvdeFen.Http {
 			}
 			foreach (string name in response.Headers.AllKeys) {
 				headers.T(name.ToLowerInvariant(), response.Headers[name]);
-				gh headerListener = listener as gh;
+				IResponseHeaderReceiver headerListener = listener as IResponseHeaderReceiver;
 				if (headerListener != null) {
 					headerListener.t(name, response.Headers[name]);
 				}

@@ -4,7 +4,7 @@ namespace EvdeFen.Http {
 	/// <summary>
 	/// Receives the response headers of a gW request, one call per header.
 	/// </summary>
-	internal interface gh {
+	internal interface IResponseHeaderReceiver {
 		void t(string headerName, string headerValue);
 	}
 }
