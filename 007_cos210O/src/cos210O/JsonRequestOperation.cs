@@ -14,7 +14,7 @@ internal class JsonRequestOperation : IOperation, IResponseHeaderReceiver, IResp
     private Bn chunk = new Bn();
     private Bn responsePreview = new Bn();
     private string method = "POST";
-    private gW http;
+    private HttpRequestClient http;
     private JsonResponseParser parser;
     public void lj(OperationContext context) {
         if (dfj == null)
@@ -33,7 +33,7 @@ internal class JsonRequestOperation : IOperation, IResponseHeaderReceiver, IResp
             // A bearer header is added only when a token is set.
             dfj.y("Bearer " + token);
         }
-        this.http = new gW(dfj);
+        this.http = new HttpRequestClient(dfj);
         this.http.E(this);
         this.http.b(context.FN("postdata"));
         parser = new JsonResponseParser(context);
@@ -105,8 +105,8 @@ internal class JsonRequestOperation : IOperation, IResponseHeaderReceiver, IResp
         jK request = dfj;
         return request;
     }
-    public gW U() {
-        gW client = this.http;
+    public HttpRequestClient U() {
+        HttpRequestClient client = this.http;
         return client;
     }
 }

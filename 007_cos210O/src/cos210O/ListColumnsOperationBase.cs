@@ -35,7 +35,7 @@ namespace cos210O {
 				settings.y("Bearer " + token);
 			}
 			MetadataReader reader = new MetadataReader();
-			EvdeFen.Http.gW http = new EvdeFen.Http.gW(settings);
+			EvdeFen.Http.HttpRequestClient http = new EvdeFen.Http.HttpRequestClient(settings);
 			http.E(reader);
 			try {
 				http.U("GET");

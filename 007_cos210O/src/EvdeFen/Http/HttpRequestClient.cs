@@ -13,14 +13,14 @@ namespace EvdeFen.Http {
 	/// to its g (kind 1); M holds the response headers. A status of 400 or more raises an error
 	/// after the body has been handed on, so the caller can read the server's message.
 	/// </summary>
-	internal class gW {
+	internal class HttpRequestClient {
 		private readonly jK settings;
 		private object listener;
 		private string body;
 		private HttpWebResponse response;
 		private readonly gcY<string, string> headers = new gcY<string, string>(StringComparer.OrdinalIgnoreCase);
 
-		internal gW(jK settings) {
+		internal HttpRequestClient(jK settings) {
 			this.settings = settings;
 		}
 
