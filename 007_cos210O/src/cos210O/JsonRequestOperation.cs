@@ -8,7 +8,7 @@ namespace cos210O {
 /// Sends one JSON HTTP request and streams the response body into a parser.
 /// </summary>
 internal class JsonRequestOperation : IOperation, IResponseHeaderReceiver, IResponseBodyReceiver {
-    protected internal jK dfj;
+    protected internal HttpSettings dfj;
     protected internal string I = null;
     private System.Exception failure = null;
     private Bn chunk = new Bn();
@@ -19,7 +19,7 @@ internal class JsonRequestOperation : IOperation, IResponseHeaderReceiver, IResp
     public void lj(OperationContext context) {
         if (dfj == null)
         {
-            dfj = new jK(context.Fe());
+            dfj = new HttpSettings(context.Fe());
         }
         if (I == null)
         {
@@ -101,8 +101,8 @@ internal class JsonRequestOperation : IOperation, IResponseHeaderReceiver, IResp
         Bn preview = responsePreview;
         return preview;
     }
-    public jK n() {
-        jK request = dfj;
+    public HttpSettings n() {
+        HttpSettings request = dfj;
         return request;
     }
     public HttpRequestClient U() {

@@ -28,7 +28,7 @@ namespace cos210O {
 		private RgP Read(OperationContext context) {
 			OperationItem request = context.FR();
 			Bc.Dm(cze, request, false);
-			EvdeFen.Http.jK settings = new EvdeFen.Http.jK(request);
+			EvdeFen.Http.HttpSettings settings = new EvdeFen.Http.HttpSettings(request);
 			settings.JN("application/xml");
 			string token = request.Fj("token");
 			if (!Bc.EE(token)) {

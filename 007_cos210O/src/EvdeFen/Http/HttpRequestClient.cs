@@ -8,19 +8,19 @@ using cos210O;
 
 namespace EvdeFen.Http {
 	/// <summary>
-	/// The HTTP client of the operations: U sends the request the settings (jK) describe with the
+	/// The HTTP client of the operations: U sends the request the settings (HttpSettings) describe with the
 	/// body given to b, hands each response header to the listener's t and the body, in chunks,
 	/// to its g (kind 1); M holds the response headers. A status of 400 or more raises an error
 	/// after the body has been handed on, so the caller can read the server's message.
 	/// </summary>
 	internal class HttpRequestClient {
-		private readonly jK settings;
+		private readonly HttpSettings settings;
 		private object listener;
 		private string body;
 		private HttpWebResponse response;
 		private readonly gcY<string, string> headers = new gcY<string, string>(StringComparer.OrdinalIgnoreCase);
 
-		internal HttpRequestClient(jK settings) {
+		internal HttpRequestClient(HttpSettings settings) {
 			this.settings = settings;
 		}
 

@@ -12,7 +12,7 @@ namespace EvdeFen.Http {
 		private string text;
 		private bool fallbackToText;
 
-		internal jR(string format, jK settings) {
+		internal jR(string format, HttpSettings settings) {
 			this.format = format;
 		}
 

@@ -7,13 +7,13 @@ namespace EvdeFen.Http {
 	/// timeout, proxy, the server certificate to accept and the authentication asked for; y sets
 	/// the Authorization header, JN the Accept header and f the content type.
 	/// </summary>
-	internal class jK {
+	internal class HttpSettings {
 		internal readonly OperationItem settings;
 		internal string authorization;
 		internal string accept;
 		internal string contentType;
 
-		internal jK(OperationItem settings) {
+		internal HttpSettings(OperationItem settings) {
 			this.settings = settings;
 			contentType = settings.Fj("contenttype");
 			// "authentication" Bearer with no token: an empty bearer header, which the site answers
