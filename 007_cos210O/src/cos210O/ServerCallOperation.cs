@@ -101,7 +101,7 @@ internal abstract class ServerCallOperation : IOperation, lW {
     private string ReadErrorResponse(JsonRequestOperation operation, System.Exception error) {
         string message;
         try {
-            jR reader = new jR("json", operation.n());
+            ErrorResponseReader reader = new ErrorResponseReader("json", operation.n());
             reader.r(true);
             reader.T(operation.Q().q());
             message = reader.u();

@@ -7,12 +7,12 @@ namespace EvdeFen.Http {
 	/// Reads the message of an error response: {"error":{"message":{"value":...}}},
 	/// {"error":{"message":...}} or {"odata.error":...}; other text is the message itself.
 	/// </summary>
-	internal class jR {
+	internal class ErrorResponseReader {
 		private readonly string format;
 		private string text;
 		private bool fallbackToText;
 
-		internal jR(string format, HttpSettings settings) {
+		internal ErrorResponseReader(string format, HttpSettings settings) {
 			this.format = format;
 		}
 
