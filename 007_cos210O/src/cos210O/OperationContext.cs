@@ -71,7 +71,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Runs the operation with the input item; each item it pushes is handed to the callback.</summary>
-		public void Bj(object operation, OperationItem input, lW callback) {
+		public void Bj(object operation, OperationItem input, IItemReceiver callback) {
 			Call(operation, input, row => {
 				OperationItem previous = current;
 				current = (OperationItem)row;

@@ -7,7 +7,7 @@ namespace cos210O {
 /// Base class for single server operations. It builds the URL from the operation path and runs the
 /// request with JsonRequestOperation.
 /// </summary>
-internal abstract class ServerCallOperation : IOperation, lW {
+internal abstract class ServerCallOperation : IOperation, IItemReceiver {
     protected internal bool O = false;
     protected internal OperationItem a = null;
     protected internal OperationContext w = null;

@@ -11,7 +11,7 @@ namespace cos210O {
 	/// operations and the connection test): H takes the context, the connection and a request item
 	/// made from the input; the items of the server calls come back through eF.
 	/// </summary>
-	internal class TableOperationBase : lW {
+	internal class TableOperationBase : IItemReceiver {
 		/// <summary>The request item: the input values and the request settings (url, method, format...).</summary>
 		protected internal OperationItem cze;
 		/// <summary>The data connection.</summary>

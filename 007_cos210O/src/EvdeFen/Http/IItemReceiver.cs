@@ -5,7 +5,7 @@ namespace EvdeFen.Http {
 	/// <summary>
 	/// Receives each item an operation called through OperationContext.Bj pushes.
 	/// </summary>
-	internal interface lW {
+	internal interface IItemReceiver {
 		void eF(OperationItem item);
 	}
 }
