@@ -58,7 +58,7 @@ internal class ContextAccessors {
     /// </summary>
     public static TableInfo X(OperationContext context, string tableName) {
         Kz connection = ContextAccessors.L(context);
-        gBs tables = connection.m((string)null, (string)null, (string)null, false);
+        DataConnectionTables tables = connection.m((string)null, (string)null, (string)null, false);
         TableInfo result = null;
         foreach (TableInfo table in tables.H())
         {

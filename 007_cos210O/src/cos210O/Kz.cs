@@ -203,11 +203,11 @@ namespace cos210O {
 		}
 
 		/// <summary>The tables, as the list operations see them.</summary>
-		public gBs m(string catalog, string schema, string table, bool refresh) {
-			return new gBs(Bq().GetTables(catalog, schema, table, null));
+		public DataConnectionTables m(string catalog, string schema, string table, bool refresh) {
+			return new DataConnectionTables(Bq().GetTables(catalog, schema, table, null));
 		}
 
-		public gBs E(string catalog, string schema, string table, bool refresh) {
+		public DataConnectionTables E(string catalog, string schema, string table, bool refresh) {
 			return m(catalog, schema, table, refresh);
 		}
 

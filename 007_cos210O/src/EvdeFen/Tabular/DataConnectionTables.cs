@@ -5,10 +5,10 @@ namespace EvdeFen.Tabular {
 	/// <summary>
 	/// The tables of a data connection as the list operations read them.
 	/// </summary>
-	internal class gBs {
+	internal class DataConnectionTables {
 		private readonly TableInfo[] tables;
 
-		public gBs(TableInfo[] tables) {
+		public DataConnectionTables(TableInfo[] tables) {
 			this.tables = tables ?? new TableInfo[0];
 		}
 
