@@ -101,7 +101,7 @@ namespace cos210O {
 			return OptionSet(option).GetConfigAsObject(option);
 		}
 
-		private EvdeFen.Tabular.gRh extension;
+		private EvdeFen.Tabular.ProviderOptionsExtensionBase extension;
 
 		/// <summary>
 		/// The options that hold the option: the set the provider's extension class
@@ -111,7 +111,7 @@ namespace cos210O {
 			Type extensionClass = options.GetConfigAsObject(DbOptions.ProviderOptionsExtensionClass) as Type;
 			if (extensionClass != null && option != DbOptions.ProviderOptionsExtensionClass) {
 				if (extension == null) {
-					extension = (EvdeFen.Tabular.gRh)Activator.CreateInstance(extensionClass, true);
+					extension = (EvdeFen.Tabular.ProviderOptionsExtensionBase)Activator.CreateInstance(extensionClass, true);
 				}
 				DbOptionBuilder schemaOptions = extension.OptionsFor(this);
 				if (schemaOptions != null && schemaOptions.HasConfig(option)) {

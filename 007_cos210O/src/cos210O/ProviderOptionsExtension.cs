@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 using EvdeFen.Tabular;
 
 namespace cos210O {
-internal class ProviderOptionsExtension : gRh {
+internal class ProviderOptionsExtension : ProviderOptionsExtensionBase {
     /// <summary>
     /// Registers option sets for the two schemas. Only odatav2 gets query slicing, local
     /// evaluation, client paging, bulk mode and custom capabilities.

@@ -12,7 +12,7 @@ namespace EvdeFen.Tabular {
 	/// H, and PS names the schema of the connection, whose set then adds to the connection's
 	/// options (the query slicer, the query evaluation...).
 	/// </summary>
-	internal class gRh {
+	internal class ProviderOptionsExtensionBase {
 		private readonly gcY<string, DbOptionBuilder> sets = new gcY<string, DbOptionBuilder>();
 		private IDataConnection connection;
 		private bool initialized;
