@@ -6,14 +6,14 @@ using EvdeFen.Tabular;
 namespace cos210O {
 internal class OAuthAccessTokenOperation : IOperation {
     private OperationContext context;
-    private jPl oauth;
+    private OAuthCallSettings oauth;
 
     /// <summary>
     /// Fetches an OAuth token and stores its values as the single result row.
     /// </summary>
     public void lj(OperationContext request) {
         context = request;
-        oauth = jPl.FK(request);
+        oauth = OAuthCallSettings.FK(request);
         try {
             RequestToken();
         } catch (Uz ex) {
@@ -44,7 +44,7 @@ internal class OAuthAccessTokenOperation : IOperation {
         OAuthTokenRequests.X(oauth, context, true);
     }
 
-    public static void E(OperationContext request, jPl settings) {
+    public static void E(OperationContext request, OAuthCallSettings settings) {
         settings.pL(Bc.Oa(request.Fe(), "param:*"));
         string siteUrl = request.FN("site_url");
         string realm = request.FN("realm");
@@ -55,7 +55,7 @@ internal class OAuthAccessTokenOperation : IOperation {
         settings.tk().a("resource", request.FN("resource_identifier") + "/" + joP.i(siteUrl, siteUrl.IndexOf("://") + "://".Length) + "@" + realm);
     }
 
-    public void J(OperationContext request, jPl settings) {
+    public void J(OperationContext request, OAuthCallSettings settings) {
         request.Pw("OAuthAccessToken", settings.tO());
         request.Pw("OAuthRefreshToken", settings.ww());
         // string.Concat turns the expiry value into text.

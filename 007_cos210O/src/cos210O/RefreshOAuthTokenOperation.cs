@@ -6,7 +6,7 @@ internal class RefreshOAuthTokenOperation : jcm {
     /// <summary>
     /// Uses the same OAuth settings as OAuthAccessTokenOperation.
     /// </summary>
-    public override void Rq(OperationContext request, jPl settings) {
+    public override void Rq(OperationContext request, OAuthCallSettings settings) {
         OAuthAccessTokenOperation.E(request, settings);
     }
 }

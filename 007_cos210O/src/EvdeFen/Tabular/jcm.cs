@@ -9,7 +9,7 @@ namespace EvdeFen.Tabular {
 	/// </summary>
 	internal class jcm : IOperation {
 		public void lj(OperationContext context) {
-			jPl settings = jPl.FK(context);
+			OAuthCallSettings settings = OAuthCallSettings.FK(context);
 			Rq(context, settings);
 			OAuthTokenRequests.X(settings, context, true);
 			context.Pw("OAuthAccessToken", settings.tO());
@@ -18,7 +18,7 @@ namespace EvdeFen.Tabular {
 			context.FO();
 		}
 
-		public virtual void Rq(OperationContext request, jPl settings) {
+		public virtual void Rq(OperationContext request, OAuthCallSettings settings) {
 		}
 
 		public string eI() {

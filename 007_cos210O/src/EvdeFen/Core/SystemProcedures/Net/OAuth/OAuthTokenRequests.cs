@@ -9,17 +9,17 @@ namespace EvdeFen.Core.SystemProcedures.Net.OAuth {
 	/// client credentials (or the refresh token when refresh is set) and keeps the answer in the settings.
 	/// </summary>
 	internal static class OAuthTokenRequests {
-		public static bool X(jPl settings, OperationContext context) {
+		public static bool X(OAuthCallSettings settings, OperationContext context) {
 			return Request(settings, context, false);
 		}
 
-		public static void X(jPl settings, OperationContext context, bool refresh) {
+		public static void X(OAuthCallSettings settings, OperationContext context, bool refresh) {
 			if (refresh && !string.IsNullOrEmpty(settings.ww())) {
 				Request(settings, context, true);
 			}
 		}
 
-		private static bool Request(jPl settings, OperationContext context, bool refresh) {
+		private static bool Request(OAuthCallSettings settings, OperationContext context, bool refresh) {
 			StringBuilder body = new StringBuilder();
 			// A verifier (the code the authorization URL handed back) is exchanged for tokens;
 			// without one the client's own credentials are used.

@@ -6,7 +6,7 @@ namespace EvdeFen.Tabular {
 	/// The OAuth settings of a call: client id and secret, the token endpoints, the extra request
 	/// parameters (tk) and the tokens the server returned.
 	/// </summary>
-	internal class jPl {
+	internal class OAuthCallSettings {
 		private string clientId;
 		private string clientSecret;
 		private string tokenUrl;
@@ -16,8 +16,8 @@ namespace EvdeFen.Tabular {
 		private readonly gcY<string, string> parameters = new gcY<string, string>();
 
 		/// <summary>The settings from the context's input: OAuthClientId, OAuthClientSecret, access_token_url and the tokens already held.</summary>
-		public static jPl FK(OperationContext context) {
-			jPl settings = new jPl();
+		public static OAuthCallSettings FK(OperationContext context) {
+			OAuthCallSettings settings = new OAuthCallSettings();
 			settings.clientId = context.FN("oauthclientid");
 			settings.clientSecret = context.FN("oauthclientsecret");
 			settings.tokenUrl = context.FN("access_token_url");
