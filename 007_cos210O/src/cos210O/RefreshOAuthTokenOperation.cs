@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 using EvdeFen.Tabular;
 
 namespace cos210O {
-internal class RefreshOAuthTokenOperation : jcm {
+internal class RefreshOAuthTokenOperation : RefreshTokenOperationBase {
     /// <summary>
     /// Uses the same OAuth settings as OAuthAccessTokenOperation.
     /// </summary>

@@ -7,7 +7,7 @@ namespace EvdeFen.Tabular {
 	/// Base of the token refresh operation: Rq adds the part's settings, then the held refresh
 	/// token is exchanged for a new access token, returned as one row.
 	/// </summary>
-	internal class jcm : IOperation {
+	internal class RefreshTokenOperationBase : IOperation {
 		public void lj(OperationContext context) {
 			OAuthCallSettings settings = OAuthCallSettings.FK(context);
 			Rq(context, settings);
