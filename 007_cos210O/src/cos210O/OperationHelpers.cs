@@ -162,7 +162,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Reads a constant operand: its kind and text.</summary>
-		public static Dq HH(SqlValueExpression expression, Dq operand) {
+		public static CriterionOperand HH(SqlValueExpression expression, CriterionOperand operand) {
 			SqlValue value = expression.Evaluate();
 			operand.T = value.GetValueAsString(null);
 			switch (value.GetValueType()) {
@@ -185,7 +185,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Reads a list operand (IN): the text of each value.</summary>
-		public static Dq HM(SqlExpressionList list, Dq operand) {
+		public static CriterionOperand HM(SqlExpressionList list, CriterionOperand operand) {
 			operand.q = new gBj<string>();
 			foreach (SqlExpression item in list.GetExprList()) {
 				operand.q.Add(item.Evaluate().GetValueAsString(null));
@@ -195,11 +195,11 @@ namespace cos210O {
 		}
 
 		/// <summary>Reads both sides of a criterion over the columns; false when a side cannot be read.</summary>
-		public static bool x(SqlCriteria criteria, Dq left, Dq right, Wt columns, ComparisonType op, string nameInfo) {
+		public static bool x(SqlCriteria criteria, CriterionOperand left, CriterionOperand right, Wt columns, ComparisonType op, string nameInfo) {
 			return Side(criteria.GetLeft(), left, columns, nameInfo) && (criteria.GetRight() == null || Side(criteria.GetRight(), right, columns, nameInfo));
 		}
 
-		private static bool Side(SqlExpression expression, Dq operand, Wt columns, string nameInfo) {
+		private static bool Side(SqlExpression expression, CriterionOperand operand, Wt columns, string nameInfo) {
 			if (expression is SqlGeneralColumn) {
 				string name = ((SqlColumn)expression).GetColumnName();
 				operand.I = columns == null ? null : columns.c(name);

@@ -116,8 +116,8 @@ internal class ProjectQueryBuilder : ODataQueryBuilder {
         }
         SqlCriteria criteria = (SqlCriteria)expression;
         ComparisonType op = criteria.GetOperator();
-        Dq target = new Dq();
-        bool resolved = OperationHelpers.x(criteria, target, new Dq(), columns, op, "other:internalname");
+        CriterionOperand target = new CriterionOperand();
+        bool resolved = OperationHelpers.x(criteria, target, new CriterionOperand(), columns, op, "other:internalname");
         // IS and IS NOT are never supported. Columns whose type is Edm.Guid allow only EQUAL and
         // IN, and a criterion that cannot be resolved is also unsupported.
         bool supported = resolved && op != ComparisonType.IS && op != ComparisonType.IS_NOT

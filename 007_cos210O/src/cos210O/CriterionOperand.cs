@@ -6,7 +6,7 @@ namespace cos210O {
 	/// One side of a criterion as the OData translator reads it: its kind (U), its text (T), the
 	/// column it names (I) and, for IN, the list of values (q).
 	/// </summary>
-	internal class Dq {
+	internal class CriterionOperand {
 		public OperationHelpers.MH U;
 		public string T;
 		public ColumnInfo I;
