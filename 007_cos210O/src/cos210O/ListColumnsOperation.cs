@@ -56,7 +56,7 @@ namespace cos210O
 				}
 				names.Add(table.GetTableName());
 			}
-			foreach (RgD entitySet in serviceSchema.T)
+			foreach (EntitySetInfo entitySet in serviceSchema.T)
 			{
 				if (!tablesByRealName.ContainsKey(entitySet.H))
 				{
@@ -213,15 +213,15 @@ namespace cos210O
 			tw(column);
 		}
 
-		private bool IsBaseTypeProperty(gcY<string, RgD> entityTypes, Rjj column)
+		private bool IsBaseTypeProperty(gcY<string, EntitySetInfo> entityTypes, Rjj column)
 		{
 			// True when the entity's base type declares the same property.
-			RgD entityType = entityTypes.n("PS." + column.Y);
+			EntitySetInfo entityType = entityTypes.n("PS." + column.Y);
 			if (entityType == null || Bc.EE(entityType.P.C))
 			{
 				return false;
 			}
-			RgD baseType = entityTypes.n(entityType.P.C);
+			EntitySetInfo baseType = entityTypes.n(entityType.P.C);
 			return baseType != null && baseType.P.P.ContainsKey(column.L);
 		}
 

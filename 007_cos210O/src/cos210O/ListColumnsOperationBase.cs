@@ -51,7 +51,7 @@ namespace cos210O {
 				schema.E = schemaElement.GetAttribute("Namespace");
 				metadata.I.Add(schema);
 				foreach (XmlElement typeElement in schemaElement.GetElementsByTagName("EntityType")) {
-					RgD type = new RgD();
+					EntitySetInfo type = new EntitySetInfo();
 					type.H = typeElement.GetAttribute("Name");
 					type.P.C = typeElement.GetAttribute("BaseType");
 					foreach (XmlElement key in typeElement.GetElementsByTagName("PropertyRef")) {
@@ -78,9 +78,9 @@ namespace cos210O {
 						continue;
 					}
 					foreach (XmlElement setElement in schemaElement.GetElementsByTagName("EntitySet")) {
-						RgD set = new RgD();
+						EntitySetInfo set = new EntitySetInfo();
 						set.H = setElement.GetAttribute("Name");
-						RgD type = FindType(metadata, setElement.GetAttribute("EntityType"));
+						EntitySetInfo type = FindType(metadata, setElement.GetAttribute("EntityType"));
 						if (type != null) {
 							set.P = type.P;
 						}
@@ -91,9 +91,9 @@ namespace cos210O {
 			return metadata;
 		}
 
-		private static RgD FindType(RgP metadata, string fullName) {
+		private static EntitySetInfo FindType(RgP metadata, string fullName) {
 			foreach (Rjo schema in metadata.I) {
-				RgD type = schema.des.n(fullName);
+				EntitySetInfo type = schema.des.n(fullName);
 				if (type != null) {
 					return type;
 				}
@@ -104,14 +104,14 @@ namespace cos210O {
 		/// <summary>Lists the columns of every entity set the service has.</summary>
 		protected internal virtual void Rj(RgP metadata, OperationContext context) {
 			foreach (Rjo schema in metadata.I) {
-				foreach (RgD set in schema.T) {
+				foreach (EntitySetInfo set in schema.T) {
 					w(metadata, context, set.H, set.P, schema, set, set.P.u);
 				}
 			}
 		}
 
 		/// <summary>Turns the properties of the entity type (and of its base types) into the columns of the table.</summary>
-		public void w(RgP metadata, OperationContext context, string tableName, EntityTypeInfo type, Rjo schema, RgD set, gBj<string> keys) {
+		public void w(RgP metadata, OperationContext context, string tableName, EntityTypeInfo type, Rjo schema, EntitySetInfo set, gBj<string> keys) {
 			EntityTypeInfo current = type;
 			int depth = 0;
 			while (current != null && depth++ < 10) {
@@ -129,7 +129,7 @@ namespace cos210O {
 					dbc.Add(column);
 					tw(column);
 				}
-				RgD baseType = string.IsNullOrEmpty(current.C) ? null : FindType(metadata, current.C);
+				EntitySetInfo baseType = string.IsNullOrEmpty(current.C) ? null : FindType(metadata, current.C);
 				current = baseType == null ? null : baseType.P;
 			}
 		}

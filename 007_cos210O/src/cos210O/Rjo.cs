@@ -7,7 +7,7 @@ namespace cos210O {
 	/// </summary>
 	internal class Rjo {
 		public string E;
-		public gBj<RgD> T = new gBj<RgD>();
-		public gcY<string, RgD> des = new gcY<string, RgD>();
+		public gBj<EntitySetInfo> T = new gBj<EntitySetInfo>();
+		public gcY<string, EntitySetInfo> des = new gcY<string, EntitySetInfo>();
 	}
 }
