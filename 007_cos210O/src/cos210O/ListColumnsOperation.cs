@@ -20,7 +20,7 @@ namespace cos210O
 			this.m(context);
 		}
 
-		protected internal override void Rj(RgP metadata, OperationContext context)
+		protected internal override void Rj(ServiceMetadata metadata, OperationContext context)
 		{
 			if (metadata == null)
 			{

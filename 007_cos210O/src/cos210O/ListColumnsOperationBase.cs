@@ -21,11 +21,11 @@ namespace cos210O {
 			string url = cze.Fj("url") ?? "";
 			cze.RF("url", url + (url.EndsWith("/") ? "" : "/") + "$metadata");
 			cze.RF("method", "GET");
-			RgP metadata = Read(context);
+			ServiceMetadata metadata = Read(context);
 			Rj(metadata, context);
 		}
 
-		private RgP Read(OperationContext context) {
+		private ServiceMetadata Read(OperationContext context) {
 			OperationItem request = context.FR();
 			Bc.Dm(cze, request, false);
 			EvdeFen.Http.HttpSettings settings = new EvdeFen.Http.HttpSettings(request);
@@ -45,7 +45,7 @@ namespace cos210O {
 			string text = reader.Text();
 			XmlDocument document = new XmlDocument();
 			document.LoadXml(text);
-			RgP metadata = new RgP();
+			ServiceMetadata metadata = new ServiceMetadata();
 			foreach (XmlElement schemaElement in document.GetElementsByTagName("Schema")) {
 				Rjo schema = new Rjo();
 				schema.E = schemaElement.GetAttribute("Namespace");
@@ -91,7 +91,7 @@ namespace cos210O {
 			return metadata;
 		}
 
-		private static EntitySetInfo FindType(RgP metadata, string fullName) {
+		private static EntitySetInfo FindType(ServiceMetadata metadata, string fullName) {
 			foreach (Rjo schema in metadata.I) {
 				EntitySetInfo type = schema.des.n(fullName);
 				if (type != null) {
@@ -102,7 +102,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Lists the columns of every entity set the service has.</summary>
-		protected internal virtual void Rj(RgP metadata, OperationContext context) {
+		protected internal virtual void Rj(ServiceMetadata metadata, OperationContext context) {
 			foreach (Rjo schema in metadata.I) {
 				foreach (EntitySetInfo set in schema.T) {
 					w(metadata, context, set.H, set.P, schema, set, set.P.u);
@@ -111,7 +111,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Turns the properties of the entity type (and of its base types) into the columns of the table.</summary>
-		public void w(RgP metadata, OperationContext context, string tableName, EntityTypeInfo type, Rjo schema, EntitySetInfo set, gBj<string> keys) {
+		public void w(ServiceMetadata metadata, OperationContext context, string tableName, EntityTypeInfo type, Rjo schema, EntitySetInfo set, gBj<string> keys) {
 			EntityTypeInfo current = type;
 			int depth = 0;
 			while (current != null && depth++ < 10) {

@@ -4,7 +4,7 @@ namespace cos210O {
 	/// <summary>
 	/// The service metadata: its schemas (I).
 	/// </summary>
-	internal class RgP {
+	internal class ServiceMetadata {
 		public gBj<Rjo> I = new gBj<Rjo>();
 	}
 }
