@@ -7,7 +7,7 @@ namespace cos210O
 	// Data schema for the Microsoft Project Server data source.
 	internal partial class ListColumnsOperation : ListColumnsOperationBase, IOperation
 	{
-		private Rjo serviceSchema;
+		private ServiceSchema serviceSchema;
 		private string pendingKeyColumn;
 
 		public void lj(OperationContext context)
@@ -26,7 +26,7 @@ namespace cos210O
 			{
 				return;
 			}
-			foreach (Rjo schema in metadata.I)
+			foreach (ServiceSchema schema in metadata.I)
 			{
 				if ("SP".Equals(schema.E))
 				{

@@ -47,7 +47,7 @@ namespace cos210O {
 			document.LoadXml(text);
 			ServiceMetadata metadata = new ServiceMetadata();
 			foreach (XmlElement schemaElement in document.GetElementsByTagName("Schema")) {
-				Rjo schema = new Rjo();
+				ServiceSchema schema = new ServiceSchema();
 				schema.E = schemaElement.GetAttribute("Namespace");
 				metadata.I.Add(schema);
 				foreach (XmlElement typeElement in schemaElement.GetElementsByTagName("EntityType")) {
@@ -72,7 +72,7 @@ namespace cos210O {
 					schema.des.T(schema.E + "." + type.H, type);
 				}
 			}
-			foreach (Rjo schema in metadata.I) {
+			foreach (ServiceSchema schema in metadata.I) {
 				foreach (XmlElement schemaElement in document.GetElementsByTagName("Schema")) {
 					if (schemaElement.GetAttribute("Namespace") != schema.E) {
 						continue;
@@ -92,7 +92,7 @@ namespace cos210O {
 		}
 
 		private static EntitySetInfo FindType(ServiceMetadata metadata, string fullName) {
-			foreach (Rjo schema in metadata.I) {
+			foreach (ServiceSchema schema in metadata.I) {
 				EntitySetInfo type = schema.des.n(fullName);
 				if (type != null) {
 					return type;
@@ -103,7 +103,7 @@ namespace cos210O {
 
 		/// <summary>Lists the columns of every entity set the service has.</summary>
 		protected internal virtual void Rj(ServiceMetadata metadata, OperationContext context) {
-			foreach (Rjo schema in metadata.I) {
+			foreach (ServiceSchema schema in metadata.I) {
 				foreach (EntitySetInfo set in schema.T) {
 					w(metadata, context, set.H, set.P, schema, set, set.P.u);
 				}
@@ -111,7 +111,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Turns the properties of the entity type (and of its base types) into the columns of the table.</summary>
-		public void w(ServiceMetadata metadata, OperationContext context, string tableName, EntityTypeInfo type, Rjo schema, EntitySetInfo set, gBj<string> keys) {
+		public void w(ServiceMetadata metadata, OperationContext context, string tableName, EntityTypeInfo type, ServiceSchema schema, EntitySetInfo set, gBj<string> keys) {
 			EntityTypeInfo current = type;
 			int depth = 0;
 			while (current != null && depth++ < 10) {

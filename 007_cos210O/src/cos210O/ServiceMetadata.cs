@@ -5,6 +5,6 @@ namespace cos210O {
 	/// The service metadata: its schemas (I).
 	/// </summary>
 	internal class ServiceMetadata {
-		public gBj<Rjo> I = new gBj<Rjo>();
+		public gBj<ServiceSchema> I = new gBj<ServiceSchema>();
 	}
 }

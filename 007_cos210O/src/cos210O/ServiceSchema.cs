@@ -5,7 +5,7 @@ namespace cos210O {
 	/// A schema of the service metadata: its namespace (E), its entity sets (T) and its entity
 	/// types by full name (des).
 	/// </summary>
-	internal class Rjo {
+	internal class ServiceSchema {
 		public string E;
 		public gBj<EntitySetInfo> T = new gBj<EntitySetInfo>();
 		public gcY<string, EntitySetInfo> des = new gcY<string, EntitySetInfo>();
