@@ -39,7 +39,7 @@ namespace cos210O
 		/// <param name="request"></param>
 		/// <param name="next"></param>
 		/// <returns></returns>
-		protected internal override string x(gcY<string, Rjj> responses, TableInfo selectCols, double returnColumns, bool left, OperationItem request, string next)
+		protected internal override string x(gcY<string, MetadataColumn> responses, TableInfo selectCols, double returnColumns, bool left, OperationItem request, string next)
         {
             if (request != null)
             {

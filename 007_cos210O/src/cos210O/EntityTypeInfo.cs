@@ -7,7 +7,7 @@ namespace cos210O {
 	/// </summary>
 	internal class EntityTypeInfo {
 		public string C;
-		public gcY<string, Rjj> P = new gcY<string, Rjj>();
+		public gcY<string, MetadataColumn> P = new gcY<string, MetadataColumn>();
 		public gBj<string> u = new gBj<string>();
 	}
 }

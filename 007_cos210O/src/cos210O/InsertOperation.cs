@@ -85,7 +85,7 @@ namespace cos210O
 		/// <param name="responses"></param>
 		/// <param name="concurrency"></param>
 		/// <returns></returns>
-		protected internal override OperationItem[] gu(string verb, string url, gBj<Rjj> responses, double concurrency)
+		protected internal override OperationItem[] gu(string verb, string url, gBj<MetadataColumn> responses, double concurrency)
         {
             OperationItem[] requests = base.gu(tableUrl + RequestSetup.o(I, projectId, url), url, responses, concurrency);
             return requests;

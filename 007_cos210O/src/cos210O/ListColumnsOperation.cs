@@ -120,7 +120,7 @@ namespace cos210O
 			}
 		}
 
-		protected internal override void tw(Rjj column)
+		protected internal override void tw(MetadataColumn column)
 		{
 			string name = column.f.ToLower();
 			joo keys;
@@ -196,7 +196,7 @@ namespace cos210O
 
 		private void AddColumn(bool isKey, string name, string type, string tableName, string description, gcY<string, string> extraInfo)
 		{
-			Rjj column = new Rjj();
+			MetadataColumn column = new MetadataColumn();
 			column.L = "EvdeFen." + type;
 			column.H = false;
 			column.f = name;
@@ -213,7 +213,7 @@ namespace cos210O
 			tw(column);
 		}
 
-		private bool IsBaseTypeProperty(gcY<string, EntitySetInfo> entityTypes, Rjj column)
+		private bool IsBaseTypeProperty(gcY<string, EntitySetInfo> entityTypes, MetadataColumn column)
 		{
 			// True when the entity's base type declares the same property.
 			EntitySetInfo entityType = entityTypes.n("PS." + column.Y);

@@ -14,7 +14,7 @@ namespace cos210O {
 	/// </summary>
 	internal class ListColumnsOperationBase : TableOperationBase {
 		/// <summary>The columns of the table being listed.</summary>
-		public gBj<Rjj> dbc = new gBj<Rjj>();
+		public gBj<MetadataColumn> dbc = new gBj<MetadataColumn>();
 
 		/// <summary>Reads the service metadata and lists the columns.</summary>
 		public void m(OperationContext context) {
@@ -58,7 +58,7 @@ namespace cos210O {
 						type.P.u.Add(key.GetAttribute("Name"));
 					}
 					foreach (XmlElement property in typeElement.GetElementsByTagName("Property")) {
-						Rjj column = new Rjj();
+						MetadataColumn column = new MetadataColumn();
 						column.f = property.GetAttribute("Name");
 						column.L = column.f;
 						column.E = property.GetAttribute("Type");
@@ -115,8 +115,8 @@ namespace cos210O {
 			EntityTypeInfo current = type;
 			int depth = 0;
 			while (current != null && depth++ < 10) {
-				foreach (Rjj property in current.P.Values) {
-					Rjj column = new Rjj();
+				foreach (MetadataColumn property in current.P.Values) {
+					MetadataColumn column = new MetadataColumn();
 					column.f = property.f;
 					column.L = property.L;
 					column.E = property.E;
@@ -135,7 +135,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Pushes the column as a row.</summary>
-		protected internal virtual void tw(Rjj column) {
+		protected internal virtual void tw(MetadataColumn column) {
 			I.Pw("ColumnName", column.f);
 			I.Pw("TableName", column.A);
 			I.Pw("DataType", column.E);

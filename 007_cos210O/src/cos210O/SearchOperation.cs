@@ -127,7 +127,7 @@ namespace cos210O
 			return mappings;
 		}
 
-		protected internal override string x(gcY<string, Rjj> values, EvdeFen.Sql.TableInfo table, double version, bool flag, OperationItem row, string path)
+		protected internal override string x(gcY<string, MetadataColumn> values, EvdeFen.Sql.TableInfo table, double version, bool flag, OperationItem row, string path)
 		{
 			string url = RequestSetup.G(cze);
 			return url;

@@ -136,7 +136,7 @@ namespace cos210O {
 		}
 
 		/// <summary>The address of the entity of a row (compile-only here).</summary>
-		protected internal virtual string x(gcY<string, Rjj> values, TableInfo table, double version, bool flag, OperationItem row, string path) {
+		protected internal virtual string x(gcY<string, MetadataColumn> values, TableInfo table, double version, bool flag, OperationItem row, string path) {
 			return null;
 		}
 

@@ -64,13 +64,13 @@ namespace cos210O
 			cze.RF("link", link);
 		}
 
-		protected internal override OperationItem[] gu(string url, string content, gBj<Rjj> fields, double version)
+		protected internal override OperationItem[] gu(string url, string content, gBj<MetadataColumn> fields, double version)
 		{
 			OperationItem[] rows = base.gu(baseUrl + RequestSetup.o(I, projectId, content), content, fields, version);
 			return rows;
 		}
 
-		protected internal override string x(gcY<string, Rjj> values, EvdeFen.Sql.TableInfo table, double version, bool flag, OperationItem row, string path)
+		protected internal override string x(gcY<string, MetadataColumn> values, EvdeFen.Sql.TableInfo table, double version, bool flag, OperationItem row, string path)
 		{
 			if (row != null)
 			{

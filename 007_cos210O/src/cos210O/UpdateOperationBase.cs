@@ -67,7 +67,7 @@ namespace cos210O {
 		}
 
 		/// <summary>The batch request of an UPDATE with a SELECT (compile-only: the batch is sent by Batch, one request a row).</summary>
-		protected internal virtual OperationItem[] gu(string url, string content, gBj<Rjj> fields, double version) {
+		protected internal virtual OperationItem[] gu(string url, string content, gBj<MetadataColumn> fields, double version) {
 			return new OperationItem[0];
 		}
 
@@ -77,7 +77,7 @@ namespace cos210O {
 		}
 
 		/// <summary>The entity address of the row (the subclass knows it).</summary>
-		protected internal virtual string x(gcY<string, Rjj> values, TableInfo table, double version, bool flag, OperationItem row, string path) {
+		protected internal virtual string x(gcY<string, MetadataColumn> values, TableInfo table, double version, bool flag, OperationItem row, string path) {
 			return null;
 		}
 

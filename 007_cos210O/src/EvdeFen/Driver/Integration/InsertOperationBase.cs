@@ -65,7 +65,7 @@ namespace EvdeFen.Driver.Integration {
 		}
 
 		/// <summary>The batch request of an INSERT with a SELECT (compile-only: the batch is sent by Batch, one request a row).</summary>
-		protected internal virtual OperationItem[] gu(string verb, string url, gBj<Rjj> responses, double concurrency) {
+		protected internal virtual OperationItem[] gu(string verb, string url, gBj<MetadataColumn> responses, double concurrency) {
 			return new OperationItem[0];
 		}
 

@@ -51,7 +51,7 @@ namespace EvdeFen.Sql.Dom {
 		}
 
 		/// <summary>The entity address of the row (the subclass knows it).</summary>
-		protected internal virtual string x(gcY<string, Rjj> responses, TableInfo selectCols, double returnColumns, bool left, OperationItem request, string next) {
+		protected internal virtual string x(gcY<string, MetadataColumn> responses, TableInfo selectCols, double returnColumns, bool left, OperationItem request, string next) {
 			return null;
 		}
 	}

@@ -6,7 +6,7 @@ namespace cos210O {
 	/// its EDM type (E), its type and table (Y, A), the service namespace (V), key (R), nullable
 	/// (H), read-only (S), size (O), description (o) and extra values (W).
 	/// </summary>
-	internal class Rjj {
+	internal class MetadataColumn {
 		public string f;
 		public string L;
 		public string E;
