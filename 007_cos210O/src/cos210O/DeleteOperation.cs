@@ -80,7 +80,7 @@ namespace cos210O
                 data.RF("url", RequestSetup.y(cze, true));
                 data.RF("urltype", "id");
                 data.RF("httpmethod", "GET");
-                OperationItem[] response = I.PI(new Rgj(), data);
+                OperationItem[] response = I.PI(new EntityReadOperation(), data);
                 b = response.Length != 0 && !Bc.EE(response[0].Fj("id"));
             }
             catch (Exception e)

@@ -4,7 +4,7 @@ namespace cos210O {
 	/// <summary>
 	/// Reads one entity at the request URL (httpmethod, GET by default) and pushes it as an item.
 	/// </summary>
-	internal class Rgj : IOperation {
+	internal class EntityReadOperation : IOperation {
 		public void lj(OperationContext context) {
 			OperationItem request = context.FR();
 			Bc.Dm(context.Fe(), request, false);
