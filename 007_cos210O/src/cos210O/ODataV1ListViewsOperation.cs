@@ -33,7 +33,7 @@ namespace cos210O
 			{
 				J += "/";
 			}
-			context.Bj(new Rgn(), cze, this);
+			context.Bj(new ServiceDocumentReadOperation(), cze, this);
 		}
 
 		protected internal override void gV(jos row, OperationItem item, string tableName, string entitySetName)

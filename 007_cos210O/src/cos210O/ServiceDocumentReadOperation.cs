@@ -5,7 +5,7 @@ namespace cos210O {
 	/// Reads the service document at the request URL: one item per entity set, with its name,
 	/// its address (href) and its kind.
 	/// </summary>
-	internal class Rgn : IOperation {
+	internal class ServiceDocumentReadOperation : IOperation {
 		public void lj(OperationContext context) {
 			OperationItem request = context.FR();
 			Bc.Dm(context.Fe(), request, false);
