@@ -204,11 +204,11 @@ namespace cos210O
             {
                 if (!useSSO)
                 {
-                    authCookie = Rjl.T(baseUrl, user, password, cont);
+                    authCookie = CookieSignIn.T(baseUrl, user, password, cont);
                 }
                 else
                 {
-                    authCookie = Rjl.o(baseUrl, user, password, ssoProps, true, cont);
+                    authCookie = CookieSignIn.o(baseUrl, user, password, ssoProps, true, cont);
                 }
             }
             return authCookie;

@@ -26,7 +26,7 @@ namespace cos210O
 			{
 				throw new Uz("MSProject", "Please specify either the user and password or the authcookie to authenticate to MSProject.");
 			}
-			cookie = Rjl.T(settings.Fj("url"), settings.Fj("user"), settings.Fj("password"), settings);
+			cookie = CookieSignIn.T(settings.Fj("url"), settings.Fj("user"), settings.Fj("password"), settings);
 			context.Pw("sps:cookie", cookie);
 			context.FO();
 		}

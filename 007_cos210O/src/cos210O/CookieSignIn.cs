@@ -9,7 +9,7 @@ namespace cos210O {
 	/// (&lt;url&gt;_forms/default.aspx?wa=wsignin1.0) and the cookies it sets come back as
 	/// "name=value; name=value".
 	/// </summary>
-	internal static class Rjl {
+	internal static class CookieSignIn {
 		public static string T(string url, string user, string password, OperationItem settings) {
 			string address = url.TrimEnd('/') + "/_forms/default.aspx?wa=wsignin1.0";
 			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(address);
