@@ -2129,7 +2129,7 @@ namespace cos210O
 
         protected internal virtual string c(string value, string type, string enumPrefix)
         {
-            return Rjm.O(type, value, odataVersion, enumPrefix, dcm, dateFormat, dateTimeFormat, dateTimeOffsetFormat, dck, false, dcn);
+            return ODataLiterals.O(type, value, odataVersion, enumPrefix, dcm, dateFormat, dateTimeFormat, dateTimeOffsetFormat, dck, false, dcn);
         }
 
         private bool IsPseudoColumn(string name)
@@ -2642,16 +2642,16 @@ namespace cos210O
                         {
                             if (!sortKeys)
                             {
-                                url.dk(first ? "" : ",").dk(name).dk("=").dk(Rjm.g(dataType, dcv.n(column), version, "", formatFlag, dateFormat, dateTimeFormat, dateTimeOffsetFormat, formatOption, true));
+                                url.dk(first ? "" : ",").dk(name).dk("=").dk(ODataLiterals.g(dataType, dcv.n(column), version, "", formatFlag, dateFormat, dateTimeFormat, dateTimeOffsetFormat, formatOption, true));
                             }
                             else
                             {
-                                pairs[count++] = Bc.Eo(name) + "=" + Rjm.g(dataType, dcv.n(column), version, "", formatFlag, dateFormat, dateTimeFormat, dateTimeOffsetFormat, formatOption, true);
+                                pairs[count++] = Bc.Eo(name) + "=" + ODataLiterals.g(dataType, dcv.n(column), version, "", formatFlag, dateFormat, dateTimeFormat, dateTimeOffsetFormat, formatOption, true);
                             }
                         }
                         else
                         {
-                            url.dk(Rjm.g(dataType, dcv.n(column), version, "", formatFlag, dateFormat, dateTimeFormat, dateTimeOffsetFormat, formatOption, true));
+                            url.dk(ODataLiterals.g(dataType, dcv.n(column), version, "", formatFlag, dateFormat, dateTimeFormat, dateTimeOffsetFormat, formatOption, true));
                         }
 
                         first = false;

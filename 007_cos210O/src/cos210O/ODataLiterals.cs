@@ -7,7 +7,7 @@ namespace cos210O {
 	/// address. Text is quoted with its quotes doubled; a Guid is guid'...' before OData 4 and bare
 	/// from 4 on; dates are datetime'...' before 4 and bare from 4 on; numbers and booleans are bare.
 	/// </summary>
-	internal static class Rjm {
+	internal static class ODataLiterals {
 		public static string O(string type, string value, double version, string enumPrefix, bool useEnumPrefix, string dateFormat, string dateTimeFormat, string dateTimeOffsetFormat, string timeZone, bool keyFormat, bool quoteNumbers) {
 			if (value == null) {
 				return "null";
