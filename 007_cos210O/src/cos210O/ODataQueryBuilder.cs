@@ -1842,7 +1842,7 @@ namespace cos210O
                 string value = ((EvdeFen.Sql.SqlValueExpression)expression).GetParameterValueAsString();
                 if (type.Equals("datatype"))
                 {
-                    value = RnB.X(value);
+                    value = EdmTypeNames.X(value);
                     builder.dk(value);
                 }
                 else
@@ -2077,7 +2077,7 @@ namespace cos210O
             }
             else if (name.Equals("cast") && formula.GetParameters().Size() == 2 && formula.GetParameters().Get(1) is EvdeFen.Sql.SqlValueExpression)
             {
-                type = RnB.X(((EvdeFen.Sql.SqlValueExpression)formula.GetParameters().Get(1)).GetParameterValueAsString());
+                type = EdmTypeNames.X(((EvdeFen.Sql.SqlValueExpression)formula.GetParameters().Get(1)).GetParameterValueAsString());
                 type = type.ToLower();
             }
 
@@ -2102,7 +2102,7 @@ namespace cos210O
                     }
                     else if (parameter is EvdeFen.Sql.SqlValueExpression)
                     {
-                        type = RnB.a(((EvdeFen.Sql.SqlValueExpression)parameter).GetParameterDataType());
+                        type = EdmTypeNames.a(((EvdeFen.Sql.SqlValueExpression)parameter).GetParameterDataType());
                     }
                 }
 
@@ -2245,11 +2245,11 @@ namespace cos210O
         {
             if (!left.q && right.q)
             {
-                left.m = RnB.y(left.m, right.m);
+                left.m = EdmTypeNames.y(left.m, right.m);
             }
             else if (left.q && !right.q)
             {
-                right.m = RnB.y(left.m, right.m);
+                right.m = EdmTypeNames.y(left.m, right.m);
             }
         }
 
@@ -2335,7 +2335,7 @@ namespace cos210O
                     }
                     else
                     {
-                        type = RnB.y(left.m, right.m);
+                        type = EdmTypeNames.y(left.m, right.m);
                     }
                 }
                 else if (operatorName.Equals("div"))
@@ -2438,7 +2438,7 @@ namespace cos210O
             else if (expression is EvdeFen.Sql.SqlValueExpression)
             {
                 type = new ODataQueryBuilder.FF();
-                type.m = RnB.a(((EvdeFen.Sql.SqlValueExpression)expression).GetParameterDataType());
+                type.m = EdmTypeNames.a(((EvdeFen.Sql.SqlValueExpression)expression).GetParameterDataType());
                 type.q = false;
             }
 
@@ -2633,7 +2633,7 @@ namespace cos210O
 
                         if (Bc.EE(dataType))
                         {
-                            dataType = RnB.a(column.GetDataType());
+                            dataType = EdmTypeNames.a(column.GetDataType());
                         }
 
                         // One key is written bare, e.g. Tasks(5); several keys are written as

@@ -159,7 +159,7 @@ namespace cos210O {
 
 		/// <summary>The EDM type name of an engine data type (a DbType number).</summary>
 		public static string v(int dataType) {
-			return RnB.a(dataType);
+			return EdmTypeNames.a(dataType);
 		}
 
 		/// <summary>A JSON string literal.</summary>

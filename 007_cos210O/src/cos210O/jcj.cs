@@ -219,7 +219,7 @@ namespace cos210O {
 					}
 					bool required = Bc.DQ(field.Fj("info:required"), false);
 					string type = field.Fj("info:datatype");
-					parameters.Add(new SpParameterInfo(parameters.Count, null, connection.GetCatalogName(), connection.GetSchemaName(), sp.GetProcedureName(), field.Fj("info:name"), 0, (int)EdmType(RnB.X(type)), 0, 0, 0, !required, required, type, field.Fj("info:description"), null));
+					parameters.Add(new SpParameterInfo(parameters.Count, null, connection.GetCatalogName(), connection.GetSchemaName(), sp.GetProcedureName(), field.Fj("info:name"), 0, (int)EdmType(EdmTypeNames.X(type)), 0, 0, 0, !required, required, type, field.Fj("info:description"), null));
 				}
 			}
 			return parameters.ToArray();

@@ -5,7 +5,7 @@ namespace cos210O {
 	/// <summary>
 	/// EDM type names: of an engine data type (a), of a SQL type name (X), and the wider of two (y).
 	/// </summary>
-	internal static class RnB {
+	internal static class EdmTypeNames {
 		private static readonly string[] widening = { "Edm.Byte", "Edm.Int16", "Edm.Int32", "Edm.Int64", "Edm.Single", "Edm.Double", "Edm.Decimal" };
 
 		/// <summary>The EDM type of an engine data type number (a DbType).</summary>
