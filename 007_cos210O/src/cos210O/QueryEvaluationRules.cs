@@ -3,7 +3,7 @@ using EvdeFen.Sql;
 
 namespace cos210O
 {
-	internal class QueryEvaluationRules : RnY
+	internal class QueryEvaluationRules : QueryEvaluationBase
 	{
 		private EvdeFen.Sql.SqlQueryStatement query;
 

@@ -312,7 +312,7 @@ namespace cos210O {
 			}
 			OperationContext context = new OperationContext();
 			context.Ph("connection", connection);
-			RnY evaluation = (RnY)Activator.CreateInstance(evaluationClass, true);
+			QueryEvaluationBase evaluation = (QueryEvaluationBase)Activator.CreateInstance(evaluationClass, true);
 			evaluation.x = OperationHelpers.W(context, select.GetTableName());
 			ProjectQueryBuilder builder = new ProjectQueryBuilder();
 			builder.n(evaluation.x);

@@ -12,7 +12,7 @@ namespace cos210O {
 	/// criteria (else the data access reads their columns too and tests each row itself), ej
 	/// whether a selected column can be asked of the service.
 	/// </summary>
-	internal class RnY {
+	internal class QueryEvaluationBase {
 		public ODataQueryBuilder dcw;
 		public cos210O.Wt x;
 		protected internal virtual EvdeFen.Sql.IQueryEvaluationResult eS(EvdeFen.Sql.SqlQueryStatement statement) {
