@@ -16,12 +16,12 @@ namespace cos210O {
 
 		private readonly Kz connection;
 		private readonly DataAccessOptions options;
-		private readonly jen relations;
+		private readonly ForeignKeyDataAccessBase relations;
 		private TableInfo[] tables;
 		private TableInfo[] views;
 		private OperationItem[] columns;
 
-		private jcj(Kz connection, DataAccessOptions options, jen relations) {
+		private jcj(Kz connection, DataAccessOptions options, ForeignKeyDataAccessBase relations) {
 			this.connection = connection;
 			this.options = options;
 			this.relations = relations;

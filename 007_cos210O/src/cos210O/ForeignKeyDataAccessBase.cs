@@ -7,7 +7,7 @@ namespace cos210O {
 	/// A data access in the chain that answers the foreign keys of a table from the relations the
 	/// part names (tA); every other call goes on to the next data access.
 	/// </summary>
-	internal class jen : ProxyIDataAccess {
+	internal class ForeignKeyDataAccessBase : ProxyIDataAccess {
 		/// <summary>A relation: the column of the table, the table and column it points to.</summary>
 		internal class FM {
 			public readonly string FkColumn;
@@ -28,7 +28,7 @@ namespace cos210O {
 		/// <summary>The data connection.</summary>
 		protected internal IDataConnection P;
 
-		public jen(IDataConnection connection, IDataAccess next) : base(connection, next) {
+		public ForeignKeyDataAccessBase(IDataConnection connection, IDataAccess next) : base(connection, next) {
 			P = connection;
 		}
 
