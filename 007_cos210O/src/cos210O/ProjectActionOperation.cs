@@ -85,11 +85,11 @@ namespace cos210O
         
         private void LoadRealmInfo(OperationContext d, OperationItem g)
         {
-            cI cIVar = jcj.E(d);
+            cI cIVar = RestDataAccess.E(d);
             lock (cIVar)
             {
-                var realmVal = jcj.U(cIVar, "realm");
-                var resourceVal = jcj.U(cIVar, "resource_identifier");
+                var realmVal = RestDataAccess.U(cIVar, "realm");
+                var resourceVal = RestDataAccess.U(cIVar, "resource_identifier");
                 
                 if (realmVal != null && resourceVal != null)
                 {
@@ -131,8 +131,8 @@ namespace cos210O
 					string[] vals = Bc.Qa(wwwAuthenticate, ",");
 					g.RF("realm", GetAuthValue(vals, "realm"));
 					g.RF("resource_identifier", GetAuthValue(vals, "client_id"));
-					jcj.X(cIVar, "realm", g.Fj("realm"));
-					jcj.X(cIVar, "resource_identifier", g.Fj("resource_identifier"));
+					RestDataAccess.X(cIVar, "realm", g.Fj("realm"));
+					RestDataAccess.X(cIVar, "resource_identifier", g.Fj("resource_identifier"));
                 }
             }
         }

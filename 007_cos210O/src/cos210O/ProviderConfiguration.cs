@@ -14,7 +14,7 @@ internal class ProviderConfiguration {
 
     public static IDataAccess E(IDataConnection connection, DataAccessOptions options) {
         // Every data access wraps the connection in an ForeignKeyDataAccess instance.
-        IDataAccess access = jcj.a(connection, options, new ForeignKeyDataAccess(connection, null));
+        IDataAccess access = RestDataAccess.a(connection, options, new ForeignKeyDataAccess(connection, null));
         return access;
     }
     static ProviderConfiguration()

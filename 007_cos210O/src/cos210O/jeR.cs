@@ -6,7 +6,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace cos210O {
-	/// <summary>Base of the query slicer (ParentKeySlicer): dx fills H with the parent keys of each table below a parent, by lower-case table name; the data access (jcj) slices a query on them.</summary>
+	/// <summary>Base of the query slicer (ParentKeySlicer): dx fills H with the parent keys of each table below a parent, by lower-case table name; the data access (RestDataAccess) slices a query on them.</summary>
 	internal class jeR {
 			public virtual void dx() {
 		}

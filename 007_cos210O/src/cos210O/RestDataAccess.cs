@@ -10,7 +10,7 @@ namespace cos210O {
 	/// context that holds the connection, and turns the rows they push into metadata records.
 	/// The table and view lists are kept per connection once read.
 	/// </summary>
-	internal class jcj : IDataAccess {
+	internal class RestDataAccess : IDataAccess {
 		private const string Prefix = "MELMETRO.MSPROJECTADOOPS.";
 		private static readonly Dictionary<IDataConnection, cI> caches = new Dictionary<IDataConnection, cI>();
 
@@ -21,7 +21,7 @@ namespace cos210O {
 		private TableInfo[] views;
 		private OperationItem[] columns;
 
-		private jcj(Kz connection, DataAccessOptions options, ForeignKeyDataAccessBase relations) {
+		private RestDataAccess(Kz connection, DataAccessOptions options, ForeignKeyDataAccessBase relations) {
 			this.connection = connection;
 			this.options = options;
 			this.relations = relations;
@@ -29,7 +29,7 @@ namespace cos210O {
 
 		/// <summary>The data access of the connection, with the foreign-key relations the part names.</summary>
 		public static IDataAccess a(IDataConnection connection, DataAccessOptions options, ForeignKeyDataAccess relations) {
-			return new jcj((Kz)connection, options, relations);
+			return new RestDataAccess((Kz)connection, options, relations);
 		}
 
 		/// <summary>The values the connection of the context keeps between calls.</summary>
