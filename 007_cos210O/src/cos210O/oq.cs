@@ -76,7 +76,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Config: "name=value" sets a connection setting; either form returns its value.</summary>
-		internal string E(jKI request) {
+		internal string E(ConfigOperation request) {
 			if (request.v != null) {
 				DataConnection.SetConnectionProperty(request.q, request.v);
 			}

@@ -613,7 +613,7 @@ namespace System.Data.CData.MicrosoftProject {
     }
 
     public string Config(string config) {
-      jKI qo = new jKI(config);
+      ConfigOperation qo = new ConfigOperation(config);
       return this.E(qo);
     }
     /// <summary>

@@ -4,11 +4,11 @@ namespace cos210O {
 	/// <summary>
 	/// A Config request: "name=value" sets a connection setting, "name" alone reads it.
 	/// </summary>
-	internal class jKI {
+	internal class ConfigOperation {
 		public string q;
 		public string v;
 
-		internal jKI(string request) {
+		internal ConfigOperation(string request) {
 			request = request ?? "";
 			int equals = request.IndexOf('=');
 			if (equals < 0) {
