@@ -68,7 +68,7 @@ namespace cos210O
 					// is cleared after one use and again after the set.
 					pendingKeyColumn = "PeriodId";
 				}
-				joW<string> tableNames = tablesByRealName.n(entitySet.H).Rt();
+				ListEnumerator<string> tableNames = tablesByRealName.n(entitySet.H).Rt();
 				try
 				{
 					while (tableNames.MoveNext())

@@ -1302,7 +1302,7 @@ namespace cos210O
 
                             // IN expands to a chain of eq tests, e.g. x IN (1,2) becomes "(x eq 1
                             // or x eq 2)", and NOT IN wraps it as "not(...)".
-                            joW<string> items = right.q.Rt();
+                            ListEnumerator<string> items = right.q.Rt();
                             try
                             {
                                 while (items.MoveNext())

@@ -27,8 +27,8 @@ namespace cos210O {
 		}
 
 		/// <summary>An enumerator over the items.</summary>
-		public joW<T> Rt() {
-			return new joW<T>(ToList());
+		public ListEnumerator<T> Rt() {
+			return new ListEnumerator<T>(ToList());
 		}
 
 		public void J(gBj<T> items) {

@@ -6,8 +6,8 @@ namespace cos210O {
 	/// <summary>
 	/// An enumerator over a list, as the part walks its value lists (MoveNext, Current).
 	/// </summary>
-	internal class joW<T> : ItemEnumerator<T> {
-		public joW(IList<T> items) : base(items) {
+	internal class ListEnumerator<T> : ItemEnumerator<T> {
+		public ListEnumerator(IList<T> items) : base(items) {
 		}
 	}
 }
