@@ -123,7 +123,7 @@ namespace cos210O
 		protected internal override void tw(MetadataColumn column)
 		{
 			string name = column.f.ToLower();
-			joo keys;
+			FixedListEnumerator keys;
 			string key;
 			// Navigation tables skip every other column.
 			if (tableKind == FR.Navigation && !"id".Equals(name) && !"name".Equals(name) && !"parentreference".Equals(name))

@@ -2619,7 +2619,7 @@ namespace cos210O
 
                     int count = 0;
                     url.dk(entityUrl).dk("(");
-                    joo keys = dcv.p();
+                    FixedListEnumerator keys = dcv.p();
                     bool first = true;
                     while (keys.dB())
                     {

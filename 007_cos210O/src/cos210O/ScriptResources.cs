@@ -97,7 +97,7 @@ scripts.T("SYS_CLEARMETADATACACHE.RSB","<rsb:script xmlns:rsb=\"http://www.melme
 // script set rather than an error.
 scripts.T("SYS_EXTENSIONCOLUMNS.RSD","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">  <rsb:info title=\"sys_extensionColumns\" description=\"A list of extension columns\" other:isinternal=\"true\">    <attr name=\"NextPageToken\" xs:type=\"string\" columnsize=\"255\" description=\"The token of the next page data.\" other:extension=\"api_call\" />  </rsb:info></rsb:script>");Providers.T("ODATAV2",scripts);}public string GetScript(string name){string
 script=null;if(!string.IsNullOrEmpty(name)){string key=name.ToUpper();if(Scripts.ContainsKey(key)){script=Scripts.n(key);}}return script;}public bool HasScript(string name)
-{return GetScript(name)!=null;}public string[]GetScriptNames(){joo keys=this.Scripts.p();string[]names=new string[this.Scripts.H()];for(int i=0;keys.dB();){names[i++]=(string)keys.dg();}return
+{return GetScript(name)!=null;}public string[]GetScriptNames(){FixedListEnumerator keys=this.Scripts.p();string[]names=new string[this.Scripts.H()];for(int i=0;keys.dB();){names[i++]=(string)keys.dg();}return
 names;}public static ScriptResources GetDefault(){return GetForProvider("MicrosoftProject");}public static ScriptResources GetForProvider(string provider){string key=provider.ToUpper();ScriptResources resources=new ScriptResources();if
 (Providers.ContainsKey(key)){resources.Scripts=Providers.n(key);}return resources;}}
 }

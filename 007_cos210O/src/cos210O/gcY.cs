@@ -35,8 +35,8 @@ namespace cos210O {
 		}
 
 		/// <summary>An enumerator over the keys.</summary>
-		public joo p() {
-			return new joo(new System.Collections.Generic.List<K>(Keys).ConvertAll(k => (object)k));
+		public FixedListEnumerator p() {
+			return new FixedListEnumerator(new System.Collections.Generic.List<K>(Keys).ConvertAll(k => (object)k));
 		}
 
 		/// <summary>The number of entries.</summary>

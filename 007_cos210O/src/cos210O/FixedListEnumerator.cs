@@ -9,11 +9,11 @@ namespace cos210O {
 	/// <summary>
 	/// An enumerator over a fixed list: dB tells whether one more is left, dg returns it.
 	/// </summary>
-	internal class joo {
+	internal class FixedListEnumerator {
 		private readonly IList<object> items;
 		private int position;
 
-		public joo(IList<object> items) {
+		public FixedListEnumerator(IList<object> items) {
 			this.items = items;
 		}
 
