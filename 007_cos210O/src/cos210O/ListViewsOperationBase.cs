@@ -14,7 +14,7 @@ namespace cos210O {
 		public string g;
 
 		/// <summary>Fills the row of one entity set.</summary>
-		protected internal virtual void gV(jos row, OperationItem item, string tableName, string entitySetName) {
+		protected internal virtual void gV(ListingRow row, OperationItem item, string tableName, string entitySetName) {
 		}
 
 		/// <summary>The name a listed table is shown under.</summary>
@@ -24,7 +24,7 @@ namespace cos210O {
 
 		public override void eF(OperationItem item) {
 			string name = item.Fj("name");
-			jos row = new jos();
+			ListingRow row = new ListingRow();
 			gV(row, item, name, name);
 			item.dg();
 			I.Pw("TableName", row[2]);

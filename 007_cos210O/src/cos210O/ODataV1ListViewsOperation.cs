@@ -36,7 +36,7 @@ namespace cos210O
 			context.Bj(new ServiceDocumentReadOperation(), cze, this);
 		}
 
-		protected internal override void gV(jos row, OperationItem item, string tableName, string entitySetName)
+		protected internal override void gV(ListingRow row, OperationItem item, string tableName, string entitySetName)
 		{
 			row.Add(czi.GetSchemaName());
 			row.Add(czi.GetCatalogName());

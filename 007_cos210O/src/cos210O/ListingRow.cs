@@ -5,7 +5,7 @@ namespace cos210O {
 	/// <summary>
 	/// One row of a listing, its values in order.
 	/// </summary>
-	internal class jos {
+	internal class ListingRow {
 		private readonly List<string> values = new List<string>();
 
 		public void Add(string value) {
