@@ -2532,13 +2532,13 @@ namespace cos210O
 
         protected internal sealed class FE
         {
-            public jot<bool> P = new jot<bool>();
+            public LevelList<bool> P = new LevelList<bool>();
 
-            public jot<string> W = new jot<string>();
+            public LevelList<string> W = new LevelList<string>();
 
-            public jot<TextBuilder> a = new jot<TextBuilder>();
+            public LevelList<TextBuilder> a = new LevelList<TextBuilder>();
 
-            public jot<TextBuilder> E = new jot<TextBuilder>();
+            public LevelList<TextBuilder> E = new LevelList<TextBuilder>();
 
             public FE()
             {

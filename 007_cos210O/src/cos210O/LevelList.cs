@@ -6,7 +6,7 @@ namespace cos210O {
 	/// A list indexed by nesting level: G() the count, G(i) the item at a level, p sets the item
 	/// at a level (growing the list as needed).
 	/// </summary>
-	internal class jot<T> {
+	internal class LevelList<T> {
 		private readonly List<T> items = new List<T>();
 
 		public void Add(object item) {
