@@ -89,8 +89,8 @@ namespace cos210O {
 			return GetTimeSpanValue(ordinal);
 		}
 
-		internal mt y(int ordinal) {
-			return new mt(Convert.ToString(GetValue(ordinal), CultureInfo.InvariantCulture));
+		internal DecimalText y(int ordinal) {
+			return new DecimalText(Convert.ToString(GetValue(ordinal), CultureInfo.InvariantCulture));
 		}
 
 		internal ushort X(int ordinal) {

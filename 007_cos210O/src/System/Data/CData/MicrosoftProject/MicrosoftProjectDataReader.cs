@@ -286,8 +286,8 @@ namespace System.Data.CData.MicrosoftProject {
 	}
 
   public class CDataBigDecimal {
-    private cos210O.mt _bigDecimal;
-    internal CDataBigDecimal(cos210O.mt bigDecimal) {
+    private cos210O.DecimalText _bigDecimal;
+    internal CDataBigDecimal(cos210O.DecimalText bigDecimal) {
       _bigDecimal = bigDecimal;
     }
     public int GetScale() {

@@ -6,10 +6,10 @@ namespace cos210O {
 	/// A decimal number kept as its text, so that no digits are lost: its scale (digits after the
 	/// point), precision (all digits) and sign.
 	/// </summary>
-	internal sealed class mt {
+	internal sealed class DecimalText {
 		private readonly string text;
 
-		public mt(string text) {
+		public DecimalText(string text) {
 			this.text = (text ?? "0").Trim();
 		}
 
