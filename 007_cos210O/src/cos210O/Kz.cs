@@ -157,8 +157,8 @@ namespace cos210O {
 		}
 
 		/// <summary>The statement factory of the connection.</summary>
-		public fP BZ() {
-			return new fP();
+		public CommandStatementFactory BZ() {
+			return new CommandStatementFactory();
 		}
 
 		/// <summary>The batch operation engine of the connection.</summary>

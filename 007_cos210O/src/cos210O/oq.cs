@@ -188,7 +188,7 @@ namespace cos210O {
 		}
 
 		/// <summary>The statement factory of the data connection.</summary>
-		internal fP y() {
+		internal CommandStatementFactory y() {
 			return DataConnection.BZ();
 		}
 	}

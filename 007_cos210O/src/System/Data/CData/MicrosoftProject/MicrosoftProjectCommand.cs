@@ -814,7 +814,7 @@ namespace System.Data.CData.MicrosoftProject
       // If the connection's protocol object is missing or reports false from b(), the static
       // DEFAULT_CONNECTION supplies the driver. That way a statement can still be built, and it is
       // rebound to the real protocol object once the connection is set up below.
-      fP driver;
+      CommandStatementFactory driver;
       if (proto == null || !proto.b())
       {
         proto = DEFAULT_CONNECTION;

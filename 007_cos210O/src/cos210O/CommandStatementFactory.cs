@@ -4,7 +4,7 @@ namespace cos210O {
 	/// <summary>
 	/// The statement factory of a data connection: gV makes the statement of a command.
 	/// </summary>
-	internal class fP {
+	internal class CommandStatementFactory {
 		public mc gV(Kz connection, int commandType, string commandText) {
 			return new mc(connection, commandType, commandText);
 		}
