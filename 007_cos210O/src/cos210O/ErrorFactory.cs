@@ -116,7 +116,7 @@ namespace cos210O
 		}
 
 		/// <summary>
-		/// Walks the InnerException chain to the first gAV and takes its kind and SQL state from
+		/// Walks the InnerException chain to the first EngineException and takes its kind and SQL state from
 		/// it. If none is found, the defaults are 0 and "". The code is always 500. cause must not
 		/// be null, because cause.Message is read.
 		/// </summary>
@@ -132,10 +132,10 @@ namespace cos210O
 				{
 					break;
 				}
-				if (ex is gAV)
+				if (ex is EngineException)
 				{
-					errKind = ((gAV)ex).a();
-					sqlState = ((gAV)ex).U();
+					errKind = ((EngineException)ex).a();
+					sqlState = ((EngineException)ex).U();
 					break;
 				}
 				ex = ex.InnerException;
@@ -210,10 +210,10 @@ namespace cos210O
 				{
 					break;
 				}
-				if (ex is gAV)
+				if (ex is EngineException)
 				{
-					errKind = ((gAV)ex).a();
-					sqlState = ((gAV)ex).U();
+					errKind = ((EngineException)ex).a();
+					sqlState = ((EngineException)ex).U();
 					break;
 				}
 				ex = ex.InnerException;

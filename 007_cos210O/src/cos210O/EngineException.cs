@@ -5,11 +5,11 @@ namespace cos210O {
 	/// An engine error that carries its kind (a, an ExceptionKind number) and SQL state (U), which
 	/// ErrorFactory.E copies onto the provider's exception.
 	/// </summary>
-	internal class gAV : Exception {
+	internal class EngineException : Exception {
 		private readonly int kind;
 		private readonly string sqlState;
 
-		internal gAV(int kind, string sqlState, string message) : base(message) {
+		internal EngineException(int kind, string sqlState, string message) : base(message) {
 			this.kind = kind;
 			this.sqlState = sqlState;
 		}
