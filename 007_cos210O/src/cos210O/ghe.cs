@@ -8,6 +8,6 @@ using EvdeFen.Sql;
 namespace cos210O {
 	/// <summary>A statement that takes parameters.</summary>
 	internal interface ghe {
-			cos210O.ghA v();
+			cos210O.DeclaredProcedureParameters v();
 }
 }

@@ -612,7 +612,7 @@ namespace System.Data.CData.MicrosoftProject
         // the procedure does not declare.
         if (Parameters[0].f().StartsWith("?"))
         {
-          cos210O.ghA handle = ((cos210O.ghe)_adoStatement).v();
+          cos210O.DeclaredProcedureParameters handle = ((cos210O.ghe)_adoStatement).v();
           int length = handle.y().RF();
 
           int[] index = new int[length];

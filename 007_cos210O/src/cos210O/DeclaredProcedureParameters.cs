@@ -4,7 +4,7 @@ namespace cos210O {
 	/// <summary>
 	/// The parameters a stored-procedure statement declares (y), in their declared order.
 	/// </summary>
-	internal class ghA {
+	internal class DeclaredProcedureParameters {
 		private readonly gBj<object> parameters = new gBj<object>();
 
 		public gBj<object> y() {
