@@ -618,7 +618,7 @@ namespace System.Data.CData.MicrosoftProject
           int[] index = new int[length];
           for (int x = 0; x < length; x++)
           {
-            global::EvdeFen.Sql.SpParameterInfo info = ((VP<global::EvdeFen.Sql.SpParameterInfo>)handle).s(x);
+            global::EvdeFen.Sql.SpParameterInfo info = ((StatementParameters<global::EvdeFen.Sql.SpParameterInfo>)handle).s(x);
             index[x] = -1;
             for (int y = 0; y < Parameters.Count; y++)
             {

@@ -4,7 +4,7 @@ namespace cos210O {
 	/// <summary>
 	/// The declared parameters of a statement, read as T.
 	/// </summary>
-	internal class VP<T> : DeclaredProcedureParameters {
+	internal class StatementParameters<T> : DeclaredProcedureParameters {
 		/// <summary>The parameter at the index.</summary>
 		public T s(int index) {
 			return (T)y().Pw(index);
