@@ -85,7 +85,7 @@ namespace cos210O
         
         private void LoadRealmInfo(OperationContext d, OperationItem g)
         {
-            cI cIVar = RestDataAccess.E(d);
+            ConnectionSessionValues cIVar = RestDataAccess.E(d);
             lock (cIVar)
             {
                 var realmVal = RestDataAccess.U(cIVar, "realm");

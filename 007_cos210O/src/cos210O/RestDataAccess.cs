@@ -12,7 +12,7 @@ namespace cos210O {
 	/// </summary>
 	internal class RestDataAccess : IDataAccess {
 		private const string Prefix = "MELMETRO.MSPROJECTADOOPS.";
-		private static readonly Dictionary<IDataConnection, cI> caches = new Dictionary<IDataConnection, cI>();
+		private static readonly Dictionary<IDataConnection, ConnectionSessionValues> caches = new Dictionary<IDataConnection, ConnectionSessionValues>();
 
 		private readonly Kz connection;
 		private readonly DataAccessOptions options;
@@ -33,24 +33,24 @@ namespace cos210O {
 		}
 
 		/// <summary>The values the connection of the context keeps between calls.</summary>
-		public static cI E(OperationContext context) {
+		public static ConnectionSessionValues E(OperationContext context) {
 			IDataConnection connection = ContextAccessors.L(context);
 			lock (caches) {
-				cI cache;
+				ConnectionSessionValues cache;
 				if (!caches.TryGetValue(connection, out cache)) {
-					cache = new cI();
+					cache = new ConnectionSessionValues();
 					caches[connection] = cache;
 				}
 				return cache;
 			}
 		}
 
-		public static object U(cI cache, string name) {
+		public static object U(ConnectionSessionValues cache, string name) {
 			object value;
 			return cache.values.TryGetValue(name, out value) ? value : null;
 		}
 
-		public static void X(cI cache, string name, object value) {
+		public static void X(ConnectionSessionValues cache, string name, object value) {
 			cache.values[name] = value;
 		}
 

@@ -6,7 +6,7 @@ namespace cos210O {
 	/// Values a connection keeps between calls (the OAuth realm and resource of the site); the
 	/// callers lock it while they read and fill it.
 	/// </summary>
-	internal class cI {
+	internal class ConnectionSessionValues {
 		internal readonly Dictionary<string, object> values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 	}
 }
