@@ -15,7 +15,7 @@ internal sealed class CheckOutOperation : ServerCallOperation {
         {
             this.a.RF("force", "true");
             this.w.PI(ServerCallOperation.b(), this.a);
-            Bx checkedOut = new Bx(this.dfl);
+            RetryableException checkedOut = new RetryableException(this.dfl);
             checkedOut.U(1);
             checkedOut.b(500);
             throw checkedOut;

@@ -360,7 +360,7 @@ namespace cos210O
                 // when making the next request and discard the current one.
                 if (Bc.T(exMessage, "The security validation for this page has timed out.", true))
                 {
-                    var newEx = new Bx(exMessage);
+                    var newEx = new RetryableException(exMessage);
                     ((Kz)pds.Fu("connection")).SetConnectionProperty("_persist_digestheader_expires", "0");
                     throw newEx;
                 }

@@ -122,7 +122,7 @@ internal abstract class ServerCallOperation : IOperation, IItemReceiver {
         // used next time, and then raises the error.
         if (Bc.T(this.dfl, "The security validation for this page has timed out.", true))
         {
-            Bx error = new Bx(this.dfl);
+            RetryableException error = new RetryableException(this.dfl);
             ((Kz)w.Fu("connection")).SetConnectionProperty("_persist_digestheader_expires", "0");
             throw error;
         }

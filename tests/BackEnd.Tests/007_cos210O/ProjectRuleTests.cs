@@ -11,7 +11,7 @@ using ProjectActionOperation = global::cos210O.ProjectActionOperation;
 using AddStageOperation = global::cos210O.AddStageOperation;
 using CreateTimeSheetOperation = global::cos210O.CreateTimeSheetOperation;
 using Uz = global::cos210O.Uz;
-using Bx = global::cos210O.Bx;
+using RetryableException = global::cos210O.RetryableException;
 
 namespace BackEnd.Tests.cos210O {
   /// <summary>The licence check, the sign-in and the rules the project actions rest on.</summary>
@@ -62,7 +62,7 @@ namespace BackEnd.Tests.cos210O {
         OperationItem input = new OperationItem();
         input.RF("operationname", "CheckOut");
         input.RF("ProjectId", f.ProjectId);
-        Assert.Throws<Bx>(() => Run(conn, new ProjectActionOperation(), input));
+        Assert.Throws<RetryableException>(() => Run(conn, new ProjectActionOperation(), input));
       }
       Assert.Contains("POST /sites/pwa/_api/ProjectServer/Projects(guid'" + f.ProjectId + "')/Draft/checkIn(true)", f.Server.Requests);
       Assert.Equal(false, f.Server.Find("Projects", f.ProjectId)["IsCheckedOut"]);

@@ -9,11 +9,11 @@ namespace cos210O {
 	/// <summary>
 	/// An error after which the request may be sent again (a timed-out digest, a throttled call).
 	/// </summary>
-	internal class Bx : Exception {
-		internal Bx(string message) : base(message) {
+	internal class RetryableException : Exception {
+		internal RetryableException(string message) : base(message) {
 		}
 
-		internal Bx(object message) : base(Convert.ToString(message)) {
+		internal RetryableException(object message) : base(Convert.ToString(message)) {
 		}
 			public void U(int p0) {
 		}
