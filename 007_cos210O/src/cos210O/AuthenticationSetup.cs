@@ -134,7 +134,7 @@ namespace cos210O
 
         static private bool CopyBoolProperty(Kz conn, OperationItem request, string prop, bool defaultValue)
         {
-            return Bc.DQ(CopyProperty(conn, request, prop), defaultValue);
+            return Bc.GetBoolean(CopyProperty(conn, request, prop), defaultValue);
         }
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace cos210O {
 		}
 
 		/// <summary>The value as a boolean ("true", "yes", "1"), or the default when empty or not one.</summary>
-		public static bool DQ(string value, bool defaultValue) {
+		public static bool GetBoolean(string value, bool defaultValue) {
 			if (string.IsNullOrEmpty(value)) {
 				return defaultValue;
 			}

@@ -7,7 +7,7 @@ internal sealed class CheckInOperation : ServerCallOperation {
     /// The force value is sent as a lower-case boolean, for example checkIn(true).
     /// </summary>
     protected internal override string tY() {
-        string force = Bc.hw(Bc.DQ(this.a.Fj("force"), false)).ToLower();
+        string force = Bc.hw(Bc.GetBoolean(this.a.Fj("force"), false)).ToLower();
         string projectId = this.a.Fj("ProjectId");
         string template = "ProjectServer/Projects({0})/Draft/checkIn({1})";
         string path;

@@ -35,7 +35,7 @@ internal class ContextAccessors {
         return isDraft;
     }
     public static bool H(Wt columns, SqlColumn column) {
-        bool isParentKey = Bc.DQ(columns.Bd(column.GetColumnName(), "other:parentkeys"), false);
+        bool isParentKey = Bc.GetBoolean(columns.Bd(column.GetColumnName(), "other:parentkeys"), false);
         return isParentKey;
     }
     public static string[] K(OperationItem item) {

@@ -66,7 +66,7 @@ namespace cos210O
         /// </summary>
         private void ValidateEntityExists()
         {
-            if (!Bc.DQ(cze.Fj("validateDeleteKeys"), true))
+            if (!Bc.GetBoolean(cze.Fj("validateDeleteKeys"), true))
             {
                 return;
             }

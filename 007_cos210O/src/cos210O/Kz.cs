@@ -84,7 +84,7 @@ namespace cos210O {
 
 		/// <summary>A property as a boolean, or the default.</summary>
 		public bool gS(string name, bool defaultValue) {
-			return Bc.DQ(GetConnectionProperty(name), defaultValue);
+			return Bc.GetBoolean(GetConnectionProperty(name), defaultValue);
 		}
 
 		/// <summary>A provider option as a boolean.</summary>

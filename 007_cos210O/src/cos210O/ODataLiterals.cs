@@ -15,7 +15,7 @@ namespace cos210O {
 			string t = (type ?? "Edm.String").ToLowerInvariant();
 			switch (t) {
 				case "edm.boolean":
-					return Bc.DQ(value, false) ? "true" : "false";
+					return Bc.GetBoolean(value, false) ? "true" : "false";
 				case "edm.byte": case "edm.int16": case "edm.int32": case "edm.int64": case "edm.single": case "edm.double": case "edm.decimal":
 					return quoteNumbers ? Quote(value) : value;
 				case "edm.guid":

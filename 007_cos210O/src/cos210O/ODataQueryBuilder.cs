@@ -295,8 +295,8 @@ namespace cos210O
                     remainingColumns.Add(name);
                 }
 
-                bool isNavigation = Bc.DQ(column.GetExtraInfo("other:isnavigation"), false);
-                bool supportsSelect = Bc.DQ(column.GetExtraInfo("other:supportsselect"), true);
+                bool isNavigation = Bc.GetBoolean(column.GetExtraInfo("other:isnavigation"), false);
+                bool supportsSelect = Bc.GetBoolean(column.GetExtraInfo("other:supportsselect"), true);
                 string navigationProperty = column.GetExtraInfo("other:navproperty");
                 // Each selectable navigation property is registered once as an expansion; it is
                 // expanded only if a column later marks it.
@@ -374,7 +374,7 @@ namespace cos210O
                 for (int index = 0; index < dcd.H(); index++)
                 {
                     EvdeFen.Sql.ColumnInfo column = dcd.G(index);
-                    if (!TableOperationBase.HO(column) && Bc.DQ(column.GetExtraInfo("other:supportsselect"), true))
+                    if (!TableOperationBase.HO(column) && Bc.GetBoolean(column.GetExtraInfo("other:supportsselect"), true))
                     {
                         X(column, HM(column.GetColumnName(), dcd), target, selectedNames);
                         break;
@@ -413,8 +413,8 @@ namespace cos210O
                 }
 
                 addedColumns.Add(name);
-                bool isNavigation = Bc.DQ(column.GetExtraInfo("other:isnavigation"), false);
-                bool supportsSelect = Bc.DQ(column.GetExtraInfo("other:supportsselect"), true);
+                bool isNavigation = Bc.GetBoolean(column.GetExtraInfo("other:isnavigation"), false);
+                bool supportsSelect = Bc.GetBoolean(column.GetExtraInfo("other:supportsselect"), true);
                 string navigationProperty = column.GetExtraInfo("other:navproperty");
                 if (!a && isNavigation && supportsSelect && dcc.W.Contains((object)navigationProperty))
                 {
@@ -443,8 +443,8 @@ namespace cos210O
             for (int index = 0; index < table.H(); index++)
             {
                 EvdeFen.Sql.ColumnInfo column = table.G(index);
-                bool isNavigation = Bc.DQ(column.GetExtraInfo("other:isnavigation"), false);
-                bool supportsSelect = Bc.DQ(column.GetExtraInfo("other:supportsselect"), true);
+                bool isNavigation = Bc.GetBoolean(column.GetExtraInfo("other:isnavigation"), false);
+                bool supportsSelect = Bc.GetBoolean(column.GetExtraInfo("other:supportsselect"), true);
                 string navigationProperty = column.GetExtraInfo("other:navproperty");
                 if (!isNavigation || !supportsSelect)
                 {
@@ -477,9 +477,9 @@ namespace cos210O
             }
 
             EvdeFen.Sql.ColumnInfo info = dcd.c(column.GetColumnName());
-            bool isPseudo = Bc.DQ(info.GetExtraInfo("IsPseudoColumn"), false);
-            bool isNavigation = Bc.DQ(info.GetExtraInfo("other:isnavigation"), false);
-            bool supportsSelect = Bc.DQ(info.GetExtraInfo("other:supportsselect"), true);
+            bool isPseudo = Bc.GetBoolean(info.GetExtraInfo("IsPseudoColumn"), false);
+            bool isNavigation = Bc.GetBoolean(info.GetExtraInfo("other:isnavigation"), false);
+            bool supportsSelect = Bc.GetBoolean(info.GetExtraInfo("other:supportsselect"), true);
             // Plain columns of the main table are selected; pseudo columns only leave the
             // remaining set and are never sent.
             if (!isPseudo && !isNavigation && supportsSelect && (table == null || table.GetName().Equals(statement.GetTableName())))
@@ -725,7 +725,7 @@ namespace cos210O
         {
             if (!expandNavigation)
             {
-                if (!Bc.DQ(column.GetExtraInfo("other:isnavigation"), false))
+                if (!Bc.GetBoolean(column.GetExtraInfo("other:isnavigation"), false))
                 {
                     TableOperationBase.T(name, selectList, selectedNames);
                 }
@@ -791,7 +791,7 @@ namespace cos210O
             {
                 EvdeFen.Sql.SqlGeneralColumn column = (EvdeFen.Sql.SqlGeneralColumn)spec.GetExpr();
                 EvdeFen.Sql.ColumnInfo info = OperationHelpers.HO(column.GetColumnName(), table);
-                if (!Bc.DQ(info.GetExtraInfo("other:iscollection"), false) && !Bc.DQ(info.GetExtraInfo("other:isnavigation"), false) && Bc.DQ(info.GetExtraInfo("other:supportsorderby"), true))
+                if (!Bc.GetBoolean(info.GetExtraInfo("other:iscollection"), false) && !Bc.GetBoolean(info.GetExtraInfo("other:isnavigation"), false) && Bc.GetBoolean(info.GetExtraInfo("other:supportsorderby"), true))
                 {
                     string name = QualifiedColumnName(column, table, navigationPath);
                     // Sorting by a column behind a "navigation_set" is dropped when no aggregation
@@ -1131,8 +1131,8 @@ namespace cos210O
 
                 // Columns flagged as not filterable, and collection operands when the lambda
                 // operator is "none", make the criterion unsupported.
-                bool filterable = (left.I == null || Bc.DQ(left.I.GetExtraInfo("other:supportsfilter"), true))
-                    && (right.I == null || Bc.DQ(right.I.GetExtraInfo("other:supportsfilter"), true))
+                bool filterable = (left.I == null || Bc.GetBoolean(left.I.GetExtraInfo("other:supportsfilter"), true))
+                    && (right.I == null || Bc.GetBoolean(right.I.GetExtraInfo("other:supportsfilter"), true))
                     && (!right.O && !left.O || !lambdaOperator.Equals("none"));
                 if (!filterable)
                 {
@@ -1193,8 +1193,8 @@ namespace cos210O
                     if (left.U == OperationHelpers.MH.Column)
                     {
                         EvdeFen.Sql.ColumnInfo info = dcd.c(((EvdeFen.Sql.SqlGeneralColumn)criteria.GetLeft()).GetColumnName());
-                        bool isNavigation = Bc.DQ(info.GetExtraInfo("other:isnavigation"), false);
-                        bool supportsSelect = Bc.DQ(info.GetExtraInfo("other:supportsselect"), true);
+                        bool isNavigation = Bc.GetBoolean(info.GetExtraInfo("other:isnavigation"), false);
+                        bool supportsSelect = Bc.GetBoolean(info.GetExtraInfo("other:supportsselect"), true);
                         string property = info.GetExtraInfo("other:navproperty");
                         isRoot = TableOperationBase.HO(info);
                         if ((a && !isRoot && hasNavigationPath) || (hasNavigationPath && isNavigation && supportsSelect && navigationPath.Equals(property)))
@@ -1227,8 +1227,8 @@ namespace cos210O
                     if (right.U == OperationHelpers.MH.Column)
                     {
                         EvdeFen.Sql.ColumnInfo info = dcd.c(((EvdeFen.Sql.SqlGeneralColumn)criteria.GetRight()).GetColumnName());
-                        bool isNavigation = Bc.DQ(info.GetExtraInfo("other:isnavigation"), false);
-                        bool supportsSelect = Bc.DQ(info.GetExtraInfo("other:supportsselect"), true);
+                        bool isNavigation = Bc.GetBoolean(info.GetExtraInfo("other:isnavigation"), false);
+                        bool supportsSelect = Bc.GetBoolean(info.GetExtraInfo("other:supportsselect"), true);
                         string property = info.GetExtraInfo("other:navproperty");
                         isRoot = TableOperationBase.HO(info);
                         if ((a && !isRoot && hasNavigationPath) || (hasNavigationPath && isNavigation && supportsSelect && navigationPath.Equals(property)))
@@ -1267,7 +1267,7 @@ namespace cos210O
                     // For enumeration columns the qualifier before ".Edm." becomes the enum type
                     // prefix, taken after the last '|' when there are several; e.g.
                     // "a|Ns.Color.Edm.Int32" gives "Ns.Color".
-                    if (left.U == OperationHelpers.MH.Column && left.I != null && Bc.DQ(left.I.GetExtraInfo("other:isenumeration"), false) && left.P.IndexOf(".Edm.") > -1)
+                    if (left.U == OperationHelpers.MH.Column && left.I != null && Bc.GetBoolean(left.I.GetExtraInfo("other:isenumeration"), false) && left.P.IndexOf(".Edm.") > -1)
                     {
                         enumPrefix = left.P;
                         if (enumPrefix.IndexOf('|') > -1)
@@ -1277,7 +1277,7 @@ namespace cos210O
 
                         enumPrefix = joP.H(enumPrefix, 0, enumPrefix.IndexOf(".Edm."));
                     }
-                    else if (right.U == OperationHelpers.MH.Column && right.I != null && Bc.DQ(right.I.GetExtraInfo("other:isenumeration"), false) && right.P.IndexOf(".Edm.") > -1)
+                    else if (right.U == OperationHelpers.MH.Column && right.I != null && Bc.GetBoolean(right.I.GetExtraInfo("other:isenumeration"), false) && right.P.IndexOf(".Edm.") > -1)
                     {
                         enumPrefix = right.P;
                         if (enumPrefix.IndexOf('|') > -1)
@@ -1621,7 +1621,7 @@ namespace cos210O
             operand.U = OperationHelpers.MH.Column;
             EvdeFen.Sql.ColumnInfo info = OperationHelpers.HO(column.GetColumnName(), dcd);
             operand.I = info;
-            operand.O = Bc.DQ(info.GetExtraInfo("other:iscollection"), operand.O);
+            operand.O = Bc.GetBoolean(info.GetExtraInfo("other:iscollection"), operand.O);
             operand.P = info.GetExtraInfo("other:internaldatatype");
             string name = info.GetExtraInfo("other:internalcolumnname");
             if (Bc.EE(name))
@@ -2137,7 +2137,7 @@ namespace cos210O
             bool isPseudo = false;
             if (dcd.f(name))
             {
-                isPseudo = Bc.DQ(dcd.c(name).GetExtraInfo("IsPseudoColumn"), isPseudo);
+                isPseudo = Bc.GetBoolean(dcd.c(name).GetExtraInfo("IsPseudoColumn"), isPseudo);
             }
 
             return isPseudo;
@@ -2153,7 +2153,7 @@ namespace cos210O
                 return true;
             }
 
-            return dcd.f(name) && Bc.DQ(dcd.c(name).GetExtraInfo("ispseudocolumn"), false);
+            return dcd.f(name) && Bc.GetBoolean(dcd.c(name).GetExtraInfo("ispseudocolumn"), false);
         }
 
         private string ColumnDataType(string name)

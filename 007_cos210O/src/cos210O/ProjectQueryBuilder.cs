@@ -47,7 +47,7 @@ internal class ProjectQueryBuilder : ODataQueryBuilder {
     protected internal override bool tV(string columnName) {
         // A column counts as pseudo only if it is known and its ispseudocolumn flag is set; an
         // unknown name is never pseudo.
-        bool isPseudo = dcd.f(columnName) && Bc.DQ(this.dcd.c(columnName).GetExtraInfo("ispseudocolumn"), false);
+        bool isPseudo = dcd.f(columnName) && Bc.GetBoolean(this.dcd.c(columnName).GetExtraInfo("ispseudocolumn"), false);
         return isPseudo;
     }
     /// <summary>

@@ -5,7 +5,7 @@ namespace cos210O {
 internal sealed class PublishOperation : ServerCallOperation {
     protected internal override string tY() {
         // The checkin value is sent as a lower-case boolean on the publish call.
-        string checkIn = Bc.hw(Bc.DQ(this.a.Fj("checkin"), false)).ToLower();
+        string checkIn = Bc.hw(Bc.GetBoolean(this.a.Fj("checkin"), false)).ToLower();
         string projectId = this.a.Fj("ProjectId");
         string template = "ProjectServer/Projects({0})/Draft/publish({1})";
         string path;

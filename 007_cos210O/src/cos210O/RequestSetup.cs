@@ -256,7 +256,7 @@ namespace cos210O
 	            {
 	                keys.Add(orig);
 	            }
-	            else if (Bc.DQ(orig.GetExtraInfo("other:internalkey"), false))
+	            else if (Bc.GetBoolean(orig.GetExtraInfo("other:internalkey"), false))
 	            {
 	                keys.Add(orig);
 	            }

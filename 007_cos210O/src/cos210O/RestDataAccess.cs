@@ -129,7 +129,7 @@ namespace cos210O {
 				}
 				int size;
 				int.TryParse(row.Fj("ColumnSize"), out size);
-				result.Add(new ColumnInfo(result.Count, connection.GetCatalogName(), connection.GetSchemaName(), row.Fj("TableName"), row.Fj("ColumnName"), (int)EdmType(row.Fj("DataType")), -1, size, 0, 0, false, false, false, Bc.DQ(row.Fj("IsNullable"), true), Bc.DQ(row.Fj("IsReadOnly"), false), Bc.DQ(row.Fj("IsKey"), false), Bc.DQ(row.Fj("IsAutoIncrement"), false), row.Fj("Description"), null, extras));
+				result.Add(new ColumnInfo(result.Count, connection.GetCatalogName(), connection.GetSchemaName(), row.Fj("TableName"), row.Fj("ColumnName"), (int)EdmType(row.Fj("DataType")), -1, size, 0, 0, false, false, false, Bc.GetBoolean(row.Fj("IsNullable"), true), Bc.GetBoolean(row.Fj("IsReadOnly"), false), Bc.GetBoolean(row.Fj("IsKey"), false), Bc.GetBoolean(row.Fj("IsAutoIncrement"), false), row.Fj("Description"), null, extras));
 			}
 			return result.ToArray();
 		}
@@ -193,7 +193,7 @@ namespace cos210O {
 					continue;
 				}
 				EvdeFen.Script.ScriptDocument script = EvdeFen.Script.ScriptDocument.Parse(name, scripts.GetScript(name));
-				if (script.Info == null || Bc.DQ(script.Info.Settings == null ? null : script.Info.Settings.Get("other:ishidden"), false)) {
+				if (script.Info == null || Bc.GetBoolean(script.Info.Settings == null ? null : script.Info.Settings.Get("other:ishidden"), false)) {
 					continue;
 				}
 				if (procedure != null && !Bc.DY(script.Info.Title, procedure)) {
@@ -217,7 +217,7 @@ namespace cos210O {
 					if (!Bc.DY(field.Fj("info:type"), "input")) {
 						continue;
 					}
-					bool required = Bc.DQ(field.Fj("info:required"), false);
+					bool required = Bc.GetBoolean(field.Fj("info:required"), false);
 					string type = field.Fj("info:datatype");
 					parameters.Add(new SpParameterInfo(parameters.Count, null, connection.GetCatalogName(), connection.GetSchemaName(), sp.GetProcedureName(), field.Fj("info:name"), 0, (int)EdmType(EdmTypeNames.X(type)), 0, 0, 0, !required, required, type, field.Fj("info:description"), null));
 				}
@@ -794,7 +794,7 @@ namespace cos210O {
 				}
 				CultureInfo invariant = CultureInfo.InvariantCulture;
 				switch ((System.Data.DbType)dataType) {
-					case System.Data.DbType.Boolean: return Bc.DQ(text, false);
+					case System.Data.DbType.Boolean: return Bc.GetBoolean(text, false);
 					case System.Data.DbType.Int16: return short.Parse(text, invariant);
 					case System.Data.DbType.Int32: return int.Parse(text, invariant);
 					case System.Data.DbType.Int64: return long.Parse(text, invariant);

@@ -61,7 +61,7 @@ internal abstract class ServerCallOperation : IOperation, IItemReceiver {
         string originalUrl = a.Fj("url");
         a.RF("url", RequestSetup.n(a) + this.tY());
         a.RF("repeatElementXPath", "");
-        O = Bc.DQ(a.Fj("msp_operation"), false);
+        O = Bc.GetBoolean(a.Fj("msp_operation"), false);
         Y = new JsonRequestOperation();
         this.tN();
         try {

@@ -88,7 +88,7 @@ namespace cos210O {
 				case SqlValueType.INT:
 					return value.GetValueAsString();
 				case SqlValueType.BOOLEAN:
-					return Bc.DQ(value.GetValueAsString(), false) ? "true" : "false";
+					return Bc.GetBoolean(value.GetValueAsString(), false) ? "true" : "false";
 			}
 			return new JsonText(value.GetValueAsString()).ToString();
 		}
@@ -126,7 +126,7 @@ namespace cos210O {
 				return defaultValue;
 			}
 			foreach (ColumnInfo column in columns) {
-				if (HO(column) && Bc.DQ(column.GetExtraInfo("other:expandall"), false)) {
+				if (HO(column) && Bc.GetBoolean(column.GetExtraInfo("other:expandall"), false)) {
 					return true;
 				}
 			}
@@ -140,7 +140,7 @@ namespace cos210O {
 
 		/// <summary>Whether the column is a navigation column, read with $expand.</summary>
 		public static bool HO(ColumnInfo column) {
-			return Bc.DQ(column.GetExtraInfo("other:navigation"), false);
+			return Bc.GetBoolean(column.GetExtraInfo("other:navigation"), false);
 		}
 
 		/// <summary>Adds the name to the select list once.</summary>
