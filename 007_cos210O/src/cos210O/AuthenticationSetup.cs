@@ -171,7 +171,7 @@ namespace cos210O
                     {
                         conn.SetConnectionProperty("_persist_digestheader", digestValue);
                     }
-                    conn.SetConnectionProperty("_persist_digestheader_expires", Bc.Dx(response[0].Fj("formdigesttimeoutseconds"), "-1"));
+                    conn.SetConnectionProperty("_persist_digestheader_expires", Bc.Coalesce(response[0].Fj("formdigesttimeoutseconds"), "-1"));
                 }
             }
 

@@ -39,7 +39,7 @@ namespace cos210O {
 		}
 
 		/// <summary>The value, or the default when it is null or empty.</summary>
-		public static string Dx(string value, string defaultValue) {
+		public static string Coalesce(string value, string defaultValue) {
 			return string.IsNullOrEmpty(value) ? defaultValue : value;
 		}
 

@@ -62,7 +62,7 @@ internal class ContextAccessors {
         TableInfo result = null;
         foreach (TableInfo table in tables.H())
         {
-            string realName = Bc.Dx(table.GetExtraInfo("other:TableRealName"), "");
+            string realName = Bc.Coalesce(table.GetExtraInfo("other:TableRealName"), "");
             if (realName.StartsWith("Draft"))
             {
                 // Replace removes every "Draft" in the name, not just the leading one.

@@ -8,7 +8,7 @@ namespace cos210O {
 		public void lj(OperationContext context) {
 			OperationItem request = context.FR();
 			Bc.Dm(context.Fe(), request, false);
-			request.RF("method", Bc.Dx(request.Fj("httpmethod"), "GET"));
+			request.RF("method", Bc.Coalesce(request.Fj("httpmethod"), "GET"));
 			request.RF("repeatElementXPath", "/");
 			request.RF("setcustompaths", "");
 			context.Pu(new JsonRequestOperation(), request);

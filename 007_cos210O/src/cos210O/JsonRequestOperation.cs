@@ -26,7 +26,7 @@ internal class JsonRequestOperation : IOperation, IResponseHeaderReceiver, IResp
             I = context.FN("repeatElementXPath");
         }
         // If no method is given, the current value is kept, which starts as POST.
-        method = Bc.Dx(context.FN("method"), method);
+        method = Bc.Coalesce(context.FN("method"), method);
         string token = context.FN("token");
         if (!Bc.EE(token))
         {

@@ -126,7 +126,7 @@ namespace cos210O {
 		}
 
 		public string GetSchemaName() {
-			return Bc.Dx(GetConnectionProperty("schema"), "odatav2");
+			return Bc.Coalesce(GetConnectionProperty("schema"), "odatav2");
 		}
 
 		/// <summary>The connection timeout in seconds.</summary>

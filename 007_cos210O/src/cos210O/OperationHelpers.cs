@@ -204,7 +204,7 @@ namespace cos210O {
 				string name = ((SqlColumn)expression).GetColumnName();
 				operand.I = columns == null ? null : columns.c(name);
 				operand.U = MH.Column;
-				operand.T = operand.I == null ? name : Bc.Dx(operand.I.GetExtraInfo(nameInfo), name);
+				operand.T = operand.I == null ? name : Bc.Coalesce(operand.I.GetExtraInfo(nameInfo), name);
 				return operand.I != null;
 			}
 			if (expression is SqlValueExpression) {

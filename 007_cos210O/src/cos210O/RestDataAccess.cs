@@ -107,7 +107,7 @@ namespace cos210O {
 						extras.Add(row.Fj(name));
 					}
 				}
-				list.Add(new TableInfo(connection.GetCatalogName(), connection.GetSchemaName(), row.Fj("TableName"), Bc.Dx(row.Fj("TableType"), tableType), null, row.Fj("Description"), false, extras));
+				list.Add(new TableInfo(connection.GetCatalogName(), connection.GetSchemaName(), row.Fj("TableName"), Bc.Coalesce(row.Fj("TableType"), tableType), null, row.Fj("Description"), false, extras));
 			}
 			return list.ToArray();
 		}

@@ -158,7 +158,7 @@ namespace cos210O {
 			if (!Bc.EE(expand) && !request.Fj("url").Contains("$expand=")) {
 				request.RF("url", request.Fj("url") + (request.Fj("url").Contains("?") ? "&" : "?") + "$expand=" + expand.Replace(" ", ""));
 			}
-			request.RF("repeatElementXPath", Bc.Dx(request.Fj("setcustompaths"), "/json/value"));
+			request.RF("repeatElementXPath", Bc.Coalesce(request.Fj("setcustompaths"), "/json/value"));
 			I.Bj(new JsonRequestOperation(), request, this);
 		}
 
@@ -166,7 +166,7 @@ namespace cos210O {
 		public virtual gcY<string, string> lN(ColumnInfo[] columns, bool firstOption, bool secondOption) {
 			gcY<string, string> names = new gcY<string, string>();
 			foreach (ColumnInfo column in columns) {
-				string internalName = Bc.Dx(column.GetExtraInfo("other:internalname"), column.GetColumnName());
+				string internalName = Bc.Coalesce(column.GetExtraInfo("other:internalname"), column.GetColumnName());
 				names.T(internalName.Replace('/', '_').ToLowerInvariant(), column.GetColumnName());
 			}
 			return names;

@@ -16,7 +16,7 @@ namespace cos210O {
 				OperationItem item = context.FR();
 				item.RF("name", set.Fj("name"));
 				item.RF("href", set.Fj("url"));
-				item.RF("kind", Bc.Dx(set.Fj("kind"), "EntitySet"));
+				item.RF("kind", Bc.Coalesce(set.Fj("kind"), "EntitySet"));
 				context.PushItem(item);
 			}
 		}

@@ -75,7 +75,7 @@ namespace cos210O {
 
 		/// <summary>Adds a column and its JSON value to the body, under the column's service name.</summary>
 		public void h(ColumnInfo column, string value, TableInfo table, string prefix, gcY<string, ColumnInfo> columns) {
-			fields.Add(new KeyValuePair<string, string>(prefix + Bc.Dx(column.GetExtraInfo("other:internalname"), column.GetColumnName()), value));
+			fields.Add(new KeyValuePair<string, string>(prefix + Bc.Coalesce(column.GetExtraInfo("other:internalname"), column.GetColumnName()), value));
 		}
 
 		/// <summary>A value as JSON: text quoted, numbers and booleans bare, null.</summary>
@@ -135,7 +135,7 @@ namespace cos210O {
 
 		/// <summary>The name a column has in the service.</summary>
 		public static string HH(ColumnInfo column) {
-			return Bc.Dx(column.GetExtraInfo("other:internalname"), column.GetColumnName());
+			return Bc.Coalesce(column.GetExtraInfo("other:internalname"), column.GetColumnName());
 		}
 
 		/// <summary>Whether the column is a navigation column, read with $expand.</summary>

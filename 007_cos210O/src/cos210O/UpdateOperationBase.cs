@@ -27,11 +27,11 @@ namespace cos210O {
 			OperationItem request = I.FR();
 			Bc.Dm(cze, request, false);
 			request.RF("url", url);
-			request.RF("method", Bc.Dx(M, "PATCH"));
+			request.RF("method", Bc.Coalesce(M, "PATCH"));
 			request.RF("postdata", Body());
 			request.RF("repeatElementXPath", "");
 			request.Rd("header:name", "If-Match");
-			request.Rd("header:value", Bc.Dx(cze.Fj("etag"), "*"));
+			request.Rd("header:value", Bc.Coalesce(cze.Fj("etag"), "*"));
 			I.PI(new JsonRequestOperation(), request);
 		}
 
@@ -57,7 +57,7 @@ namespace cos210O {
 				OperationItem request = I.FR();
 				Bc.Dm(cze, request, false);
 				request.RF("url", url);
-				request.RF("method", Bc.Dx(M, "PATCH"));
+				request.RF("method", Bc.Coalesce(M, "PATCH"));
 				request.RF("postdata", Body());
 				request.RF("repeatElementXPath", "");
 				request.Rd("header:name", "If-Match");

@@ -31,7 +31,7 @@ namespace EvdeFen.Sql.Dom {
 				}
 				return;
 			}
-			Delete(x(null, ContextAccessors.n(context), 3.0, false, null, null), Bc.Dx(cze.Fj("etag"), "*"));
+			Delete(x(null, ContextAccessors.n(context), 3.0, false, null, null), Bc.Coalesce(cze.Fj("etag"), "*"));
 		}
 
 		private void Delete(string url, string etag) {
