@@ -195,7 +195,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Copies the attributes of source into target; existing values are kept unless overwrite is set.</summary>
-		public static void Dm(OperationItem source, OperationItem target, bool overwrite) {
+		public static void CopyAttributes(OperationItem source, OperationItem target, bool overwrite) {
 			if (source == null || target == null) {
 				return;
 			}

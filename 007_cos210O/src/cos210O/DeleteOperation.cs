@@ -76,7 +76,7 @@ namespace cos210O
             {
                 // prepare request
                 OperationItem data = I.FR();
-			    Bc.Dm(cze, data, false);
+			    Bc.CopyAttributes(cze, data, false);
                 data.RF("url", RequestSetup.y(cze, true));
                 data.RF("urltype", "id");
                 data.RF("httpmethod", "GET");

@@ -7,7 +7,7 @@ namespace cos210O {
 	internal class EntityReadOperation : IOperation {
 		public void lj(OperationContext context) {
 			OperationItem request = context.FR();
-			Bc.Dm(context.Fe(), request, false);
+			Bc.CopyAttributes(context.Fe(), request, false);
 			request.RF("method", Bc.Coalesce(request.Fj("httpmethod"), "GET"));
 			request.RF("repeatElementXPath", "/");
 			request.RF("setcustompaths", "");

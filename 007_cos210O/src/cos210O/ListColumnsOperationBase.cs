@@ -27,7 +27,7 @@ namespace cos210O {
 
 		private ServiceMetadata Read(OperationContext context) {
 			OperationItem request = context.FR();
-			Bc.Dm(cze, request, false);
+			Bc.CopyAttributes(cze, request, false);
 			EvdeFen.Http.HttpSettings settings = new EvdeFen.Http.HttpSettings(request);
 			settings.JN("application/xml");
 			string token = request.Fj("token");

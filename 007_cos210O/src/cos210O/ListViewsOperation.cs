@@ -11,7 +11,7 @@ namespace cos210O
 				return;
 			}
 			OperationItem settings = context.FR();
-			Bc.Dm(context.Fe(), settings, false);
+			Bc.CopyAttributes(context.Fe(), settings, false);
 			AuthenticationSetup.a(settings, ContextAccessors.L(context));
 			string kind = "EntitySet";
 			string parentKeys = "parentkeys";

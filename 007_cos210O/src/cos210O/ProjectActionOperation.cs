@@ -101,7 +101,7 @@ namespace cos210O
                 {
 					JsonRequestOperation rUn = new JsonRequestOperation();
 					OperationItem data = d.FR();
-					Bc.Dm(g, data, false);
+					Bc.CopyAttributes(g, data, false);
 
 					// Just doing a request to the service root to obtain header information.
 					data.RF("authentication", "Bearer");

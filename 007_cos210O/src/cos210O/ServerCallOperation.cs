@@ -57,7 +57,7 @@ internal abstract class ServerCallOperation : IOperation, IItemReceiver {
         a = context.FR();
         // Copies the context values into the item without overwriting, then points the URL at the
         // operation endpoint.
-        Bc.Dm(context.Fe(), a, false);
+        Bc.CopyAttributes(context.Fe(), a, false);
         string originalUrl = a.Fj("url");
         a.RF("url", RequestSetup.n(a) + this.tY());
         a.RF("repeatElementXPath", "");

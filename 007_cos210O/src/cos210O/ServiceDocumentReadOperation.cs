@@ -8,7 +8,7 @@ namespace cos210O {
 	internal class ServiceDocumentReadOperation : IOperation {
 		public void lj(OperationContext context) {
 			OperationItem request = context.FR();
-			Bc.Dm(context.Fe(), request, false);
+			Bc.CopyAttributes(context.Fe(), request, false);
 			request.RF("method", "GET");
 			request.RF("repeatElementXPath", "/json/value");
 			request.RF("setcustompaths", "/json/value");

@@ -48,7 +48,7 @@ namespace cos210O {
 			I = context;
 			czi = ContextAccessors.L(context);
 			cze = context.FR();
-			Bc.Dm(context.Fe(), cze, false);
+			Bc.CopyAttributes(context.Fe(), cze, false);
 		}
 
 		/// <summary>Sets whether the request URL uses the id of the entity.</summary>

@@ -25,7 +25,7 @@ namespace cos210O {
 			u(parser, schema, table, "", null);
 			string url = x(null, table, 3.0, false, null, null);
 			OperationItem request = I.FR();
-			Bc.Dm(cze, request, false);
+			Bc.CopyAttributes(cze, request, false);
 			request.RF("url", url);
 			request.RF("method", Bc.Coalesce(M, "PATCH"));
 			request.RF("postdata", Body());
@@ -55,7 +55,7 @@ namespace cos210O {
 					}
 				}
 				OperationItem request = I.FR();
-				Bc.Dm(cze, request, false);
+				Bc.CopyAttributes(cze, request, false);
 				request.RF("url", url);
 				request.RF("method", Bc.Coalesce(M, "PATCH"));
 				request.RF("postdata", Body());

@@ -25,7 +25,7 @@ namespace EvdeFen.Driver.Integration {
 			fields.Clear();
 			u(parser, schema, table, "", null);
 			OperationItem request = I.FR();
-			Bc.Dm(cze, request, false);
+			Bc.CopyAttributes(cze, request, false);
 			request.RF("url", RequestSetup.y(cze, false));
 			request.RF("method", "POST");
 			request.RF("postdata", Body());
@@ -54,7 +54,7 @@ namespace EvdeFen.Driver.Integration {
 					}
 				}
 				OperationItem request = I.FR();
-				Bc.Dm(cze, request, false);
+				Bc.CopyAttributes(cze, request, false);
 				request.RF("url", url);
 				request.RF("method", "POST");
 				request.RF("postdata", Body());

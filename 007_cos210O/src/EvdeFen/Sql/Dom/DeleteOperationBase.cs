@@ -36,7 +36,7 @@ namespace EvdeFen.Sql.Dom {
 
 		private void Delete(string url, string etag) {
 			OperationItem request = I.FR();
-			Bc.Dm(cze, request, false);
+			Bc.CopyAttributes(cze, request, false);
 			request.RF("url", url);
 			request.RF("method", "DELETE");
 			request.RF("repeatElementXPath", "");

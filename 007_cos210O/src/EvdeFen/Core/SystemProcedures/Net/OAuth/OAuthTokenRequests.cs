@@ -37,7 +37,7 @@ namespace EvdeFen.Core.SystemProcedures.Net.OAuth {
 				Append(body, entry.Key, entry.Value);
 			}
 			OperationItem request = context.FR();
-			Bc.Dm(context.Fe(), request, false);
+			Bc.CopyAttributes(context.Fe(), request, false);
 			request.RF("url", settings.TokenUrl());
 			request.RF("method", "POST");
 			request.RF("postdata", body.ToString());
