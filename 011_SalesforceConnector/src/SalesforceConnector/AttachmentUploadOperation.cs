@@ -114,10 +114,10 @@ namespace SalesforceConnector
         // being sent.
         if (!StringUtil.IsNullOrEmpty(input.GetValue("isBatchUpload")) && StringUtil.EqualsIgnoreCase(input.GetValue("isBatchUpload"), "true"))
         {
-          context.BC("objectid", input.GetValue("objectid"));
-          context.BC("filename", fileName);
-          context.BC("body", base64Data);
-          context.BC("contenttype", contentType);
+          context.AddColumn("objectid", input.GetValue("objectid"));
+          context.AddColumn("filename", fileName);
+          context.AddColumn("body", base64Data);
+          context.AddColumn("contenttype", contentType);
           context.EndRow();
         }
         else if (lightningMode)
@@ -140,7 +140,7 @@ namespace SalesforceConnector
           // In single mode OnRecord fills ResultRows, so the first response carries the new id;
           // the list is then cleared for the next call.
           IResponseRecord record = (IResponseRecord)ResultRows.V(0);
-          context.BC("id", record.o("id"));
+          context.AddColumn("id", record.o("id"));
           context.EndRow();
           ResultRows.Clear();
         }
@@ -158,7 +158,7 @@ namespace SalesforceConnector
         {
           if (!StringUtil.IsNullOrEmpty(id))
           {
-            context.BC(columnName, id);
+            context.AddColumn(columnName, id);
             context.EndRow();
           }
         }
@@ -206,7 +206,7 @@ namespace SalesforceConnector
       bool linked = CreateDocumentLink(context, context.GetInputItem(), contentDocumentId);
       if (linked)
       {
-        context.BC("Id", contentDocumentId);
+        context.AddColumn("Id", contentDocumentId);
         context.EndRow();
       }
     }

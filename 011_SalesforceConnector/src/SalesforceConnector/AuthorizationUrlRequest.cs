@@ -19,7 +19,7 @@ namespace SalesforceConnector
             url.Append("&redirect_uri=").Append(Uri.EscapeDataString(StringUtil.Coalesce(context.GetInput("callbackurl"), context.GetInput("callback_url") ?? "")));
             if (!StringUtil.IsNullOrEmpty(context.GetInput("scope"))) url.Append("&scope=").Append(Uri.EscapeDataString(context.GetInput("scope")));
             if (!StringUtil.IsNullOrEmpty(context.GetInput("state"))) url.Append("&state=").Append(Uri.EscapeDataString(context.GetInput("state")));
-            context.BC("URL", url.ToString());
+            context.AddColumn("URL", url.ToString());
             context.EndRow();
         }
     }

@@ -22,8 +22,8 @@ namespace SalesforceConnector
                 csv = System.Text.Encoding.UTF8.GetString(FileReader.T(context, context.GetInput("csvfilepath"), 2));
             }
             BulkApi.SendV2(this, context, "PUT", "/jobs/ingest/" + jobId + "/batches", csv, "text/csv");
-            context.BC("Success", "true");
-            context.BC("JobId", jobId);
+            context.AddColumn("Success", "true");
+            context.AddColumn("JobId", jobId);
             context.EndRow();
         }
     }

@@ -100,26 +100,26 @@ namespace SalesforceConnector
       // "*=*".
       if (text != null && text.Equals("*=*"))
       {
-        a.BC("ColumnName", "SOQL");
-        a.BC("IsKey", "false");
-        a.BC("IsNullable", "true");
-        a.BC("ColumnSize", "2000");
-        a.BC("NumericScale", "0");
-        a.BC("DataTypeName", "String");
-        a.BC("IsPseudoColumn", "true");
-        a.BC("IsReadOnly", "false");
-        a.BC("Description", "Specifies the SOQL query to execute against the Salesforce servers. If this pseudo column is set from the WHERE clause it will take precedence over the original query.");
+        a.AddColumn("ColumnName", "SOQL");
+        a.AddColumn("IsKey", "false");
+        a.AddColumn("IsNullable", "true");
+        a.AddColumn("ColumnSize", "2000");
+        a.AddColumn("NumericScale", "0");
+        a.AddColumn("DataTypeName", "String");
+        a.AddColumn("IsPseudoColumn", "true");
+        a.AddColumn("IsReadOnly", "false");
+        a.AddColumn("Description", "Specifies the SOQL query to execute against the Salesforce servers. If this pseudo column is set from the WHERE clause it will take precedence over the original query.");
         a.BF("SOQL", "SQOL");
 
-        a.BC("ColumnName", "ExternalIdColumn");
-        a.BC("IsKey", "false");
-        a.BC("IsNullable", "true");
-        a.BC("ColumnSize", "2000");
-        a.BC("NumericScale", "0");
-        a.BC("DataTypeName", "String");
-        a.BC("IsPseudoColumn", "true");
-        a.BC("IsReadOnly", "false");
-        a.BC("Description", "Specifies the external Id column to use if performing an insert. If this value is specified, upsert will be used when the INSERT command is called.");
+        a.AddColumn("ColumnName", "ExternalIdColumn");
+        a.AddColumn("IsKey", "false");
+        a.AddColumn("IsNullable", "true");
+        a.AddColumn("ColumnSize", "2000");
+        a.AddColumn("NumericScale", "0");
+        a.AddColumn("DataTypeName", "String");
+        a.AddColumn("IsPseudoColumn", "true");
+        a.AddColumn("IsReadOnly", "false");
+        a.AddColumn("Description", "Specifies the external Id column to use if performing an insert. If this value is specified, upsert will be used when the INSERT command is called.");
         a.BF("ExternalIdColumn", "ExternalIdColumn");
       }
       if (StringHelper.D(objectName, "document") || StringHelper.D(objectName, "attachment") || StringHelper.D(objectName, "contentdocument"))
@@ -170,27 +170,27 @@ namespace SalesforceConnector
       context.GetCurrentRow().dr(null);
       if (skipFormulaFields && StringUtil.GetBoolean(a.GetValue("calculated"), false))
         return;
-      context.BC("relationshipnames", a.GetValue("relationshipnames"));
-      context.BC("childtableRelatedFields", a.GetValue("childtableRelatedFields"));
-      context.BC("childtables", a.GetValue("childtables"));
-      context.BC("compoundfieldname", a.GetValue("compoundFieldName"));
-      context.BC("objectname", a.GetValue("objectname"));
-      context.BC("BaseCatalogName", Connection.GetCatalogName());
-      context.BC("BaseSchemaName", Connection.GetSchemaName());
-      context.BC("TableName", originalTableName);
+      context.AddColumn("relationshipnames", a.GetValue("relationshipnames"));
+      context.AddColumn("childtableRelatedFields", a.GetValue("childtableRelatedFields"));
+      context.AddColumn("childtables", a.GetValue("childtables"));
+      context.AddColumn("compoundfieldname", a.GetValue("compoundFieldName"));
+      context.AddColumn("objectname", a.GetValue("objectname"));
+      context.AddColumn("BaseCatalogName", Connection.GetCatalogName());
+      context.AddColumn("BaseSchemaName", Connection.GetSchemaName());
+      context.AddColumn("TableName", originalTableName);
       string text = a.GetValue("name");
       // Only a field named ID (compared through StringHelper.D) counts as key, and only if
       // idEnabled is not false; a missing idEnabled counts as true.
       bool lIsIdField = StringHelper.D(text, "ID") && StringUtil.GetBoolean(a.GetValue("idEnabled"), true);
       if (lIsIdField)
       {
-        context.BC("iskey", "true");
-        context.BC("isindexed", "true");
-        context.BC("isunique", "true");
+        context.AddColumn("iskey", "true");
+        context.AddColumn("isindexed", "true");
+        context.AddColumn("isunique", "true");
       }
       else
       {
-        context.BC("iskey", "false");
+        context.AddColumn("iskey", "false");
       }
       this.SetColumnName(a, text);
       int num1 = a.dv("referenceto");
@@ -203,24 +203,24 @@ namespace SalesforceConnector
         }
         msWVar.du(a.IO("referenceto", index));
       }
-      context.BC("referenceto", msWVar.ToString());
+      context.AddColumn("referenceto", msWVar.ToString());
       // A single target yields "[Target].[Id]"; several targets (polymorphic) or none leave
       // references empty.
       if (msWVar.x() > 0 && msWVar.g(",") == -1)
       {
         msWVar = new TextBuilder("[" + msWVar + "].[Id]");
-        context.BC("references", msWVar.ToString());
+        context.AddColumn("references", msWVar.ToString());
       }
       else
       {
-        context.BC("references", "");
+        context.AddColumn("references", "");
       }
       string str1 = a.GetValue("relationshipname");
       if (str1 == null)
       {
         str1 = "";
       }
-      context.BC("namepointing", a.GetValue("namepointing"));
+      context.AddColumn("namepointing", a.GetValue("namepointing"));
       bool lIsNamePointing = StringUtil.GetBoolean(a.GetValue("namepointing"), false);
       bool flag = StringUtil.GetBoolean(a.GetValue("polymorphicForeignKey"), false);
       // The relationship name is cleared for multi-target references when exactly one of
@@ -229,7 +229,7 @@ namespace SalesforceConnector
       {
         str1 = "";
       }
-      context.BC("relationshipName", str1);
+      context.AddColumn("relationshipName", str1);
       string type = a.GetValue("soaptype");
       string str2 = a.GetValue("type");
       if (StringHelper.D(str2, "address") || StringHelper.D(str2, "location"))
@@ -237,17 +237,17 @@ namespace SalesforceConnector
         // Without AggregateCompoundFields, address and location parents produce no column at all.
         if (!AggregateCompoundFields)
           return;
-        context.BC("compoundfieldtype", type.ToLower());
+        context.AddColumn("compoundfieldtype", type.ToLower());
       }
       else if (StringHelper.D(str2, "complexvalue"))
       {
-        context.BC("xmlcompoundfieldname", text);
+        context.AddColumn("xmlcompoundfieldname", text);
       }
-      context.BC("sf_type", str2);
-      context.BC("int_DSType", type);
-      context.BC("externalId", string.Concat(StringUtil.GetBoolean(a.GetValue("externalId"), false)));
-      context.BC("calculated", string.Concat(StringUtil.GetBoolean(a.GetValue("calculated"), false)).ToLower());
-      context.BC("calculatedformula", a.GetValue("calculatedformula"));
+      context.AddColumn("sf_type", str2);
+      context.AddColumn("int_DSType", type);
+      context.AddColumn("externalId", string.Concat(StringUtil.GetBoolean(a.GetValue("externalId"), false)));
+      context.AddColumn("calculated", string.Concat(StringUtil.GetBoolean(a.GetValue("calculated"), false)).ToLower());
+      context.AddColumn("calculatedformula", a.GetValue("calculatedformula"));
       bool flag1 = false;
       // Currency doubles are reported as decimal and other doubles as double; the precision lookup
       // depends on that choice.
@@ -256,47 +256,47 @@ namespace SalesforceConnector
         string str3;
         if ("currency".Equals(str2))
         {
-          context.BC("iscurrency", "true");
+          context.AddColumn("iscurrency", "true");
           str3 = "decimal";
         }
         else
         {
           str3 = "double";
         }
-        context.BC("DataTypeName", str3);
-        context.BC("NumericPrecision", this.GetNumericPrecision(a, str3));
-        context.BC("NumericScale", this.GetNumericScale(a));
+        context.AddColumn("DataTypeName", str3);
+        context.AddColumn("NumericPrecision", this.GetNumericPrecision(a, str3));
+        context.AddColumn("NumericScale", this.GetNumericScale(a));
       }
       else if (StringHelper.D(type, "xsd:boolean"))
       {
-        context.BC("DataTypeName", "boolean");
+        context.AddColumn("DataTypeName", "boolean");
       }
       else if (StringHelper.D(type, "xsd:int"))
       {
-        context.BC("DataTypeName", "int");
-        context.BC("NumericPrecision", a.GetValue("digits"));
-        context.BC("NumericScale", a.GetValue("scale"));
+        context.AddColumn("DataTypeName", "int");
+        context.AddColumn("NumericPrecision", a.GetValue("digits"));
+        context.AddColumn("NumericScale", a.GetValue("scale"));
       }
       else if (StringHelper.D(type, "xsd:date"))
       {
-        context.BC("DataTypeName", "date");
+        context.AddColumn("DataTypeName", "date");
       }
       else if (StringHelper.D(type, "xsd:datetime"))
       {
-        context.BC("DataTypeName", "datetime");
+        context.AddColumn("DataTypeName", "datetime");
       }
       else if (StringHelper.D(type, "xsd:time"))
       {
-        context.BC("DataTypeName", "time");
-        context.BC("datatype", "time");
+        context.AddColumn("DataTypeName", "time");
+        context.AddColumn("datatype", "time");
       }
       else if (this.reportBinaryType && StringHelper.D(type, "xsd:base64Binary"))
       {
-        context.BC("DataTypeName", "binary");
+        context.AddColumn("DataTypeName", "binary");
       }
       else
       {
-        context.BC("DataTypeName", "string");
+        context.AddColumn("DataTypeName", "string");
         // flag1 marks the string fallback so a zero length can be replaced by 2000 below.
         flag1 = true;
       }
@@ -318,7 +318,7 @@ namespace SalesforceConnector
         {
           lInt32 = 13;
         }
-        context.BC("columnsize", string.Concat(lInt32));
+        context.AddColumn("columnsize", string.Concat(lInt32));
       }
       else
       {
@@ -329,20 +329,20 @@ namespace SalesforceConnector
         {
           if ("xsd:base64Binary".Equals(type))
           {
-            context.BC("columnsize", this.GetBinaryColumnSize());
+            context.AddColumn("columnsize", this.GetBinaryColumnSize());
           }
           else if (flag1)
           {
-            context.BC("columnsize", "2000");
+            context.AddColumn("columnsize", "2000");
           }
         }
         else if (StringHelper.D(str2, "picklist"))
         {
-          context.BC("columnsize", string.Concat(255));
+          context.AddColumn("columnsize", string.Concat(255));
         }
         else
         {
-          context.BC("columnsize", lString);
+          context.AddColumn("columnsize", lString);
         }
       }
       string lString1 = a.GetValue("updateable");
@@ -350,12 +350,12 @@ namespace SalesforceConnector
       string lString3 = a.GetValue("createable");
       // A field is writable if either updateable or createable is true.
       if (lString1 != null && StringHelper.D(lString1, "true"))
-        context.BC("isreadonly", "false");
+        context.AddColumn("isreadonly", "false");
       else if (lString3 != null && StringHelper.D(lString3, "true"))
-        context.BC("isreadonly", "false");
+        context.AddColumn("isreadonly", "false");
       else
-        context.BC("isreadonly", "true");
-      context.BC("iscreateable", lString3);
+        context.AddColumn("isreadonly", "true");
+      context.AddColumn("iscreateable", lString3);
       bool lIsDbGenerated = StringUtil.GetBoolean(a.GetValue("defaultedOnCreate"), false);
       // With disableisdbgenerated, a defaulted-on-create field stays db-generated only when it is
       // both not updateable and not nillable.
@@ -363,7 +363,7 @@ namespace SalesforceConnector
       {
         lIsDbGenerated = "false".Equals(lString1) && "false".Equals(lString2);
       }
-      context.BC("isdbgenerated", string.Concat(lIsDbGenerated));
+      context.AddColumn("isdbgenerated", string.Concat(lIsDbGenerated));
       if (alwaysNullable)
       {
         // alwaysnullable makes every column nullable except the ID key.
@@ -374,9 +374,9 @@ namespace SalesforceConnector
         lString2 = "true";
       }
       if (lString2 != null && StringHelper.D(lString2, "true"))
-        context.BC("isnullable", "true");
+        context.AddColumn("isnullable", "true");
       else
-        context.BC("isnullable", "false");
+        context.AddColumn("isnullable", "false");
       string lString4 = Connection.GetConnectionProperty("GetLabelOnly");
       string lString5;
       // Description source in priority order: plain label with GetLabelOnly, then the resolved
@@ -396,29 +396,29 @@ namespace SalesforceConnector
         objArray[0] = (object) a.GetValue("label");
         lString5 = LocalizedMessages.FormatMessage(format, objArray);
       }
-      context.BC("description", lString5);
-      context.BC("label", a.GetValue("label"));
-      context.BC("internal", text);
-      context.BC("isgroupable", a.GetValue("groupable"));
-      context.BC("filterable", a.GetValue("filterable"));
-      context.BC("sortable", a.GetValue("sortable"));
-      context.BC("aggregatable", a.GetValue("aggregatable"));
-      context.BC("isPolymorphic", a.GetValue("namePointing"));
+      context.AddColumn("description", lString5);
+      context.AddColumn("label", a.GetValue("label"));
+      context.AddColumn("internal", text);
+      context.AddColumn("isgroupable", a.GetValue("groupable"));
+      context.AddColumn("filterable", a.GetValue("filterable"));
+      context.AddColumn("sortable", a.GetValue("sortable"));
+      context.AddColumn("aggregatable", a.GetValue("aggregatable"));
+      context.AddColumn("isPolymorphic", a.GetValue("namePointing"));
       // These two Site fields are forced to double(10,2) after the type mapping, overriding
       // whatever was set above.
       if (tableName.Equals("site") && (text.ToLower().Equals("dailybandwidthused") || text.ToLower().Equals("dailyrequesttimeused")))
       {
-        context.BC("DataTypeName", "double");
-        context.BC("NumericPrecision", "10");
-        context.BC("NumericScale", "2");
+        context.AddColumn("DataTypeName", "double");
+        context.AddColumn("NumericPrecision", "10");
+        context.AddColumn("NumericScale", "2");
       }
       if (StringUtil.GetBoolean(a.GetValue("nameField"), false) || StringUtil.GetBoolean(a.GetValue("unique"), false) || StringUtil.GetBoolean(a.GetValue("autoNumber"), false))
       {
         if (StringUtil.GetBoolean(a.GetValue("unique"), false))
         {
-          context.BC("isunique", "true");
+          context.AddColumn("isunique", "true");
         }
-        context.BC("isindexed", "true");
+        context.AddColumn("isindexed", "true");
       }
       // Overrides run after all type and size settings so they win, and before the row is written.
       this.ApplyMetadataOverrides();
@@ -434,15 +434,15 @@ namespace SalesforceConnector
         })
         {
           context.GetCurrentRow().dr(null);
-          context.BC("ColumnName", str4);
-          context.BC("IsKey", "false");
-          context.BC("IsNullable", "true");
-          context.BC("ColumnSize", "2000");
-          context.BC("NumericScale", "0");
-          context.BC("DataTypeName", "String");
-          context.BC("IsPseudoColumn", "true");
-          context.BC("IsReadOnly", "false");
-          context.BC("Description", str4.EndsWith("ExternalFieldName") ? "Specifies the external field name of the '" + text + "' polymorphic field to use in an INSERT/UPDATE/UPSERT statement" : "Specifies the type of the '" + text + "' polymorphic field to use in an INSERT/UPDATE/UPSERT statement.");
+          context.AddColumn("ColumnName", str4);
+          context.AddColumn("IsKey", "false");
+          context.AddColumn("IsNullable", "true");
+          context.AddColumn("ColumnSize", "2000");
+          context.AddColumn("NumericScale", "0");
+          context.AddColumn("DataTypeName", "String");
+          context.AddColumn("IsPseudoColumn", "true");
+          context.AddColumn("IsReadOnly", "false");
+          context.AddColumn("Description", str4.EndsWith("ExternalFieldName") ? "Specifies the external field name of the '" + text + "' polymorphic field to use in an INSERT/UPDATE/UPSERT statement" : "Specifies the type of the '" + text + "' polymorphic field to use in an INSERT/UPDATE/UPSERT statement.");
           context.EndRow();
         }
       }
@@ -457,7 +457,7 @@ namespace SalesforceConnector
       if (UseDisplayNames)
       {
         string str = SalesforceStatementProcessor.GetUniqueName(this.columnNames, a.GetValue("label"));
-        context.BC("columnname", str);
+        context.AddColumn("columnname", str);
         this.columnNames.Add(str.ToLower());
       }
       else if (StripCustomSuffix)
@@ -467,17 +467,17 @@ namespace SalesforceConnector
           // Drops the last three characters of a custom field name as the base, passing the full
           // name for use if the base already exists.
           string str = SalesforceStatementProcessor.GetUniqueNameWithSuffix(this.columnNames, StringHelper.S(lString, 0, lString.Length - 3), lString);
-          context.BC("columnname", str);
+          context.AddColumn("columnname", str);
           this.columnNames.Add(str.ToLower());
         }
         else
         {
-          context.BC("columnName", lString);
+          context.AddColumn("columnName", lString);
           this.columnNames.Add(lString.ToLower());
         }
       }
       else
-        context.BC("columnname", lString);
+        context.AddColumn("columnname", lString);
     }
 
     /// <summary>
@@ -517,15 +517,15 @@ namespace SalesforceConnector
 
     private void AddPseudoColumn(CommandContext a, string lString1, string lString2)
     {
-      a.BC("ColumnName", lString1);
-      a.BC("IsKey", "false");
-      a.BC("IsNullable", "true");
-      a.BC("ColumnSize", "2000");
-      a.BC("NumericScale", "0");
-      a.BC("DataTypeName", "String");
-      a.BC("IsPseudoColumn", "true");
-      a.BC("IsReadOnly", "false");
-      a.BC("Description", lString2);
+      a.AddColumn("ColumnName", lString1);
+      a.AddColumn("IsKey", "false");
+      a.AddColumn("IsNullable", "true");
+      a.AddColumn("ColumnSize", "2000");
+      a.AddColumn("NumericScale", "0");
+      a.AddColumn("DataTypeName", "String");
+      a.AddColumn("IsPseudoColumn", "true");
+      a.AddColumn("IsReadOnly", "false");
+      a.AddColumn("Description", lString2);
       a.EndRow();
     }
 
@@ -611,9 +611,9 @@ namespace SalesforceConnector
         return;
       string lString4 = this.metadataOverrides.U(lString3);
       if (StringUtil.EqualsIgnoreCase(lString2, "decimal"))
-        this.context.BC("NumericScale", lString4);
+        this.context.AddColumn("NumericScale", lString4);
       else if (StringUtil.EqualsIgnoreCase(lString2, "string") && !StringUtil.EqualsIgnoreCase(lMxq.GetValue("int_dstype"), "tns:ID"))
-        this.context.BC("ColumnSize", lString4);
+        this.context.AddColumn("ColumnSize", lString4);
     }
 
     private string tableName = "";

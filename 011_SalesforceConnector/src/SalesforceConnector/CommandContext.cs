@@ -18,7 +18,7 @@ namespace SalesforceConnector
             else row.ClearAttrs(null);
         }
 
-        public void BC(string name, string value) { GetCurrentRow().SetValue(name, value); }
+        public void AddColumn(string name, string value) { GetCurrentRow().SetValue(name, value); }
 
         public DataRow2 lP() { return CreateItem(); }
 
@@ -26,8 +26,6 @@ namespace SalesforceConnector
         public int lP(string name) { return GetInputCount(name); }
 
         public DataRow2 CreateRow() { return CreateItem(); }
-
-        public void AddColumn(string name, string value) { BC(name, value); }
 
         /// <summary>Pushes the output row: the row of the column (or item) named, with its description.</summary>
         public void BF(string name, string description) { EndRow(); }

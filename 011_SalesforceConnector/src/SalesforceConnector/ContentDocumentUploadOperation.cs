@@ -102,11 +102,11 @@ namespace SalesforceConnector
         }
         if (!StringUtil.IsNullOrEmpty(input.GetValue("isBatchUpload")) && StringUtil.GetBoolean(input.GetValue("isBatchUpload"), true))
         {
-          context.BC("title", title);
-          context.BC("versiondata", base64Data);
+          context.AddColumn("title", title);
+          context.AddColumn("versiondata", base64Data);
           // From a path the title already holds the extension; otherwise it is added, e.g.
           // "report" and "pdf" give "report.pdf".
-          context.BC("pathonclient", fromFullPath ? title : (title + "." + extension));
+          context.AddColumn("pathonclient", fromFullPath ? title : (title + "." + extension));
           context.EndRow();
         }
         else
@@ -125,7 +125,7 @@ namespace SalesforceConnector
           RequestParams.SetValue("datatype:description", "String");
           ((IRequestExecutor)context).Kv(new AddRecordOperation(), RequestParams, this);
           IResponseRecord record = (IResponseRecord)ResultRows.V(0);
-          context.BC("id", record.o("id"));
+          context.AddColumn("id", record.o("id"));
           context.EndRow();
           ResultRows.Clear();
         }
@@ -139,7 +139,7 @@ namespace SalesforceConnector
         {
           if (!StringUtil.IsNullOrEmpty(id))
           {
-            context.BC(columnName, id);
+            context.AddColumn(columnName, id);
             context.EndRow();
           }
         }

@@ -60,7 +60,7 @@ namespace SalesforceConnector
                 i++;
             }
             string xmlBatch = getXMLBatch(attachmentList, "ContentVersion");
-            saveData.BC("XMLBatchContent", xmlBatch);
+            saveData.AddColumn("XMLBatchContent", xmlBatch);
             saveData.EndRow();
         }
 

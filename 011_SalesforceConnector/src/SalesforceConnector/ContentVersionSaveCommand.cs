@@ -37,8 +37,8 @@ internal class ContentVersionSaveCommand:ICommand {
         path=StringUtil.f(path,StringUtil.cd(path));
       }
       FileReader.W(context,StringUtil.AR(versionData),path,2);
-      context.BC("FileName",StringUtil.c(path));
-      context.BC("FullPath",path);
+      context.AddColumn("FileName",StringUtil.c(path));
+      context.AddColumn("FullPath",path);
       context.EndRow();
     } catch (System.IO.IOException ex) {
       throw new ConnectorException(StringUtil.GetErrorMessage(ex));

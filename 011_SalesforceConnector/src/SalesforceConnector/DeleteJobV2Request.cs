@@ -16,7 +16,7 @@ namespace SalesforceConnector
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "JobId", "DeleteJobV2");
             }
             BulkApi.SendV2(this, context, "DELETE", "/jobs/ingest/" + jobId, null, null);
-            context.BC("Success", "true");
+            context.AddColumn("Success", "true");
             context.EndRow();
         }
     }

@@ -119,7 +119,7 @@ namespace SalesforceConnector
 		public virtual void HandleResponse(DataRow2 row)
 		{
 			string deletedRowId = row.GetValue("id");
-			ExecutionContext.BC("id", deletedRowId);
+			ExecutionContext.AddColumn("id", deletedRowId);
 			ExecutionContext.EndRow();
 		}
 	}

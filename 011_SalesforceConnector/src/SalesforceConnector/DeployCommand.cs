@@ -52,16 +52,16 @@ internal class DeployCommand:ICommand,IExecutionContext {
           if (!StringUtil.IsNullOrEmpty(result.o("status"))) {
             if (!(StringUtil.EqualsIgnoreCase(result.o("status"),"pending")||StringUtil.EqualsIgnoreCase(result.o("status"),"inprogress")||StringUtil.EqualsIgnoreCase(result.o("status"),"canceling"))) {
               context.GetCurrentRow().dm(false);
-              context.BC("JobId",result.o("id"));
-              context.BC("Success",result.o("success"));
-              context.BC("Status",result.o("status"));
-              context.BC("IgnoreWarnings",result.o("ignoreWarnings"));
-              context.BC("numberComponentErrors",result.o("numberComponentErrors"));
-              context.BC("numberComponentsDeployed",result.o("numberComponentsDeployed"));
-              context.BC("numberComponentsTotal",result.o("numberComponentsTotal"));
-              context.BC("numberTestErrors",result.o("numberTestErrors"));
-              context.BC("numberTestsCompleted",result.o("numberTestsCompleted"));
-              context.BC("numberTestsTotal",result.o("numberTestsTotal"));
+              context.AddColumn("JobId",result.o("id"));
+              context.AddColumn("Success",result.o("success"));
+              context.AddColumn("Status",result.o("status"));
+              context.AddColumn("IgnoreWarnings",result.o("ignoreWarnings"));
+              context.AddColumn("numberComponentErrors",result.o("numberComponentErrors"));
+              context.AddColumn("numberComponentsDeployed",result.o("numberComponentsDeployed"));
+              context.AddColumn("numberComponentsTotal",result.o("numberComponentsTotal"));
+              context.AddColumn("numberTestErrors",result.o("numberTestErrors"));
+              context.AddColumn("numberTestsCompleted",result.o("numberTestsCompleted"));
+              context.AddColumn("numberTestsTotal",result.o("numberTestsTotal"));
               context.EndRow();
               finished=true;
               break;

@@ -59,7 +59,7 @@ namespace SalesforceConnector
                 i++;
             }
             string xmlBatch = getXMLBatch(attachmentList, "Document");
-            saveData.BC("XMLBatchContent", xmlBatch);
+            saveData.AddColumn("XMLBatchContent", xmlBatch);
             saveData.EndRow();
         }
 

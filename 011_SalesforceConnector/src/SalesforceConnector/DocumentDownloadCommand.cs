@@ -43,8 +43,8 @@ internal class DocumentDownloadCommand:ICommand,IExecutionContext {
           var fullPath=System.IO.Path.Combine(localpath,fileName);
           String attachmentbase64=row.o("body");
           FileReader.W(context,StringUtil.AR(attachmentbase64),fullPath,2);
-          context.BC("filename",fileName);
-          context.BC("fullpath",fullPath);
+          context.AddColumn("filename",fileName);
+          context.AddColumn("fullpath",fullPath);
           nextPage=row.o("rows@next");
           context.EndRow();
         }

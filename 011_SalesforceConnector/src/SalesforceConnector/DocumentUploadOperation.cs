@@ -101,10 +101,10 @@ namespace SalesforceConnector
         // being sent.
         if (!StringUtil.IsNullOrEmpty(input.GetValue("isBatchUpload")) && StringUtil.GetBoolean(input.GetValue("isBatchUpload"), true))
         {
-          context.BC("folderid", input.GetValue("folderid"));
-          context.BC("name", name);
-          context.BC("body", base64Data);
-          context.BC("contenttype", contentType);
+          context.AddColumn("folderid", input.GetValue("folderid"));
+          context.AddColumn("name", name);
+          context.AddColumn("body", base64Data);
+          context.AddColumn("contenttype", contentType);
           context.EndRow();
         }
         else
@@ -121,7 +121,7 @@ namespace SalesforceConnector
           RequestParams.SetValue("datatype:contenttype", "String");
           ((IRequestExecutor)context).Kv(new AddRecordOperation(), RequestParams, this);
           IResponseRecord record = (IResponseRecord)ResultRows.V(0);
-          context.BC("id", record.o("id"));
+          context.AddColumn("id", record.o("id"));
           context.EndRow();
           ResultRows.Clear();
         }
@@ -135,7 +135,7 @@ namespace SalesforceConnector
         {
           if (!StringUtil.IsNullOrEmpty(id))
           {
-            context.BC(columnName, id);
+            context.AddColumn(columnName, id);
             context.EndRow();
           }
         }

@@ -47,52 +47,52 @@ namespace SalesforceConnector
       // output column.
       lMxq.dr((string) null);
       // usedColumnNames makes repeated field names unique within one response.
-      a.BC("ColumnName", SalesforceStatementProcessor.GetUniqueName(this.usedColumnNames, lString1));
+      a.AddColumn("ColumnName", SalesforceStatementProcessor.GetUniqueName(this.usedColumnNames, lString1));
       if (StringHelper.D(lString1, "ID"))
       {
-        a.BC("IsKey", "true");
-        a.BC("isindexed", "true");
-        a.BC("IsUnique", "true");
+        a.AddColumn("IsKey", "true");
+        a.AddColumn("isindexed", "true");
+        a.AddColumn("IsUnique", "true");
       }
       else
-        a.BC("IsKey", "false");
+        a.AddColumn("IsKey", "false");
       if (StringHelper.D(lString2, "xsd:double"))
       {
-        a.BC("DataTypeName", "double");
-        a.BC("NumericPrecision", lString4);
-        a.BC("NumericScale", lString5);
+        a.AddColumn("DataTypeName", "double");
+        a.AddColumn("NumericPrecision", lString4);
+        a.AddColumn("NumericScale", lString5);
         if ("currency".Equals(lString3))
         {
-          a.BC("iscurrency", "true");
-          a.BC("DataTypeName", "decimal");
+          a.AddColumn("iscurrency", "true");
+          a.AddColumn("DataTypeName", "decimal");
         }
       }
       else if (StringHelper.D(lString2, "xsd:boolean"))
       {
-        a.BC("DataTypeName", "boolean");
+        a.AddColumn("DataTypeName", "boolean");
       }
       else if (StringHelper.D(lString2, "xsd:int"))
       {
-        a.BC("DataTypeName", "int");
-        a.BC("NumericPrecision", lString6);
-        a.BC("NumericScale", lString5);
+        a.AddColumn("DataTypeName", "int");
+        a.AddColumn("NumericPrecision", lString6);
+        a.AddColumn("NumericScale", lString5);
       }
       else if (StringHelper.D(lString2, "xsd:date"))
       {
-        a.BC("DataTypeName", "date");
+        a.AddColumn("DataTypeName", "date");
       }
       else if (StringHelper.D(lString2, "xsd:datetime"))
       {
-        a.BC("DataTypeName", "datetime");
+        a.AddColumn("DataTypeName", "datetime");
       }
       else if (StringHelper.D(lString2, "xsd:time"))
       {
-        a.BC("DataTypeName", "time");
-        a.BC("DataTypeName", "time");
+        a.AddColumn("DataTypeName", "time");
+        a.AddColumn("DataTypeName", "time");
       }
       else
       {
-        a.BC("DataTypeName", "string");
+        a.AddColumn("DataTypeName", "string");
         flag = true;
       }
       if (!StringUtil.IsNullOrEmpty(lString10) && !StringUtil.IsNullOrEmpty(lString9))
@@ -110,7 +110,7 @@ namespace SalesforceConnector
         {
           lInt32 = 13;
         }
-        a.BC("ColumnSize", string.Concat(lInt32));
+        a.AddColumn("ColumnSize", string.Concat(lInt32));
       }
       else
       {
@@ -119,27 +119,27 @@ namespace SalesforceConnector
           if ("xsd:base64Binary".Equals(lString2))
           {
             // Zero-length binary fields always get 7000000 here, with no per-table sizes.
-            a.BC("ColumnSize", "7000000");
+            a.AddColumn("ColumnSize", "7000000");
           }
           else if (flag)
           {
-            a.BC("ColumnSize", "2000");
+            a.AddColumn("ColumnSize", "2000");
           }
         }
         else if (StringHelper.D(lString3, "picklist"))
         {
-          a.BC("ColumnSize", string.Concat(255));
+          a.AddColumn("ColumnSize", string.Concat(255));
         }
         else
         {
-          a.BC("ColumnSize", lString10);
+          a.AddColumn("ColumnSize", lString10);
         }
       }
       if (StringUtil.GetBoolean(lString7, false))
-        a.BC("IsReadOnly", "false");
+        a.AddColumn("IsReadOnly", "false");
       else
-        a.BC("IsReadOnly", StringUtil.dB(!StringUtil.GetBoolean(lString8, false)));
-      a.BC("IsCreateable", lString8);
+        a.AddColumn("IsReadOnly", StringUtil.dB(!StringUtil.GetBoolean(lString8, false)));
+      a.AddColumn("IsCreateable", lString8);
       a.EndRow();
     }
 

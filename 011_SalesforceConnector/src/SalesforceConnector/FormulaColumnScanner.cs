@@ -52,9 +52,9 @@ namespace SalesforceConnector
 				EvdeFen.Sql.ColumnInfo column = columns[index];
 				if (StringUtil.GetBoolean(column.GetExtraInfo("calculated"), false)) // if not a formula field, skip.
 				{
-					context.BC("TableName", column.GetTableName());
-					context.BC("ColumnName", column.GetColumnName());
-					context.BC("Formula", column.GetExtraInfo("calculatedformula"));
+					context.AddColumn("TableName", column.GetTableName());
+					context.AddColumn("ColumnName", column.GetColumnName());
+					context.AddColumn("Formula", column.GetExtraInfo("calculatedformula"));
 					context.EndRow();
 				}
 			}

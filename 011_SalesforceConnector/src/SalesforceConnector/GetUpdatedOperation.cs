@@ -31,7 +31,7 @@ namespace SalesforceConnector
             {
                 if (!(node is System.Xml.XmlElement) || node.LocalName != "ids") continue;
                 context.GetCurrentRow().dm(false);
-                context.BC("Id", node.InnerText);
+                context.AddColumn("Id", node.InnerText);
                 context.EndRow();
             }
         }

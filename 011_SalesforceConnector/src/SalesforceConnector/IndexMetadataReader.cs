@@ -17,17 +17,17 @@ namespace SalesforceConnector
         if (StringUtil.GetBoolean(colinfo.GetExtraInfo("isindexed"), false))
         {
           string lString = ConnectionStringParser2.KC(colinfo);
-          ExecutionContext.BC("CatalogName", colinfo.GetCatalogName());
-          ExecutionContext.BC("SchemaName", colinfo.GetSchemaName());
-          ExecutionContext.BC("TableName", colinfo.GetTableName());
-          ExecutionContext.BC("IndexName", lString);
-          ExecutionContext.BC("ColumnName", colinfo.GetColumnName());
+          ExecutionContext.AddColumn("CatalogName", colinfo.GetCatalogName());
+          ExecutionContext.AddColumn("SchemaName", colinfo.GetSchemaName());
+          ExecutionContext.AddColumn("TableName", colinfo.GetTableName());
+          ExecutionContext.AddColumn("IndexName", lString);
+          ExecutionContext.AddColumn("ColumnName", colinfo.GetColumnName());
           // Key columns are always reported unique; others follow their isunique flag, false when
           // absent.
-          ExecutionContext.BC("IsUnique", colinfo.GetIsKey() ? "true" : string.Concat(StringUtil.GetBoolean(colinfo.GetExtraInfo("isunique"), false)));
-          ExecutionContext.BC("IsKey", string.Concat(colinfo.GetIsKey()));
-          ExecutionContext.BC("IndexType", string.Concat(3));
-          ExecutionContext.BC("IndexSortOrder", "A");
+          ExecutionContext.AddColumn("IsUnique", colinfo.GetIsKey() ? "true" : string.Concat(StringUtil.GetBoolean(colinfo.GetExtraInfo("isunique"), false)));
+          ExecutionContext.AddColumn("IsKey", string.Concat(colinfo.GetIsKey()));
+          ExecutionContext.AddColumn("IndexType", string.Concat(3));
+          ExecutionContext.AddColumn("IndexSortOrder", "A");
           ExecutionContext.EndRow();
         }
       }

@@ -62,15 +62,15 @@ namespace SalesforceConnector {
                             FileReader.W(context, StringUtil.AR(response.o("zipFile")), fileName, 2);
                             DirectoryReader file = new DirectoryReader(fileName);
                             context.GetCurrentRow().dm(false);
-                            context.BC("Success", response.o("status"));
-                            context.BC("FullPath", file.c());
+                            context.AddColumn("Success", response.o("status"));
+                            context.AddColumn("FullPath", file.c());
                             context.EndRow();
                             return;
                         }
                         if (StringUtil.EqualsIgnoreCase(response.o("status"), "failed"))
                         {
                             context.GetCurrentRow().dm(false);
-                            context.BC("Success", response.o("status"));
+                            context.AddColumn("Success", response.o("status"));
                             context.EndRow();
                             return;
                         }

@@ -52,10 +52,10 @@ namespace SalesforceConnector
                 writer.t();
             }
             DataRow2 token = BulkApi.PushJsonQuiet(reply);
-            context.BC("OAuthAccessToken", token.GetValue("access_token"));
-            context.BC("OAuthRefreshToken", StringUtil.Coalesce(token.GetValue("refresh_token"), context.GetInput("refresh_token")));
-            context.BC("ExpiresIn", StringUtil.Coalesce(token.GetValue("expires_in"), "7200"));
-            context.BC("OAuthServerUrl", token.GetValue("instance_url"));
+            context.AddColumn("OAuthAccessToken", token.GetValue("access_token"));
+            context.AddColumn("OAuthRefreshToken", StringUtil.Coalesce(token.GetValue("refresh_token"), context.GetInput("refresh_token")));
+            context.AddColumn("ExpiresIn", StringUtil.Coalesce(token.GetValue("expires_in"), "7200"));
+            context.AddColumn("OAuthServerUrl", token.GetValue("instance_url"));
             context.EndRow();
         }
 

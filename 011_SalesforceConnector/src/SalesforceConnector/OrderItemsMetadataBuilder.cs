@@ -22,10 +22,10 @@ namespace SalesforceConnector
         AddDescribedColumns(a, a.Bq(new FieldDescribeReader(), RequestParams), false);
         RequestParams.SetValue("DescribeUrl", StringUtil.YG(RequestParams.GetValue("ServerUrl"), "/services/.*", "/services/data/v" + connectionProperty + "/sobjects/Order/describe"));
         AddDescribedColumns(a, a.Bq(new FieldDescribeReader(), RequestParams), true);
-        a.BC("ColumnName", "OrderExternalId");
-        a.BC("CatalogName", Connection.GetCatalogName());
-        a.BC("SchemaName", Connection.GetSchemaName());
-        a.BC("TableName", "OrderItemsREST");
+        a.AddColumn("ColumnName", "OrderExternalId");
+        a.AddColumn("CatalogName", Connection.GetCatalogName());
+        a.AddColumn("SchemaName", Connection.GetSchemaName());
+        a.AddColumn("TableName", "OrderItemsREST");
         a.EndRow();
       }
       else
@@ -51,17 +51,17 @@ namespace SalesforceConnector
           for (int lInt32 = 0; lInt32 < mp.dv(lString1); ++lInt32)
             a.GetCurrentRow().Ih(lString1, mp.IO(lString1, lInt32));
         }
-        a.BC("CatalogName", Connection.GetCatalogName());
-        a.BC("SchemaName", Connection.GetSchemaName());
-        a.BC("TableName", "OrderItemsREST");
+        a.AddColumn("CatalogName", Connection.GetCatalogName());
+        a.AddColumn("SchemaName", Connection.GetSchemaName());
+        a.AddColumn("TableName", "OrderItemsREST");
         string str = a.GetCurrentRow().GetValue("ColumnName");
         bool flag = str.StartsWith("Order");
         if (e)
         {
           if (!flag)
-            a.BC("ColumnName", "Order" + str);
-          a.BC("isOrderColumn", "true");
-          a.BC("other:internalName", str);
+            a.AddColumn("ColumnName", "Order" + str);
+          a.AddColumn("isOrderColumn", "true");
+          a.AddColumn("other:internalName", str);
           a.EndRow();
         }
         else if (!flag)

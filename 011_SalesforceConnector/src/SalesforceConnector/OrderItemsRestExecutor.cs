@@ -119,7 +119,7 @@ namespace SalesforceConnector
 			{
 				for (int index = 0; index < bufferedValues.Ih(); index += 2)
 				{
-					context.BC("Order" + bufferedValues.Bh(index), bufferedValues.Bh(index + 1));
+					context.AddColumn("Order" + bufferedValues.Bh(index), bufferedValues.Bh(index + 1));
 				}
 
 				context.EndRow();

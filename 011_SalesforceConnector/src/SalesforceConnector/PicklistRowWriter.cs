@@ -9,13 +9,13 @@ namespace SalesforceConnector {
             string columnName = ExecutionContext.GetCurrentRow().GetValue("columnname");
             for (int index = 0; index < count; index++)
             {
-                ExecutionContext.BC("tablename", originalTableName);
-                ExecutionContext.BC("columnname", columnName);
-                ExecutionContext.BC("picklist_isactive", field.IO("picklistvalues_active", index));
-                ExecutionContext.BC("picklist_isdefault", field.IO("picklistvalues_defaultvalue", index));
-                ExecutionContext.BC("picklist_label", field.IO("picklistvalues_label", index));
-                ExecutionContext.BC("picklist_value", field.IO("picklistvalues_value", index));
-                ExecutionContext.BC("id", columnName + "|" + ExecutionContext.GetCurrentRow().GetValue("picklist_value"));
+                ExecutionContext.AddColumn("tablename", originalTableName);
+                ExecutionContext.AddColumn("columnname", columnName);
+                ExecutionContext.AddColumn("picklist_isactive", field.IO("picklistvalues_active", index));
+                ExecutionContext.AddColumn("picklist_isdefault", field.IO("picklistvalues_defaultvalue", index));
+                ExecutionContext.AddColumn("picklist_label", field.IO("picklistvalues_label", index));
+                ExecutionContext.AddColumn("picklist_value", field.IO("picklistvalues_value", index));
+                ExecutionContext.AddColumn("id", columnName + "|" + ExecutionContext.GetCurrentRow().GetValue("picklist_value"));
                 ExecutionContext.EndRow();
             }
         }

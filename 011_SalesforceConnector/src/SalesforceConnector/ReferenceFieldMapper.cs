@@ -53,14 +53,14 @@ namespace SalesforceConnector
 					{
 						foreach (string referenceTo in referencedTables)
 						{
-							context.BC("TableName", tableName);
-							context.BC("ColumnName", columnName);
-							context.BC("PrimaryKeyName", TypeMapper.k(catalog, schema, referenceTo, "Id"));
-							context.BC("ForeignKeyName", TypeMapper.f(Column, catalog, schema, referenceTo, "Id"));
-							context.BC("ReferencedColumnName", "Id");
-							context.BC("ReferencedTableName", referenceTo);
-							context.BC("SalesforceType", Column.GetExtraInfo("sf_type"));
-							context.BC("RelationshipName", Column.GetExtraInfo("relationshipName"));
+							context.AddColumn("TableName", tableName);
+							context.AddColumn("ColumnName", columnName);
+							context.AddColumn("PrimaryKeyName", TypeMapper.k(catalog, schema, referenceTo, "Id"));
+							context.AddColumn("ForeignKeyName", TypeMapper.f(Column, catalog, schema, referenceTo, "Id"));
+							context.AddColumn("ReferencedColumnName", "Id");
+							context.AddColumn("ReferencedTableName", referenceTo);
+							context.AddColumn("SalesforceType", Column.GetExtraInfo("sf_type"));
+							context.AddColumn("RelationshipName", Column.GetExtraInfo("relationshipName"));
 							context.EndRow();
 						}
 					}

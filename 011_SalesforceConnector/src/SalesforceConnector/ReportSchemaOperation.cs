@@ -34,9 +34,9 @@ namespace SalesforceConnector
             {
                 System.Collections.Generic.Dictionary<string, object> info = (System.Collections.Generic.Dictionary<string, object>)column.Value;
                 context.GetCurrentRow().dm(false);
-                context.BC("columnname", Convert.ToString(info.ContainsKey("label") ? info["label"] : column.Key));
-                context.BC("internalName", column.Key);
-                context.BC("datatype", Convert.ToString(info.ContainsKey("dataType") ? info["dataType"] : "string"));
+                context.AddColumn("columnname", Convert.ToString(info.ContainsKey("label") ? info["label"] : column.Key));
+                context.AddColumn("internalName", column.Key);
+                context.AddColumn("datatype", Convert.ToString(info.ContainsKey("dataType") ? info["dataType"] : "string"));
                 context.EndRow();
             }
         }
@@ -59,7 +59,7 @@ namespace SalesforceConnector
                 {
                     System.Collections.Generic.Dictionary<string, object> column = (System.Collections.Generic.Dictionary<string, object>)info[(string)columns[i]];
                     object value = ((System.Collections.Generic.Dictionary<string, object>)cells[i])["value"];
-                    context.BC(Convert.ToString(column.ContainsKey("label") ? column["label"] : columns[i]), value == null ? null : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
+                    context.AddColumn(Convert.ToString(column.ContainsKey("label") ? column["label"] : columns[i]), value == null ? null : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
                 }
                 context.EndRow();
             }

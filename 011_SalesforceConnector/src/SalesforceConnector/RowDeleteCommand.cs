@@ -50,12 +50,12 @@ internal class RowDeleteCommand:SalesforceStatementProcessor,ICommand,IExecution
     if (results.n()>0) {
       var row=(IResponseRecord)results.M(0);
       if (StringUtil.GetBoolean(row.o("success"),false)) {
-        ExecutionContext.BC("@affectedrows","1");
+        ExecutionContext.AddColumn("@affectedrows","1");
         ExecutionContext.EndRow();
-        ExecutionContext.BC("id",row.o("id"));
+        ExecutionContext.AddColumn("id",row.o("id"));
         ExecutionContext.EndRow();
       } else {
-        ExecutionContext.BC("@affectedrows","0");
+        ExecutionContext.AddColumn("@affectedrows","0");
         ExecutionContext.EndRow();
       }
     }

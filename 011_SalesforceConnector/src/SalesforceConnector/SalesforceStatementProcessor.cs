@@ -1598,7 +1598,7 @@ namespace SalesforceConnector
 					ResultRows.Clear();
 					if (!v)
 					{
-						ExecutionContext.BC("@affectedrows", string.Concat(cc));
+						ExecutionContext.AddColumn("@affectedrows", string.Concat(cc));
 						ExecutionContext.EndRow();
 					}
 				}
@@ -1648,7 +1648,7 @@ namespace SalesforceConnector
 					ResultRows.Clear();
 					if (!v)
 					{
-						ExecutionContext.BC("@affectedrows", string.Concat(cc));
+						ExecutionContext.AddColumn("@affectedrows", string.Concat(cc));
 						ExecutionContext.EndRow();
 					}
 				}

@@ -115,8 +115,8 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
     schema.du("  </api:script>\n\n");
     schema.du("</api:script>");
     FileReader.X(context,schema.ToString(),schemaPath,2,false,"utf-8");
-    context.BC("result","success");
-    context.BC("schemafile",schemaPath);
+    context.AddColumn("result","success");
+    context.AddColumn("schemafile",schemaPath);
     context.BF("Schema: "+tableName+".rsd","The schema "+schemaPath+" was created.");
   }
   private void CreateSchemaFromTable(CommandContext context,string schemaPath,string tableName) {
@@ -145,8 +145,8 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
     }
     var schema=ConnectionStringParser2.Q(tableInfo,newColumns,null,null,null,null,null,false);
     FileReader.o(context,schema,schemaPath,2,false);
-    context.BC("result","success");
-    context.BC("schemafile",schemaPath);
+    context.AddColumn("result","success");
+    context.AddColumn("schemafile",schemaPath);
     context.BF("Schema: "+tableName+".rsd","The schema "+schemaPath+" was created.");
   }
   public string GetRequestPath() {

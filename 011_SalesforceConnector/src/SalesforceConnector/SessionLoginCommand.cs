@@ -13,9 +13,9 @@ namespace SalesforceConnector
         {
             k = context;
             Login(context);
-            context.BC("sessionid", sessionId);
-            context.BC("serverurl", serverUrl);
-            context.BC("metadataserverurl", metadataServerUrl);
+            context.AddColumn("sessionid", sessionId);
+            context.AddColumn("serverurl", serverUrl);
+            context.AddColumn("metadataserverurl", metadataServerUrl);
             context.EndRow();
         }
     }

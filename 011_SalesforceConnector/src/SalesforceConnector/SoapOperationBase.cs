@@ -568,7 +568,7 @@ namespace SalesforceConnector {
           }
           else
           {
-            context.BC(prefix + document.b(), document.L());
+            context.AddColumn(prefix + document.b(), document.L());
           }
           document.Rw(path);
         }

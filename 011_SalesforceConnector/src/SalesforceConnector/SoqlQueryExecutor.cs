@@ -615,9 +615,9 @@ namespace SalesforceConnector
 			if ((outputColumns.Ih() == 1) && outputColumns.Bh(0).IsCountAll())
 			{
 				RequestParams.SetValue("passthroughbasiccount", "true");
-				context.BC("@isschema", "true");
-				context.BC("ColumnName", "COUNT");
-				context.BC("DataTypeName", "long");
+				context.AddColumn("@isschema", "true");
+				context.AddColumn("ColumnName", "COUNT");
+				context.AddColumn("DataTypeName", "long");
 				context.EndRow();
 			}
 			else
@@ -636,26 +636,26 @@ namespace SalesforceConnector
 						// them.
 						if (firstPage)
 						{
-							context.BC("@isschema", "true");
-							context.BC("ColumnName", column.Name);
-							context.BC("DataTypeName", column.Alias);
+							context.AddColumn("@isschema", "true");
+							context.AddColumn("ColumnName", column.Name);
+							context.AddColumn("DataTypeName", column.Alias);
 
 							if (column.Column != null)
 							{
-								context.BC("IsKey", column.Column.GetIsKey() ? "true" : "false");
+								context.AddColumn("IsKey", column.Column.GetIsKey() ? "true" : "false");
 
-								context.BC("IsDBGenerated", column.Column.GetIsDbGenerated() ? "true" : "false");
+								context.AddColumn("IsDBGenerated", column.Column.GetIsDbGenerated() ? "true" : "false");
 
 								if (!StringUtil.IsNullOrEmpty(column.Column.GetDescription()))
 								{
-									context.BC("Description", column.Column.GetDescription());
+									context.AddColumn("Description", column.Column.GetDescription());
 								}
 
-								context.BC("NumericPrecision", string.Concat(column.Column.GetPrecision()));
+								context.AddColumn("NumericPrecision", string.Concat(column.Column.GetPrecision()));
 
-								context.BC("NumericScale", string.Concat(column.Column.GetScale()));
+								context.AddColumn("NumericScale", string.Concat(column.Column.GetScale()));
 
-								context.BC("ColumnSize", string.Concat(column.Column.GetColumnSize()));
+								context.AddColumn("ColumnSize", string.Concat(column.Column.GetColumnSize()));
 							}
 
 							context.EndRow();

@@ -34,11 +34,11 @@ namespace SalesforceConnector {
                     DataRow2 table = enumerator.Current;
                     foreach (string column in table.lu())
                     {
-                        ExecutionContext.BC(column, table.GetValue(column));
+                        ExecutionContext.AddColumn(column, table.GetValue(column));
                     }
                     if (descriptions != null)
                     {
-                        ExecutionContext.BC("Description", descriptions.Q(table.GetValue("internal")));
+                        ExecutionContext.AddColumn("Description", descriptions.Q(table.GetValue("internal")));
                     }
                     ExecutionContext.EndRow();
                 }
@@ -53,11 +53,11 @@ namespace SalesforceConnector {
             if (connection.aX("EnableOrderAPI", false))
             {
                 ExecutionContext.GetCurrentRow().dr(null);
-                ExecutionContext.BC("TableName", "OrderItemsRest");
-                ExecutionContext.BC("BaseCatalogName", connection.GetCatalogName());
-                ExecutionContext.BC("BaseSchemaName", connection.GetSchemaName());
-                ExecutionContext.BC("TableType", "TABLE");
-                ExecutionContext.BC("SupportGetDeleted", "false");
+                ExecutionContext.AddColumn("TableName", "OrderItemsRest");
+                ExecutionContext.AddColumn("BaseCatalogName", connection.GetCatalogName());
+                ExecutionContext.AddColumn("BaseSchemaName", connection.GetSchemaName());
+                ExecutionContext.AddColumn("TableType", "TABLE");
+                ExecutionContext.AddColumn("SupportGetDeleted", "false");
                 ExecutionContext.EndRow();
             }
         }

@@ -111,14 +111,14 @@ namespace SalesforceConnector
         IResponseRecord record = (IResponseRecord)results.M(0);
         if (StringUtil.GetBoolean(record.o("success"), false))
         {
-          ExecutionContext.BC("@affectedrows", "1");
+          ExecutionContext.AddColumn("@affectedrows", "1");
           ExecutionContext.EndRow();
-          ExecutionContext.BC("id", record.o("id"));
+          ExecutionContext.AddColumn("id", record.o("id"));
           ExecutionContext.EndRow();
         }
         else
         {
-          ExecutionContext.BC("@affectedrows", "0");
+          ExecutionContext.AddColumn("@affectedrows", "0");
           ExecutionContext.EndRow();
         }
       }
