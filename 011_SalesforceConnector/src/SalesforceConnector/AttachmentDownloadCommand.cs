@@ -5,7 +5,7 @@ internal class AttachmentDownloadCommand:ICommand,IExecutionContext {
   private IRecordList attachments=new IRecordList();
   public void Execute(CommandContext context) {
     String nextPage="";
-    DataRow2 request=context.lP();
+    DataRow2 request=context.CreateRow();
     StringUtil.NC(context.GetInputItem(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
     if (StringUtil.IsNullOrEmpty(context.GetInput("ObjectId"))) {

@@ -46,7 +46,7 @@ namespace SalesforceConnector
       if (tempRows.Length > 1)
       {
         isBatch = true;
-        DataRow2 batchInput = context.lP();
+        DataRow2 batchInput = context.CreateRow();
         for (int rowIndex = 0; rowIndex < tempRows.Length; rowIndex++)
         {
           foreach (string attribute in tempRows[rowIndex].lu())
@@ -266,7 +266,7 @@ namespace SalesforceConnector
     /// </summary>
     private static DataRow2 CopyInput(CommandContext context, DataRow2 input)
     {
-      DataRow2 copy = context.lP();
+      DataRow2 copy = context.CreateRow();
       StringUtil.NC(input, copy, false);
       return copy;
     }

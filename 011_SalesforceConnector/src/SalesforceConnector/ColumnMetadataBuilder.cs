@@ -94,7 +94,7 @@ namespace SalesforceConnector
       }
       // Field rows come back through AddFieldMetadata, which writes directly when bulk mode is off
       // and otherwise fills deferredFields.
-      a.ae(new ColumnNameHandler(), RequestParams, this, a.lP());
+      a.ae(new ColumnNameHandler(), RequestParams, this, a.CreateRow());
       string text = Connection.GetConnectionProperty("pseudocolumns");
       // The SOQL and ExternalIdColumn pseudo columns are added only when pseudocolumns is exactly
       // "*=*".

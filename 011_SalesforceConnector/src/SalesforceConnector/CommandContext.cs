@@ -20,8 +20,6 @@ namespace SalesforceConnector
 
         public void AddColumn(string name, string value) { GetCurrentRow().SetValue(name, value); }
 
-        public DataRow2 lP() { return CreateItem(); }
-
         /// <summary>The number of values the input attribute holds.</summary>
         public int lP(string name) { return GetInputCount(name); }
 

@@ -23,7 +23,7 @@ namespace SalesforceConnector
                 {
                     throw new ConnectorException("Please specify either a folderpath or fullpath or the base64Data with the file type.");
                 }
-                DataRow2 attachmentRecord = saveData.lP();
+                DataRow2 attachmentRecord = saveData.CreateRow();
                 attachmentRecord.SetValue("Base64Data", saveData.GetInput("Base64Data", i));
                 attachmentRecord.SetValue("FileExtension", saveData.GetInput("FileExtension", i));
                 attachmentRecord.SetValue("isBatchUpload", "true");

@@ -4,7 +4,7 @@ using EvdeFen.Sql;
 namespace SalesforceConnector {
 internal class ContentVersionSaveCommand:ICommand {
   public void Execute(CommandContext context) {
-    DataRow2 request=context.lP();
+    DataRow2 request=context.CreateRow();
     StringUtil.NC(context.GetInputItem(),request,false);
     var objectId=context.GetInput("objectId");
     var id=context.GetInput("id");

@@ -6,7 +6,7 @@ internal class DeployCommand:ICommand,IExecutionContext {
     this.context=context;
     string zipContent=null;
     var delay=1000;
-    DataRow2 request=context.lP();
+    DataRow2 request=context.CreateRow();
     StringUtil.NC(context.GetInputItem(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
     if (StringUtil.IsNullOrEmpty(request.GetValue("FullPath"))) {

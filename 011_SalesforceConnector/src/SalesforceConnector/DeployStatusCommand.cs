@@ -4,7 +4,7 @@ namespace SalesforceConnector {
 internal class DeployStatusCommand:ICommand,IExecutionContext {
   public void Execute(CommandContext context) {
     this.context=context;
-    DataRow2 request=context.lP();
+    DataRow2 request=context.CreateRow();
     StringUtil.NC(context.GetInputItem(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
     if (StringUtil.IsNullOrEmpty(request.GetValue("JobId"))) {

@@ -23,7 +23,7 @@ namespace SalesforceConnector
                 {
                     throw new ConnectorException("Please specify either a folderpath or fullpath for object with index [" + i + "].");
                 }
-                DataRow2 attachmentRecord = saveData.lP();
+                DataRow2 attachmentRecord = saveData.CreateRow();
                 attachmentRecord.SetValue("FolderId", saveData.GetInput("FolderId", i));
                 attachmentRecord.SetValue("Base64Data", saveData.GetInput("Base64Data", i));
                 attachmentRecord.SetValue("isBatchUpload", "true");

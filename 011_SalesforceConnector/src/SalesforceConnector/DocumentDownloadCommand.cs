@@ -6,7 +6,7 @@ internal class DocumentDownloadCommand:ICommand,IExecutionContext {
   public void Execute(CommandContext context) {
     String nextPage="";
     String localpath="";
-    DataRow2 request=context.lP();
+    DataRow2 request=context.CreateRow();
     StringUtil.NC(context.GetInputItem(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
     request.SetValue("timeout","0");

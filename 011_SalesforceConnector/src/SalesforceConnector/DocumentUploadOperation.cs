@@ -41,7 +41,7 @@ namespace SalesforceConnector
       if (tempRows.Length > 1)
       {
         isBatch = true;
-        DataRow2 batchInput = context.lP();
+        DataRow2 batchInput = context.CreateRow();
         for (int rowIndex = 0; rowIndex < tempRows.Length; rowIndex++)
         {
           foreach (string attribute in tempRows[rowIndex].lu())

@@ -6,7 +6,7 @@ namespace SalesforceConnector {
         void ICommand.Execute(CommandContext context) { ProcessRequest(context); }
         public void ProcessRequest(CommandContext context)
         {
-            DataRow2 parameters = context.lP();
+            DataRow2 parameters = context.CreateRow();
             IAuditContext connection = (IAuditContext)context.GetObject("connection");
             StringUtil.NC(context.GetInputItem(), parameters, false);
             SessionConfigurator.ApplyConnectionProperties(context, parameters);

@@ -7,7 +7,7 @@ namespace SalesforceConnector {
         public void ProcessRequest(CommandContext context) {
             ExecutionContext = context;
             skipErrors = StringUtil.GetBoolean(ExecutionContext.GetInput("skiperrors"), false);
-            parameters = ExecutionContext.lP();
+            parameters = ExecutionContext.CreateRow();
             StringUtil.NC(ExecutionContext.GetInputItem(), parameters, false);
             string batchId = ExecutionContext.GetInput("batchid");
             string resultId = ExecutionContext.GetInput("resultid");
@@ -103,7 +103,7 @@ namespace SalesforceConnector {
         private string GetOrCreateJob() {
             DataRow2[] jobs;
             string jobId = parameters.GetValue("jobid");
-            DataRow2 request = ExecutionContext.lP();
+            DataRow2 request = ExecutionContext.CreateRow();
             StringUtil.NC(parameters, request, false);
             if (StringUtil.IsNullOrEmpty(jobId)) {
                 request.SetValue("action", operation);
@@ -142,7 +142,7 @@ namespace SalesforceConnector {
         private NameDictionary<string, string> QueryBatchStates(string jobId, string batchId, bool allowNotProcessed) {
             string chunkedBatchId = "";
             NameDictionary<string, string> states = new NameDictionary<string, string>();
-            DataRow2 request = ExecutionContext.lP();
+            DataRow2 request = ExecutionContext.CreateRow();
             StringUtil.NC(parameters, request, false);
             request.SetValue("jobid", jobId);
             if (StringUtil.IsNullOrEmpty(batchId)) {
@@ -187,7 +187,7 @@ namespace SalesforceConnector {
 
         private ObjectList<string> GetResultIds(string jobId, string batchId, string resultId) {
             ObjectList<string> resultIds = new ObjectList<string>();
-            DataRow2 request = ExecutionContext.lP();
+            DataRow2 request = ExecutionContext.CreateRow();
             StringUtil.NC(parameters, request, false);
             if (StringUtil.IsNullOrEmpty(resultId)) {
                 request.SetValue("jobid", jobId);

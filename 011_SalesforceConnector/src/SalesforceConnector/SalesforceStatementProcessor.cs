@@ -48,7 +48,7 @@ namespace SalesforceConnector
 				this.BulkStatement = new SoqlBuilder(Connection, ParsedStatement.GetStatement());
 			}
 
-			RequestParams = a.lP();
+			RequestParams = a.CreateRow();
 			StringUtil.NC(a.GetInputItem(), RequestParams, false);
 			string m = "xml";
 			if (StringUtil.GetBoolean(a.GetInput("UseReportAPI"), false))
@@ -1022,7 +1022,7 @@ namespace SalesforceConnector
 
 		private BulkJobRequest CreateBatchJob(string a, string d, string e, string h, int m, string q, bool r)
 		{
-			DataRow2 u = ExecutionContext.lP();
+			DataRow2 u = ExecutionContext.CreateRow();
 			StringUtil.NC(RequestParams, u, true);
 			u.SetValue("id", a);
 			u.SetValue("aggregate", d);
@@ -1095,7 +1095,7 @@ namespace SalesforceConnector
 		{
 			try
 			{
-				DataRow2 r = ExecutionContext.lP();
+				DataRow2 r = ExecutionContext.CreateRow();
 				r.SetValue("batchid", a);
 				r.SetValue("jobid", e);
 				r.SetValue("TableName", h);
@@ -1130,7 +1130,7 @@ namespace SalesforceConnector
 			int r = 0;
 			foreach (string u in a.o())
 			{
-				DataRow2 v = ExecutionContext.lP();
+				DataRow2 v = ExecutionContext.CreateRow();
 				v.SetValue("batchid", u);
 				v.SetValue("jobid", d);
 				v.SetValue("TableName", h);

@@ -32,7 +32,7 @@ namespace SalesforceConnector
       // update.
       if (!bulkHandled && !dmlHandled)
       {
-        DataRow2 queryParams = context.lP();
+        DataRow2 queryParams = context.CreateRow();
         SessionConfigurator.ApplyConnectionProperties(context, queryParams);
         queryParams.SetValue("query:table", tableName);
         queryParams.SetValue("connectionobject", Connection.GetConnectionProperty("connectionobject"));
