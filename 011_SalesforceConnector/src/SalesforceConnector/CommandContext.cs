@@ -20,9 +20,6 @@ namespace SalesforceConnector
 
         public void AddColumn(string name, string value) { GetCurrentRow().SetValue(name, value); }
 
-        /// <summary>The number of values the input attribute holds.</summary>
-        public int lP(string name) { return GetInputCount(name); }
-
         public DataRow2 CreateRow() { return CreateItem(); }
 
         /// <summary>Pushes the output row: the row of the column (or item) named, with its description.</summary>

@@ -11,7 +11,7 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            if (context.lP("id") == 0)
+            if (context.GetInputCount("id") == 0)
             {
                 throw ErrorFactory2.L("QueryException", "The 'id' input attribute must be specified.");
             }

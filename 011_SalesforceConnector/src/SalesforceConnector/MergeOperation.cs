@@ -21,7 +21,7 @@ namespace SalesforceConnector
             {
                 TextBuilder request = new TextBuilder("<request><masterRecord xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xsi:type=\"ns:");
                 request.du(StringUtil.XmlEscape(objectType)).du("\" xmlns:ns=\"urn:sobject.enterprise.soap.sforce.com\"><ns:Id>").du(StringUtil.XmlEscape(master)).du("</ns:Id></masterRecord>");
-                for (int i = 0; i < context.lP("recordtomergeids"); i++)
+                for (int i = 0; i < context.GetInputCount("recordtomergeids"); i++)
                 {
                     foreach (string id in StringUtil.dL(context.GetInput("recordtomergeids", i), ","))
                     {

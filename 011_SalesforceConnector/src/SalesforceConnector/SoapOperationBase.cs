@@ -121,7 +121,7 @@ namespace SalesforceConnector {
             String[] columns = context.GetInputItem().da("new:*");
             for (int i = 0; i < columns.Length; i++)
             {
-              if (context.lP(columns[i]) > 0)
+              if (context.GetInputCount(columns[i]) > 0)
               {
                 hasMultipleRows = true;
                 break;
@@ -151,7 +151,7 @@ namespace SalesforceConnector {
           if (!hasCustomBody)
           {
             soapClient.y("update");
-            if (context.lP("id") == 1)
+            if (context.GetInputCount("id") == 1)
             {
               soapClient.E("<ns:Id>" + StringUtil.XmlEscape(context.GetInput("id")) + "</ns:Id>");
               WriteSObjects(context, objectName);
@@ -171,7 +171,7 @@ namespace SalesforceConnector {
             String[] columns = context.GetInputItem().da("new:*");
             for (int i = 0; i < columns.Length; i++)
             {
-              if (context.lP(columns[i]) > 0)
+              if (context.GetInputCount(columns[i]) > 0)
               {
                 hasMultipleRows = true;
                 break;
@@ -196,11 +196,11 @@ namespace SalesforceConnector {
           if (!hasCustomBody)
           {
             soapClient.y(isUndelete ? "undelete" : "delete");
-            for (int i = 0; i < context.lP("id"); ++i)
+            for (int i = 0; i < context.GetInputCount("id"); ++i)
             {
               soapClient.Q("ids", context.GetInput("id", i));
             }
-            if (context.lP("id") > 1)
+            if (context.GetInputCount("id") > 1)
             {
               hasMultipleRows = true;
             }
@@ -353,18 +353,18 @@ namespace SalesforceConnector {
         int rowCount = 0;
         for (int i = 0; i < columns.Length; ++i)
         {
-          if (context.lP(columns[i]) > rowCount)
+          if (context.GetInputCount(columns[i]) > rowCount)
           {
-            rowCount = (int) context.lP(columns[i]);
+            rowCount = (int) context.GetInputCount(columns[i]);
           }
           isRelation[i] = columns[i].EndsWith("__r") || columns[i].EndsWith("@evdefen_relation");
         }
         bool writeIds = false;
-        if (context.lP("id") > 1 && context.lP("id") == rowCount)
+        if (context.GetInputCount("id") > 1 && context.GetInputCount("id") == rowCount)
         {
           writeIds = true;
         }
-        else if (context.lP("id") > 1 && context.lP("id") != rowCount)
+        else if (context.GetInputCount("id") > 1 && context.GetInputCount("id") != rowCount)
         {
           throw ErrorFactory2.L("QueryException",
               "The number of input rows does not match the number of input id's! Please make sure that there is an id for each updated row.");
@@ -380,14 +380,14 @@ namespace SalesforceConnector {
             }
             for (int i = 0; i < columns.Length; ++i)
             {
-              if (context.lP(columns[i]) <= row) {
+              if (context.GetInputCount(columns[i]) <= row) {
                 continue;
               }
               string column = columns[i];
               string value = context.GetInput(column, row);
               if (StringUtil.IsNullOrEmpty(value))
               {
-                if (context.lP("null:" + column.Substring(4)) > row
+                if (context.GetInputCount("null:" + column.Substring(4)) > row
                     && !StringUtil.IsNullOrEmpty(context.GetInput("null:" + column.Substring(4), row))
                     && context.GetInput("null:" + column.Substring(4), row).Equals(
                         "true"))
@@ -523,7 +523,7 @@ namespace SalesforceConnector {
         }
         else
         {
-          String[] outputColumns = new String[base.k.lP("passthroughoutputcols")];
+          String[] outputColumns = new String[base.k.GetInputCount("passthroughoutputcols")];
           for (int i = 0; i < outputColumns.Length; ++i)
           {
             outputColumns[i] = base.k.GetInput("passthroughoutputcols", i);

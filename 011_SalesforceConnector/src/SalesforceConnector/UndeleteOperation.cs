@@ -10,7 +10,7 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            if (context.lP("id") == 0)
+            if (context.GetInputCount("id") == 0)
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "Id", "Undelete");
             }
