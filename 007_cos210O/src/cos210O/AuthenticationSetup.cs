@@ -152,7 +152,7 @@ namespace cos210O
 
 		public static void f(OperationContext operation, OperationItem request)
         {
-            Kz conn = ContextAccessors.L(operation);
+            Kz conn = ContextAccessors.GetConnection(operation);
 
             // Check whether we already have the header value, after that check whether it is
             // time to get a new one.

@@ -8,37 +8,37 @@ internal class ContextAccessors {
     /// These accessors cast shared context entries by name, so each entry must hold the expected
     /// type or the cast throws.
     /// </summary>
-    public static Kz L(OperationContext context) {
+    public static Kz GetConnection(OperationContext context) {
         Kz connection = (Kz)context.Fu("connection");
         return connection;
     }
-    public static SqlParser Q(OperationContext context) {
+    public static SqlParser GetQuery(OperationContext context) {
         SqlParser query = (SqlParser)context.Fu("query");
         return query;
     }
-    public static TableInfo n(OperationContext context) {
+    public static TableInfo GetTable(OperationContext context) {
         TableInfo table = (TableInfo)context.Fu("msp_table_info");
         return table;
     }
-    public static Wt E(OperationContext context) {
+    public static Wt GetColumns(OperationContext context) {
         Wt columns = (Wt)context.Fu("msp_col_collection");
         return columns;
     }
-    public static bool H(TableInfo table) {
+    public static bool IsNavigation(TableInfo table) {
         // Navigation tables are recognised by their TableKind, compared without regard to case.
         bool isNavigation = Bc.T(table.GetExtraInfo("other:TableKind"), "navigation", true);
         return isNavigation;
     }
-    public static bool f(TableInfo table) {
+    public static bool IsDraft(TableInfo table) {
         // A table is a draft when its real name contains "draft", in any case.
         bool isDraft = Bc.p(table.GetExtraInfo("other:TableRealName"), "draft", true);
         return isDraft;
     }
-    public static bool H(Wt columns, SqlColumn column) {
+    public static bool IsParentKey(Wt columns, SqlColumn column) {
         bool isParentKey = Bc.GetBoolean(columns.Bd(column.GetColumnName(), "other:parentkeys"), false);
         return isParentKey;
     }
-    public static string[] K(OperationItem item) {
+    public static string[] GetParentKeys(OperationItem item) {
         string[] keys;
         string parentKeys = item.Fj("parentkeys");
         // An empty or missing parentkeys value gives an empty array, never null.
@@ -56,8 +56,8 @@ internal class ContextAccessors {
     /// Finds a table by its real name, treating "DraftX" the same as "X". Returns null when no
     /// table matches.
     /// </summary>
-    public static TableInfo X(OperationContext context, string tableName) {
-        Kz connection = ContextAccessors.L(context);
+    public static TableInfo FindTable(OperationContext context, string tableName) {
+        Kz connection = ContextAccessors.GetConnection(context);
         DataConnectionTables tables = connection.m((string)null, (string)null, (string)null, false);
         TableInfo result = null;
         foreach (TableInfo table in tables.H())
@@ -76,7 +76,7 @@ internal class ContextAccessors {
         }
         return result;
     }
-    public static gBj<string> c(ColumnInfo[] columns) {
+    public static gBj<string> GetColumnNames(ColumnInfo[] columns) {
         gBj<string> names = new gBj<string>(columns.Length);
         foreach (ColumnInfo column in columns)
         {

@@ -19,7 +19,7 @@ namespace cos210O
             RequestSetup.v(this, pds, cze);
 			projectId = cze.Fj("projectId");
 			S = true;
-            SqlParser conn = ContextAccessors.Q(pds);
+            SqlParser conn = ContextAccessors.GetQuery(pds);
             
             if ((conn.GetDelete() == null || conn.GetDelete().GetSelect() == null))
             {

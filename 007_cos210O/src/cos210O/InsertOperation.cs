@@ -25,14 +25,14 @@ namespace cos210O
             tableUrl = cze.Fj("url");
 			projectId = cze.Fj("projectId");
 			czw = false;
-            SqlParser conn = ContextAccessors.Q(pds);
+            SqlParser conn = ContextAccessors.GetQuery(pds);
             if (HandleSpecialTables(conn))
             {
                 return;
             }
 
-            TableInfo tableInfo = ContextAccessors.n(pds);
-            hasCheckInPolicy = ContextAccessors.f(tableInfo);
+            TableInfo tableInfo = ContextAccessors.GetTable(pds);
+            hasCheckInPolicy = ContextAccessors.IsDraft(tableInfo);
             string[] groups1 = Bc.Qa(tableInfo.GetExtraInfo("other:TableHref"), "/");
             string table = groups1[groups1.Length - 1];
             string a1 = RequestSetup.y(cze, false);
@@ -65,7 +65,7 @@ namespace cos210O
 
             foreach (SqlColumn expression in parser.GetStatement().GetColumns())
             {
-                if (!table.f(expression.GetColumnName()) || ContextAccessors.H(table, expression))
+                if (!table.f(expression.GetColumnName()) || ContextAccessors.IsParentKey(table, expression))
 				{
 					continue;
 				}
@@ -100,7 +100,7 @@ namespace cos210O
         {
             foreach (SqlColumn expression in parser.GetStatement().GetColumns())
             {
-                if (requestProps.c(expression.GetColumnName()).GetIsReadonly() && !ContextAccessors.H(requestProps, expression) && !Bc.DY(expression.GetColumnName(), "ParentReference"))
+                if (requestProps.c(expression.GetColumnName()).GetIsReadonly() && !ContextAccessors.IsParentKey(requestProps, expression) && !Bc.DY(expression.GetColumnName(), "ParentReference"))
                 {
                     throw new Uz("400", Bc.QL("Column '{0}' cannot be modified.", expression.GetColumnName()));
                 }

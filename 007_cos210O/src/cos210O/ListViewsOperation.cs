@@ -12,7 +12,7 @@ namespace cos210O
 			}
 			OperationItem settings = context.FR();
 			Bc.CopyAttributes(context.Fe(), settings, false);
-			AuthenticationSetup.a(settings, ContextAccessors.L(context));
+			AuthenticationSetup.a(settings, ContextAccessors.GetConnection(context));
 			string kind = "EntitySet";
 			string parentKeys = "parentkeys";
 

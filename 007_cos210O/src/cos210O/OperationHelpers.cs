@@ -24,7 +24,7 @@ namespace cos210O {
 
 		/// <summary>The table of that name, or null (an error when required is set).</summary>
 		public static TableInfo G(OperationContext context, string tableName, bool required) {
-			Kz connection = ContextAccessors.L(context);
+			Kz connection = ContextAccessors.GetConnection(context);
 			foreach (TableInfo table in connection.GetTables(null, null, null) ?? new TableInfo[0]) {
 				if (Bc.DY(table.GetTableName(), tableName)) {
 					return table;
@@ -43,7 +43,7 @@ namespace cos210O {
 
 		/// <summary>The columns of the table.</summary>
 		public static Wt W(OperationContext context, string tableName) {
-			return new Wt(ContextAccessors.L(context).GetColumns(null, null, tableName));
+			return new Wt(ContextAccessors.GetConnection(context).GetColumns(null, null, tableName));
 		}
 
 		/// <summary>The column of that name in the collection (null without one); an error when the table has no such column.</summary>

@@ -87,8 +87,8 @@ namespace cos210O
         /// <param name="isMetaData"></param>
         public static void a(TableOperationBase operation, OperationContext pds, OperationItem request, bool isMetaData)
         {
-            AuthenticationSetup.a(request, ContextAccessors.L(pds));
-            SqlParser conn = ContextAccessors.Q(pds);
+            AuthenticationSetup.a(request, ContextAccessors.GetConnection(pds));
+            SqlParser conn = ContextAccessors.GetQuery(pds);
 
             SetupRequest(operation, request, isMetaData);
             if (conn != null && !conn.IsStoredProcedure())
@@ -122,7 +122,7 @@ namespace cos210O
                     request.RF("url", n(request));
 					if (!Bc.EE(parentTable))
                     {
-                        mV op = ContextAccessors.L(pds).ld();
+                        mV op = ContextAccessors.GetConnection(pds).ld();
                         X(pds, op, operation, request);
                     }
                 }
@@ -175,7 +175,7 @@ namespace cos210O
         /// <param name="doAll"></param>
         public static void D(OperationContext operation, OperationItem operationArgs, OperationItem requestData, bool doAll)
         {
-            foreach (ColumnInfo origColumnInfo in RequestSetup.H(ContextAccessors.E(operation).y(), true))
+            foreach (ColumnInfo origColumnInfo in RequestSetup.H(ContextAccessors.GetColumns(operation).y(), true))
             {
                 string columnValue = operationArgs.Fj(origColumnInfo.GetColumnName());
                 if (!doAll && origColumnInfo.GetColumnName().Equals("id"))
@@ -215,7 +215,7 @@ namespace cos210O
 
             // We may need to replace primary keys as this is used both in SELECT and Execute.
             gBj<string> keys = new gBj<string>();
-            keys.J(Bc.ox(ContextAccessors.K(requestProperties)));
+            keys.J(Bc.ox(ContextAccessors.GetParentKeys(requestProperties)));
             if (format)
             {
                 // add zero if it doesn't exist already
@@ -298,11 +298,11 @@ namespace cos210O
             AuthenticationSetup.f(pds, request);
 
             // If we do not have any specific ETag, pull it for the given entity and proceed with checkIn.
-            TableInfo tinfo = ContextAccessors.n(pds);
+            TableInfo tinfo = ContextAccessors.GetTable(pds);
 
             // Only have checkin policies on these operations (i.e., not specific calls for set project checkout etc)
             bool isProject = Bc.DY(tinfo.GetTableName(), "Projects");
-            bool isApplicable = ContextAccessors.f(tinfo) && (!isProject || !(operation is DeleteOperation) && !(operation is InsertOperation));
+            bool isApplicable = ContextAccessors.IsDraft(tinfo) && (!isProject || !(operation is DeleteOperation) && !(operation is InsertOperation));
 
             if (isApplicable)
             {
@@ -414,7 +414,7 @@ namespace cos210O
 			SqlStatement stmt = parser.GetStatement();
 
 			SqlQueryStatement select = GetBatchSelect(operation, parser);
-			string[] columns = ContextAccessors.K(request);
+			string[] columns = ContextAccessors.GetParentKeys(request);
 			string tableName = select.GetTable().GetName();
 
 			try
@@ -496,7 +496,7 @@ namespace cos210O
 
 		public static string o(OperationContext pds, string col, string tableName)
         {
-            TableInfo info = ContextAccessors.X(pds, tableName);
+            TableInfo info = ContextAccessors.FindTable(pds, tableName);
             if (info != null && Bc.T(info.GetExtraInfo("other:TableHref"), "Projects{0}", false))
             {
                 Bc.OB(col, Bc.QL("Column '{0}' is required.", "ProjectId"));

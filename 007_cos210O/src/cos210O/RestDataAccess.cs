@@ -34,7 +34,7 @@ namespace cos210O {
 
 		/// <summary>The values the connection of the context keeps between calls.</summary>
 		public static ConnectionSessionValues E(OperationContext context) {
-			IDataConnection connection = ContextAccessors.L(context);
+			IDataConnection connection = ContextAccessors.GetConnection(context);
 			lock (caches) {
 				ConnectionSessionValues cache;
 				if (!caches.TryGetValue(connection, out cache)) {

@@ -24,15 +24,15 @@ namespace cos210O
 			czj = "JSON";
 			this.pageSize = czi.gj("PageSize", 1000);
 			P = new ProjectQueryBuilder();
-			this.parser = ContextAccessors.Q(context);
+			this.parser = ContextAccessors.GetQuery(context);
 			tableName = this.parser.GetStatement().GetTableName();
-			EvdeFen.Sql.TableInfo table = ContextAccessors.n(context);
+			EvdeFen.Sql.TableInfo table = ContextAccessors.GetTable(context);
 			projectId = cze.Fj("projectId");
 			this.D = true;
 			// Stages rows need their linked detail pages collected into one column, and the expand
 			// list built from the parser.
 			isStages = Bc.DY(tableName, "Stages");
-			Wt schema = ContextAccessors.E(context);
+			Wt schema = ContextAccessors.GetColumns(context);
 
 			string url, message;
 
@@ -43,7 +43,7 @@ namespace cos210O
 			// The default response path points inside the "value" array. A single-entity read
 			// overrides it below, because that response has no array.
 			cze.RF("setcustompaths", "/json/value");
-			if (ContextAccessors.H(table))
+			if (ContextAccessors.IsNavigation(table))
 			{
 				expandAll = TableOperationBase.E(schema.y(), (EvdeFen.Sql.IDataConnection)czi, this.parser.GetSelect(), false);
 				P.G("ExpandAll");
@@ -69,11 +69,11 @@ namespace cos210O
 			}
 			if (!expandAll)
 			{
-				expandColumns.J(Bc.ox(ContextAccessors.K(cze)));
+				expandColumns.J(Bc.ox(ContextAccessors.GetParentKeys(cze)));
 			}
 			else
 			{
-				expandColumns.J(ContextAccessors.c(schema.y()));
+				expandColumns.J(ContextAccessors.GetColumnNames(schema.y()));
 			}
 			P.QQ(Bc.oJ(expandColumns));
 			try
@@ -112,7 +112,7 @@ namespace cos210O
 				mappings.T("workflowstatuspage_id", "LinkedWorkflowStatusPage");
 				mappings.T("phase_id", "LinkedPhase");
 			}
-			string[] keys = ContextAccessors.K(cze);
+			string[] keys = ContextAccessors.GetParentKeys(cze);
 			if (keys.Length == 0)
 			{
 				return mappings;

@@ -35,10 +35,10 @@ namespace cos210O {
 
 		/// <summary>Runs the search of the context's SELECT.</summary>
 		public void T(OperationContext context) {
-			SqlParser parser = ContextAccessors.Q(context);
+			SqlParser parser = ContextAccessors.GetQuery(context);
 			SqlQueryStatement select = parser.GetSelect();
 			string tableName = select.GetTableName();
-			columns = ContextAccessors.E(context) ?? OperationHelpers.W(context, tableName);
+			columns = ContextAccessors.GetColumns(context) ?? OperationHelpers.W(context, tableName);
 			if (P == null) {
 				P = new ProjectQueryBuilder();
 			}
@@ -52,8 +52,8 @@ namespace cos210O {
 			// query gives, set in each row: the rows are read to the end, counted, then handed on.
 			// Grouped counts are not built (the service takes no aggregates here).
 			inlineCount = P.y() == "InlineCount" && select.GetGroupBy().Size() == 0;
-			TableInfo table = ContextAccessors.n(context);
-			if (Bc.EE(O) && table != null && ContextAccessors.H(table)) {
+			TableInfo table = ContextAccessors.GetTable(context);
+			if (Bc.EE(O) && table != null && ContextAccessors.IsNavigation(table)) {
 				// A navigation view is read at its address below its parents, as the slicer gives
 				// them: Projects(guid'p')/Tasks(guid't')/Calendar. A single navigation answers with
 				// the entity itself, not a list.
@@ -197,7 +197,7 @@ namespace cos210O {
 			}
 			// The rows below a parent (Projects(guid'x')/Tasks) belong to the parent the request
 			// names: its key value is the one the address was built from, not the row's own id.
-			foreach (string key in ContextAccessors.K(cze)) {
+			foreach (string key in ContextAccessors.GetParentKeys(cze)) {
 				if (!Bc.EE(cze.Fj(key))) {
 					row.RF(key, cze.Fj(key));
 				}

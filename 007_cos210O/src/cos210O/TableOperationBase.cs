@@ -46,7 +46,7 @@ namespace cos210O {
 		/// <summary>Takes the context: its connection, and a request item with the input values.</summary>
 		public void H(OperationContext context) {
 			I = context;
-			czi = ContextAccessors.L(context);
+			czi = ContextAccessors.GetConnection(context);
 			cze = context.FR();
 			Bc.CopyAttributes(context.Fe(), cze, false);
 		}

@@ -17,9 +17,9 @@ namespace cos210O
 			czh = true;
 			baseUrl = cze.Fj("url");
 			projectId = cze.Fj("projectId");
-			EvdeFen.Sql.SqlParser parser = ContextAccessors.Q(context);
+			EvdeFen.Sql.SqlParser parser = ContextAccessors.GetQuery(context);
 			isProjects = Bc.DY(parser.GetStatement().GetTableName(), "Projects");
-			string updateMethod = ContextAccessors.n(context).GetExtraInfo("other:updateHttpMethod");
+			string updateMethod = ContextAccessors.GetTable(context).GetExtraInfo("other:updateHttpMethod");
 			if (!Bc.EE(updateMethod))
 			{
 				M = updateMethod;
@@ -39,7 +39,7 @@ namespace cos210O
 					column = enumerator.Current;
 					// Columns missing from the schema, and columns the ContextAccessors.H check rejects, are
 					// not sent.
-					if (!schema.f(column.GetColumnName()) || ContextAccessors.H(schema, column))
+					if (!schema.f(column.GetColumnName()) || ContextAccessors.IsParentKey(schema, column))
 					{
 						continue;
 					}

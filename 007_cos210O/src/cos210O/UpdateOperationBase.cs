@@ -14,9 +14,9 @@ namespace cos210O {
 	internal class UpdateOperationBase : TableOperationBase {
 		/// <summary>Sends the update.</summary>
 		public new void H(OperationContext context) {
-			SqlParser parser = ContextAccessors.Q(context);
-			Wt schema = ContextAccessors.E(context);
-			TableInfo table = ContextAccessors.n(context);
+			SqlParser parser = ContextAccessors.GetQuery(context);
+			Wt schema = ContextAccessors.GetColumns(context);
+			TableInfo table = ContextAccessors.GetTable(context);
 			if (parser.GetUpdate().GetSelect() != null) {
 				Batch(context, parser, schema, table);
 				return;

@@ -14,9 +14,9 @@ namespace EvdeFen.Driver.Integration {
 
 		/// <summary>Sends the insert.</summary>
 		public void b(OperationContext context) {
-			SqlParser parser = ContextAccessors.Q(context);
-			Wt schema = ContextAccessors.E(context);
-			TableInfo table = ContextAccessors.n(context);
+			SqlParser parser = ContextAccessors.GetQuery(context);
+			Wt schema = ContextAccessors.GetColumns(context);
+			TableInfo table = ContextAccessors.GetTable(context);
 			string batchUrl = cze.Fj("batch_tablehref");
 			if (!Bc.EE(batchUrl) && parser.GetInsert().GetSelect() != null) {
 				Batch(context, parser, schema, batchUrl);

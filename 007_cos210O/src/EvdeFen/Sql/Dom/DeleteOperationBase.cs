@@ -17,7 +17,7 @@ namespace EvdeFen.Sql.Dom {
 				setUp = true;
 				return;
 			}
-			SqlParser parser = ContextAccessors.Q(context);
+			SqlParser parser = ContextAccessors.GetQuery(context);
 			if (parser.GetDelete().GetSelect() != null) {
 				// A DELETE ... SELECT from a temporary table: each row of the batch names an entity to delete.
 				string source = parser.GetDelete().GetSelect().GetTableName();
@@ -27,11 +27,11 @@ namespace EvdeFen.Sql.Dom {
 				rowsWritten = 0;
 				foreach (OperationItem row in czi.ld().Take(source)) {
 					rowsWritten++;
-					Delete(x(null, ContextAccessors.n(context), 3.0, false, row, null), "*");
+					Delete(x(null, ContextAccessors.GetTable(context), 3.0, false, row, null), "*");
 				}
 				return;
 			}
-			Delete(x(null, ContextAccessors.n(context), 3.0, false, null, null), Bc.Coalesce(cze.Fj("etag"), "*"));
+			Delete(x(null, ContextAccessors.GetTable(context), 3.0, false, null, null), Bc.Coalesce(cze.Fj("etag"), "*"));
 		}
 
 		private void Delete(string url, string etag) {
