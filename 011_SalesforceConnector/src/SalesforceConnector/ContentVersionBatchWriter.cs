@@ -1,5 +1,3 @@
-using EvdeFen.Core;
-using EvdeFen.Database;
 
 namespace SalesforceConnector
 {

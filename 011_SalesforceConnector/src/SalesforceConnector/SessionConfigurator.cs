@@ -1,9 +1,6 @@
 using System;
-using EvdeFen.Core;
 using System.Linq;
 using EvdeFen.Sql;
-using EvdeFen.Security;
-using EvdeFen.JSON;
 using System.Text.RegularExpressions;
 
 namespace SalesforceConnector
