@@ -1,5 +1,3 @@
-using EvdeFen.Api;
-using EvdeFen.Api.Internal;
 using EvdeFen.Sql;
 using EvdeFen.Tabular;
 

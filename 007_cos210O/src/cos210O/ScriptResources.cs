@@ -20,7 +20,6 @@ using System.Data.CData.MicrosoftProject;
 
 
 
-using System.Data.CData.MicrosoftProject.ExtensionMethods;
 namespace cos210O{using System.Windows.Forms;using System.Linq;internal class ScriptResources{private ScriptResources(){}private static gcY
 <string,gcY<string,string>>Providers;private gcY<string,string>Scripts=new gcY<string,string>();static ScriptResources(){Providers=new gcY<string,gcY
 <string,string>>();gcY<string,string>scripts=new gcY<string,string>();Providers.T("MicrosoftProject".ToUpper(),scripts);

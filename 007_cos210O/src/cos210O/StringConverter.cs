@@ -1,5 +1,4 @@
 using System; using System.Collections.Generic; using System.Xml; using System.Globalization; using System.Data; using System.Collections;
 using System.Data.CData.MicrosoftProject;
-using System.Data.CData.MicrosoftProject.ExtensionMethods;
 
 namespace cos210O { internal class StringConverter { public static int ToInt32(string value) { if(value==null)return 0; try { return int.Parse(value.Trim()); } catch (System.Exception) { throw new Uz("rsb:StrFormat", "Error parsing integer value [" + value + "]"); } } public static long ToInt64(string value) { if(value==null)return 0; try { return long.Parse(value.Trim()); } catch (System.Exception) { throw new Uz("rsb:StrFormat", "Error parsing long value [" + value + "]"); } } public static bool ToBoolean(string value) { if(value==null)return false;value = value.Trim(); if(value.Equals("1")||value.ToLower().Equals("yes")||value.ToLower().Equals("true")){return true;}if(value.Equals("0")||value.ToLower().Equals("no")||value.ToLower().Equals("false")){return false;}throw new Uz("rsb:StrFormat", "Error parsing boolean value [" + value + "]"); } } }

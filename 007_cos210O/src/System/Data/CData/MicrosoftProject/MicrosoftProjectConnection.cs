@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Data.Common;
-using System.Data.CData.MicrosoftProject.Schema;
 using System.Drawing.Design;
 using System.Threading;
 using System.Transactions;
