@@ -25,16 +25,16 @@ internal class AttachmentDownloadCommand:ICommand,IExecutionContext {
       do {
         if (!StringUtil.IsNullOrEmpty(context.GetInput("Id"))) {
           request.SetValue("query","SELECT Name,Body FROM Attachment WHERE Id = '"+StringUtil.dL(context.GetInput("Id"))+"'");
-          ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+          ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
         } else if (!StringUtil.IsNullOrEmpty(context.GetInput("Name"))) {
           request.SetValue("query","SELECT Name,Body FROM Attachment WHERE Name = '"+StringUtil.dL(context.GetInput("Name"))+"' And ParentId='"+StringUtil.dL(context.GetInput("ObjectId"))+"'");
-          ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+          ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
         } else if (StringUtil.IsNullOrEmpty(nextPage)) {
           request.SetValue("query","SELECT Name,Body FROM Attachment WHERE ParentId = '"+StringUtil.dL(context.GetInput("ObjectId"))+"'");
-          ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+          ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
         } else {//query more
           request.SetValue("querylocator",nextPage);
-          ((IRequestExecutor)context).Kv(new QueryLocatorHandler(),request,this);
+          ((IRequestExecutor)context).Execute(new QueryLocatorHandler(),request,this);
         }
         for (var i=0;i<attachments.n();i++) {
           var row=(IResponseRecord)attachments.V(i);

@@ -54,14 +54,14 @@ namespace SalesforceConnector
             batchInput.KN(attribute, tempRows[rowIndex].GetValue(attribute), rowIndex);
           }
         }
-        ((IRequestExecutor)context).Kv(new AttachmentUploadCommand(), batchInput, this);
+        ((IRequestExecutor)context).Execute(new AttachmentUploadCommand(), batchInput, this);
         // Ids gathered by OnRecord during the batch are emitted one per row.
         EmitIds(context, uploadedIds, "id");
       }
       else if (input.dv("objectid") > 1 || input.dv("folderpath") > 0 || input.dv("fullpath") > 1)
       {
         isBatch = true;
-        ((IRequestExecutor)context).Kv(new AttachmentUploadCommand(), input, this);
+        ((IRequestExecutor)context).Execute(new AttachmentUploadCommand(), input, this);
         EmitIds(context, uploadedIds, "id");
       }
       else
@@ -136,7 +136,7 @@ namespace SalesforceConnector
           RequestParams.SetValue("datatype:body", "String");
           RequestParams.SetValue("new:contenttype", contentType);
           RequestParams.SetValue("datatype:contenttype", "String");
-          ((IRequestExecutor)context).Kv(new AddRecordOperation(), RequestParams, this);
+          ((IRequestExecutor)context).Execute(new AddRecordOperation(), RequestParams, this);
           // In single mode OnRecord fills ResultRows, so the first response carries the new id;
           // the list is then cleared for the next call.
           IResponseRecord record = (IResponseRecord)ResultRows.V(0);
@@ -181,7 +181,7 @@ namespace SalesforceConnector
           RequestParams.SetValue("timeout", "0");
           RequestParams.SetValue("objectname", "Attachment");
           RequestParams.SetValue("XMLBatchContent", row.GetValue("XMLBatchContent"));
-          ((IRequestExecutor)ExecutionContext).Kv(new AddRecordOperation(), RequestParams, this);
+          ((IRequestExecutor)ExecutionContext).Execute(new AddRecordOperation(), RequestParams, this);
         }
         // Ids are appended with a trailing comma, so EmitIds skips the empty entry at the end.
         uploadedIds = uploadedIds + row.GetValue("id") + ",";

@@ -31,8 +31,6 @@ namespace SalesforceConnector
 
         public DataRow2[] ExecuteForRows(object operation, DataRow2 input) { return Query(operation, input); }
 
-        public void Execute(object operation, DataRow2 input, IExecutionContext sink) { Kv(operation, input, sink); }
-
         /// <summary>Runs the operation with the sink; each row it pushes goes to the sink and leaves this context's output row alone.</summary>
         public void ae(object operation, DataRow2 input, IExecutionContext sink, DataRow2 output)
         {
@@ -49,7 +47,7 @@ namespace SalesforceConnector
         /// Runs the operation with the sink: each row it pushes becomes this context's output row,
         /// which the sink receives (and may push).
         /// </summary>
-        public void Kv(object operation, DataRow2 input, IExecutionContext sink)
+        public void Execute(object operation, DataRow2 input, IExecutionContext sink)
         {
             DataRow2 saved = current;
             try

@@ -52,13 +52,13 @@ namespace SalesforceConnector
             batchInput.KN(attribute, tempRows[rowIndex].GetValue(attribute), rowIndex);
           }
         }
-        ((IRequestExecutor)context).Kv(new ContentVersionBatchWriter(), batchInput, this);
+        ((IRequestExecutor)context).Execute(new ContentVersionBatchWriter(), batchInput, this);
         EmitIds(context, uploadedIds, "id");
       }
       else if (input.dv("folderpath") > 0 || input.dv("fullpath") > 1 || input.dv("base64data") > 1)
       {
         isBatch = true;
-        ((IRequestExecutor)context).Kv(new ContentVersionBatchWriter(), input, this);
+        ((IRequestExecutor)context).Execute(new ContentVersionBatchWriter(), input, this);
         EmitIds(context, uploadedIds, "id");
       }
       else
@@ -123,7 +123,7 @@ namespace SalesforceConnector
           RequestParams.SetValue("datatype:pathonclient", "String");
           RequestParams.SetValue("new:description", input.GetValue("description"));
           RequestParams.SetValue("datatype:description", "String");
-          ((IRequestExecutor)context).Kv(new AddRecordOperation(), RequestParams, this);
+          ((IRequestExecutor)context).Execute(new AddRecordOperation(), RequestParams, this);
           IResponseRecord record = (IResponseRecord)ResultRows.V(0);
           context.AddColumn("id", record.o("id"));
           context.EndRow();
@@ -160,7 +160,7 @@ namespace SalesforceConnector
           RequestParams.SetValue("timeout", "0");
           RequestParams.SetValue("objectname", "ContentVersion");
           RequestParams.SetValue("XMLBatchContent", row.GetValue("XMLBatchContent"));
-          ((IRequestExecutor)ExecutionContext).Kv(new AddRecordOperation(), RequestParams, this);
+          ((IRequestExecutor)ExecutionContext).Execute(new AddRecordOperation(), RequestParams, this);
         }
         // Rows without an id are not recorded, so failed items yield no output row.
         if (!StringUtil.IsNullOrEmpty(row.GetValue("id")))

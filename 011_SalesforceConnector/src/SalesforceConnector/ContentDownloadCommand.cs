@@ -17,16 +17,16 @@ internal class ContentDownloadCommand:ICommand,IExecutionContext {
     do {
       if (!StringUtil.IsNullOrEmpty(context.GetInput("Id"))) {
         request.SetValue("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE ContentDocumentId = '"+StringUtil.dL(context.GetInput("Id"))+"' AND IsLatest = true");
-        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+        ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
       } else if (!StringUtil.IsNullOrEmpty(context.GetInput("Title"))) {
         request.SetValue("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE Title = '"+StringUtil.dL(context.GetInput("Title"))+"' AND IsLatest = true");
-        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+        ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
       } else if (StringUtil.IsNullOrEmpty(nextPage)) {
         request.SetValue("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE IsLatest = true");
-        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+        ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
       } else {
         request.SetValue("querylocator",nextPage);
-        ((IRequestExecutor)context).Kv(new QueryLocatorHandler(),request,this);
+        ((IRequestExecutor)context).Execute(new QueryLocatorHandler(),request,this);
       }
       for (var i=0;i<versions.n();i++) {
         var row=(IResponseRecord)versions.V(i);

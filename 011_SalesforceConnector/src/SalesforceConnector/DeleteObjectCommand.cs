@@ -25,7 +25,7 @@ namespace SalesforceConnector
 			sb.du("</deleteMetadata>");
 			RequestParams.SetValue("soapbody", sb.ToString());
 			RequestParams.SetValue("method", "delete");
-			proc.Kv(new CreateObjectHandler(), RequestParams, this);
+			proc.Execute(new CreateObjectHandler(), RequestParams, this);
 		}
 		void IExecutionContext.OnRecord(DataRow2 row) { HandleResponse(row); }
 		public virtual void HandleResponse(DataRow2 row)

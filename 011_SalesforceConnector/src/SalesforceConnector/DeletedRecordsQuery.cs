@@ -103,7 +103,7 @@ namespace SalesforceConnector
 					RequestParams.SetValue("enddate", endTime.ae(""));
 					// make sure the current columns are cleared.
 					ResultRows.Clear();
-					((IRequestExecutor)proc).Kv(new GetDeletedCommand(), RequestParams, this);
+					((IRequestExecutor)proc).Execute(new GetDeletedCommand(), RequestParams, this);
 				}
 			}
 		}

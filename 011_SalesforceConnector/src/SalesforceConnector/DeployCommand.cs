@@ -45,7 +45,7 @@ internal class DeployCommand:ICommand,IExecutionContext {
         request.SetValue("repeatelementpath","/Envelope/Body/checkDeployStatusResponse/result");
         request.SetValue("query","<checkDeployStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>"+request.GetValue("id")+"</asyncProcessId><includeDetails>true</includeDetails></checkDeployStatus>");
       }
-      context.Kv(new CheckDeployHandler(),request,this);
+      context.Execute(new CheckDeployHandler(),request,this);
       for (var i=0;i<results.n();i++) {
         var result=(IResponseRecord)results.V(i);
         if (!StringUtil.IsNullOrEmpty(result.o("id"))) {

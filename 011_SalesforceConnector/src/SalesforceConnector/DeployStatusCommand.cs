@@ -13,7 +13,7 @@ internal class DeployStatusCommand:ICommand,IExecutionContext {
     request.SetValue("repeatelementpath","/Envelope/Body/checkDeployStatusResponse/result/details");
     request.SetValue("query","<checkDeployStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>"+request.GetValue("JobId")+"</asyncProcessId><includeDetails>true</includeDetails></checkDeployStatus>");
     request.SetValue("deployDetails","true");
-    context.Kv(new CheckDeployHandler(),request,this);
+    context.Execute(new CheckDeployHandler(),request,this);
   }
   void IExecutionContext.OnRecord(DataRow2 row) { ReadResponse(row); }
   public void ReadResponse(DataRow2 row) {

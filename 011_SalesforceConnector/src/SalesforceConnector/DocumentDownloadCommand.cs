@@ -18,23 +18,23 @@ internal class DocumentDownloadCommand:ICommand,IExecutionContext {
     do {
       if (!StringUtil.IsNullOrEmpty(context.GetInput("Id"))) {
         request.SetValue("query","SELECT Name,Body FROM Document WHERE Id = '"+StringUtil.dL(context.GetInput("Id"))+"'");
-        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+        ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
       } else if (!StringUtil.IsNullOrEmpty(context.GetInput("Name"))) {
         var folderClause="";
         if (!StringUtil.IsNullOrEmpty(context.GetInput("Folderid"))) {
           folderClause=" AND Folderid = '"+StringUtil.dL(context.GetInput("Folderid"))+"'";
         }
         request.SetValue("query","SELECT Name,Body FROM Document WHERE Name = '"+StringUtil.dL(context.GetInput("Name"))+"' "+folderClause);
-        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+        ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
       } else if (!StringUtil.IsNullOrEmpty(context.GetInput("Folderid"))) {
         request.SetValue("query","SELECT Name,Body FROM Document WHERE Folderid = '"+StringUtil.dL(context.GetInput("Folderid"))+"'");
-        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+        ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
       } else if (StringUtil.IsNullOrEmpty(nextPage)) {
         request.SetValue("query","SELECT Name,Body FROM Document");
-        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+        ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
       } else {//query more
         request.SetValue("querylocator",nextPage);
-        ((IRequestExecutor)context).Kv(new QueryLocatorHandler(),request,this);
+        ((IRequestExecutor)context).Execute(new QueryLocatorHandler(),request,this);
       }
       for (var i=0;i<documents.n();i++) {
         var row=(IResponseRecord)documents.V(i);

@@ -49,13 +49,13 @@ namespace SalesforceConnector
             batchInput.KN(attribute, tempRows[rowIndex].GetValue(attribute), rowIndex);
           }
         }
-        ((IRequestExecutor)context).Kv(new DocumentBatchWriter(), batchInput, this);
+        ((IRequestExecutor)context).Execute(new DocumentBatchWriter(), batchInput, this);
         EmitIds(context, uploadedIds, "id");
       }
       else if (input.dv("folderid") > 1 || input.dv("folderpath") > 0)
       {
         isBatch = true;
-        ((IRequestExecutor)context).Kv(new DocumentBatchWriter(), input, this);
+        ((IRequestExecutor)context).Execute(new DocumentBatchWriter(), input, this);
         EmitIds(context, uploadedIds, "id");
       }
       else
@@ -119,7 +119,7 @@ namespace SalesforceConnector
           RequestParams.SetValue("datatype:body", "String");
           RequestParams.SetValue("new:contenttype", contentType);
           RequestParams.SetValue("datatype:contenttype", "String");
-          ((IRequestExecutor)context).Kv(new AddRecordOperation(), RequestParams, this);
+          ((IRequestExecutor)context).Execute(new AddRecordOperation(), RequestParams, this);
           IResponseRecord record = (IResponseRecord)ResultRows.V(0);
           context.AddColumn("id", record.o("id"));
           context.EndRow();
@@ -156,7 +156,7 @@ namespace SalesforceConnector
           RequestParams.SetValue("timeout", "0");
           RequestParams.SetValue("objectname", "Document");
           RequestParams.SetValue("XMLBatchContent", row.GetValue("XMLBatchContent"));
-          ((IRequestExecutor)ExecutionContext).Kv(new AddRecordOperation(), RequestParams, this);
+          ((IRequestExecutor)ExecutionContext).Execute(new AddRecordOperation(), RequestParams, this);
         }
         // Rows without an id are not recorded, so failed items yield no output row.
         if (!StringUtil.IsNullOrEmpty(row.GetValue("id")))

@@ -5,8 +5,6 @@ namespace SalesforceConnector
     /// </summary>
     internal interface IRequestExecutor
     {
-        void Kv(object operation, DataRow2 input, IExecutionContext sink);
-
         void Execute(object operation, DataRow2 input, IExecutionContext sink);
 
         void Bt(object operation, DataRow2 input);

@@ -42,7 +42,7 @@ namespace SalesforceConnector {
                     parameters.SetValue("repeatelementpath", "/Envelope/Body/checkRetrieveStatusResponse/result");
                     parameters.SetValue("query", "<checkRetrieveStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>" + System.Security.SecurityElement.Escape(parameters.GetValue("id")) + "</asyncProcessId><includeZip>true</includeZip></checkRetrieveStatus>");
                 }
-                context.Kv(new CheckDeployHandler(), parameters, this);
+                context.Execute(new CheckDeployHandler(), parameters, this);
                 for (int index = 0; index < responses.n(); index++)
                 {
                     IResponseRecord response = (IResponseRecord)responses.V(index);

@@ -11,7 +11,7 @@ namespace SalesforceConnector
     {
       this.Initialize(context);
       ResultRows.Clear();
-      ((IRequestExecutor)context).Kv(new ConnectionObjectHandler(), RequestParams, this);
+      ((IRequestExecutor)context).Execute(new ConnectionObjectHandler(), RequestParams, this);
     }
     public string GetLabel()
     {

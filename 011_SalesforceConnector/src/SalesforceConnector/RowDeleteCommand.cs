@@ -29,7 +29,7 @@ internal class RowDeleteCommand:SalesforceStatementProcessor,ICommand,IExecution
       }
       RequestParams.SetValue("connectionobject",ConnectionObject);
       ResultRows.Clear();
-      ((IRequestExecutor)context).Kv(new DeleteRowHandler(),RequestParams,this);
+      ((IRequestExecutor)context).Execute(new DeleteRowHandler(),RequestParams,this);
     }
     if (usedDmlOperation) {
       ProcessBulkResults(ResultRows,operationName);

@@ -371,7 +371,7 @@ namespace SalesforceConnector
 					}
 					else
 					{
-						ExecutionContext.Kv(a, RequestParams, d);
+						ExecutionContext.Execute(a, RequestParams, d);
 					}
 				}
 			}

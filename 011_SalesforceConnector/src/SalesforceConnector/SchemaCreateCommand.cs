@@ -62,7 +62,7 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
     var limitIndex=soql.ToLower().LastIndexOf("limit");
     RequestParams.SetValue("query",limitIndex>0?StringHelper.S(soql,0,limitIndex)+" LIMIT 1":soql+" LIMIT 1");
     ResultRows.Clear();
-    ((IRequestExecutor)context).Kv(new QueryRequestHandler(),RequestParams,this);
+    ((IRequestExecutor)context).Execute(new QueryRequestHandler(),RequestParams,this);
     if (resultColumns.n()<1) {
       throw new ApiException("500","No results returned. Cannot build schema file.");
     }

@@ -25,7 +25,7 @@ namespace SalesforceConnector
             else
             {
                 request.SetValue("hiderequestfromlogfile", "true");
-                proc.Kv(new SessionLoginCommand(), request, this);
+                proc.Execute(new SessionLoginCommand(), request, this);
                 request.SetValue("hiderequestfromlogfile", null);
 
                 // retrieve the login information from the supplied results

@@ -337,7 +337,7 @@ namespace SalesforceConnector
             }
             RequestParams.SetValue("connectionobject", ConnectionObject);
             RequestParams.SetValue("creatingschema", "true");
-            ((IRequestExecutor)context).Kv(new ReportSchemaOperation(), RequestParams, this);
+            ((IRequestExecutor)context).Execute(new ReportSchemaOperation(), RequestParams, this);
             string outputFolder;
             outputFolder = StringUtil.IsNullOrEmpty(ExecutionContext.GetInput("outputfolder")) ? ((IAuditContext)Connection).Gi() : ExecutionContext.GetInput("outputfolder");
             string reportName = ExecutionContext.GetInput("reportname");

@@ -215,7 +215,7 @@ namespace SalesforceConnector
 
 					pageWriter = new PageBufferWriter(base.ExecutionContext, columns, 2000);
 
-					context.Kv((ICommand)new OrderItemsRestExecutor(), RequestParams, (IExecutionContext)pageWriter);
+					context.Execute((ICommand)new OrderItemsRestExecutor(), RequestParams, (IExecutionContext)pageWriter);
 
 					// The writer is released right after the rows are produced, because no query
 					// command follows to release it.

@@ -34,17 +34,17 @@ internal class TableDdlCommand:SalesforceStatementProcessor,ICommand,IExecutionC
     body.du("</createMetadata>");
     RequestParams.SetValue("soapbody",body.ToString());
     RequestParams.SetValue("method","create");
-    context.Kv(new CreateObjectHandler(),RequestParams,this);
+    context.Execute(new CreateObjectHandler(),RequestParams,this);
     if (extraColumns.Size()>0) {
       var fieldNames=new ItemList<String>();
       var soapBody=BuildCreateMetadataXml(extraColumns,customTableName,fieldNames);
       RequestParams.SetValue("method","create");
       RequestParams.SetValue("soapbody",soapBody);
-      context.Kv(new CreateObjectHandler(),RequestParams,this);
+      context.Execute(new CreateObjectHandler(),RequestParams,this);
       soapBody=BuildUpdateProfileXml(fieldNames);
       RequestParams.SetValue("method","update");
       RequestParams.SetValue("soapbody",soapBody);
-      context.Kv(new CreateObjectHandler(),RequestParams,this);
+      context.Execute(new CreateObjectHandler(),RequestParams,this);
     }
     if (overageColumns.Size()>0) {
       var alterStatement=new SqlAlterTableStatement((Dialect)null);

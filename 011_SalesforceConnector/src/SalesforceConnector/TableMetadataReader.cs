@@ -18,7 +18,7 @@ namespace SalesforceConnector {
             StringUtil.NC(context.GetInputItem(), RequestParams, false);
             RequestParams.SetValue("connectionobject", ConnectionObject);
             ResultRows.Clear();
-            context.Kv(new ConnectionObjectHandler(), RequestParams, this);
+            context.Execute(new ConnectionObjectHandler(), RequestParams, this);
             bool includeDescriptions = StringUtil.EqualsIgnoreCase(RequestParams.GetValue("IncludeMetadataDescription"), "Tables") || StringUtil.EqualsIgnoreCase(RequestParams.GetValue("IncludeMetadataDescription"), "TablesAndColumns");
             DescriptionResolver descriptions = null;
             if (includeDescriptions)

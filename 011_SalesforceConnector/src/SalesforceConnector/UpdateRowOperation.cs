@@ -79,7 +79,7 @@ namespace SalesforceConnector
         // Only the first id taken from the WHERE criteria is updated.
         RequestParams.SetValue("id", ids.Bh(0));
         RequestParams.SetValue("connectionobject", ConnectionObject);
-        ((IRequestExecutor)context).Kv(new UpdateOperation(), RequestParams, this);
+        ((IRequestExecutor)context).Execute(new UpdateOperation(), RequestParams, this);
       }
       if (dmlHandled)
       {
