@@ -20,7 +20,7 @@ internal class AttachmentDownloadCommand:ICommand,IExecutionContext {
     var lightningMode=StringUtil.GetBoolean(context.GetInput("lightningmode"),false);
     if (lightningMode) {
       request.SetValue("localPath",localPath);
-      context.Bt(new ContentVersionSaveCommand(),request);
+      context.ExecuteCommand(new ContentVersionSaveCommand(),request);
     } else {
       do {
         if (!StringUtil.IsNullOrEmpty(context.GetInput("Id"))) {

@@ -123,7 +123,7 @@ namespace SalesforceConnector
         else if (lightningMode)
         {
           RequestParams.SetValue("fileContent", base64Data);
-          context.Bt(new DocumentLinkCreator(), RequestParams);
+          context.ExecuteCommand(new DocumentLinkCreator(), RequestParams);
         }
         else
         {

@@ -90,7 +90,7 @@ namespace SalesforceConnector
         ItemList<string> lbCW = new ItemList<string>();
         lbCW.Add(objectName);
         descriptionResolver = new DescriptionResolver(lbCW);
-        ((IRequestExecutor)(object) a).Bt(descriptionResolver, RequestParams);
+        ((IRequestExecutor)(object) a).ExecuteCommand(descriptionResolver, RequestParams);
       }
       // Field rows come back through AddFieldMetadata, which writes directly when bulk mode is off
       // and otherwise fills deferredFields.

@@ -41,8 +41,6 @@ namespace SalesforceConnector
 
         public void BX(string name, object value) { SetObject(name, value); }
 
-        public void Bt(object operation, DataRow2 input) { Call(operation, input); }
-
         /// <summary>
         /// Runs the operation with the sink: each row it pushes becomes this context's output row,
         /// which the sink receives (and may push).

@@ -95,7 +95,7 @@ namespace SalesforceConnector
 					SqlParser = SqlParser.Parse("SELECT Id FROM " + tableName + " WHERE IsDeleted=true");
 					SqlParser.GetStatement().AddCondition(ParsedStatement.GetStatement().GetCriteria());
 					proc.BX("query", SqlParser);
-					proc.Bt(new SoqlQueryExecutor(), RequestParams);
+					proc.ExecuteCommand(new SoqlQueryExecutor(), RequestParams);
 				}
 				else
 				{

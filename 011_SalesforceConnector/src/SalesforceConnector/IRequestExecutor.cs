@@ -7,6 +7,6 @@ namespace SalesforceConnector
     {
         void Execute(object operation, DataRow2 input, IExecutionContext sink);
 
-        void Bt(object operation, DataRow2 input);
+        void ExecuteCommand(object operation, DataRow2 input);
     }
 }

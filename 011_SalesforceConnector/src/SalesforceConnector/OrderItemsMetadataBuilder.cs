@@ -29,7 +29,7 @@ namespace SalesforceConnector
         a.EndRow();
       }
       else
-        a.Bt(new ColumnMetadataBuilder(), a.GetInputItem());
+        a.ExecuteCommand(new ColumnMetadataBuilder(), a.GetInputItem());
     }
 
     public string GetDisplayName()

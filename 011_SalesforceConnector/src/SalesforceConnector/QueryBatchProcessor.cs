@@ -23,7 +23,7 @@ namespace SalesforceConnector {
                 nextPage = CollectCompletedResults(resultId, batches, jobId);
             }
             parameters.SetValue("nextpage", nextPage);
-            context.Bt(new NextPageHandler(), parameters);
+            context.ExecuteCommand(new NextPageHandler(), parameters);
         }
 
         private void ValidateInput() {

@@ -117,7 +117,7 @@ namespace SalesforceConnector
 				}
 				value = SalesforceStatementProcessor.CreateOperation(operationName);
 			}
-			proc.Bt(value, RequestParams);
+			proc.ExecuteCommand(value, RequestParams);
 		}
 
 		public virtual string GetName4()

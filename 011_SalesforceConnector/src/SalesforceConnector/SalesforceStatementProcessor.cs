@@ -367,7 +367,7 @@ namespace SalesforceConnector
 				{
 					if (d == null)
 					{
-						ExecutionContext.Bt(a, RequestParams);
+						ExecutionContext.ExecuteCommand(a, RequestParams);
 					}
 					else
 					{

@@ -223,7 +223,7 @@ namespace SalesforceConnector
 				}
 				else
 				{
-					context.Bt((ICommand)new OrderItemsRestExecutor(), RequestParams);
+					context.ExecuteCommand((ICommand)new OrderItemsRestExecutor(), RequestParams);
 				}
 
 				return null;

@@ -52,7 +52,7 @@ internal class TableDdlCommand:SalesforceStatementProcessor,ICommand,IExecutionC
       alterStatement.SetAlterTableAction(addAction);
       alterStatement.SetTable(StripCustomSuffix?new SqlTable(actualTableName):new SqlTable(customTableName));
       context.BX("query",new SqlParser(alterStatement));
-      context.Bt(new AlterTableCommand(),RequestParams);
+      context.ExecuteCommand(new AlterTableCommand(),RequestParams);
     }
   }
   void IExecutionContext.OnRecord(DataRow2 row) { ReadResponse(row); }

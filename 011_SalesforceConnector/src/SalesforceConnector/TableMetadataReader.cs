@@ -24,7 +24,7 @@ namespace SalesforceConnector {
             if (includeDescriptions)
             {
                 descriptions = new DescriptionResolver(internalTableNames);
-                context.Bt(descriptions, RequestParams);
+                context.ExecuteCommand(descriptions, RequestParams);
             }
             GenericEnumerator<DataRow2> enumerator = tableRows.o();
             try
