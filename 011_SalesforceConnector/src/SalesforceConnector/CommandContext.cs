@@ -39,8 +39,6 @@ namespace SalesforceConnector
 
         public DataRow2 GetCurrentRow() { return current ?? GetOutputItem(); }
 
-        public void BX(string name, object value) { SetObject(name, value); }
-
         /// <summary>
         /// Runs the operation with the sink: each row it pushes becomes this context's output row,
         /// which the sink receives (and may push).

@@ -94,7 +94,7 @@ namespace SalesforceConnector
 					SqlParser SqlParser;
 					SqlParser = SqlParser.Parse("SELECT Id FROM " + tableName + " WHERE IsDeleted=true");
 					SqlParser.GetStatement().AddCondition(ParsedStatement.GetStatement().GetCriteria());
-					proc.BX("query", SqlParser);
+					proc.SetParameter("query", SqlParser);
 					proc.ExecuteCommand(new SoqlQueryExecutor(), RequestParams);
 				}
 				else

@@ -323,12 +323,12 @@ namespace SalesforceConnector
             {
                 context.Operations.Register(entry.Key, entry.Value);
             }
-            context.BX("connection", this);
-            context.BX("statement", statementInfo);
-            context.BX("statestore", stateStore);
-            context.BX("QueryPageBuffer", new PageBuffer());
-            context.BX("pageprovider", new PageProvider());
-            if (statement != null) context.BX("query", statement);
+            context.SetParameter("connection", this);
+            context.SetParameter("statement", statementInfo);
+            context.SetParameter("statestore", stateStore);
+            context.SetParameter("QueryPageBuffer", new PageBuffer());
+            context.SetParameter("pageprovider", new PageProvider());
+            if (statement != null) context.SetParameter("query", statement);
             context.BaseDirectory = Environment.CurrentDirectory;
             return context;
         }

@@ -44,9 +44,9 @@ namespace SalesforceConnector
         public void HQ(string ns) { methodNamespace = ns; }
 
         /// <summary>The address the envelope is posted to.</summary>
-        public void HA(string url) { context.BX("soap:url", url); }
+        public void HA(string url) { context.SetParameter("soap:url", url); }
 
-        public void HH(string soapAction) { context.BX("soap:action", soapAction); }
+        public void HH(string soapAction) { context.SetParameter("soap:action", soapAction); }
 
         public void V(string xml) { customBody = xml; }
 

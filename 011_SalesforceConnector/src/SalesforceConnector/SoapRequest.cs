@@ -114,7 +114,7 @@ namespace SalesforceConnector
                 writer.g(envelope);
                 XmlDocumentWriter reply = new XmlDocumentWriter();
                 reply.RJ(writer.Text());
-                context.BX("soap:response", reply);
+                context.SetParameter("soap:response", reply);
                 KeepLimitInfo(reply);
                 return reply;
             }
@@ -139,7 +139,7 @@ namespace SalesforceConnector
             {
                 if (node is XmlElement) limits.Nv(node.LocalName, node.InnerText);
             }
-            context.BX("LimitInfo", limits);
+            context.SetParameter("LimitInfo", limits);
             IAuditContext connection = context.GetObject("connection") as IAuditContext;
             if (connection != null) connection.GM().Nt("LimitInfo", limits);
         }

@@ -51,7 +51,7 @@ internal class TableDdlCommand:SalesforceStatementProcessor,ICommand,IExecutionC
       var addAction=new AddColumnAction(overageColumns,false,false);
       alterStatement.SetAlterTableAction(addAction);
       alterStatement.SetTable(StripCustomSuffix?new SqlTable(actualTableName):new SqlTable(customTableName));
-      context.BX("query",new SqlParser(alterStatement));
+      context.SetParameter("query",new SqlParser(alterStatement));
       context.ExecuteCommand(new AlterTableCommand(),RequestParams);
     }
   }
