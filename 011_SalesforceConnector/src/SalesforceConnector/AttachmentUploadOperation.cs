@@ -219,7 +219,7 @@ namespace SalesforceConnector
       parameters.SetValue("new:LinkedEntityId", linkedEntityId);
       // Share type "I" is passed for every link.
       parameters.SetValue("new:ShareType", "I");
-      DataRow2[] results = context.Bq(new AddRecordOperation(), parameters);
+      DataRow2[] results = context.ExecuteForRows(new AddRecordOperation(), parameters);
       if (results.Length == 0)
       {
         throw new ConnectorException("Unexpected error. Could not create the documentLink. Please make sure you specified correct inputs, otherwise contact our support team.");
@@ -231,7 +231,7 @@ namespace SalesforceConnector
     {
       DataRow2 parameters = CopyInput(context, input);
       parameters.SetValue("query", StringUtil.dH("SELECT ContentDocumentId FROM ContentVersion WHERE (Id = '{0}')", EscapeLiteral(contentVersionId)));
-      DataRow2[] results = context.Bq(new QueryRequestHandler(), parameters);
+      DataRow2[] results = context.ExecuteForRows(new QueryRequestHandler(), parameters);
       if (results.Length == 0)
       {
         throw new ConnectorException("Unexpected error. Could not get the contentDocumentId. Please make sure you specified correct inputs, otherwise contact our support team.");
@@ -254,7 +254,7 @@ namespace SalesforceConnector
       parameters.SetValue("new:VersionData", input.GetValue("fileContent"));
       parameters.SetValue("new:PathOnClient", input.GetValue("fullpath"));
       parameters.SetValue("objectname", "ContentVersion");
-      DataRow2[] results = context.Bq(new AddRecordOperation(), parameters);
+      DataRow2[] results = context.ExecuteForRows(new AddRecordOperation(), parameters);
       if (results.Length == 0)
       {
         throw new ConnectorException("Unexpected error. Could not create the contentVersion. Please make sure you specified correct inputs, otherwise contact our support team.");

@@ -63,8 +63,6 @@ namespace SalesforceConnector
         /// <summary>Starts the operation on its own thread; its rows are read from the job.</summary>
         public BulkJobRequest BJ(object operation, DataRow2 input) { return new BulkJobRequest(this, operation, input); }
 
-        public DataRow2[] Bq(object operation, DataRow2 input) { return Query(operation, input); }
-
         protected override void Execute(object operation)
         {
             ICommand command = operation as ICommand;

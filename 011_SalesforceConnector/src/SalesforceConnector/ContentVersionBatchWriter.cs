@@ -37,7 +37,7 @@ namespace SalesforceConnector
                 {
                     attachmentRecord.SetValue("Title", fileList.Bh(fileListIndex)[0]);
                     attachmentRecord.SetValue("FullPath", fileList.Bh(fileListIndex)[1]);
-                    DataRow2[] attachmentResponse = saveData.Bq((ICommand)new ContentDocumentUploadOperation(), attachmentRecord);
+                    DataRow2[] attachmentResponse = saveData.ExecuteForRows((ICommand)new ContentDocumentUploadOperation(), attachmentRecord);
                     string[] attachmentResponseFields = attachmentResponse[0].lu();
 
                     for (int attachmentResponseIndex = 0; attachmentResponseIndex < attachmentResponseFields.Length; attachmentResponseIndex++)

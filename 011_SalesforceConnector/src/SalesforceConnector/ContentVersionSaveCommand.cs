@@ -21,7 +21,7 @@ internal class ContentVersionSaveCommand:ICommand {
   private static void SaveContentVersion(CommandContext context,DataRow2 data,String localPath,String id) {
     var query=StringUtil.dH("SELECT Title, FileExtension, VersionData FROM ContentVersion WHERE ContentDocumentId = '{0}'",StringUtil.dL(id));
     data.SetValue("query",query);
-    var rows=context.Bq(new QueryRequestHandler(),data);
+    var rows=context.ExecuteForRows(new QueryRequestHandler(),data);
     if (rows.Length==0) {
       return;
     }
@@ -47,7 +47,7 @@ internal class ContentVersionSaveCommand:ICommand {
   private static string[] GetContentDocumentIds(CommandContext context,DataRow2 data,string id) {
     var query=StringUtil.dH("SELECT ContentDocumentId FROM ContentDocumentLink WHERE Linkedentityid = '{0}'",StringUtil.dL(id));
     data.SetValue("query",query);
-    var rows=context.Bq(new QueryRequestHandler(),data);
+    var rows=context.ExecuteForRows(new QueryRequestHandler(),data);
     var ids=new string[rows.Length];
     for (var i=0;i<rows.Length;i++) {
       ids[i]=rows[i].GetValue("contentDocumentId");

@@ -16,7 +16,7 @@ namespace SalesforceConnector
 
         public void Execute(CommandContext context)
         {
-            foreach (DataRow2 table in context.Bq(new ConnectionObjectHandler(), context.GetInputItem()))
+            foreach (DataRow2 table in context.ExecuteForRows(new ConnectionObjectHandler(), context.GetInputItem()))
             {
                 descriptions.Nv(table.GetValue("tablename"), table.GetValue("label"));
             }
@@ -25,7 +25,7 @@ namespace SalesforceConnector
                 DataRow2 input = new DataRow2();
                 input.CopyFrom(context.GetInputItem());
                 input.SetValue("objectname", name);
-                foreach (DataRow2 field in context.Bq(new ColumnNameHandler(), input))
+                foreach (DataRow2 field in context.ExecuteForRows(new ColumnNameHandler(), input))
                 {
                     descriptions.Nv(name + "." + field.GetValue("name"), field.GetValue("label"));
                 }

@@ -19,9 +19,9 @@ namespace SalesforceConnector
         // ApiVersion or 50.0 when unset.
         string connectionProperty = StringUtil.Coalesce(Connection.GetConnectionProperty("ApiVersion"), "50.0");
         RequestParams.SetValue("DescribeUrl", StringUtil.YG(RequestParams.GetValue("ServerUrl"), "/services/.*", "/services/data/v" + connectionProperty + "/sobjects/OrderItem/describe"));
-        AddDescribedColumns(a, a.Bq(new FieldDescribeReader(), RequestParams), false);
+        AddDescribedColumns(a, a.ExecuteForRows(new FieldDescribeReader(), RequestParams), false);
         RequestParams.SetValue("DescribeUrl", StringUtil.YG(RequestParams.GetValue("ServerUrl"), "/services/.*", "/services/data/v" + connectionProperty + "/sobjects/Order/describe"));
-        AddDescribedColumns(a, a.Bq(new FieldDescribeReader(), RequestParams), true);
+        AddDescribedColumns(a, a.ExecuteForRows(new FieldDescribeReader(), RequestParams), true);
         a.AddColumn("ColumnName", "OrderExternalId");
         a.AddColumn("CatalogName", Connection.GetCatalogName());
         a.AddColumn("SchemaName", Connection.GetSchemaName());

@@ -109,11 +109,11 @@ namespace SalesforceConnector {
                 request.SetValue("action", operation);
                 request.SetValue("contenttype", contentType);
                 request.SetValue("objectname", objectName);
-                jobs = ExecutionContext.Bq(new BatchCreateRequest(), request);
+                jobs = ExecutionContext.ExecuteForRows(new BatchCreateRequest(), request);
             }
             else {
                 request.SetValue("id", jobId);
-                jobs = ExecutionContext.Bq(new JobLookupRequest(), request);
+                jobs = ExecutionContext.ExecuteForRows(new JobLookupRequest(), request);
             }
             if (jobs != null && jobs.Length > 0) {
                 int failedBatches = StringUtil.GetInteger(jobs[0].GetValue("numberbatchesfailed"), 0);
@@ -150,7 +150,7 @@ namespace SalesforceConnector {
                 request.SetValue("contenttype", contentType);
                 request.SetValue("action", operation);
                 request.SetValue("aggregate", request.GetValue("query"));
-                DataRow2[] createdBatches = ExecutionContext.Bq(new BatchListRequest(), request);
+                DataRow2[] createdBatches = ExecutionContext.ExecuteForRows(new BatchListRequest(), request);
                 try {
                     System.Threading.Thread.Sleep(10000);
                 }
@@ -167,7 +167,7 @@ namespace SalesforceConnector {
             else {
                 request.SetValue("batchid", batchId);
             }
-            DataRow2[] batches = ExecutionContext.Bq(new BatchStatusRequest(), request);
+            DataRow2[] batches = ExecutionContext.ExecuteForRows(new BatchStatusRequest(), request);
             if (batches == null || batches.Length == 0) {
                 CloseJob(jobId);
                 throw new ApiException("Query Batch", StringUtil.IsNullOrEmpty(batchId) ? "Failed to create batch." : "Failed to get specified batch.");
@@ -192,7 +192,7 @@ namespace SalesforceConnector {
             if (StringUtil.IsNullOrEmpty(resultId)) {
                 request.SetValue("jobid", jobId);
                 request.SetValue("batchid", batchId);
-                DataRow2[] results = ExecutionContext.Bq(new BatchResultRequest(), request);
+                DataRow2[] results = ExecutionContext.ExecuteForRows(new BatchResultRequest(), request);
                 if (results != null && results.Length > 0) {
                     foreach (DataRow2 result in results) {
                         string id = !StringUtil.IsNullOrEmpty(result.GetValue("id")) ? result.GetValue("id") : result.GetValue("result");
@@ -216,7 +216,7 @@ namespace SalesforceConnector {
             if (StringUtil.IsNullOrEmpty(ExecutionContext.GetInput("jobid")) && !jobClosed) {
                 try {
                     parameters.SetValue("id", jobId);
-                    ExecutionContext.Bq(new JobCloseRequest(), parameters);
+                    ExecutionContext.ExecuteForRows(new JobCloseRequest(), parameters);
                     jobClosed = true;
                 }
                 catch (Exception) {

@@ -1138,7 +1138,7 @@ namespace SalesforceConnector
 				RequestParams.SetValue("jobid", d);
 				RequestParams.SetValue("batchid", u);
 				RequestParams.SetValue("contenttype", e);
-				DataRow2[] w = ExecutionContext.Bq(new BatchResultRequest(), RequestParams);
+				DataRow2[] w = ExecutionContext.ExecuteForRows(new BatchResultRequest(), RequestParams);
 				foreach (DataRow2 z in w)
 				{
 					IRecordList ac = new IRecordList();
@@ -1615,7 +1615,7 @@ namespace SalesforceConnector
 					while (cv.j() > 0)
 					{
 						WaitMilliseconds(cu);
-						DataRow2[] cx = ExecutionContext.Bq(new JobBatchIdsRequest(), RequestParams);
+						DataRow2[] cx = ExecutionContext.ExecuteForRows(new JobBatchIdsRequest(), RequestParams);
 						DataRow2[] dh = cx;
 						int di = dh.Length;
 						for (int dj = 0; dj < di; dj++)
