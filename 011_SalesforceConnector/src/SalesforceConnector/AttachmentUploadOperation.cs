@@ -49,7 +49,7 @@ namespace SalesforceConnector
         DataRow2 batchInput = context.CreateRow();
         for (int rowIndex = 0; rowIndex < tempRows.Length; rowIndex++)
         {
-          foreach (string attribute in tempRows[rowIndex].lu())
+          foreach (string attribute in tempRows[rowIndex].ListNames())
           {
             batchInput.KN(attribute, tempRows[rowIndex].GetValue(attribute), rowIndex);
           }
@@ -58,7 +58,7 @@ namespace SalesforceConnector
         // Ids gathered by OnRecord during the batch are emitted one per row.
         EmitIds(context, uploadedIds, "id");
       }
-      else if (input.dv("objectid") > 1 || input.dv("folderpath") > 0 || input.dv("fullpath") > 1)
+      else if (input.GetValueCount("objectid") > 1 || input.GetValueCount("folderpath") > 0 || input.GetValueCount("fullpath") > 1)
       {
         isBatch = true;
         ((IRequestExecutor)context).Execute(new AttachmentUploadCommand(), input, this);

@@ -193,7 +193,7 @@ namespace SalesforceConnector
         context.AddColumn("iskey", "false");
       }
       this.SetColumnName(a, text);
-      int num1 = a.dv("referenceto");
+      int num1 = a.GetValueCount("referenceto");
       TextBuilder msWVar = new TextBuilder();
       for (int index = 0; index < num1; ++index)
       {
@@ -201,7 +201,7 @@ namespace SalesforceConnector
         {
           msWVar.du(",");
         }
-        msWVar.du(a.IO("referenceto", index));
+        msWVar.du(a.GetValueAt("referenceto", index));
       }
       context.AddColumn("referenceto", msWVar.ToString());
       // A single target yields "[Target].[Id]"; several targets (polymorphic) or none leave

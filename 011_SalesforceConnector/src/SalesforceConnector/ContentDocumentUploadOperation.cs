@@ -47,7 +47,7 @@ namespace SalesforceConnector
         DataRow2 batchInput = context.CreateRow();
         for (int rowIndex = 0; rowIndex < tempRows.Length; rowIndex++)
         {
-          foreach (string attribute in tempRows[rowIndex].lu())
+          foreach (string attribute in tempRows[rowIndex].ListNames())
           {
             batchInput.KN(attribute, tempRows[rowIndex].GetValue(attribute), rowIndex);
           }
@@ -55,7 +55,7 @@ namespace SalesforceConnector
         ((IRequestExecutor)context).Execute(new ContentVersionBatchWriter(), batchInput, this);
         EmitIds(context, uploadedIds, "id");
       }
-      else if (input.dv("folderpath") > 0 || input.dv("fullpath") > 1 || input.dv("base64data") > 1)
+      else if (input.GetValueCount("folderpath") > 0 || input.GetValueCount("fullpath") > 1 || input.GetValueCount("base64data") > 1)
       {
         isBatch = true;
         ((IRequestExecutor)context).Execute(new ContentVersionBatchWriter(), input, this);

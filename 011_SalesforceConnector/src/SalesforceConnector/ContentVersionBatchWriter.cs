@@ -38,7 +38,7 @@ namespace SalesforceConnector
                     attachmentRecord.SetValue("Title", fileList.Bh(fileListIndex)[0]);
                     attachmentRecord.SetValue("FullPath", fileList.Bh(fileListIndex)[1]);
                     DataRow2[] attachmentResponse = saveData.ExecuteForRows((ICommand)new ContentDocumentUploadOperation(), attachmentRecord);
-                    string[] attachmentResponseFields = attachmentResponse[0].lu();
+                    string[] attachmentResponseFields = attachmentResponse[0].ListNames();
 
                     for (int attachmentResponseIndex = 0; attachmentResponseIndex < attachmentResponseFields.Length; attachmentResponseIndex++)
                     {

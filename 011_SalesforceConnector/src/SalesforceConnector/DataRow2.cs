@@ -42,10 +42,10 @@ namespace SalesforceConnector
         /// <summary>Sets the value at the position (counting from 0) of a multi-valued attribute.</summary>
         public void KN(string name, string value, int index) { SetAttr(name + "#" + (index + 1), value); }
 
-        public string IO(string name, int index) { return GetAttr(name, index); }
+        public string GetValueAt(string name, int index) { return GetAttr(name, index); }
 
         /// <summary>The number of values the attribute holds.</summary>
-        public int dv(string name) { return GetAttrCount(name); }
+        public int GetValueCount(string name) { return GetAttrCount(name); }
 
         /// <summary>The position of the attribute, or -1.</summary>
         public int dI(string name)
@@ -58,7 +58,7 @@ namespace SalesforceConnector
             return -1;
         }
 
-        public string[] lu() { return ListAttrs(); }
+        public string[] ListNames() { return ListAttrs(); }
 
         public string[] U() { return ListAttrs(); }
 

@@ -44,7 +44,7 @@ namespace SalesforceConnector
         DataRow2 batchInput = context.CreateRow();
         for (int rowIndex = 0; rowIndex < tempRows.Length; rowIndex++)
         {
-          foreach (string attribute in tempRows[rowIndex].lu())
+          foreach (string attribute in tempRows[rowIndex].ListNames())
           {
             batchInput.KN(attribute, tempRows[rowIndex].GetValue(attribute), rowIndex);
           }
@@ -52,7 +52,7 @@ namespace SalesforceConnector
         ((IRequestExecutor)context).Execute(new DocumentBatchWriter(), batchInput, this);
         EmitIds(context, uploadedIds, "id");
       }
-      else if (input.dv("folderid") > 1 || input.dv("folderpath") > 0)
+      else if (input.GetValueCount("folderid") > 1 || input.GetValueCount("folderpath") > 0)
       {
         isBatch = true;
         ((IRequestExecutor)context).Execute(new DocumentBatchWriter(), input, this);

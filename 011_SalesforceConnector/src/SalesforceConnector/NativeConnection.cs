@@ -227,7 +227,7 @@ namespace SalesforceConnector
                 foreach (DataRow2 row in RunOperation("LISTTABLES", new DataRow2(), null))
                 {
                     List<string> extras = new List<string>();
-                    foreach (string name in row.lu())
+                    foreach (string name in row.ListNames())
                     {
                         extras.Add(name);
                         extras.Add(row.GetValue(name));
@@ -284,7 +284,7 @@ namespace SalesforceConnector
         private ColumnInfo ToColumnInfo(int ordinal, string table, DataRow2 row)
         {
             List<string> extras = new List<string>();
-            foreach (string name in row.lu())
+            foreach (string name in row.ListNames())
             {
                 extras.Add(name);
                 extras.Add(row.GetValue(name));
@@ -849,7 +849,7 @@ namespace SalesforceConnector
             {
                 foreach (DataRow2 row in rows)
                 {
-                    foreach (string attribute in row.lu())
+                    foreach (string attribute in row.ListNames())
                     {
                         if (!names.Exists(n => string.Equals(n, attribute, StringComparison.OrdinalIgnoreCase))) { names.Add(attribute); fields[attribute] = attribute; }
                     }

@@ -46,10 +46,10 @@ namespace SalesforceConnector
     {
       foreach (DataRow2 mp in d)
       {
-        foreach (string lString1 in mp.lu())
+        foreach (string lString1 in mp.ListNames())
         {
-          for (int lInt32 = 0; lInt32 < mp.dv(lString1); ++lInt32)
-            a.GetCurrentRow().Ih(lString1, mp.IO(lString1, lInt32));
+          for (int lInt32 = 0; lInt32 < mp.GetValueCount(lString1); ++lInt32)
+            a.GetCurrentRow().Ih(lString1, mp.GetValueAt(lString1, lInt32));
         }
         a.AddColumn("CatalogName", Connection.GetCatalogName());
         a.AddColumn("SchemaName", Connection.GetSchemaName());

@@ -104,7 +104,7 @@ namespace SalesforceConnector
 
 			if (isFirstRow)
 			{
-				string[] names = context.GetCurrentRow().lu();
+				string[] names = context.GetCurrentRow().ListNames();
 
 				for (int index = 0; index < names.Length; index++)
 				{

@@ -30,7 +30,7 @@ namespace SalesforceConnector
 
         public void AddRow(DataRow2 row)
         {
-            foreach (string column in row.lu())
+            foreach (string column in row.ListNames())
             {
                 if (Ke(column) < 0) columns.Add(column);
             }

@@ -323,14 +323,14 @@ namespace SalesforceConnector {
                     + StringUtil.XmlEscape(column.Substring(4)) + ">");
           }
         }
-        int polymorphicCount = context.GetInputItem().dv("polymorphicRelationshipName");
+        int polymorphicCount = context.GetInputItem().GetValueCount("polymorphicRelationshipName");
         for (int i = 0; i < polymorphicCount; ++i)
         {
-          String relationshipName = context.GetInputItem().IO("polymorphicRelationshipName", i);
-          String fieldValue = context.GetInputItem().IO("polymorphicFieldValue", i);
-          String fieldType = context.GetInputItem().IO("polymorphicFieldType", i);
+          String relationshipName = context.GetInputItem().GetValueAt("polymorphicRelationshipName", i);
+          String fieldValue = context.GetInputItem().GetValueAt("polymorphicFieldValue", i);
+          String fieldType = context.GetInputItem().GetValueAt("polymorphicFieldType", i);
           String externalFieldName = context.GetInputItem()
-              .IO("polymorphicExternalFieldName", i);
+              .GetValueAt("polymorphicExternalFieldName", i);
           soapClient.E("<ns:" + StringUtil.XmlEscape(relationshipName) + " xsi:type='ns:" + StringUtil.XmlEscape(fieldType) + "'> <ns:" + StringUtil.XmlEscape(externalFieldName) + ">"
               + StringUtil.XmlEscape(fieldValue) + "</ns:" + StringUtil.XmlEscape(externalFieldName) + "></ns:" + StringUtil.XmlEscape(relationshipName) + ">");
         }
@@ -409,13 +409,13 @@ namespace SalesforceConnector {
                     + StringUtil.XmlEscape(column.Substring(4)) + ">");
               }
             }
-            int polymorphicCount = context.GetInputItem().dv("polymorphicRelationshipName");
+            int polymorphicCount = context.GetInputItem().GetValueCount("polymorphicRelationshipName");
             for (int i = 0; i < polymorphicCount; ++i)
             {
-              String relationshipName = context.GetInputItem().IO("polymorphicRelationshipName", i);
-              String fieldValue = context.GetInputItem().IO("polymorphicFieldValue", i);
-              String fieldType = context.GetInputItem().IO("polymorphicFieldType", i);
-              String externalFieldName = context.GetInputItem().IO("polymorphicExternalFieldName",
+              String relationshipName = context.GetInputItem().GetValueAt("polymorphicRelationshipName", i);
+              String fieldValue = context.GetInputItem().GetValueAt("polymorphicFieldValue", i);
+              String fieldType = context.GetInputItem().GetValueAt("polymorphicFieldType", i);
+              String externalFieldName = context.GetInputItem().GetValueAt("polymorphicExternalFieldName",
                   i);
               soapClient.E("<ns:" + StringUtil.XmlEscape(relationshipName) + " xsi:type='ns:" + StringUtil.XmlEscape(fieldType) + "'> <ns:" + StringUtil.XmlEscape(externalFieldName)
                   + ">" + StringUtil.XmlEscape(fieldValue) + "</ns:" + StringUtil.XmlEscape(externalFieldName) + "></ns:" + StringUtil.XmlEscape(relationshipName) + ">");

@@ -88,7 +88,7 @@ namespace SalesforceConnector
                 {
                     Flatten(row, prefix + child.LocalName + "_", child);
                 }
-                else if (row.dv(prefix + child.LocalName) > 0)
+                else if (row.GetValueCount(prefix + child.LocalName) > 0)
                 {
                     row.Ih(prefix + child.LocalName, child.InnerText);
                 }

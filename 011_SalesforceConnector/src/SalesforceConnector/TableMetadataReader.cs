@@ -32,7 +32,7 @@ namespace SalesforceConnector {
                 while (enumerator.MoveNext())
                 {
                     DataRow2 table = enumerator.Current;
-                    foreach (string column in table.lu())
+                    foreach (string column in table.ListNames())
                     {
                         ExecutionContext.AddColumn(column, table.GetValue(column));
                     }
