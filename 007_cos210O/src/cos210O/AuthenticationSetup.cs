@@ -12,7 +12,7 @@ namespace cos210O
     {
         public static string[] I = {"ADFS", "OKTA", "OneLogin"};
 
-		public static void a(OperationItem request, Kz conn)
+		public static void a(OperationItem request, ProjectDataConnectionBase conn)
         {
             OperationHelpers.H(request, conn);
             bool useSSO = (Bc.Z(I, conn.GetConnectionProperty("authscheme"), true)) || CopyBoolProperty(conn, request, "UseSSO", false);
@@ -44,7 +44,7 @@ namespace cos210O
            
         }
 
-		static private string GetBaseUrl(Kz conn, OperationItem request)
+		static private string GetBaseUrl(ProjectDataConnectionBase conn, OperationItem request)
         {
             string baseUrl;
             if (!Bc.EE(conn.GetConnectionProperty("Url")))
@@ -70,7 +70,7 @@ namespace cos210O
             return baseUrl;
         }
 
-		static private void Authenticate(Kz conn, OperationItem request, string user, string password, string baseUrl, string ssoProps, bool useSSO)
+		static private void Authenticate(ProjectDataConnectionBase conn, OperationItem request, string user, string password, string baseUrl, string ssoProps, bool useSSO)
         {
             string authCookie;
             // If we do not already have authentication information, attempt to get it.
@@ -112,7 +112,7 @@ namespace cos210O
             }
         }
 
-        static private string CopyProperty(Kz conn, OperationItem request, string prop, bool throwIfNullOrEmpty)
+        static private string CopyProperty(ProjectDataConnectionBase conn, OperationItem request, string prop, bool throwIfNullOrEmpty)
         {
             string propVal = conn.GetConnectionProperty(prop);
             // Only set the connection property if it has a value.
@@ -127,12 +127,12 @@ namespace cos210O
             return propVal;
         }
         
-        static private string CopyProperty(Kz conn, OperationItem request, string prop)
+        static private string CopyProperty(ProjectDataConnectionBase conn, OperationItem request, string prop)
         {
             return CopyProperty(conn, request, prop, false);
         }
 
-        static private bool CopyBoolProperty(Kz conn, OperationItem request, string prop, bool defaultValue)
+        static private bool CopyBoolProperty(ProjectDataConnectionBase conn, OperationItem request, string prop, bool defaultValue)
         {
             return Bc.GetBoolean(CopyProperty(conn, request, prop), defaultValue);
         }
@@ -152,7 +152,7 @@ namespace cos210O
 
 		public static void f(OperationContext operation, OperationItem request)
         {
-            Kz conn = ContextAccessors.GetConnection(operation);
+            ProjectDataConnectionBase conn = ContextAccessors.GetConnection(operation);
 
             // Check whether we already have the header value, after that check whether it is
             // time to get a new one.
@@ -191,7 +191,7 @@ namespace cos210O
             return conVal;
         }
         
-        static private string GetAuthCookie(string user, string password, string baseUrl, string ssoProps, bool useSSO, Kz conn, OperationItem cont)
+        static private string GetAuthCookie(string user, string password, string baseUrl, string ssoProps, bool useSSO, ProjectDataConnectionBase conn, OperationItem cont)
         {
             string authCookie;
             // use auth cookie from before
@@ -214,7 +214,7 @@ namespace cos210O
             return authCookie;
         }
 
-        static private bool NeedsReauthentication(Kz conn)
+        static private bool NeedsReauthentication(ProjectDataConnectionBase conn)
         {
             string expiration = conn.GetConnectionProperty("_persist_expires");
             if (Bc.EE(expiration))
@@ -233,7 +233,7 @@ namespace cos210O
             }
         }
 
-        static private bool DigestNeedsRefresh(Kz conn)
+        static private bool DigestNeedsRefresh(ProjectDataConnectionBase conn)
         {
             long expiration = Bc.Da(conn.GetConnectionProperty("_persist_digestheader_expires"), -1)*(long)1000;
             long lastTimestamp = Bc.Da(conn.GetConnectionProperty("_persist_digestheader_timestamp"), -1);

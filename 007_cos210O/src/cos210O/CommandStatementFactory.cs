@@ -5,7 +5,7 @@ namespace cos210O {
 	/// The statement factory of a data connection: gV makes the statement of a command.
 	/// </summary>
 	internal class CommandStatementFactory {
-		public mc gV(Kz connection, int commandType, string commandText) {
+		public mc gV(ProjectDataConnectionBase connection, int commandType, string commandText) {
 			return new mc(connection, commandType, commandText);
 		}
 	}

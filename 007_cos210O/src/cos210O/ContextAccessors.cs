@@ -8,8 +8,8 @@ internal class ContextAccessors {
     /// These accessors cast shared context entries by name, so each entry must hold the expected
     /// type or the cast throws.
     /// </summary>
-    public static Kz GetConnection(OperationContext context) {
-        Kz connection = (Kz)context.Fu("connection");
+    public static ProjectDataConnectionBase GetConnection(OperationContext context) {
+        ProjectDataConnectionBase connection = (ProjectDataConnectionBase)context.Fu("connection");
         return connection;
     }
     public static SqlParser GetQuery(OperationContext context) {
@@ -57,7 +57,7 @@ internal class ContextAccessors {
     /// table matches.
     /// </summary>
     public static TableInfo FindTable(OperationContext context, string tableName) {
-        Kz connection = ContextAccessors.GetConnection(context);
+        ProjectDataConnectionBase connection = ContextAccessors.GetConnection(context);
         DataConnectionTables tables = connection.m((string)null, (string)null, (string)null, false);
         TableInfo result = null;
         foreach (TableInfo table in tables.H())

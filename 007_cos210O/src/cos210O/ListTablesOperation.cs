@@ -35,7 +35,7 @@ namespace cos210O
 
 		public static void O(OperationContext context, string kind, string realName, string tableName, string href, string[] extraNames, string[] extraValues, string description, string tableType)
 		{
-			Kz connection = (Kz)context.Fu("CONNECTION");
+			ProjectDataConnectionBase connection = (ProjectDataConnectionBase)context.Fu("CONNECTION");
 			context.Ph("BaseSchemaName", connection.GetSchemaName());
 			context.Ph("BaseCatalogName", connection.GetCatalogName());
 			context.Pw("Description", description);

@@ -24,7 +24,7 @@ namespace cos210O {
 
 		/// <summary>The table of that name, or null (an error when required is set).</summary>
 		public static TableInfo G(OperationContext context, string tableName, bool required) {
-			Kz connection = ContextAccessors.GetConnection(context);
+			ProjectDataConnectionBase connection = ContextAccessors.GetConnection(context);
 			foreach (TableInfo table in connection.GetTables(null, null, null) ?? new TableInfo[0]) {
 				if (Bc.DY(table.GetTableName(), tableName)) {
 					return table;
@@ -98,7 +98,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Copies the transport settings of the connection (timeout, proxy, firewall, certificate) into the request.</summary>
-		public static void H(OperationItem request, Kz connection) {
+		public static void H(OperationItem request, ProjectDataConnectionBase connection) {
 			foreach (string name in new string[] { "Timeout", "ProxyAutoDetect", "ProxyServer", "ProxyPort", "ProxyAuthScheme", "ProxyUser", "ProxyPassword", "ProxySSLType", "ProxyExceptions", "FirewallType", "FirewallServer", "FirewallPort", "FirewallUser", "FirewallPassword", "SSLServerCert" }) {
 				string value = connection.GetConnectionProperty(name);
 				if (!Bc.EE(value)) {

@@ -6,7 +6,7 @@ namespace cos210O {
 	/// The part's data connection: the provider options of ProviderConfiguration and the data-access chain that
 	/// ProviderConfiguration builds over the part's operations.
 	/// </summary>
-	internal class ProjectDataConnection : Kz {
+	internal class ProjectDataConnection : ProjectDataConnectionBase {
 		/// <summary>The integration the connection serves ("ado").</summary>
 		internal readonly string integration;
 

@@ -361,7 +361,7 @@ namespace cos210O
                 if (Bc.T(exMessage, "The security validation for this page has timed out.", true))
                 {
                     var newEx = new RetryableException(exMessage);
-                    ((Kz)pds.Fu("connection")).SetConnectionProperty("_persist_digestheader_expires", "0");
+                    ((ProjectDataConnectionBase)pds.Fu("connection")).SetConnectionProperty("_persist_digestheader_expires", "0");
                     throw newEx;
                 }
                 throw ex;
@@ -409,7 +409,7 @@ namespace cos210O
 		{
 			string projectId = null;
 			// Verify and load the provided connection/request
-			Kz conn = (Kz)pds.Fu("CONNECTION");
+			ProjectDataConnectionBase conn = (ProjectDataConnectionBase)pds.Fu("CONNECTION");
 			SqlParser parser = (SqlParser)pds.Fu("QUERY");
 			SqlStatement stmt = parser.GetStatement();
 

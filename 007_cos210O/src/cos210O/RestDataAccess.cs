@@ -14,14 +14,14 @@ namespace cos210O {
 		private const string Prefix = "MELMETRO.MSPROJECTADOOPS.";
 		private static readonly Dictionary<IDataConnection, ConnectionSessionValues> caches = new Dictionary<IDataConnection, ConnectionSessionValues>();
 
-		private readonly Kz connection;
+		private readonly ProjectDataConnectionBase connection;
 		private readonly DataAccessOptions options;
 		private readonly ForeignKeyDataAccessBase relations;
 		private TableInfo[] tables;
 		private TableInfo[] views;
 		private OperationItem[] columns;
 
-		private RestDataAccess(Kz connection, DataAccessOptions options, ForeignKeyDataAccessBase relations) {
+		private RestDataAccess(ProjectDataConnectionBase connection, DataAccessOptions options, ForeignKeyDataAccessBase relations) {
 			this.connection = connection;
 			this.options = options;
 			this.relations = relations;
@@ -29,7 +29,7 @@ namespace cos210O {
 
 		/// <summary>The data access of the connection, with the foreign-key relations the part names.</summary>
 		public static IDataAccess a(IDataConnection connection, DataAccessOptions options, ForeignKeyDataAccess relations) {
-			return new RestDataAccess((Kz)connection, options, relations);
+			return new RestDataAccess((ProjectDataConnectionBase)connection, options, relations);
 		}
 
 		/// <summary>The values the connection of the context keeps between calls.</summary>

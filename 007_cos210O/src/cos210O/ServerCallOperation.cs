@@ -123,7 +123,7 @@ internal abstract class ServerCallOperation : IOperation, IItemReceiver {
         if (Bc.T(this.dfl, "The security validation for this page has timed out.", true))
         {
             RetryableException error = new RetryableException(this.dfl);
-            ((Kz)w.Fu("connection")).SetConnectionProperty("_persist_digestheader_expires", "0");
+            ((ProjectDataConnectionBase)w.Fu("connection")).SetConnectionProperty("_persist_digestheader_expires", "0");
             throw error;
         }
     }

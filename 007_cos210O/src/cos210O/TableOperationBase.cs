@@ -15,7 +15,7 @@ namespace cos210O {
 		/// <summary>The request item: the input values and the request settings (url, method, format...).</summary>
 		protected internal OperationItem cze;
 		/// <summary>The data connection.</summary>
-		protected internal Kz czi;
+		protected internal ProjectDataConnectionBase czi;
 		/// <summary>The context the operation runs in.</summary>
 		protected internal OperationContext I;
 		/// <summary>The response format ("JSON").</summary>

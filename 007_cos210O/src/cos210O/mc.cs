@@ -13,7 +13,7 @@ namespace cos210O {
 		/// <summary>eY: the licence check runs before the statement.</summary>
 		internal const int NeedsLicence = 4;
 
-		private Kz connection;
+		private ProjectDataConnectionBase connection;
 		private readonly int commandType;
 		private readonly string text;
 		private SqlParser parser;
@@ -21,19 +21,19 @@ namespace cos210O {
 		private int behavior;
 		private IDataStatement statement;
 
-		internal mc(Kz connection, int commandType, string text) {
+		internal mc(ProjectDataConnectionBase connection, int commandType, string text) {
 			this.connection = connection;
 			this.commandType = commandType;
 			this.text = text;
 		}
 
 		/// <summary>The data connection.</summary>
-		public Kz n() {
+		public ProjectDataConnectionBase n() {
 			return connection;
 		}
 
 		/// <summary>Binds the statement to another data connection.</summary>
-		public void X(Kz value) {
+		public void X(ProjectDataConnectionBase value) {
 			connection = value;
 			statement = null;
 		}

@@ -28,7 +28,7 @@ namespace cos210O {
 		}
 
 		/// <summary>The connection's format settings: dates are handed out as universal time unless they follow the local culture.</summary>
-		internal void E(Kz.FormatSettings settings) {
+		internal void E(ProjectDataConnectionBase.FormatSettings settings) {
 			SetUtcDates(settings != null && !settings.t);
 		}
 

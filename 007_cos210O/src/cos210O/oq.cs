@@ -16,7 +16,7 @@ namespace cos210O {
 		public delegate void HW(object sender, string message);
 
 		internal string avr;
-		internal Kz avq;
+		internal ProjectDataConnectionBase avq;
 		internal gcY<string, object> avs = new gcY<string, object>();
 		internal HW w;
 		internal Delegate I;
@@ -24,11 +24,11 @@ namespace cos210O {
 
 		internal abstract DbConnectionStringBuilder ConnString { get; }
 
-		internal abstract Kz DataConnection { get; }
+		internal abstract ProjectDataConnectionBase DataConnection { get; }
 
 		internal abstract void Initialize();
 
-		internal Kz G() {
+		internal ProjectDataConnectionBase G() {
 			return avq;
 		}
 
@@ -41,7 +41,7 @@ namespace cos210O {
 		}
 
 		public override void Open() {
-			Kz connection = DataConnection;
+			ProjectDataConnectionBase connection = DataConnection;
 			if (w != null) {
 				connection.c(new hW(w));
 			}
@@ -56,7 +56,7 @@ namespace cos210O {
 
 		/// <summary>Test connection: opens the data access chain and asks it to test itself.</summary>
 		internal void J() {
-			Kz connection = DataConnection;
+			ProjectDataConnectionBase connection = DataConnection;
 			bool wasOpen = connection.b();
 			if (!wasOpen) {
 				connection.Open();

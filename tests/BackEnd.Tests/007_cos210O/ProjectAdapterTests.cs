@@ -5,7 +5,7 @@ using System.Data.Common;
 using System.Linq;
 using EvdeFen.Sql;
 using Xunit;
-using Kz = global::cos210O.Kz;
+using ProjectDataConnectionBase = global::cos210O.ProjectDataConnectionBase;
 
 namespace BackEnd.Tests.cos210O {
   /// <summary>
@@ -21,7 +21,7 @@ namespace BackEnd.Tests.cos210O {
     }
 
     private static MicrosoftProjectDataReader Read(MicrosoftProjectConnection conn, string sql, QueryParameterCollection parameters = null) {
-      IDataAccess access = ((Kz)conn.DataConnection).Bq();
+      IDataAccess access = ((ProjectDataConnectionBase)conn.DataConnection).Bq();
       return new MicrosoftProjectDataReader(access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser(sql))), parameters, 0), "Projects", 0);
     }
 

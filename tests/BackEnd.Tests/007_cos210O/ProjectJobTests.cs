@@ -6,7 +6,7 @@ using System.Linq;
 using EvdeFen.Sql;
 using Stubs.Project;
 using Xunit;
-using Kz = global::cos210O.Kz;
+using ProjectDataConnectionBase = global::cos210O.ProjectDataConnectionBase;
 using ProjectActionOperation = global::cos210O.ProjectActionOperation;
 
 namespace BackEnd.Tests.cos210O {
@@ -39,7 +39,7 @@ namespace BackEnd.Tests.cos210O {
 
     /// <summary>Runs the statement as the command does once the licence check has passed and returns its one row.</summary>
     private static Dictionary<string, string> ExecOne(MicrosoftProjectConnection conn, string sql, params object[] nameValues) {
-      IDataAccess access = ((Kz)conn.DataConnection).Bq();
+      IDataAccess access = ((ProjectDataConnectionBase)conn.DataConnection).Bq();
       IResultSet result = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser(sql))), Values(nameValues), 0);
       Assert.True(result.Next());
       Dictionary<string, string> row = new Dictionary<string, string>();
@@ -112,7 +112,7 @@ namespace BackEnd.Tests.cos210O {
 
     /// <summary>Runs the SELECT as the command does once the licence check has passed, and reads it.</summary>
     private static List<string> Select(MicrosoftProjectConnection conn, string sql, string column, params object[] nameValues) {
-      IDataAccess access = ((Kz)conn.DataConnection).Bq();
+      IDataAccess access = ((ProjectDataConnectionBase)conn.DataConnection).Bq();
       IResultSet results = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser(sql))), Values(nameValues), 0);
       List<string> values = new List<string>();
       using (MicrosoftProjectDataReader reader = new MicrosoftProjectDataReader(results, "Projects", 0)) {
@@ -243,7 +243,7 @@ namespace BackEnd.Tests.cos210O {
     [Fact]
     public void Update_OfAProject_ChecksOutWritesTheDraftPublishesAndChecksIn() {
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
-        IDataAccess access = ((Kz)conn.DataConnection).Bq();
+        IDataAccess access = ((ProjectDataConnectionBase)conn.DataConnection).Bq();
         IResultSet result = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("UPDATE Projects SET Name = 'Bridge 2' WHERE Id = @id"))), Values("id", f.ProjectId), 0);
         Assert.Equal(1, result.GetRowsAffected());
       }
@@ -258,7 +258,7 @@ namespace BackEnd.Tests.cos210O {
     public void BatchInsert_FromATemporaryTable_WritesEachRowInOneCheckOut() {
       f.Server.Sets["Tasks"] = new List<Dictionary<string, object>>();
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
-        IDataAccess access = ((Kz)conn.DataConnection).Bq();
+        IDataAccess access = ((ProjectDataConnectionBase)conn.DataConnection).Bq();
         foreach (string name in new[] { "Piers", "Deck" }) {
           access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO Tasks#TEMP (ProjectId, Name) VALUES (@p, @n)"))), Values("p", f.ProjectId, "n", name), 0);
         }
@@ -282,7 +282,7 @@ namespace BackEnd.Tests.cos210O {
       string piers = (string)f.Server.Add("Tasks", "Name", "Piers", "ProjectId", f.ProjectId)["Id"];
       string deck = (string)f.Server.Add("Tasks", "Name", "Deck", "ProjectId", f.ProjectId)["Id"];
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
-        IDataAccess access = ((Kz)conn.DataConnection).Bq();
+        IDataAccess access = ((ProjectDataConnectionBase)conn.DataConnection).Bq();
         access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO Tasks#TEMP (ProjectId, Id, Name) VALUES (@p, @id, 'Piers 2')"))), Values("p", f.ProjectId, "id", piers), 0);
         access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("UPDATE Tasks (ProjectId, Id, Name) SELECT ProjectId, Id, Name FROM Tasks#TEMP"))), null, 0);
         access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO Tasks#TEMP (ProjectId, Id) VALUES (@p, @id)"))), Values("p", f.ProjectId, "id", deck), 0);
@@ -299,7 +299,7 @@ namespace BackEnd.Tests.cos210O {
     public void WritesToTimeSheetLines_GoBelowThePeriodsTimeSheetWithoutACheckOut() {
       f.Server.Add("TimeSheets", "PeriodId", f.PeriodId, "Name", "My Timesheet");
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
-        IDataAccess access = ((Kz)conn.DataConnection).Bq();
+        IDataAccess access = ((ProjectDataConnectionBase)conn.DataConnection).Bq();
         access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO TimeSheetLines (PeriodId, TaskName) VALUES (@per, 'Piers')"))), Values("per", f.PeriodId), 0);
         string line = (string)Assert.Single(f.Server.Sets["TimeSheetLines"])["Id"];
         access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("UPDATE TimeSheetLines SET Comment = 'done' WHERE Id = @id AND PeriodId = @per"))), Values("id", line, "per", f.PeriodId), 0);
@@ -315,7 +315,7 @@ namespace BackEnd.Tests.cos210O {
     public void InsertAndDelete_OfAResource() {
       f.Server.Sets["EnterpriseResources"] = new List<Dictionary<string, object>>();
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
-        IDataAccess access = ((Kz)conn.DataConnection).Bq();
+        IDataAccess access = ((ProjectDataConnectionBase)conn.DataConnection).Bq();
         IResultSet inserted = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO EnterpriseResources (Name, Email) VALUES ('Ann', 'ann@contoso.example')"))), null, 0);
         Assert.Equal(1, inserted.GetRowsAffected());
         Dictionary<string, object> ann = Assert.Single(f.Server.Sets["EnterpriseResources"]);
@@ -349,7 +349,7 @@ namespace BackEnd.Tests.cos210O {
     [Fact]
     public void ProjectActions_CheckOutPublishCheckInThroughTheirScripts() {
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
-        IDataAccess access = ((Kz)conn.DataConnection).Bq();
+        IDataAccess access = ((ProjectDataConnectionBase)conn.DataConnection).Bq();
         foreach (string exec in new[] { "EXEC CheckOut ProjectId = '{0}'", "EXEC Publish ProjectId = '{0}', CheckIn = 'false'", "EXEC CheckIn ProjectId = '{0}', Force = 'false'" }) {
           IResultSet result = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser(string.Format(exec, f.ProjectId)))), null, 0);
           Assert.True(result.Next());
@@ -368,7 +368,7 @@ namespace BackEnd.Tests.cos210O {
     public void InsertIntoStages_AddsTheStage() {
       string phase = (string)f.Server.Sets["Phases"][0]["Id"];
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
-        IDataAccess access = ((Kz)conn.DataConnection).Bq();
+        IDataAccess access = ((ProjectDataConnectionBase)conn.DataConnection).Bq();
         access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO Stages (Name, LinkedPhase, LinkedWorkflowStatusPage, LinkedProjectDetailPages) VALUES ('Plan', @ph, 'w1', 'a,b')"))), Values("ph", phase), 0);
       }
       Dictionary<string, object> stage = Assert.Single(f.Server.Sets["Stages"]);
@@ -381,7 +381,7 @@ namespace BackEnd.Tests.cos210O {
         Assert.Equal(new[] { phase }, Select(conn, "SELECT LinkedPhase FROM Stages", "LinkedPhase"));
         // An UPDATE of a link column points the stage at another entity.
         string other = (string)f.Server.Add("Phases", "Name", "Build")["Id"];
-        IDataAccess access = ((Kz)conn.DataConnection).Bq();
+        IDataAccess access = ((ProjectDataConnectionBase)conn.DataConnection).Bq();
         access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("UPDATE Stages SET LinkedPhase = @ph WHERE Id = @id"))), Values("ph", other, "id", stage["Id"]), 0);
         Assert.Equal(new[] { other }, Select(conn, "SELECT LinkedPhase FROM Stages", "LinkedPhase"));
       }
@@ -391,7 +391,7 @@ namespace BackEnd.Tests.cos210O {
     [Fact]
     public void InsertIntoTimeSheets_CreatesThePeriodsTimeSheet_WhichIsReadAndUpdatedThere() {
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
-        IDataAccess access = ((Kz)conn.DataConnection).Bq();
+        IDataAccess access = ((ProjectDataConnectionBase)conn.DataConnection).Bq();
         access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO TimeSheets (PeriodId) VALUES (@period)"))), Values("period", f.PeriodId), 0);
         Assert.Equal(f.PeriodId, Assert.Single(f.Server.Sets["TimeSheets"])["PeriodId"]);
         Assert.Equal(new[] { "My Timesheet" }, Select(conn, "SELECT Name FROM TimeSheets", "Name"));

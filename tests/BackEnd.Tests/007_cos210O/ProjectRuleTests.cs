@@ -3,7 +3,7 @@ using System.Data;
 using System.Data.CData.MicrosoftProject;
 using EvdeFen.Sql;
 using Xunit;
-using Kz = global::cos210O.Kz;
+using ProjectDataConnectionBase = global::cos210O.ProjectDataConnectionBase;
 using OperationContext = global::cos210O.OperationContext;
 using OperationItem = global::cos210O.OperationItem;
 using AuthenticationSetup = global::cos210O.AuthenticationSetup;
@@ -84,7 +84,7 @@ namespace BackEnd.Tests.cos210O {
     }
 
     private static IResultSet Execute(MicrosoftProjectConnection conn, string sql, params object[] nameValues) {
-      IDataAccess access = ((Kz)conn.DataConnection).Bq();
+      IDataAccess access = ((ProjectDataConnectionBase)conn.DataConnection).Bq();
       return access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser(sql))), ProjectJobTests.Values(nameValues), 0);
     }
 
@@ -172,7 +172,7 @@ namespace BackEnd.Tests.cos210O {
       Assert.Contains("ProjectId, PeriodId", other.Message);
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
         OperationItem input = new OperationItem();
-        AuthenticationSetup.a(input, (Kz)conn.DataConnection);
+        AuthenticationSetup.a(input, (ProjectDataConnectionBase)conn.DataConnection);
         Uz noPeriod = Assert.Throws<Uz>(() => Run(conn, new CreateTimeSheetOperation(new SqlParser("INSERT INTO TimeSheets (ProjectId) VALUES ('x')").GetInsert().GetColumns()), input));
         Assert.Contains("'PeriodId' is required", noPeriod.Message);
       }

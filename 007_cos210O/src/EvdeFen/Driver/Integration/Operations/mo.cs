@@ -12,7 +12,7 @@ namespace EvdeFen.Driver.Integration.Operations {
 	/// target table, Q the index of the matching SELECT column in the source rows and u its name.
 	/// </summary>
 	internal class mo {
-		internal mo(EvdeFen.Driver.Integration.Operations.mK p0, EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> p1, EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> p2, EvdeFen.Sql.SqlTable p3, cos210O.Kz p4) {
+		internal mo(EvdeFen.Driver.Integration.Operations.mK p0, EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> p1, EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> p2, EvdeFen.Sql.SqlTable p3, cos210O.ProjectDataConnectionBase p4) {
 			List<SqlColumn> selected = new List<SqlColumn>(p1);
 			// A DELETE names no columns: it takes those of its SELECT.
 			List<SqlColumn> written = p2 == null || p2.Count == 0 ? selected : new List<SqlColumn>(p2);

@@ -470,7 +470,7 @@ namespace System.Data.CData.MicrosoftProject
     {
       List<SQLWarning> warnings = new List<SQLWarning>();
 
-      Kz proto = Connection.G();
+      ProjectDataConnectionBase proto = Connection.G();
 
       if (proto != null)
       {
@@ -494,7 +494,7 @@ namespace System.Data.CData.MicrosoftProject
 
     public void ClearWarnings()
     {
-      Kz proto = Connection.G();
+      ProjectDataConnectionBase proto = Connection.G();
 
       if (proto != null)
       {
@@ -810,7 +810,7 @@ namespace System.Data.CData.MicrosoftProject
         throw ErrorFactory.o(240);
 
 
-      Kz proto = Connection.G();
+      ProjectDataConnectionBase proto = Connection.G();
       // If the connection's protocol object is missing or reports false from b(), the static
       // DEFAULT_CONNECTION supplies the driver. That way a statement can still be built, and it is
       // rebound to the real protocol object once the connection is set up below.

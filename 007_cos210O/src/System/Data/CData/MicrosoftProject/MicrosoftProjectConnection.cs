@@ -276,7 +276,7 @@ namespace System.Data.CData.MicrosoftProject {
     /// <summary>
     /// The DataConnection instance.
     /// </summary>
-    internal override Kz DataConnection {
+    internal override ProjectDataConnectionBase DataConnection {
       get {
         // Creating the data connection lazily means reading ConnectionTimeout or Database on a new
         // connection initializes it.
@@ -381,7 +381,7 @@ namespace System.Data.CData.MicrosoftProject {
         // built without an isolation level.
         if (avq.Bg(DbOptions.SupportTransaction, false)) {
           avq.L((int)isolationLevel);
-          ((Kz)avq).H();
+          ((ProjectDataConnectionBase)avq).H();
           this._transaction = new MicrosoftProjectTransaction(this, isolationLevel);
         } else _transaction = new MicrosoftProjectTransaction(this);
       } catch (Exception ex) {
@@ -667,9 +667,9 @@ namespace System.Data.CData.MicrosoftProject {
             throw new ArgumentNullException("Cannot assign null token store factory on connection");
         }
 
-        // The factory is set through a static on Kz, so it affects every connection in the
+        // The factory is set through a static on ProjectDataConnectionBase, so it affects every connection in the
         // process, not just one.
-        Kz.X(new ID(factory));
+        ProjectDataConnectionBase.X(new ID(factory));
     }
   #endregion
   #region Private Methods

@@ -28,9 +28,9 @@ namespace System.Data.CData.MicrosoftProject {
     private static string[] PROPERTIES = null;
     private static string[] GetStoredProperties() {
       if (PROPERTIES == null) {
-        // Builds the sort order from the names of the properties returned by Kz.p, in the order
+        // Builds the sort order from the names of the properties returned by ProjectDataConnectionBase.p, in the order
         // they come back.
-        cos210O.qU[] properties = cos210O.Kz.p(null);
+        cos210O.qU[] properties = cos210O.ProjectDataConnectionBase.p(null);
         string[] names = new string[properties.Length];
         for (int i = 0; i < names.Length; i++) {
           names[i] = properties[i].Q;

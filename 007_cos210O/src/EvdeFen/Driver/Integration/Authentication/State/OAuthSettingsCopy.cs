@@ -8,7 +8,7 @@ namespace EvdeFen.Driver.Integration.Authentication.State {
 	/// holds, given as inputs of a procedure, win over the connection's.
 	/// </summary>
 	internal static class OAuthSettingsCopy {
-		public static void T(Kz connection, OperationItem request, string clientId, string clientSecret) {
+		public static void T(ProjectDataConnectionBase connection, OperationItem request, string clientId, string clientSecret) {
 			Copy(request, "oauthclientid", clientId ?? connection.GetConnectionProperty("OAuthClientId"));
 			Copy(request, "oauthclientsecret", clientSecret ?? connection.GetConnectionProperty("OAuthClientSecret"));
 			Copy(request, "callbackurl", connection.GetConnectionProperty("CallbackURL"));

@@ -13,7 +13,7 @@ namespace cos210O {
 	/// under their lower-case names), the provider options, the open state, the row limit (axn)
 	/// and the data-access chain that runs the part's operations.
 	/// </summary>
-	internal abstract class Kz : IDataConnection {
+	internal abstract class ProjectDataConnectionBase : IDataConnection {
 		/// <summary>The token store factory shared by every connection.</summary>
 		internal static ID tokenStoreFactory;
 
@@ -36,7 +36,7 @@ namespace cos210O {
 		protected int isolationLevel;
 		protected Hashtable lastResult = new Hashtable();
 
-		protected Kz(DbOptionBuilder options) {
+		protected ProjectDataConnectionBase(DbOptionBuilder options) {
 			this.options = options ?? new DbOptionBuilder();
 		}
 
