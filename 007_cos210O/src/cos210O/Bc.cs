@@ -10,7 +10,7 @@ namespace cos210O {
 	/// </summary>
 	internal static class Bc {
 		/// <summary>The key under which a connection property is stored: lower case, no spaces.</summary>
-		public static string hg(string name) {
+		public static string PropertyKey(string name) {
 			return name == null ? null : name.Replace(" ", "").ToLowerInvariant();
 		}
 
@@ -24,7 +24,7 @@ namespace cos210O {
 		}
 
 		/// <summary>The value as a boolean ("true", "yes", "1"), or the default when empty or not one.</summary>
-		public static bool DQ(string value, bool defaultValue) {
+		public static bool GetBoolean(string value, bool defaultValue) {
 			if (string.IsNullOrEmpty(value)) {
 				return defaultValue;
 			}
@@ -39,7 +39,7 @@ namespace cos210O {
 		}
 
 		/// <summary>The value, or the default when it is null or empty.</summary>
-		public static string Dx(string value, string defaultValue) {
+		public static string Coalesce(string value, string defaultValue) {
 			return string.IsNullOrEmpty(value) ? defaultValue : value;
 		}
 
@@ -195,7 +195,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Copies the attributes of source into target; existing values are kept unless overwrite is set.</summary>
-		public static void Dm(jxh source, jxh target, bool overwrite) {
+		public static void CopyAttributes(OperationItem source, OperationItem target, bool overwrite) {
 			if (source == null || target == null) {
 				return;
 			}
@@ -207,7 +207,7 @@ namespace cos210O {
 		}
 
 		/// <summary>The attributes of the item whose names match the pattern ("param:*"), as name and value.</summary>
-		public static gcY<string, string> Oa(jxh item, string pattern) {
+		public static gcY<string, string> Oa(OperationItem item, string pattern) {
 			gcY<string, string> values = new gcY<string, string>();
 			if (item != null) {
 				foreach (string name in item.ListAttrs(pattern)) {

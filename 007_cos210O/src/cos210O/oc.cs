@@ -28,7 +28,7 @@ namespace cos210O {
 		}
 
 		/// <summary>The connection's format settings: dates are handed out as universal time unless they follow the local culture.</summary>
-		internal void E(Kz.FormatSettings settings) {
+		internal void E(ProjectDataConnectionBase.FormatSettings settings) {
 			SetUtcDates(settings != null && !settings.t);
 		}
 
@@ -63,7 +63,7 @@ namespace cos210O {
 
 		/// <summary>The CLR type of an engine data type number (a DbType).</summary>
 		internal static Type FieldType(int dataType) {
-			switch (mn.HO(dataType)) {
+			switch (OperationHelpers.HO(dataType)) {
 				case DbType.Boolean: return typeof(bool);
 				case DbType.Byte: return typeof(byte);
 				case DbType.SByte: return typeof(sbyte);
@@ -89,8 +89,8 @@ namespace cos210O {
 			return GetTimeSpanValue(ordinal);
 		}
 
-		internal mt y(int ordinal) {
-			return new mt(Convert.ToString(GetValue(ordinal), CultureInfo.InvariantCulture));
+		internal DecimalText y(int ordinal) {
+			return new DecimalText(Convert.ToString(GetValue(ordinal), CultureInfo.InvariantCulture));
 		}
 
 		internal ushort X(int ordinal) {

@@ -16,15 +16,15 @@ namespace SalesforceConnector {
       public void Execute(CommandContext context)
       {
         k = context;
-        String jobId = k.ll("id");
-        if (StringUtil.dw(jobId)) {
+        String jobId = k.GetInput("id");
+        if (StringUtil.IsNullOrEmpty(jobId)) {
           throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.",
               "Id", "AbortJob");
         }
         this.EnsureConnection(context);
         String body = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><jobInfo xmlns=\"http://www.force.com/2009/06/asyncapi/dataload\"><state>Aborted</state></jobInfo>";
         String url = BuildAsyncJobUrl(serverUrl) + jobId;
-        HttpRequest request = new HttpRequest(k.lw());
+        HttpRequest request = new HttpRequest(k.GetInputItem());
         request.Nr(url);
         request.lS("application/xml; charset=UTF-8");
         request.T("X-SFDC-Session", sessionId);

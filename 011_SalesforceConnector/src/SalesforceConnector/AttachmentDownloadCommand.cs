@@ -5,52 +5,52 @@ internal class AttachmentDownloadCommand:ICommand,IExecutionContext {
   private IRecordList attachments=new IRecordList();
   public void Execute(CommandContext context) {
     String nextPage="";
-    DataRow2 request=context.lP();
-    StringUtil.NC(context.lw(),request,false);
+    DataRow2 request=context.CreateRow();
+    StringUtil.NC(context.GetInputItem(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
-    if (StringUtil.dw(context.ll("ObjectId"))) {
+    if (StringUtil.IsNullOrEmpty(context.GetInput("ObjectId"))) {
       throw new ConnectorException("The ObjectId field must be specified to retrieve attachments.");
     }
     var localPath="";
-    if (StringUtil.dw(context.ll("localpath"))) {
+    if (StringUtil.IsNullOrEmpty(context.GetInput("localpath"))) {
       localPath=new DirectoryReader(".").c();
     } else {
-      localPath=context.ll("localpath");
+      localPath=context.GetInput("localpath");
     }
-    var lightningMode=StringUtil.QK(context.ll("lightningmode"),false);
+    var lightningMode=StringUtil.GetBoolean(context.GetInput("lightningmode"),false);
     if (lightningMode) {
-      request.Ie("localPath",localPath);
-      context.Bt(new ContentVersionSaveCommand(),request);
+      request.SetValue("localPath",localPath);
+      context.ExecuteCommand(new ContentVersionSaveCommand(),request);
     } else {
       do {
-        if (!StringUtil.dw(context.ll("Id"))) {
-          request.Ie("query","SELECT Name,Body FROM Attachment WHERE Id = '"+StringUtil.dL(context.ll("Id"))+"'");
-          ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
-        } else if (!StringUtil.dw(context.ll("Name"))) {
-          request.Ie("query","SELECT Name,Body FROM Attachment WHERE Name = '"+StringUtil.dL(context.ll("Name"))+"' And ParentId='"+StringUtil.dL(context.ll("ObjectId"))+"'");
-          ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
-        } else if (StringUtil.dw(nextPage)) {
-          request.Ie("query","SELECT Name,Body FROM Attachment WHERE ParentId = '"+StringUtil.dL(context.ll("ObjectId"))+"'");
-          ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+        if (!StringUtil.IsNullOrEmpty(context.GetInput("Id"))) {
+          request.SetValue("query","SELECT Name,Body FROM Attachment WHERE Id = '"+StringUtil.dL(context.GetInput("Id"))+"'");
+          ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
+        } else if (!StringUtil.IsNullOrEmpty(context.GetInput("Name"))) {
+          request.SetValue("query","SELECT Name,Body FROM Attachment WHERE Name = '"+StringUtil.dL(context.GetInput("Name"))+"' And ParentId='"+StringUtil.dL(context.GetInput("ObjectId"))+"'");
+          ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
+        } else if (StringUtil.IsNullOrEmpty(nextPage)) {
+          request.SetValue("query","SELECT Name,Body FROM Attachment WHERE ParentId = '"+StringUtil.dL(context.GetInput("ObjectId"))+"'");
+          ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
         } else {//query more
-          request.Ie("querylocator",nextPage);
-          ((IRequestExecutor)context).Kv(new QueryLocatorHandler(),request,this);
+          request.SetValue("querylocator",nextPage);
+          ((IRequestExecutor)context).Execute(new QueryLocatorHandler(),request,this);
         }
         for (var i=0;i<attachments.n();i++) {
           var row=(IResponseRecord)attachments.V(i);
-          if (!StringUtil.dw(row.o("body"))&&!StringUtil.dw(row.o("name"))) {
+          if (!StringUtil.IsNullOrEmpty(row.o("body"))&&!StringUtil.IsNullOrEmpty(row.o("name"))) {
             var fileName=StringUtil.L(row.o("name"));
             var fullPath=System.IO.Path.Combine(localPath,fileName);
             String attachmentbase64=row.o("body");
             FileReader.W(context,StringUtil.AR(attachmentbase64),fullPath,2);
-            context.BC("filename",fileName);
-            context.BC("fullpath",fullPath);
+            context.AddColumn("filename",fileName);
+            context.AddColumn("fullpath",fullPath);
             nextPage=row.o("rows@next");
-            context.ll();
+            context.EndRow();
           }
         }
         attachments.Clear();
-      } while (!StringUtil.dw(nextPage));
+      } while (!StringUtil.IsNullOrEmpty(nextPage));
     }
   }
   void IExecutionContext.OnRecord(DataRow2 row) { ReadResponse(row); }

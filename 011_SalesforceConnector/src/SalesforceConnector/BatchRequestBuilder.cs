@@ -50,7 +50,7 @@ namespace SalesforceConnector
             string recordPath = recordPaths.Count == 0 ? "/json" : recordPaths.ItemAt(recordPaths.Count - 1);
             foreach (object record in Select(document, recordPath))
             {
-                DataRow2 row = context.lG();
+                DataRow2 row = context.GetCurrentRow();
                 row.dm(false);
                 Flatten(row, "", record);
                 if (columnMap != null)
@@ -61,12 +61,12 @@ namespace SalesforceConnector
                         if (path.StartsWith(recordPath + "/"))
                         {
                             string name = path.Substring(recordPath.Length + 1).Replace('/', '_');
-                            row.Ie((string)entry.Value, row.lz(name));
+                            row.SetValue((string)entry.Value, row.GetValue(name));
                         }
                     }
                 }
                 if (handler != null) handler.OnJsonRecord(context);
-                else context.ll();
+                else context.EndRow();
             }
         }
 
@@ -155,12 +155,12 @@ namespace SalesforceConnector
                     }
                     else
                     {
-                        row.Ie(prefix + entry.Key, Text(entry.Value));
+                        row.SetValue(prefix + entry.Key, Text(entry.Value));
                     }
                 }
                 return;
             }
-            row.Ie(prefix.Length == 0 ? "value" : prefix.TrimEnd('_'), Text(value));
+            row.SetValue(prefix.Length == 0 ? "value" : prefix.TrimEnd('_'), Text(value));
         }
 
         private static string Text(object value)

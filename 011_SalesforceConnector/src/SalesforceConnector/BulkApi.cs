@@ -18,7 +18,7 @@ namespace SalesforceConnector
         {
             operation.k = context;
             operation.EnsureConnection(context);
-            HttpRequest request = new HttpRequest(context.lw());
+            HttpRequest request = new HttpRequest(context.GetInputItem());
             request.Nr(SoapOperationBase.BuildAsyncJobUrl(operation.serverUrl) + path);
             request.SetMethod(method);
             request.lS(contentType ?? "application/xml; charset=UTF-8");
@@ -31,7 +31,7 @@ namespace SalesforceConnector
         {
             operation.k = context;
             operation.EnsureConnection(context);
-            HttpRequest request = new HttpRequest(context.lw());
+            HttpRequest request = new HttpRequest(context.GetInputItem());
             request.Nr(SoapCall.RestUrl(operation, context, path));
             request.SetMethod(method);
             request.lS(contentType ?? "application/json");
@@ -59,7 +59,7 @@ namespace SalesforceConnector
             StringBuilder xml = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\"?><" + element + " xmlns=\"" + JobNamespace + "\">");
             for (int i = 0; i + 1 < namesAndValues.Length; i += 2)
             {
-                if (!StringUtil.dw(namesAndValues[i + 1])) xml.Append('<').Append(namesAndValues[i]).Append('>').Append(StringUtil.df(namesAndValues[i + 1])).Append("</").Append(namesAndValues[i]).Append('>');
+                if (!StringUtil.IsNullOrEmpty(namesAndValues[i + 1])) xml.Append('<').Append(namesAndValues[i]).Append('>').Append(StringUtil.XmlEscape(namesAndValues[i + 1])).Append("</").Append(namesAndValues[i]).Append('>');
             }
             return xml.Append("</").Append(element).Append('>').ToString();
         }
@@ -75,10 +75,10 @@ namespace SalesforceConnector
             foreach (System.Xml.XmlNode node in first.ParentNode.ChildNodes)
             {
                 if (!(node is System.Xml.XmlElement) || node.LocalName != first.LocalName) continue;
-                DataRow2 row = context.lG();
+                DataRow2 row = context.GetCurrentRow();
                 row.dm(false);
                 SoapRequest.Flatten(row, "", (System.Xml.XmlElement)node);
-                context.ll();
+                context.EndRow();
                 count++;
             }
             return count;
@@ -87,13 +87,13 @@ namespace SalesforceConnector
         /// <summary>Pushes the fields of a JSON reply (one object) as a row.</summary>
         public static DataRow2 PushJson(CommandContext context, string json)
         {
-            DataRow2 row = context.lG();
+            DataRow2 row = context.GetCurrentRow();
             row.dm(false);
             object document = new System.Web.Script.Serialization.JavaScriptSerializer().DeserializeObject(json);
             BatchRequestBuilder.Flatten(row, "", document);
             DataRow2 copy = new DataRow2();
             copy.CopyFrom(row);
-            context.ll();
+            context.EndRow();
             return copy;
         }
 
@@ -113,13 +113,13 @@ namespace SalesforceConnector
             List<string> header = lines[0];
             for (int i = 1; i < lines.Count; i++)
             {
-                DataRow2 row = context.lG();
+                DataRow2 row = context.GetCurrentRow();
                 row.dm(false);
                 for (int c = 0; c < header.Count && c < lines[i].Count; c++)
                 {
-                    row.Ie(header[c], lines[i][c]);
+                    row.SetValue(header[c], lines[i][c]);
                 }
-                context.ll();
+                context.EndRow();
             }
             return lines.Count - 1;
         }

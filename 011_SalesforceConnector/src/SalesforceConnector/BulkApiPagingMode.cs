@@ -23,12 +23,12 @@ namespace SalesforceConnector
 			{
 				// Settings are read inside try, so if reading throws, the defaults stay: no
 				// passthrough, no bulk, and version v1.
-				flag = StringUtil.QK(c.GetConnectionProperty("querypassthrough"), false);
-				flag2 = StringUtil.QK(c.GetConnectionProperty("usebulkapi"), flag2);
-				text = StringUtil.Qn(c.GetConnectionProperty("BulkAPIVersion"), "v1");
+				flag = StringUtil.GetBoolean(c.GetConnectionProperty("querypassthrough"), false);
+				flag2 = StringUtil.GetBoolean(c.GetConnectionProperty("usebulkapi"), flag2);
+				text = StringUtil.Coalesce(c.GetConnectionProperty("BulkAPIVersion"), "v1");
 				// The isBulkV1 field is only updated when reading succeeds, so a failed read keeps
 				// the value from an earlier call.
-				this.isBulkV1 = (flag2 && StringUtil.Qe(text, "V1"));
+				this.isBulkV1 = (flag2 && StringUtil.EqualsIgnoreCase(text, "V1"));
 			}
 			catch (ApiException)
 			{

@@ -29,27 +29,27 @@ namespace SalesforceConnector
       // Overrides take the form TABLE:COLUMN(SIZE);... and are parsed before any field is emitted
       // so ApplyMetadataOverrides can see them.
       string lString = Connection.GetConnectionProperty("metadataoverride");
-      if (!StringUtil.dw(lString))
+      if (!StringUtil.IsNullOrEmpty(lString))
       {
         this.ParseMetadataOverrides(lString);
       }
       // originalTableName keeps the caller's casing for the TableName column, while tableName is
       // lowered for the case-sensitive comparisons below.
-      originalTableName = tableName = RequestParams.lz("tableName");
+      originalTableName = tableName = RequestParams.GetValue("tableName");
       tableName = tableName != null ? tableName.ToLower() : tableName;
-      string lString2 = a.ll("ColumnName");
+      string lString2 = a.GetInput("ColumnName");
       objectName = tableName;
-      RequestParams.Ie("fieldname", lString2);
-      useBulkApi = StringUtil.QK(Connection.GetConnectionProperty("usebulkapi"), false);
-      disableIsDbGenerated = StringUtil.QK(Connection.GetConnectionProperty("disableisdbgenerated"), false);
+      RequestParams.SetValue("fieldname", lString2);
+      useBulkApi = StringUtil.GetBoolean(Connection.GetConnectionProperty("usebulkapi"), false);
+      disableIsDbGenerated = StringUtil.GetBoolean(Connection.GetConnectionProperty("disableisdbgenerated"), false);
       // Formula fields are skipped only when skipformulafields is on and the internal
       // _skipformulafields has not been turned off; the latter defaults to true.
-      skipFormulaFields = StringUtil.QK(Connection.GetConnectionProperty("skipformulafields"), false) && StringUtil.QK(Connection.GetConnectionProperty("_skipformulafields"), true);
-      precisionOverride = StringUtil.Qg(Connection.GetConnectionProperty("precisionoverride"), -1);
-      scaleOverride = StringUtil.Qg(Connection.GetConnectionProperty("scaleoverride"), -1);
-      this.reportBinaryType = StringUtil.QK(Connection.GetConnectionProperty("reportbinarytype"), false);
-      alwaysNullable = StringUtil.QK(Connection.GetConnectionProperty("alwaysnullable"), false);
-      maxFormulaPrecision = StringUtil.QK(Connection.GetConnectionProperty("maxformulaprecision"), false);
+      skipFormulaFields = StringUtil.GetBoolean(Connection.GetConnectionProperty("skipformulafields"), false) && StringUtil.GetBoolean(Connection.GetConnectionProperty("_skipformulafields"), true);
+      precisionOverride = StringUtil.GetInteger(Connection.GetConnectionProperty("precisionoverride"), -1);
+      scaleOverride = StringUtil.GetInteger(Connection.GetConnectionProperty("scaleoverride"), -1);
+      this.reportBinaryType = StringUtil.GetBoolean(Connection.GetConnectionProperty("reportbinarytype"), false);
+      alwaysNullable = StringUtil.GetBoolean(Connection.GetConnectionProperty("alwaysnullable"), false);
+      maxFormulaPrecision = StringUtil.GetBoolean(Connection.GetConnectionProperty("maxformulaprecision"), false);
       // With display names or stripped suffixes the requested name may differ from the object's
       // API name, so the internal name stored on the table is used instead when present.
       if (UseDisplayNames || StripCustomSuffix)
@@ -83,43 +83,43 @@ namespace SalesforceConnector
         {
         }
       }
-      RequestParams.Ie("objectname", objectName);
-      bool lIsIncludeMetadataDescription = StringUtil.Qe(RequestParams.lz("IncludeMetadataDescription"), "Columns") || StringUtil.Qe(RequestParams.lz("IncludeMetadataDescription"), "TablesAndColumns");
+      RequestParams.SetValue("objectname", objectName);
+      bool lIsIncludeMetadataDescription = StringUtil.EqualsIgnoreCase(RequestParams.GetValue("IncludeMetadataDescription"), "Columns") || StringUtil.EqualsIgnoreCase(RequestParams.GetValue("IncludeMetadataDescription"), "TablesAndColumns");
       if (lIsIncludeMetadataDescription)
       {
         ItemList<string> lbCW = new ItemList<string>();
         lbCW.Add(objectName);
         descriptionResolver = new DescriptionResolver(lbCW);
-        ((IRequestExecutor)(object) a).Bt(descriptionResolver, RequestParams);
+        ((IRequestExecutor)(object) a).ExecuteCommand(descriptionResolver, RequestParams);
       }
       // Field rows come back through AddFieldMetadata, which writes directly when bulk mode is off
       // and otherwise fills deferredFields.
-      a.ae(new ColumnNameHandler(), RequestParams, this, a.lP());
+      a.ae(new ColumnNameHandler(), RequestParams, this, a.CreateRow());
       string text = Connection.GetConnectionProperty("pseudocolumns");
       // The SOQL and ExternalIdColumn pseudo columns are added only when pseudocolumns is exactly
       // "*=*".
       if (text != null && text.Equals("*=*"))
       {
-        a.BC("ColumnName", "SOQL");
-        a.BC("IsKey", "false");
-        a.BC("IsNullable", "true");
-        a.BC("ColumnSize", "2000");
-        a.BC("NumericScale", "0");
-        a.BC("DataTypeName", "String");
-        a.BC("IsPseudoColumn", "true");
-        a.BC("IsReadOnly", "false");
-        a.BC("Description", "Specifies the SOQL query to execute against the Salesforce servers. If this pseudo column is set from the WHERE clause it will take precedence over the original query.");
+        a.AddColumn("ColumnName", "SOQL");
+        a.AddColumn("IsKey", "false");
+        a.AddColumn("IsNullable", "true");
+        a.AddColumn("ColumnSize", "2000");
+        a.AddColumn("NumericScale", "0");
+        a.AddColumn("DataTypeName", "String");
+        a.AddColumn("IsPseudoColumn", "true");
+        a.AddColumn("IsReadOnly", "false");
+        a.AddColumn("Description", "Specifies the SOQL query to execute against the Salesforce servers. If this pseudo column is set from the WHERE clause it will take precedence over the original query.");
         a.BF("SOQL", "SQOL");
 
-        a.BC("ColumnName", "ExternalIdColumn");
-        a.BC("IsKey", "false");
-        a.BC("IsNullable", "true");
-        a.BC("ColumnSize", "2000");
-        a.BC("NumericScale", "0");
-        a.BC("DataTypeName", "String");
-        a.BC("IsPseudoColumn", "true");
-        a.BC("IsReadOnly", "false");
-        a.BC("Description", "Specifies the external Id column to use if performing an insert. If this value is specified, upsert will be used when the INSERT command is called.");
+        a.AddColumn("ColumnName", "ExternalIdColumn");
+        a.AddColumn("IsKey", "false");
+        a.AddColumn("IsNullable", "true");
+        a.AddColumn("ColumnSize", "2000");
+        a.AddColumn("NumericScale", "0");
+        a.AddColumn("DataTypeName", "String");
+        a.AddColumn("IsPseudoColumn", "true");
+        a.AddColumn("IsReadOnly", "false");
+        a.AddColumn("Description", "Specifies the external Id column to use if performing an insert. If this value is specified, upsert will be used when the INSERT command is called.");
         a.BF("ExternalIdColumn", "ExternalIdColumn");
       }
       if (StringHelper.D(objectName, "document") || StringHelper.D(objectName, "attachment") || StringHelper.D(objectName, "contentdocument"))
@@ -139,7 +139,7 @@ namespace SalesforceConnector
             DataRow2 mp = ilEnumerator.Current;
             // An address or location field whose name is listed as a compound parent is dropped
             // here; other fields, and names that are not compound parents, are emitted.
-            if (!this.compoundFields.ContainsKey(mp.lz("name")) || (!StringUtil.Qn(mp.lz("type"), "").Equals("address") && !StringUtil.Qn(mp.lz("type"), "").Equals("location")))
+            if (!this.compoundFields.ContainsKey(mp.GetValue("name")) || (!StringUtil.Coalesce(mp.GetValue("type"), "").Equals("address") && !StringUtil.Coalesce(mp.GetValue("type"), "").Equals("location")))
               this.AddFieldMetadata(mp);
           }
         }
@@ -159,41 +159,41 @@ namespace SalesforceConnector
     {
       if (useBulkApi)
       {
-        if (!StringUtil.dw(a.lz("compoundFieldName")))
+        if (!StringUtil.IsNullOrEmpty(a.GetValue("compoundFieldName")))
         {
-          this.compoundFields.L(a.lz("compoundFieldName"), "");
+          this.compoundFields.L(a.GetValue("compoundFieldName"), "");
         }
         deferredFields.Add(a);
         return;
       }
       // Clears the current row so values from the previous field do not carry over.
-      context.lG().dr(null);
-      if (skipFormulaFields && StringUtil.QK(a.lz("calculated"), false))
+      context.GetCurrentRow().dr(null);
+      if (skipFormulaFields && StringUtil.GetBoolean(a.GetValue("calculated"), false))
         return;
-      context.BC("relationshipnames", a.lz("relationshipnames"));
-      context.BC("childtableRelatedFields", a.lz("childtableRelatedFields"));
-      context.BC("childtables", a.lz("childtables"));
-      context.BC("compoundfieldname", a.lz("compoundFieldName"));
-      context.BC("objectname", a.lz("objectname"));
-      context.BC("BaseCatalogName", Connection.GetCatalogName());
-      context.BC("BaseSchemaName", Connection.GetSchemaName());
-      context.BC("TableName", originalTableName);
-      string text = a.lz("name");
+      context.AddColumn("relationshipnames", a.GetValue("relationshipnames"));
+      context.AddColumn("childtableRelatedFields", a.GetValue("childtableRelatedFields"));
+      context.AddColumn("childtables", a.GetValue("childtables"));
+      context.AddColumn("compoundfieldname", a.GetValue("compoundFieldName"));
+      context.AddColumn("objectname", a.GetValue("objectname"));
+      context.AddColumn("BaseCatalogName", Connection.GetCatalogName());
+      context.AddColumn("BaseSchemaName", Connection.GetSchemaName());
+      context.AddColumn("TableName", originalTableName);
+      string text = a.GetValue("name");
       // Only a field named ID (compared through StringHelper.D) counts as key, and only if
       // idEnabled is not false; a missing idEnabled counts as true.
-      bool lIsIdField = StringHelper.D(text, "ID") && StringUtil.QK(a.lz("idEnabled"), true);
+      bool lIsIdField = StringHelper.D(text, "ID") && StringUtil.GetBoolean(a.GetValue("idEnabled"), true);
       if (lIsIdField)
       {
-        context.BC("iskey", "true");
-        context.BC("isindexed", "true");
-        context.BC("isunique", "true");
+        context.AddColumn("iskey", "true");
+        context.AddColumn("isindexed", "true");
+        context.AddColumn("isunique", "true");
       }
       else
       {
-        context.BC("iskey", "false");
+        context.AddColumn("iskey", "false");
       }
       this.SetColumnName(a, text);
-      int num1 = a.dv("referenceto");
+      int num1 = a.GetValueCount("referenceto");
       TextBuilder msWVar = new TextBuilder();
       for (int index = 0; index < num1; ++index)
       {
@@ -201,53 +201,53 @@ namespace SalesforceConnector
         {
           msWVar.du(",");
         }
-        msWVar.du(a.IO("referenceto", index));
+        msWVar.du(a.GetValueAt("referenceto", index));
       }
-      context.BC("referenceto", msWVar.ToString());
+      context.AddColumn("referenceto", msWVar.ToString());
       // A single target yields "[Target].[Id]"; several targets (polymorphic) or none leave
       // references empty.
       if (msWVar.x() > 0 && msWVar.g(",") == -1)
       {
         msWVar = new TextBuilder("[" + msWVar + "].[Id]");
-        context.BC("references", msWVar.ToString());
+        context.AddColumn("references", msWVar.ToString());
       }
       else
       {
-        context.BC("references", "");
+        context.AddColumn("references", "");
       }
-      string str1 = a.lz("relationshipname");
+      string str1 = a.GetValue("relationshipname");
       if (str1 == null)
       {
         str1 = "";
       }
-      context.BC("namepointing", a.lz("namepointing"));
-      bool lIsNamePointing = StringUtil.QK(a.lz("namepointing"), false);
-      bool flag = StringUtil.QK(a.lz("polymorphicForeignKey"), false);
+      context.AddColumn("namepointing", a.GetValue("namepointing"));
+      bool lIsNamePointing = StringUtil.GetBoolean(a.GetValue("namepointing"), false);
+      bool flag = StringUtil.GetBoolean(a.GetValue("polymorphicForeignKey"), false);
       // The relationship name is cleared for multi-target references when exactly one of
       // namepointing and polymorphicForeignKey is set, except on FolderId.
-      if (((lIsNamePointing && !flag) || (!lIsNamePointing && flag)) && (!StringUtil.dw(str1) && msWVar.ToString().IndexOf(',') > -1) && !text.Equals("FolderId"))
+      if (((lIsNamePointing && !flag) || (!lIsNamePointing && flag)) && (!StringUtil.IsNullOrEmpty(str1) && msWVar.ToString().IndexOf(',') > -1) && !text.Equals("FolderId"))
       {
         str1 = "";
       }
-      context.BC("relationshipName", str1);
-      string type = a.lz("soaptype");
-      string str2 = a.lz("type");
+      context.AddColumn("relationshipName", str1);
+      string type = a.GetValue("soaptype");
+      string str2 = a.GetValue("type");
       if (StringHelper.D(str2, "address") || StringHelper.D(str2, "location"))
       {
         // Without AggregateCompoundFields, address and location parents produce no column at all.
         if (!AggregateCompoundFields)
           return;
-        context.BC("compoundfieldtype", type.ToLower());
+        context.AddColumn("compoundfieldtype", type.ToLower());
       }
       else if (StringHelper.D(str2, "complexvalue"))
       {
-        context.BC("xmlcompoundfieldname", text);
+        context.AddColumn("xmlcompoundfieldname", text);
       }
-      context.BC("sf_type", str2);
-      context.BC("int_DSType", type);
-      context.BC("externalId", string.Concat(StringUtil.QK(a.lz("externalId"), false)));
-      context.BC("calculated", string.Concat(StringUtil.QK(a.lz("calculated"), false)).ToLower());
-      context.BC("calculatedformula", a.lz("calculatedformula"));
+      context.AddColumn("sf_type", str2);
+      context.AddColumn("int_DSType", type);
+      context.AddColumn("externalId", string.Concat(StringUtil.GetBoolean(a.GetValue("externalId"), false)));
+      context.AddColumn("calculated", string.Concat(StringUtil.GetBoolean(a.GetValue("calculated"), false)).ToLower());
+      context.AddColumn("calculatedformula", a.GetValue("calculatedformula"));
       bool flag1 = false;
       // Currency doubles are reported as decimal and other doubles as double; the precision lookup
       // depends on that choice.
@@ -256,56 +256,56 @@ namespace SalesforceConnector
         string str3;
         if ("currency".Equals(str2))
         {
-          context.BC("iscurrency", "true");
+          context.AddColumn("iscurrency", "true");
           str3 = "decimal";
         }
         else
         {
           str3 = "double";
         }
-        context.BC("DataTypeName", str3);
-        context.BC("NumericPrecision", this.GetNumericPrecision(a, str3));
-        context.BC("NumericScale", this.GetNumericScale(a));
+        context.AddColumn("DataTypeName", str3);
+        context.AddColumn("NumericPrecision", this.GetNumericPrecision(a, str3));
+        context.AddColumn("NumericScale", this.GetNumericScale(a));
       }
       else if (StringHelper.D(type, "xsd:boolean"))
       {
-        context.BC("DataTypeName", "boolean");
+        context.AddColumn("DataTypeName", "boolean");
       }
       else if (StringHelper.D(type, "xsd:int"))
       {
-        context.BC("DataTypeName", "int");
-        context.BC("NumericPrecision", a.lz("digits"));
-        context.BC("NumericScale", a.lz("scale"));
+        context.AddColumn("DataTypeName", "int");
+        context.AddColumn("NumericPrecision", a.GetValue("digits"));
+        context.AddColumn("NumericScale", a.GetValue("scale"));
       }
       else if (StringHelper.D(type, "xsd:date"))
       {
-        context.BC("DataTypeName", "date");
+        context.AddColumn("DataTypeName", "date");
       }
       else if (StringHelper.D(type, "xsd:datetime"))
       {
-        context.BC("DataTypeName", "datetime");
+        context.AddColumn("DataTypeName", "datetime");
       }
       else if (StringHelper.D(type, "xsd:time"))
       {
-        context.BC("DataTypeName", "time");
-        context.BC("datatype", "time");
+        context.AddColumn("DataTypeName", "time");
+        context.AddColumn("datatype", "time");
       }
       else if (this.reportBinaryType && StringHelper.D(type, "xsd:base64Binary"))
       {
-        context.BC("DataTypeName", "binary");
+        context.AddColumn("DataTypeName", "binary");
       }
       else
       {
-        context.BC("DataTypeName", "string");
+        context.AddColumn("DataTypeName", "string");
         // flag1 marks the string fallback so a zero length can be replaced by 2000 below.
         flag1 = true;
       }
-      string text1 = a.lz("masktype");
+      string text1 = a.GetValue("masktype");
       // Masked fields are widened to fit their masked form: ssn/sin to at least 11, creditCard to
       // 19, nino to 13. An unparsable length becomes 2000.
-      if (!StringUtil.dw(a.lz("length")) && !StringUtil.dw(text1))
+      if (!StringUtil.IsNullOrEmpty(a.GetValue("length")) && !StringUtil.IsNullOrEmpty(text1))
       {
-        int lInt32 = StringUtil.Qg(a.lz("length"), 2000);
+        int lInt32 = StringUtil.GetInteger(a.GetValue("length"), 2000);
         if (("ssn".Equals(text1) || "sin".Equals(text1)) && lInt32 < 11)
         {
           lInt32 = 11;
@@ -318,107 +318,107 @@ namespace SalesforceConnector
         {
           lInt32 = 13;
         }
-        context.BC("columnsize", string.Concat(lInt32));
+        context.AddColumn("columnsize", string.Concat(lInt32));
       }
       else
       {
-        string lString = a.lz("length");
+        string lString = a.GetValue("length");
         // A zero length means no fixed size: binary gets a per-table limit, string fallbacks get
         // 2000, and other types get no size set.
         if ("0".Equals(lString))
         {
           if ("xsd:base64Binary".Equals(type))
           {
-            context.BC("columnsize", this.GetBinaryColumnSize());
+            context.AddColumn("columnsize", this.GetBinaryColumnSize());
           }
           else if (flag1)
           {
-            context.BC("columnsize", "2000");
+            context.AddColumn("columnsize", "2000");
           }
         }
         else if (StringHelper.D(str2, "picklist"))
         {
-          context.BC("columnsize", string.Concat(255));
+          context.AddColumn("columnsize", string.Concat(255));
         }
         else
         {
-          context.BC("columnsize", lString);
+          context.AddColumn("columnsize", lString);
         }
       }
-      string lString1 = a.lz("updateable");
-      string lString2 = a.lz("nillable");
-      string lString3 = a.lz("createable");
+      string lString1 = a.GetValue("updateable");
+      string lString2 = a.GetValue("nillable");
+      string lString3 = a.GetValue("createable");
       // A field is writable if either updateable or createable is true.
       if (lString1 != null && StringHelper.D(lString1, "true"))
-        context.BC("isreadonly", "false");
+        context.AddColumn("isreadonly", "false");
       else if (lString3 != null && StringHelper.D(lString3, "true"))
-        context.BC("isreadonly", "false");
+        context.AddColumn("isreadonly", "false");
       else
-        context.BC("isreadonly", "true");
-      context.BC("iscreateable", lString3);
-      bool lIsDbGenerated = StringUtil.QK(a.lz("defaultedOnCreate"), false);
+        context.AddColumn("isreadonly", "true");
+      context.AddColumn("iscreateable", lString3);
+      bool lIsDbGenerated = StringUtil.GetBoolean(a.GetValue("defaultedOnCreate"), false);
       // With disableisdbgenerated, a defaulted-on-create field stays db-generated only when it is
       // both not updateable and not nillable.
       if (lIsDbGenerated && disableIsDbGenerated)
       {
         lIsDbGenerated = "false".Equals(lString1) && "false".Equals(lString2);
       }
-      context.BC("isdbgenerated", string.Concat(lIsDbGenerated));
+      context.AddColumn("isdbgenerated", string.Concat(lIsDbGenerated));
       if (alwaysNullable)
       {
         // alwaysnullable makes every column nullable except the ID key.
         lString2 = lIsIdField ? "false" : "true";
       }
-      else if (StringUtil.Qe(text, "lastmodifieddate") || StringUtil.Qe(text, "lastmodifiedbyid"))
+      else if (StringUtil.EqualsIgnoreCase(text, "lastmodifieddate") || StringUtil.EqualsIgnoreCase(text, "lastmodifiedbyid"))
       {
         lString2 = "true";
       }
       if (lString2 != null && StringHelper.D(lString2, "true"))
-        context.BC("isnullable", "true");
+        context.AddColumn("isnullable", "true");
       else
-        context.BC("isnullable", "false");
+        context.AddColumn("isnullable", "false");
       string lString4 = Connection.GetConnectionProperty("GetLabelOnly");
       string lString5;
       // Description source in priority order: plain label with GetLabelOnly, then the resolved
       // description, then a generated label sentence.
       if (lString4 != null && lString4.ToLower().Equals("true"))
       {
-        lString5 = a.lz("label");
+        lString5 = a.GetValue("label");
       }
       else if (descriptionResolver != null)
       {
-        lString5 = descriptionResolver.x(objectName, a.lz("name"));
+        lString5 = descriptionResolver.x(objectName, a.GetValue("name"));
       }
       else
       {
         string format = "Label {0} corresponds to this field.";
         object[] objArray = new object[1];
-        objArray[0] = (object) a.lz("label");
+        objArray[0] = (object) a.GetValue("label");
         lString5 = LocalizedMessages.FormatMessage(format, objArray);
       }
-      context.BC("description", lString5);
-      context.BC("label", a.lz("label"));
-      context.BC("internal", text);
-      context.BC("isgroupable", a.lz("groupable"));
-      context.BC("filterable", a.lz("filterable"));
-      context.BC("sortable", a.lz("sortable"));
-      context.BC("aggregatable", a.lz("aggregatable"));
-      context.BC("isPolymorphic", a.lz("namePointing"));
+      context.AddColumn("description", lString5);
+      context.AddColumn("label", a.GetValue("label"));
+      context.AddColumn("internal", text);
+      context.AddColumn("isgroupable", a.GetValue("groupable"));
+      context.AddColumn("filterable", a.GetValue("filterable"));
+      context.AddColumn("sortable", a.GetValue("sortable"));
+      context.AddColumn("aggregatable", a.GetValue("aggregatable"));
+      context.AddColumn("isPolymorphic", a.GetValue("namePointing"));
       // These two Site fields are forced to double(10,2) after the type mapping, overriding
       // whatever was set above.
       if (tableName.Equals("site") && (text.ToLower().Equals("dailybandwidthused") || text.ToLower().Equals("dailyrequesttimeused")))
       {
-        context.BC("DataTypeName", "double");
-        context.BC("NumericPrecision", "10");
-        context.BC("NumericScale", "2");
+        context.AddColumn("DataTypeName", "double");
+        context.AddColumn("NumericPrecision", "10");
+        context.AddColumn("NumericScale", "2");
       }
-      if (StringUtil.QK(a.lz("nameField"), false) || StringUtil.QK(a.lz("unique"), false) || StringUtil.QK(a.lz("autoNumber"), false))
+      if (StringUtil.GetBoolean(a.GetValue("nameField"), false) || StringUtil.GetBoolean(a.GetValue("unique"), false) || StringUtil.GetBoolean(a.GetValue("autoNumber"), false))
       {
-        if (StringUtil.QK(a.lz("unique"), false))
+        if (StringUtil.GetBoolean(a.GetValue("unique"), false))
         {
-          context.BC("isunique", "true");
+          context.AddColumn("isunique", "true");
         }
-        context.BC("isindexed", "true");
+        context.AddColumn("isindexed", "true");
       }
       // Overrides run after all type and size settings so they win, and before the row is written.
       this.ApplyMetadataOverrides();
@@ -433,17 +433,17 @@ namespace SalesforceConnector
           text + "ExternalFieldName"
         })
         {
-          context.lG().dr(null);
-          context.BC("ColumnName", str4);
-          context.BC("IsKey", "false");
-          context.BC("IsNullable", "true");
-          context.BC("ColumnSize", "2000");
-          context.BC("NumericScale", "0");
-          context.BC("DataTypeName", "String");
-          context.BC("IsPseudoColumn", "true");
-          context.BC("IsReadOnly", "false");
-          context.BC("Description", str4.EndsWith("ExternalFieldName") ? "Specifies the external field name of the '" + text + "' polymorphic field to use in an INSERT/UPDATE/UPSERT statement" : "Specifies the type of the '" + text + "' polymorphic field to use in an INSERT/UPDATE/UPSERT statement.");
-          context.ll();
+          context.GetCurrentRow().dr(null);
+          context.AddColumn("ColumnName", str4);
+          context.AddColumn("IsKey", "false");
+          context.AddColumn("IsNullable", "true");
+          context.AddColumn("ColumnSize", "2000");
+          context.AddColumn("NumericScale", "0");
+          context.AddColumn("DataTypeName", "String");
+          context.AddColumn("IsPseudoColumn", "true");
+          context.AddColumn("IsReadOnly", "false");
+          context.AddColumn("Description", str4.EndsWith("ExternalFieldName") ? "Specifies the external field name of the '" + text + "' polymorphic field to use in an INSERT/UPDATE/UPSERT statement" : "Specifies the type of the '" + text + "' polymorphic field to use in an INSERT/UPDATE/UPSERT statement.");
+          context.EndRow();
         }
       }
     }
@@ -456,8 +456,8 @@ namespace SalesforceConnector
     {
       if (UseDisplayNames)
       {
-        string str = SalesforceStatementProcessor.GetUniqueName(this.columnNames, a.lz("label"));
-        context.BC("columnname", str);
+        string str = SalesforceStatementProcessor.GetUniqueName(this.columnNames, a.GetValue("label"));
+        context.AddColumn("columnname", str);
         this.columnNames.Add(str.ToLower());
       }
       else if (StripCustomSuffix)
@@ -467,17 +467,17 @@ namespace SalesforceConnector
           // Drops the last three characters of a custom field name as the base, passing the full
           // name for use if the base already exists.
           string str = SalesforceStatementProcessor.GetUniqueNameWithSuffix(this.columnNames, StringHelper.S(lString, 0, lString.Length - 3), lString);
-          context.BC("columnname", str);
+          context.AddColumn("columnname", str);
           this.columnNames.Add(str.ToLower());
         }
         else
         {
-          context.BC("columnName", lString);
+          context.AddColumn("columnName", lString);
           this.columnNames.Add(lString.ToLower());
         }
       }
       else
-        context.BC("columnname", lString);
+        context.AddColumn("columnname", lString);
     }
 
     /// <summary>
@@ -486,17 +486,17 @@ namespace SalesforceConnector
     /// </summary>
     private string GetBinaryColumnSize()
     {
-      if (StringUtil.Qe(tableName, "StaticResource") || StringUtil.Qe(tableName, "Document") || (StringUtil.Qe(tableName, "QuoteDocument") || StringUtil.Qe(tableName, "MailmergeTemplate")) || StringUtil.Qe(tableName, "Scontrol"))
+      if (StringUtil.EqualsIgnoreCase(tableName, "StaticResource") || StringUtil.EqualsIgnoreCase(tableName, "Document") || (StringUtil.EqualsIgnoreCase(tableName, "QuoteDocument") || StringUtil.EqualsIgnoreCase(tableName, "MailmergeTemplate")) || StringUtil.EqualsIgnoreCase(tableName, "Scontrol"))
       {
         return this.reportBinaryType ? "5242880" : "7000000";
       }
-      else if (StringUtil.Qe(tableName, "ContentVersion"))
+      else if (StringUtil.EqualsIgnoreCase(tableName, "ContentVersion"))
       {
         return this.reportBinaryType ? "52428800" : "70000000";
       }
       else
       {
-        return StringUtil.Qe(tableName, "Attachment") ? (this.reportBinaryType ? "26214400" : "35000000") : (this.reportBinaryType ? "5242800" : "7000000");
+        return StringUtil.EqualsIgnoreCase(tableName, "Attachment") ? (this.reportBinaryType ? "26214400" : "35000000") : (this.reportBinaryType ? "5242800" : "7000000");
       }
     }
 
@@ -517,30 +517,30 @@ namespace SalesforceConnector
 
     private void AddPseudoColumn(CommandContext a, string lString1, string lString2)
     {
-      a.BC("ColumnName", lString1);
-      a.BC("IsKey", "false");
-      a.BC("IsNullable", "true");
-      a.BC("ColumnSize", "2000");
-      a.BC("NumericScale", "0");
-      a.BC("DataTypeName", "String");
-      a.BC("IsPseudoColumn", "true");
-      a.BC("IsReadOnly", "false");
-      a.BC("Description", lString2);
-      a.ll();
+      a.AddColumn("ColumnName", lString1);
+      a.AddColumn("IsKey", "false");
+      a.AddColumn("IsNullable", "true");
+      a.AddColumn("ColumnSize", "2000");
+      a.AddColumn("NumericScale", "0");
+      a.AddColumn("DataTypeName", "String");
+      a.AddColumn("IsPseudoColumn", "true");
+      a.AddColumn("IsReadOnly", "false");
+      a.AddColumn("Description", lString2);
+      a.EndRow();
     }
 
     private string GetNumericScale(DataRow2 a)
     {
       // High-scale numbers always report scale 8; otherwise a positive scaleoverride replaces the
       // field's scale, so 0 or -1 keep it.
-      return StringUtil.QK(a.lz("highScaleNumber"), false) ? "8" : (scaleOverride <= 0 ? a.lz("scale") : string.Concat(scaleOverride));
+      return StringUtil.GetBoolean(a.GetValue("highScaleNumber"), false) ? "8" : (scaleOverride <= 0 ? a.GetValue("scale") : string.Concat(scaleOverride));
     }
 
     private string GetNumericPrecision(DataRow2 a, string v)
     {
       // For formula fields with maxformulaprecision, the widest precision of the matching type is
       // used when it was obtained.
-      if (maxFormulaPrecision && StringUtil.QK(a.lz("calculated"), false))
+      if (maxFormulaPrecision && StringUtil.GetBoolean(a.GetValue("calculated"), false))
       {
         if (maxDoublePrecision != -1 && "double".Equals(v))
         {
@@ -551,7 +551,7 @@ namespace SalesforceConnector
           return string.Concat(maxDecimalPrecision);
         }
       }
-      return precisionOverride > 0 ? string.Concat(precisionOverride) : a.lz("precision");
+      return precisionOverride > 0 ? string.Concat(precisionOverride) : a.GetValue("precision");
     }
 
     private void ParseMetadataOverrides(string lString)
@@ -576,13 +576,13 @@ namespace SalesforceConnector
         string lString1 = StringHelper.S(str1, 0, num1).Trim();
         string lString2 = StringHelper.S(str1, num1 + 1, num2).Trim();
         string lString3 = StringHelper.S(str1, num2 + 1, num3).Trim();
-        if (StringUtil.dw(lString1) || StringUtil.dw(lString2) || StringUtil.dw(lString3))
+        if (StringUtil.IsNullOrEmpty(lString1) || StringUtil.IsNullOrEmpty(lString2) || StringUtil.IsNullOrEmpty(lString3))
           throw new ApiException("Salesforce", "Invalid MetadataOverride spec '" + str1 + "'. Must have non-empty table, column and size.");
         int p;
         try
         {
           // A size that fails to parse becomes -1 and is rejected like a negative size.
-          p = StringUtil.Qg(lString3, 0);
+          p = StringUtil.GetInteger(lString3, 0);
         }
         catch (Exception)
         {
@@ -603,17 +603,17 @@ namespace SalesforceConnector
     {
       if (this.metadataOverrides == null)
         return;
-      DataRow2 lMxq = context.lG();
-      string lString1 = lMxq.lz("internal");
-      string lString2 = lMxq.lz("DataTypeName");
+      DataRow2 lMxq = context.GetCurrentRow();
+      string lString1 = lMxq.GetValue("internal");
+      string lString2 = lMxq.GetValue("DataTypeName");
       string lString3 = (this.objectName + ":" + lString1).ToLower();
       if (!this.metadataOverrides.ContainsKey(lString3))
         return;
       string lString4 = this.metadataOverrides.U(lString3);
-      if (StringUtil.Qe(lString2, "decimal"))
-        this.context.BC("NumericScale", lString4);
-      else if (StringUtil.Qe(lString2, "string") && !StringUtil.Qe(lMxq.lz("int_dstype"), "tns:ID"))
-        this.context.BC("ColumnSize", lString4);
+      if (StringUtil.EqualsIgnoreCase(lString2, "decimal"))
+        this.context.AddColumn("NumericScale", lString4);
+      else if (StringUtil.EqualsIgnoreCase(lString2, "string") && !StringUtil.EqualsIgnoreCase(lMxq.GetValue("int_dstype"), "tns:ID"))
+        this.context.AddColumn("ColumnSize", lString4);
     }
 
     private string tableName = "";

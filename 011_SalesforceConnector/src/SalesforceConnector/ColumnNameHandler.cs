@@ -18,8 +18,8 @@ namespace SalesforceConnector
 
         public void Execute(CommandContext context)
         {
-            string objectName = StringUtil.Qn(context.ll("objectname"), context.ll("tablename"));
-            if (StringUtil.dw(objectName))
+            string objectName = StringUtil.Coalesce(context.GetInput("objectname"), context.GetInput("tablename"));
+            if (StringUtil.IsNullOrEmpty(objectName))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "ObjectName", "DescribeObject");
             }
@@ -29,24 +29,24 @@ namespace SalesforceConnector
             cascadeDeletes = new TextBuilder();
             deprecated = new TextBuilder();
             SoapCall.Run(this, context, SoapCall.Enterprise, false, "describeSObject", c => c.Q("sObjectType", objectName), "/Envelope/Body/describeSObjectResponse/result/childRelationships", new RelationshipCollector(this));
-            XmlDocumentWriter reply = (XmlDocumentWriter)context.lC("soap:response");
+            XmlDocumentWriter reply = (XmlDocumentWriter)context.GetObject("soap:response");
             System.Xml.XmlElement result = reply.Find("/Envelope/Body/describeSObjectResponse/result");
             if (result == null) return;
             foreach (System.Xml.XmlNode node in result.ChildNodes)
             {
                 System.Xml.XmlElement field = node as System.Xml.XmlElement;
                 if (field == null || field.LocalName != "fields") continue;
-                DataRow2 row = context.lG();
+                DataRow2 row = context.GetCurrentRow();
                 row.dm(false);
                 SoapRequest.Flatten(row, "", field);
-                row.Ie("objectname", objectName);
-                row.Ie("tablename", objectName);
-                row.Ie("relationshipnames", relationshipNames.ToString());
-                row.Ie("childtables", childTables.ToString());
-                row.Ie("childtableRelatedFields", relatedFields.ToString());
-                row.Ie("cascadeDeletes", cascadeDeletes.ToString());
-                row.Ie("deprecatedAndHiddens", deprecated.ToString());
-                context.ll();
+                row.SetValue("objectname", objectName);
+                row.SetValue("tablename", objectName);
+                row.SetValue("relationshipnames", relationshipNames.ToString());
+                row.SetValue("childtables", childTables.ToString());
+                row.SetValue("childtableRelatedFields", relatedFields.ToString());
+                row.SetValue("cascadeDeletes", cascadeDeletes.ToString());
+                row.SetValue("deprecatedAndHiddens", deprecated.ToString());
+                context.EndRow();
             }
         }
 
@@ -56,7 +56,7 @@ namespace SalesforceConnector
 
         private void AddRelationship(DataRow2 row)
         {
-            if (StringUtil.dw(row.lz("relationshipName"))) return;
+            if (StringUtil.IsNullOrEmpty(row.GetValue("relationshipName"))) return;
             if (relationshipNames.x() > 0)
             {
                 relationshipNames.du(",");
@@ -65,11 +65,11 @@ namespace SalesforceConnector
                 cascadeDeletes.du(",");
                 deprecated.du(",");
             }
-            relationshipNames.du(row.lz("relationshipName"));
-            childTables.du(row.lz("childSObject"));
-            relatedFields.du(row.lz("field"));
-            cascadeDeletes.du(StringUtil.Qn(row.lz("cascadeDelete"), "false"));
-            deprecated.du(StringUtil.Qn(row.lz("deprecatedAndHidden"), "false"));
+            relationshipNames.du(row.GetValue("relationshipName"));
+            childTables.du(row.GetValue("childSObject"));
+            relatedFields.du(row.GetValue("field"));
+            cascadeDeletes.du(StringUtil.Coalesce(row.GetValue("cascadeDelete"), "false"));
+            deprecated.du(StringUtil.Coalesce(row.GetValue("deprecatedAndHidden"), "false"));
         }
 
         private sealed class RelationshipCollector : IResponseHandler
@@ -78,7 +78,7 @@ namespace SalesforceConnector
 
             public RelationshipCollector(ColumnNameHandler owner) { this.owner = owner; }
 
-            public void CollectErrors(CommandContext context) { owner.AddRelationship(context.lG()); }
+            public void CollectErrors(CommandContext context) { owner.AddRelationship(context.GetCurrentRow()); }
 
             public void HandleResults(ItemList<DataRow2> rows) { }
         }

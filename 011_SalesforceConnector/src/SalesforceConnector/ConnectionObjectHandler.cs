@@ -16,9 +16,9 @@ namespace SalesforceConnector
 
         void IResponseHandler.CollectErrors(CommandContext context)
         {
-            DataRow2 row = context.lG();
-            row.Ie("tablename", row.lz("name"));
-            context.ll();
+            DataRow2 row = context.GetCurrentRow();
+            row.SetValue("tablename", row.GetValue("name"));
+            context.EndRow();
         }
 
         void IResponseHandler.HandleResults(ItemList<DataRow2> rows)

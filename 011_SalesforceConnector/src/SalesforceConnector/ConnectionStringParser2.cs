@@ -24,7 +24,7 @@ namespace SalesforceConnector
 
         public static TableMetadata V(CommandContext context, string tableName)
         {
-            return Z((IDataConnection)context.lC("connection"), tableName);
+            return Z((IDataConnection)context.GetObject("connection"), tableName);
         }
 
         public static TableMetadata p(IDataConnection connection, string catalog, string schema, string tableName)
@@ -63,7 +63,7 @@ namespace SalesforceConnector
 
         public static TableInfo n(CommandContext context, string tableName, bool includeViews)
         {
-            return O((IDataConnection)context.lC("connection"), null, null, tableName, includeViews, false);
+            return O((IDataConnection)context.GetObject("connection"), null, null, tableName, includeViews, false);
         }
 
         public static ColumnInfo wS(string columnName, TableMetadata metadata)
@@ -169,9 +169,9 @@ namespace SalesforceConnector
         {
             foreach (string name in new string[] { "user", "password", "securitytoken", "apiversion", "proxyserver", "proxyport", "sslservercert", "timeout", "oauthaccesstoken" })
             {
-                if (inputs.lz(name) == null && connection.GetConnectionProperty(name) != null)
+                if (inputs.GetValue(name) == null && connection.GetConnectionProperty(name) != null)
                 {
-                    inputs.Ie(name, connection.GetConnectionProperty(name));
+                    inputs.SetValue(name, connection.GetConnectionProperty(name));
                 }
             }
         }
@@ -218,11 +218,11 @@ namespace SalesforceConnector
         /// <summary>False when the request lists tables of another catalog or schema than the connection's.</summary>
         public static bool Kh(CommandContext context)
         {
-            IDataConnection connection = (IDataConnection)context.lC("connection");
-            string catalog = context.ll("catalogname");
-            string schema = context.ll("schemaname");
-            return (string.IsNullOrEmpty(catalog) || StringUtil.Qe(catalog, connection.GetCatalogName()))
-                && (string.IsNullOrEmpty(schema) || StringUtil.Qe(schema, connection.GetSchemaName()));
+            IDataConnection connection = (IDataConnection)context.GetObject("connection");
+            string catalog = context.GetInput("catalogname");
+            string schema = context.GetInput("schemaname");
+            return (string.IsNullOrEmpty(catalog) || StringUtil.EqualsIgnoreCase(catalog, connection.GetCatalogName()))
+                && (string.IsNullOrEmpty(schema) || StringUtil.EqualsIgnoreCase(schema, connection.GetSchemaName()));
         }
 
         /// <summary>The sort order as the Analytics API's sortBy takes it.</summary>
@@ -233,7 +233,7 @@ namespace SalesforceConnector
         /// <summary>The key a paged query keeps its iterator under.</summary>
         public static string wx(CommandContext context, DataRow2 request)
         {
-            string id = request.lz("iteratorid");
+            string id = request.GetValue("iteratorid");
             return string.IsNullOrEmpty(id) ? Guid.NewGuid().ToString("N") : id;
         }
 
@@ -253,20 +253,20 @@ namespace SalesforceConnector
         {
             TextBuilder builder = new TextBuilder();
             builder.du("<api:script xmlns:api=\"http://apiscript.com/ns?v1\" xmlns:xs=\"http://apiscript.com/ns?v1\" xmlns:other=\"http://apiscript.com/ns?v1\">\n");
-            builder.du("  <api:info title=\"").du(StringUtil.df(table.GetTableName())).du("\" desc=\"").du(StringUtil.df(table.GetDescription() ?? "")).du("\"");
+            builder.du("  <api:info title=\"").du(StringUtil.XmlEscape(table.GetTableName())).du("\" desc=\"").du(StringUtil.XmlEscape(table.GetDescription() ?? "")).du("\"");
             foreach (string name in table.ListExtraInfoNames())
             {
-                builder.du(" ").du(name.ToLowerInvariant()).du("=\"").du(StringUtil.df(table.GetExtraInfo(name))).du("\"");
+                builder.du(" ").du(name.ToLowerInvariant()).du("=\"").du(StringUtil.XmlEscape(table.GetExtraInfo(name))).du("\"");
             }
             builder.du(">\n");
             foreach (ColumnInfo column in columns)
             {
-                builder.du("    <attr name=\"").du(StringUtil.df(column.GetColumnName())).du("\" xs:type=\"").du(TypeMapper.b(column.GetDataType())).du("\"");
+                builder.du("    <attr name=\"").du(StringUtil.XmlEscape(column.GetColumnName())).du("\" xs:type=\"").du(TypeMapper.b(column.GetDataType())).du("\"");
                 builder.du(X(column.GetDataType(), column.GetColumnSize(), column.GetPrecision(), column.GetScale()));
                 builder.du(" key=\"").du(column.GetIsKey() ? "true" : "false").du("\" readonly=\"").du(readOnly || column.GetIsReadonly() ? "true" : "false").du("\"");
                 foreach (string name in column.ListExtraInfoNames())
                 {
-                    builder.du(" ").du(name.ToLowerInvariant()).du("=\"").du(StringUtil.df(column.GetExtraInfo(name))).du("\"");
+                    builder.du(" ").du(name.ToLowerInvariant()).du("=\"").du(StringUtil.XmlEscape(column.GetExtraInfo(name))).du("\"");
                 }
                 builder.du(" />\n");
             }

@@ -24,17 +24,17 @@ namespace SalesforceConnector
       this.Initialize(context);
       if (Connection is IAuditContext)
       {
-        ((IAuditContext)Connection).i(context.ll("ConstraintType"), "UploadContentDocument");
+        ((IAuditContext)Connection).i(context.GetInput("ConstraintType"), "UploadContentDocument");
       }
       DataRow2[] tempRows = new DataRow2[0];
       try
       {
-        tempRows = ((IAuditContext)Connection).Kd().M(context.ll("ContentDocumentTempTable"));
+        tempRows = ((IAuditContext)Connection).Kd().M(context.GetInput("ContentDocumentTempTable"));
       }
       catch (System.Exception)
       {
       }
-      DataRow2 input = context.lw();
+      DataRow2 input = context.GetInputItem();
       // Stays true unless base64 data, title and extension are all given.
       bool fromFullPath = true;
       if (tempRows.Length == 1)
@@ -44,21 +44,21 @@ namespace SalesforceConnector
       if (tempRows.Length > 1)
       {
         isBatch = true;
-        DataRow2 batchInput = context.lP();
+        DataRow2 batchInput = context.CreateRow();
         for (int rowIndex = 0; rowIndex < tempRows.Length; rowIndex++)
         {
-          foreach (string attribute in tempRows[rowIndex].lu())
+          foreach (string attribute in tempRows[rowIndex].ListNames())
           {
-            batchInput.KN(attribute, tempRows[rowIndex].lz(attribute), rowIndex);
+            batchInput.KN(attribute, tempRows[rowIndex].GetValue(attribute), rowIndex);
           }
         }
-        ((IRequestExecutor)context).Kv(new ContentVersionBatchWriter(), batchInput, this);
+        ((IRequestExecutor)context).Execute(new ContentVersionBatchWriter(), batchInput, this);
         EmitIds(context, uploadedIds, "id");
       }
-      else if (input.dv("folderpath") > 0 || input.dv("fullpath") > 1 || input.dv("base64data") > 1)
+      else if (input.GetValueCount("folderpath") > 0 || input.GetValueCount("fullpath") > 1 || input.GetValueCount("base64data") > 1)
       {
         isBatch = true;
-        ((IRequestExecutor)context).Kv(new ContentVersionBatchWriter(), input, this);
+        ((IRequestExecutor)context).Execute(new ContentVersionBatchWriter(), input, this);
         EmitIds(context, uploadedIds, "id");
       }
       else
@@ -66,26 +66,26 @@ namespace SalesforceConnector
         string base64Data;
         string title;
         string extension;
-        if (!StringUtil.dw(input.lz("base64data")) && !StringUtil.dw(input.lz("title")) && !StringUtil.dw(input.lz("fileextension")))
+        if (!StringUtil.IsNullOrEmpty(input.GetValue("base64data")) && !StringUtil.IsNullOrEmpty(input.GetValue("title")) && !StringUtil.IsNullOrEmpty(input.GetValue("fileextension")))
         {
-          base64Data = input.lz("base64data");
-          title = input.lz("title");
-          extension = input.lz("fileextension");
+          base64Data = input.GetValue("base64data");
+          title = input.GetValue("title");
+          extension = input.GetValue("fileextension");
           fromFullPath = false;
         }
         else
         {
-          if (StringUtil.dw(input.lz("fullpath")))
+          if (StringUtil.IsNullOrEmpty(input.GetValue("fullpath")))
           {
             throw new ConnectorException("You must specify either the Base64Data, Title and the FileExtension or the FullPath to the file.");
           }
-          string fullPath = input.lz("fullpath");
+          string fullPath = input.GetValue("fullpath");
           DirectoryReader file = new DirectoryReader(fullPath);
           if (!file.o())
           {
             throw new ConnectorException("Could not locate the file specified in the FullPath.");
           }
-          if (StringUtil.dw(input.lz("title")))
+          if (StringUtil.IsNullOrEmpty(input.GetValue("title")))
           {
             // Without a title, the file name after the last backslash or path separator is used
             // as the title, extension included.
@@ -93,54 +93,54 @@ namespace SalesforceConnector
           }
           else
           {
-            title = input.lz("title");
+            title = input.GetValue("title");
           }
           base64Data = StringUtil.AA(FileReader.T(context, fullPath, 2));
           // The extension is the lowered text after the last dot, e.g. "Report.PDF" gives "pdf";
           // with no dot the whole title is used.
           extension = StringHelper.S(title, title.LastIndexOf('.') + 1, title.Length).ToLower();
         }
-        if (!StringUtil.dw(input.lz("isBatchUpload")) && StringUtil.QK(input.lz("isBatchUpload"), true))
+        if (!StringUtil.IsNullOrEmpty(input.GetValue("isBatchUpload")) && StringUtil.GetBoolean(input.GetValue("isBatchUpload"), true))
         {
-          context.BC("title", title);
-          context.BC("versiondata", base64Data);
+          context.AddColumn("title", title);
+          context.AddColumn("versiondata", base64Data);
           // From a path the title already holds the extension; otherwise it is added, e.g.
           // "report" and "pdf" give "report.pdf".
-          context.BC("pathonclient", fromFullPath ? title : (title + "." + extension));
-          context.ll();
+          context.AddColumn("pathonclient", fromFullPath ? title : (title + "." + extension));
+          context.EndRow();
         }
         else
         {
-          RequestParams.Ie("timeout", "0");
-          RequestParams.Ie("objectname", "ContentVersion");
-          RequestParams.Ie("new:title", title);
-          RequestParams.Ie("datatype:title", "String");
-          RequestParams.Ie("new:versiondata", base64Data);
-          RequestParams.Ie("datatype:versiondata", "String");
+          RequestParams.SetValue("timeout", "0");
+          RequestParams.SetValue("objectname", "ContentVersion");
+          RequestParams.SetValue("new:title", title);
+          RequestParams.SetValue("datatype:title", "String");
+          RequestParams.SetValue("new:versiondata", base64Data);
+          RequestParams.SetValue("datatype:versiondata", "String");
           // For a single upload from a path the whole path is sent as PathOnClient, not only the
           // title.
-          RequestParams.Ie("new:pathonclient", fromFullPath ? (input.lz("fullpath")) : (title + "." + extension));
-          RequestParams.Ie("datatype:pathonclient", "String");
-          RequestParams.Ie("new:description", input.lz("description"));
-          RequestParams.Ie("datatype:description", "String");
-          ((IRequestExecutor)context).Kv(new AddRecordOperation(), RequestParams, this);
+          RequestParams.SetValue("new:pathonclient", fromFullPath ? (input.GetValue("fullpath")) : (title + "." + extension));
+          RequestParams.SetValue("datatype:pathonclient", "String");
+          RequestParams.SetValue("new:description", input.GetValue("description"));
+          RequestParams.SetValue("datatype:description", "String");
+          ((IRequestExecutor)context).Execute(new AddRecordOperation(), RequestParams, this);
           IResponseRecord record = (IResponseRecord)ResultRows.V(0);
-          context.BC("id", record.o("id"));
-          context.ll();
+          context.AddColumn("id", record.o("id"));
+          context.EndRow();
           ResultRows.Clear();
         }
       }
     }
     private void EmitIds(CommandContext context, string ids, string columnName)
     {
-      if (!StringUtil.dw(ids))
+      if (!StringUtil.IsNullOrEmpty(ids))
       {
         foreach (string id in StringUtil.dL(ids, ","))
         {
-          if (!StringUtil.dw(id))
+          if (!StringUtil.IsNullOrEmpty(id))
           {
-            context.BC(columnName, id);
-            context.ll();
+            context.AddColumn(columnName, id);
+            context.EndRow();
           }
         }
       }
@@ -157,15 +157,15 @@ namespace SalesforceConnector
         if (!batchStarted)
         {
           batchStarted = true;
-          RequestParams.Ie("timeout", "0");
-          RequestParams.Ie("objectname", "ContentVersion");
-          RequestParams.Ie("XMLBatchContent", row.lz("XMLBatchContent"));
-          ((IRequestExecutor)ExecutionContext).Kv(new AddRecordOperation(), RequestParams, this);
+          RequestParams.SetValue("timeout", "0");
+          RequestParams.SetValue("objectname", "ContentVersion");
+          RequestParams.SetValue("XMLBatchContent", row.GetValue("XMLBatchContent"));
+          ((IRequestExecutor)ExecutionContext).Execute(new AddRecordOperation(), RequestParams, this);
         }
         // Rows without an id are not recorded, so failed items yield no output row.
-        if (!StringUtil.dw(row.lz("id")))
+        if (!StringUtil.IsNullOrEmpty(row.GetValue("id")))
         {
-          uploadedIds = uploadedIds + (row.lz("id")) + ",";
+          uploadedIds = uploadedIds + (row.GetValue("id")) + ",";
         }
       }
     }

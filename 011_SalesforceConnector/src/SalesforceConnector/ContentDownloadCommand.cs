@@ -5,44 +5,44 @@ internal class ContentDownloadCommand:ICommand,IExecutionContext {
   private IRecordList versions=new IRecordList();
   public void Execute(CommandContext context) {
     String nextPage="";
-    DataRow2 request=context.lP();
-    StringUtil.NC(context.lw(),request,false);
+    DataRow2 request=context.CreateRow();
+    StringUtil.NC(context.GetInputItem(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
     var localPath="";
-    if (StringUtil.dw(context.ll("localpath"))) {
+    if (StringUtil.IsNullOrEmpty(context.GetInput("localpath"))) {
       localPath=new DirectoryReader(".").c();
     } else {
-      localPath=context.ll("localpath");
+      localPath=context.GetInput("localpath");
     }
     do {
-      if (!StringUtil.dw(context.ll("Id"))) {
-        request.Ie("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE ContentDocumentId = '"+StringUtil.dL(context.ll("Id"))+"' AND IsLatest = true");
-        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
-      } else if (!StringUtil.dw(context.ll("Title"))) {
-        request.Ie("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE Title = '"+StringUtil.dL(context.ll("Title"))+"' AND IsLatest = true");
-        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
-      } else if (StringUtil.dw(nextPage)) {
-        request.Ie("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE IsLatest = true");
-        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+      if (!StringUtil.IsNullOrEmpty(context.GetInput("Id"))) {
+        request.SetValue("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE ContentDocumentId = '"+StringUtil.dL(context.GetInput("Id"))+"' AND IsLatest = true");
+        ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
+      } else if (!StringUtil.IsNullOrEmpty(context.GetInput("Title"))) {
+        request.SetValue("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE Title = '"+StringUtil.dL(context.GetInput("Title"))+"' AND IsLatest = true");
+        ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
+      } else if (StringUtil.IsNullOrEmpty(nextPage)) {
+        request.SetValue("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE IsLatest = true");
+        ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
       } else {
-        request.Ie("querylocator",nextPage);
-        ((IRequestExecutor)context).Kv(new QueryLocatorHandler(),request,this);
+        request.SetValue("querylocator",nextPage);
+        ((IRequestExecutor)context).Execute(new QueryLocatorHandler(),request,this);
       }
       for (var i=0;i<versions.n();i++) {
         var row=(IResponseRecord)versions.V(i);
-        if (!StringUtil.dw(row.o("versiondata"))&&!StringUtil.dw(row.o("title"))) {
-          var fileName=StringUtil.L(row.o("title"))+(StringUtil.dw(row.o("fileextension"))?"":"."+row.o("fileextension"));
+        if (!StringUtil.IsNullOrEmpty(row.o("versiondata"))&&!StringUtil.IsNullOrEmpty(row.o("title"))) {
+          var fileName=StringUtil.L(row.o("title"))+(StringUtil.IsNullOrEmpty(row.o("fileextension"))?"":"."+row.o("fileextension"));
           var fullPath=System.IO.Path.Combine(localPath,fileName);
           String attachmentbase64=row.o("versiondata");
           FileReader.W(context,StringUtil.AR(attachmentbase64),fullPath,2);
-          context.BC("filename",fileName);
-          context.BC("fullpath",fullPath);
+          context.AddColumn("filename",fileName);
+          context.AddColumn("fullpath",fullPath);
           nextPage=row.o("rows@next");
-          context.ll();
+          context.EndRow();
         }
       }
       versions.Clear();
-    } while (!StringUtil.dw(nextPage));
+    } while (!StringUtil.IsNullOrEmpty(nextPage));
   }
   public String GetRequestPath() {
     String path=null;

@@ -1,5 +1,3 @@
-using EvdeFen.Core;
-using EvdeFen.Database;
 
 namespace SalesforceConnector
 {
@@ -12,42 +10,42 @@ namespace SalesforceConnector
             int attachmentRequestIndex = 0;
             ItemList<string[]> fileList = new ItemList<string[]>();
             ItemList<ContentEntry> attachmentList = new ItemList<ContentEntry>();
-            while (!(string.IsNullOrEmpty(saveData.Bu("FolderPath", i)) && string.IsNullOrEmpty(saveData.Bu("FullPath", i)) && string.IsNullOrEmpty(saveData.Bu("Base64Data", i))))
+            while (!(string.IsNullOrEmpty(saveData.GetInput("FolderPath", i)) && string.IsNullOrEmpty(saveData.GetInput("FullPath", i)) && string.IsNullOrEmpty(saveData.GetInput("Base64Data", i))))
             {
-                string folderPath = saveData.Bu("FolderPath", i);
-                if (!(!string.IsNullOrEmpty(saveData.Bu("Base64Data", i)) || string.IsNullOrEmpty(folderPath) || string.IsNullOrEmpty(saveData.Bu("FullPath", i))))
+                string folderPath = saveData.GetInput("FolderPath", i);
+                if (!(!string.IsNullOrEmpty(saveData.GetInput("Base64Data", i)) || string.IsNullOrEmpty(folderPath) || string.IsNullOrEmpty(saveData.GetInput("FullPath", i))))
                 {
                     throw new ConnectorException("Please specify either a folderpath or fullpath and not both.");
                 }
-                if (!(!string.IsNullOrEmpty(saveData.Bu("Base64Data", i)) || !string.IsNullOrEmpty(folderPath) || !string.IsNullOrEmpty(saveData.Bu("FullPath", i))))
+                if (!(!string.IsNullOrEmpty(saveData.GetInput("Base64Data", i)) || !string.IsNullOrEmpty(folderPath) || !string.IsNullOrEmpty(saveData.GetInput("FullPath", i))))
                 {
                     throw new ConnectorException("Please specify either a folderpath or fullpath or the base64Data with the file type.");
                 }
-                DataRow2 attachmentRecord = saveData.lP();
-                attachmentRecord.Ie("Base64Data", saveData.Bu("Base64Data", i));
-                attachmentRecord.Ie("FileExtension", saveData.Bu("FileExtension", i));
-                attachmentRecord.Ie("isBatchUpload", "true");
+                DataRow2 attachmentRecord = saveData.CreateRow();
+                attachmentRecord.SetValue("Base64Data", saveData.GetInput("Base64Data", i));
+                attachmentRecord.SetValue("FileExtension", saveData.GetInput("FileExtension", i));
+                attachmentRecord.SetValue("isBatchUpload", "true");
                 if (!string.IsNullOrEmpty(folderPath))
                 {
                     fileList = AttachmentUploadCommand.ListFolderFiles(folderPath);
                 }
                 else
                 {
-                    fileList.Add(new string[] { saveData.Bu("title", i), saveData.Bu("FullPath", i) });
+                    fileList.Add(new string[] { saveData.GetInput("title", i), saveData.GetInput("FullPath", i) });
                 }
                 for (int fileListIndex = 0; fileListIndex < fileList.Ih(); fileListIndex++)
                 {
-                    attachmentRecord.Ie("Title", fileList.Bh(fileListIndex)[0]);
-                    attachmentRecord.Ie("FullPath", fileList.Bh(fileListIndex)[1]);
-                    DataRow2[] attachmentResponse = saveData.Bq((ICommand)new ContentDocumentUploadOperation(), attachmentRecord);
-                    string[] attachmentResponseFields = attachmentResponse[0].lu();
+                    attachmentRecord.SetValue("Title", fileList.Bh(fileListIndex)[0]);
+                    attachmentRecord.SetValue("FullPath", fileList.Bh(fileListIndex)[1]);
+                    DataRow2[] attachmentResponse = saveData.ExecuteForRows((ICommand)new ContentDocumentUploadOperation(), attachmentRecord);
+                    string[] attachmentResponseFields = attachmentResponse[0].ListNames();
 
                     for (int attachmentResponseIndex = 0; attachmentResponseIndex < attachmentResponseFields.Length; attachmentResponseIndex++)
                     {
                         string attachmentResponseField = attachmentResponseFields[attachmentResponseIndex];
-                        if (!string.IsNullOrEmpty(attachmentResponse[0].lz(attachmentResponseField)))
+                        if (!string.IsNullOrEmpty(attachmentResponse[0].GetValue(attachmentResponseField)))
                         {
-                            attachmentList.Add(new ContentEntry(attachmentResponseField, attachmentResponse[0].lz(attachmentResponseField), attachmentRequestIndex));
+                            attachmentList.Add(new ContentEntry(attachmentResponseField, attachmentResponse[0].GetValue(attachmentResponseField), attachmentRequestIndex));
                         }
                         else
                         {
@@ -60,15 +58,15 @@ namespace SalesforceConnector
                 i++;
             }
             string xmlBatch = getXMLBatch(attachmentList, "ContentVersion");
-            saveData.BC("XMLBatchContent", xmlBatch);
-            saveData.ll();
+            saveData.AddColumn("XMLBatchContent", xmlBatch);
+            saveData.EndRow();
         }
 
         private void writeXMLTag(string fieldName, string fieldValue, TextBuilder xmlBuilder)
         {
             if (!(string.IsNullOrEmpty(fieldName) || string.IsNullOrEmpty(fieldValue)))
             {
-                xmlBuilder.du("<ns:").du(fieldName).du(">").du(StringUtil.df(fieldValue)).du("</").du(fieldName).du(">");
+                xmlBuilder.du("<ns:").du(fieldName).du(">").du(StringUtil.XmlEscape(fieldValue)).du("</").du(fieldName).du(">");
             }
         }
 

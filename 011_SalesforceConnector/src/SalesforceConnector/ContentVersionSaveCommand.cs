@@ -4,13 +4,13 @@ using EvdeFen.Sql;
 namespace SalesforceConnector {
 internal class ContentVersionSaveCommand:ICommand {
   public void Execute(CommandContext context) {
-    DataRow2 request=context.lP();
-    StringUtil.NC(context.lw(),request,false);
-    var objectId=context.ll("objectId");
-    var id=context.ll("id");
-    var localPath=context.ll("localPath");
+    DataRow2 request=context.CreateRow();
+    StringUtil.NC(context.GetInputItem(),request,false);
+    var objectId=context.GetInput("objectId");
+    var id=context.GetInput("id");
+    var localPath=context.GetInput("localPath");
     var documentIds=GetContentDocumentIds(context,request,objectId);
-    if (StringUtil.dw(id)) {
+    if (StringUtil.IsNullOrEmpty(id)) {
       foreach (var documentId in documentIds) {
         SaveContentVersion(context,request,localPath,documentId);
       }
@@ -20,14 +20,14 @@ internal class ContentVersionSaveCommand:ICommand {
   }
   private static void SaveContentVersion(CommandContext context,DataRow2 data,String localPath,String id) {
     var query=StringUtil.dH("SELECT Title, FileExtension, VersionData FROM ContentVersion WHERE ContentDocumentId = '{0}'",StringUtil.dL(id));
-    data.Ie("query",query);
-    var rows=context.Bq(new QueryRequestHandler(),data);
+    data.SetValue("query",query);
+    var rows=context.ExecuteForRows(new QueryRequestHandler(),data);
     if (rows.Length==0) {
       return;
     }
-    var title=StringUtil.L(rows[0].lz("title"));
-    var fileExtension=rows[0].lz("fileExtension");
-    var versionData=rows[0].lz("versionData");
+    var title=StringUtil.L(rows[0].GetValue("title"));
+    var fileExtension=rows[0].GetValue("fileExtension");
+    var versionData=rows[0].GetValue("versionData");
     var path=StringUtil.M(localPath,title+"."+fileExtension);
     WriteFile(context,path,versionData);
   }
@@ -37,20 +37,20 @@ internal class ContentVersionSaveCommand:ICommand {
         path=StringUtil.f(path,StringUtil.cd(path));
       }
       FileReader.W(context,StringUtil.AR(versionData),path,2);
-      context.BC("FileName",StringUtil.c(path));
-      context.BC("FullPath",path);
-      context.ll();
+      context.AddColumn("FileName",StringUtil.c(path));
+      context.AddColumn("FullPath",path);
+      context.EndRow();
     } catch (System.IO.IOException ex) {
-      throw new ConnectorException(StringUtil.Au(ex));
+      throw new ConnectorException(StringUtil.GetErrorMessage(ex));
     }
   }
   private static string[] GetContentDocumentIds(CommandContext context,DataRow2 data,string id) {
     var query=StringUtil.dH("SELECT ContentDocumentId FROM ContentDocumentLink WHERE Linkedentityid = '{0}'",StringUtil.dL(id));
-    data.Ie("query",query);
-    var rows=context.Bq(new QueryRequestHandler(),data);
+    data.SetValue("query",query);
+    var rows=context.ExecuteForRows(new QueryRequestHandler(),data);
     var ids=new string[rows.Length];
     for (var i=0;i<rows.Length;i++) {
-      ids[i]=rows[i].lz("contentDocumentId");
+      ids[i]=rows[i].GetValue("contentDocumentId");
     }
     var result=ids;
     return result;

@@ -13,7 +13,7 @@ namespace SalesforceConnector
 
         public void Execute(CommandContext context)
         {
-            if (StringUtil.dw(context.ll("leadid")))
+            if (StringUtil.IsNullOrEmpty(context.GetInput("leadid")))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "LeadId", "ConvertLead");
             }
@@ -22,8 +22,8 @@ namespace SalesforceConnector
                 TextBuilder lead = new TextBuilder("<leadConverts>");
                 foreach (string field in Fields)
                 {
-                    string value = context.ll(field);
-                    if (!StringUtil.dw(value)) lead.du("<").du(field).du(">").du(StringUtil.df(value)).du("</").du(field).du(">");
+                    string value = context.GetInput(field);
+                    if (!StringUtil.IsNullOrEmpty(value)) lead.du("<").du(field).du(">").du(StringUtil.XmlEscape(value)).du("</").du(field).du(">");
                 }
                 lead.du("</leadConverts>");
                 c.E(lead.ToString());

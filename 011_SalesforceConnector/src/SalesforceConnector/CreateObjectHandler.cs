@@ -11,24 +11,24 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string body = context.ll("soapbody");
-            if (StringUtil.dw(body))
+            string body = context.GetInput("soapbody");
+            if (StringUtil.IsNullOrEmpty(body))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "SoapBody", "Metadata");
             }
             string xml = body.Replace("<metadata xsi:type=", "<metadata xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xsi:type=");
-            string method = StringUtil.Qn(context.ll("method"), "create");
+            string method = StringUtil.Coalesce(context.GetInput("method"), "create");
             SoapCall.Run(this, context, SoapCall.Metadata, true, method + "Metadata", c => c.V(xml), "/Envelope/Body/" + method + "MetadataResponse/result", this);
         }
 
         void IResponseHandler.CollectErrors(CommandContext context)
         {
-            DataRow2 row = context.lG();
-            if (!StringUtil.QK(row.lz("success"), true))
+            DataRow2 row = context.GetCurrentRow();
+            if (!StringUtil.GetBoolean(row.GetValue("success"), true))
             {
-                throw new ApiException(StringUtil.Qn(row.lz("errors_statusCode"), "MetadataException"), StringUtil.Qn(row.lz("errors_message"), "The metadata call failed for " + row.lz("fullName") + "."));
+                throw new ApiException(StringUtil.Coalesce(row.GetValue("errors_statusCode"), "MetadataException"), StringUtil.Coalesce(row.GetValue("errors_message"), "The metadata call failed for " + row.GetValue("fullName") + "."));
             }
-            context.ll();
+            context.EndRow();
         }
 
         void IResponseHandler.HandleResults(ItemList<DataRow2> rows) { }

@@ -10,10 +10,10 @@ namespace SalesforceConnector
     {
         private object tag;
 
-        public string lz(string name) { return GetAttr(name); }
+        public string GetValue(string name) { return GetAttr(name); }
 
         /// <summary>The value of the attribute at the position (in the order the attributes were set).</summary>
-        public string lz(int index)
+        public string GetValue(int index)
         {
             string[] names = ListAttrs();
             return index < 0 || index >= names.Length ? null : GetAttr(names[index]);
@@ -23,9 +23,7 @@ namespace SalesforceConnector
 
         public string GetText(string name) { return GetAttr(name); }
 
-        public string GetValue(string name) { return GetAttr(name); }
-
-        public DataRow2 Ie(string name, string value)
+        public DataRow2 SetValue(string name, string value)
         {
             if (name.EndsWith("#") && name.Length > 1)
             {
@@ -38,18 +36,16 @@ namespace SalesforceConnector
             return this;
         }
 
-        public void SetValue(string name, string value) { Ie(name, value); }
-
         /// <summary>Adds a value after the ones the attribute holds.</summary>
         public void Ih(string name, string value) { AppendAttr(name, value); }
 
         /// <summary>Sets the value at the position (counting from 0) of a multi-valued attribute.</summary>
         public void KN(string name, string value, int index) { SetAttr(name + "#" + (index + 1), value); }
 
-        public string IO(string name, int index) { return GetAttr(name, index); }
+        public string GetValueAt(string name, int index) { return GetAttr(name, index); }
 
         /// <summary>The number of values the attribute holds.</summary>
-        public int dv(string name) { return GetAttrCount(name); }
+        public int GetValueCount(string name) { return GetAttrCount(name); }
 
         /// <summary>The position of the attribute, or -1.</summary>
         public int dI(string name)
@@ -62,7 +58,7 @@ namespace SalesforceConnector
             return -1;
         }
 
-        public string[] lu() { return ListAttrs(); }
+        public string[] ListNames() { return ListAttrs(); }
 
         public string[] U() { return ListAttrs(); }
 

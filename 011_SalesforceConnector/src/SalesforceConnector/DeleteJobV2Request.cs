@@ -10,14 +10,14 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string jobId = context.ll("jobid");
-            if (StringUtil.dw(jobId))
+            string jobId = context.GetInput("jobid");
+            if (StringUtil.IsNullOrEmpty(jobId))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "JobId", "DeleteJobV2");
             }
             BulkApi.SendV2(this, context, "DELETE", "/jobs/ingest/" + jobId, null, null);
-            context.BC("Success", "true");
-            context.ll();
+            context.AddColumn("Success", "true");
+            context.EndRow();
         }
     }
 }

@@ -23,9 +23,9 @@ namespace SalesforceConnector
 			sb.du("<type>CustomObject</type>");
 			sb.du("<fullName>" + tableName + "</fullName>");
 			sb.du("</deleteMetadata>");
-			RequestParams.Ie("soapbody", sb.ToString());
-			RequestParams.Ie("method", "delete");
-			proc.Kv(new CreateObjectHandler(), RequestParams, this);
+			RequestParams.SetValue("soapbody", sb.ToString());
+			RequestParams.SetValue("method", "delete");
+			proc.Execute(new CreateObjectHandler(), RequestParams, this);
 		}
 		void IExecutionContext.OnRecord(DataRow2 row) { HandleResponse(row); }
 		public virtual void HandleResponse(DataRow2 row)

@@ -11,12 +11,12 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            if (context.lP("id") == 0)
+            if (context.GetInputCount("id") == 0)
             {
                 throw ErrorFactory2.L("QueryException", "The 'id' input attribute must be specified.");
             }
             k = context;
-            ExecuteOperation(context, "delete", context.ll("objectname"));
+            ExecuteOperation(context, "delete", context.GetInput("objectname"));
         }
     }
 }

@@ -10,7 +10,7 @@ namespace SalesforceConnector
 			// determine the objectname
 			string tableName;
 			tableName = ParsedStatement.GetStatement().GetTableName();
-			RequestParams.Ie("objectname", ResolveTableName(StripCustomSuffix, Connection, ParsedStatement.GetStatement().GetTableName()));
+			RequestParams.SetValue("objectname", ResolveTableName(StripCustomSuffix, Connection, ParsedStatement.GetStatement().GetTableName()));
 
 			DateValue startTime = null;
 			string given_startTime;
@@ -24,11 +24,11 @@ namespace SalesforceConnector
 			httptestfile = Connection.GetConnectionProperty("httptestfile");
 
 			// Use the supplied or default start and end time parameters.
-			if (!StringUtil.dw(given_startTime))
+			if (!StringUtil.IsNullOrEmpty(given_startTime))
 			{
 				startTime = DateValue.Q(given_startTime);
 			}
-			else if (StringUtil.dw(given_endTime) && !StringUtil.dw(httptestfile))
+			else if (StringUtil.IsNullOrEmpty(given_endTime) && !StringUtil.IsNullOrEmpty(httptestfile))
 			{
 				// This is only done when we are doing this as unit tests
 				// Unit tests are testing for startTime with only 1 parameter.
@@ -36,11 +36,11 @@ namespace SalesforceConnector
 				startTime = DateValue.Q(given_startTime);
 			}
 
-			if (!StringUtil.dw(given_endTime))
+			if (!StringUtil.IsNullOrEmpty(given_endTime))
 			{
 				endTime = DateValue.Q(given_endTime);
 			}
-			else if (!StringUtil.dw(httptestfile))
+			else if (!StringUtil.IsNullOrEmpty(httptestfile))
 			{
 				// When running unit tests, endTime = startTime+7 instead of NOW
 				endTime = DateValue.Q(given_startTime);
@@ -57,7 +57,7 @@ namespace SalesforceConnector
 
 
 			DateValue SystemModstampFilteringDateTime;
-			if (StringUtil.dw(SystemModstampFilteringDate))
+			if (StringUtil.IsNullOrEmpty(SystemModstampFilteringDate))
 			{
 				SystemModstampFilteringDateTime = DateValue.o();
 			}
@@ -71,7 +71,7 @@ namespace SalesforceConnector
 
 			if (endTime.HC(SystemModstampFilteringDateTime) >= 0)
 			{
-				if (StringUtil.dw(Connection.GetConnectionProperty("httptestfile")))
+				if (StringUtil.IsNullOrEmpty(Connection.GetConnectionProperty("httptestfile")))
 				{
 					// The unit tests will explode if we randomly change the test file starting
 					// date time. So, this only applies to non-unit test files.
@@ -89,21 +89,21 @@ namespace SalesforceConnector
 					endTime.HH((60 - q));
 				}
 
-				if (StringUtil.Qe(tableName, "ContentDocument") || StringUtil.Qe(tableName, "ContentVersion"))
+				if (StringUtil.EqualsIgnoreCase(tableName, "ContentDocument") || StringUtil.EqualsIgnoreCase(tableName, "ContentVersion"))
 				{
 					SqlParser SqlParser;
 					SqlParser = SqlParser.Parse("SELECT Id FROM " + tableName + " WHERE IsDeleted=true");
 					SqlParser.GetStatement().AddCondition(ParsedStatement.GetStatement().GetCriteria());
-					proc.BX("query", SqlParser);
-					proc.Bt(new SoqlQueryExecutor(), RequestParams);
+					proc.SetParameter("query", SqlParser);
+					proc.ExecuteCommand(new SoqlQueryExecutor(), RequestParams);
 				}
 				else
 				{
-					RequestParams.Ie("startdate", startTime.ae(""));
-					RequestParams.Ie("enddate", endTime.ae(""));
+					RequestParams.SetValue("startdate", startTime.ae(""));
+					RequestParams.SetValue("enddate", endTime.ae(""));
 					// make sure the current columns are cleared.
 					ResultRows.Clear();
-					((IRequestExecutor)proc).Kv(new GetDeletedCommand(), RequestParams, this);
+					((IRequestExecutor)proc).Execute(new GetDeletedCommand(), RequestParams, this);
 				}
 			}
 		}
@@ -118,9 +118,9 @@ namespace SalesforceConnector
 		void IExecutionContext.OnRecord(DataRow2 row) { HandleResponse(row); }
 		public virtual void HandleResponse(DataRow2 row)
 		{
-			string deletedRowId = row.lz("id");
-			ExecutionContext.BC("id", deletedRowId);
-			ExecutionContext.ll();
+			string deletedRowId = row.GetValue("id");
+			ExecutionContext.AddColumn("id", deletedRowId);
+			ExecutionContext.EndRow();
 		}
 	}
 }

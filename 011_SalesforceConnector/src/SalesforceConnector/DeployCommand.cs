@@ -6,20 +6,20 @@ internal class DeployCommand:ICommand,IExecutionContext {
     this.context=context;
     string zipContent=null;
     var delay=1000;
-    DataRow2 request=context.lP();
-    StringUtil.NC(context.lw(),request,false);
+    DataRow2 request=context.CreateRow();
+    StringUtil.NC(context.GetInputItem(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
-    if (StringUtil.dw(request.lz("FullPath"))) {
+    if (StringUtil.IsNullOrEmpty(request.GetValue("FullPath"))) {
       throw ErrorFactory2.L("",StringUtil.dV("The attribute {0} is required by {1}.","FullPath","Deploy"));
     }
     try {
       zipContent=ReadZipFileAsBase64();
     } catch (System.Exception ex) {
-      throw ErrorFactory2.L("",StringUtil.Au(ex));
+      throw ErrorFactory2.L("",StringUtil.GetErrorMessage(ex));
     }
     var finished=false;
     do {
-      if (StringUtil.dw(request.lz("id"))) {
+      if (StringUtil.IsNullOrEmpty(request.GetValue("id"))) {
         var body=new TextBuilder();
         body.du("<deploy xmlns=\"http://soap.sforce.com/2006/04/metadata\"><ZipFile>").du(zipContent).du("</ZipFile>");
         body.du("<DeployOptions>");
@@ -30,61 +30,61 @@ internal class DeployCommand:ICommand,IExecutionContext {
         body.du("<performRetrieve>").du(SalesforceStatementProcessor.ToBoolText(request,"performRetrieve",false)).du("</performRetrieve>");
         body.du("<purgeOnDelete>").du(SalesforceStatementProcessor.ToBoolText(request,"purgeOnDelete",false)).du("</purgeOnDelete>");
         body.du("<runAllTests>").du(SalesforceStatementProcessor.ToBoolText(request,"runAllTests",false)).du("</runAllTests>");
-        if (!StringUtil.dw(request.lz("RunTests"))) {
-          body.du("<runTests>").du(request.lz("runTests")).du("</runTests>");
+        if (!StringUtil.IsNullOrEmpty(request.GetValue("RunTests"))) {
+          body.du("<runTests>").du(request.GetValue("runTests")).du("</runTests>");
         }
         body.du("<rollbackOnError>").du(SalesforceStatementProcessor.ToBoolText(request,"rollbackOnError",true)).du("</rollbackOnError>");
         body.du("<singlePackage>").du(SalesforceStatementProcessor.ToBoolText(request,"singlePackage",false)).du("</singlePackage>");
-        if (!StringUtil.dw(request.lz("testLevel"))) {
-          body.du("<testLevel>").du(request.lz("testLevel")).du("</testLevel>");
+        if (!StringUtil.IsNullOrEmpty(request.GetValue("testLevel"))) {
+          body.du("<testLevel>").du(request.GetValue("testLevel")).du("</testLevel>");
         }
         body.du("</DeployOptions></deploy>");
-        request.Ie("query",body.ToString());
-        request.Ie("repeatelementpath","/Envelope/Body/deployResponse/result");
+        request.SetValue("query",body.ToString());
+        request.SetValue("repeatelementpath","/Envelope/Body/deployResponse/result");
       } else {
-        request.Ie("repeatelementpath","/Envelope/Body/checkDeployStatusResponse/result");
-        request.Ie("query","<checkDeployStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>"+request.lz("id")+"</asyncProcessId><includeDetails>true</includeDetails></checkDeployStatus>");
+        request.SetValue("repeatelementpath","/Envelope/Body/checkDeployStatusResponse/result");
+        request.SetValue("query","<checkDeployStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>"+request.GetValue("id")+"</asyncProcessId><includeDetails>true</includeDetails></checkDeployStatus>");
       }
-      context.Kv(new CheckDeployHandler(),request,this);
+      context.Execute(new CheckDeployHandler(),request,this);
       for (var i=0;i<results.n();i++) {
         var result=(IResponseRecord)results.V(i);
-        if (!StringUtil.dw(result.o("id"))) {
-          if (!StringUtil.dw(result.o("status"))) {
-            if (!(StringUtil.Qe(result.o("status"),"pending")||StringUtil.Qe(result.o("status"),"inprogress")||StringUtil.Qe(result.o("status"),"canceling"))) {
-              context.lG().dm(false);
-              context.BC("JobId",result.o("id"));
-              context.BC("Success",result.o("success"));
-              context.BC("Status",result.o("status"));
-              context.BC("IgnoreWarnings",result.o("ignoreWarnings"));
-              context.BC("numberComponentErrors",result.o("numberComponentErrors"));
-              context.BC("numberComponentsDeployed",result.o("numberComponentsDeployed"));
-              context.BC("numberComponentsTotal",result.o("numberComponentsTotal"));
-              context.BC("numberTestErrors",result.o("numberTestErrors"));
-              context.BC("numberTestsCompleted",result.o("numberTestsCompleted"));
-              context.BC("numberTestsTotal",result.o("numberTestsTotal"));
-              context.ll();
+        if (!StringUtil.IsNullOrEmpty(result.o("id"))) {
+          if (!StringUtil.IsNullOrEmpty(result.o("status"))) {
+            if (!(StringUtil.EqualsIgnoreCase(result.o("status"),"pending")||StringUtil.EqualsIgnoreCase(result.o("status"),"inprogress")||StringUtil.EqualsIgnoreCase(result.o("status"),"canceling"))) {
+              context.GetCurrentRow().dm(false);
+              context.AddColumn("JobId",result.o("id"));
+              context.AddColumn("Success",result.o("success"));
+              context.AddColumn("Status",result.o("status"));
+              context.AddColumn("IgnoreWarnings",result.o("ignoreWarnings"));
+              context.AddColumn("numberComponentErrors",result.o("numberComponentErrors"));
+              context.AddColumn("numberComponentsDeployed",result.o("numberComponentsDeployed"));
+              context.AddColumn("numberComponentsTotal",result.o("numberComponentsTotal"));
+              context.AddColumn("numberTestErrors",result.o("numberTestErrors"));
+              context.AddColumn("numberTestsCompleted",result.o("numberTestsCompleted"));
+              context.AddColumn("numberTestsTotal",result.o("numberTestsTotal"));
+              context.EndRow();
               finished=true;
               break;
             }
           }
           try {
-            if (StringUtil.dw(context.ll(""))) {
+            if (StringUtil.IsNullOrEmpty(context.GetInput(""))) {
               System.Threading.Thread.Sleep(delay);
               delay*=2;
             }
           } catch (System.Exception) {
           }
-          request.Ie("id",result.o("id"));
+          request.SetValue("id",result.o("id"));
         }
       }
       if (finished) {
         break;
       }
       results.Clear();
-    } while (!StringUtil.dw(request.lz("id")));
+    } while (!StringUtil.IsNullOrEmpty(request.GetValue("id")));
   }
   private string ReadZipFileAsBase64() {
-    var zipFile=new DirectoryReader(context.ll("FullPath"));
+    var zipFile=new DirectoryReader(context.GetInput("FullPath"));
     if ((!zipFile.o()||!zipFile.Z())) {
       throw ErrorFactory2.L("","Cannot find the zip file to deploy. Looking for "+zipFile.c());
     }

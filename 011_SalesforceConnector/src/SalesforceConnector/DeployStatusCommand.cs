@@ -4,20 +4,20 @@ namespace SalesforceConnector {
 internal class DeployStatusCommand:ICommand,IExecutionContext {
   public void Execute(CommandContext context) {
     this.context=context;
-    DataRow2 request=context.lP();
-    StringUtil.NC(context.lw(),request,false);
+    DataRow2 request=context.CreateRow();
+    StringUtil.NC(context.GetInputItem(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
-    if (StringUtil.dw(request.lz("JobId"))) {
+    if (StringUtil.IsNullOrEmpty(request.GetValue("JobId"))) {
       ErrorFactory2.L("",StringUtil.dV("The attribute {0} is required by {1}.","JobId","DeployDetails"));
     }
-    request.Ie("repeatelementpath","/Envelope/Body/checkDeployStatusResponse/result/details");
-    request.Ie("query","<checkDeployStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>"+request.lz("JobId")+"</asyncProcessId><includeDetails>true</includeDetails></checkDeployStatus>");
-    request.Ie("deployDetails","true");
-    context.Kv(new CheckDeployHandler(),request,this);
+    request.SetValue("repeatelementpath","/Envelope/Body/checkDeployStatusResponse/result/details");
+    request.SetValue("query","<checkDeployStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>"+request.GetValue("JobId")+"</asyncProcessId><includeDetails>true</includeDetails></checkDeployStatus>");
+    request.SetValue("deployDetails","true");
+    context.Execute(new CheckDeployHandler(),request,this);
   }
   void IExecutionContext.OnRecord(DataRow2 row) { ReadResponse(row); }
   public void ReadResponse(DataRow2 row) {
-    this.context.ll();
+    this.context.EndRow();
   }
   public string GetRequestPath() {
     String path=null;

@@ -16,18 +16,18 @@ namespace SalesforceConnector
 
         public void Execute(CommandContext context)
         {
-            foreach (DataRow2 table in context.Bq(new ConnectionObjectHandler(), context.lw()))
+            foreach (DataRow2 table in context.ExecuteForRows(new ConnectionObjectHandler(), context.GetInputItem()))
             {
-                descriptions.Nv(table.lz("tablename"), table.lz("label"));
+                descriptions.Nv(table.GetValue("tablename"), table.GetValue("label"));
             }
             foreach (string name in objectNames)
             {
                 DataRow2 input = new DataRow2();
-                input.CopyFrom(context.lw());
-                input.Ie("objectname", name);
-                foreach (DataRow2 field in context.Bq(new ColumnNameHandler(), input))
+                input.CopyFrom(context.GetInputItem());
+                input.SetValue("objectname", name);
+                foreach (DataRow2 field in context.ExecuteForRows(new ColumnNameHandler(), input))
                 {
-                    descriptions.Nv(name + "." + field.lz("name"), field.lz("label"));
+                    descriptions.Nv(name + "." + field.GetValue("name"), field.GetValue("label"));
                 }
             }
         }

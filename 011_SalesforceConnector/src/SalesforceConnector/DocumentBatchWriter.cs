@@ -1,5 +1,3 @@
-using EvdeFen.Core;
-using EvdeFen.Database;
 
 namespace SalesforceConnector
 {
@@ -12,41 +10,41 @@ namespace SalesforceConnector
             int attachmentRequestIndex = 0;
             ItemList<string[]> fileList = new ItemList<string[]>();
             ItemList<DocumentEntry> attachmentList = new ItemList<DocumentEntry>();
-            while (!string.IsNullOrEmpty(saveData.Bu("FolderId", i)))
+            while (!string.IsNullOrEmpty(saveData.GetInput("FolderId", i)))
             {
-                string folderPath = saveData.Bu("FolderPath", i);
-                if (!(string.IsNullOrEmpty(folderPath) || string.IsNullOrEmpty(saveData.Bu("FullPath", i))))
+                string folderPath = saveData.GetInput("FolderPath", i);
+                if (!(string.IsNullOrEmpty(folderPath) || string.IsNullOrEmpty(saveData.GetInput("FullPath", i))))
                 {
                     throw new ConnectorException("Please specify either a folderpath or fullpath and not both for object with index [" + i + "].");
                 }
-                if (!(!string.IsNullOrEmpty(saveData.Bu("base64data", i)) || !string.IsNullOrEmpty(folderPath) || !string.IsNullOrEmpty(saveData.Bu("FullPath", i))))
+                if (!(!string.IsNullOrEmpty(saveData.GetInput("base64data", i)) || !string.IsNullOrEmpty(folderPath) || !string.IsNullOrEmpty(saveData.GetInput("FullPath", i))))
                 {
                     throw new ConnectorException("Please specify either a folderpath or fullpath for object with index [" + i + "].");
                 }
-                DataRow2 attachmentRecord = saveData.lP();
-                attachmentRecord.Ie("FolderId", saveData.Bu("FolderId", i));
-                attachmentRecord.Ie("Base64Data", saveData.Bu("Base64Data", i));
-                attachmentRecord.Ie("isBatchUpload", "true");
+                DataRow2 attachmentRecord = saveData.CreateRow();
+                attachmentRecord.SetValue("FolderId", saveData.GetInput("FolderId", i));
+                attachmentRecord.SetValue("Base64Data", saveData.GetInput("Base64Data", i));
+                attachmentRecord.SetValue("isBatchUpload", "true");
                 if (!string.IsNullOrEmpty(folderPath))
                 {
                     fileList = AttachmentUploadCommand.ListFolderFiles(folderPath);
                 }
                 else
                 {
-                    fileList.Add(new string[] { saveData.Bu("Name", i), saveData.Bu("FullPath", i) });
+                    fileList.Add(new string[] { saveData.GetInput("Name", i), saveData.GetInput("FullPath", i) });
                 }
                 for (int fileListIndex = 0; fileListIndex < fileList.Ih(); fileListIndex++)
                 {
-                    attachmentRecord.Ie("Name", fileList.Bh(fileListIndex)[0]);
-                    attachmentRecord.Ie("FullPath", fileList.Bh(fileListIndex)[1]);
-                    DataRow2[] attachmentResponse = saveData.Bq((ICommand)new DocumentUploadOperation(), attachmentRecord);
-                    string[] attachmentResponseFields = attachmentResponse[0].lu();
+                    attachmentRecord.SetValue("Name", fileList.Bh(fileListIndex)[0]);
+                    attachmentRecord.SetValue("FullPath", fileList.Bh(fileListIndex)[1]);
+                    DataRow2[] attachmentResponse = saveData.ExecuteForRows((ICommand)new DocumentUploadOperation(), attachmentRecord);
+                    string[] attachmentResponseFields = attachmentResponse[0].ListNames();
                     for (int attachmentResponseIndex = 0; attachmentResponseIndex < attachmentResponseFields.Length; attachmentResponseIndex++)
                     {
                         string attachmentResponseField = attachmentResponseFields[attachmentResponseIndex];
-                        if (!string.IsNullOrEmpty(attachmentResponse[0].lz(attachmentResponseField)))
+                        if (!string.IsNullOrEmpty(attachmentResponse[0].GetValue(attachmentResponseField)))
                         {
-                            attachmentList.Add(new DocumentEntry(attachmentResponseField, attachmentResponse[0].lz(attachmentResponseField), attachmentRequestIndex));
+                            attachmentList.Add(new DocumentEntry(attachmentResponseField, attachmentResponse[0].GetValue(attachmentResponseField), attachmentRequestIndex));
                         }
                         else
                         {
@@ -59,15 +57,15 @@ namespace SalesforceConnector
                 i++;
             }
             string xmlBatch = getXMLBatch(attachmentList, "Document");
-            saveData.BC("XMLBatchContent", xmlBatch);
-            saveData.ll();
+            saveData.AddColumn("XMLBatchContent", xmlBatch);
+            saveData.EndRow();
         }
 
         private void writeXMLTag(string fieldName, string fieldValue, TextBuilder xmlBuilder)
         {
             if (!(string.IsNullOrEmpty(fieldName) || string.IsNullOrEmpty(fieldValue)))
             {
-                xmlBuilder.du("<ns:").du(fieldName).du(">").du(StringUtil.df(fieldValue)).du("</").du(fieldName).du(">");
+                xmlBuilder.du("<ns:").du(fieldName).du(">").du(StringUtil.XmlEscape(fieldValue)).du("</").du(fieldName).du(">");
             }
         }
 

@@ -6,51 +6,51 @@ internal class DocumentDownloadCommand:ICommand,IExecutionContext {
   public void Execute(CommandContext context) {
     String nextPage="";
     String localpath="";
-    DataRow2 request=context.lP();
-    StringUtil.NC(context.lw(),request,false);
+    DataRow2 request=context.CreateRow();
+    StringUtil.NC(context.GetInputItem(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
-    request.Ie("timeout","0");
-    if (StringUtil.dw(context.ll("localpath"))) {
+    request.SetValue("timeout","0");
+    if (StringUtil.IsNullOrEmpty(context.GetInput("localpath"))) {
       localpath=new DirectoryReader(".").c();
     } else {
-      localpath=context.ll("localpath");
+      localpath=context.GetInput("localpath");
     }
     do {
-      if (!StringUtil.dw(context.ll("Id"))) {
-        request.Ie("query","SELECT Name,Body FROM Document WHERE Id = '"+StringUtil.dL(context.ll("Id"))+"'");
-        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
-      } else if (!StringUtil.dw(context.ll("Name"))) {
+      if (!StringUtil.IsNullOrEmpty(context.GetInput("Id"))) {
+        request.SetValue("query","SELECT Name,Body FROM Document WHERE Id = '"+StringUtil.dL(context.GetInput("Id"))+"'");
+        ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
+      } else if (!StringUtil.IsNullOrEmpty(context.GetInput("Name"))) {
         var folderClause="";
-        if (!StringUtil.dw(context.ll("Folderid"))) {
-          folderClause=" AND Folderid = '"+StringUtil.dL(context.ll("Folderid"))+"'";
+        if (!StringUtil.IsNullOrEmpty(context.GetInput("Folderid"))) {
+          folderClause=" AND Folderid = '"+StringUtil.dL(context.GetInput("Folderid"))+"'";
         }
-        request.Ie("query","SELECT Name,Body FROM Document WHERE Name = '"+StringUtil.dL(context.ll("Name"))+"' "+folderClause);
-        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
-      } else if (!StringUtil.dw(context.ll("Folderid"))) {
-        request.Ie("query","SELECT Name,Body FROM Document WHERE Folderid = '"+StringUtil.dL(context.ll("Folderid"))+"'");
-        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
-      } else if (StringUtil.dw(nextPage)) {
-        request.Ie("query","SELECT Name,Body FROM Document");
-        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+        request.SetValue("query","SELECT Name,Body FROM Document WHERE Name = '"+StringUtil.dL(context.GetInput("Name"))+"' "+folderClause);
+        ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
+      } else if (!StringUtil.IsNullOrEmpty(context.GetInput("Folderid"))) {
+        request.SetValue("query","SELECT Name,Body FROM Document WHERE Folderid = '"+StringUtil.dL(context.GetInput("Folderid"))+"'");
+        ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
+      } else if (StringUtil.IsNullOrEmpty(nextPage)) {
+        request.SetValue("query","SELECT Name,Body FROM Document");
+        ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
       } else {//query more
-        request.Ie("querylocator",nextPage);
-        ((IRequestExecutor)context).Kv(new QueryLocatorHandler(),request,this);
+        request.SetValue("querylocator",nextPage);
+        ((IRequestExecutor)context).Execute(new QueryLocatorHandler(),request,this);
       }
       for (var i=0;i<documents.n();i++) {
         var row=(IResponseRecord)documents.V(i);
-        if (!StringUtil.dw(row.o("body"))&&!StringUtil.dw(row.o("name"))) {
+        if (!StringUtil.IsNullOrEmpty(row.o("body"))&&!StringUtil.IsNullOrEmpty(row.o("name"))) {
           var fileName=StringUtil.L(row.o("name"));
           var fullPath=System.IO.Path.Combine(localpath,fileName);
           String attachmentbase64=row.o("body");
           FileReader.W(context,StringUtil.AR(attachmentbase64),fullPath,2);
-          context.BC("filename",fileName);
-          context.BC("fullpath",fullPath);
+          context.AddColumn("filename",fileName);
+          context.AddColumn("fullpath",fullPath);
           nextPage=row.o("rows@next");
-          context.ll();
+          context.EndRow();
         }
       }
       documents.Clear();
-    } while (!StringUtil.dw(nextPage));
+    } while (!StringUtil.IsNullOrEmpty(nextPage));
   }
   void IExecutionContext.OnRecord(DataRow2 row) { ReadResponse(row); }
   public void ReadResponse(DataRow2 row) {

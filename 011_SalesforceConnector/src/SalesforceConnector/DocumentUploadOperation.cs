@@ -23,17 +23,17 @@ namespace SalesforceConnector
       this.Initialize(context);
       if (Connection is IAuditContext)
       {
-        ((IAuditContext)Connection).i(context.ll("ConstraintType"), "UploadDocument");
+        ((IAuditContext)Connection).i(context.GetInput("ConstraintType"), "UploadDocument");
       }
       DataRow2[] tempRows = new DataRow2[0];
       try
       {
-        tempRows = ((IAuditContext)Connection).Kd().M(context.ll("DocumentTempTable"));
+        tempRows = ((IAuditContext)Connection).Kd().M(context.GetInput("DocumentTempTable"));
       }
       catch (System.Exception)
       {
       }
-      DataRow2 input = context.lw();
+      DataRow2 input = context.GetInputItem();
       if (tempRows.Length == 1)
       {
         input = tempRows[0];
@@ -41,56 +41,56 @@ namespace SalesforceConnector
       if (tempRows.Length > 1)
       {
         isBatch = true;
-        DataRow2 batchInput = context.lP();
+        DataRow2 batchInput = context.CreateRow();
         for (int rowIndex = 0; rowIndex < tempRows.Length; rowIndex++)
         {
-          foreach (string attribute in tempRows[rowIndex].lu())
+          foreach (string attribute in tempRows[rowIndex].ListNames())
           {
-            batchInput.KN(attribute, tempRows[rowIndex].lz(attribute), rowIndex);
+            batchInput.KN(attribute, tempRows[rowIndex].GetValue(attribute), rowIndex);
           }
         }
-        ((IRequestExecutor)context).Kv(new DocumentBatchWriter(), batchInput, this);
+        ((IRequestExecutor)context).Execute(new DocumentBatchWriter(), batchInput, this);
         EmitIds(context, uploadedIds, "id");
       }
-      else if (input.dv("folderid") > 1 || input.dv("folderpath") > 0)
+      else if (input.GetValueCount("folderid") > 1 || input.GetValueCount("folderpath") > 0)
       {
         isBatch = true;
-        ((IRequestExecutor)context).Kv(new DocumentBatchWriter(), input, this);
+        ((IRequestExecutor)context).Execute(new DocumentBatchWriter(), input, this);
         EmitIds(context, uploadedIds, "id");
       }
       else
       {
-        if (StringUtil.dw(input.lz("folderid")))
+        if (StringUtil.IsNullOrEmpty(input.GetValue("folderid")))
         {
           throw new ConnectorException("The attribute FolderId is required.");
         }
         string base64Data;
         string name;
-        if (!StringUtil.dw(input.lz("base64data")) && !StringUtil.dw(input.lz("name")))
+        if (!StringUtil.IsNullOrEmpty(input.GetValue("base64data")) && !StringUtil.IsNullOrEmpty(input.GetValue("name")))
         {
-          base64Data = input.lz("base64data");
-          name = input.lz("name");
+          base64Data = input.GetValue("base64data");
+          name = input.GetValue("name");
         }
         else
         {
-          if (StringUtil.dw(input.lz("fullpath")))
+          if (StringUtil.IsNullOrEmpty(input.GetValue("fullpath")))
           {
             throw new ConnectorException("You must specify either the Base64Data and the FileName or the FullPath to the file.");
           }
-          string fullPath = input.lz("fullpath");
+          string fullPath = input.GetValue("fullpath");
           DirectoryReader file = new DirectoryReader(fullPath);
           if (!file.o())
           {
             throw new ConnectorException("Could not locate the file specified in the FullPath.");
           }
-          if (StringUtil.dw(input.lz("name")))
+          if (StringUtil.IsNullOrEmpty(input.GetValue("name")))
           {
             // Without a name, the text after the last backslash or path separator of the path is used.
             name = StringHelper.S(fullPath, fullPath.LastIndexOfAny(new[] { '\\', System.IO.Path.DirectorySeparatorChar }) + 1, fullPath.Length);
           }
           else
           {
-            name = input.lz("name");
+            name = input.GetValue("name");
           }
           base64Data = StringUtil.AA(FileReader.T(context, fullPath, 2));
         }
@@ -99,44 +99,44 @@ namespace SalesforceConnector
         string contentType = AttachmentUploadCommand.GetColumnInfos(name);
         // When called as part of a batch, the prepared values are returned as a row instead of
         // being sent.
-        if (!StringUtil.dw(input.lz("isBatchUpload")) && StringUtil.QK(input.lz("isBatchUpload"), true))
+        if (!StringUtil.IsNullOrEmpty(input.GetValue("isBatchUpload")) && StringUtil.GetBoolean(input.GetValue("isBatchUpload"), true))
         {
-          context.BC("folderid", input.lz("folderid"));
-          context.BC("name", name);
-          context.BC("body", base64Data);
-          context.BC("contenttype", contentType);
-          context.ll();
+          context.AddColumn("folderid", input.GetValue("folderid"));
+          context.AddColumn("name", name);
+          context.AddColumn("body", base64Data);
+          context.AddColumn("contenttype", contentType);
+          context.EndRow();
         }
         else
         {
-          RequestParams.Ie("timeout", "0");
-          RequestParams.Ie("objectname", "Document");
-          RequestParams.Ie("new:folderid", input.lz("folderid"));
-          RequestParams.Ie("datatype:folderid", "String");
-          RequestParams.Ie("new:name", name);
-          RequestParams.Ie("datatype:name", "String");
-          RequestParams.Ie("new:body", base64Data);
-          RequestParams.Ie("datatype:body", "String");
-          RequestParams.Ie("new:contenttype", contentType);
-          RequestParams.Ie("datatype:contenttype", "String");
-          ((IRequestExecutor)context).Kv(new AddRecordOperation(), RequestParams, this);
+          RequestParams.SetValue("timeout", "0");
+          RequestParams.SetValue("objectname", "Document");
+          RequestParams.SetValue("new:folderid", input.GetValue("folderid"));
+          RequestParams.SetValue("datatype:folderid", "String");
+          RequestParams.SetValue("new:name", name);
+          RequestParams.SetValue("datatype:name", "String");
+          RequestParams.SetValue("new:body", base64Data);
+          RequestParams.SetValue("datatype:body", "String");
+          RequestParams.SetValue("new:contenttype", contentType);
+          RequestParams.SetValue("datatype:contenttype", "String");
+          ((IRequestExecutor)context).Execute(new AddRecordOperation(), RequestParams, this);
           IResponseRecord record = (IResponseRecord)ResultRows.V(0);
-          context.BC("id", record.o("id"));
-          context.ll();
+          context.AddColumn("id", record.o("id"));
+          context.EndRow();
           ResultRows.Clear();
         }
       }
     }
     private void EmitIds(CommandContext context, string ids, string columnName)
     {
-      if (!StringUtil.dw(ids))
+      if (!StringUtil.IsNullOrEmpty(ids))
       {
         foreach (string id in StringUtil.dL(ids, ","))
         {
-          if (!StringUtil.dw(id))
+          if (!StringUtil.IsNullOrEmpty(id))
           {
-            context.BC(columnName, id);
-            context.ll();
+            context.AddColumn(columnName, id);
+            context.EndRow();
           }
         }
       }
@@ -153,15 +153,15 @@ namespace SalesforceConnector
         if (!batchStarted)
         {
           batchStarted = true;
-          RequestParams.Ie("timeout", "0");
-          RequestParams.Ie("objectname", "Document");
-          RequestParams.Ie("XMLBatchContent", row.lz("XMLBatchContent"));
-          ((IRequestExecutor)ExecutionContext).Kv(new AddRecordOperation(), RequestParams, this);
+          RequestParams.SetValue("timeout", "0");
+          RequestParams.SetValue("objectname", "Document");
+          RequestParams.SetValue("XMLBatchContent", row.GetValue("XMLBatchContent"));
+          ((IRequestExecutor)ExecutionContext).Execute(new AddRecordOperation(), RequestParams, this);
         }
         // Rows without an id are not recorded, so failed items yield no output row.
-        if (!StringUtil.dw(row.lz("id")))
+        if (!StringUtil.IsNullOrEmpty(row.GetValue("id")))
         {
-          uploadedIds = uploadedIds + (row.lz("id")) + ",";
+          uploadedIds = uploadedIds + (row.GetValue("id")) + ",";
         }
       }
     }

@@ -15,8 +15,8 @@ namespace SalesforceConnector
     {
       this.Initialize(a);
       HttpRequest lbZ = new HttpRequest(RequestParams);
-      lbZ.Nr(RequestParams.lz("DescribeUrl"));
-      lbZ.T("Bearer " + RequestParams.lz("SessionId"));
+      lbZ.Nr(RequestParams.GetValue("DescribeUrl"));
+      lbZ.T("Bearer " + RequestParams.GetValue("SessionId"));
       lbZ.lS("application/json");
       lbZ.k("application/json");
       BatchRequestBuilder lmg = new BatchRequestBuilder(a);
@@ -31,73 +31,73 @@ namespace SalesforceConnector
     void IJsonResponseHandler.OnJsonRecord(CommandContext context) { WriteColumn(context); }
     public void WriteColumn(CommandContext a)
     {
-      DataRow2 lMxq = a.lG();
+      DataRow2 lMxq = a.GetCurrentRow();
       bool flag = false;
-      string lString1 = lMxq.lz("name");
-      string lString2 = lMxq.lz("soaptype");
-      string lString3 = lMxq.lz("type");
-      string lString4 = lMxq.lz("precision");
-      string lString5 = lMxq.lz("scale");
-      string lString6 = lMxq.lz("digits");
-      string lString7 = lMxq.lz("updateable");
-      string lString8 = lMxq.lz("createable");
-      string lString9 = lMxq.lz("maskType");
-      string lString10 = lMxq.lz("length");
+      string lString1 = lMxq.GetValue("name");
+      string lString2 = lMxq.GetValue("soaptype");
+      string lString3 = lMxq.GetValue("type");
+      string lString4 = lMxq.GetValue("precision");
+      string lString5 = lMxq.GetValue("scale");
+      string lString6 = lMxq.GetValue("digits");
+      string lString7 = lMxq.GetValue("updateable");
+      string lString8 = lMxq.GetValue("createable");
+      string lString9 = lMxq.GetValue("maskType");
+      string lString10 = lMxq.GetValue("length");
       // Field values are copied out before the row is cleared, because the row is reused for the
       // output column.
       lMxq.dr((string) null);
       // usedColumnNames makes repeated field names unique within one response.
-      a.BC("ColumnName", SalesforceStatementProcessor.GetUniqueName(this.usedColumnNames, lString1));
+      a.AddColumn("ColumnName", SalesforceStatementProcessor.GetUniqueName(this.usedColumnNames, lString1));
       if (StringHelper.D(lString1, "ID"))
       {
-        a.BC("IsKey", "true");
-        a.BC("isindexed", "true");
-        a.BC("IsUnique", "true");
+        a.AddColumn("IsKey", "true");
+        a.AddColumn("isindexed", "true");
+        a.AddColumn("IsUnique", "true");
       }
       else
-        a.BC("IsKey", "false");
+        a.AddColumn("IsKey", "false");
       if (StringHelper.D(lString2, "xsd:double"))
       {
-        a.BC("DataTypeName", "double");
-        a.BC("NumericPrecision", lString4);
-        a.BC("NumericScale", lString5);
+        a.AddColumn("DataTypeName", "double");
+        a.AddColumn("NumericPrecision", lString4);
+        a.AddColumn("NumericScale", lString5);
         if ("currency".Equals(lString3))
         {
-          a.BC("iscurrency", "true");
-          a.BC("DataTypeName", "decimal");
+          a.AddColumn("iscurrency", "true");
+          a.AddColumn("DataTypeName", "decimal");
         }
       }
       else if (StringHelper.D(lString2, "xsd:boolean"))
       {
-        a.BC("DataTypeName", "boolean");
+        a.AddColumn("DataTypeName", "boolean");
       }
       else if (StringHelper.D(lString2, "xsd:int"))
       {
-        a.BC("DataTypeName", "int");
-        a.BC("NumericPrecision", lString6);
-        a.BC("NumericScale", lString5);
+        a.AddColumn("DataTypeName", "int");
+        a.AddColumn("NumericPrecision", lString6);
+        a.AddColumn("NumericScale", lString5);
       }
       else if (StringHelper.D(lString2, "xsd:date"))
       {
-        a.BC("DataTypeName", "date");
+        a.AddColumn("DataTypeName", "date");
       }
       else if (StringHelper.D(lString2, "xsd:datetime"))
       {
-        a.BC("DataTypeName", "datetime");
+        a.AddColumn("DataTypeName", "datetime");
       }
       else if (StringHelper.D(lString2, "xsd:time"))
       {
-        a.BC("DataTypeName", "time");
-        a.BC("DataTypeName", "time");
+        a.AddColumn("DataTypeName", "time");
+        a.AddColumn("DataTypeName", "time");
       }
       else
       {
-        a.BC("DataTypeName", "string");
+        a.AddColumn("DataTypeName", "string");
         flag = true;
       }
-      if (!StringUtil.dw(lString10) && !StringUtil.dw(lString9))
+      if (!StringUtil.IsNullOrEmpty(lString10) && !StringUtil.IsNullOrEmpty(lString9))
       {
-        int lInt32 = StringUtil.Qg(lString10, 2000);
+        int lInt32 = StringUtil.GetInteger(lString10, 2000);
         if (("ssn".Equals(lString9) || "sin".Equals(lString9)) && lInt32 < 11)
         {
           lInt32 = 11;
@@ -110,7 +110,7 @@ namespace SalesforceConnector
         {
           lInt32 = 13;
         }
-        a.BC("ColumnSize", string.Concat(lInt32));
+        a.AddColumn("ColumnSize", string.Concat(lInt32));
       }
       else
       {
@@ -119,28 +119,28 @@ namespace SalesforceConnector
           if ("xsd:base64Binary".Equals(lString2))
           {
             // Zero-length binary fields always get 7000000 here, with no per-table sizes.
-            a.BC("ColumnSize", "7000000");
+            a.AddColumn("ColumnSize", "7000000");
           }
           else if (flag)
           {
-            a.BC("ColumnSize", "2000");
+            a.AddColumn("ColumnSize", "2000");
           }
         }
         else if (StringHelper.D(lString3, "picklist"))
         {
-          a.BC("ColumnSize", string.Concat(255));
+          a.AddColumn("ColumnSize", string.Concat(255));
         }
         else
         {
-          a.BC("ColumnSize", lString10);
+          a.AddColumn("ColumnSize", lString10);
         }
       }
-      if (StringUtil.QK(lString7, false))
-        a.BC("IsReadOnly", "false");
+      if (StringUtil.GetBoolean(lString7, false))
+        a.AddColumn("IsReadOnly", "false");
       else
-        a.BC("IsReadOnly", StringUtil.dB(!StringUtil.QK(lString8, false)));
-      a.BC("IsCreateable", lString8);
-      a.ll();
+        a.AddColumn("IsReadOnly", StringUtil.dB(!StringUtil.GetBoolean(lString8, false)));
+      a.AddColumn("IsCreateable", lString8);
+      a.EndRow();
     }
 
     public string GetDisplayName()

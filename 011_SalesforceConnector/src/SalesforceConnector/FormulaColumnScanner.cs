@@ -6,8 +6,8 @@ namespace SalesforceConnector
 	{
 		public virtual void Execute(CommandContext proc)
 		{
-			SqlParser query = (SqlParser)proc.lC("query");
-			IAuditContext connection = (IAuditContext)proc.lC("connection");
+			SqlParser query = (SqlParser)proc.GetObject("query");
+			IAuditContext connection = (IAuditContext)proc.GetObject("connection");
 
 			string tableName;
 			tableName = ConnectionStringParser2.wn(query.GetSelect().GetCriteria(), "TableName");
@@ -50,12 +50,12 @@ namespace SalesforceConnector
 			for (int index = 0; index < columns.Length; index++)
 			{
 				EvdeFen.Sql.ColumnInfo column = columns[index];
-				if (StringUtil.QK(column.GetExtraInfo("calculated"), false)) // if not a formula field, skip.
+				if (StringUtil.GetBoolean(column.GetExtraInfo("calculated"), false)) // if not a formula field, skip.
 				{
-					context.BC("TableName", column.GetTableName());
-					context.BC("ColumnName", column.GetColumnName());
-					context.BC("Formula", column.GetExtraInfo("calculatedformula"));
-					context.ll();
+					context.AddColumn("TableName", column.GetTableName());
+					context.AddColumn("ColumnName", column.GetColumnName());
+					context.AddColumn("Formula", column.GetExtraInfo("calculatedformula"));
+					context.EndRow();
 				}
 			}
 		}

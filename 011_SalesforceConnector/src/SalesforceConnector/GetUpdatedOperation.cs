@@ -11,28 +11,28 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string objectType = StringUtil.Qn(context.ll("objecttype"), context.ll("objectname"));
-            if (StringUtil.dw(objectType))
+            string objectType = StringUtil.Coalesce(context.GetInput("objecttype"), context.GetInput("objectname"));
+            if (StringUtil.IsNullOrEmpty(objectType))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "ObjectType", "GetUpdated");
             }
-            string start = DateValue.Q(context.ll("startdate")).ae("");
-            string end = DateValue.Q(context.ll("enddate")).ae("");
+            string start = DateValue.Q(context.GetInput("startdate")).ae("");
+            string end = DateValue.Q(context.GetInput("enddate")).ae("");
             SoapCall.Run(this, context, SoapCall.Enterprise, false, "getUpdated", c =>
             {
                 c.Q("sObjectType", objectType);
                 c.Q("startDate", start);
                 c.Q("endDate", end);
             }, "/Envelope/Body/getUpdatedResponse/result/ids", this);
-            XmlDocumentWriter reply = (XmlDocumentWriter)context.lC("soap:response");
+            XmlDocumentWriter reply = (XmlDocumentWriter)context.GetObject("soap:response");
             System.Xml.XmlElement result = reply.Find("/Envelope/Body/getUpdatedResponse/result");
             if (result == null) return;
             foreach (System.Xml.XmlNode node in result.ChildNodes)
             {
                 if (!(node is System.Xml.XmlElement) || node.LocalName != "ids") continue;
-                context.lG().dm(false);
-                context.BC("Id", node.InnerText);
-                context.ll();
+                context.GetCurrentRow().dm(false);
+                context.AddColumn("Id", node.InnerText);
+                context.EndRow();
             }
         }
 

@@ -5,10 +5,8 @@ namespace SalesforceConnector
     /// </summary>
     internal interface IRequestExecutor
     {
-        void Kv(object operation, DataRow2 input, IExecutionContext sink);
-
         void Execute(object operation, DataRow2 input, IExecutionContext sink);
 
-        void Bt(object operation, DataRow2 input);
+        void ExecuteCommand(object operation, DataRow2 input);
     }
 }

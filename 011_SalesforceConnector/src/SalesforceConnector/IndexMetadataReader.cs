@@ -12,23 +12,23 @@ namespace SalesforceConnector
     public void Execute(CommandContext a)
     {
       this.Initialize(a);
-      foreach (ColumnInfo colinfo in ConnectionStringParser2.M(Connection, (string) null, (string) null, a.ll("tablename")))
+      foreach (ColumnInfo colinfo in ConnectionStringParser2.M(Connection, (string) null, (string) null, a.GetInput("tablename")))
       {
-        if (StringUtil.QK(colinfo.GetExtraInfo("isindexed"), false))
+        if (StringUtil.GetBoolean(colinfo.GetExtraInfo("isindexed"), false))
         {
           string lString = ConnectionStringParser2.KC(colinfo);
-          ExecutionContext.BC("CatalogName", colinfo.GetCatalogName());
-          ExecutionContext.BC("SchemaName", colinfo.GetSchemaName());
-          ExecutionContext.BC("TableName", colinfo.GetTableName());
-          ExecutionContext.BC("IndexName", lString);
-          ExecutionContext.BC("ColumnName", colinfo.GetColumnName());
+          ExecutionContext.AddColumn("CatalogName", colinfo.GetCatalogName());
+          ExecutionContext.AddColumn("SchemaName", colinfo.GetSchemaName());
+          ExecutionContext.AddColumn("TableName", colinfo.GetTableName());
+          ExecutionContext.AddColumn("IndexName", lString);
+          ExecutionContext.AddColumn("ColumnName", colinfo.GetColumnName());
           // Key columns are always reported unique; others follow their isunique flag, false when
           // absent.
-          ExecutionContext.BC("IsUnique", colinfo.GetIsKey() ? "true" : string.Concat(StringUtil.QK(colinfo.GetExtraInfo("isunique"), false)));
-          ExecutionContext.BC("IsKey", string.Concat(colinfo.GetIsKey()));
-          ExecutionContext.BC("IndexType", string.Concat(3));
-          ExecutionContext.BC("IndexSortOrder", "A");
-          ExecutionContext.ll();
+          ExecutionContext.AddColumn("IsUnique", colinfo.GetIsKey() ? "true" : string.Concat(StringUtil.GetBoolean(colinfo.GetExtraInfo("isunique"), false)));
+          ExecutionContext.AddColumn("IsKey", string.Concat(colinfo.GetIsKey()));
+          ExecutionContext.AddColumn("IndexType", string.Concat(3));
+          ExecutionContext.AddColumn("IndexSortOrder", "A");
+          ExecutionContext.EndRow();
         }
       }
     }

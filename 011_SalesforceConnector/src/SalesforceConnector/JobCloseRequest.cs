@@ -10,8 +10,8 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string jobId = StringUtil.Qn(context.ll("id"), context.ll("jobid"));
-            if (StringUtil.dw(jobId))
+            string jobId = StringUtil.Coalesce(context.GetInput("id"), context.GetInput("jobid"));
+            if (StringUtil.IsNullOrEmpty(jobId))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "JobId", "CloseJob");
             }

@@ -13,12 +13,12 @@ namespace SalesforceConnector
         {
             foreach (string name in new string[] { "OAuthJWTCert", "OAuthJWTCertType", "OAuthJWTCertPassword", "OAuthJWTCertSubject", "OAuthJWTIssuer", "OAuthJWTSubject", "OAuthJWTAudience", "OAuthJWTExpiration" })
             {
-                if (StringUtil.dw(inputs.lz(name)) && !StringUtil.dw(connection.GetConnectionProperty(name)))
+                if (StringUtil.IsNullOrEmpty(inputs.GetValue(name)) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty(name)))
                 {
-                    inputs.Ie(name, connection.GetConnectionProperty(name));
+                    inputs.SetValue(name, connection.GetConnectionProperty(name));
                 }
             }
-            inputs.Ie("GrantType", "JWT");
+            inputs.SetValue("GrantType", "JWT");
         }
     }
 }

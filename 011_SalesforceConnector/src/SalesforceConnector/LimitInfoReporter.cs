@@ -10,17 +10,17 @@ namespace SalesforceConnector
 		{
 			if (LimitService.L(proc, "LimitInfo") == null) // prevent double invocation with multiple runs
 			{
-				LimitService.H("SELECT Id FROM Account LIMIT 1", (IAuditContext)proc.lC("connection"));
+				LimitService.H("SELECT Id FROM Account LIMIT 1", (IAuditContext)proc.GetObject("connection"));
 			}
 
 			NameDictionary<string, string> limitInfo = (NameDictionary<string, string>)LimitService.L(proc, "LimitInfo");
 			DataRow2 row;
-			row = proc.lG();
+			row = proc.GetCurrentRow();
 			row.dr(null);
-			row.Ie("Current", limitInfo.U("current"));
-			row.Ie("Limit", limitInfo.U("limit"));
-			row.Ie("Type", limitInfo.U("type"));
-			proc.ll();
+			row.SetValue("Current", limitInfo.U("current"));
+			row.SetValue("Limit", limitInfo.U("limit"));
+			row.SetValue("Type", limitInfo.U("type"));
+			proc.EndRow();
 		}
 		public virtual string GetName()
 		{

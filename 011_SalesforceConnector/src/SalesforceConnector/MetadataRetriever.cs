@@ -6,78 +6,78 @@ namespace SalesforceConnector {
         void ICommand.Execute(CommandContext context) { ProcessRequest(context); }
         public void ProcessRequest(CommandContext context)
         {
-            DataRow2 parameters = context.lP();
-            IAuditContext connection = (IAuditContext)context.lC("connection");
-            StringUtil.NC(context.lw(), parameters, false);
+            DataRow2 parameters = context.CreateRow();
+            IAuditContext connection = (IAuditContext)context.GetObject("connection");
+            StringUtil.NC(context.GetInputItem(), parameters, false);
             SessionConfigurator.ApplyConnectionProperties(context, parameters);
             int delay = 1000;
             do
             {
-                if (StringUtil.dw(parameters.lz("id")))
+                if (StringUtil.IsNullOrEmpty(parameters.GetValue("id")))
                 {
                     TextBuilder request = new TextBuilder();
                     request.du("<retrieve xmlns=\"http://soap.sforce.com/2006/04/metadata\">");
                     request.du("<retrieveRequest>");
                     request.du("<apiVersion>").du(connection.GetConnectionProperty("apiversion")).du("</apiVersion>");
-                    if (!StringUtil.dw(parameters.lz("packageNames")))
+                    if (!StringUtil.IsNullOrEmpty(parameters.GetValue("packageNames")))
                     {
-                        request.du("<packageNames>").du(System.Security.SecurityElement.Escape(parameters.lz("packageNames"))).du("</packageNames>");
+                        request.du("<packageNames>").du(System.Security.SecurityElement.Escape(parameters.GetValue("packageNames"))).du("</packageNames>");
                     }
                     request.du("<singlePackage>").du(SalesforceStatementProcessor.ToBoolText(parameters, "SinglePackage", false)).du("</singlePackage>");
-                    if (!StringUtil.dw(parameters.lz("specificFiles")))
+                    if (!StringUtil.IsNullOrEmpty(parameters.GetValue("specificFiles")))
                     {
-                        if (!(StringUtil.dw(parameters.lz("packageNames")) && StringUtil.QK(parameters.lz("SinglePackage"), false)))
+                        if (!(StringUtil.IsNullOrEmpty(parameters.GetValue("packageNames")) && StringUtil.GetBoolean(parameters.GetValue("SinglePackage"), false)))
                         {
                             throw ErrorFactory2.L("", "When setting 'SpecificFiles' parameter, 'PackageNames' must be set to null and 'SinglePackage' must be set to true.", new object[0]);
                         }
                     }
-                    request.du(BuildUnpackagedXml(ReadManifestTypes(parameters.lz("ManifestLocation")), connection.GetConnectionProperty("apiversion")));
+                    request.du(BuildUnpackagedXml(ReadManifestTypes(parameters.GetValue("ManifestLocation")), connection.GetConnectionProperty("apiversion")));
                     request.du("</retrieveRequest>");
                     request.du("</retrieve>");
-                    parameters.Ie("query", request.ToString());
-                    parameters.Ie("repeatelementpath", "/Envelope/Body/retrieveResponse/result");
+                    parameters.SetValue("query", request.ToString());
+                    parameters.SetValue("repeatelementpath", "/Envelope/Body/retrieveResponse/result");
                 }
                 else
                 {
-                    parameters.Ie("repeatelementpath", "/Envelope/Body/checkRetrieveStatusResponse/result");
-                    parameters.Ie("query", "<checkRetrieveStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>" + System.Security.SecurityElement.Escape(parameters.lz("id")) + "</asyncProcessId><includeZip>true</includeZip></checkRetrieveStatus>");
+                    parameters.SetValue("repeatelementpath", "/Envelope/Body/checkRetrieveStatusResponse/result");
+                    parameters.SetValue("query", "<checkRetrieveStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>" + System.Security.SecurityElement.Escape(parameters.GetValue("id")) + "</asyncProcessId><includeZip>true</includeZip></checkRetrieveStatus>");
                 }
-                context.Kv(new CheckDeployHandler(), parameters, this);
+                context.Execute(new CheckDeployHandler(), parameters, this);
                 for (int index = 0; index < responses.n(); index++)
                 {
                     IResponseRecord response = (IResponseRecord)responses.V(index);
-                    if (StringUtil.dw(response.o("id")))
+                    if (StringUtil.IsNullOrEmpty(response.o("id")))
                     {
                         continue;
                     }
-                    if (!StringUtil.dw(response.o("status")))
+                    if (!StringUtil.IsNullOrEmpty(response.o("status")))
                     {
-                        if (StringUtil.Qe(response.o("status"), "succeeded"))
+                        if (StringUtil.EqualsIgnoreCase(response.o("status"), "succeeded"))
                         {
                             string fileName = "retrieveResults.zip";
-                            if (!StringUtil.dw(context.ll("DownloadLocation")))
+                            if (!StringUtil.IsNullOrEmpty(context.GetInput("DownloadLocation")))
                             {
-                                fileName = context.ll("DownloadLocation") + "/" + fileName;
+                                fileName = context.GetInput("DownloadLocation") + "/" + fileName;
                             }
                             FileReader.W(context, StringUtil.AR(response.o("zipFile")), fileName, 2);
                             DirectoryReader file = new DirectoryReader(fileName);
-                            context.lG().dm(false);
-                            context.BC("Success", response.o("status"));
-                            context.BC("FullPath", file.c());
-                            context.ll();
+                            context.GetCurrentRow().dm(false);
+                            context.AddColumn("Success", response.o("status"));
+                            context.AddColumn("FullPath", file.c());
+                            context.EndRow();
                             return;
                         }
-                        if (StringUtil.Qe(response.o("status"), "failed"))
+                        if (StringUtil.EqualsIgnoreCase(response.o("status"), "failed"))
                         {
-                            context.lG().dm(false);
-                            context.BC("Success", response.o("status"));
-                            context.ll();
+                            context.GetCurrentRow().dm(false);
+                            context.AddColumn("Success", response.o("status"));
+                            context.EndRow();
                             return;
                         }
                     }
                     try
                     {
-                        if (StringUtil.dw(context.ll("")))
+                        if (StringUtil.IsNullOrEmpty(context.GetInput("")))
                         {
                             System.Threading.Thread.Sleep(delay);
                             delay *= 2;
@@ -86,10 +86,10 @@ namespace SalesforceConnector {
                     catch (Exception)
                     {
                     }
-                    parameters.Ie("id", response.o("id"));
+                    parameters.SetValue("id", response.o("id"));
                 }
                 responses.Clear();
-            } while (!StringUtil.dw(parameters.lz("id")));
+            } while (!StringUtil.IsNullOrEmpty(parameters.GetValue("id")));
         }
         
         private string BuildUnpackagedXml(string[] typeEntries, string apiVersion)
@@ -113,7 +113,7 @@ namespace SalesforceConnector {
         
         private string[] ReadManifestTypes(string manifestLocation)
         {
-            if (StringUtil.dw(manifestLocation))
+            if (StringUtil.IsNullOrEmpty(manifestLocation))
             {
                 return new string[] { "members=*;name=CustomObject" };
             }
@@ -181,11 +181,11 @@ namespace SalesforceConnector {
         
         public void AppendElementStart(string namespaceUri, string elementName, string qualifiedName, bool isEmpty)
         {
-            if (StringUtil.Qe(elementName, "types"))
+            if (StringUtil.EqualsIgnoreCase(elementName, "types"))
             {
                 currentEntry = new TextBuilder();
             }
-            if (StringUtil.Qe(elementName, "members"))
+            if (StringUtil.EqualsIgnoreCase(elementName, "members"))
             {
                 if (currentEntry.x() > 0)
                 {
@@ -193,7 +193,7 @@ namespace SalesforceConnector {
                 }
                 currentEntry.du("members=");
             }
-            if (StringUtil.Qe(elementName, "name"))
+            if (StringUtil.EqualsIgnoreCase(elementName, "name"))
             {
                 if (currentEntry.x() > 0)
                 {
@@ -210,7 +210,7 @@ namespace SalesforceConnector {
         
         public void CompleteTypeEntry(string namespaceUri, string elementName, string qualifiedName, bool isEmpty)
         {
-            if (StringUtil.Qe(elementName, "types"))
+            if (StringUtil.EqualsIgnoreCase(elementName, "types"))
             {
                 typeEntries.Add(currentEntry.ToString());
             }

@@ -69,9 +69,9 @@ namespace SalesforceConnector
 
         public override bool IsConnected() { return connected; }
 
-        public override int GetTimeout() { return StringUtil.Qg(GetConnectionProperty("timeout"), 60); }
+        public override int GetTimeout() { return StringUtil.GetInteger(GetConnectionProperty("timeout"), 60); }
 
-        public override int GetInt(string name, int defaultValue) { return StringUtil.Qg(GetConnectionProperty(name), defaultValue); }
+        public override int GetInt(string name, int defaultValue) { return StringUtil.GetInteger(GetConnectionProperty(name), defaultValue); }
 
         public override bool GetOption(DbOptions option, bool defaultValue)
         {
@@ -115,7 +115,7 @@ namespace SalesforceConnector
             return dataAccess;
         }
 
-        public override bool aX(string name, bool defaultValue) { return StringUtil.QK(GetConnectionProperty(name), defaultValue); }
+        public override bool aX(string name, bool defaultValue) { return StringUtil.GetBoolean(GetConnectionProperty(name), defaultValue); }
 
         public override void SetIsolationLevel(int level) { }
 
@@ -142,7 +142,7 @@ namespace SalesforceConnector
         public override void aY(string message, int level)
         {
             string file = GetConnectionProperty("logfile");
-            if (!StringUtil.dw(file) && level <= StringUtil.Qg(GetConnectionProperty("verbosity"), 1))
+            if (!StringUtil.IsNullOrEmpty(file) && level <= StringUtil.GetInteger(GetConnectionProperty("verbosity"), 1))
             {
                 Logger.getInstance(file).Log(level, message);
             }
@@ -227,12 +227,12 @@ namespace SalesforceConnector
                 foreach (DataRow2 row in RunOperation("LISTTABLES", new DataRow2(), null))
                 {
                     List<string> extras = new List<string>();
-                    foreach (string name in row.lu())
+                    foreach (string name in row.ListNames())
                     {
                         extras.Add(name);
-                        extras.Add(row.lz(name));
+                        extras.Add(row.GetValue(name));
                     }
-                    tables.Add(new TableInfo(GetCatalogName(), GetSchemaName(), row.lz("tablename"), row.lz("tabletype") ?? "TABLE", null, row.lz("description"), false, extras));
+                    tables.Add(new TableInfo(GetCatalogName(), GetSchemaName(), row.GetValue("tablename"), row.GetValue("tabletype") ?? "TABLE", null, row.GetValue("description"), false, extras));
                 }
                 tableCache = tables.ToArray();
             }
@@ -250,7 +250,7 @@ namespace SalesforceConnector
             ColumnInfo[] cached;
             if (columnCache.TryGetValue(table, out cached)) return cached;
             DataRow2 input = new DataRow2();
-            input.Ie("tablename", table);
+            input.SetValue("tablename", table);
             List<ColumnInfo> columns = new List<ColumnInfo>();
             string script = ViewScript(table);
             foreach (DataRow2 row in script != null ? ScriptColumns(table, script) : RunOperation("LISTCOLUMNS", input, null))
@@ -269,7 +269,7 @@ namespace SalesforceConnector
             foreach (EvdeFen.Script.ScriptInfoField attr in EvdeFen.Script.ScriptDocument.Parse(table, script).Info.Attrs)
             {
                 DataRow2 row = new DataRow2();
-                rows.Add(row.Ie("ColumnName", attr.Name).Ie("DataTypeName", attr.Get("xs:type")).Ie("ColumnSize", attr.Get("columnsize")).Ie("IsKey", attr.Get("key")).Ie("IsReadOnly", attr.Get("readonly")).Ie("Description", attr.Description));
+                rows.Add(row.SetValue("ColumnName", attr.Name).SetValue("DataTypeName", attr.Get("xs:type")).SetValue("ColumnSize", attr.Get("columnsize")).SetValue("IsKey", attr.Get("key")).SetValue("IsReadOnly", attr.Get("readonly")).SetValue("Description", attr.Description));
             }
             return rows;
         }
@@ -284,17 +284,17 @@ namespace SalesforceConnector
         private ColumnInfo ToColumnInfo(int ordinal, string table, DataRow2 row)
         {
             List<string> extras = new List<string>();
-            foreach (string name in row.lu())
+            foreach (string name in row.ListNames())
             {
                 extras.Add(name);
-                extras.Add(row.lz(name));
+                extras.Add(row.GetValue(name));
             }
-            int dataType = TypeMapper.j(row.lz("DataTypeName"));
-            return new ColumnInfo(ordinal, GetCatalogName(), GetSchemaName(), table, row.lz("ColumnName"), dataType, dataType,
-                StringUtil.Qg(row.lz("ColumnSize"), 0), StringUtil.Qg(row.lz("NumericPrecision"), 0), StringUtil.Qg(row.lz("NumericScale"), 0),
-                StringUtil.QK(row.lz("isdbgenerated"), false), false, false, StringUtil.QK(row.lz("IsNullable"), true),
-                StringUtil.QK(row.lz("IsReadOnly"), false), StringUtil.QK(row.lz("IsKey"), false), false,
-                row.lz("Description"), row.lz("referenceto"), extras);
+            int dataType = TypeMapper.j(row.GetValue("DataTypeName"));
+            return new ColumnInfo(ordinal, GetCatalogName(), GetSchemaName(), table, row.GetValue("ColumnName"), dataType, dataType,
+                StringUtil.GetInteger(row.GetValue("ColumnSize"), 0), StringUtil.GetInteger(row.GetValue("NumericPrecision"), 0), StringUtil.GetInteger(row.GetValue("NumericScale"), 0),
+                StringUtil.GetBoolean(row.GetValue("isdbgenerated"), false), false, false, StringUtil.GetBoolean(row.GetValue("IsNullable"), true),
+                StringUtil.GetBoolean(row.GetValue("IsReadOnly"), false), StringUtil.GetBoolean(row.GetValue("IsKey"), false), false,
+                row.GetValue("Description"), row.GetValue("referenceto"), extras);
         }
 
         /// <summary>
@@ -323,12 +323,12 @@ namespace SalesforceConnector
             {
                 context.Operations.Register(entry.Key, entry.Value);
             }
-            context.BX("connection", this);
-            context.BX("statement", statementInfo);
-            context.BX("statestore", stateStore);
-            context.BX("QueryPageBuffer", new PageBuffer());
-            context.BX("pageprovider", new PageProvider());
-            if (statement != null) context.BX("query", statement);
+            context.SetParameter("connection", this);
+            context.SetParameter("statement", statementInfo);
+            context.SetParameter("statestore", stateStore);
+            context.SetParameter("QueryPageBuffer", new PageBuffer());
+            context.SetParameter("pageprovider", new PageProvider());
+            if (statement != null) context.SetParameter("query", statement);
             context.BaseDirectory = Environment.CurrentDirectory;
             return context;
         }
@@ -381,8 +381,8 @@ namespace SalesforceConnector
         private List<DataRow2> RunStatement(string operation, SqlParser parser, StatementType type)
         {
             DataRow2 input = new DataRow2();
-            input.Ie("tablename", parser.GetStatement().GetTableName());
-            input.Ie("table", parser.GetStatement().GetTableName());
+            input.SetValue("tablename", parser.GetStatement().GetTableName());
+            input.SetValue("table", parser.GetStatement().GetTableName());
             SqlQueryStatement select = type == StatementType.SELECT ? parser.GetStatement() as SqlQueryStatement : null;
             List<SqlConditionNode> local = select == null ? new List<SqlConditionNode>() : TakeLocalCriteria(select);
             SqlCollection<SqlColumn> shown = select == null ? null : select.GetColumns();
@@ -477,7 +477,7 @@ namespace SalesforceConnector
                 bool listed = false;
                 foreach (SqlColumn item in result)
                 {
-                    listed |= item is SqlWildcardColumn || StringUtil.Qe(item.GetColumnName(), column.GetColumnName());
+                    listed |= item is SqlWildcardColumn || StringUtil.EqualsIgnoreCase(item.GetColumnName(), column.GetColumnName());
                 }
                 if (!listed) result.Add(new SqlGeneralColumn(column.GetColumnName()));
             }
@@ -554,7 +554,7 @@ namespace SalesforceConnector
             values = new HashSet<string>();
             foreach (DataRow2 row in RunStatement("SELECT", new SqlParser(query), StatementType.SELECT))
             {
-                string value = row.lz(column.HasAlias() ? column.GetAlias() : column.GetColumnName());
+                string value = row.GetValue(column.HasAlias() ? column.GetAlias() : column.GetColumnName());
                 if (value != null) values.Add(value);
             }
             subqueryValues[inSelect] = values;
@@ -566,7 +566,7 @@ namespace SalesforceConnector
         {
             SqlGeneralColumn column = expression as SqlGeneralColumn;
             if (column == null) return expression;
-            string value = row.lz(column.GetColumnName());
+            string value = row.GetValue(column.GetColumnName());
             return new SqlValueExpression(value == null ? SqlValue.GetNullValueInstance() : new SqlValue(SqlValueType.STRING, value));
         }
 
@@ -580,7 +580,7 @@ namespace SalesforceConnector
             }
             SqlCriteria single = criteria as SqlCriteria;
             SqlColumn column = single == null ? null : single.GetLeft() as SqlColumn;
-            return column != null && StringUtil.Qe(column.GetColumnName(), "Id") && (single.GetOperator() == ComparisonType.EQUAL || single.GetOperator() == ComparisonType.IN);
+            return column != null && StringUtil.EqualsIgnoreCase(column.GetColumnName(), "Id") && (single.GetOperator() == ComparisonType.EQUAL || single.GetOperator() == ComparisonType.IN);
         }
 
         /// <summary>
@@ -603,8 +603,8 @@ namespace SalesforceConnector
                 bound.Add(new QueryParameter("RecordId", id));
                 single.BindParameters(bound);
                 DataRow2 input = new DataRow2();
-                input.Ie("tablename", table);
-                input.Ie("table", table);
+                input.SetValue("tablename", table);
+                input.SetValue("table", table);
                 rows.AddRange(RunOperation(operation, input, single));
             }
             return rows;
@@ -698,7 +698,7 @@ namespace SalesforceConnector
             {
                 foreach (string file in System.IO.Directory.GetFiles(location))
                 {
-                    if (StringUtil.Qe(System.IO.Path.GetFileName(file), table + ".rsd") && ReadTables(table).Length == 0) return System.IO.File.ReadAllText(file);
+                    if (StringUtil.EqualsIgnoreCase(System.IO.Path.GetFileName(file), table + ".rsd") && ReadTables(table).Length == 0) return System.IO.File.ReadAllText(file);
                 }
             }
             return null;
@@ -717,7 +717,7 @@ namespace SalesforceConnector
         /// </summary>
         internal SqlParser OnView(string query, SqlParser statement)
         {
-            if (StringUtil.dw(query) || statement == null || statement.GetStatementType() != StatementType.SELECT) return statement;
+            if (StringUtil.IsNullOrEmpty(query) || statement == null || statement.GetStatementType() != StatementType.SELECT) return statement;
             viewStatement = statement;
             SqlParser view = new SqlParser(query);
             viewLimit = view.GetSelect().GetLimit();
@@ -733,7 +733,7 @@ namespace SalesforceConnector
             for (int i = 0; arguments != null && i < arguments.Count; i++)
             {
                 QueryParameter argument = arguments[i];
-                input.Ie(argument.GetName().TrimStart('@'), argument.GetValue() == null ? null : Convert.ToString(argument.GetValue(), System.Globalization.CultureInfo.InvariantCulture));
+                input.SetValue(argument.GetName().TrimStart('@'), argument.GetValue() == null ? null : Convert.ToString(argument.GetValue(), System.Globalization.CultureInfo.InvariantCulture));
             }
             CommandContext context = NewContext(statement);
             context.ScriptName = scriptName;
@@ -769,7 +769,7 @@ namespace SalesforceConnector
                         foreach (TableInfo info in GetTables(null, null, table))
                         {
                             DataRow2 row = new DataRow2();
-                            row.Ie("TABLE_CATALOG", info.GetCatalogName()).Ie("TABLE_SCHEMA", info.GetSchemaName()).Ie("TABLE_NAME", info.GetTableName()).Ie("TABLE_TYPE", info.GetTableType()).Ie("DESCRIPTION", info.GetRemark());
+                            row.SetValue("TABLE_CATALOG", info.GetCatalogName()).SetValue("TABLE_SCHEMA", info.GetSchemaName()).SetValue("TABLE_NAME", info.GetTableName()).SetValue("TABLE_TYPE", info.GetTableType()).SetValue("DESCRIPTION", info.GetRemark());
                             rows.Add(row);
                         }
                         return ToTable(rows, null, "Tables");
@@ -782,10 +782,10 @@ namespace SalesforceConnector
                             foreach (ColumnInfo column in GetColumns(null, null, info.GetTableName()))
                             {
                                 DataRow2 row = new DataRow2();
-                                row.Ie("TABLE_CATALOG", column.GetCatalogName()).Ie("TABLE_SCHEMA", column.GetSchemaName()).Ie("TABLE_NAME", column.GetTableName())
-                                   .Ie("COLUMN_NAME", column.GetColumnName()).Ie("DATA_TYPE", TypeMapper.b(column.GetDataType()))
-                                   .Ie("CHARACTER_MAXIMUM_LENGTH", column.GetColumnSize().ToString()).Ie("IS_NULLABLE", column.GetIsNullable() ? "YES" : "NO")
-                                   .Ie("IS_KEY", column.GetIsKey() ? "true" : "false").Ie("IS_READONLY", column.GetIsReadonly() ? "true" : "false").Ie("DESCRIPTION", column.GetDescription());
+                                row.SetValue("TABLE_CATALOG", column.GetCatalogName()).SetValue("TABLE_SCHEMA", column.GetSchemaName()).SetValue("TABLE_NAME", column.GetTableName())
+                                   .SetValue("COLUMN_NAME", column.GetColumnName()).SetValue("DATA_TYPE", TypeMapper.b(column.GetDataType()))
+                                   .SetValue("CHARACTER_MAXIMUM_LENGTH", column.GetColumnSize().ToString()).SetValue("IS_NULLABLE", column.GetIsNullable() ? "YES" : "NO")
+                                   .SetValue("IS_KEY", column.GetIsKey() ? "true" : "false").SetValue("IS_READONLY", column.GetIsReadonly() ? "true" : "false").SetValue("DESCRIPTION", column.GetDescription());
                                 rows.Add(row);
                             }
                         }
@@ -797,7 +797,7 @@ namespace SalesforceConnector
                         foreach (TableInfo info in GetTables(null, null, table))
                         {
                             DataRow2 input = new DataRow2();
-                            input.Ie("tablename", info.GetTableName());
+                            input.SetValue("tablename", info.GetTableName());
                             rows.AddRange(RunOperation("LISTINDEXES", input, null));
                         }
                         return ToTable(rows, null, "Indexes");
@@ -809,7 +809,7 @@ namespace SalesforceConnector
                         foreach (string name in new string[] { "MetaDataCollections", "Tables", "Columns", "Indexes" })
                         {
                             DataRow2 row = new DataRow2();
-                            row.Ie("CollectionName", name);
+                            row.SetValue("CollectionName", name);
                             rows.Add(row);
                         }
                         return ToTable(rows, null, "MetaDataCollections");
@@ -849,7 +849,7 @@ namespace SalesforceConnector
             {
                 foreach (DataRow2 row in rows)
                 {
-                    foreach (string attribute in row.lu())
+                    foreach (string attribute in row.ListNames())
                     {
                         if (!names.Exists(n => string.Equals(n, attribute, StringComparison.OrdinalIgnoreCase))) { names.Add(attribute); fields[attribute] = attribute; }
                     }
@@ -858,7 +858,7 @@ namespace SalesforceConnector
             foreach (string column in names)
             {
                 string field;
-                ColumnInfo info = fields.TryGetValue(column, out field) ? Array.Find(metadata, c => StringUtil.Qe(c.GetColumnName(), field)) : null;
+                ColumnInfo info = fields.TryGetValue(column, out field) ? Array.Find(metadata, c => StringUtil.EqualsIgnoreCase(c.GetColumnName(), field)) : null;
                 if (!table.Columns.Contains(column)) table.Columns.Add(column, info == null ? typeof(string) : TypeMapper.FieldType(info.GetDataType()));
             }
             foreach (DataRow2 row in rows)
@@ -867,7 +867,7 @@ namespace SalesforceConnector
                 foreach (DataColumn column in table.Columns)
                 {
                     string field;
-                    string value = row.lz(fields.TryGetValue(column.ColumnName, out field) ? field : column.ColumnName);
+                    string value = row.GetValue(fields.TryGetValue(column.ColumnName, out field) ? field : column.ColumnName);
                     dataRow[column] = value == null ? DBNull.Value : TypeMapper.FieldValue(value, column.DataType);
                 }
                 table.Rows.Add(dataRow);

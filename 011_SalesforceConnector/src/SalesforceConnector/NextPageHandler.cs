@@ -11,8 +11,8 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            PageProvider pages = context.lC("pageprovider") as PageProvider;
-            if (pages != null) pages.au(context.ll("nextpage"));
+            PageProvider pages = context.GetObject("pageprovider") as PageProvider;
+            if (pages != null) pages.au(context.GetInput("nextpage"));
         }
     }
 }

@@ -16,29 +16,29 @@ namespace SalesforceConnector
         public void Execute(CommandContext context)
         {
             k = context;
-            string grant = StringUtil.Qn(context.ll("GrantType"), "CODE").ToUpperInvariant();
+            string grant = StringUtil.Coalesce(context.GetInput("GrantType"), "CODE").ToUpperInvariant();
             System.Text.StringBuilder form = new System.Text.StringBuilder();
             if (grant == "REFRESH")
             {
                 Add(form, "grant_type", "refresh_token");
-                Add(form, "refresh_token", context.ll("refresh_token"));
+                Add(form, "refresh_token", context.GetInput("refresh_token"));
             }
             else if (grant == "PASSWORD")
             {
                 Add(form, "grant_type", "password");
-                Add(form, "username", context.ll("user"));
-                Add(form, "password", context.ll("password") + context.ll("accesstoken"));
+                Add(form, "username", context.GetInput("user"));
+                Add(form, "password", context.GetInput("password") + context.GetInput("accesstoken"));
             }
             else
             {
                 Add(form, "grant_type", "authorization_code");
-                Add(form, "code", context.ll("verifier"));
-                Add(form, "redirect_uri", context.ll("callback_url"));
+                Add(form, "code", context.GetInput("verifier"));
+                Add(form, "redirect_uri", context.GetInput("callback_url"));
             }
-            Add(form, "client_id", context.ll("oauth_client_id"));
-            Add(form, "client_secret", context.ll("oauth_client_secret"));
-            HttpRequest request = new HttpRequest(context.lw());
-            request.Nr(StringUtil.Qn(context.ll("OAuthAccessTokenUrl"), DefaultTokenUrl));
+            Add(form, "client_id", context.GetInput("oauth_client_id"));
+            Add(form, "client_secret", context.GetInput("oauth_client_secret"));
+            HttpRequest request = new HttpRequest(context.GetInputItem());
+            request.Nr(StringUtil.Coalesce(context.GetInput("OAuthAccessTokenUrl"), DefaultTokenUrl));
             request.lS("application/x-www-form-urlencoded");
             HttpRequestWriter writer = new HttpRequestWriter(request);
             string reply;
@@ -52,11 +52,11 @@ namespace SalesforceConnector
                 writer.t();
             }
             DataRow2 token = BulkApi.PushJsonQuiet(reply);
-            context.BC("OAuthAccessToken", token.lz("access_token"));
-            context.BC("OAuthRefreshToken", StringUtil.Qn(token.lz("refresh_token"), context.ll("refresh_token")));
-            context.BC("ExpiresIn", StringUtil.Qn(token.lz("expires_in"), "7200"));
-            context.BC("OAuthServerUrl", token.lz("instance_url"));
-            context.ll();
+            context.AddColumn("OAuthAccessToken", token.GetValue("access_token"));
+            context.AddColumn("OAuthRefreshToken", StringUtil.Coalesce(token.GetValue("refresh_token"), context.GetInput("refresh_token")));
+            context.AddColumn("ExpiresIn", StringUtil.Coalesce(token.GetValue("expires_in"), "7200"));
+            context.AddColumn("OAuthServerUrl", token.GetValue("instance_url"));
+            context.EndRow();
         }
 
         private static void Add(System.Text.StringBuilder form, string name, string value)
@@ -76,7 +76,7 @@ namespace SalesforceConnector
             {
                 writer.g((string)null);
                 DataRow2 info = BulkApi.PushJsonQuiet(writer.Text());
-                return StringUtil.Qn(info.lz("urls_partner"), info.lz("profile"));
+                return StringUtil.Coalesce(info.GetValue("urls_partner"), info.GetValue("profile"));
             }
             finally
             {

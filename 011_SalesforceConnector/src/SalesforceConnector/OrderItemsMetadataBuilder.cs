@@ -12,24 +12,24 @@ namespace SalesforceConnector
     public void Execute(CommandContext a)
     {
       this.Initialize(a);
-      string lString = a.ll("tableName");
-      if (StringUtil.Qe(lString, "OrderItemsREST"))
+      string lString = a.GetInput("tableName");
+      if (StringUtil.EqualsIgnoreCase(lString, "OrderItemsREST"))
       {
         // Both describe URLs replace everything from "/services/" in the server URL, using
         // ApiVersion or 50.0 when unset.
-        string connectionProperty = StringUtil.Qn(Connection.GetConnectionProperty("ApiVersion"), "50.0");
-        RequestParams.Ie("DescribeUrl", StringUtil.YG(RequestParams.lz("ServerUrl"), "/services/.*", "/services/data/v" + connectionProperty + "/sobjects/OrderItem/describe"));
-        AddDescribedColumns(a, a.Bq(new FieldDescribeReader(), RequestParams), false);
-        RequestParams.Ie("DescribeUrl", StringUtil.YG(RequestParams.lz("ServerUrl"), "/services/.*", "/services/data/v" + connectionProperty + "/sobjects/Order/describe"));
-        AddDescribedColumns(a, a.Bq(new FieldDescribeReader(), RequestParams), true);
-        a.BC("ColumnName", "OrderExternalId");
-        a.BC("CatalogName", Connection.GetCatalogName());
-        a.BC("SchemaName", Connection.GetSchemaName());
-        a.BC("TableName", "OrderItemsREST");
-        a.ll();
+        string connectionProperty = StringUtil.Coalesce(Connection.GetConnectionProperty("ApiVersion"), "50.0");
+        RequestParams.SetValue("DescribeUrl", StringUtil.YG(RequestParams.GetValue("ServerUrl"), "/services/.*", "/services/data/v" + connectionProperty + "/sobjects/OrderItem/describe"));
+        AddDescribedColumns(a, a.ExecuteForRows(new FieldDescribeReader(), RequestParams), false);
+        RequestParams.SetValue("DescribeUrl", StringUtil.YG(RequestParams.GetValue("ServerUrl"), "/services/.*", "/services/data/v" + connectionProperty + "/sobjects/Order/describe"));
+        AddDescribedColumns(a, a.ExecuteForRows(new FieldDescribeReader(), RequestParams), true);
+        a.AddColumn("ColumnName", "OrderExternalId");
+        a.AddColumn("CatalogName", Connection.GetCatalogName());
+        a.AddColumn("SchemaName", Connection.GetSchemaName());
+        a.AddColumn("TableName", "OrderItemsREST");
+        a.EndRow();
       }
       else
-        a.Bt(new ColumnMetadataBuilder(), a.lw());
+        a.ExecuteCommand(new ColumnMetadataBuilder(), a.GetInputItem());
     }
 
     public string GetDisplayName()
@@ -46,29 +46,29 @@ namespace SalesforceConnector
     {
       foreach (DataRow2 mp in d)
       {
-        foreach (string lString1 in mp.lu())
+        foreach (string lString1 in mp.ListNames())
         {
-          for (int lInt32 = 0; lInt32 < mp.dv(lString1); ++lInt32)
-            a.lG().Ih(lString1, mp.IO(lString1, lInt32));
+          for (int lInt32 = 0; lInt32 < mp.GetValueCount(lString1); ++lInt32)
+            a.GetCurrentRow().Ih(lString1, mp.GetValueAt(lString1, lInt32));
         }
-        a.BC("CatalogName", Connection.GetCatalogName());
-        a.BC("SchemaName", Connection.GetSchemaName());
-        a.BC("TableName", "OrderItemsREST");
-        string str = a.lG().lz("ColumnName");
+        a.AddColumn("CatalogName", Connection.GetCatalogName());
+        a.AddColumn("SchemaName", Connection.GetSchemaName());
+        a.AddColumn("TableName", "OrderItemsREST");
+        string str = a.GetCurrentRow().GetValue("ColumnName");
         bool flag = str.StartsWith("Order");
         if (e)
         {
           if (!flag)
-            a.BC("ColumnName", "Order" + str);
-          a.BC("isOrderColumn", "true");
-          a.BC("other:internalName", str);
-          a.ll();
+            a.AddColumn("ColumnName", "Order" + str);
+          a.AddColumn("isOrderColumn", "true");
+          a.AddColumn("other:internalName", str);
+          a.EndRow();
         }
         else if (!flag)
-          a.ll();
+          a.EndRow();
         // The row is cleared after each field, including dropped ones, so values do not leak into
         // the next field.
-        a.lG().dr(null);
+        a.GetCurrentRow().dr(null);
       }
     }
   }

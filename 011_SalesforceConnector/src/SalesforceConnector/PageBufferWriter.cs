@@ -4,7 +4,7 @@ namespace SalesforceConnector {
         
         public PageBufferWriter(CommandContext context, string[] columns, int pageSize) {
             this.context = context;
-            pageBuffer = (PageBuffer)context.lC("QueryPageBuffer");
+            pageBuffer = (PageBuffer)context.GetObject("QueryPageBuffer");
             if (!pageBuffer.x())
             {
                 pageBuffer.Kw(pageSize * columns.Length, columns);
@@ -14,8 +14,8 @@ namespace SalesforceConnector {
         
         public void Release()
         {
-            context.lG().dr(null);
-            context.ll();
+            context.GetCurrentRow().dr(null);
+            context.EndRow();
             pageBuffer.Ne(buffer);
         }
         
@@ -26,7 +26,7 @@ namespace SalesforceConnector {
             buffer.BI();
             foreach (string column in buffer.BK())
             {
-                buffer.KN(index, row.lz(column));
+                buffer.KN(index, row.GetValue(column));
                 index++;
             }
         }

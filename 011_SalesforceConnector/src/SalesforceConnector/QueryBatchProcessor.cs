@@ -6,13 +6,13 @@ namespace SalesforceConnector {
         void ICommand.Execute(CommandContext context) { ProcessRequest(context); }
         public void ProcessRequest(CommandContext context) {
             ExecutionContext = context;
-            skipErrors = StringUtil.QK(ExecutionContext.ll("skiperrors"), false);
-            parameters = ExecutionContext.lP();
-            StringUtil.NC(ExecutionContext.lw(), parameters, false);
-            string batchId = ExecutionContext.ll("batchid");
-            string resultId = ExecutionContext.ll("resultid");
-            string nextPage = ExecutionContext.ll("rows@next");
-            if (!StringUtil.dw(nextPage)) {
+            skipErrors = StringUtil.GetBoolean(ExecutionContext.GetInput("skiperrors"), false);
+            parameters = ExecutionContext.CreateRow();
+            StringUtil.NC(ExecutionContext.GetInputItem(), parameters, false);
+            string batchId = ExecutionContext.GetInput("batchid");
+            string resultId = ExecutionContext.GetInput("resultid");
+            string nextPage = ExecutionContext.GetInput("rows@next");
+            if (!StringUtil.IsNullOrEmpty(nextPage)) {
                 nextPage = ResumeFromNextPage(resultId, nextPage);
             }
             else {
@@ -22,29 +22,29 @@ namespace SalesforceConnector {
                 CloseJob(jobId);
                 nextPage = CollectCompletedResults(resultId, batches, jobId);
             }
-            parameters.Ie("nextpage", nextPage);
-            context.Bt(new NextPageHandler(), parameters);
+            parameters.SetValue("nextpage", nextPage);
+            context.ExecuteCommand(new NextPageHandler(), parameters);
         }
 
         private void ValidateInput() {
-            string chunkSize = ExecutionContext.ll("chunksize");
-            string batchId = ExecutionContext.ll("batchid");
-            string jobId = ExecutionContext.ll("jobid");
-            string query = ExecutionContext.ll("query");
-            if (StringUtil.dw(batchId) || StringUtil.dw(jobId)) {
-                if (StringUtil.dw(query)) {
+            string chunkSize = ExecutionContext.GetInput("chunksize");
+            string batchId = ExecutionContext.GetInput("batchid");
+            string jobId = ExecutionContext.GetInput("jobid");
+            string query = ExecutionContext.GetInput("query");
+            if (StringUtil.IsNullOrEmpty(batchId) || StringUtil.IsNullOrEmpty(jobId)) {
+                if (StringUtil.IsNullOrEmpty(query)) {
                     throw new ApiException("Query batch invalid input", "Query or BatchId and JobId should be specified : order to execute this stored procedure.");
                 }
                 ValidateQuery();
-                if (StringUtil.Qg(chunkSize, -1) < 0 || StringUtil.Qg(chunkSize, -1) > 250000) {
+                if (StringUtil.GetInteger(chunkSize, -1) < 0 || StringUtil.GetInteger(chunkSize, -1) > 250000) {
                     throw new ApiException("Query batch invalid input", "ChunkSize should be an integer equal or greater than 0 and equal or lower than 250 000.");
                 }
             }
         }
 
         private void ValidateQuery() {
-            string query = ExecutionContext.ll("Query");
-            if (StringUtil.dw(query)) {
+            string query = ExecutionContext.GetInput("Query");
+            if (StringUtil.IsNullOrEmpty(query)) {
                 return;
             }
             try {
@@ -53,7 +53,7 @@ namespace SalesforceConnector {
                     throw new ApiException("Query Validation", "Invalid SELECT statement");
                 }
                 objectName = parser.GetStatement().GetTableName();
-                if (StringUtil.dw(objectName)) {
+                if (StringUtil.IsNullOrEmpty(objectName)) {
                     throw new ApiException("Query Validation", "Invalid SELECT statement, table missing.");
                 }
                 EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns = parser.GetStatement().GetColumns();
@@ -65,12 +65,12 @@ namespace SalesforceConnector {
                 }
             }
             catch (Exception ex) {
-                throw new ApiException("Query Validation", StringUtil.Au(ex));
+                throw new ApiException("Query Validation", StringUtil.GetErrorMessage(ex));
             }
         }
 
         private void ExpandWildcardColumns(string tableName, string query) {
-            Connection = (EvdeFen.Sql.IDataConnection)ExecutionContext.lC("connection");
+            Connection = (EvdeFen.Sql.IDataConnection)ExecutionContext.GetObject("connection");
             string columnList = "";
             foreach (EvdeFen.Sql.ColumnInfo column in GetColumnInfos(tableName)) {
                 string columnName = column.GetColumnName();
@@ -80,7 +80,7 @@ namespace SalesforceConnector {
                 columnList += columnName;
             }
             query = query.Replace("*", columnList);
-            parameters.Ie("query", query);
+            parameters.SetValue("query", query);
         }
 
         private void ValidateColumns(EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns) {
@@ -102,26 +102,26 @@ namespace SalesforceConnector {
 
         private string GetOrCreateJob() {
             DataRow2[] jobs;
-            string jobId = parameters.lz("jobid");
-            DataRow2 request = ExecutionContext.lP();
+            string jobId = parameters.GetValue("jobid");
+            DataRow2 request = ExecutionContext.CreateRow();
             StringUtil.NC(parameters, request, false);
-            if (StringUtil.dw(jobId)) {
-                request.Ie("action", operation);
-                request.Ie("contenttype", contentType);
-                request.Ie("objectname", objectName);
-                jobs = ExecutionContext.Bq(new BatchCreateRequest(), request);
+            if (StringUtil.IsNullOrEmpty(jobId)) {
+                request.SetValue("action", operation);
+                request.SetValue("contenttype", contentType);
+                request.SetValue("objectname", objectName);
+                jobs = ExecutionContext.ExecuteForRows(new BatchCreateRequest(), request);
             }
             else {
-                request.Ie("id", jobId);
-                jobs = ExecutionContext.Bq(new JobLookupRequest(), request);
+                request.SetValue("id", jobId);
+                jobs = ExecutionContext.ExecuteForRows(new JobLookupRequest(), request);
             }
             if (jobs != null && jobs.Length > 0) {
-                int failedBatches = StringUtil.Qg(jobs[0].lz("numberbatchesfailed"), 0);
-                int failedRecords = StringUtil.Qg(jobs[0].lz("numberrecordsfailed"), 0);
-                jobId = jobs[0].lz("id");
+                int failedBatches = StringUtil.GetInteger(jobs[0].GetValue("numberbatchesfailed"), 0);
+                int failedRecords = StringUtil.GetInteger(jobs[0].GetValue("numberrecordsfailed"), 0);
+                jobId = jobs[0].GetValue("id");
                 if (failedBatches > 0 || failedRecords > 0) {
                     ReportError("Query Batch", string.Concat(new object[] {
-                        StringUtil.dw(jobId) ? "Failed to create job." : "Specified job failed.",
+                        StringUtil.IsNullOrEmpty(jobId) ? "Failed to create job." : "Specified job failed.",
                         " Number of batches failed:",
                         failedBatches,
                         ". Number of records failed:",
@@ -130,7 +130,7 @@ namespace SalesforceConnector {
                 }
             }
             else {
-                ReportError("Query Batch", StringUtil.dw(jobId) ? "Failed to create job." : "Failed to get specified job");
+                ReportError("Query Batch", StringUtil.IsNullOrEmpty(jobId) ? "Failed to create job." : "Failed to get specified job");
             }
             return jobId;
         }
@@ -142,42 +142,42 @@ namespace SalesforceConnector {
         private NameDictionary<string, string> QueryBatchStates(string jobId, string batchId, bool allowNotProcessed) {
             string chunkedBatchId = "";
             NameDictionary<string, string> states = new NameDictionary<string, string>();
-            DataRow2 request = ExecutionContext.lP();
+            DataRow2 request = ExecutionContext.CreateRow();
             StringUtil.NC(parameters, request, false);
-            request.Ie("jobid", jobId);
-            if (StringUtil.dw(batchId)) {
-                request.Ie("id", jobId);
-                request.Ie("contenttype", contentType);
-                request.Ie("action", operation);
-                request.Ie("aggregate", request.lz("query"));
-                DataRow2[] createdBatches = ExecutionContext.Bq(new BatchListRequest(), request);
+            request.SetValue("jobid", jobId);
+            if (StringUtil.IsNullOrEmpty(batchId)) {
+                request.SetValue("id", jobId);
+                request.SetValue("contenttype", contentType);
+                request.SetValue("action", operation);
+                request.SetValue("aggregate", request.GetValue("query"));
+                DataRow2[] createdBatches = ExecutionContext.ExecuteForRows(new BatchListRequest(), request);
                 try {
                     System.Threading.Thread.Sleep(10000);
                 }
                 catch (Exception) {
                 }
-                if (StringUtil.Qg(parameters.lz("chunksize"), 0) > 0 && createdBatches != null && createdBatches.Length > 0) {
-                    chunkedBatchId = createdBatches[0].lz("id");
-                    string chunkedState = createdBatches[0].lz("state");
-                    while (!StringUtil.Qe(chunkedState, "NOTPROCESSED")) {
+                if (StringUtil.GetInteger(parameters.GetValue("chunksize"), 0) > 0 && createdBatches != null && createdBatches.Length > 0) {
+                    chunkedBatchId = createdBatches[0].GetValue("id");
+                    string chunkedState = createdBatches[0].GetValue("state");
+                    while (!StringUtil.EqualsIgnoreCase(chunkedState, "NOTPROCESSED")) {
                         chunkedState = QueryBatchStates(jobId, chunkedBatchId, true).U(chunkedBatchId);
                     }
                 }
             }
             else {
-                request.Ie("batchid", batchId);
+                request.SetValue("batchid", batchId);
             }
-            DataRow2[] batches = ExecutionContext.Bq(new BatchStatusRequest(), request);
+            DataRow2[] batches = ExecutionContext.ExecuteForRows(new BatchStatusRequest(), request);
             if (batches == null || batches.Length == 0) {
                 CloseJob(jobId);
-                throw new ApiException("Query Batch", StringUtil.dw(batchId) ? "Failed to create batch." : "Failed to get specified batch.");
+                throw new ApiException("Query Batch", StringUtil.IsNullOrEmpty(batchId) ? "Failed to create batch." : "Failed to get specified batch.");
             }
             foreach (DataRow2 batch in batches) {
-                string state = batch.lz("state");
-                string id = batch.lz("id");
-                if (!StringUtil.Qe(chunkedBatchId, id)) {
-                    if (StringUtil.Qe(state, "FAILED") || (StringUtil.Qe(state, "NOTPROCESSED") && !allowNotProcessed) || StringUtil.Qg(batch.lz("numberrecordsfailed"), 0) > 0) {
-                        ReportError("Query Batch", "Batch failed with state: " + state + ". State message:" + batch.lz("StateMessage"));
+                string state = batch.GetValue("state");
+                string id = batch.GetValue("id");
+                if (!StringUtil.EqualsIgnoreCase(chunkedBatchId, id)) {
+                    if (StringUtil.EqualsIgnoreCase(state, "FAILED") || (StringUtil.EqualsIgnoreCase(state, "NOTPROCESSED") && !allowNotProcessed) || StringUtil.GetInteger(batch.GetValue("numberrecordsfailed"), 0) > 0) {
+                        ReportError("Query Batch", "Batch failed with state: " + state + ". State message:" + batch.GetValue("StateMessage"));
                     }
                     states.Nv(id, state);
                 }
@@ -187,18 +187,18 @@ namespace SalesforceConnector {
 
         private ObjectList<string> GetResultIds(string jobId, string batchId, string resultId) {
             ObjectList<string> resultIds = new ObjectList<string>();
-            DataRow2 request = ExecutionContext.lP();
+            DataRow2 request = ExecutionContext.CreateRow();
             StringUtil.NC(parameters, request, false);
-            if (StringUtil.dw(resultId)) {
-                request.Ie("jobid", jobId);
-                request.Ie("batchid", batchId);
-                DataRow2[] results = ExecutionContext.Bq(new BatchResultRequest(), request);
+            if (StringUtil.IsNullOrEmpty(resultId)) {
+                request.SetValue("jobid", jobId);
+                request.SetValue("batchid", batchId);
+                DataRow2[] results = ExecutionContext.ExecuteForRows(new BatchResultRequest(), request);
                 if (results != null && results.Length > 0) {
                     foreach (DataRow2 result in results) {
-                        string id = !StringUtil.dw(result.lz("id")) ? result.lz("id") : result.lz("result");
+                        string id = !StringUtil.IsNullOrEmpty(result.GetValue("id")) ? result.GetValue("id") : result.GetValue("result");
                         resultIds.Add(id);
-                        if (StringUtil.dw(id)) {
-                            ReportError("Batch Query", "Batch result failed. Error:" + result.lz("Errors_Message"));
+                        if (StringUtil.IsNullOrEmpty(id)) {
+                            ReportError("Batch Query", "Batch result failed. Error:" + result.GetValue("Errors_Message"));
                         }
                     }
                 }
@@ -213,10 +213,10 @@ namespace SalesforceConnector {
         }
 
         private void CloseJob(string jobId) {
-            if (StringUtil.dw(ExecutionContext.ll("jobid")) && !jobClosed) {
+            if (StringUtil.IsNullOrEmpty(ExecutionContext.GetInput("jobid")) && !jobClosed) {
                 try {
-                    parameters.Ie("id", jobId);
-                    ExecutionContext.Bq(new JobCloseRequest(), parameters);
+                    parameters.SetValue("id", jobId);
+                    ExecutionContext.ExecuteForRows(new JobCloseRequest(), parameters);
                     jobClosed = true;
                 }
                 catch (Exception) {
@@ -236,9 +236,9 @@ namespace SalesforceConnector {
                 for (int index = 0; index < StringUtil.dL(resultParts[1], ",").Length; index++) {
                     if (index == 0) {
                         resultId = resultParts[0];
-                        parameters.Ie("resultid", resultId);
-                        parameters.Ie("jobid", parts[0]);
-                        parameters.Ie("batchid", StringUtil.YQ(batchPrefix, "Results", ""));
+                        parameters.SetValue("resultid", resultId);
+                        parameters.SetValue("jobid", parts[0]);
+                        parameters.SetValue("batchid", StringUtil.YQ(batchPrefix, "Results", ""));
                     }
                     else {
                         remainingResults += remainingResults.Length == 0 ? "Results" + batchPrefix + "|" + resultParts[index] : "," + resultParts[index];
@@ -262,22 +262,22 @@ namespace SalesforceConnector {
             string state = "";
             string remainingResults = "";
             bool refreshStates = false;
-            while (!StringUtil.Qe(state, "COMPLETED")) {
+            while (!StringUtil.EqualsIgnoreCase(state, "COMPLETED")) {
                 KeyEnumerator keys = batches.D();
                 while (keys.dB()) {
                     batchId = (string)keys.dN();
                     state = batches.U(batchId);
-                    if (!StringUtil.Qe(state, "COMPLETED") && refreshStates) {
+                    if (!StringUtil.EqualsIgnoreCase(state, "COMPLETED") && refreshStates) {
                         state = this.GetBatchStates(jobId, batchId).U(batchId);
                     }
-                    if (StringUtil.Qe(state, "COMPLETED")) {
+                    if (StringUtil.EqualsIgnoreCase(state, "COMPLETED")) {
                         batches.k(batchId);
                         ObjectList<string> resultIds = this.GetResultIds(jobId, batchId, resultId);
                         for (int index = 0; index < resultIds.n(); index++) {
                             if (index == 0) {
-                                parameters.Ie("resultid", resultIds.D(0));
-                                parameters.Ie("batchid", batchId);
-                                parameters.Ie("jobid", jobId);
+                                parameters.SetValue("resultid", resultIds.D(0));
+                                parameters.SetValue("batchid", batchId);
+                                parameters.SetValue("jobid", jobId);
                             }
                             else {
                                 remainingResults += remainingResults.Length == 0 ? "Results" + batchId + ";" + resultIds.D(index) : "," + resultIds.D(index);

@@ -11,8 +11,8 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string locator = context.ll("querylocator");
-            if (StringUtil.dw(locator))
+            string locator = context.GetInput("querylocator");
+            if (StringUtil.IsNullOrEmpty(locator))
             {
                 throw ErrorFactory2.L("QueryException", "The 'querylocator' input attribute must be specified.");
             }

@@ -11,7 +11,7 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            if (StringUtil.dw(context.ll("query")))
+            if (StringUtil.IsNullOrEmpty(context.GetInput("query")))
             {
                 throw ErrorFactory2.L("QueryException", "The 'query' input attribute must be specified.");
             }
@@ -28,9 +28,9 @@ namespace SalesforceConnector
         /// <summary>The query locator of the last reply when its result is not done; else null.</summary>
         public static string NextLocator(CommandContext context, string response)
         {
-            XmlDocumentWriter reply = (XmlDocumentWriter)context.lC("soap:response");
+            XmlDocumentWriter reply = (XmlDocumentWriter)context.GetObject("soap:response");
             if (reply == null || !reply.Rw("/Envelope/Body/" + response + "/result/done")) return null;
-            if (StringUtil.QK(reply.L(), true)) return null;
+            if (StringUtil.GetBoolean(reply.L(), true)) return null;
             return reply.Rw("/Envelope/Body/" + response + "/result/queryLocator") ? reply.L() : null;
         }
     }

@@ -7,8 +7,8 @@ namespace SalesforceConnector
 		public virtual void Execute(CommandContext proc)
 		{
 			Initialize(proc);
-			string objectName = proc.ll("objectName");
-			if (StringUtil.dw(objectName))
+			string objectName = proc.GetInput("objectName");
+			if (StringUtil.IsNullOrEmpty(objectName))
 			{
 				EvdeFen.Sql.TableInfo[] tables;
 				try
@@ -40,7 +40,7 @@ namespace SalesforceConnector
 			for (int index = 0; index < length; index++)
 			{
 				EvdeFen.Sql.ColumnInfo Column = columns[index];
-				if (StringUtil.QK(Column.GetExtraInfo("IsPolymorphic"), false))
+				if (StringUtil.GetBoolean(Column.GetExtraInfo("IsPolymorphic"), false))
 				{
 					// get the list of referenced tables
 					string[] referencedTables;
@@ -53,15 +53,15 @@ namespace SalesforceConnector
 					{
 						foreach (string referenceTo in referencedTables)
 						{
-							context.BC("TableName", tableName);
-							context.BC("ColumnName", columnName);
-							context.BC("PrimaryKeyName", TypeMapper.k(catalog, schema, referenceTo, "Id"));
-							context.BC("ForeignKeyName", TypeMapper.f(Column, catalog, schema, referenceTo, "Id"));
-							context.BC("ReferencedColumnName", "Id");
-							context.BC("ReferencedTableName", referenceTo);
-							context.BC("SalesforceType", Column.GetExtraInfo("sf_type"));
-							context.BC("RelationshipName", Column.GetExtraInfo("relationshipName"));
-							context.ll();
+							context.AddColumn("TableName", tableName);
+							context.AddColumn("ColumnName", columnName);
+							context.AddColumn("PrimaryKeyName", TypeMapper.k(catalog, schema, referenceTo, "Id"));
+							context.AddColumn("ForeignKeyName", TypeMapper.f(Column, catalog, schema, referenceTo, "Id"));
+							context.AddColumn("ReferencedColumnName", "Id");
+							context.AddColumn("ReferencedTableName", referenceTo);
+							context.AddColumn("SalesforceType", Column.GetExtraInfo("sf_type"));
+							context.AddColumn("RelationshipName", Column.GetExtraInfo("relationshipName"));
+							context.EndRow();
 						}
 					}
 				}

@@ -59,7 +59,7 @@ namespace SalesforceConnector
                             for (; index < columnArray.Length; index++)
                             {
                                 EvdeFen.Sql.ColumnInfo info = columnArray[index];
-                                if (SalesforceConnector.StringUtil.Qe(info.GetColumnName(), "ReportFilter"))
+                                if (SalesforceConnector.StringUtil.EqualsIgnoreCase(info.GetColumnName(), "ReportFilter"))
                                 {
                                     return false;
                                 }
@@ -104,7 +104,7 @@ namespace SalesforceConnector
             try
             {
                 // Full names are set before building the select list, which reads this setting.
-                builder.SetFullNames(SalesforceConnector.StringUtil.QK(bzh.GetConnectionProperty("StripCustomSuffix"), false));
+                builder.SetFullNames(SalesforceConnector.StringUtil.GetBoolean(bzh.GetConnectionProperty("StripCustomSuffix"), false));
                 functions = (SalesforceConnector.FunctionRegistry)(bzh.GetFunctionResolver(null));
                 selectList = builder.p(functions, statement);
                 hasJoin = builder.HasInnerJoin() || builder.HasLeftJoin();
@@ -198,7 +198,7 @@ namespace SalesforceConnector
             {
                 // Needs both the query-shape check from Evaluate and the ServerSideAggregation
                 // property, which defaults to true when unset.
-                if (serverAggregationAllowed && SalesforceConnector.StringUtil.QK(bzh.GetConnectionProperty("ServerSideAggregation"), true))
+                if (serverAggregationAllowed && SalesforceConnector.StringUtil.GetBoolean(bzh.GetConnectionProperty("ServerSideAggregation"), true))
                 {
                     if (!aggregateDescribeSet)
                     {
@@ -402,7 +402,7 @@ namespace SalesforceConnector
                     {
                         // Only an OrderId equality outside any NOT is accepted; any other operator
                         // or column falls back.
-                        return SalesforceConnector.StringUtil.Qe(column.mz(), "OrderId") && comparison == EvdeFen.Sql.ComparisonType.EQUAL && !negated;
+                        return SalesforceConnector.StringUtil.EqualsIgnoreCase(column.mz(), "OrderId") && comparison == EvdeFen.Sql.ComparisonType.EQUAL && !negated;
                     }
                     else
                     {
@@ -424,13 +424,13 @@ namespace SalesforceConnector
             builder.SetLogger(bzh.GetLogger());
             // Lower-cased here so the view-mode names below match whatever case the query used.
             tableName = statement.GetTableName().ToLower();
-            this.isOrderItemsRest = SalesforceConnector.StringUtil.Qe(tableName, "OrderItemsRest");
+            this.isOrderItemsRest = SalesforceConnector.StringUtil.EqualsIgnoreCase(tableName, "OrderItemsRest");
             builder.SetViewMode("picklistvalues".Equals(tableName) || "tablerelationships".Equals(tableName) || "formulas".Equals(tableName));
             try
             {
                 // The AggregateCompoundFields property, off by default, also lets ordering be
                 // applied freely.
-                aggregateCompoundFields = SalesforceConnector.StringUtil.QK(bzh.GetConnectionProperty("AggregateCompoundFields"), false);
+                aggregateCompoundFields = SalesforceConnector.StringUtil.GetBoolean(bzh.GetConnectionProperty("AggregateCompoundFields"), false);
                 builder.SetAllowAnyOrder(aggregateCompoundFields);
                 serverAggregationAllowed = CanAggregateOnServer(query);
             }

@@ -13,12 +13,12 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string reportId = context.ll("reportid");
-            if (StringUtil.dw(reportId))
+            string reportId = context.GetInput("reportid");
+            if (StringUtil.IsNullOrEmpty(reportId))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "ReportId", "CreateReportSchema");
             }
-            if (!StringUtil.QK(context.ll("creatingschema"), false))
+            if (!StringUtil.GetBoolean(context.GetInput("creatingschema"), false))
             {
                 RunReport(context, reportId);
                 return;
@@ -33,18 +33,18 @@ namespace SalesforceConnector
             foreach (System.Collections.Generic.KeyValuePair<string, object> column in columns)
             {
                 System.Collections.Generic.Dictionary<string, object> info = (System.Collections.Generic.Dictionary<string, object>)column.Value;
-                context.lG().dm(false);
-                context.BC("columnname", Convert.ToString(info.ContainsKey("label") ? info["label"] : column.Key));
-                context.BC("internalName", column.Key);
-                context.BC("datatype", Convert.ToString(info.ContainsKey("dataType") ? info["dataType"] : "string"));
-                context.ll();
+                context.GetCurrentRow().dm(false);
+                context.AddColumn("columnname", Convert.ToString(info.ContainsKey("label") ? info["label"] : column.Key));
+                context.AddColumn("internalName", column.Key);
+                context.AddColumn("datatype", Convert.ToString(info.ContainsKey("dataType") ? info["dataType"] : "string"));
+                context.EndRow();
             }
         }
 
         private void RunReport(CommandContext context, string reportId)
         {
-            string body = context.ll("customReportPostData");
-            string reply = BulkApi.SendV2(this, context, StringUtil.dw(body) ? "GET" : "POST", "/analytics/reports/" + reportId + "?includeDetails=true", StringUtil.dw(body) ? null : body, null);
+            string body = context.GetInput("customReportPostData");
+            string reply = BulkApi.SendV2(this, context, StringUtil.IsNullOrEmpty(body) ? "GET" : "POST", "/analytics/reports/" + reportId + "?includeDetails=true", StringUtil.IsNullOrEmpty(body) ? null : body, null);
             System.Collections.Generic.Dictionary<string, object> document = (System.Collections.Generic.Dictionary<string, object>)new System.Web.Script.Serialization.JavaScriptSerializer().DeserializeObject(reply);
             object[] columns = (object[])((System.Collections.Generic.Dictionary<string, object>)document["reportMetadata"])["detailColumns"];
             System.Collections.Generic.Dictionary<string, object> info = (System.Collections.Generic.Dictionary<string, object>)((System.Collections.Generic.Dictionary<string, object>)document["reportExtendedMetadata"])["detailColumnInfo"];
@@ -54,14 +54,14 @@ namespace SalesforceConnector
             foreach (object row in (object[])rows)
             {
                 object[] cells = (object[])((System.Collections.Generic.Dictionary<string, object>)row)["dataCells"];
-                context.lG().dm(false);
+                context.GetCurrentRow().dm(false);
                 for (int i = 0; i < columns.Length && i < cells.Length; i++)
                 {
                     System.Collections.Generic.Dictionary<string, object> column = (System.Collections.Generic.Dictionary<string, object>)info[(string)columns[i]];
                     object value = ((System.Collections.Generic.Dictionary<string, object>)cells[i])["value"];
-                    context.BC(Convert.ToString(column.ContainsKey("label") ? column["label"] : columns[i]), value == null ? null : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
+                    context.AddColumn(Convert.ToString(column.ContainsKey("label") ? column["label"] : columns[i]), value == null ? null : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
                 }
-                context.ll();
+                context.EndRow();
             }
         }
     }

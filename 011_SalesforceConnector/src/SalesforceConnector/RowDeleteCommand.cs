@@ -7,8 +7,8 @@ internal class RowDeleteCommand:SalesforceStatementProcessor,ICommand,IExecution
     var isDeleteFromUpsert=false;
     var usedDmlOperation=false;
     var operationName="salesforceDeleteRow";
-    RequestParams.Ie("objectname",ResolveTableName(StripCustomSuffix,Connection,ParsedStatement.GetStatement().GetTableName()));
-    var useBulkApi=StringUtil.QK(Connection.GetConnectionProperty("usebulkapi"),false);
+    RequestParams.SetValue("objectname",ResolveTableName(StripCustomSuffix,Connection,ParsedStatement.GetStatement().GetTableName()));
+    var useBulkApi=StringUtil.GetBoolean(Connection.GetConnectionProperty("usebulkapi"),false);
     if (useBulkApi) {
       isDeleteFromUpsert=ExecuteBulkStatement(this);
     } else {
@@ -24,12 +24,12 @@ internal class RowDeleteCommand:SalesforceStatementProcessor,ICommand,IExecution
       }
       using (var enumerator=ids.o()) {
         while (enumerator.MoveNext()) {
-          RequestParams.Ie(idKey+"#",enumerator.Current);
+          RequestParams.SetValue(idKey+"#",enumerator.Current);
         }
       }
-      RequestParams.Ie("connectionobject",ConnectionObject);
+      RequestParams.SetValue("connectionobject",ConnectionObject);
       ResultRows.Clear();
-      ((IRequestExecutor)context).Kv(new DeleteRowHandler(),RequestParams,this);
+      ((IRequestExecutor)context).Execute(new DeleteRowHandler(),RequestParams,this);
     }
     if (usedDmlOperation) {
       ProcessBulkResults(ResultRows,operationName);
@@ -49,14 +49,14 @@ internal class RowDeleteCommand:SalesforceStatementProcessor,ICommand,IExecution
   private void WriteDeleteResult(IRecordList results) {
     if (results.n()>0) {
       var row=(IResponseRecord)results.M(0);
-      if (StringUtil.QK(row.o("success"),false)) {
-        ExecutionContext.BC("@affectedrows","1");
-        ExecutionContext.ll();
-        ExecutionContext.BC("id",row.o("id"));
-        ExecutionContext.ll();
+      if (StringUtil.GetBoolean(row.o("success"),false)) {
+        ExecutionContext.AddColumn("@affectedrows","1");
+        ExecutionContext.EndRow();
+        ExecutionContext.AddColumn("id",row.o("id"));
+        ExecutionContext.EndRow();
       } else {
-        ExecutionContext.BC("@affectedrows","0");
-        ExecutionContext.ll();
+        ExecutionContext.AddColumn("@affectedrows","0");
+        ExecutionContext.EndRow();
       }
     }
   }

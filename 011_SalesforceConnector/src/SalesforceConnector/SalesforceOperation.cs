@@ -11,16 +11,16 @@ namespace SalesforceConnector
 		public virtual void Execute(CommandContext proc)
 		{
 			Initialize(proc);
-			StringUtil.NC(proc.lw(), RequestParams, false);
+			StringUtil.NC(proc.GetInputItem(), RequestParams, false);
 
-			operationName = proc.ll("operationname");
-			bool skip = !StringUtil.dw(operationName);
+			operationName = proc.GetInput("operationname");
+			bool skip = !StringUtil.IsNullOrEmpty(operationName);
 			if (!skip)
 			{
 				throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "OperationName", "ExecuteOperation");
 			}
 
-			RequestParams.Ie("connectionobject", this.ConnectionObject);
+			RequestParams.SetValue("connectionobject", this.ConnectionObject);
 
 			// make sure the current columns are cleared.
 			ResultRows.Clear();
@@ -28,10 +28,10 @@ namespace SalesforceConnector
 			skip = !operationName.Equals("salesforceGetCustomReport");
 			if (!skip)
 			{
-				skip = StringUtil.dw(RequestParams.lz("reportFilter"));
+				skip = StringUtil.IsNullOrEmpty(RequestParams.GetValue("reportFilter"));
 				if (!skip)
 				{
-					RequestParams.Ie("customReportPostData", (BuildReportFilter(RequestParams.lz("reportFilter"))));
+					RequestParams.SetValue("customReportPostData", (BuildReportFilter(RequestParams.GetValue("reportFilter"))));
 				}
 				else
 				{
@@ -42,7 +42,7 @@ namespace SalesforceConnector
 					}
 
 					TableMetadata tableMetadata = null;
-					skip = ParsedStatement.GetStatement() == null || RequestParams.lz("allcolumns") == null;
+					skip = ParsedStatement.GetStatement() == null || RequestParams.GetValue("allcolumns") == null;
 					if (!skip)
 					{
 						try
@@ -57,11 +57,11 @@ namespace SalesforceConnector
 
 					string expression;
 					expression = ConnectionStringParser2.wn(scr, "ReportFilter");
-					skip = StringUtil.dw(expression);
+					skip = StringUtil.IsNullOrEmpty(expression);
 					if (!skip)
 					{
-						RequestParams.Ie("ReportFilter", expression);
-						RequestParams.Ie("customReportPostData", (BuildReportFilterJson(expression, tableMetadata)));
+						RequestParams.SetValue("ReportFilter", expression);
+						RequestParams.SetValue("customReportPostData", (BuildReportFilterJson(expression, tableMetadata)));
 					}
 				}
 			}
@@ -72,21 +72,21 @@ namespace SalesforceConnector
 			if (!skip)
 			{
 				// if current command instance is SalesforceAuth or SalesforceRefreshSession
-				skip = !StringUtil.Qe(operationName, "SalesforceAuth") && !StringUtil.Qe(operationName, "SalesforceRefreshSession");
+				skip = !StringUtil.EqualsIgnoreCase(operationName, "SalesforceAuth") && !StringUtil.EqualsIgnoreCase(operationName, "SalesforceRefreshSession");
 				if (!skip)
 				{
 					// "SalesforceRefreshSession" set AuthMode as "WEB" and GrantType as "REFRESH"
-					skip = !StringUtil.Qe(operationName, "SalesforceRefreshSession");
+					skip = !StringUtil.EqualsIgnoreCase(operationName, "SalesforceRefreshSession");
 					if (!skip)
 					{
-						RequestParams.Ie("AuthMode", "WEB");
-						RequestParams.Ie("GrantType", "REFRESH");
+						RequestParams.SetValue("AuthMode", "WEB");
+						RequestParams.SetValue("GrantType", "REFRESH");
 					}
 					value = new RefreshSessionCommand();
 				}
 				else
 				{
-					skip = !StringUtil.Qe(operationName, "SalesforceGetUserAuthorizationURL");
+					skip = !StringUtil.EqualsIgnoreCase(operationName, "SalesforceGetUserAuthorizationURL");
 					if (!skip) // if command instance is GetUserAuthorizationURL
 					{
 						value = new AuthorizationUrlCommand();
@@ -98,26 +98,26 @@ namespace SalesforceConnector
 				skip = !(Connection is IAuditContext);
 				if (!skip)
 				{
-					((IAuditContext)Connection).i(proc.ll("ConstraintType"), operationName);
+					((IAuditContext)Connection).i(proc.GetInput("ConstraintType"), operationName);
 				}
 
-				skip = !StringUtil.Qe(operationName, "SalesforceRefreshSession");
+				skip = !StringUtil.EqualsIgnoreCase(operationName, "SalesforceRefreshSession");
 				if (!skip)
 				{
-					RequestParams.Ie("AuthMode", "WEB");
-					RequestParams.Ie("GrantType", "REFRESH");
+					RequestParams.SetValue("AuthMode", "WEB");
+					RequestParams.SetValue("GrantType", "REFRESH");
 				}
 
-				skip = !StringUtil.Qe(operationName, "salesforceAuth");
+				skip = !StringUtil.EqualsIgnoreCase(operationName, "salesforceAuth");
 				if (!skip)
 				{
 					string GrantType;
-					GrantType = StringUtil.Qn(proc.ll("GrantType"), StringUtil.Qn(Connection.GetConnectionProperty("OAuthGrantType"), "CODE"));
-					RequestParams.Ie("GrantType", GrantType);
+					GrantType = StringUtil.Coalesce(proc.GetInput("GrantType"), StringUtil.Coalesce(Connection.GetConnectionProperty("OAuthGrantType"), "CODE"));
+					RequestParams.SetValue("GrantType", GrantType);
 				}
 				value = SalesforceStatementProcessor.CreateOperation(operationName);
 			}
-			proc.Bt(value, RequestParams);
+			proc.ExecuteCommand(value, RequestParams);
 		}
 
 		public virtual string GetName4()

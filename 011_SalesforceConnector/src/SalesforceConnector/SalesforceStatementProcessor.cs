@@ -26,11 +26,11 @@ namespace SalesforceConnector
 		protected internal void Initialize(CommandContext a)
 		{
 			ExecutionContext = a;
-			Connection = (EvdeFen.Sql.IDataConnection)a.lC("connection");
+			Connection = (EvdeFen.Sql.IDataConnection)a.GetObject("connection");
 			ConnectionObject = Connection.GetConnectionProperty("connectionobject");
 			Logger = Connection.GetLogger();
-			ParsedStatement = ((NativeConnection)Connection).OnView(a.ll("Query"), (EvdeFen.Sql.SqlParser)ExecutionContext.lC("query"));
-			EvdeFen.Sql.IDataStatement d = (EvdeFen.Sql.IDataStatement)a.lC("statement");
+			ParsedStatement = ((NativeConnection)Connection).OnView(a.GetInput("Query"), (EvdeFen.Sql.SqlParser)ExecutionContext.GetObject("query"));
+			EvdeFen.Sql.IDataStatement d = (EvdeFen.Sql.IDataStatement)a.GetObject("statement");
 			bool e = false;
 			if (d != null)
 			{
@@ -48,35 +48,35 @@ namespace SalesforceConnector
 				this.BulkStatement = new SoqlBuilder(Connection, ParsedStatement.GetStatement());
 			}
 
-			RequestParams = a.lP();
-			StringUtil.NC(a.lw(), RequestParams, false);
+			RequestParams = a.CreateRow();
+			StringUtil.NC(a.GetInputItem(), RequestParams, false);
 			string m = "xml";
-			if (StringUtil.QK(a.ll("UseReportAPI"), false))
+			if (StringUtil.GetBoolean(a.GetInput("UseReportAPI"), false))
 			{
 				m = "json";
 			}
 
 			StringUtil.y(RequestParams, FaultMessagePaths, FaultCodePaths, FaultCodeFallbackPaths, RetryableErrorCodes, "EQUALS", null, null, m);
 			SessionConfigurator.ApplyConnectionProperties(a, RequestParams);
-			BulkPageSize = StringUtil.Qg(RequestParams.lz("bulkpagesize"), BulkPageSize);
-			StripCustomSuffix = StringUtil.QK(RequestParams.lz("stripcustomsuffix"), false);
-			UseDisplayNames = StringUtil.QK(RequestParams.lz("usedisplaynames"), false);
-			AggregateCompoundFields = StringUtil.QK(RequestParams.lz("aggregatecompoundfields"), false);
+			BulkPageSize = StringUtil.GetInteger(RequestParams.GetValue("bulkpagesize"), BulkPageSize);
+			StripCustomSuffix = StringUtil.GetBoolean(RequestParams.GetValue("stripcustomsuffix"), false);
+			UseDisplayNames = StringUtil.GetBoolean(RequestParams.GetValue("usedisplaynames"), false);
+			AggregateCompoundFields = StringUtil.GetBoolean(RequestParams.GetValue("aggregatecompoundfields"), false);
 			if (this.BulkStatement != null)
 			{
 				this.BulkStatement.SetFullNames(StripCustomSuffix);
 				this.BulkStatement.SetRawNames(UseDisplayNames);
 			}
 
-			if (!StringUtil.dw(RequestParams.lz("PushTableNameAs")))
+			if (!StringUtil.IsNullOrEmpty(RequestParams.GetValue("PushTableNameAs")))
 			{
-				string q = RequestParams.lz("PushTableNameAs");
+				string q = RequestParams.GetValue("PushTableNameAs");
 				if (ParsedStatement != null && !h)
 				{
 					EvdeFen.Sql.SqlConditionNode r = ParsedStatement.GetStatement() != null ? ParsedStatement.GetStatement().GetCriteria() : null;
-					if (StringUtil.dw(RequestParams.lz("TableName")))
+					if (StringUtil.IsNullOrEmpty(RequestParams.GetValue("TableName")))
 					{
-						RequestParams.Ie(q, ConnectionStringParser2.wn(r, "TableName"));
+						RequestParams.SetValue(q, ConnectionStringParser2.wn(r, "TableName"));
 					}
 				}
 			}
@@ -344,7 +344,7 @@ namespace SalesforceConnector
 
 		public static string ToBoolText(DataRow2 a, string d, bool e)
 		{
-			bool h = StringUtil.QK(a.lz(d), e);
+			bool h = StringUtil.GetBoolean(a.GetValue(d), e);
 			string m = h ? "true" : "false";
 			return m;
 		}
@@ -367,21 +367,21 @@ namespace SalesforceConnector
 				{
 					if (d == null)
 					{
-						ExecutionContext.Bt(a, RequestParams);
+						ExecutionContext.ExecuteCommand(a, RequestParams);
 					}
 					else
 					{
-						ExecutionContext.Kv(a, RequestParams, d);
+						ExecutionContext.Execute(a, RequestParams, d);
 					}
 				}
 			}
 			catch (ApiException h)
 			{
-				string m = StringUtil.Au(h);
+				string m = StringUtil.GetErrorMessage(h);
 				bool q = false;
 				if (m.Contains("INVALID_SESSION_ID") && e < 1)
 				{
-					q = SessionConfigurator.EnsureSession(0, (EvdeFen.Sql.IDataConnection)ExecutionContext.lC("connection"), ExecutionContext, RequestParams);
+					q = SessionConfigurator.EnsureSession(0, (EvdeFen.Sql.IDataConnection)ExecutionContext.GetObject("connection"), ExecutionContext, RequestParams);
 					if (q)
 					{
 						SessionConfigurator.ApplyConnectionProperties(ExecutionContext, RequestParams);
@@ -405,7 +405,7 @@ namespace SalesforceConnector
 			{
 				string h = (string)e.dN();
 				string m = d.U(h);
-				RequestParams.Ie("new:" + h, m);
+				RequestParams.SetValue("new:" + h, m);
 			}
 		}
 
@@ -430,7 +430,7 @@ namespace SalesforceConnector
 			bool e = false;
 			EvdeFen.Sql.StatementType h = GetStatementType();
 			string m = this.GetStatementTableName();
-			if (h != EvdeFen.Sql.StatementType.UNKNOWN && !StringUtil.dw(m))
+			if (h != EvdeFen.Sql.StatementType.UNKNOWN && !StringUtil.IsNullOrEmpty(m))
 			{
 				e = true;
 				if (h == EvdeFen.Sql.StatementType.INSERT)
@@ -491,10 +491,10 @@ namespace SalesforceConnector
 				throw new ApiException("", ExceptionMessages.j(v));
 			}
 
-			bool w = StringUtil.QK(Connection.GetConnectionProperty("allornone"), false);
+			bool w = StringUtil.GetBoolean(Connection.GetConnectionProperty("allornone"), false);
 			int z = 0;
 			int ac = 200;
-			if (!StringUtil.dw(Connection.GetConnectionProperty("batchsize")))
+			if (!StringUtil.IsNullOrEmpty(Connection.GetConnectionProperty("batchsize")))
 			{
 				int ad = StringUtil.cX(Connection.GetConnectionProperty("batchsize"));
 				if (ad > 0 && ad < 200)
@@ -504,7 +504,7 @@ namespace SalesforceConnector
 			}
 
 			int ah = 0;
-			RequestParams.Ie("throwsoaperrors", string.Concat(w).ToLower());
+			RequestParams.SetValue("throwsoaperrors", string.Concat(w).ToLower());
 			ResultRows.Clear();
 			ICommand ao = CreateOperation(e);
 			if (u.mB() > 0)
@@ -532,10 +532,10 @@ namespace SalesforceConnector
 						}
 						catch (Exception v)
 						{
-							throw new ApiException("BulkRowsManger", StringUtil.Au(v), v);
+							throw new ApiException("BulkRowsManger", StringUtil.GetErrorMessage(v), v);
 						}
 
-						if (!StringUtil.dw(bo))
+						if (!StringUtil.IsNullOrEmpty(bo))
 						{
 							au = bo;
 						}
@@ -560,10 +560,10 @@ namespace SalesforceConnector
 						}
 						catch (Exception v)
 						{
-							throw new ApiException("BulkRowsManager", StringUtil.Au(v), v);
+							throw new ApiException("BulkRowsManager", StringUtil.GetErrorMessage(v), v);
 						}
 
-						if (StringUtil.dw(bo))
+						if (StringUtil.IsNullOrEmpty(bo))
 						{
 							throw new ApiException("IdNotFound", "The Id column was not specified for all the rows to be updated or deleted.");
 						}
@@ -579,7 +579,7 @@ namespace SalesforceConnector
 						}
 						catch (Exception v)
 						{
-							throw new ApiException("BulkRowsManager", StringUtil.Au(v), v);
+							throw new ApiException("BulkRowsManager", StringUtil.GetErrorMessage(v), v);
 						}
 
 						ax.du("<ids>").du(bv).du("</ids>");
@@ -600,7 +600,7 @@ namespace SalesforceConnector
 					if (ah == ac)
 					{
 						ax.du("</").du(q).du(">");
-						RequestParams.Ie("soapbody", ax.ToString());
+						RequestParams.SetValue("soapbody", ax.ToString());
 						this.Execute(ao, h);
 						ax.f(0);
 						ah = 0;
@@ -611,7 +611,7 @@ namespace SalesforceConnector
 				if (ah > 0)
 				{
 					ax.du("</").du(q).du(">");
-					RequestParams.Ie("soapbody", ax.ToString());
+					RequestParams.SetValue("soapbody", ax.ToString());
 					this.Execute(ao, h);
 				}
 			}
@@ -623,7 +623,7 @@ namespace SalesforceConnector
 			a.du("<sObjects xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xsi:type='ns:" + e + "' xmlns:ns='urn:sobject.enterprise.soap.sforce.com'>");
 			for (int r = 0; r < q.L.Length; r++)
 			{
-				if ((q.h[r] != null || q.RelationshipParts[r] != null) && (q.h[r] == null || !q.h[r].GetIsReadonly() || q.h[r].GetIsKey()) && (m != EvdeFen.Sql.StatementType.INSERT || q.h[r] == null || StringUtil.QK(q.h[r].GetExtraInfo("iscreateable"), true)) && !q.FieldNames[r].Equals("externalidcolumn"))
+				if ((q.h[r] != null || q.RelationshipParts[r] != null) && (q.h[r] == null || !q.h[r].GetIsReadonly() || q.h[r].GetIsKey()) && (m != EvdeFen.Sql.StatementType.INSERT || q.h[r] == null || StringUtil.GetBoolean(q.h[r].GetExtraInfo("iscreateable"), true)) && !q.FieldNames[r].Equals("externalidcolumn"))
 				{
 					string u;
 					try
@@ -632,10 +632,10 @@ namespace SalesforceConnector
 					}
 					catch (Exception v)
 					{
-						throw new ApiException("BulkRowsManager", StringUtil.Au(v), v);
+						throw new ApiException("BulkRowsManager", StringUtil.GetErrorMessage(v), v);
 					}
 
-					if (StringUtil.dw(u))
+					if (StringUtil.IsNullOrEmpty(u))
 					{
 						d.du("<ns:fieldsToNull>").du(q.FieldNames[r]).du("</ns:fieldsToNull>");
 					}
@@ -643,13 +643,13 @@ namespace SalesforceConnector
 					{
 						if (q.RelationshipParts[r] == null && q.h[r] != null)
 						{
-							a.du("<ns:").du(q.FieldNames[r]).du(">").du(StringUtil.df(FormatTimeValue(q.h[r], u, (ItemList<string>)null))).du("<").du(q.FieldNames[r]).du(">");
+							a.du("<ns:").du(q.FieldNames[r]).du(">").du(StringUtil.XmlEscape(FormatTimeValue(q.h[r], u, (ItemList<string>)null))).du("<").du(q.FieldNames[r]).du(">");
 						}
 						else
 						{
 							if (q.RelationshipParts[r] != null)
 							{
-								a.du(StringUtil.dV("<ns:{0}><{1}>{2}</{1}></ns:{0}>", q.RelationshipParts[r][0], q.RelationshipParts[r][1], StringUtil.df(u)));
+								a.du(StringUtil.dV("<ns:{0}><{1}>{2}</{1}></ns:{0}>", q.RelationshipParts[r][0], q.RelationshipParts[r][1], StringUtil.XmlEscape(u)));
 							}
 						}
 					}
@@ -668,19 +668,19 @@ namespace SalesforceConnector
 		{
 			AuditSession e = ((IAuditContext)Connection).Kd();
 			string h = null;
-			if (StringUtil.Qe("salesforceAddRow", d))
+			if (StringUtil.EqualsIgnoreCase("salesforceAddRow", d))
 			{
 				h = "CREATED";
 			}
 			else
 			{
-				if (StringUtil.Qe("salesforceUpdateRow", d))
+				if (StringUtil.EqualsIgnoreCase("salesforceUpdateRow", d))
 				{
 					h = "UPDATED";
 				}
 				else
 				{
-					if (StringUtil.Qe("salesforceDeleteRow", d))
+					if (StringUtil.EqualsIgnoreCase("salesforceDeleteRow", d))
 					{
 						h = "DELETED";
 					}
@@ -691,12 +691,12 @@ namespace SalesforceConnector
 			{
 				IRecordList q = new IRecordList();
 				IResponseRecord r = (IResponseRecord)a.M(m);
-				if (StringUtil.Qe("salesforceUpsertRow", d))
+				if (StringUtil.EqualsIgnoreCase("salesforceUpsertRow", d))
 				{
-					h = StringUtil.QK(r.o("created"), true) ? "CREATED" : "UPDATED";
+					h = StringUtil.GetBoolean(r.o("created"), true) ? "CREATED" : "UPDATED";
 				}
 
-				bool u = StringUtil.QK(r.o("success"), false);
+				bool u = StringUtil.GetBoolean(r.o("success"), false);
 				string v = r.o("id");
 				q.Add(u ? "True" : "False");
 				q.Add(r.o("errors_statuscode"));
@@ -719,7 +719,7 @@ namespace SalesforceConnector
 				}
 				catch (Exception w)
 				{
-					throw new ApiException("BulkRowsManager", StringUtil.Au(w), w);
+					throw new ApiException("BulkRowsManager", StringUtil.GetErrorMessage(w), w);
 				}
 			}
 		}
@@ -781,18 +781,18 @@ namespace SalesforceConnector
 			}
 			catch (Exception m)
 			{
-				throw new ApiException("500", StringUtil.Au(m));
+				throw new ApiException("500", StringUtil.GetErrorMessage(m));
 			}
 
 			e.du("<fullName>" + a + "</fullName>");
 			e.du("<label>" + d.ColumnName + "</label>");
 			e.du("<type>" + h + "</type>");
-			if (StringUtil.Qe(h, "LongTextArea"))
+			if (StringUtil.EqualsIgnoreCase(h, "LongTextArea"))
 			{
 				e.du("<visibleLines>10</visibleLines>");
 			}
 
-			if (!StringUtil.dw(d.DefaultValue))
+			if (!StringUtil.IsNullOrEmpty(d.DefaultValue))
 			{
 				e.du("<defaultValue>" + d.DefaultValue + "</defaultValue>");
 			}
@@ -809,14 +809,14 @@ namespace SalesforceConnector
 
 			if (h.Equals("Number"))
 			{
-				string q = StringUtil.dw(d.ColumnSize) ? "18" : d.ColumnSize;
-				string r = StringUtil.dw(d.ColumnSize) ? "0" : d.Scale;
+				string q = StringUtil.IsNullOrEmpty(d.ColumnSize) ? "18" : d.ColumnSize;
+				string r = StringUtil.IsNullOrEmpty(d.ColumnSize) ? "0" : d.Scale;
 				e.du("<precision>" + q + "</precision>");
 				e.du("<scale>" + r + "</scale>");
 			}
 			else
 			{
-				if (!StringUtil.dw(d.ColumnSize))
+				if (!StringUtil.IsNullOrEmpty(d.ColumnSize))
 				{
 					e.du("<length>" + d.ColumnSize + "</length>");
 				}
@@ -826,31 +826,31 @@ namespace SalesforceConnector
 		public string MapSqlTypeToSalesforce(string a)
 		{
 			string d;
-			if (StringUtil.Qe(a, "tinyint") || StringUtil.Qe(a, "smallint") || StringUtil.Qe(a, "int") || StringUtil.Qe(a, "integer") || StringUtil.Qe(a, "long") || StringUtil.Qe(a, "double") || StringUtil.Qe(a, "float") || StringUtil.Qe(a, "bigint") || StringUtil.Qe(a, "decimal") || StringUtil.Qe(a, "numeric"))
+			if (StringUtil.EqualsIgnoreCase(a, "tinyint") || StringUtil.EqualsIgnoreCase(a, "smallint") || StringUtil.EqualsIgnoreCase(a, "int") || StringUtil.EqualsIgnoreCase(a, "integer") || StringUtil.EqualsIgnoreCase(a, "long") || StringUtil.EqualsIgnoreCase(a, "double") || StringUtil.EqualsIgnoreCase(a, "float") || StringUtil.EqualsIgnoreCase(a, "bigint") || StringUtil.EqualsIgnoreCase(a, "decimal") || StringUtil.EqualsIgnoreCase(a, "numeric"))
 			{
 				d = "Number";
 			}
 			else
 			{
-				if (StringUtil.Qe(a, "date"))
+				if (StringUtil.EqualsIgnoreCase(a, "date"))
 				{
 					d = "Date";
 				}
 				else
 				{
-					if (StringUtil.Qe(a, "time"))
+					if (StringUtil.EqualsIgnoreCase(a, "time"))
 					{
 						d = "Time";
 					}
 					else
 					{
-						if (StringUtil.Qe(a, "timestamp") || StringUtil.Qe(a, "datetime"))
+						if (StringUtil.EqualsIgnoreCase(a, "timestamp") || StringUtil.EqualsIgnoreCase(a, "datetime"))
 						{
 							d = "DateTime";
 						}
 						else
 						{
-							if (StringUtil.Qe(a, "longtext"))
+							if (StringUtil.EqualsIgnoreCase(a, "longtext"))
 							{
 								d = "LongTextArea";
 							}
@@ -1022,14 +1022,14 @@ namespace SalesforceConnector
 
 		private BulkJobRequest CreateBatchJob(string a, string d, string e, string h, int m, string q, bool r)
 		{
-			DataRow2 u = ExecutionContext.lP();
+			DataRow2 u = ExecutionContext.CreateRow();
 			StringUtil.NC(RequestParams, u, true);
-			u.Ie("id", a);
-			u.Ie("aggregate", d);
-			u.Ie("contenttype", e);
-			u.Ie("temporarydirectory", h);
-			u.Ie("loggingbatchid", q);
-			int v = StringUtil.Qg(RequestParams.lz("Timeout"), 60);
+			u.SetValue("id", a);
+			u.SetValue("aggregate", d);
+			u.SetValue("contenttype", e);
+			u.SetValue("temporarydirectory", h);
+			u.SetValue("loggingbatchid", q);
+			int v = StringUtil.GetInteger(RequestParams.GetValue("Timeout"), 60);
 			BulkJobRequest w = ExecutionContext.BJ(new BatchListRequest(BatchIds), u);
 			w.dP(m);
 			w.dl(1);
@@ -1045,17 +1045,17 @@ namespace SalesforceConnector
 		private string CreateJob(EvdeFen.Sql.IDataConnection a, IExecutionContext d, string e, string h, string m, string q)
 		{
 			string r = "Parallel";
-			if (!StringUtil.dw(a.GetConnectionProperty("BulkAPIConcurrencyMode")) && "serial".Equals(a.GetConnectionProperty("BulkAPIConcurrencyMode").ToLower()))
+			if (!StringUtil.IsNullOrEmpty(a.GetConnectionProperty("BulkAPIConcurrencyMode")) && "serial".Equals(a.GetConnectionProperty("BulkAPIConcurrencyMode").ToLower()))
 			{
 				r = "Serial";
 			}
 
-			RequestParams.Ie("ObjectName", ResolveTableName(StripCustomSuffix, Connection, e));
-			RequestParams.Ie("Action", h);
-			RequestParams.Ie("ConcurrencyMode", r);
-			RequestParams.Ie("ContentType", m);
-			RequestParams.Ie("ExternalIdColumn", q);
-			RequestParams.Ie("ReuseJob", "true");
+			RequestParams.SetValue("ObjectName", ResolveTableName(StripCustomSuffix, Connection, e));
+			RequestParams.SetValue("Action", h);
+			RequestParams.SetValue("ConcurrencyMode", r);
+			RequestParams.SetValue("ContentType", m);
+			RequestParams.SetValue("ExternalIdColumn", q);
+			RequestParams.SetValue("ReuseJob", "true");
 			ResultRows.Clear();
 			this.Execute(new BatchCreateRequest(), d);
 			if (ResultRows.n() == 0)
@@ -1082,7 +1082,7 @@ namespace SalesforceConnector
 					if (h.dw(10))
 					{
 						DataRow2 m = h.lq();
-						d.p(e, m.lz("id"));
+						d.p(e, m.GetValue("id"));
 						a.p(e, (BulkJobRequest)null);
 						h.lJ();
 						return;
@@ -1095,10 +1095,10 @@ namespace SalesforceConnector
 		{
 			try
 			{
-				DataRow2 r = ExecutionContext.lP();
-				r.Ie("batchid", a);
-				r.Ie("jobid", e);
-				r.Ie("TableName", h);
+				DataRow2 r = ExecutionContext.CreateRow();
+				r.SetValue("batchid", a);
+				r.SetValue("jobid", e);
+				r.SetValue("TableName", h);
 				m.x("Info#TEMP", r);
 				if (q)
 				{
@@ -1121,7 +1121,7 @@ namespace SalesforceConnector
 			}
 			catch (Exception v)
 			{
-				throw new ApiException("Salesforce", StringUtil.Au(v), v);
+				throw new ApiException("Salesforce", StringUtil.GetErrorMessage(v), v);
 			}
 		}
 
@@ -1130,19 +1130,19 @@ namespace SalesforceConnector
 			int r = 0;
 			foreach (string u in a.o())
 			{
-				DataRow2 v = ExecutionContext.lP();
-				v.Ie("batchid", u);
-				v.Ie("jobid", d);
-				v.Ie("TableName", h);
+				DataRow2 v = ExecutionContext.CreateRow();
+				v.SetValue("batchid", u);
+				v.SetValue("jobid", d);
+				v.SetValue("TableName", h);
 				m.x("Info#TEMP", v);
-				RequestParams.Ie("jobid", d);
-				RequestParams.Ie("batchid", u);
-				RequestParams.Ie("contenttype", e);
-				DataRow2[] w = ExecutionContext.Bq(new BatchResultRequest(), RequestParams);
+				RequestParams.SetValue("jobid", d);
+				RequestParams.SetValue("batchid", u);
+				RequestParams.SetValue("contenttype", e);
+				DataRow2[] w = ExecutionContext.ExecuteForRows(new BatchResultRequest(), RequestParams);
 				foreach (DataRow2 z in w)
 				{
 					IRecordList ac = new IRecordList();
-					bool ad = StringUtil.Qe(z.lz("success"), "true");
+					bool ad = StringUtil.EqualsIgnoreCase(z.GetValue("success"), "true");
 					if (ad)
 					{
 						r++;
@@ -1152,13 +1152,13 @@ namespace SalesforceConnector
 					{
 						ac.Add(ad ? "true" : "false");
 						ac.Add(ad ? "1" : "0");
-						ac.Add(z.lz("errors_statuscode"));
-						ac.Add(z.lz("errors_message"));
+						ac.Add(z.GetValue("errors_statuscode"));
+						ac.Add(z.GetValue("errors_message"));
 						ac.Add(ad ? "1" : "0");
 						ac.Add(u);
 						ac.Add(d);
 						ac.Add(h);
-						ac.Add(z.lz("id"));
+						ac.Add(z.GetValue("id"));
 						m.S(AuditSession.O, ac);
 					}
 				}
@@ -1175,7 +1175,7 @@ namespace SalesforceConnector
 			string h = "";
 			EvdeFen.Sql.StatementType m = GetStatementType();
 			string q = this.GetStatementTableName();
-			if (m != EvdeFen.Sql.StatementType.UNKNOWN && !StringUtil.dw(q))
+			if (m != EvdeFen.Sql.StatementType.UNKNOWN && !StringUtil.IsNullOrEmpty(q))
 			{
 				if (m == EvdeFen.Sql.StatementType.INSERT)
 				{
@@ -1207,7 +1207,7 @@ namespace SalesforceConnector
 					}
 				}
 
-				EvdeFen.Sql.IDataConnection r = (EvdeFen.Sql.IDataConnection)ExecutionContext.lC("connection");
+				EvdeFen.Sql.IDataConnection r = (EvdeFen.Sql.IDataConnection)ExecutionContext.GetObject("connection");
 				AuditSession u = ((IAuditContext)Connection).Kd();
 				bool v;
 				try
@@ -1216,11 +1216,11 @@ namespace SalesforceConnector
 				}
 				catch (Exception w)
 				{
-					throw new ApiException("Salesforce", StringUtil.Au(w), w);
+					throw new ApiException("Salesforce", StringUtil.GetErrorMessage(w), w);
 				}
 
 				int z = 10000;
-				if (!StringUtil.dw(r.GetConnectionProperty("batchsize")))
+				if (!StringUtil.IsNullOrEmpty(r.GetConnectionProperty("batchsize")))
 				{
 					int ac = StringUtil.cX(r.GetConnectionProperty("batchsize"));
 					if (ac > 0 && ac < 10000)
@@ -1251,7 +1251,7 @@ namespace SalesforceConnector
 				TextBuilder aw = new TextBuilder();
 				string ax = "ZIP_XML";
 				string ay = "XML";
-				if (!StringUtil.dw(r.GetConnectionProperty("BulkAPIContentType")))
+				if (!StringUtil.IsNullOrEmpty(r.GetConnectionProperty("BulkAPIContentType")))
 				{
 					if (r.GetConnectionProperty("BulkAPIContentType").ToLower().Equals("xml"))
 					{
@@ -1284,7 +1284,7 @@ namespace SalesforceConnector
 					}
 				}
 
-				bool az = StringUtil.QK(RequestParams.lz("WaitForBulkResults"), false);
+				bool az = StringUtil.GetBoolean(RequestParams.GetValue("WaitForBulkResults"), false);
 				TextBuilder bc = new TextBuilder();
 				if (ay.Equals("CSV"))
 				{
@@ -1296,7 +1296,7 @@ namespace SalesforceConnector
 							continue;
 						}
 
-						if (bu != null && !((!bu.GetIsReadonly() || bu.GetIsKey()) && (m != EvdeFen.Sql.StatementType.INSERT || StringUtil.QK(bu.GetExtraInfo("iscreateable"), true))))
+						if (bu != null && !((!bu.GetIsReadonly() || bu.GetIsKey()) && (m != EvdeFen.Sql.StatementType.INSERT || StringUtil.GetBoolean(bu.GetExtraInfo("iscreateable"), true))))
 						{
 							continue;
 						}
@@ -1322,9 +1322,9 @@ namespace SalesforceConnector
 				int cc = 0, cd = 0;
 				string ce = r.GetConnectionProperty("_userconnection") + ":batch-";
 				int cf = 0, cg = 0;
-				int ch = StringUtil.Qg(r.GetConnectionProperty("MaxThreads"), 5);
+				int ch = StringUtil.GetInteger(r.GetConnectionProperty("MaxThreads"), 5);
 				bool ci = true;
-				if (!StringUtil.dw(r.GetConnectionProperty("BulkAPIConcurrencyMode")) && "serial".Equals(r.GetConnectionProperty("BulkAPIConcurrencyMode").ToLower()))
+				if (!StringUtil.IsNullOrEmpty(r.GetConnectionProperty("BulkAPIConcurrencyMode")) && "serial".Equals(r.GetConnectionProperty("BulkAPIConcurrencyMode").ToLower()))
 				{
 					ci = false;
 					ch = 1;
@@ -1367,7 +1367,7 @@ namespace SalesforceConnector
 								continue;
 							}
 
-							if (av.h[cn] != null && !((!av.h[cn].GetIsReadonly() || av.h[cn].GetIsKey()) && (m != EvdeFen.Sql.StatementType.INSERT || StringUtil.QK(av.h[cn].GetExtraInfo("iscreateable"), true))))
+							if (av.h[cn] != null && !((!av.h[cn].GetIsReadonly() || av.h[cn].GetIsKey()) && (m != EvdeFen.Sql.StatementType.INSERT || StringUtil.GetBoolean(av.h[cn].GetExtraInfo("iscreateable"), true))))
 							{
 								continue;
 							}
@@ -1379,10 +1379,10 @@ namespace SalesforceConnector
 							}
 							catch (Exception du)
 							{
-								throw new ApiException("BulkRowsManager", StringUtil.Au(du), du);
+								throw new ApiException("BulkRowsManager", StringUtil.GetErrorMessage(du), du);
 							}
 
-							if (!StringUtil.dw(co))
+							if (!StringUtil.IsNullOrEmpty(co))
 							{
 								co = ax.Contains("ZIP") ? FormatTimeValue(av.h[cn], co, BatchIds) : FormatTimeValue(av.h[cn], co, (ItemList<string>)null);
 							}
@@ -1411,16 +1411,16 @@ namespace SalesforceConnector
 								}
 								else
 								{
-									if (!StringUtil.dw(co))
+									if (!StringUtil.IsNullOrEmpty(co))
 									{
 										if (av.RelationshipParts[cn] != null)
 										{
-											aw.du("<").du(av.RelationshipParts[cn][0]).du("><sObject><").du(av.RelationshipParts[cn][1]).du(">").du(StringUtil.df(co)).du("</").du(av.RelationshipParts[cn][1]).du("></sObject></").du(av.RelationshipParts[cn][0]).du(">");
+											aw.du("<").du(av.RelationshipParts[cn][0]).du("><sObject><").du(av.RelationshipParts[cn][1]).du(">").du(StringUtil.XmlEscape(co)).du("</").du(av.RelationshipParts[cn][1]).du("></sObject></").du(av.RelationshipParts[cn][0]).du(">");
 										}
 										else
 										{
 											string cr = av.FieldNames[cn];
-											aw.du("<").du(cr).du(">").du(StringUtil.df(co)).du("</").du(cr).du(">");
+											aw.du("<").du(cr).du(">").du(StringUtil.XmlEscape(co)).du("</").du(cr).du(">");
 										}
 									}
 								}
@@ -1440,7 +1440,7 @@ namespace SalesforceConnector
 									}
 									else
 									{
-										if (!StringUtil.dw(co))
+										if (!StringUtil.IsNullOrEmpty(co))
 										{
 											aw.du(CsvFormatter.y(co));
 										}
@@ -1592,42 +1592,42 @@ namespace SalesforceConnector
 					}
 					catch (Exception ev)
 					{
-						throw new ApiException("Salesforce", StringUtil.Au(ev), ev);
+						throw new ApiException("Salesforce", StringUtil.GetErrorMessage(ev), ev);
 					}
 
 					ResultRows.Clear();
 					if (!v)
 					{
-						ExecutionContext.BC("@affectedrows", string.Concat(cc));
-						ExecutionContext.ll();
+						ExecutionContext.AddColumn("@affectedrows", string.Concat(cc));
+						ExecutionContext.EndRow();
 					}
 				}
 				else
 				{
-					int cu = StringUtil.Qg(r.GetConnectionProperty("BulkPollingInterval"), 500);
+					int cu = StringUtil.GetInteger(r.GetConnectionProperty("BulkPollingInterval"), 500);
 					NameDictionary<string, string> cv = new NameDictionary<string, string>();
 					foreach (string cw in by.o())
 					{
 						cv.Nv(cw, cw);
 					}
 
-					RequestParams.Ie("jobid", bw);
+					RequestParams.SetValue("jobid", bw);
 					while (cv.j() > 0)
 					{
 						WaitMilliseconds(cu);
-						DataRow2[] cx = ExecutionContext.Bq(new JobBatchIdsRequest(), RequestParams);
+						DataRow2[] cx = ExecutionContext.ExecuteForRows(new JobBatchIdsRequest(), RequestParams);
 						DataRow2[] dh = cx;
 						int di = dh.Length;
 						for (int dj = 0; dj < di; dj++)
 						{
 							DataRow2 cy = dh[dj];
-							string da = cy.lz("id");
+							string da = cy.GetValue("id");
 							if (!cv.ContainsKey(da))
 							{
 								continue;
 							}
 
-							string dc = cy.lz("state");
+							string dc = cy.GetValue("state");
 							bool dd = dc.Equals("Completed") || dc.Equals("Failed") || dc.Equals("Not Processed");
 							if (dd)
 							{
@@ -1642,14 +1642,14 @@ namespace SalesforceConnector
 					}
 					catch (Exception ex)
 					{
-						throw new ApiException("Salesforce", StringUtil.Au(ex), ex);
+						throw new ApiException("Salesforce", StringUtil.GetErrorMessage(ex), ex);
 					}
 
 					ResultRows.Clear();
 					if (!v)
 					{
-						ExecutionContext.BC("@affectedrows", string.Concat(cc));
-						ExecutionContext.ll();
+						ExecutionContext.AddColumn("@affectedrows", string.Concat(cc));
+						ExecutionContext.EndRow();
 					}
 				}
 			}
@@ -1690,7 +1690,7 @@ namespace SalesforceConnector
 			{
 				string[] e = StringUtil.YJ(a, true, '.');
 				bool h = a.IndexOf("__r.") > 0 && a.IndexOf("__r.") + 3 == a.IndexOf(".") && a.Length > a.IndexOf(".") + 1;
-				h = h || e.Length == 2 && !StringUtil.Qe(e[0], d);
+				h = h || e.Length == 2 && !StringUtil.EqualsIgnoreCase(e[0], d);
 				m = h;
 			}
 
@@ -2087,7 +2087,7 @@ namespace SalesforceConnector
 					{
 						ColumnNameHolder u = new ColumnNameHolder();
 						ColumnNameHolder v = new ColumnNameHolder();
-						if (ConnectionStringParser2.X(q, (ColumnRef)u, (ColumnRef)v, ConnectionStringParser2.V(ExecutionContext, d), r, "") && StringUtil.Qe(u.Na().GetColumnName(), "id"))
+						if (ConnectionStringParser2.X(q, (ColumnRef)u, (ColumnRef)v, ConnectionStringParser2.V(ExecutionContext, d), r, "") && StringUtil.EqualsIgnoreCase(u.Na().GetColumnName(), "id"))
 						{
 							if (r == EvdeFen.Sql.ComparisonType.IN)
 							{
@@ -2109,9 +2109,9 @@ namespace SalesforceConnector
 
 		protected internal void RestoreIterator()
 		{
-			IteratorStateStore a = (IteratorStateStore)ExecutionContext.lC("statestore");
+			IteratorStateStore a = (IteratorStateStore)ExecutionContext.GetObject("statestore");
 			string d = ConnectionStringParser2.wx(ExecutionContext, RequestParams);
-			RequestParams.Ie("iteratorid", d);
+			RequestParams.SetValue("iteratorid", d);
 			SalesforceStatementProcessor.IteratorHandle e = (SalesforceStatementProcessor.IteratorHandle)a.NF(d);
 			if (e != null)
 			{
@@ -2121,15 +2121,15 @@ namespace SalesforceConnector
 
 		protected internal void StartBulkQuery(ICommand a)
 		{
-			string d = RequestParams.lz("batchdownloaddir");
+			string d = RequestParams.GetValue("batchdownloaddir");
 			this.CurrentOperation = ExecutionContext.BJ(a, RequestParams);
 			this.CurrentOperation.dl(1);
-			int e = StringUtil.Qg(ExecutionContext.ll("BulkQueryTimeout"), 20) * 60;
+			int e = StringUtil.GetInteger(ExecutionContext.GetInput("BulkQueryTimeout"), 20) * 60;
 			this.CurrentOperation.dd(e);
 			this.CurrentOperation.dP(15);
-			ConnectionStore h = (IteratorStateStore)ExecutionContext.lC("statestore");
+			ConnectionStore h = (IteratorStateStore)ExecutionContext.GetObject("statestore");
 			SalesforceStatementProcessor.IteratorHandle m = new SalesforceStatementProcessor.IteratorHandle(this.CurrentOperation, d);
-			h.KP(RequestParams.lz("iteratorid"), m);
+			h.KP(RequestParams.GetValue("iteratorid"), m);
 		}
 
 		protected internal void FetchNextPage(int a)
@@ -2152,8 +2152,8 @@ namespace SalesforceConnector
 
 					try
 					{
-						string h = RequestParams.lz("iteratorid");
-						((ConnectionStore)ExecutionContext.lC("statestore")).Nt(h);
+						string h = RequestParams.GetValue("iteratorid");
+						((ConnectionStore)ExecutionContext.GetObject("statestore")).Nt(h);
 					}
 					catch (ApiException)
 					{
@@ -2162,17 +2162,17 @@ namespace SalesforceConnector
 					throw;
 				}
 
-				ExecutionContext.ll();
+				ExecutionContext.EndRow();
 			}
 
-			PageProvider m = (PageProvider)ExecutionContext.lC("pageprovider");
+			PageProvider m = (PageProvider)ExecutionContext.GetObject("pageprovider");
 			m.au(string.Concat(a + 1));
 		}
 
 		protected internal void CloseIterator()
 		{
-			ConnectionStore a = (IteratorStateStore)ExecutionContext.lC("statestore");
-			SalesforceStatementProcessor.IteratorHandle d = (SalesforceStatementProcessor.IteratorHandle)a.NF(RequestParams.lz("iteratorid"));
+			ConnectionStore a = (IteratorStateStore)ExecutionContext.GetObject("statestore");
+			SalesforceStatementProcessor.IteratorHandle d = (SalesforceStatementProcessor.IteratorHandle)a.NF(RequestParams.GetValue("iteratorid"));
 			if (d != null)
 			{
 				try

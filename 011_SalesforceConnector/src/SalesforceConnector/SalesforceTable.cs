@@ -30,7 +30,7 @@ namespace SalesforceConnector
 
         public void AddRow(DataRow2 row)
         {
-            foreach (string column in row.lu())
+            foreach (string column in row.ListNames())
             {
                 if (Ke(column) < 0) columns.Add(column);
             }
@@ -68,7 +68,7 @@ namespace SalesforceConnector
         /// <summary>The value of the column in the current row.</summary>
         public string Ku(int index)
         {
-            return index < 0 || index >= columns.Count ? null : rows[cursor].lz(columns[index]);
+            return index < 0 || index >= columns.Count ? null : rows[cursor].GetValue(columns[index]);
         }
 
         public string GetString(int index) { return Ku(index); }

@@ -5,12 +5,12 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
   public void Execute(CommandContext context) {
     Initialize(context);
     if ((Connection as IAuditContext)!=null) {
-      ((IAuditContext)Connection).i(context.ll("ConstraintType"),"CreateSchema");
+      ((IAuditContext)Connection).i(context.GetInput("ConstraintType"),"CreateSchema");
     }
-    var tableName=context.ll("TableName");
-    var sOQL=context.ll("SOQL");
+    var tableName=context.GetInput("TableName");
+    var sOQL=context.GetInput("SOQL");
     var locationDir=((IAuditContext)Connection).Gi();
-    if (StringUtil.dw(tableName)) {
+    if (StringUtil.IsNullOrEmpty(tableName)) {
       throw ErrorFactory2.L("300","The attribute {0} is required by {1}.","TableName","CreateSchema");
     }
     if (!locationDir.EndsWith(DirectoryReader.g())) {
@@ -21,7 +21,7 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
       try {
         CreateSchemaFromTable(context,locationDir,tableName);
       } catch (System.Exception ex) {
-        throw new ApiException("CreateSchema",StringUtil.Au(ex));
+        throw new ApiException("CreateSchema",StringUtil.GetErrorMessage(ex));
       }
     } else {
       String originalTableName=null;
@@ -56,17 +56,17 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
     return tableName;
   }
   private void CreateSchemaFromQuery(CommandContext context,String tableName,String soql,String schemaPath,String originalTableName) {
-    if (StringUtil.dw(schemaPath)) {
+    if (StringUtil.IsNullOrEmpty(schemaPath)) {
       throw new ConnectorException("Please set the Location connection string property. The Location is the folder where schema files are created; it must be specified to define new schemas.");
     }
     var limitIndex=soql.ToLower().LastIndexOf("limit");
-    RequestParams.Ie("query",limitIndex>0?StringHelper.S(soql,0,limitIndex)+" LIMIT 1":soql+" LIMIT 1");
+    RequestParams.SetValue("query",limitIndex>0?StringHelper.S(soql,0,limitIndex)+" LIMIT 1":soql+" LIMIT 1");
     ResultRows.Clear();
-    ((IRequestExecutor)context).Kv(new QueryRequestHandler(),RequestParams,this);
+    ((IRequestExecutor)context).Execute(new QueryRequestHandler(),RequestParams,this);
     if (resultColumns.n()<1) {
       throw new ApiException("500","No results returned. Cannot build schema file.");
     }
-    var description=context.ll("TableDescription");
+    var description=context.GetInput("TableDescription");
     if (description==null||description.Equals("")) {
       description="A view for a predefined SOQL query.";
     }
@@ -77,7 +77,7 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
     .du("' other:version='")
     .du("20")
     .du("' desc='")
-    .du(StringUtil.df(description.Replace("\\","\\\\")))
+    .du(StringUtil.XmlEscape(description.Replace("\\","\\\\")))
     .du("'>\n");
     schema.du("    <!-- You can modify the name, type, and column size here.  The name must match the values in the api:script block below -->\n");
     for (var i=0;i<resultColumns.n();i++) {
@@ -95,7 +95,7 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
     schema.du("  </api:info>\n\n");
     schema.du("  <api:set attr='BatchSize' value='500'/>\n");
     schema.du("  <api:set attr='Query' value='")
-    .du(StringUtil.df(soql))
+    .du(StringUtil.XmlEscape(soql))
     .du("'/>\n");
     if (aliasMapping.x()>0) {
       schema.du("  <api:set attr='AliasMapping' value='")
@@ -115,12 +115,12 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
     schema.du("  </api:script>\n\n");
     schema.du("</api:script>");
     FileReader.X(context,schema.ToString(),schemaPath,2,false,"utf-8");
-    context.BC("result","success");
-    context.BC("schemafile",schemaPath);
+    context.AddColumn("result","success");
+    context.AddColumn("schemafile",schemaPath);
     context.BF("Schema: "+tableName+".rsd","The schema "+schemaPath+" was created.");
   }
   private void CreateSchemaFromTable(CommandContext context,string schemaPath,string tableName) {
-    var connection=(IDataConnection)context.lC("connection");
+    var connection=(IDataConnection)context.GetObject("connection");
     var tableInfo=ConnectionStringParser2.n(context,tableName,false);
     var columns=ConnectionStringParser2.j(connection,tableName);
     var newColumns=new ColumnInfo[columns.Length];
@@ -145,8 +145,8 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
     }
     var schema=ConnectionStringParser2.Q(tableInfo,newColumns,null,null,null,null,null,false);
     FileReader.o(context,schema,schemaPath,2,false);
-    context.BC("result","success");
-    context.BC("schemafile",schemaPath);
+    context.AddColumn("result","success");
+    context.AddColumn("schemafile",schemaPath);
     context.BF("Schema: "+tableName+".rsd","The schema "+schemaPath+" was created.");
   }
   public string GetRequestPath() {

@@ -13,9 +13,9 @@ namespace SalesforceConnector
 
         public void Capture(CommandContext proc, DataRow2 request, int seconds)
         {
-            IAuditContext connection = (IAuditContext)proc.lC("connection");
+            IAuditContext connection = (IAuditContext)proc.GetObject("connection");
 
-            bool skip = !StringUtil.Qe(request.lz(""), "okta") || StringUtil.dw(request.lz("mfatype")) || StringUtil.dw(connection.GetConnectionProperty("_sessionid"));
+            bool skip = !StringUtil.EqualsIgnoreCase(request.GetValue(""), "okta") || StringUtil.IsNullOrEmpty(request.GetValue("mfatype")) || StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("_sessionid"));
             if (!skip)
             {
                 this.SessionId = connection.GetConnectionProperty("_sessionid");
@@ -24,9 +24,9 @@ namespace SalesforceConnector
             }
             else
             {
-                request.Ie("hiderequestfromlogfile", "true");
-                proc.Kv(new SessionLoginCommand(), request, this);
-                request.Ie("hiderequestfromlogfile", null);
+                request.SetValue("hiderequestfromlogfile", "true");
+                proc.Execute(new SessionLoginCommand(), request, this);
+                request.SetValue("hiderequestfromlogfile", null);
 
                 // retrieve the login information from the supplied results
                 skip = this.records.n() <= 0;

@@ -13,10 +13,10 @@ namespace SalesforceConnector
         {
             k = context;
             Login(context);
-            context.BC("sessionid", sessionId);
-            context.BC("serverurl", serverUrl);
-            context.BC("metadataserverurl", metadataServerUrl);
-            context.ll();
+            context.AddColumn("sessionid", sessionId);
+            context.AddColumn("serverurl", serverUrl);
+            context.AddColumn("metadataserverurl", metadataServerUrl);
+            context.EndRow();
         }
     }
 }

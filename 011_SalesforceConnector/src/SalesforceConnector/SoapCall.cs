@@ -22,11 +22,11 @@ namespace SalesforceConnector
             client.HA(metadataServer ? MetadataUrl(operation) : operation.serverUrl);
             client.y(method);
             if (write != null) write(client);
-            client.M(client.i() + "<SessionHeader xmlns=\"" + ns + "\"><sessionId>" + StringUtil.df(operation.sessionId) + "</sessionId></SessionHeader>");
+            client.M(client.i() + "<SessionHeader xmlns=\"" + ns + "\"><sessionId>" + StringUtil.XmlEscape(operation.sessionId) + "</sessionId></SessionHeader>");
             string envelope = client.L();
             operation.errorBuilder = new TextBuilder();
             operation.hasErrors = false;
-            operation.throwSoapErrors = StringUtil.QK(context.ll("throwsoaperrors"), true);
+            operation.throwSoapErrors = StringUtil.GetBoolean(context.GetInput("throwsoaperrors"), true);
             SoapRequest request = new SoapRequest(context);
             request.i(handler ?? operation);
             try
@@ -46,7 +46,7 @@ namespace SalesforceConnector
         /// <summary>The metadata address of the session; the server address with /Soap/m/ when the login gave none.</summary>
         public static string MetadataUrl(SoapOperationBase operation)
         {
-            if (!StringUtil.dw(operation.metadataServerUrl)) return operation.metadataServerUrl;
+            if (!StringUtil.IsNullOrEmpty(operation.metadataServerUrl)) return operation.metadataServerUrl;
             string server = operation.serverUrl ?? "";
             int index = server.IndexOf("/Soap/c/", StringComparison.OrdinalIgnoreCase);
             return index < 0 ? server : server.Substring(0, index) + "/Soap/m/" + server.Substring(index + 8);
@@ -58,7 +58,7 @@ namespace SalesforceConnector
             string server = operation.serverUrl ?? "";
             int index = server.IndexOf("/services/", StringComparison.OrdinalIgnoreCase);
             string root = index < 0 ? server.TrimEnd('/') : server.Substring(0, index);
-            string version = StringUtil.Qn(context.ll("apiversion"), "50.0");
+            string version = StringUtil.Coalesce(context.GetInput("apiversion"), "50.0");
             return root + "/services/data/v" + version + path;
         }
     }

@@ -28,7 +28,7 @@ namespace SalesforceConnector
         /// <summary>Adds a parameter element.</summary>
         public void Q(string name, string value)
         {
-            parameters.Append('<').Append(name).Append('>').Append(StringUtil.df(value)).Append("</").Append(name).Append('>');
+            parameters.Append('<').Append(name).Append('>').Append(StringUtil.XmlEscape(value)).Append("</").Append(name).Append('>');
         }
 
         public void g(string name, string value) { Q(name, value); }
@@ -44,9 +44,9 @@ namespace SalesforceConnector
         public void HQ(string ns) { methodNamespace = ns; }
 
         /// <summary>The address the envelope is posted to.</summary>
-        public void HA(string url) { context.BX("soap:url", url); }
+        public void HA(string url) { context.SetParameter("soap:url", url); }
 
-        public void HH(string soapAction) { context.BX("soap:action", soapAction); }
+        public void HH(string soapAction) { context.SetParameter("soap:action", soapAction); }
 
         public void V(string xml) { customBody = xml; }
 
@@ -101,7 +101,7 @@ namespace SalesforceConnector
         public string S() { return ""; }
 
         /// <summary>The address of the last call.</summary>
-        public string k() { return (string)context.lC("soap:url"); }
+        public string k() { return (string)context.GetObject("soap:url"); }
 
         /// <summary>Clears the method, parameters, body and headers.</summary>
         public void n()

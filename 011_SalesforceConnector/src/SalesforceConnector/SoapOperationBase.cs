@@ -28,19 +28,19 @@ namespace SalesforceConnector {
         if (soapClient == null) {
           soapClient = new SoapClient(context);
         }
-        String user = context.ll("user");
-        String password = context.ll("password");
-        if (!StringUtil.dw(context.ll("accesstoken")))
+        String user = context.GetInput("user");
+        String password = context.GetInput("password");
+        if (!StringUtil.IsNullOrEmpty(context.GetInput("accesstoken")))
         {
-          password += context.ll("accesstoken");
+          password += context.GetInput("accesstoken");
         }
-        String authScheme = context.ll("");
-        if (!StringUtil.dw(authScheme) && (!StringUtil.Qe("auto", authScheme) && !StringUtil.Qe("basic", authScheme)))
+        String authScheme = context.GetInput("");
+        if (!StringUtil.IsNullOrEmpty(authScheme) && (!StringUtil.EqualsIgnoreCase("auto", authScheme) && !StringUtil.EqualsIgnoreCase("basic", authScheme)))
         {
           error = StringUtil.dH("Login failed: {0} authentication failed.", authScheme);
         }
         if (error == null){
-          if (!StringUtil.dw(user) && !StringUtil.dw(password))
+          if (!StringUtil.IsNullOrEmpty(user) && !StringUtil.IsNullOrEmpty(password))
           {
             string loginPassword = null;
             loginPassword = password;
@@ -51,8 +51,8 @@ namespace SalesforceConnector {
 
             soapClient.HQ("urn:enterprise.soap.sforce.com");
 
-            soapClient.HA(context.ll("loginurl"));
-            AddCallOptions(soapClient, context.ll("calloptionsclient"));
+            soapClient.HA(context.GetInput("loginurl"));
+            AddCallOptions(soapClient, context.GetInput("calloptionsclient"));
             soapClient.R(true);
             soapClient.D();
             String envelope = soapClient.L();
@@ -71,15 +71,15 @@ namespace SalesforceConnector {
             if (rows.Ih() > 0)
             {
               DataRow2 row = rows.Bh(0);
-              if (row.lz("errorcode") != null)
+              if (row.GetValue("errorcode") != null)
               {
-                error = row.lz("exceptionMessage");
+                error = row.GetValue("exceptionMessage");
               }
               else
               {
-                serverUrl = row.lz("serverurl");
-                sessionId = row.lz("sessionid");
-                metadataServerUrl = row.lz("metadataServerUrl");
+                serverUrl = row.GetValue("serverurl");
+                sessionId = row.GetValue("sessionid");
+                metadataServerUrl = row.GetValue("metadataServerUrl");
               }
             }
             else
@@ -109,19 +109,19 @@ namespace SalesforceConnector {
         string resultPath = null;
         bool hasMultipleRows = false;
         bool hasCustomBody = false;
-        if (!StringUtil.dw(context.ll("soapbody")))
+        if (!StringUtil.IsNullOrEmpty(context.GetInput("soapbody")))
         {
-          soapClient.V(context.ll("soapbody"));
+          soapClient.V(context.GetInput("soapbody"));
           hasCustomBody = true;
         }
         if (action.Equals("add"))
         {
           if (!hasCustomBody)
           {
-            String[] columns = context.lw().da("new:*");
+            String[] columns = context.GetInputItem().da("new:*");
             for (int i = 0; i < columns.Length; i++)
             {
-              if (context.lP(columns[i]) > 0)
+              if (context.GetInputCount(columns[i]) > 0)
               {
                 hasMultipleRows = true;
                 break;
@@ -134,9 +134,9 @@ namespace SalesforceConnector {
             }
             else
             {
-              if (!StringUtil.dw(context.ll("XMLBatchContent")) && !ignoreBatchContent)
+              if (!StringUtil.IsNullOrEmpty(context.GetInput("XMLBatchContent")) && !ignoreBatchContent)
               {
-                soapClient.E(context.ll("XMLBatchContent"));
+                soapClient.E(context.GetInput("XMLBatchContent"));
               }
               else
               {
@@ -151,9 +151,9 @@ namespace SalesforceConnector {
           if (!hasCustomBody)
           {
             soapClient.y("update");
-            if (context.lP("id") == 1)
+            if (context.GetInputCount("id") == 1)
             {
-              soapClient.E("<ns:Id>" + StringUtil.df(context.ll("id")) + "</ns:Id>");
+              soapClient.E("<ns:Id>" + StringUtil.XmlEscape(context.GetInput("id")) + "</ns:Id>");
               WriteSObjects(context, objectName);
             }
             else
@@ -168,17 +168,17 @@ namespace SalesforceConnector {
         {
           if (!hasCustomBody)
           {
-            String[] columns = context.lw().da("new:*");
+            String[] columns = context.GetInputItem().da("new:*");
             for (int i = 0; i < columns.Length; i++)
             {
-              if (context.lP(columns[i]) > 0)
+              if (context.GetInputCount(columns[i]) > 0)
               {
                 hasMultipleRows = true;
                 break;
               }
             }
             soapClient.y("upsert");
-            soapClient.g("externalIDFieldName", context.ll("externalidcolumn"));
+            soapClient.g("externalIDFieldName", context.GetInput("externalidcolumn"));
             if (hasMultipleRows)
             {
               this.WriteSObjectsWithIds(context, objectName);
@@ -192,15 +192,15 @@ namespace SalesforceConnector {
         }
         else if (action.Equals("delete"))
         {
-          bool isUndelete = StringUtil.QK(context.ll("isUndelete"), false);
+          bool isUndelete = StringUtil.GetBoolean(context.GetInput("isUndelete"), false);
           if (!hasCustomBody)
           {
             soapClient.y(isUndelete ? "undelete" : "delete");
-            for (int i = 0; i < context.lP("id"); ++i)
+            for (int i = 0; i < context.GetInputCount("id"); ++i)
             {
-              soapClient.Q("ids", context.Bu("id", i));
+              soapClient.Q("ids", context.GetInput("id", i));
             }
-            if (context.lP("id") > 1)
+            if (context.GetInputCount("id") > 1)
             {
               hasMultipleRows = true;
             }
@@ -216,13 +216,13 @@ namespace SalesforceConnector {
           if (!hasCustomBody)
           {
             soapClient.y("query");
-            if (!StringUtil.dw(context.ll("batchsize"))) {
+            if (!StringUtil.IsNullOrEmpty(context.GetInput("batchsize"))) {
               headers = soapClient.i();
-              headers = headers + "<QueryOptions><batchSize>" + StringUtil.df(context.ll("batchsize"))
+              headers = headers + "<QueryOptions><batchSize>" + StringUtil.XmlEscape(context.GetInput("batchsize"))
                 + "</batchSize></QueryOptions>";
               soapClient.M(headers);
             }
-            soapClient.Q("queryString", context.ll("query"));
+            soapClient.Q("queryString", context.GetInput("query"));
           }
           resultPath = "/soapenv:Envelope/soapenv:Body/queryResponse/result/records";
         }
@@ -232,8 +232,8 @@ namespace SalesforceConnector {
           {
             soapClient.y("getDeleted");
             soapClient.Q("sObjectType", objectName);
-            soapClient.Q("startDate", context.ll("startdate"));
-            soapClient.Q("endDate", context.ll("enddate"));
+            soapClient.Q("startDate", context.GetInput("startdate"));
+            soapClient.Q("endDate", context.GetInput("enddate"));
           }
           resultPath = "/soapenv:Envelope/soapenv:Body/getDeletedResponse/result/deletedRecords";
         }
@@ -246,17 +246,17 @@ namespace SalesforceConnector {
         headers = headers
             + "<SessionHeader xmlns=\"urn:enterprise.soap.sforce.com\"><sessionId>"
             + sessionId + "</sessionId></SessionHeader>";
-        if (!StringUtil.dw(context.ll("AllOrNone")) && StringUtil.QK(context.ll("AllOrNone"), false))
+        if (!StringUtil.IsNullOrEmpty(context.GetInput("AllOrNone")) && StringUtil.GetBoolean(context.GetInput("AllOrNone"), false))
         {
           headers = headers
               + "<AllOrNoneHeader><allOrNone>"
-              + StringUtil.QK(context.ll("AllOrNone"), false) + "</allOrNone></AllOrNoneHeader>";
+              + StringUtil.GetBoolean(context.GetInput("AllOrNone"), false) + "</allOrNone></AllOrNoneHeader>";
         }
-        if (!StringUtil.dw(context.ll("calloptionsclient")))
+        if (!StringUtil.IsNullOrEmpty(context.GetInput("calloptionsclient")))
         {
           headers = headers
               + "<CallOptions xmlns=\"urn:enterprise.soap.sforce.com\"><client>"
-              + StringUtil.df(context.ll("calloptionsclient")) + "</client></CallOptions>";
+              + StringUtil.XmlEscape(context.GetInput("calloptionsclient")) + "</client></CallOptions>";
         }
         soapClient.M(headers);
         soapClient.R(true);
@@ -265,7 +265,7 @@ namespace SalesforceConnector {
         soapClient.R(false);
         errorBuilder = new TextBuilder();
         hasErrors = false;
-        this.throwSoapErrors = StringUtil.QK(context.ll("throwsoaperrors"), true);
+        this.throwSoapErrors = StringUtil.GetBoolean(context.GetInput("throwsoaperrors"), true);
         SoapRequest request = new SoapRequest(context);
         request.p("text/xml; charset=utf-8");
         request.i((IResponseHandler) (this));
@@ -283,88 +283,88 @@ namespace SalesforceConnector {
       }
       public void CollectErrors(CommandContext context)
       {
-        DataRow2 row = context.lG();
-        String statusCode = row.lz("errors_statuscode");
+        DataRow2 row = context.GetCurrentRow();
+        String statusCode = row.GetValue("errors_statuscode");
         if (statusCode != null && this.throwSoapErrors) {
           hasErrors = true;
           errorBuilder.du(statusCode);
-          String message = row.lz("errors_message");
-          if (!StringUtil.dw(message)) {
+          String message = row.GetValue("errors_message");
+          if (!StringUtil.IsNullOrEmpty(message)) {
             errorBuilder.du(":").du(message);
           }
           errorBuilder.du(". ");
         } else {
-          context.ll();
+          context.EndRow();
         }
       }
       public void WriteSObjects(CommandContext context, String objectType)
       {
         soapClient.L("sObjects", "xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xsi:type='ns:"
-            + StringUtil.df(objectType) + "' xmlns:ns='urn:sobject.enterprise.soap.sforce.com'");
-        String[] columns = context.lw().da("new:*");
+            + StringUtil.XmlEscape(objectType) + "' xmlns:ns='urn:sobject.enterprise.soap.sforce.com'");
+        String[] columns = context.GetInputItem().da("new:*");
         columns = StringUtil.AX(columns);
         for (int i = 0; i < columns.Length; ++i)
         {
           String column = columns[i];
-          if (StringUtil.dw(context.ll(column)))
+          if (StringUtil.IsNullOrEmpty(context.GetInput(column)))
           {
             soapClient.E(
                 "<ns:fieldsToNull>"
-                    + StringUtil.dm(column.Substring(4)) + "</ns:fieldsToNull>");
+                    + StringUtil.XmlEscape(column.Substring(4)) + "</ns:fieldsToNull>");
           }
           else
           {
             soapClient
                 .E("<ns:"
-                    + StringUtil.dm(column.Substring(4))
+                    + StringUtil.XmlEscape(column.Substring(4))
                     + ">"
-                    + (column.EndsWith("__r") ? context.ll(column) : StringUtil
-                        .df(context.ll(column))) + "</ns:"
-                    + StringUtil.dm(column.Substring(4)) + ">");
+                    + (column.EndsWith("__r") ? context.GetInput(column) : StringUtil
+                        .XmlEscape(context.GetInput(column))) + "</ns:"
+                    + StringUtil.XmlEscape(column.Substring(4)) + ">");
           }
         }
-        int polymorphicCount = context.lw().dv("polymorphicRelationshipName");
+        int polymorphicCount = context.GetInputItem().GetValueCount("polymorphicRelationshipName");
         for (int i = 0; i < polymorphicCount; ++i)
         {
-          String relationshipName = context.lw().IO("polymorphicRelationshipName", i);
-          String fieldValue = context.lw().IO("polymorphicFieldValue", i);
-          String fieldType = context.lw().IO("polymorphicFieldType", i);
-          String externalFieldName = context.lw()
-              .IO("polymorphicExternalFieldName", i);
-          soapClient.E("<ns:" + StringUtil.dm(relationshipName) + " xsi:type='ns:" + StringUtil.df(fieldType) + "'> <ns:" + StringUtil.dm(externalFieldName) + ">"
-              + StringUtil.df(fieldValue) + "</ns:" + StringUtil.dm(externalFieldName) + "></ns:" + StringUtil.dm(relationshipName) + ">");
+          String relationshipName = context.GetInputItem().GetValueAt("polymorphicRelationshipName", i);
+          String fieldValue = context.GetInputItem().GetValueAt("polymorphicFieldValue", i);
+          String fieldType = context.GetInputItem().GetValueAt("polymorphicFieldType", i);
+          String externalFieldName = context.GetInputItem()
+              .GetValueAt("polymorphicExternalFieldName", i);
+          soapClient.E("<ns:" + StringUtil.XmlEscape(relationshipName) + " xsi:type='ns:" + StringUtil.XmlEscape(fieldType) + "'> <ns:" + StringUtil.XmlEscape(externalFieldName) + ">"
+              + StringUtil.XmlEscape(fieldValue) + "</ns:" + StringUtil.XmlEscape(externalFieldName) + "></ns:" + StringUtil.XmlEscape(relationshipName) + ">");
         }
-        if (StringUtil.dw(context.ll("fileData")))
+        if (StringUtil.IsNullOrEmpty(context.GetInput("fileData")))
         {
-          if (!StringUtil.dw(context.ll("file")))
+          if (!StringUtil.IsNullOrEmpty(context.GetInput("file")))
           {
-            soapClient.E("<ns:Body>" + EncodeAttachment(context, context.ll("file")) + "</ns:Body>");
+            soapClient.E("<ns:Body>" + EncodeAttachment(context, context.GetInput("file")) + "</ns:Body>");
           }
         }
         else
         {
-          soapClient.E("<ns:Body>" + context.ll("fileData") + "</ns:Body>");
+          soapClient.E("<ns:Body>" + context.GetInput("fileData") + "</ns:Body>");
         }
       }
       public void WriteSObjectsWithIds(CommandContext context, String objectType)
       {
-        String[] columns = context.lw().da("new:*");
+        String[] columns = context.GetInputItem().da("new:*");
         bool[] isRelation = new bool[columns.Length];
         int rowCount = 0;
         for (int i = 0; i < columns.Length; ++i)
         {
-          if (context.lP(columns[i]) > rowCount)
+          if (context.GetInputCount(columns[i]) > rowCount)
           {
-            rowCount = (int) context.lP(columns[i]);
+            rowCount = (int) context.GetInputCount(columns[i]);
           }
           isRelation[i] = columns[i].EndsWith("__r") || columns[i].EndsWith("@evdefen_relation");
         }
         bool writeIds = false;
-        if (context.lP("id") > 1 && context.lP("id") == rowCount)
+        if (context.GetInputCount("id") > 1 && context.GetInputCount("id") == rowCount)
         {
           writeIds = true;
         }
-        else if (context.lP("id") > 1 && context.lP("id") != rowCount)
+        else if (context.GetInputCount("id") > 1 && context.GetInputCount("id") != rowCount)
         {
           throw ErrorFactory2.L("QueryException",
               "The number of input rows does not match the number of input id's! Please make sure that there is an id for each updated row.");
@@ -372,28 +372,28 @@ namespace SalesforceConnector {
           for (int row = 0; row < rowCount; ++row)
           {
             soapClient.E("<sObjects xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xsi:type='ns:"
-                + StringUtil.df(objectType)
+                + StringUtil.XmlEscape(objectType)
                 + "' xmlns:ns='urn:sobject.enterprise.soap.sforce.com'>");
             if (writeIds)
             {
-              soapClient.E("<ns:Id>" + StringUtil.df(context.Bu("id", row)) + "</ns:Id>");
+              soapClient.E("<ns:Id>" + StringUtil.XmlEscape(context.GetInput("id", row)) + "</ns:Id>");
             }
             for (int i = 0; i < columns.Length; ++i)
             {
-              if (context.lP(columns[i]) <= row) {
+              if (context.GetInputCount(columns[i]) <= row) {
                 continue;
               }
               string column = columns[i];
-              string value = context.Bu(column, row);
-              if (StringUtil.dw(value))
+              string value = context.GetInput(column, row);
+              if (StringUtil.IsNullOrEmpty(value))
               {
-                if (context.lP("null:" + column.Substring(4)) > row
-                    && !StringUtil.dw(context.Bu("null:" + column.Substring(4), row))
-                    && context.Bu("null:" + column.Substring(4), row).Equals(
+                if (context.GetInputCount("null:" + column.Substring(4)) > row
+                    && !StringUtil.IsNullOrEmpty(context.GetInput("null:" + column.Substring(4), row))
+                    && context.GetInput("null:" + column.Substring(4), row).Equals(
                         "true"))
                 {
                   soapClient.E("<ns:fieldsToNull>"
-                      + StringUtil.dm(column.Substring(4))
+                      + StringUtil.XmlEscape(column.Substring(4))
                       + "</ns:fieldsToNull>");
                 }
               }
@@ -403,44 +403,44 @@ namespace SalesforceConnector {
                 {
                   column = columns[i].Substring(0, columns[i].IndexOf("@evdefen_relation"));
                 }
-                soapClient.E("<ns:" + StringUtil.dm(column.Substring(4))
+                soapClient.E("<ns:" + StringUtil.XmlEscape(column.Substring(4))
                     + ">"
-                    + (!isRelation[i] ? StringUtil.df(value) : value) + "</ns:"
-                    + StringUtil.dm(column.Substring(4)) + ">");
+                    + (!isRelation[i] ? StringUtil.XmlEscape(value) : value) + "</ns:"
+                    + StringUtil.XmlEscape(column.Substring(4)) + ">");
               }
             }
-            int polymorphicCount = context.lw().dv("polymorphicRelationshipName");
+            int polymorphicCount = context.GetInputItem().GetValueCount("polymorphicRelationshipName");
             for (int i = 0; i < polymorphicCount; ++i)
             {
-              String relationshipName = context.lw().IO("polymorphicRelationshipName", i);
-              String fieldValue = context.lw().IO("polymorphicFieldValue", i);
-              String fieldType = context.lw().IO("polymorphicFieldType", i);
-              String externalFieldName = context.lw().IO("polymorphicExternalFieldName",
+              String relationshipName = context.GetInputItem().GetValueAt("polymorphicRelationshipName", i);
+              String fieldValue = context.GetInputItem().GetValueAt("polymorphicFieldValue", i);
+              String fieldType = context.GetInputItem().GetValueAt("polymorphicFieldType", i);
+              String externalFieldName = context.GetInputItem().GetValueAt("polymorphicExternalFieldName",
                   i);
-              soapClient.E("<ns:" + StringUtil.dm(relationshipName) + " xsi:type='ns:" + StringUtil.df(fieldType) + "'> <ns:" + StringUtil.dm(externalFieldName)
-                  + ">" + StringUtil.df(fieldValue) + "</ns:" + StringUtil.dm(externalFieldName) + "></ns:" + StringUtil.dm(relationshipName) + ">");
+              soapClient.E("<ns:" + StringUtil.XmlEscape(relationshipName) + " xsi:type='ns:" + StringUtil.XmlEscape(fieldType) + "'> <ns:" + StringUtil.XmlEscape(externalFieldName)
+                  + ">" + StringUtil.XmlEscape(fieldValue) + "</ns:" + StringUtil.XmlEscape(externalFieldName) + "></ns:" + StringUtil.XmlEscape(relationshipName) + ">");
             }
             soapClient.E("</sObjects>");
           }
-        if (StringUtil.dw(context.ll("fileData")))
+        if (StringUtil.IsNullOrEmpty(context.GetInput("fileData")))
         {
-          if (!StringUtil.dw(context.ll("file")))
+          if (!StringUtil.IsNullOrEmpty(context.GetInput("file")))
           {
-            soapClient.E("<ns:Body>" + EncodeAttachment(context, context.ll("file")) + "</ns:Body>");
+            soapClient.E("<ns:Body>" + EncodeAttachment(context, context.GetInput("file")) + "</ns:Body>");
           }
         }
         else
         {
-          soapClient.E("<ns:Body>" + context.ll("fileData") + "</ns:Body>");
+          soapClient.E("<ns:Body>" + context.GetInput("fileData") + "</ns:Body>");
         }
       }
       public void AddCallOptions(SoapClient client, String callOptionsClient)
       {
-        if (!StringUtil.dw(callOptionsClient)) {
+        if (!StringUtil.IsNullOrEmpty(callOptionsClient)) {
           String headers = client.i();
           headers = headers
               + "<CallOptions xmlns=\"urn:enterprise.soap.sforce.com\"><client>"
-              + StringUtil.df(callOptionsClient) + "</client></CallOptions>";
+              + StringUtil.XmlEscape(callOptionsClient) + "</client></CallOptions>";
           client.M(headers);
         }
       }
@@ -466,7 +466,7 @@ namespace SalesforceConnector {
         {
          
           this.EnsureConnection(this.k);
-          HttpRequest request = new HttpRequest(this.k.lw());
+          HttpRequest request = new HttpRequest(this.k.GetInputItem());
           String url = BuildAsyncJobUrl(serverUrl) + jobId;
           request.lT("1.0");
           request.lS("application/xml; charset=UTF-8");
@@ -504,11 +504,11 @@ namespace SalesforceConnector {
         if (soapClient == null) {
           soapClient = new SoapClient(context);
         }
-        if (!StringUtil.dw(context.ll("serverurl")) &&
-        		      !StringUtil.dw(context.ll("sessionid"))) {
-          serverUrl = context.ll("serverurl");
-          sessionId = context.ll("sessionid");
-        } else if (StringUtil.dw(sessionId) || StringUtil.dw(serverUrl)) {
+        if (!StringUtil.IsNullOrEmpty(context.GetInput("serverurl")) &&
+        		      !StringUtil.IsNullOrEmpty(context.GetInput("sessionid"))) {
+          serverUrl = context.GetInput("serverurl");
+          sessionId = context.GetInput("sessionid");
+        } else if (StringUtil.IsNullOrEmpty(sessionId) || StringUtil.IsNullOrEmpty(serverUrl)) {
           Login(context);
         }
         soapClient.n();
@@ -516,17 +516,17 @@ namespace SalesforceConnector {
       protected internal PassthroughOptions CreateRequestOptions()
       {
         PassthroughOptions options = new PassthroughOptions(base.k);
-        bool basicCount = StringUtil.QK(base.k.ll("passthroughbasiccount"), false);
+        bool basicCount = StringUtil.GetBoolean(base.k.GetInput("passthroughbasiccount"), false);
         if (basicCount)
         {
           options.W();
         }
         else
         {
-          String[] outputColumns = new String[base.k.lP("passthroughoutputcols")];
+          String[] outputColumns = new String[base.k.GetInputCount("passthroughoutputcols")];
           for (int i = 0; i < outputColumns.Length; ++i)
           {
-            outputColumns[i] = base.k.Bu("passthroughoutputcols", i);
+            outputColumns[i] = base.k.GetInput("passthroughoutputcols", i);
           }
           options.x(outputColumns);
         }
@@ -568,12 +568,12 @@ namespace SalesforceConnector {
           }
           else
           {
-            context.BC(prefix + document.b(), document.L());
+            context.AddColumn(prefix + document.b(), document.L());
           }
           document.Rw(path);
         }
         if (document.c().LastIndexOf("/") == rootPath.LastIndexOf("/") && emitRows) {
-          context.ll();
+          context.EndRow();
         }
       }
       protected internal void AddAuditEntry(IAuditContext auditContext, String entryName, String entryValue)
@@ -621,7 +621,7 @@ namespace SalesforceConnector {
           } catch (Exception) { }
         }
         if (!archived) {
-          archived = StringUtil.QK(row.lz("ArchiveMode"), false);
+          archived = StringUtil.GetBoolean(row.GetValue("ArchiveMode"), false);
         }
         return archived;
       }

@@ -38,7 +38,7 @@ namespace SalesforceConnector
             {
                 if (reply.Rw((string)entry.Key))
                 {
-                    row.Ie((string)entry.Value, reply.L());
+                    row.SetValue((string)entry.Value, reply.L());
                     found = true;
                 }
             }
@@ -62,14 +62,14 @@ namespace SalesforceConnector
             foreach (XmlNode node in parent.ChildNodes)
             {
                 if (!(node is XmlElement) || node.LocalName != first.LocalName) continue;
-                DataRow2 row = context.lG();
+                DataRow2 row = context.GetCurrentRow();
                 row.dm(false);
                 Flatten(row, "", (XmlElement)node);
                 DataRow2 copy = new DataRow2();
                 copy.CopyFrom(row);
                 rows.Add(copy);
                 if (handler != null) handler.CollectErrors(context);
-                else context.ll();
+                else context.EndRow();
             }
             if (handler != null) handler.HandleResults(rows);
         }
@@ -88,33 +88,33 @@ namespace SalesforceConnector
                 {
                     Flatten(row, prefix + child.LocalName + "_", child);
                 }
-                else if (row.dv(prefix + child.LocalName) > 0)
+                else if (row.GetValueCount(prefix + child.LocalName) > 0)
                 {
                     row.Ih(prefix + child.LocalName, child.InnerText);
                 }
                 else
                 {
-                    row.Ie(prefix + child.LocalName, child.InnerText);
+                    row.SetValue(prefix + child.LocalName, child.InnerText);
                 }
             }
         }
 
         private XmlDocumentWriter Post(string envelope)
         {
-            string url = (string)context.lC("soap:url");
-            if (StringUtil.dw(url)) throw new ApiException("SoapException", "No address was given for the SOAP call.");
-            HttpRequest request = new HttpRequest(context.lw());
+            string url = (string)context.GetObject("soap:url");
+            if (StringUtil.IsNullOrEmpty(url)) throw new ApiException("SoapException", "No address was given for the SOAP call.");
+            HttpRequest request = new HttpRequest(context.GetInputItem());
             request.Nr(url);
             request.lS(contentType);
-            request.T("SOAPAction", (string)context.lC("soap:action") ?? "\"\"");
-            request.Settings.Ie("acceptfaults", "true");
+            request.T("SOAPAction", (string)context.GetObject("soap:action") ?? "\"\"");
+            request.Settings.SetValue("acceptfaults", "true");
             HttpRequestWriter writer = new HttpRequestWriter(request);
             try
             {
                 writer.g(envelope);
                 XmlDocumentWriter reply = new XmlDocumentWriter();
                 reply.RJ(writer.Text());
-                context.BX("soap:response", reply);
+                context.SetParameter("soap:response", reply);
                 KeepLimitInfo(reply);
                 return reply;
             }
@@ -139,8 +139,8 @@ namespace SalesforceConnector
             {
                 if (node is XmlElement) limits.Nv(node.LocalName, node.InnerText);
             }
-            context.BX("LimitInfo", limits);
-            IAuditContext connection = context.lC("connection") as IAuditContext;
+            context.SetParameter("LimitInfo", limits);
+            IAuditContext connection = context.GetObject("connection") as IAuditContext;
             if (connection != null) connection.GM().Nt("LimitInfo", limits);
         }
 

@@ -94,12 +94,12 @@ namespace SalesforceConnector
                 string currentTable = isJoinQuery ? "" : statement.GetTableName();
                 foreach (SqlColumn column in columns) {
                     if (column is SqlGeneralColumn) {
-                        if (!StringUtil.dw(column.GetTableName()) && !currentTable.Equals(column.GetTableName())) {
+                        if (!StringUtil.IsNullOrEmpty(column.GetTableName()) && !currentTable.Equals(column.GetTableName())) {
                             metadata = ConnectionStringParser2.Z(connection, column.GetTableName());
                             currentTable = column.GetTableName();
                         }
                         ColumnInfo info = metadata != null ? metadata.W(column.GetColumnName()) : null;
-                        if (info != null && StringUtil.Qe(info.GetExtraInfo("ispseudocolumn"), "true")) {
+                        if (info != null && StringUtil.EqualsIgnoreCase(info.GetExtraInfo("ispseudocolumn"), "true")) {
                             continue;
                         }
                     }
@@ -170,7 +170,7 @@ namespace SalesforceConnector
                                 tableMetadata.Nv(tableKey, ConnectionStringParser2.Z(connection, tableKey));
                             }
                             ColumnInfo info = tableMetadata.U(tableKey).W(column.GetColumnName());
-                            if (info != null && StringUtil.QK(info.GetExtraInfo("iscurrency"), false)) {
+                            if (info != null && StringUtil.GetBoolean(info.GetExtraInfo("iscurrency"), false)) {
                                 definition.Name = "convertCurrency(" + definition.Name + ")";
                             }
                         }
@@ -178,7 +178,7 @@ namespace SalesforceConnector
                             if (!tableMetadata.ContainsKey(tableKey)) {
                                 tableMetadata.Nv(tableKey, ConnectionStringParser2.Z(connection, tableKey));
                             }
-                            bool isBinary = StringUtil.Qe(tableMetadata.U(tableKey).rd(column.GetColumnName(), "int_DSType"), "xsd:base64Binary");
+                            bool isBinary = StringUtil.EqualsIgnoreCase(tableMetadata.U(tableKey).rd(column.GetColumnName(), "int_DSType"), "xsd:base64Binary");
                             if (isBinary) {
                                 deferredIndexes.Add(columnIndex - 1);
                                 continue;
@@ -201,14 +201,14 @@ namespace SalesforceConnector
                         if (statement.GetTable() != null && statement.GetTable().IsNestedQueryTable() && !statement.IsJoinQuery()) {
                             definition.Label = ResolveNestedColumnName(column);
                         }
-                        string columnName = !StringUtil.dw(definition.Label) ? definition.Label : definition.Name;
+                        string columnName = !StringUtil.IsNullOrEmpty(definition.Label) ? definition.Label : definition.Name;
                         builder.du(SalesforceStatementProcessor.ResolveReportColumn(useFullNames || useRawNames, tableMetadata == null ? null : tableMetadata.U(tableKey), columnName));
                         if (((SqlSelectStatement)statement).GetGroupBy() != null) {
                             if (((SqlSelectStatement)statement).GetGroupBy().Size() > 0) {
-                                if (!StringUtil.dw(column.GetTableName()) && isJoinQuery)
+                                if (!StringUtil.IsNullOrEmpty(column.GetTableName()) && isJoinQuery)
                                 {
                                     string alias = this.GetGroupFieldAlias(column.GetTableName() + "_" + column.GetColumnName(), groupFieldIndex);
-                                    if (StringUtil.Qe(alias, "GroupField" + groupFieldIndex)) {
+                                    if (StringUtil.EqualsIgnoreCase(alias, "GroupField" + groupFieldIndex)) {
                                         groupFieldIndex++;
                                     }
                                     builder.du(" ").du(alias);
@@ -310,7 +310,7 @@ namespace SalesforceConnector
             foreach (EvdeFen.Sql.SqlColumn nestedColumn in query.GetColumns())
             {
                 string name = column.GetColumnName();
-                if (StringUtil.Qe(name, nestedColumn.GetAlias()) || StringUtil.Qe(name, nestedColumn.GetColumnName()))
+                if (StringUtil.EqualsIgnoreCase(name, nestedColumn.GetAlias()) || StringUtil.EqualsIgnoreCase(name, nestedColumn.GetColumnName()))
                 {
                     string result = nestedColumn.GetColumnName();
                     return result;
@@ -454,9 +454,9 @@ namespace SalesforceConnector
                 if (column is SqlConstantColumn) {
                     continue;
                 } else if (column is SqlFormulaColumn) {
-                    if (StringUtil.Qe(column.GetColumnName(), "Count")
-                        && (!StringUtil.QK(ConnectionStringParser2.Z(connection,
-                                        StringUtil.Qn(column.GetTableName(), statement.GetTableName())).W("Id").GetExtraInfo(
+                    if (StringUtil.EqualsIgnoreCase(column.GetColumnName(), "Count")
+                        && (!StringUtil.GetBoolean(ConnectionStringParser2.Z(connection,
+                                        StringUtil.Coalesce(column.GetTableName(), statement.GetTableName())).W("Id").GetExtraInfo(
                                 "aggregatable"), false))) {
                         builder.du("size=").du(column.GetAlias()).du(";");
                     } else {
@@ -466,7 +466,7 @@ namespace SalesforceConnector
                 if (!addedNames.Contains(column.GetFullName())) {
                     if (isJoinQuery) {
                         
-                        if (!StringUtil.dw(column.GetTableName())) {
+                        if (!StringUtil.IsNullOrEmpty(column.GetTableName())) {
                             string relationName = this.ResolveColumn(column).Name.ToLower();
                             if (relationName.Contains("owner.")) {
                                 builder.du(StringHelper.W(relationName, relationName.IndexOf("owner")) + "=" +
@@ -487,12 +487,12 @@ namespace SalesforceConnector
                     if (hasGroupBy && isJoinQuery) {
                         SqlCollection<SqlExpression> groupBy = ((SqlSelectStatement) statement).GetGroupBy();
 
-                        if (groupBy != null && groupBy.Size() > 0 && !StringUtil.dw(column.GetTableName())) {
+                        if (groupBy != null && groupBy.Size() > 0 && !StringUtil.IsNullOrEmpty(column.GetTableName())) {
                              String alias = this.GetGroupFieldAlias(column.GetTableName() + "_" + column.GetColumnName(), groupFieldIndex);
                              builder.du(alias + "=" +
                                         column.GetTable().GetAlias() +
                                         "." + column.GetColumnName() + ";");
-                             if (StringUtil.Qe(alias, "GroupField" + groupFieldIndex)) {
+                             if (StringUtil.EqualsIgnoreCase(alias, "GroupField" + groupFieldIndex)) {
                                  groupFieldIndex++;
                              }
                             addedNames.Add(column.GetFullName());
@@ -515,11 +515,11 @@ namespace SalesforceConnector
                     string value = this.GetColumnValue(i);
                     if (!value.Equals("")) {
                         result.Nv(relationship, StringUtil.dV("<{0}>{1}</{0}>", 
-                            new string[] { StringUtil.dm(lowerName), value}));
+                            new string[] { StringUtil.XmlEscape(lowerName), value}));
                     }
                 } else if (columnName.IndexOf(".") > 0) {
                     string[] parts = StringUtil.YJ(columnName, true, '.');
-                    if (parts.Length == 2 && !StringUtil.Qe(parts[0], statement.GetTableName())) {
+                    if (parts.Length == 2 && !StringUtil.EqualsIgnoreCase(parts[0], statement.GetTableName())) {
                         string value = this.GetColumnValue(i);
                         if (!value.Equals("")) {
                             result.Nv(parts[0] + "@evdefen_relation", StringUtil.dV("<{0}>{1}</{0}>", new string[] { parts[1], value }));
@@ -539,7 +539,7 @@ namespace SalesforceConnector
                 string alias = columns.Get(i).GetAlias(); 
                 if (objectDescribe.p(columnName, alias)) {
                     ColumnInfo info = objectDescribe.W(columnName);
-                    bool isPolymorphic = StringUtil.QK(info.GetExtraInfo("IsPolymorphic"), false);
+                    bool isPolymorphic = StringUtil.GetBoolean(info.GetExtraInfo("IsPolymorphic"), false);
                     if (isPolymorphic) {
                         QueryParameters relation = new QueryParameters();
                         relation.Query = columnName;
@@ -554,13 +554,13 @@ namespace SalesforceConnector
                 String typeColumn = relation.Query + "Type";
                 String externalColumn = relation.Query + "ExternalFieldName";
                 for (int i = 0; i < columns.Size(); i++) {
-                    if (StringUtil.Qe(typeColumn, columns.Get(i).GetColumnName())) {
+                    if (StringUtil.EqualsIgnoreCase(typeColumn, columns.Get(i).GetColumnName())) {
                         relation.ObjectName = this.GetColumnValue(i);
-                    } else if (StringUtil.Qe(externalColumn, columns.Get(i).GetColumnName())) {
+                    } else if (StringUtil.EqualsIgnoreCase(externalColumn, columns.Get(i).GetColumnName())) {
                         relation.ContentType = this.GetColumnValue(i);
                     }
                 }
-                if (!StringUtil.dw(relation.ObjectName) && !StringUtil.dw(relation.ContentType)) {
+                if (!StringUtil.IsNullOrEmpty(relation.ObjectName) && !StringUtil.IsNullOrEmpty(relation.ContentType)) {
                     resolved.Add(relation);
                 }
             }
@@ -586,7 +586,7 @@ namespace SalesforceConnector
                     SqlCreateTableStatement createStatement = (SqlCreateTableStatement)statement;
                     result = createStatement.GetColumnDefinitions();
                 } catch (System.Exception ex) {
-                    throw new ConnectorException("Create table exception: " + StringUtil.Au(ex));
+                    throw new ConnectorException("Create table exception: " + StringUtil.GetErrorMessage(ex));
                 }
             } else {
                 result = new SqlCollection<SqlColumnDefinition>();
@@ -600,7 +600,7 @@ namespace SalesforceConnector
                     SqlAlterTableStatement alterStatement = (SqlAlterTableStatement)statement;
                     result = alterStatement.GetAlterTableAction().GetColumnDefinitions();
                 } catch (System.Exception ex) {
-                    throw new ConnectorException("Alter table exception: " + StringUtil.Au(ex));
+                    throw new ConnectorException("Alter table exception: " + StringUtil.GetErrorMessage(ex));
                 }
             } else {
                 result = new SqlCollection<SqlColumnDefinition>();
@@ -636,13 +636,13 @@ namespace SalesforceConnector
         public static SqlTable FindTableByAlias(SqlTable table, string alias)
         {
             SqlTable result;
-            if (StringUtil.dw(alias) || !StringUtil.Qe(table.GetAlias(), alias))
+            if (StringUtil.IsNullOrEmpty(alias) || !StringUtil.EqualsIgnoreCase(table.GetAlias(), alias))
             {
                 if (table.IsNestedJoinTable())
                 {
                     result = FindTableByAlias(table.GetNestedJoin(), alias);
                 }
-                else if (table.GetJoin() != null && !StringUtil.dw(alias))
+                else if (table.GetJoin() != null && !StringUtil.IsNullOrEmpty(alias))
                 {           
                     result = FindTableByAlias(table.GetJoin().GetTable(), alias);
                 }
@@ -695,7 +695,7 @@ namespace SalesforceConnector
                     joinedColumn = left;
                 } else {
                     SqlTable parentTable = null;
-                    if (StringUtil.Qe(joinedTable.GetName(), left.GetTableName())) {
+                    if (StringUtil.EqualsIgnoreCase(joinedTable.GetName(), left.GetTableName())) {
                         parentTable = right.GetTable();
                         baseColumn = right;
                         joinedColumn = left;
@@ -761,12 +761,12 @@ namespace SalesforceConnector
             SqlTable joinedTable, bool matchBase)
         {
             bool matched = false;
-            if (StringUtil.Qe(matchBase ? existing.Table.GetName() : existing.JoinedTable.GetName(), parentTable.GetName()))
+            if (StringUtil.EqualsIgnoreCase(matchBase ? existing.Table.GetName() : existing.JoinedTable.GetName(), parentTable.GetName()))
             {
                 foreach (ColumnInfo info in parentColumns)
                 {
-                    if (!StringUtil.dw(info.GetExtraInfo("relationshipName"))
-                        && StringUtil.Qe(joinedTable.GetName(), info.GetExtraInfo("relationshipName")))
+                    if (!StringUtil.IsNullOrEmpty(info.GetExtraInfo("relationshipName"))
+                        && StringUtil.EqualsIgnoreCase(joinedTable.GetName(), info.GetExtraInfo("relationshipName")))
                     {
                         node.isFiltered = true;
                         node.Table = parentTable;
@@ -829,7 +829,7 @@ namespace SalesforceConnector
                     string resolvedColumn = SalesforceStatementProcessor.ResolveColumnName(useFullNames, connection, baseColumn.GetTableName(), columnName);
                     for (int i = 0; i < joinedChildFields.Length; i++)
                     {
-                        if (StringHelper.D(resolvedColumn, joinedChildFields[i]) && StringUtil.Qe(resolvedTable, joinedChildTables[i]))
+                        if (StringHelper.D(resolvedColumn, joinedChildFields[i]) && StringUtil.EqualsIgnoreCase(resolvedTable, joinedChildTables[i]))
                         {
                             ColumnInfo[] baseInfos = columnInfos.U(baseTable);
                             foreach (ColumnInfo info in baseInfos)
@@ -839,8 +839,8 @@ namespace SalesforceConnector
                                     continue;
                                 }
                                 node.Alias = SalesforceStatementProcessor.GetExtraInfoOrOther(info, "relationshipName");
-                                node.isImplicit = StringUtil.QK(SalesforceStatementProcessor.GetExtraInfoOrOther(info, "namepointing"), false);
-                                node.isFiltered = !StringUtil.dw(node.Alias) && !node.isImplicit;
+                                node.isImplicit = StringUtil.GetBoolean(SalesforceStatementProcessor.GetExtraInfoOrOther(info, "namepointing"), false);
+                                node.isFiltered = !StringUtil.IsNullOrEmpty(node.Alias) && !node.isImplicit;
                                 node.isOuter = false;
                                 break;
                             }
@@ -856,8 +856,8 @@ namespace SalesforceConnector
                         for (int i = 0; i < tableChildFields.Length; i++)
                         {
                             if (StringHelper.D(resolvedJoinedColumn, tableChildFields[i])
-                                && StringUtil.Qe(resolvedJoinedTable, tableChildTables[i])
-                                && !StringUtil.dw(tableRelationships[i]))
+                                && StringUtil.EqualsIgnoreCase(resolvedJoinedTable, tableChildTables[i])
+                                && !StringUtil.IsNullOrEmpty(tableRelationships[i]))
                             {
                                 node.isFiltered = true;
                                 node.JoinCondition = tableRelationships[i];
@@ -871,7 +871,7 @@ namespace SalesforceConnector
                 {
                     foreach (JoinNode existing in nodes)
                     {
-                        if (!StringUtil.dw(existing.Alias) && StringUtil.Qe(existing.JoinedTable.GetName(), node.Table.GetName()))
+                        if (!StringUtil.IsNullOrEmpty(existing.Alias) && StringUtil.EqualsIgnoreCase(existing.JoinedTable.GetName(), node.Table.GetName()))
                         {
                             node.Next = existing;
                             break;
@@ -893,7 +893,7 @@ namespace SalesforceConnector
                                 continue;
                             }
                             node.Alias = SalesforceStatementProcessor.GetExtraInfoOrOther(info, "relationshipName");
-                            node.isImplicit = StringUtil.QK(SalesforceStatementProcessor.GetExtraInfoOrOther(info, "namepointing"), false);
+                            node.isImplicit = StringUtil.GetBoolean(SalesforceStatementProcessor.GetExtraInfoOrOther(info, "namepointing"), false);
                             node.isFiltered = true;
                             node.isOuter = false;
                             break;
@@ -1113,16 +1113,16 @@ namespace SalesforceConnector
                 }
                 SqlColumn left = (SqlColumn)joinCriteria.GetLeft();
                 SqlColumn right = (SqlColumn)joinCriteria.GetRight();
-                if (!StringUtil.Qe(right.GetTableName(), mainTable.GetName())) {
+                if (!StringUtil.EqualsIgnoreCase(right.GetTableName(), mainTable.GetName())) {
                     rightAlias = right.GetTable().GetAlias();
                 }
-                if (!StringUtil.Qe(left.GetTableName(), mainTable.GetName())) {
+                if (!StringUtil.EqualsIgnoreCase(left.GetTableName(), mainTable.GetName())) {
                     leftAlias = left.GetTable().GetAlias();
                 }
                 if (rightAlias == null && leftAlias == null){
                     rightAlias = right.GetTable().GetAlias();
                 }
-                if (!StringUtil.dw(rightAlias) && !StringUtil.dw(leftAlias)) {
+                if (!StringUtil.IsNullOrEmpty(rightAlias) && !StringUtil.IsNullOrEmpty(leftAlias)) {
                     foreach (JoinNode node in joinNodes) {
                         if (node.JoinedTable.GetAlias().Equals(leftAlias) && node.Table.GetAlias().Equals(mainTable.GetAlias())){
                             targetAlias = rightAlias;
@@ -1137,7 +1137,7 @@ namespace SalesforceConnector
                     if (targetAlias == null) {
                         targetAlias = rightAlias;
                     }
-                }else if (!StringUtil.dw(rightAlias)) {
+                }else if (!StringUtil.IsNullOrEmpty(rightAlias)) {
                     targetAlias = rightAlias;
                 } else {
                     targetAlias = leftAlias;
@@ -1235,7 +1235,7 @@ namespace SalesforceConnector
                         if (column is SqlFormulaColumn) {
                             found = FormulaReferencesTable((SqlFormulaColumn)column, table);
                         } else if (column is SqlGeneralColumn) {
-                            found = StringUtil.Qe(column.GetTableName(), table);
+                            found = StringUtil.EqualsIgnoreCase(column.GetTableName(), table);
                         }
                         if (found) {
                             break;
@@ -1281,7 +1281,7 @@ namespace SalesforceConnector
                 }
             } else {
                 string columnName = column.GetColumnName();
-                if (objectDescribe != null && !StringUtil.QK(objectDescribe.rd(columnName, "sortable"), true)) {
+                if (objectDescribe != null && !StringUtil.GetBoolean(objectDescribe.rd(columnName, "sortable"), true)) {
                     return;
                 }
                 if (isJoinQuery) {
@@ -1297,7 +1297,7 @@ namespace SalesforceConnector
                     if (restrictCompoundFields && objectDescribe != null) {
                         ColumnInfo[] infos = objectDescribe.g();
                         foreach (ColumnInfo info in infos) {
-                            if (StringUtil.Qe(info.GetColumnName(), columnName)) {
+                            if (StringUtil.EqualsIgnoreCase(info.GetColumnName(), columnName)) {
                                 string compoundType = SalesforceStatementProcessor.GetCompoundFieldType(info);
                                 if ("address".Equals(compoundType)) {
                                     if (!ThrowOnError)
@@ -1331,7 +1331,7 @@ namespace SalesforceConnector
                 if (objectDescribe != null) {
                     ColumnInfo[] infos = objectDescribe.g();
                     foreach (ColumnInfo info in infos) {
-                        if (StringUtil.Qe(info.GetColumnName(), columnName)) {
+                        if (StringUtil.EqualsIgnoreCase(info.GetColumnName(), columnName)) {
                             string compoundType = SalesforceStatementProcessor.GetCompoundFieldType(info);
                             if ("false".Equals(info.GetExtraInfo("isgroupable")) || "address".Equals(compoundType)
                                 || "location".Equals(compoundType)) {
@@ -1364,7 +1364,7 @@ namespace SalesforceConnector
 
                             if (function.IsServerSideFunction() && function.IsAggregateFunction() && parameters.Size() > 0 &&
                                 (parameters.Get(0) is SqlGeneralColumn)
-                                && StringUtil.Qe(fullName, ((SqlGeneralColumn)parameters.Get(0)).GetFullName()))
+                                && StringUtil.EqualsIgnoreCase(fullName, ((SqlGeneralColumn)parameters.Get(0)).GetFullName()))
                             {
                                 ReportUnsupported(selected, "300",
                                     StringUtil.dH("Grouped field '{0}' should not be aggregated.",
@@ -1408,9 +1408,9 @@ namespace SalesforceConnector
                 builder.du(",");
             }
             string columnFunction = formula.GetColumnName();
-            if (StringUtil.Qe(columnFunction, "COUNT")) {
+            if (StringUtil.EqualsIgnoreCase(columnFunction, "COUNT")) {
                 bool aggregatable =
-                    StringUtil.QK(ConnectionStringParser2.Z(connection, query.GetTableName()).W("Id").GetExtraInfo("aggregatable"), false);
+                    StringUtil.GetBoolean(ConnectionStringParser2.Z(connection, query.GetTableName()).W("Id").GetExtraInfo("aggregatable"), false);
                 if (formula.GetParameters().Size() == 0) {
                     if (!keepParameters)
                     {
@@ -1538,13 +1538,13 @@ namespace SalesforceConnector
                 if (condition.GetLeft() is SqlFormulaColumn) {
                     found = FormulaReferencesTable((SqlFormulaColumn)condition.GetLeft(), table);
                 } else if (condition.GetLeft() is SqlGeneralColumn) {
-                    found = StringUtil.Qe(table, ((SqlGeneralColumn)condition.GetLeft()).GetTableName());
+                    found = StringUtil.EqualsIgnoreCase(table, ((SqlGeneralColumn)condition.GetLeft()).GetTableName());
                 }
                 if (!found) {
                     if (condition.GetRight() is SqlFormulaColumn) {
                         found = FormulaReferencesTable((SqlFormulaColumn)condition.GetRight(), table);
                     } else if (condition.GetRight() is SqlGeneralColumn) {
-                        found = StringUtil.Qe(table, ((SqlGeneralColumn)condition.GetRight()).GetTableName());
+                        found = StringUtil.EqualsIgnoreCase(table, ((SqlGeneralColumn)condition.GetRight()).GetTableName());
                     }
                 }
             }
@@ -1679,7 +1679,7 @@ namespace SalesforceConnector
             {
                 SqlGeneralColumn column = (SqlGeneralColumn) condition.GetLeft();
                 FilterDefinition definition = this.ResolveColumn(column);
-                if (StringUtil.Qe(definition.Value, table))
+                if (StringUtil.EqualsIgnoreCase(definition.Value, table))
                 {
                     matches = true;
                 }
@@ -1696,7 +1696,7 @@ namespace SalesforceConnector
                     foreach (SqlExpression parameter in parameters) {
                         if (parameter is SqlGeneralColumn) {
                             FilterDefinition definition = this.ResolveColumn((SqlGeneralColumn)parameter);
-                            if (StringUtil.Qe(definition.Value, table)) {
+                            if (StringUtil.EqualsIgnoreCase(definition.Value, table)) {
                                 matches = true;
                             }
                         }
@@ -1802,7 +1802,7 @@ namespace SalesforceConnector
                 if (!(leftBuilder.x() == 0 && rightBuilder.x() == 0)) {
                     combined.du("(").du(leftBuilder).du(logicOp).du(rightBuilder).du(")");
                 }
-                if (!(condition.GetLogicOp() == SqlLogicalOperator.Or && StringUtil.dw(logicOp))) {
+                if (!(condition.GetLogicOp() == SqlLogicalOperator.Or && StringUtil.IsNullOrEmpty(logicOp))) {
                     builder.du(combined);
                 }
             } else if (node is SqlConditionNot) {
@@ -1818,13 +1818,13 @@ namespace SalesforceConnector
                             TableMetadata rightMetadata = ConnectionStringParser2.Z(connection, inSelect.GetRightQuery().GetTable().GetName());
                             SqlCollection<SqlColumn> rightColumns = inSelect.GetRightQuery().GetColumns();
                             foreach (SqlColumn rightColumn in rightColumns) {
-                                if (!StringUtil.Qe(rightMetadata.rd(rightColumn.GetColumnName(), "int_dstype"), "tns:ID")) {
+                                if (!StringUtil.EqualsIgnoreCase(rightMetadata.rd(rightColumn.GetColumnName(), "int_dstype"), "tns:ID")) {
                                     skippedCriteria.Add(inSelect.GetRight());
                                 }
                             }
                             string leftColumn = ((SqlGeneralColumn)inSelect.GetLeft()).GetColumnName();
                             TableMetadata leftMetadata = ConnectionStringParser2.Z(connection, tableName);
-                            if (!StringUtil.Qe(leftMetadata.rd(leftColumn, "int_dstype"), "tns:ID")) {
+                            if (!StringUtil.EqualsIgnoreCase(leftMetadata.rd(leftColumn, "int_dstype"), "tns:ID")) {
                                 skippedCriteria.Add(inSelect.GetRight());
                             }
                         }
@@ -1892,7 +1892,7 @@ namespace SalesforceConnector
                 if (parameter is SqlFormulaColumn) {
                     found = FormulaReferencesTable((SqlFormulaColumn)parameter, table);
                 } else if (parameter is SqlGeneralColumn) {
-                    found = StringUtil.Qe(table, ((SqlGeneralColumn)parameter).GetTable().GetName());
+                    found = StringUtil.EqualsIgnoreCase(table, ((SqlGeneralColumn)parameter).GetTable().GetName());
                 }
                 if (found) {
                     break;
@@ -1906,7 +1906,7 @@ namespace SalesforceConnector
             bool supported = false;
             string[] functionNames = ProviderConfiguration.ServerSideFunctionNames;
             for (int i = 0; i < functionNames.Length; i++) {
-                if (StringUtil.Qe(name, functionNames[i])) {
+                if (StringUtil.EqualsIgnoreCase(name, functionNames[i])) {
                     supported = true;
                     break;
                 }
@@ -1976,17 +1976,17 @@ namespace SalesforceConnector
                 try {
                     metadata = ConnectionStringParser2.Z(connection, tableName);
                     ColumnInfo info = ConnectionStringParser2.wS(columnName, metadata);
-                    bool filterable = StringUtil.QK(info.GetExtraInfo("filterable"), false);
+                    bool filterable = StringUtil.GetBoolean(info.GetExtraInfo("filterable"), false);
                     if (!filterable) {
-                        filterable = StringUtil.QK(info.GetExtraInfo("IsPseudoColumn"), false);
+                        filterable = StringUtil.GetBoolean(info.GetExtraInfo("IsPseudoColumn"), false);
                     }
-                    if (filterable && (StringUtil.Qe(tableName, "PickListValues") || StringUtil.Qe(tableName, "JobRecordResultsV2"))) {
+                    if (filterable && (StringUtil.EqualsIgnoreCase(tableName, "PickListValues") || StringUtil.EqualsIgnoreCase(tableName, "JobRecordResultsV2"))) {
                         filterable = condition.GetOperator() == ComparisonType.EQUAL;
                     }
                     if (filterable && restrictCompoundFields) {
-                        filterable = StringUtil.dw(SalesforceStatementProcessor.GetCompoundFieldType(info));
+                        filterable = StringUtil.IsNullOrEmpty(SalesforceStatementProcessor.GetCompoundFieldType(info));
                     }
-                    if (StringUtil.Qe(info.GetColumnName(), columnName) && !filterable) {
+                    if (StringUtil.EqualsIgnoreCase(info.GetColumnName(), columnName) && !filterable) {
                         if (!ThrowOnError) {
                             throw new ConnectorException("Column is not filterable.");
                         }
@@ -2016,7 +2016,7 @@ namespace SalesforceConnector
             }
             if (viewMode) {
                 if (op.Equals("=")) {
-                    if (!StringUtil.Qe(columnName, "TableName")) {
+                    if (!StringUtil.EqualsIgnoreCase(columnName, "TableName")) {
                         ReportUnsupported(condition, "300", "You can only filter with TableName.");
                         return;
                     }
@@ -2028,7 +2028,7 @@ namespace SalesforceConnector
             if (!supported) {
                 builder = new TextBuilder();
             }
-            if (op.Equals("=") && StringUtil.Qe(columnName, "FilterScope") && metadata != null && metadata.W(columnName, columnName) == -1) {
+            if (op.Equals("=") && StringUtil.EqualsIgnoreCase(columnName, "FilterScope") && metadata != null && metadata.W(columnName, columnName) == -1) {
                 if (condition.GetRight() is SqlValueExpression) {
                     filterScope = ((SqlValueExpression)condition.GetRight()).GetParameterValueAsString();
                 }
@@ -2055,7 +2055,7 @@ namespace SalesforceConnector
                             builder.du(" != null ");
                         }
                     } else {
-                        string valueType = isFormula && !StringUtil.Qe(formulaName, "tolabel") ? "number" : "string";
+                        string valueType = isFormula && !StringUtil.EqualsIgnoreCase(formulaName, "tolabel") ? "number" : "string";
                         bool isSubQuery = false;
                         bool isList = false;
                         string value = null;
@@ -2111,7 +2111,7 @@ namespace SalesforceConnector
                                         if (valueType.EndsWith("double")) {
                                             double number = (double)settings.p(value, 8, -1);
                                             value = StringUtil.dp(number);
-                                            if (columnInfo != null && StringUtil.Qn(SalesforceStatementProcessor.GetExtraInfoOrOther(columnInfo, "internal"), "").EndsWith("__c") && !value.Contains(".")) {
+                                            if (columnInfo != null && StringUtil.Coalesce(SalesforceStatementProcessor.GetExtraInfoOrOther(columnInfo, "internal"), "").EndsWith("__c") && !value.Contains(".")) {
                                                 value += ".0";
                                             }
                                         }
@@ -2181,14 +2181,14 @@ namespace SalesforceConnector
                         }
                         if ((op.Equals("IN") || op.Equals("NOT IN") || op.Equals("=") || op.Equals("!=")) && columnInfo != null) {
                             string sfType = columnInfo.GetExtraInfo("sf_type");
-                            if (!StringUtil.dw(sfType) && sfType.Equals("multipicklist")) {
+                            if (!StringUtil.IsNullOrEmpty(sfType) && sfType.Equals("multipicklist")) {
                                 op = op.Equals("IN") || op.Equals("=") ? "includes" : "excludes";
                             }
                         }
                         builder.du(" ").du(op).du(" ");
                         if (valueType.EndsWith("string") || valueType.EndsWith("id")) {
                             if (!isList && !isSubQuery) {
-                                if (StringUtil.dw(value)) {
+                                if (StringUtil.IsNullOrEmpty(value)) {
                                     value = "''";
                                 } else {
                                     value = QuoteValue(value, condition.GetOperator());
@@ -2222,7 +2222,7 @@ namespace SalesforceConnector
                             if (isList) {
                                 throw new ApiException("SFSQL", "The IN and NOT IN operators are supported with only string and number columns.");
                             }
-                            builder.du(StringUtil.QK(value, false) ? "true" : "false");
+                            builder.du(StringUtil.GetBoolean(value, false) ? "true" : "false");
                         } else {
                             builder.du(value);
                         }
@@ -2263,7 +2263,7 @@ namespace SalesforceConnector
             bool found = false;
             string[] functionNames = ProviderConfiguration.ServerSideFunctionNames;
             for (int i = 0; i < functionNames.Length; i++) {
-                if (StringUtil.Qe(functionNames[i], formula.GetColumnName())) {
+                if (StringUtil.EqualsIgnoreCase(functionNames[i], formula.GetColumnName())) {
                     found = true;
                     break;
                 }
@@ -2285,7 +2285,7 @@ namespace SalesforceConnector
             if (!formatted.Equals("")) {
                 value = formatted;
             }
-            if (!StringUtil.dw(value)) {
+            if (!StringUtil.IsNullOrEmpty(value)) {
                 if (builder.x() > 0) {
                     builder.du(exclude ? " AND " : " OR ");
                 }
@@ -2315,7 +2315,7 @@ namespace SalesforceConnector
                 bool isDateColumn = false;
                 if (dateColumns != null) {
                     for (int i = 0; i < dateColumns.Length; i++) {
-                        if (StringUtil.Qe(columnName, dateColumns[i])) {
+                        if (StringUtil.EqualsIgnoreCase(columnName, dateColumns[i])) {
                             isDateColumn = true;
                             break;
                         }

@@ -41,7 +41,7 @@ namespace SalesforceConnector
 
 			// The saved "rows@next" value is the paging cursor; when set, this call continues a
 			// query already started rather than building a new one.
-			this.nextRows = base.ExecutionContext.ll("rows@next");
+			this.nextRows = base.ExecutionContext.GetInput("rows@next");
 
 			RestoreIterator();
 
@@ -51,13 +51,13 @@ namespace SalesforceConnector
 			{
 				if (this.CurrentOperation.lY())
 				{
-					int page = StringUtil.Qg(this.nextRows, 0);
+					int page = StringUtil.GetInteger(this.nextRows, 0);
 
 					FetchNextPage(page);
 				}
 				else
 				{
-					PageBuffer buffer = (PageBuffer)base.ExecutionContext.lC("QueryPageBuffer");
+					PageBuffer buffer = (PageBuffer)base.ExecutionContext.GetObject("QueryPageBuffer");
 
 					// When the buffer holds no rows, a header of the statement's column aliases is
 					// written first so the reader still receives a schema.
@@ -83,7 +83,7 @@ namespace SalesforceConnector
 			}
 			else
 			{
-				IDataStatement statement = (IDataStatement)context.lC("statement");
+				IDataStatement statement = (IDataStatement)context.GetObject("statement");
 
 				bool statementPassthrough = statement.GetQueryPassThrough();
 
@@ -91,7 +91,7 @@ namespace SalesforceConnector
 				// for it, so the statement cannot turn off a connection-wide setting.
 				bool usePassthrough = StringUtil.QY(Connection.GetConnectionProperty("QueryPassthrough"), false) || statementPassthrough;
 
-				bool includeBinaryValues = StringUtil.QK(Connection.GetConnectionProperty("IncludeBinaryFieldValues"), true);
+				bool includeBinaryValues = StringUtil.GetBoolean(Connection.GetConnectionProperty("IncludeBinaryFieldValues"), true);
 
 				if (this.BulkStatement != null)
 				{
@@ -107,7 +107,7 @@ namespace SalesforceConnector
 					return;
 				}
 
-				bool supportEnhancedSql = StringUtil.QK(Connection.GetConnectionProperty("SupportEnhancedSQL"), true);
+				bool supportEnhancedSql = StringUtil.GetBoolean(Connection.GetConnectionProperty("SupportEnhancedSQL"), true);
 
 				try
 				{
@@ -122,7 +122,7 @@ namespace SalesforceConnector
 				}
 				catch (ApiException ex)
 				{
-					string message = StringUtil.Au(ex);
+					string message = StringUtil.GetErrorMessage(ex);
 
 					// This throws its own error when the message names filters the service
 					// requires; otherwise control falls through to the checks below.
@@ -156,11 +156,11 @@ namespace SalesforceConnector
 
 		private ICommand BuildQueryCommand(CommandContext context)
 		{
-			bool useBulkApi = StringUtil.QK(Connection.GetConnectionProperty("usebulkapi"), false);
+			bool useBulkApi = StringUtil.GetBoolean(Connection.GetConnectionProperty("usebulkapi"), false);
 
 			// Bulk v2 is tracked apart from v1; useBulkApi is cleared so later branches pick the
 			// v2 handler, while bulkRequested keeps the original request for row buffering.
-			bool useBulkApiV2 = useBulkApi && StringUtil.Qe(Connection.GetConnectionProperty("BulkAPIVersion"), "v2");
+			bool useBulkApiV2 = useBulkApi && StringUtil.EqualsIgnoreCase(Connection.GetConnectionProperty("BulkAPIVersion"), "v2");
 
 			if (useBulkApiV2)
 			{
@@ -176,10 +176,10 @@ namespace SalesforceConnector
 				throw ErrorFactory2.L("300", "Only Tables can be used as DDL targets.");
 			}
 
-			string soql = context.ll("SOQL");
+			string soql = context.GetInput("SOQL");
 
 			// A SOQL value in the WHERE criteria overrides the one passed in the context.
-			if (ParsedStatement != null && !StringUtil.dw(ConnectionStringParser2.wn(ParsedStatement.GetSelect().GetCriteria(), "SOQL")))
+			if (ParsedStatement != null && !StringUtil.IsNullOrEmpty(ConnectionStringParser2.wn(ParsedStatement.GetSelect().GetCriteria(), "SOQL")))
 			{
 				soql = ConnectionStringParser2.wn(ParsedStatement.GetSelect().GetCriteria(), "SOQL");
 			}
@@ -200,7 +200,7 @@ namespace SalesforceConnector
 
 			// OrderItemsRest is served by a REST endpoint instead of a query, so it returns here
 			// with no command.
-			if (StringUtil.Qe(tableName, "OrderItemsRest"))
+			if (StringUtil.EqualsIgnoreCase(tableName, "OrderItemsRest"))
 			{
 				if (bulkRequested)
 				{
@@ -215,7 +215,7 @@ namespace SalesforceConnector
 
 					pageWriter = new PageBufferWriter(base.ExecutionContext, columns, 2000);
 
-					context.Kv((ICommand)new OrderItemsRestExecutor(), RequestParams, (IExecutionContext)pageWriter);
+					context.Execute((ICommand)new OrderItemsRestExecutor(), RequestParams, (IExecutionContext)pageWriter);
 
 					// The writer is released right after the rows are produced, because no query
 					// command follows to release it.
@@ -223,7 +223,7 @@ namespace SalesforceConnector
 				}
 				else
 				{
-					context.Bt((ICommand)new OrderItemsRestExecutor(), RequestParams);
+					context.ExecuteCommand((ICommand)new OrderItemsRestExecutor(), RequestParams);
 				}
 
 				return null;
@@ -241,11 +241,11 @@ namespace SalesforceConnector
 
 					if (views.Length > 0)
 					{
-						bool useQueryAll = StringUtil.QK(views[0].GetExtraInfo("other:usequeryall"), false);
+						bool useQueryAll = StringUtil.GetBoolean(views[0].GetExtraInfo("other:usequeryall"), false);
 
 						if (useQueryAll)
 						{
-							RequestParams.Ie("ArchiveMode", "true");
+							RequestParams.SetValue("ArchiveMode", "true");
 						}
 					}
 				}
@@ -254,9 +254,9 @@ namespace SalesforceConnector
 				}
 			}
 
-			if ((context.ll("OriginalTableName") != null))
+			if ((context.GetInput("OriginalTableName") != null))
 			{
-				tableName = context.ll("OriginalTableName");
+				tableName = context.GetInput("OriginalTableName");
 
 				// With suffix stripping on, "Account__c" becomes "Account" so the name matches the
 				// stripped table list.
@@ -287,7 +287,7 @@ namespace SalesforceConnector
 				isC2pInnerJoin = BulkStatement.aQ();
 			}
 
-			bool alwaysConvertCurrency = StringUtil.QK(Connection.GetConnectionProperty("AlwaysConvertCurrency"), false);
+			bool alwaysConvertCurrency = StringUtil.GetBoolean(Connection.GetConnectionProperty("AlwaysConvertCurrency"), false);
 
 			BulkStatement.gQ(alwaysConvertCurrency);
 
@@ -296,14 +296,14 @@ namespace SalesforceConnector
 
 			if (isJoin)
 			{
-				RequestParams.Ie("IsJoin", "true");
+				RequestParams.SetValue("IsJoin", "true");
 
-				RequestParams.Ie("IsP2cInnerJoin", string.Concat(isP2cInnerJoin));
-				RequestParams.Ie("IsC2pInnerJoin", string.Concat(isC2pInnerJoin));
+				RequestParams.SetValue("IsP2cInnerJoin", string.Concat(isP2cInnerJoin));
+				RequestParams.SetValue("IsC2pInnerJoin", string.Concat(isC2pInnerJoin));
 
 				string joinTables = BulkStatement.ak();
 
-				RequestParams.Ie("JoinTables", joinTables);
+				RequestParams.SetValue("JoinTables", joinTables);
 
 				tableName = BulkStatement.M(tableName);
 
@@ -313,7 +313,7 @@ namespace SalesforceConnector
 			{
 				((IAuditContext)Connection).aY("Parsing State: AliasMap='" + aliasMap + "'", 4);
 
-				RequestParams.Ie("IsJoin", "false");
+				RequestParams.SetValue("IsJoin", "false");
 			}
 
 			string filterScope = Connection.GetConnectionProperty("FilterScope");
@@ -391,20 +391,20 @@ namespace SalesforceConnector
 
 				// See if it has grouping / aggregation / distinct.
 
-				this.isAggregate = !StringUtil.dw(groupBy + having) || hasFunction;
+				this.isAggregate = !StringUtil.IsNullOrEmpty(groupBy + having) || hasFunction;
 
-				if (!StringUtil.dw(limit))
+				if (!StringUtil.IsNullOrEmpty(limit))
 				{
 					// LIMIT is left out for an aggregate function with no GROUP BY, since such a
 					// query already yields one row.
-					if (!hasFunction || !StringUtil.dw(groupBy))
+					if (!hasFunction || !StringUtil.IsNullOrEmpty(groupBy))
 					{
 						query = query + " LIMIT " + limit;
 					}
 				}
 
 				// Chunking is allowed only when the query has no WHERE, ORDER BY or LIMIT.
-				this.supportsChunking = StringUtil.dw(where + orderBy + limit);
+				this.supportsChunking = StringUtil.IsNullOrEmpty(where + orderBy + limit);
 
 				// See if it's an aggregation.
 
@@ -422,7 +422,7 @@ namespace SalesforceConnector
 					{
 						ColumnInfo columnInfo = columnInfos[index];
 
-						if (StringUtil.Qe(columnInfo.GetExtraInfo("sf_type"), "id"))
+						if (StringUtil.EqualsIgnoreCase(columnInfo.GetExtraInfo("sf_type"), "id"))
 						{
 							idColumn = columnInfo.GetColumnName();
 
@@ -431,23 +431,23 @@ namespace SalesforceConnector
 					}
 				}
 
-				bool aggregatable = StringUtil.QK(tableMetadata.W(idColumn).GetExtraInfo("aggregatable"), false);
+				bool aggregatable = StringUtil.GetBoolean(tableMetadata.W(idColumn).GetExtraInfo("aggregatable"), false);
 
 				// A COUNT() on a non-aggregatable Id returns the count in the result element, so
 				// that element is treated as the repeating row.
 				if (hasFunction && StringUtil.Yx(query, "Count()", true) && !aggregatable)
 				{
-					RequestParams.Ie("RepeatElementPath", "/Envelope/Body/queryResponse/result");
+					RequestParams.SetValue("RepeatElementPath", "/Envelope/Body/queryResponse/result");
 				}
 			}
 
-			RequestParams.Ie("batchsize", "2000");
+			RequestParams.SetValue("batchsize", "2000");
 
-			RequestParams.Ie("query", query);
+			RequestParams.SetValue("query", query);
 
-			if (!StringUtil.dw(aliasMap))
+			if (!StringUtil.IsNullOrEmpty(aliasMap))
 			{
-				RequestParams.Ie("aliasmapping", aliasMap);
+				RequestParams.SetValue("aliasmapping", aliasMap);
 			}
 
 			TableMetadata metadataForTable = ConnectionStringParser2.V(context, originalName);
@@ -468,7 +468,7 @@ namespace SalesforceConnector
 					{
 						int columnIndex = metadataForTable.W(column.GetColumnName(), column.GetAlias());
 
-						if (columnIndex > -1 && StringUtil.Qe(metadataForTable.Q(columnIndex).GetExtraInfo("int_DSType"), "xsd:base64Binary"))
+						if (columnIndex > -1 && StringUtil.EqualsIgnoreCase(metadataForTable.Q(columnIndex).GetExtraInfo("int_DSType"), "xsd:base64Binary"))
 						{
 							useBulkApi = false;
 							useBulkApiV2 = false;
@@ -484,14 +484,14 @@ namespace SalesforceConnector
 			{
 				if (useBulkApi)
 				{
-					RequestParams.Ie("chunksize", Connection.GetConnectionProperty("ChunkSize"));
-					RequestParams.Ie("rows@next", this.nextRows);
-					RequestParams.Ie("objectname", tableName);
-					RequestParams.Ie("bulkQuerySupportsChunking", string.Concat(supportsChunking));
+					RequestParams.SetValue("chunksize", Connection.GetConnectionProperty("ChunkSize"));
+					RequestParams.SetValue("rows@next", this.nextRows);
+					RequestParams.SetValue("objectname", tableName);
+					RequestParams.SetValue("bulkQuerySupportsChunking", string.Concat(supportsChunking));
 
 					if (this.StripCustomSuffix)
 					{
-						RequestParams.Ie("aliasmapping", BuildInternalAliasMapping(aliasMap, BulkStatement.MO(), Connection));
+						RequestParams.SetValue("aliasmapping", BuildInternalAliasMapping(aliasMap, BulkStatement.MO(), Connection));
 					}
 
 					if (BulkStatement.Mg())
@@ -508,11 +508,11 @@ namespace SalesforceConnector
 
 					// Parallel downloads would lose the requested row order, so they are turned
 					// off when ORDER BY is present.
-					RequestParams.Ie("allowparallel", hasOrderBy ? "false" : "true");
+					RequestParams.SetValue("allowparallel", hasOrderBy ? "false" : "true");
 
 					string tempDirectory = Connection.GetConnectionProperty("temporarydirectory");
 
-					if (StringUtil.dw(tempDirectory))
+					if (StringUtil.IsNullOrEmpty(tempDirectory))
 					{
 						tempDirectory = StringUtil.R();
 					}
@@ -521,17 +521,17 @@ namespace SalesforceConnector
 					// concurrent queries do not share files.
 					string downloadDirectory = StringUtil.M(tempDirectory, "evdefen-sf-" + StringUtil.D());
 
-					RequestParams.Ie("batchdownloaddir", downloadDirectory);
+					RequestParams.SetValue("batchdownloaddir", downloadDirectory);
 
 					StringUtil.Z(downloadDirectory);
 
-					return new aVV();
+					return new BulkQueryV1Operation();
 				}
 				else
 				{
-					RequestParams.Ie("rows@next", this.nextRows);
+					RequestParams.SetValue("rows@next", this.nextRows);
 
-					return new aVe();
+					return new BulkQueryV2Operation();
 				}
 			}
 
@@ -547,7 +547,7 @@ namespace SalesforceConnector
 
 				foreach (SqlColumn column in statementColumns)
 				{
-					if (this.isJoin && !StringUtil.dw(column.GetTableName()))
+					if (this.isJoin && !StringUtil.IsNullOrEmpty(column.GetTableName()))
 					{
 						columnNames[position] = column.GetTableName() + "." + column.GetColumnName();
 					}
@@ -561,9 +561,9 @@ namespace SalesforceConnector
 
 				int batchSize = 2000;
 
-				if (!StringUtil.dw(Connection.GetConnectionProperty("batchsize")))
+				if (!StringUtil.IsNullOrEmpty(Connection.GetConnectionProperty("batchsize")))
 				{
-					batchSize = StringUtil.Qg(Connection.GetConnectionProperty("batchsize"), batchSize);
+					batchSize = StringUtil.GetInteger(Connection.GetConnectionProperty("batchsize"), batchSize);
 				}
 
 				this.pageWriter = new PageBufferWriter(base.ExecutionContext, columnNames, batchSize);
@@ -573,7 +573,7 @@ namespace SalesforceConnector
 			// server-side query.
 			if (this.nextRows != null)
 			{
-				RequestParams.Ie("querylocator", this.nextRows);
+				RequestParams.SetValue("querylocator", this.nextRows);
 				return new QueryLocatorHandler();
 			}
 
@@ -583,12 +583,12 @@ namespace SalesforceConnector
 
 		private ICommand BuildPassthroughCommand(CommandContext context)
 		{
-			int behavior = (int)context.lC("behavior");
-			bool schemaOnly = qi.V(behavior);
+			int behavior = (int)context.GetObject("behavior");
+			bool schemaOnly = CommandBehaviorFlags.IsSchemaOnly(behavior);
 
 			string query = ParsedStatement.GetOriginal();
 
-			bool firstPage = StringUtil.dw(this.nextRows);
+			bool firstPage = StringUtil.IsNullOrEmpty(this.nextRows);
 
 			SoqlParser parser = new SoqlParser();
 
@@ -601,11 +601,11 @@ namespace SalesforceConnector
 				Logger.Log(2, "[Salesforce] ", "Output: " + scope.ToString());
 			}
 
-			bYb resolver = new bYb(Connection);
+			ConnectionMetadata resolver = new ConnectionMetadata(Connection);
 
 			ItemList<CountColumn> outputColumns = parser.GetOutputColumns(scope, resolver);
 
-			QueryParameterCollection parameters = (QueryParameterCollection)context.lC("parameters");
+			QueryParameterCollection parameters = (QueryParameterCollection)context.GetObject("parameters");
 
 			query = parser.BindParameters(query, scope, parameters);
 
@@ -614,11 +614,11 @@ namespace SalesforceConnector
 			// A lone COUNT(*) is reported as a single long column named COUNT.
 			if ((outputColumns.Ih() == 1) && outputColumns.Bh(0).IsCountAll())
 			{
-				RequestParams.Ie("passthroughbasiccount", "true");
-				context.BC("@isschema", "true");
-				context.BC("ColumnName", "COUNT");
-				context.BC("DataTypeName", "long");
-				context.ll();
+				RequestParams.SetValue("passthroughbasiccount", "true");
+				context.AddColumn("@isschema", "true");
+				context.AddColumn("ColumnName", "COUNT");
+				context.AddColumn("DataTypeName", "long");
+				context.EndRow();
 			}
 			else
 			{
@@ -636,29 +636,29 @@ namespace SalesforceConnector
 						// them.
 						if (firstPage)
 						{
-							context.BC("@isschema", "true");
-							context.BC("ColumnName", column.Name);
-							context.BC("DataTypeName", column.Alias);
+							context.AddColumn("@isschema", "true");
+							context.AddColumn("ColumnName", column.Name);
+							context.AddColumn("DataTypeName", column.Alias);
 
 							if (column.Column != null)
 							{
-								context.BC("IsKey", column.Column.GetIsKey() ? "true" : "false");
+								context.AddColumn("IsKey", column.Column.GetIsKey() ? "true" : "false");
 
-								context.BC("IsDBGenerated", column.Column.GetIsDbGenerated() ? "true" : "false");
+								context.AddColumn("IsDBGenerated", column.Column.GetIsDbGenerated() ? "true" : "false");
 
-								if (!StringUtil.dw(column.Column.GetDescription()))
+								if (!StringUtil.IsNullOrEmpty(column.Column.GetDescription()))
 								{
-									context.BC("Description", column.Column.GetDescription());
+									context.AddColumn("Description", column.Column.GetDescription());
 								}
 
-								context.BC("NumericPrecision", string.Concat(column.Column.GetPrecision()));
+								context.AddColumn("NumericPrecision", string.Concat(column.Column.GetPrecision()));
 
-								context.BC("NumericScale", string.Concat(column.Column.GetScale()));
+								context.AddColumn("NumericScale", string.Concat(column.Column.GetScale()));
 
-								context.BC("ColumnSize", string.Concat(column.Column.GetColumnSize()));
+								context.AddColumn("ColumnSize", string.Concat(column.Column.GetColumnSize()));
 							}
 
-							context.ll();
+							context.EndRow();
 						}
 
 						RequestParams.KN("passthroughoutputcols", column.Name, position);
@@ -684,12 +684,12 @@ namespace SalesforceConnector
 			{
 				if (archiveMode)
 				{
-					RequestParams.Ie("ArchiveMode", "true");
+					RequestParams.SetValue("ArchiveMode", "true");
 				}
 
-				RequestParams.Ie("query", query);
-				RequestParams.Ie("batchsize", "2000");
-				RequestParams.Ie("querypassthrough", "true");
+				RequestParams.SetValue("query", query);
+				RequestParams.SetValue("batchsize", "2000");
+				RequestParams.SetValue("querypassthrough", "true");
 
 				if (firstPage)
 				{
@@ -697,7 +697,7 @@ namespace SalesforceConnector
 				}
 				else
 				{
-					RequestParams.Ie("querylocator", this.nextRows);
+					RequestParams.SetValue("querylocator", this.nextRows);
 					return new QueryLocatorHandler();
 				}
 			}
@@ -714,7 +714,7 @@ namespace SalesforceConnector
 			{
 				columnMap = (ColumnMap)row.lF();
 
-				if (StringUtil.dw(this.originalTableName))
+				if (StringUtil.IsNullOrEmpty(this.originalTableName))
 				{
 					foreach (SqlTable table in this.BulkStatement.MO())
 					{
@@ -731,12 +731,12 @@ namespace SalesforceConnector
 			{
 				// All-day events carry midnight timestamps, so both bounds are cut to dates; the
 				// alias-qualified names cover joins.
-				if ("true".Equals(row.lz("IsAllDayEvent")))
+				if ("true".Equals(row.GetValue("IsAllDayEvent")))
 				{
 					TruncateToDate(row, "StartDateTime");
 					TruncateToDate(row, "EndDateTime");
 				}
-				else if ("true".Equals(row.lz(eventTable.GetAlias() + ".IsAllDayEvent")))
+				else if ("true".Equals(row.GetValue(eventTable.GetAlias() + ".IsAllDayEvent")))
 				{
 					TruncateToDate(row, eventTable.GetAlias() + ".StartDateTime");
 					TruncateToDate(row, eventTable.GetAlias() + ".EndDateTime");
@@ -747,7 +747,7 @@ namespace SalesforceConnector
 			// pages.
 			if (pageWriter == null)
 			{
-				base.ExecutionContext.ll();
+				base.ExecutionContext.EndRow();
 			}
 			else
 			{
@@ -757,11 +757,11 @@ namespace SalesforceConnector
 
 		private static string AppendScope(string query, string scope, string defaultScope)
 		{
-			string effectiveScope = StringUtil.Qn(scope, defaultScope);
+			string effectiveScope = StringUtil.Coalesce(scope, defaultScope);
 
 			// An empty scope or "NONE" adds no USING SCOPE clause; an explicit scope wins over the
 			// connection default.
-			if (!StringUtil.dw(effectiveScope) && !StringUtil.Qe(effectiveScope, "NONE"))
+			if (!StringUtil.IsNullOrEmpty(effectiveScope) && !StringUtil.EqualsIgnoreCase(effectiveScope, "NONE"))
 			{
 				query = query + " USING SCOPE " + effectiveScope;
 			}
@@ -771,14 +771,14 @@ namespace SalesforceConnector
 
 		private static void TruncateToDate(DataRow2 row, string columnName)
 		{
-			string value = row.lz(columnName);
+			string value = row.GetValue(columnName);
 
-			if (!StringUtil.dw(value))
+			if (!StringUtil.IsNullOrEmpty(value))
 			{
 				// "2020-05-01T00:00:00Z" keeps "2020-05-01".
 				string datePart = StringHelper.S(value, 0, value.IndexOf('T'));
 
-				row.Ie(columnName, DateValue.L(datePart, "yyyy-MM-dd", false).ToString());
+				row.SetValue(columnName, DateValue.L(datePart, "yyyy-MM-dd", false).ToString());
 			}
 		}
 
@@ -803,7 +803,7 @@ namespace SalesforceConnector
 				{
 					ColumnInfo column = columns[index];
 
-					if (!StringUtil.dw(column.GetExtraInfo("internal")) && !StringUtil.Qe(column.GetColumnName(), column.GetExtraInfo("internal")))
+					if (!StringUtil.IsNullOrEmpty(column.GetExtraInfo("internal")) && !StringUtil.EqualsIgnoreCase(column.GetColumnName(), column.GetExtraInfo("internal")))
 					{
 						builder.du(column.GetExtraInfo("internal")).du("=").du(column.GetColumnName()).du(";");
 					}
@@ -827,7 +827,7 @@ namespace SalesforceConnector
 
 			foreach (ColumnInfo column in metadata.g())
 			{
-				if (!StringUtil.dw(column.GetExtraInfo(infoKey)))
+				if (!StringUtil.IsNullOrEmpty(column.GetExtraInfo(infoKey)))
 				{
 					fields.Nv(column.GetExtraInfo(infoKey), marker);
 				}
@@ -844,7 +844,7 @@ namespace SalesforceConnector
 					builder.du(field).du(";");
 				}
 
-				target.Ie(targetKey, builder.ToString());
+				target.SetValue(targetKey, builder.ToString());
 			}
 		}
 
@@ -855,7 +855,7 @@ namespace SalesforceConnector
 		{
 			SqlSelectStatement select = (SqlSelectStatement)this.ParsedStatement.GetStatement();
 
-			if (StringUtil.Qe(select.GetTableName(), "event"))
+			if (StringUtil.EqualsIgnoreCase(select.GetTableName(), "event"))
 			{
 				return select.GetTable();
 			}
@@ -863,7 +863,7 @@ namespace SalesforceConnector
 			{
 				SqlTable resolved = select.GetTable().Resolve();
 
-				if (resolved != null && StringUtil.Qe(resolved.GetName(), "event"))
+				if (resolved != null && StringUtil.EqualsIgnoreCase(resolved.GetName(), "event"))
 				{
 					return resolved;
 				}
@@ -873,7 +873,7 @@ namespace SalesforceConnector
 			// priority.
 			foreach (SqlJoin join in select.GetJoins())
 			{
-				if (StringUtil.Qe(join.GetTable().GetName(), "event"))
+				if (StringUtil.EqualsIgnoreCase(join.GetTable().GetName(), "event"))
 				{
 					return join.GetTable();
 				}
@@ -895,7 +895,7 @@ namespace SalesforceConnector
 
 				string key = (qualify ? tableAlias + "." : "") + StringUtil.YQ(column.GetExtraInfo(infoKey), "/", "_");
 
-				if (!StringUtil.dw(key))
+				if (!StringUtil.IsNullOrEmpty(key))
 				{
 					key = key.ToLower();
 
@@ -999,11 +999,11 @@ namespace SalesforceConnector
 
 					columns = StringHelper.S(columns, columns.IndexOf("[") + 1, columns.IndexOf("]"));
 
-					throw new bfV("500", StringUtil.dL(columns, ","));
+					throw new RequiredFilterException("500", StringUtil.dL(columns, ","));
 				}
 				else if (StringUtil.Yx(message, "Implementation restriction: When querying the Vote object, you must filter using the following syntax", true))
 				{
-					throw new bfV("500", "ParentId", "ParentType", "Id");
+					throw new RequiredFilterException("500", "ParentId", "ParentType", "Id");
 				}
 			}
 			else
@@ -1020,7 +1020,7 @@ namespace SalesforceConnector
 						// the last two characters of the message are dropped.
 						string columns = StringHelper.S(message, clauseIndex + 29, message.Length - 2);
 
-						throw new bfV("500", StringUtil.dL(columns, ","));
+						throw new RequiredFilterException("500", StringUtil.dL(columns, ","));
 					}
 					else
 					{
@@ -1030,7 +1030,7 @@ namespace SalesforceConnector
 						{
 							string columns = StringHelper.S(message, clauseIndex + 32, message.IndexOf("field expression"));
 
-							throw new bfV("500", StringUtil.dL(columns, ","));
+							throw new RequiredFilterException("500", StringUtil.dL(columns, ","));
 						}
 					}
 				}

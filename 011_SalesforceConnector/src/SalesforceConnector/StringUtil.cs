@@ -14,8 +14,6 @@ namespace SalesforceConnector
     internal static class StringUtil
     {
         /// <summary>True when the text is null or empty.</summary>
-        public static bool dw(string value) { return string.IsNullOrEmpty(value); }
-
         public static bool IsNullOrEmpty(string value) { return string.IsNullOrEmpty(value); }
 
         public static bool IsEmpty(string value) { return string.IsNullOrEmpty(value); }
@@ -23,13 +21,11 @@ namespace SalesforceConnector
         public static string UCase(string value) { return value == null ? null : value.ToUpperInvariant(); }
 
         /// <summary>Equal, ignoring letter case; two nulls are equal.</summary>
-        public static bool Qe(string a, string b) { return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
+        public static bool EqualsIgnoreCase(string a, string b) { return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
 
-        public static bool QM(string a, string b) { return Qe(a, b); }
+        public static bool QM(string a, string b) { return EqualsIgnoreCase(a, b); }
 
-        public static bool EqualsIgnoreCase(string a, string b) { return Qe(a, b); }
-
-        public static bool ifStringsMatchIC(string a, string b) { return Qe(a, b); }
+        public static bool ifStringsMatchIC(string a, string b) { return EqualsIgnoreCase(a, b); }
 
         public static bool StartsWith(string value, string prefix, bool caseSensitive)
         {
@@ -37,7 +33,7 @@ namespace SalesforceConnector
         }
 
         /// <summary>The text as a boolean ("true", "yes", "1", "on"); the default when empty or not a boolean.</summary>
-        public static bool QK(string value, bool defaultValue)
+        public static bool GetBoolean(string value, bool defaultValue)
         {
             if (string.IsNullOrEmpty(value)) return defaultValue;
             switch (value.Trim().ToLowerInvariant())
@@ -48,14 +44,12 @@ namespace SalesforceConnector
             }
         }
 
-        public static bool QY(string value, bool defaultValue) { return QK(value, defaultValue); }
-
-        public static bool GetBoolean(string value, bool defaultValue) { return QK(value, defaultValue); }
+        public static bool QY(string value, bool defaultValue) { return GetBoolean(value, defaultValue); }
 
         public static string dB(bool value) { return value ? "true" : "false"; }
 
         /// <summary>The text as an integer; the default when empty or not a number.</summary>
-        public static int Qg(string value, int defaultValue)
+        public static int GetInteger(string value, int defaultValue)
         {
             int result;
             return value != null && int.TryParse(value.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out result) ? result : defaultValue;
@@ -67,23 +61,19 @@ namespace SalesforceConnector
             return value != null && int.TryParse(value.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out result);
         }
 
-        public static int cX(string value) { return Qg(value, 0); }
+        public static int cX(string value) { return GetInteger(value, 0); }
 
         public static string dp(double value) { return value.ToString("R", CultureInfo.InvariantCulture); }
 
         public static string ToText(object value) { return value == null ? null : Convert.ToString(value, CultureInfo.InvariantCulture); }
 
         /// <summary>The value, or the fallback when the value is null or empty.</summary>
-        public static string Qn(string value, string fallback) { return string.IsNullOrEmpty(value) ? fallback : value; }
-
-        public static string Coalesce(string value, string fallback) { return Qn(value, fallback); }
+        public static string Coalesce(string value, string fallback) { return string.IsNullOrEmpty(value) ? fallback : value; }
 
         public static string cu(string value) { return value == null ? "" : value.Trim(); }
 
         /// <summary>The message of the exception.</summary>
-        public static string Au(Exception ex) { return ex == null ? "" : ex.Message; }
-
-        public static string GetErrorMessage(Exception ex) { return Au(ex); }
+        public static string GetErrorMessage(Exception ex) { return ex == null ? "" : ex.Message; }
 
         /// <summary>Splits the text on the separator.</summary>
         public static string[] dL(string value, string separator)
@@ -171,14 +161,14 @@ namespace SalesforceConnector
         /// <summary>The index of the value in the array, ignoring letter case; -1 when absent.</summary>
         public static int Qa(string[] values, string value)
         {
-            for (int i = 0; i < values.Length; i++) if (Qe(values[i], value)) return i;
+            for (int i = 0; i < values.Length; i++) if (EqualsIgnoreCase(values[i], value)) return i;
             return -1;
         }
 
         public static bool YP(string[] values, string value, bool ignoreCase)
         {
             foreach (string item in values)
-                if (ignoreCase ? Qe(item, value) : item == value) return true;
+                if (ignoreCase ? EqualsIgnoreCase(item, value) : item == value) return true;
             return false;
         }
 
@@ -201,9 +191,7 @@ namespace SalesforceConnector
         public static string dV(string format, params string[] args) { return string.Format(CultureInfo.InvariantCulture, format, args); }
 
         /// <summary>XML-escapes the text.</summary>
-        public static string df(string value) { return value == null ? "" : System.Security.SecurityElement.Escape(value); }
-
-        public static string dm(string value) { return df(value); }
+        public static string XmlEscape(string value) { return value == null ? "" : System.Security.SecurityElement.Escape(value); }
 
         public static string dG(string value) { return value == null ? "" : value.Replace("\r", "").Replace("\n", " "); }
 
@@ -212,7 +200,7 @@ namespace SalesforceConnector
         {
             string name = value == null ? "" : value;
             if (lowerCase) name = name.ToLowerInvariant();
-            return escape ? df(name) : name;
+            return escape ? XmlEscape(name) : name;
         }
 
         public static string dc(int level) { return level.ToString(CultureInfo.InvariantCulture); }

@@ -32,27 +32,27 @@ internal class TableDdlCommand:SalesforceStatementProcessor,ICommand,IExecutionC
     body.du("</nameField>");
     body.du("</metadata>");
     body.du("</createMetadata>");
-    RequestParams.Ie("soapbody",body.ToString());
-    RequestParams.Ie("method","create");
-    context.Kv(new CreateObjectHandler(),RequestParams,this);
+    RequestParams.SetValue("soapbody",body.ToString());
+    RequestParams.SetValue("method","create");
+    context.Execute(new CreateObjectHandler(),RequestParams,this);
     if (extraColumns.Size()>0) {
       var fieldNames=new ItemList<String>();
       var soapBody=BuildCreateMetadataXml(extraColumns,customTableName,fieldNames);
-      RequestParams.Ie("method","create");
-      RequestParams.Ie("soapbody",soapBody);
-      context.Kv(new CreateObjectHandler(),RequestParams,this);
+      RequestParams.SetValue("method","create");
+      RequestParams.SetValue("soapbody",soapBody);
+      context.Execute(new CreateObjectHandler(),RequestParams,this);
       soapBody=BuildUpdateProfileXml(fieldNames);
-      RequestParams.Ie("method","update");
-      RequestParams.Ie("soapbody",soapBody);
-      context.Kv(new CreateObjectHandler(),RequestParams,this);
+      RequestParams.SetValue("method","update");
+      RequestParams.SetValue("soapbody",soapBody);
+      context.Execute(new CreateObjectHandler(),RequestParams,this);
     }
     if (overageColumns.Size()>0) {
       var alterStatement=new SqlAlterTableStatement((Dialect)null);
       var addAction=new AddColumnAction(overageColumns,false,false);
       alterStatement.SetAlterTableAction(addAction);
       alterStatement.SetTable(StripCustomSuffix?new SqlTable(actualTableName):new SqlTable(customTableName));
-      context.BX("query",new SqlParser(alterStatement));
-      context.Bt(new AlterTableCommand(),RequestParams);
+      context.SetParameter("query",new SqlParser(alterStatement));
+      context.ExecuteCommand(new AlterTableCommand(),RequestParams);
     }
   }
   void IExecutionContext.OnRecord(DataRow2 row) { ReadResponse(row); }

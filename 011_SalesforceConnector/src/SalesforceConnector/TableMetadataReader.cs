@@ -9,22 +9,22 @@ namespace SalesforceConnector {
             {
                 return;
             }
-            IAuditContext connection = (IAuditContext)context.lC("connection");
-            if (!StringUtil.dw(connection.GetConnectionProperty("ExposeNonqueryable")))
+            IAuditContext connection = (IAuditContext)context.GetObject("connection");
+            if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("ExposeNonqueryable")))
             {
-                exposeNonQueryable = StringUtil.QK(connection.GetConnectionProperty("ExposeNonqueryable"), false);
+                exposeNonQueryable = StringUtil.GetBoolean(connection.GetConnectionProperty("ExposeNonqueryable"), false);
             }
             this.Initialize(context);
-            StringUtil.NC(context.lw(), RequestParams, false);
-            RequestParams.Ie("connectionobject", ConnectionObject);
+            StringUtil.NC(context.GetInputItem(), RequestParams, false);
+            RequestParams.SetValue("connectionobject", ConnectionObject);
             ResultRows.Clear();
-            context.Kv(new ConnectionObjectHandler(), RequestParams, this);
-            bool includeDescriptions = StringUtil.Qe(RequestParams.lz("IncludeMetadataDescription"), "Tables") || StringUtil.Qe(RequestParams.lz("IncludeMetadataDescription"), "TablesAndColumns");
+            context.Execute(new ConnectionObjectHandler(), RequestParams, this);
+            bool includeDescriptions = StringUtil.EqualsIgnoreCase(RequestParams.GetValue("IncludeMetadataDescription"), "Tables") || StringUtil.EqualsIgnoreCase(RequestParams.GetValue("IncludeMetadataDescription"), "TablesAndColumns");
             DescriptionResolver descriptions = null;
             if (includeDescriptions)
             {
                 descriptions = new DescriptionResolver(internalTableNames);
-                context.Bt(descriptions, RequestParams);
+                context.ExecuteCommand(descriptions, RequestParams);
             }
             GenericEnumerator<DataRow2> enumerator = tableRows.o();
             try
@@ -32,15 +32,15 @@ namespace SalesforceConnector {
                 while (enumerator.MoveNext())
                 {
                     DataRow2 table = enumerator.Current;
-                    foreach (string column in table.lu())
+                    foreach (string column in table.ListNames())
                     {
-                        ExecutionContext.BC(column, table.lz(column));
+                        ExecutionContext.AddColumn(column, table.GetValue(column));
                     }
                     if (descriptions != null)
                     {
-                        ExecutionContext.BC("Description", descriptions.Q(table.lz("internal")));
+                        ExecutionContext.AddColumn("Description", descriptions.Q(table.GetValue("internal")));
                     }
-                    ExecutionContext.ll();
+                    ExecutionContext.EndRow();
                 }
             }
             finally
@@ -52,13 +52,13 @@ namespace SalesforceConnector {
             }
             if (connection.aX("EnableOrderAPI", false))
             {
-                ExecutionContext.lG().dr(null);
-                ExecutionContext.BC("TableName", "OrderItemsRest");
-                ExecutionContext.BC("BaseCatalogName", connection.GetCatalogName());
-                ExecutionContext.BC("BaseSchemaName", connection.GetSchemaName());
-                ExecutionContext.BC("TableType", "TABLE");
-                ExecutionContext.BC("SupportGetDeleted", "false");
-                ExecutionContext.ll();
+                ExecutionContext.GetCurrentRow().dr(null);
+                ExecutionContext.AddColumn("TableName", "OrderItemsRest");
+                ExecutionContext.AddColumn("BaseCatalogName", connection.GetCatalogName());
+                ExecutionContext.AddColumn("BaseSchemaName", connection.GetSchemaName());
+                ExecutionContext.AddColumn("TableType", "TABLE");
+                ExecutionContext.AddColumn("SupportGetDeleted", "false");
+                ExecutionContext.EndRow();
             }
         }
         
@@ -70,23 +70,23 @@ namespace SalesforceConnector {
         void IExecutionContext.OnRecord(DataRow2 row) { AddTableRow(row); }
         public void AddTableRow(DataRow2 table)
         {
-            if (exposeNonQueryable || table.lz("queryable").ToLower().Equals("true"))
+            if (exposeNonQueryable || table.GetValue("queryable").ToLower().Equals("true"))
             {
-                table.Ie("internal", table.lz("tablename"));
-                internalTableNames.Add(table.lz("tablename"));
+                table.SetValue("internal", table.GetValue("tablename"));
+                internalTableNames.Add(table.GetValue("tablename"));
                 if (UseDisplayNames)
                 {
-                    string displayName = SalesforceStatementProcessor.GetUniqueName(tableNames, table.lz("label"));
-                    table.Ie("tablename", displayName);
+                    string displayName = SalesforceStatementProcessor.GetUniqueName(tableNames, table.GetValue("label"));
+                    table.SetValue("tablename", displayName);
                     tableNames.Add(displayName.ToLower());
                 }
                 else if (StripCustomSuffix)
                 {
-                    string tableName = table.lz("tablename");
+                    string tableName = table.GetValue("tablename");
                     if (tableName.EndsWith("__c"))
                     {
                         string shortName = SalesforceStatementProcessor.GetUniqueNameWithSuffix(tableNames, StringHelper.S(tableName, 0, tableName.Length - 3), tableName);
-                        table.Ie("tablename", shortName);
+                        table.SetValue("tablename", shortName);
                         tableNames.Add(shortName.ToLower());
                     }
                     else
@@ -94,9 +94,9 @@ namespace SalesforceConnector {
                         tableNames.Add(tableName.ToLower());
                     }
                 }
-                table.Ie("BaseCatalogName", Connection.GetCatalogName());
-                table.Ie("BaseSchemaName", Connection.GetSchemaName());
-                table.Ie("TableType", "TABLE");
+                table.SetValue("BaseCatalogName", Connection.GetCatalogName());
+                table.SetValue("BaseSchemaName", Connection.GetSchemaName());
+                table.SetValue("TableType", "TABLE");
                 tableRows.Add(table);
             }
         }

@@ -14,11 +14,11 @@ namespace SalesforceConnector
     public void Execute(CommandContext context)
     {
       this.Initialize(context);
-      RequestParams.Ie("objectname", SalesforceStatementProcessor.ResolveTableName(StripCustomSuffix, Connection, ParsedStatement.GetStatement().GetTableName()));
+      RequestParams.SetValue("objectname", SalesforceStatementProcessor.ResolveTableName(StripCustomSuffix, Connection, ParsedStatement.GetStatement().GetTableName()));
       bool bulkHandled = false;
       bool dmlHandled = false;
       string operationName = "salesforceUpdateRow";
-      bool useBulkApi = StringUtil.QK(Connection.GetConnectionProperty("usebulkapi"), false);
+      bool useBulkApi = StringUtil.GetBoolean(Connection.GetConnectionProperty("usebulkapi"), false);
       if (useBulkApi)
       {
         bulkHandled = this.ExecuteBulkStatement(this);
@@ -32,10 +32,10 @@ namespace SalesforceConnector
       // update.
       if (!bulkHandled && !dmlHandled)
       {
-        DataRow2 queryParams = context.lP();
+        DataRow2 queryParams = context.CreateRow();
         SessionConfigurator.ApplyConnectionProperties(context, queryParams);
-        queryParams.Ie("query:table", tableName);
-        queryParams.Ie("connectionobject", Connection.GetConnectionProperty("connectionobject"));
+        queryParams.SetValue("query:table", tableName);
+        queryParams.SetValue("connectionobject", Connection.GetConnectionProperty("connectionobject"));
         string nullColumns = this.BulkStatement.M(ParsedStatement.GetStatement()).ToLower();
         string emptyColumns = this.BulkStatement.c(ParsedStatement.GetStatement()).ToLower();
         ObjectList<string> nullColumnList = StringUtil.Af(StringHelper.M(nullColumns, ","));
@@ -48,16 +48,16 @@ namespace SalesforceConnector
         {
           // Pseudo and read-only columns can never be written, so they are left out of the
           // request.
-          if (StringUtil.QK(column.GetExtraInfo("IsPseudoColumn"), false) || column.GetIsReadonly())
+          if (StringUtil.GetBoolean(column.GetExtraInfo("IsPseudoColumn"), false) || column.GetIsReadonly())
           {
             continue;
           }
           string columnName = column.GetColumnName().ToLower();
           string fieldName = SalesforceStatementProcessor.ResolveFieldName(StripCustomSuffix, column, columnName);
-          EvdeFen.Sql.ColumnInfo definition = ConnectionStringParser2.V(ExecutionContext, ExecutionContext.ll("table")).W(columnName);
+          EvdeFen.Sql.ColumnInfo definition = ConnectionStringParser2.V(ExecutionContext, ExecutionContext.GetInput("table")).W(columnName);
           // A non-nullable column of data type 3 with an empty value is skipped rather than sent
           // empty.
-          if (!definition.GetIsNullable() && definition.GetDataType() == 3 && StringUtil.dw(values.U(columnName)))
+          if (!definition.GetIsNullable() && definition.GetDataType() == 3 && StringUtil.IsNullOrEmpty(values.U(columnName)))
           {
             continue;
           }
@@ -65,21 +65,21 @@ namespace SalesforceConnector
           // data type 6.
           if (nullColumnList.IndexOf(columnName) != -1 || (emptyColumnList.IndexOf(columnName) != -1 && column.GetDataType() == 6))
           {
-            RequestParams.Ie("new:" + fieldName, "");
-            RequestParams.Ie("null:" + fieldName, "true");
+            RequestParams.SetValue("new:" + fieldName, "");
+            RequestParams.SetValue("null:" + fieldName, "true");
           }
           else if (values.U(columnName) != null)
           {
             string value = SalesforceStatementProcessor.FormatTimeValue(column, values.U(columnName), null);
-            RequestParams.Ie("new:" + fieldName, value);
+            RequestParams.SetValue("new:" + fieldName, value);
           }
         }
         this.StoreInsertedKeys();
         this.StorePolymorphicFields();
         // Only the first id taken from the WHERE criteria is updated.
-        RequestParams.Ie("id", ids.Bh(0));
-        RequestParams.Ie("connectionobject", ConnectionObject);
-        ((IRequestExecutor)context).Kv(new UpdateOperation(), RequestParams, this);
+        RequestParams.SetValue("id", ids.Bh(0));
+        RequestParams.SetValue("connectionobject", ConnectionObject);
+        ((IRequestExecutor)context).Execute(new UpdateOperation(), RequestParams, this);
       }
       if (dmlHandled)
       {
@@ -109,17 +109,17 @@ namespace SalesforceConnector
       if (results.n() > 0)
       {
         IResponseRecord record = (IResponseRecord)results.M(0);
-        if (StringUtil.QK(record.o("success"), false))
+        if (StringUtil.GetBoolean(record.o("success"), false))
         {
-          ExecutionContext.BC("@affectedrows", "1");
-          ExecutionContext.ll();
-          ExecutionContext.BC("id", record.o("id"));
-          ExecutionContext.ll();
+          ExecutionContext.AddColumn("@affectedrows", "1");
+          ExecutionContext.EndRow();
+          ExecutionContext.AddColumn("id", record.o("id"));
+          ExecutionContext.EndRow();
         }
         else
         {
-          ExecutionContext.BC("@affectedrows", "0");
-          ExecutionContext.ll();
+          ExecutionContext.AddColumn("@affectedrows", "0");
+          ExecutionContext.EndRow();
         }
       }
     }

@@ -3,15 +3,15 @@ using System.Data;
 using System.Data.CData.MicrosoftProject;
 using EvdeFen.Sql;
 using Xunit;
-using Kz = global::cos210O.Kz;
-using jBV = global::cos210O.jBV;
-using jxh = global::cos210O.jxh;
-using RRR = global::cos210O.RRR;
-using RRs = global::cos210O.RRs;
-using RUY = global::cos210O.RUY;
-using RUx = global::cos210O.RUx;
+using ProjectDataConnectionBase = global::cos210O.ProjectDataConnectionBase;
+using OperationContext = global::cos210O.OperationContext;
+using OperationItem = global::cos210O.OperationItem;
+using AuthenticationSetup = global::cos210O.AuthenticationSetup;
+using ProjectActionOperation = global::cos210O.ProjectActionOperation;
+using AddStageOperation = global::cos210O.AddStageOperation;
+using CreateTimeSheetOperation = global::cos210O.CreateTimeSheetOperation;
 using Uz = global::cos210O.Uz;
-using Bx = global::cos210O.Bx;
+using RetryableException = global::cos210O.RetryableException;
 
 namespace BackEnd.Tests.cos210O {
   /// <summary>The licence check, the sign-in and the rules the project actions rest on.</summary>
@@ -22,8 +22,8 @@ namespace BackEnd.Tests.cos210O {
       f.Dispose();
     }
 
-    private static jxh[] Run(MicrosoftProjectConnection conn, object operation, jxh input) {
-      jBV context = new jBV();
+    private static OperationItem[] Run(MicrosoftProjectConnection conn, object operation, OperationItem input) {
+      OperationContext context = new OperationContext();
       context.Ph("connection", conn.DataConnection);
       return context.PI(operation, input);
     }
@@ -59,10 +59,10 @@ namespace BackEnd.Tests.cos210O {
     public void CheckOut_OfAProjectCheckedOutElsewhere_ForcesACheckInAndAsksForARetry() {
       f.Server.Find("Projects", f.ProjectId)["IsCheckedOut"] = true;
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
-        jxh input = new jxh();
+        OperationItem input = new OperationItem();
         input.RF("operationname", "CheckOut");
         input.RF("ProjectId", f.ProjectId);
-        Assert.Throws<Bx>(() => Run(conn, new RRs(), input));
+        Assert.Throws<RetryableException>(() => Run(conn, new ProjectActionOperation(), input));
       }
       Assert.Contains("POST /sites/pwa/_api/ProjectServer/Projects(guid'" + f.ProjectId + "')/Draft/checkIn(true)", f.Server.Requests);
       Assert.Equal(false, f.Server.Find("Projects", f.ProjectId)["IsCheckedOut"]);
@@ -71,10 +71,10 @@ namespace BackEnd.Tests.cos210O {
     [Fact]
     public void Actions_OfAMissingProject_ReportTheServerMessage() {
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
-        jxh input = new jxh();
+        OperationItem input = new OperationItem();
         input.RF("operationname", "Publish");
         input.RF("ProjectId", Guid.NewGuid().ToString());
-        Uz e = Assert.Throws<Uz>(() => Run(conn, new RRs(), input));
+        Uz e = Assert.Throws<Uz>(() => Run(conn, new ProjectActionOperation(), input));
         Assert.Contains("Cannot find resource for the request", e.Message);
         // A script that names an operation the part does not have fails with the part's error and the script's name.
         Uz unknown = Assert.Throws<Uz>(() => Execute(conn, "EXEC SYS_CLEARMETADATACACHE CacheType = 'All'"));
@@ -84,7 +84,7 @@ namespace BackEnd.Tests.cos210O {
     }
 
     private static IResultSet Execute(MicrosoftProjectConnection conn, string sql, params object[] nameValues) {
-      IDataAccess access = ((Kz)conn.DataConnection).Bq();
+      IDataAccess access = ((ProjectDataConnectionBase)conn.DataConnection).Bq();
       return access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser(sql))), ProjectJobTests.Values(nameValues), 0);
     }
 
@@ -166,14 +166,14 @@ namespace BackEnd.Tests.cos210O {
 
     [Fact]
     public void StagesAddAndCreateTimeSheet_RefuseMissingOrOtherColumns() {
-      Uz missing = Assert.Throws<Uz>(() => new RUY(new SqlParser("INSERT INTO Stages (Name, LinkedPhase) VALUES ('a', 'b')").GetInsert().GetColumns()));
+      Uz missing = Assert.Throws<Uz>(() => new AddStageOperation(new SqlParser("INSERT INTO Stages (Name, LinkedPhase) VALUES ('a', 'b')").GetInsert().GetColumns()));
       Assert.Contains("are required", missing.Message);
-      Uz other = Assert.Throws<Uz>(() => new RUx(new SqlParser("INSERT INTO TimeSheets (PeriodId, Name) VALUES ('x', 'y')").GetInsert().GetColumns()));
+      Uz other = Assert.Throws<Uz>(() => new CreateTimeSheetOperation(new SqlParser("INSERT INTO TimeSheets (PeriodId, Name) VALUES ('x', 'y')").GetInsert().GetColumns()));
       Assert.Contains("ProjectId, PeriodId", other.Message);
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
-        jxh input = new jxh();
-        RRR.a(input, (Kz)conn.DataConnection);
-        Uz noPeriod = Assert.Throws<Uz>(() => Run(conn, new RUx(new SqlParser("INSERT INTO TimeSheets (ProjectId) VALUES ('x')").GetInsert().GetColumns()), input));
+        OperationItem input = new OperationItem();
+        AuthenticationSetup.a(input, (ProjectDataConnectionBase)conn.DataConnection);
+        Uz noPeriod = Assert.Throws<Uz>(() => Run(conn, new CreateTimeSheetOperation(new SqlParser("INSERT INTO TimeSheets (ProjectId) VALUES ('x')").GetInsert().GetColumns()), input));
         Assert.Contains("'PeriodId' is required", noPeriod.Message);
       }
       Assert.Empty(f.Server.Sets["TimeSheets"]);

@@ -22,7 +22,7 @@ namespace System.Data.CData.MicrosoftProject
   {
     #region Attributes
 
-    private static fg DEFAULT_CONNECTION = new fg(UBY.L);
+    private static ProjectDataConnection DEFAULT_CONNECTION = new ProjectDataConnection(UBY.L);
 
     #endregion
 
@@ -277,7 +277,7 @@ namespace System.Data.CData.MicrosoftProject
         // attached, which leaves the event unchanged.
         EventHandler closeConnectionEventHandler = (behavior & CommandBehavior.CloseConnection) != 0 ? new System.EventHandler(this.OnDataReaderClosed) : null;
 
-        _adoStatement.v(mn.p(behavior));
+        _adoStatement.v(OperationHelpers.p(behavior));
 
         string alias;
         if (_adoStatement.i() == null)
@@ -285,7 +285,7 @@ namespace System.Data.CData.MicrosoftProject
         else
           alias = _adoStatement.i().GetAlias();
 
-        reader = new MicrosoftProjectDataReader(_adoStatement.lk(DeriveParameters()), alias, mn.p(behavior));
+        reader = new MicrosoftProjectDataReader(_adoStatement.lk(DeriveParameters()), alias, OperationHelpers.p(behavior));
         if (_adoStatement.D())
         {
           reader.L(1);
@@ -303,7 +303,7 @@ namespace System.Data.CData.MicrosoftProject
         // is wrapped in a 500 error with the message "Could not execute the specified command".
         if (ex.InnerException is System.Data.Common.DbException)
           throw;
-        throw UBB.D(500, Dx.H("Could not execute the specified command: {0}", ex.Message), ex);
+        throw ErrorFactory.D(500, Dx.H("Could not execute the specified command: {0}", ex.Message), ex);
       }
     }
 
@@ -314,7 +314,7 @@ namespace System.Data.CData.MicrosoftProject
       IResultSet resultSet = null;
       try
       {
-        this._adoStatement.v(mn.p(behavior));
+        this._adoStatement.v(OperationHelpers.p(behavior));
         resultSet = this._adoStatement.lk(DeriveParameters());
 
         if (resultSet != null)
@@ -348,7 +348,7 @@ namespace System.Data.CData.MicrosoftProject
       {
         if (ex.InnerException is System.Data.Common.DbException)
           throw;
-        throw UBB.D(500, Dx.H("Could not execute the specified command: {0}", ex.Message), ex);
+        throw ErrorFactory.D(500, Dx.H("Could not execute the specified command: {0}", ex.Message), ex);
       }
       finally
       {
@@ -370,7 +370,7 @@ namespace System.Data.CData.MicrosoftProject
         // non-query. The flag is cleared only by the matching End call, so skipping End blocks
         // every later Begin call.
         if (_pendingAsyncRequest)
-          throw UBB.X(500, Dx.H("The command execution cannot proceed due to a pending asynchronous operation already in progress.", ""));
+          throw ErrorFactory.X(500, Dx.H("The command execution cannot proceed due to a pending asynchronous operation already in progress.", ""));
 
         _pendingAsyncRequest = true;
       }
@@ -420,7 +420,7 @@ namespace System.Data.CData.MicrosoftProject
       lock (SyncObject)
       {
         if (_pendingAsyncRequest)
-          throw UBB.X(500, Dx.H("The command execution cannot proceed due to a pending asynchronous operation already in progress.", ""));
+          throw ErrorFactory.X(500, Dx.H("The command execution cannot proceed due to a pending asynchronous operation already in progress.", ""));
 
         _pendingAsyncRequest = true;
       }
@@ -470,7 +470,7 @@ namespace System.Data.CData.MicrosoftProject
     {
       List<SQLWarning> warnings = new List<SQLWarning>();
 
-      Kz proto = Connection.G();
+      ProjectDataConnectionBase proto = Connection.G();
 
       if (proto != null)
       {
@@ -494,7 +494,7 @@ namespace System.Data.CData.MicrosoftProject
 
     public void ClearWarnings()
     {
-      Kz proto = Connection.G();
+      ProjectDataConnectionBase proto = Connection.G();
 
       if (proto != null)
       {
@@ -531,7 +531,7 @@ namespace System.Data.CData.MicrosoftProject
       // Parameter discovery needs CommandText. A null or empty value throws before anything else
       // happens.
       if (string.IsNullOrEmpty(procedure))
-        throw UBB.X(500, Dx.H("{0} property has not been initialized", new object[] { "CommandText" }));
+        throw ErrorFactory.X(500, Dx.H("{0} property has not been initialized", new object[] { "CommandText" }));
 
       try
       {
@@ -546,7 +546,7 @@ namespace System.Data.CData.MicrosoftProject
           foreach (DataRow row in schema.Rows)
           {
             string name = row["PARAMETER_NAME"] as string;
-            DbType dbType = mn.H(row["PROVIDER_TYPE"] as Type);
+            DbType dbType = OperationHelpers.H(row["PROVIDER_TYPE"] as Type);
             MicrosoftProjectParameter parameter = new MicrosoftProjectParameter(name, dbType);
             string mode = row["PARAMETER_MODE"] as string;
             ParameterDirection direction = ParameterDirection.Input;
@@ -583,7 +583,7 @@ namespace System.Data.CData.MicrosoftProject
               // first occurrence's value and type.
               if (!Parameters.Contains(param.GetName()))
               {
-                MicrosoftProjectParameter parameter = new MicrosoftProjectParameter(param.GetName(), param.GetOriginalValue(), (DbType)mn.HO(param.GetDataType()));
+                MicrosoftProjectParameter parameter = new MicrosoftProjectParameter(param.GetName(), param.GetOriginalValue(), (DbType)OperationHelpers.HO(param.GetDataType()));
                 Parameters.Add(parameter);
               }
             }
@@ -592,7 +592,7 @@ namespace System.Data.CData.MicrosoftProject
       }
       catch (Exception ex)
       {
-        throw UBB.E(ex);
+        throw ErrorFactory.E(ex);
       }
     }
 
@@ -612,13 +612,13 @@ namespace System.Data.CData.MicrosoftProject
         // the procedure does not declare.
         if (Parameters[0].f().StartsWith("?"))
         {
-          cos210O.ghA handle = ((cos210O.ghe)_adoStatement).v();
+          cos210O.DeclaredProcedureParameters handle = ((cos210O.ghe)_adoStatement).v();
           int length = handle.y().RF();
 
           int[] index = new int[length];
           for (int x = 0; x < length; x++)
           {
-            global::EvdeFen.Sql.SpParameterInfo info = ((VP<global::EvdeFen.Sql.SpParameterInfo>)handle).s(x);
+            global::EvdeFen.Sql.SpParameterInfo info = ((StatementParameters<global::EvdeFen.Sql.SpParameterInfo>)handle).s(x);
             index[x] = -1;
             for (int y = 0; y < Parameters.Count; y++)
             {
@@ -733,8 +733,8 @@ namespace System.Data.CData.MicrosoftProject
         if (value != null)
         {
           // With DbType.Object the type is inferred from the runtime value, so a boxed int maps
-          // through mn.H. Any other DbType is passed as its numeric enum value.
-          type = (int)(parameter.DbType == DbType.Object ? mn.H(value.GetType()) : parameter.DbType);
+          // through OperationHelpers.H. Any other DbType is passed as its numeric enum value.
+          type = (int)(parameter.DbType == DbType.Object ? OperationHelpers.H(value.GetType()) : parameter.DbType);
         }
 
         // Cache slots are matched by position, not by name. An entry left over from an earlier,
@@ -807,14 +807,14 @@ namespace System.Data.CData.MicrosoftProject
     {
 
       if (Connection == null)
-        throw UBB.o(240);
+        throw ErrorFactory.o(240);
 
 
-      Kz proto = Connection.G();
+      ProjectDataConnectionBase proto = Connection.G();
       // If the connection's protocol object is missing or reports false from b(), the static
       // DEFAULT_CONNECTION supplies the driver. That way a statement can still be built, and it is
       // rebound to the real protocol object once the connection is set up below.
-      fP driver;
+      CommandStatementFactory driver;
       if (proto == null || !proto.b())
       {
         proto = DEFAULT_CONNECTION;
@@ -903,7 +903,7 @@ namespace System.Data.CData.MicrosoftProject
               param.Value = spResult.GetOutputValue(param.J(), (int)param.DbType);
               if (param.Value is IResultSet)
               {
-                MicrosoftProjectDataReader reader = new MicrosoftProjectDataReader((IResultSet)(param.Value), param.J(), mn.p(CommandBehavior.Default));
+                MicrosoftProjectDataReader reader = new MicrosoftProjectDataReader((IResultSet)(param.Value), param.J(), OperationHelpers.p(CommandBehavior.Default));
                 reader.W();
                 param.Value = reader;
               }
