@@ -8,7 +8,7 @@ using Xunit;
 namespace BackEnd.Tests.ClusterFailover
 {
     /// <summary>
-    /// Retry and server switching (job 2): the data-access links over the link that reaches the
+    /// Retry and server switching: the data-access links over the link that reaches the
     /// stand-in accounting server, opened as the part opens itself (a DataConnection of the "ado"
     /// catalog under a ClusterConnection2).
     /// </summary>

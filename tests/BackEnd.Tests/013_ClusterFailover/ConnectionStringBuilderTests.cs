@@ -7,7 +7,7 @@ using Xunit;
 
 namespace BackEnd.Tests.ClusterFailover
 {
-    /// <summary>The connection-string builder and its designer editors (job 7).</summary>
+    /// <summary>The connection-string builder and its designer editors.</summary>
     public class ConnectionStringBuilderTests
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 namespace BackEnd.Tests.ClusterFailover
 {
     /// <summary>
-    /// SELECT (job 3): the WHERE of a statement turned into the API's where filter and request
+    /// SELECT: the WHERE of a statement turned into the API's where filter and request
     /// parameters, with the columns of the shipped table definitions; what the API cannot filter
     /// is left to the client.
     /// </summary>

@@ -6,7 +6,7 @@ using Xunit;
 namespace BackEnd.Tests.ClusterFailover
 {
     /// <summary>
-    /// Stored procedures (job 6): EXEC through ProcedureStatementBase over the factory's chain. The
+    /// Stored procedures: EXEC through ProcedureStatementBase over the factory's chain. The
     /// API defines no procedure, so a call is reported missing; the licence procedures run locally
     /// and find no binding, so they are refused.
     /// </summary>

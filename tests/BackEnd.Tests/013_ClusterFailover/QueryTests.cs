@@ -9,7 +9,7 @@ using Xunit;
 namespace BackEnd.Tests.ClusterFailover
 {
     /// <summary>
-    /// Open (job 1), SELECT (job 3) and the writes (job 4), through the chain that
+    /// Open, SELECT and the writes, through the chain that
     /// XeroDataAccessFactory builds over a ClusterConnection2, against the stand-in server.
     /// </summary>
     public class QueryTests : IDisposable

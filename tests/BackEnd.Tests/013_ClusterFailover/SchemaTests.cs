@@ -7,7 +7,7 @@ using Xunit;
 
 namespace BackEnd.Tests.ClusterFailover
 {
-    /// <summary>GetSchema (job 5): the system tables, read through the chain the factory builds, from the shipped table definitions.</summary>
+    /// <summary>GetSchema: the system tables, read through the chain the factory builds, from the shipped table definitions.</summary>
     public class SchemaTests
     {
         private static List<Dictionary<string, object>> Read(string sql)
