@@ -10,7 +10,7 @@ namespace BackEnd
     /// <summary>
     /// Part 006 (JIRA) has no ADO.NET connection: it opens itself with its data connection (Sq) and
     /// BaseDataConnection's two steps over the connection's settings, and runs each statement through
-    /// xAB's data-access chain (CreateStatement, ExecuteQuery), reading the result set it hands back.
+    /// JiraDataAccessFactory's data-access chain (CreateStatement, ExecuteQuery), reading the result set it hands back.
     /// </summary>
     internal static class JiraStart
     {
@@ -20,7 +20,7 @@ namespace BackEnd
             var opener = new BaseDataConnection(new ActionProperties(connection, connection.Settings), connection, connection.Settings);
             opener.PreEngineInitialize();
             opener.PostEngineInitialize();
-            var access = xAB.b(connection, DataAccessOptions.EnhancedQuery);
+            var access = JiraDataAccessFactory.b(connection, DataAccessOptions.EnhancedQuery);
 
             if (request[0].Equals("schema", StringComparison.OrdinalIgnoreCase))
             {

@@ -4,7 +4,7 @@ using EvdeFen.Sql;
 
 namespace bj210Q {
     /// <summary>
-    /// The bottom of the data access that xAB stacks: it runs a statement by the operation that xAB
+    /// The bottom of the data access that JiraDataAccessFactory stacks: it runs a statement by the operation that JiraDataAccessFactory
     /// registers for it (MELMETRO.JIRAADOOPS.SELECT, INSERT, UPDATE, DELETE; EXECUTEOPERATION for
     /// EXEC, COREOPS.CREATESCHEMA for EXEC CreateSchema) in a context holding the connection's settings, the table, the "connection" and the
     /// "query", and hands back the rows it pushed as a result set.
@@ -45,7 +45,7 @@ namespace bj210Q {
                     }
                     // The core procedures (CreateSchema) have operations of their own; the rest are the part's.
                     string core = "COREOPS." + parser.GetExec().GetProcedureName().ToUpperInvariant();
-                    return new OperationRows(null, Run(xAB.h.b(core) != null ? core : "EXECUTEOPERATION", null, null, arguments.ToArray()).Rows, -1);
+                    return new OperationRows(null, Run(JiraDataAccessFactory.h.b(core) != null ? core : "EXECUTEOPERATION", null, null, arguments.ToArray()).Rows, -1);
                 case StatementType.INSERT:
                 case StatementType.UPDATE:
                 case StatementType.DELETE:
@@ -101,7 +101,7 @@ namespace bj210Q {
             if (query != null) {
                 context.QR("query", query);
             }
-            ((JE)Activator.CreateInstance(xAB.h.b(operation.Contains(".") ? operation : Operations + operation))).uZ(context);
+            ((JE)Activator.CreateInstance(JiraDataAccessFactory.h.b(operation.Contains(".") ? operation : Operations + operation))).uZ(context);
             return context;
         }
 

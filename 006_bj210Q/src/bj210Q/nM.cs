@@ -5,7 +5,7 @@ using EvdeFen.Sql;
 namespace bj210Q {
     /// <summary>
     /// The column layer: a SELECT's result carries the columns the statement names, under their
-    /// aliases, in its order; * stands for the table's columns (xAB's ExpandAsteriskColumn), or for
+    /// aliases, in its order; * stands for the table's columns (JiraDataAccessFactory's ExpandAsteriskColumn), or for
     /// every column the rows carry when the table lists none. A named column the rows lack reads as DBNull.
     /// </summary>
     class nM : DataAccessLayer {
@@ -22,7 +22,7 @@ namespace bj210Q {
             var columns = new List<ColumnInfo>();
             foreach (SqlColumn column in parser.GetStatement().GetColumns()) {
                 if (column is SqlWildcardColumn) {
-                    columns.AddRange(xAB.ckx.GetConfigAsBoolean(DbOptions.ExpandAsteriskColumn) && known.Length > 0 ? known : result.GetMetadata());
+                    columns.AddRange(JiraDataAccessFactory.ckx.GetConfigAsBoolean(DbOptions.ExpandAsteriskColumn) && known.Length > 0 ? known : result.GetMetadata());
                     continue;
                 }
                 ColumnInfo info = Array.Find(known, c => Vo.ao(c.GetColumnName(), column.GetColumnName()));

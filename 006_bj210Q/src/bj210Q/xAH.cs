@@ -4,7 +4,7 @@ using EvdeFen.Sql;
 
 namespace bj210Q {
     /// <summary>
-    /// The outermost layer of the enhanced query (xAB): a SELECT on a table whose required input
+    /// The outermost layer of the enhanced query (JiraDataAccessFactory): a SELECT on a table whose required input
     /// (JiraRequiredInputs) the WHERE does not name is run once per key of the parent table that
     /// the data provider links the input to (JiraDataProvider.So), the parent keys read through
     /// this same chain, and the rows of the runs joined (OFFSET and LIMIT

@@ -4,7 +4,7 @@ using Stubs.Jira;
 using Xunit;
 
 namespace BackEnd.Tests.bj210Q {
-    /// <summary>The tables read through their own scripts (Tables/TableName.rsd) and the filter tables, through xAB's chain.</summary>
+    /// <summary>The tables read through their own scripts (Tables/TableName.rsd) and the filter tables, through JiraDataAccessFactory's chain.</summary>
     public class AgileAndFilterTests {
         [Fact]
         public void BoardsAndTheirSprintsAreReadPageByPageWithTheirFilters() {

@@ -4,7 +4,7 @@ using Stubs.Jira;
 using Xunit;
 
 namespace BackEnd.Tests.bj210Q {
-    /// <summary>Statements run through xAB's data-access chain, as the start runs them.</summary>
+    /// <summary>Statements run through JiraDataAccessFactory's data-access chain, as the start runs them.</summary>
     public class ChainTests {
         [Fact]
         public void ASelectWithWhereRunsThroughTheChain() {

@@ -7,7 +7,7 @@ using Stubs.Jira;
 using Xunit;
 
 namespace BackEnd.Tests.bj210Q {
-    /// <summary>The other tables of EndpointConfiguration, read and written through their scripts (Tables/TableName.rsd) and xAB's chain.</summary>
+    /// <summary>The other tables of EndpointConfiguration, read and written through their scripts (Tables/TableName.rsd) and JiraDataAccessFactory's chain.</summary>
     public class OtherTablesTests {
         [Fact]
         public void DashboardsAreReadPageByPageWithTheFilterSent() {

@@ -1,0 +1,81 @@
+using System;
+using System.Data.Common;
+using System.Data.SqlTypes;
+
+namespace bj210Q
+{
+	class JiraDataAccessFactory
+	{
+		/// <summary>
+		/// Operation names map to types when the operation is dispatched.
+		/// </summary>
+		public static FDT<string, Type> h=new FDT<string, Type> ();
+		public static FDT<string, Type> T=null;
+		public static EvdeFen.Sql.DbOptionBuilder ckx=new EvdeFen.Sql.DbOptionBuilder ();
+		public static EvdeFen.Sql.IDataAccess b (EvdeFen.Sql.IDataConnection connection, EvdeFen.Sql.DataAccessOptions options)
+		{
+			EvdeFen.Sql.IDataAccess baseLayer;
+			EvdeFen.Sql.IDataAccess secondLayer;
+			EvdeFen.Sql.IDataAccess thirdLayer;
+			EvdeFen.Sql.IDataAccess fourthLayer;
+			EvdeFen.Sql.IDataAccess fifthLayer;
+			EvdeFen.Sql.IDataAccess plainSecondLayer;
+			EvdeFen.Sql.IDataAccess plainThirdLayer;
+			EvdeFen.Sql.IDataAccess result;
+			// EnhancedQuery wraps the base access in six layers; the plain path skips FLc and xAH.
+			// Each layer wraps the one created before it.
+			bool isPlain=!(options == EvdeFen.Sql.DataAccessOptions.EnhancedQuery);
+			if (!isPlain) {
+				baseLayer = new FEp (connection, null);
+				secondLayer = new FET (connection, baseLayer);
+				thirdLayer = new FLc (connection, secondLayer);
+				fourthLayer = new pS (connection, thirdLayer);
+				fifthLayer = new nM (connection, fourthLayer);
+				result = new xAH (connection, fifthLayer);
+			} else {
+				baseLayer = new FEp (connection, null);
+				plainSecondLayer = new FET (connection, baseLayer);
+				plainThirdLayer = new pS (connection, plainSecondLayer);
+				result = new nM (connection, plainThirdLayer);
+			}
+			return result;
+		}
+
+		static JiraDataAccessFactory ()
+		{
+			JiraDataAccessFactory.h.Ad ("MELMETRO.JIRAADOOPS.SELECT", typeof(xAU));
+			JiraDataAccessFactory.h.Ad ("MELMETRO.JIRAADOOPS.INSERT", typeof(xAk));
+			JiraDataAccessFactory.h.Ad ("MELMETRO.JIRAADOOPS.UPDATE", typeof(xAT));
+			JiraDataAccessFactory.h.Ad ("MELMETRO.JIRAADOOPS.DELETE", typeof(xAA));
+			JiraDataAccessFactory.h.Ad ("MELMETRO.JIRAADOOPS.LISTTABLES", typeof(xAS));
+			JiraDataAccessFactory.h.Ad ("MELMETRO.JIRAADOOPS.LISTVIEWS", typeof(xAi));
+			JiraDataAccessFactory.h.Ad ("MELMETRO.JIRAADOOPS.LISTCOLUMNS", typeof(xAc));
+			JiraDataAccessFactory.h.Ad ("MELMETRO.JIRAADOOPS.TESTCONNECTION", typeof(xAW));
+			JiraDataAccessFactory.h.Ad ("MELMETRO.JIRAADOOPS.EXECUTEOPERATION", typeof(xAF));
+			JiraDataAccessFactory.h.Ad ("COREOPS.CREATESCHEMA", typeof(WD));
+			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.UseOAuth, "*");
+			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.ExpandAsteriskColumn, true);
+			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.ADOOpsTableAliasAsPrefix, false);
+			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.IsBulkModeSupport, true);
+			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.UseRSBSchemaColumns, new String[] {"CreateSchema.RSB"});
+			// These connection properties are treated as credentials.
+			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.XAuthProperties, "User,ApiToken,Password");
+			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.SourceDateStringFormat, "yyyy-MM-dd");
+			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.SourceDateTimeStringFormat, new String[] {"dd/MMM/yy"});
+			// Pseudo-columns can be used in criteria or inputs without being real table columns;
+			// "Table=Column" limits one to a single table.
+			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.PseudoColumns, new String[] {"JQL", "Attachments", "Comment", "Category", "SprintName", "SprintId", "Filter", "FilePath", "ContentEncoded", "Attachments=Name", "Watchers=IssueID", "Projects=Recent"});
+			// These update-date columns are set to null during replication.
+			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.NullPseudoColumns, new String[] {"Issues=Updated", "Worklogs=IssueUpdatedDate", "Comments=IssueUpdatedDate", "Attachments=IssueUpdatedDate", "IssueAffectedVersions=IssueUpdatedDate", "IssueChangelogs=IssueUpdatedDate", "IssueComponents=IssueUpdatedDate", "IssueFixVersions=IssueUpdatedDate", "IssueLinks=IssueUpdatedDate", "IssueSubtasks=IssueUpdatedDate", "IssueTransitions=IssueUpdatedDate"});
+			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.ReplicationSupportDeleted, false);
+			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.FauxIdentityColumn, new String[] {"ProjectRoles", "Roles"});
+			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.NormalizationOptions, EvdeFen.Sql.NormalizationOption.DEFAULT_NORMALIZATIONS);
+			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.SQLCapabilityCriteria, pZ.A);
+			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.QueryEvaluation, typeof(xAo));
+			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.QuerySlicer, typeof(xAY));
+			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.UseExpandItemCriteria, new String[] {"User", "URL"});
+			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.PagingMode, FFx.I);
+			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.UseRSBTime, true);
+		}
+	}
+}
