@@ -20,7 +20,7 @@ namespace BackEnd
             var opener = new BaseDataConnection(new ActionProperties(connection, connection.Settings), connection, connection.Settings);
             opener.PreEngineInitialize();
             opener.PostEngineInitialize();
-            var access = JiraDataAccessFactory.b(connection, DataAccessOptions.EnhancedQuery);
+            var access = JiraDataAccessFactory.CreateDataAccess(connection, DataAccessOptions.EnhancedQuery);
 
             if (request[0].Equals("schema", StringComparison.OrdinalIgnoreCase))
             {

@@ -45,7 +45,7 @@ namespace bj210Q {
                     }
                     // The core procedures (CreateSchema) have operations of their own; the rest are the part's.
                     string core = "COREOPS." + parser.GetExec().GetProcedureName().ToUpperInvariant();
-                    return new OperationRows(null, Run(JiraDataAccessFactory.h.b(core) != null ? core : "EXECUTEOPERATION", null, null, arguments.ToArray()).Rows, -1);
+                    return new OperationRows(null, Run(JiraDataAccessFactory.TypeRegistry.b(core) != null ? core : "EXECUTEOPERATION", null, null, arguments.ToArray()).Rows, -1);
                 case StatementType.INSERT:
                 case StatementType.UPDATE:
                 case StatementType.DELETE:
@@ -101,7 +101,7 @@ namespace bj210Q {
             if (query != null) {
                 context.QR("query", query);
             }
-            ((JE)Activator.CreateInstance(JiraDataAccessFactory.h.b(operation.Contains(".") ? operation : Operations + operation))).uZ(context);
+            ((JE)Activator.CreateInstance(JiraDataAccessFactory.TypeRegistry.b(operation.Contains(".") ? operation : Operations + operation))).uZ(context);
             return context;
         }
 

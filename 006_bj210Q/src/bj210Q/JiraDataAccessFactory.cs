@@ -9,10 +9,10 @@ namespace bj210Q
 		/// <summary>
 		/// Operation names map to types when the operation is dispatched.
 		/// </summary>
-		public static FDT<string, Type> h=new FDT<string, Type> ();
-		public static FDT<string, Type> T=null;
-		public static EvdeFen.Sql.DbOptionBuilder ckx=new EvdeFen.Sql.DbOptionBuilder ();
-		public static EvdeFen.Sql.IDataAccess b (EvdeFen.Sql.IDataConnection connection, EvdeFen.Sql.DataAccessOptions options)
+		public static FDT<string, Type> TypeRegistry=new FDT<string, Type> ();
+		public static FDT<string, Type> FallbackTypes=null;
+		public static EvdeFen.Sql.DbOptionBuilder OptionBuilder=new EvdeFen.Sql.DbOptionBuilder ();
+		public static EvdeFen.Sql.IDataAccess CreateDataAccess (EvdeFen.Sql.IDataConnection connection, EvdeFen.Sql.DataAccessOptions options)
 		{
 			EvdeFen.Sql.IDataAccess baseLayer;
 			EvdeFen.Sql.IDataAccess secondLayer;
@@ -43,39 +43,39 @@ namespace bj210Q
 
 		static JiraDataAccessFactory ()
 		{
-			JiraDataAccessFactory.h.Ad ("MELMETRO.JIRAADOOPS.SELECT", typeof(xAU));
-			JiraDataAccessFactory.h.Ad ("MELMETRO.JIRAADOOPS.INSERT", typeof(xAk));
-			JiraDataAccessFactory.h.Ad ("MELMETRO.JIRAADOOPS.UPDATE", typeof(xAT));
-			JiraDataAccessFactory.h.Ad ("MELMETRO.JIRAADOOPS.DELETE", typeof(xAA));
-			JiraDataAccessFactory.h.Ad ("MELMETRO.JIRAADOOPS.LISTTABLES", typeof(xAS));
-			JiraDataAccessFactory.h.Ad ("MELMETRO.JIRAADOOPS.LISTVIEWS", typeof(xAi));
-			JiraDataAccessFactory.h.Ad ("MELMETRO.JIRAADOOPS.LISTCOLUMNS", typeof(xAc));
-			JiraDataAccessFactory.h.Ad ("MELMETRO.JIRAADOOPS.TESTCONNECTION", typeof(xAW));
-			JiraDataAccessFactory.h.Ad ("MELMETRO.JIRAADOOPS.EXECUTEOPERATION", typeof(xAF));
-			JiraDataAccessFactory.h.Ad ("COREOPS.CREATESCHEMA", typeof(WD));
-			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.UseOAuth, "*");
-			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.ExpandAsteriskColumn, true);
-			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.ADOOpsTableAliasAsPrefix, false);
-			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.IsBulkModeSupport, true);
-			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.UseRSBSchemaColumns, new String[] {"CreateSchema.RSB"});
+			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.SELECT", typeof(xAU));
+			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.INSERT", typeof(xAk));
+			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.UPDATE", typeof(xAT));
+			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.DELETE", typeof(xAA));
+			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTTABLES", typeof(xAS));
+			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTVIEWS", typeof(xAi));
+			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTCOLUMNS", typeof(xAc));
+			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.TESTCONNECTION", typeof(xAW));
+			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.EXECUTEOPERATION", typeof(xAF));
+			JiraDataAccessFactory.TypeRegistry.Ad ("COREOPS.CREATESCHEMA", typeof(WD));
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.UseOAuth, "*");
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.ExpandAsteriskColumn, true);
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.ADOOpsTableAliasAsPrefix, false);
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.IsBulkModeSupport, true);
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.UseRSBSchemaColumns, new String[] {"CreateSchema.RSB"});
 			// These connection properties are treated as credentials.
-			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.XAuthProperties, "User,ApiToken,Password");
-			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.SourceDateStringFormat, "yyyy-MM-dd");
-			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.SourceDateTimeStringFormat, new String[] {"dd/MMM/yy"});
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.XAuthProperties, "User,ApiToken,Password");
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.SourceDateStringFormat, "yyyy-MM-dd");
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.SourceDateTimeStringFormat, new String[] {"dd/MMM/yy"});
 			// Pseudo-columns can be used in criteria or inputs without being real table columns;
 			// "Table=Column" limits one to a single table.
-			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.PseudoColumns, new String[] {"JQL", "Attachments", "Comment", "Category", "SprintName", "SprintId", "Filter", "FilePath", "ContentEncoded", "Attachments=Name", "Watchers=IssueID", "Projects=Recent"});
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.PseudoColumns, new String[] {"JQL", "Attachments", "Comment", "Category", "SprintName", "SprintId", "Filter", "FilePath", "ContentEncoded", "Attachments=Name", "Watchers=IssueID", "Projects=Recent"});
 			// These update-date columns are set to null during replication.
-			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.NullPseudoColumns, new String[] {"Issues=Updated", "Worklogs=IssueUpdatedDate", "Comments=IssueUpdatedDate", "Attachments=IssueUpdatedDate", "IssueAffectedVersions=IssueUpdatedDate", "IssueChangelogs=IssueUpdatedDate", "IssueComponents=IssueUpdatedDate", "IssueFixVersions=IssueUpdatedDate", "IssueLinks=IssueUpdatedDate", "IssueSubtasks=IssueUpdatedDate", "IssueTransitions=IssueUpdatedDate"});
-			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.ReplicationSupportDeleted, false);
-			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.FauxIdentityColumn, new String[] {"ProjectRoles", "Roles"});
-			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.NormalizationOptions, EvdeFen.Sql.NormalizationOption.DEFAULT_NORMALIZATIONS);
-			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.SQLCapabilityCriteria, pZ.A);
-			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.QueryEvaluation, typeof(xAo));
-			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.QuerySlicer, typeof(xAY));
-			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.UseExpandItemCriteria, new String[] {"User", "URL"});
-			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.PagingMode, FFx.I);
-			JiraDataAccessFactory.ckx.Config (EvdeFen.Sql.DbOptions.UseRSBTime, true);
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.NullPseudoColumns, new String[] {"Issues=Updated", "Worklogs=IssueUpdatedDate", "Comments=IssueUpdatedDate", "Attachments=IssueUpdatedDate", "IssueAffectedVersions=IssueUpdatedDate", "IssueChangelogs=IssueUpdatedDate", "IssueComponents=IssueUpdatedDate", "IssueFixVersions=IssueUpdatedDate", "IssueLinks=IssueUpdatedDate", "IssueSubtasks=IssueUpdatedDate", "IssueTransitions=IssueUpdatedDate"});
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.ReplicationSupportDeleted, false);
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.FauxIdentityColumn, new String[] {"ProjectRoles", "Roles"});
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.NormalizationOptions, EvdeFen.Sql.NormalizationOption.DEFAULT_NORMALIZATIONS);
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.SQLCapabilityCriteria, pZ.A);
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.QueryEvaluation, typeof(xAo));
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.QuerySlicer, typeof(xAY));
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.UseExpandItemCriteria, new String[] {"User", "URL"});
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.PagingMode, FFx.I);
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.UseRSBTime, true);
 		}
 	}
 }

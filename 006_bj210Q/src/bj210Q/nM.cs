@@ -22,7 +22,7 @@ namespace bj210Q {
             var columns = new List<ColumnInfo>();
             foreach (SqlColumn column in parser.GetStatement().GetColumns()) {
                 if (column is SqlWildcardColumn) {
-                    columns.AddRange(JiraDataAccessFactory.ckx.GetConfigAsBoolean(DbOptions.ExpandAsteriskColumn) && known.Length > 0 ? known : result.GetMetadata());
+                    columns.AddRange(JiraDataAccessFactory.OptionBuilder.GetConfigAsBoolean(DbOptions.ExpandAsteriskColumn) && known.Length > 0 ? known : result.GetMetadata());
                     continue;
                 }
                 ColumnInfo info = Array.Find(known, c => Vo.ao(c.GetColumnName(), column.GetColumnName()));

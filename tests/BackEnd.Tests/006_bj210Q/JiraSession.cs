@@ -27,7 +27,7 @@ namespace BackEnd.Tests.bj210Q {
 
         /// <summary>Runs a statement through JiraDataAccessFactory's chain, as the start does: each row of the result set, its values by column name.</summary>
         public List<Dictionary<string, object>> Query(string sql, EvdeFen.Sql.QueryParameterCollection parameters = null) {
-            var access = JiraDataAccessFactory.b(Connection, EvdeFen.Sql.DataAccessOptions.EnhancedQuery);
+            var access = JiraDataAccessFactory.CreateDataAccess(Connection, EvdeFen.Sql.DataAccessOptions.EnhancedQuery);
             var result = access.ExecuteQuery(access.CreateStatement(new EvdeFen.Sql.SQLQuery(EvdeFen.Sql.SqlParser.Parse(sql))), parameters, 0);
             var rows = new List<Dictionary<string, object>>();
             var columns = result.GetMetadata();

@@ -13,7 +13,7 @@ namespace BackEnd.Tests.bj210Q {
         public void TablesAndViewsAreListedForTheDeployment() {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
-                var access = JiraDataAccessFactory.b(session.Connection, DataAccessOptions.EnhancedQuery);
+                var access = JiraDataAccessFactory.CreateDataAccess(session.Connection, DataAccessOptions.EnhancedQuery);
                 var tables = access.GetTables(null, null, null, new[] { "TABLE" }).Select(t => t.GetTableName()).ToList();
                 Assert.Equal(new[] { "Issues", "Users", "Attachments", "Projects", "Comments", "Worklogs" }, tables.Take(6));
                 // Then the tables with a script of their own; the *Internal scripts only hold the columns of the tables above.
