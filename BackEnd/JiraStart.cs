@@ -8,7 +8,7 @@ using DataTable = System.Data.DataTable;
 namespace BackEnd
 {
     /// <summary>
-    /// Part 006 (JIRA) has no ADO.NET connection: it opens itself with its data connection (Sq) and
+    /// Part 006 (JIRA) has no ADO.NET connection: it opens itself with its data connection (JiraDataConnection) and
     /// BaseDataConnection's two steps over the connection's settings, and runs each statement through
     /// JiraDataAccessFactory's data-access chain (CreateStatement, ExecuteQuery), reading the result set it hands back.
     /// </summary>
@@ -16,7 +16,7 @@ namespace BackEnd
     {
         internal static int Run(string connectionString, string[] request, System.IO.TextWriter output)
         {
-            var connection = new Sq(connectionString);
+            var connection = new JiraDataConnection(connectionString);
             var opener = new BaseDataConnection(new ActionProperties(connection, connection.Settings), connection, connection.Settings);
             opener.PreEngineInitialize();
             opener.PostEngineInitialize();

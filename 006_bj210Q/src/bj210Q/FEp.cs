@@ -51,7 +51,7 @@ namespace bj210Q {
                 case StatementType.DELETE:
                     if (parser.GetStatementType() == StatementType.INSERT && sql.GetTableName().EndsWith("#TEMP", StringComparison.OrdinalIgnoreCase)) {
                         // The rows of a temporary table stay with the connection, for an INSERT ... SELECT from it.
-                        return new OperationRows(sql.GetTableName(), new List<koi>(), ((Sq)Connection).uB().Keep(parser.GetInsert()));
+                        return new OperationRows(sql.GetTableName(), new List<koi>(), ((JiraDataConnection)Connection).uB().Keep(parser.GetInsert()));
                     }
                     kMG change = Run(parser.GetStatementType().ToString(), sql.GetTableName(), parser);
                     return new OperationRows(sql.GetTableName(), new List<koi>(), change.CC("RowsAffected") as int? ?? change.Rows.Count);
@@ -70,7 +70,7 @@ namespace bj210Q {
         /// </summary>
         internal kMG Run(string operation, string table, SqlParser query, params string[] extra) {
             var row = new koi();
-            var connection = Connection as Sq;
+            var connection = Connection as JiraDataConnection;
             if (connection != null) {
                 row.Cd(false);
                 foreach (var pair in connection.Settings.Pairs) {

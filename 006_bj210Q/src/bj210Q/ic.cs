@@ -25,7 +25,7 @@ namespace bj210Q {
                     }
                 }
                 context.QR("tables", tables);
-                var connection = context.CC("connection") as Sq;
+                var connection = context.CC("connection") as JiraDataConnection;
                 if (connection != null) { connection.CR().Values.Ad("tables", tables); }
             }
             return tables.b(table) ?? new TableInfo(table);
@@ -36,7 +36,7 @@ namespace bj210Q {
             var settings = context.CQ();
             settings.wB("TableName", table);
             // Inside a request the "url" setting is the request's address: the step starts from the site's.
-            var site = context.CC("connection") as Sq;
+            var site = context.CC("connection") as JiraDataConnection;
             if (site != null && site.Settings.Get("Url") != null) {
                 settings.wB("url", site.Settings.Get("Url"));
             }
@@ -53,13 +53,13 @@ namespace bj210Q {
         }
         /// <summary>The table's metadata as the connection last listed it (ic.t keeps it there).</summary>
         public static TableInfo j(IDataConnection connection, string catalog, string schema, string table, bool a, bool b) {
-            var sq = connection as Sq;
+            var sq = connection as JiraDataConnection;
             var tables = sq == null ? null : sq.CR().Values.b("tables") as FDT<string, TableInfo>;
             return (tables == null ? null : tables.b(table)) ?? new TableInfo(table);
         }
         /// <summary>The table's columns as the connection last listed them.</summary>
         public static Jn D(IDataConnection connection, string table) {
-            var sq = connection as Sq;
+            var sq = connection as JiraDataConnection;
             return (sq == null ? null : sq.CR().Values.b("columns:" + table) as Jn) ?? new Jn();
         }
         /// <summary>The table's columns, as ListColumns reports them (kept in the context).</summary>
@@ -80,7 +80,7 @@ namespace bj210Q {
             }
             known = new Jn(columns.ToArray());
             context.QR("columns:" + table, known);
-            var connection = context.CC("connection") as Sq;
+            var connection = context.CC("connection") as JiraDataConnection;
             if (connection != null) { connection.CR().Values.Ad("columns:" + table, known); }
             return known;
         }

@@ -24,7 +24,7 @@ namespace bj210Q {
         public Jn v = new Jn();
         public kDT Y = new kDT();
         public FMq<koi> F = new FMq<koi>();
-        public Sq W;
+        public JiraDataConnection W;
         protected internal bool k;
 
         public virtual void Bm(kMG context) {
@@ -32,7 +32,7 @@ namespace bj210Q {
             cgk = context.CQ();
             E = Vo.aK(cgk.Cx("TableName"), cgk.Cx("table"));
             cgj = context.CC("query") as SqlParser;
-            W = context.CC("connection") as Sq;
+            W = context.CC("connection") as JiraDataConnection;
             k = Vo.ao(cgk.Cx("OAuthVersion"), "2.0");
             BA();
             if (U != null) {

@@ -7,16 +7,16 @@ using Stubs.Jira;
 
 namespace BackEnd.Tests.bj210Q {
     /// <summary>
-    /// Opens the part the way its code opens itself: the data connection (Sq) from a connection
+    /// Opens the part the way its code opens itself: the data connection (JiraDataConnection) from a connection
     /// string, BaseDataConnection's two steps, and an operation context over the resulting settings.
     /// </summary>
     internal sealed class JiraSession {
-        public readonly Sq Connection;
+        public readonly JiraDataConnection Connection;
         public readonly NameValueCollection Settings;
         public readonly ActionProperties Properties;
 
         public JiraSession(string connectionString) {
-            Connection = new Sq(connectionString);
+            Connection = new JiraDataConnection(connectionString);
             // BaseDataConnection opens the connection over its settings: its properties to begin with.
             Settings = Connection.Settings;
             Properties = new ActionProperties(Connection, Settings);

@@ -9,14 +9,14 @@ namespace bj210Q {
     /// constraint it was asked for (E), and its settings: its properties, to which BaseDataConnection
     /// adds what opening it finds (authentication scheme, cookies, cloud or server).
     /// </summary>
-    class Sq : SqlConnectionBase {
+    class JiraDataConnection : SqlConnectionBase {
         private readonly GE cache = new GE();
         internal string ConstraintType;
         internal string OperationName;
 
         internal readonly NameValueCollection Settings = new NameValueCollection();
 
-        public Sq(string connectionString) : base(connectionString) {
+        public JiraDataConnection(string connectionString) : base(connectionString) {
             foreach (var name in ListConnectionPropertyNames()) {
                 Settings.Set(name, GetConnectionProperty(name));
             }
