@@ -49,7 +49,7 @@ namespace BackEnd.Tests.bj210Q {
                 }
 
                 var select = session.Statement("Attachments", "SELECT * FROM Attachments");
-                new xAU().uZ(select);
+                new SelectOperation().uZ(select);
                 Assert.Equal(new[] { (string)first["key"], (string)third["key"] }, select.Rows.Select(r => r.Cx("IssueKey")));
                 Assert.Equal((string)first["id"], select.Rows[0].Cx("IssueId"));
                 Assert.Equal("5", select.Rows[0].Cx("Size"));
