@@ -44,7 +44,7 @@ namespace bj210Q
 		static JiraDataAccessFactory ()
 		{
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.SELECT", typeof(SelectOperation));
-			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.INSERT", typeof(xAk));
+			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.INSERT", typeof(InsertOperation));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.UPDATE", typeof(xAT));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.DELETE", typeof(xAA));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTTABLES", typeof(xAS));

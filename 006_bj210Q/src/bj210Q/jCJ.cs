@@ -331,7 +331,7 @@ namespace bj210Q
         }
     }
     
-    class xAk : kpJ
+    class InsertOperation : kpJ
     {
         public override void Bk() {
         

@@ -13,7 +13,7 @@ namespace BackEnd.Tests.bj210Q {
                 var session = new JiraSession(JiraSession.Basic(site));
 
                 var insert = session.Statement("Issues", "INSERT INTO Issues (ProjectKey, IssueTypeName, Summary, Labels) VALUES ('PRJ', 'Bug', 'Crash on save', 'ui,save')");
-                new xAk().uZ(insert);
+                new InsertOperation().uZ(insert);
                 var created = site.Issues.Single(i => (string)i["fields"]["summary"] == "Crash on save");
                 Assert.Equal("Bug", (string)created["fields"]["issuetype"]["name"]);
                 Assert.Equal(new[] { "ui", "save" }, created["fields"]["labels"].Select(l => (string)l));
@@ -41,7 +41,7 @@ namespace BackEnd.Tests.bj210Q {
                 Assert.Empty(site.Issues);
 
                 var insert = session.Statement("Issues", "INSERT INTO Issues (ProjectKey, Summary) SELECT ProjectKey, Summary FROM [Issues#TEMP]");
-                new xAk().uZ(insert);
+                new InsertOperation().uZ(insert);
 
                 Assert.Equal(new[] { "one", "two", "three" }, site.Issues.Select(i => (string)i["fields"]["summary"]));
                 Assert.Equal("OTH", (string)site.Issues[2]["fields"]["project"]["key"]);
@@ -71,7 +71,7 @@ namespace BackEnd.Tests.bj210Q {
                 session.Query("INSERT INTO Comments#TEMP (IssueKey, Body) VALUES ('PRJ-1', 'a'), ('PRJ-1', 'b')");
 
                 var insert = session.Statement("Comments", "INSERT INTO Comments (IssueKey, Body) SELECT IssueKey, Body FROM [Comments#TEMP]");
-                new xAk().uZ(insert);
+                new InsertOperation().uZ(insert);
 
                 Assert.Equal(2, insert.CC("RowsAffected"));
             }
@@ -125,7 +125,7 @@ namespace BackEnd.Tests.bj210Q {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
                 var insert = session.Statement("Issues", "INSERT INTO Issues (ProjectKey, Summary, Created) VALUES ('PRJ', 's', '2024-01-01')");
-                new xAk().uZ(insert);
+                new InsertOperation().uZ(insert);
                 Assert.NotEqual("2024-01-01", (string)site.Issues.Single()["fields"]["created"]);
             }
         }
