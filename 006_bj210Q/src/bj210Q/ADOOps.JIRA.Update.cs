@@ -3,7 +3,7 @@ using System.Data.SqlTypes;
 
 namespace bj210Q
 {
-	class xAT : kDA
+	class UpdateOperation : kDA
 	{
 		public override void Bk ()
 		{

@@ -20,7 +20,7 @@ namespace BackEnd.Tests.bj210Q {
                 Assert.Equal((string)created["key"], insert.Rows.Single().Cx("key"));
 
                 var update = session.Statement("Issues", "UPDATE Issues SET Summary = 'Crash on save as' WHERE Key = @key", JiraSession.Values("key", (string)created["key"]));
-                new xAT().uZ(update);
+                new UpdateOperation().uZ(update);
                 Assert.Equal("Crash on save as", (string)created["fields"]["summary"]);
                 Assert.Contains("PUT /rest/api/2/issue/" + created["key"], site.Requests);
 
@@ -96,7 +96,7 @@ namespace BackEnd.Tests.bj210Q {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
                 var update = session.Statement("Issues", "UPDATE Issues SET Summary = 'x' WHERE Key = 'PRJ-99'");
-                Assert.Throws<GS>(() => new xAT().uZ(update));
+                Assert.Throws<GS>(() => new UpdateOperation().uZ(update));
             }
         }
 
