@@ -46,7 +46,7 @@ namespace bj210Q
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.SELECT", typeof(SelectOperation));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.INSERT", typeof(InsertOperation));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.UPDATE", typeof(UpdateOperation));
-			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.DELETE", typeof(xAA));
+			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.DELETE", typeof(DeleteOperation));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTTABLES", typeof(xAS));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTVIEWS", typeof(xAi));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTCOLUMNS", typeof(xAc));

@@ -241,7 +241,7 @@ namespace bj210Q
         }
     }
     
-    class xAA : kpx
+    class DeleteOperation : kpx
     {
         public override void Bk() {
         

@@ -56,7 +56,7 @@ namespace BackEnd.Tests.bj210Q {
                 string id = select.Rows[0].Cx("Id");
 
                 var delete = session.Statement("Attachments", "DELETE FROM Attachments WHERE Id = @id", JiraSession.Values("id", id));
-                new xAA().uZ(delete);
+                new DeleteOperation().uZ(delete);
                 Assert.False(site.AttachmentContent.ContainsKey(id));
                 Assert.Empty(first["fields"]["attachment"]);
                 Assert.Contains("DELETE /rest/api/2/attachment/" + id, site.Requests);

@@ -25,7 +25,7 @@ namespace BackEnd.Tests.bj210Q {
                 Assert.Contains("PUT /rest/api/2/issue/" + created["key"], site.Requests);
 
                 var delete = session.Statement("Issues", "DELETE FROM Issues WHERE Id = @id", JiraSession.Values("id", (string)created["id"]));
-                new xAA().uZ(delete);
+                new DeleteOperation().uZ(delete);
                 Assert.DoesNotContain(created, site.Issues);
                 Assert.Equal(1, delete.CC("RowsAffected"));
                 Assert.Single(site.Issues);
