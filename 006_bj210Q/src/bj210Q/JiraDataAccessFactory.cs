@@ -47,7 +47,7 @@ namespace bj210Q
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.INSERT", typeof(InsertOperation));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.UPDATE", typeof(UpdateOperation));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.DELETE", typeof(DeleteOperation));
-			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTTABLES", typeof(xAS));
+			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTTABLES", typeof(ListTablesOperation));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTVIEWS", typeof(xAi));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTCOLUMNS", typeof(xAc));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.TESTCONNECTION", typeof(xAW));
