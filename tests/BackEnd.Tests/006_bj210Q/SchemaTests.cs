@@ -32,7 +32,7 @@ namespace BackEnd.Tests.bj210Q {
                 site.Password = "token";
                 var cloud = new JiraSession("Url=" + site.Url + ";User=admin;ApiToken=token");
                 var cloudViews = cloud.Context(null);
-                new xAi().uZ(cloudViews);
+                new ListViewsOperation().uZ(cloudViews);
                 Assert.Contains("TimeTrackingProviders", cloudViews.Rows.Select(r => r.Cx("TableName")));
             }
         }
