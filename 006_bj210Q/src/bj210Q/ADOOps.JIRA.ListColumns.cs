@@ -7,7 +7,7 @@ namespace bj210Q
 	/// Column listing for the service's tables; which schema files back each table depends on the
 	/// deployment type.
 	/// </summary>
-	class xAc : kpD
+	class ListColumnsOperation : kpD
 	{
 		public override void BC ()
 		{

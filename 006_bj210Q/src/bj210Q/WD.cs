@@ -24,7 +24,7 @@ namespace bj210Q {
                 }
                 file = Path.Combine(folder, table + ".rsd");
             }
-            var columns = context.QJ(new xAc(), context.CQ());
+            var columns = context.QJ(new ListColumnsOperation(), context.CQ());
 
             XNamespace api = "http://apiscript.com/ns?v1";
             XNamespace xs = "http://www.evdefen.com/ns/rsbscript/2";

@@ -69,7 +69,7 @@ namespace bj210Q {
             var sub = Sub(context, table);
             var columns = new List<ColumnInfo>();
             int ordinal = 0;
-            foreach (var row in sub.QJ(new xAc(), sub.CQ())) {
+            foreach (var row in sub.QJ(new ListColumnsOperation(), sub.CQ())) {
                 var extras = new List<string>();
                 var names = row.CS(); var values = row.CY();
                 for (int i = 0; i < names.Count; i++) {

@@ -42,7 +42,7 @@ namespace BackEnd.Tests.bj210Q {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
                 var users = session.Context("Users");
-                new xAc().uZ(users);
+                new ListColumnsOperation().uZ(users);
                 Assert.Equal(new[] { "Key", "Name", "DisplayName", "EmailAddress", "Active", "TimeZone", "GroupName" }, users.Rows.Select(r => r.Cx("ColumnName")));
 
                 var create = session.Context(null, "operationName", "CreateCustomField", "Name", "Story Points", "Type", "com.atlassian.jira.plugin.system.customfieldtypes:float", "SearcherKey", "com.atlassian.jira.plugin.system.customfieldtypes:exactnumber");
@@ -51,7 +51,7 @@ namespace BackEnd.Tests.bj210Q {
                 Assert.Equal("Story Points", (string)field["name"]);
 
                 var issues = session.Context("Issues");
-                new xAc().uZ(issues);
+                new ListColumnsOperation().uZ(issues);
                 var names = issues.Rows.Select(r => r.Cx("ColumnName")).ToList();
                 Assert.Contains("Summary", names);
                 var custom = issues.Rows.Single(r => r.Cx("ColumnName") == "Story Points");
