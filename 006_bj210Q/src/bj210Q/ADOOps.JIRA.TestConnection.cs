@@ -3,7 +3,7 @@ using System.Data.SqlTypes;
 
 namespace bj210Q
 {
-	class xAW : kpZ
+	class TestConnectionOperation : kpZ
 	{
 		public override void BF ()
 		{

@@ -50,7 +50,7 @@ namespace bj210Q
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTTABLES", typeof(ListTablesOperation));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTVIEWS", typeof(ListViewsOperation));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTCOLUMNS", typeof(ListColumnsOperation));
-			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.TESTCONNECTION", typeof(xAW));
+			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.TESTCONNECTION", typeof(TestConnectionOperation));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.EXECUTEOPERATION", typeof(xAF));
 			JiraDataAccessFactory.TypeRegistry.Ad ("COREOPS.CREATESCHEMA", typeof(WD));
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.UseOAuth, "*");

@@ -98,7 +98,7 @@ namespace BackEnd.Tests.bj210Q {
                 Assert.Contains("token_rejected", ex.Message);
 
                 var signed = new JiraSession(connection + ";AuthScheme=OAuth;OAuthAccessToken=" + refresh.Rows.Single().Cx("OAuthAccessToken") + ";OAuthAccessTokenSecret=" + refresh.Rows.Single().Cx("OAuthAccessTokenSecret")).Context(null);
-                new xAW().uZ(signed);
+                new TestConnectionOperation().uZ(signed);
                 Assert.Equal("admin", signed.Rows.Single().Cx("name"));
             }
         }
@@ -154,7 +154,7 @@ namespace BackEnd.Tests.bj210Q {
 
                     var cloud = new JiraSession("Url=" + site.Url + ";AuthScheme=OAuth;OAuthClientId=client-2;OAuthVersion=2.0;OAuthAccessToken=" + token + through);
                     var me = cloud.Context(null);
-                    new xAW().uZ(me);
+                    new TestConnectionOperation().uZ(me);
                     Assert.Equal("admin", me.Rows.Single().Cx("name"));
                     Assert.Equal(new[] { "auth.atlassian.com", "api.atlassian.com", "auth.atlassian.com", "api.atlassian.com", "api.atlassian.com" }, proxy.Connected.ToArray());
                 }
