@@ -51,7 +51,7 @@ namespace bj210Q
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTVIEWS", typeof(ListViewsOperation));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTCOLUMNS", typeof(ListColumnsOperation));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.TESTCONNECTION", typeof(TestConnectionOperation));
-			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.EXECUTEOPERATION", typeof(xAF));
+			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.EXECUTEOPERATION", typeof(StoredProcedureOperation));
 			JiraDataAccessFactory.TypeRegistry.Ad ("COREOPS.CREATESCHEMA", typeof(WD));
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.UseOAuth, "*");
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.ExpandAsteriskColumn, true);

@@ -254,7 +254,7 @@ namespace bj210Q
         }
     }
     
-    class xAF : kpF, JE
+    class StoredProcedureOperation : kpF, JE
     {
         public void uZ(kMG context) {
         

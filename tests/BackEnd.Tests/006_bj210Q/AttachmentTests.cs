@@ -20,7 +20,7 @@ namespace BackEnd.Tests.bj210Q {
                 File.WriteAllText(local, "line one\nline two");
 
                 var upload = session.Context(null, "operationName", "UploadAttachment", "IssueKey", (string)issue["key"], "FileLocation", local);
-                new xAF().uZ(upload);
+                new StoredProcedureOperation().uZ(upload);
                 var uploaded = upload.Rows.Single();
                 Assert.Equal("true", uploaded.Cx("Success"));
                 string id = uploaded.Cx("AttachmentId");
@@ -30,7 +30,7 @@ namespace BackEnd.Tests.bj210Q {
                 string target = Path.Combine(folder, "out");
                 Directory.CreateDirectory(target);
                 var download = session.Context(null, "operationName", "DownloadAttachment", "AttachmentId", id, "FileLocation", target);
-                new xAF().uZ(download);
+                new StoredProcedureOperation().uZ(download);
                 Assert.Equal("line one\nline two", File.ReadAllText(Path.Combine(target, "notes.txt")));
             }
         }
@@ -45,7 +45,7 @@ namespace BackEnd.Tests.bj210Q {
                 foreach (var issue in new[] { first, third }) {
                     string local = Path.Combine(Path.GetTempPath(), "att-" + Guid.NewGuid().ToString("N") + ".txt");
                     File.WriteAllText(local, (string)issue["key"]);
-                    new xAF().uZ(session.Context(null, "operationName", "UploadAttachment", "IssueId", (string)issue["id"], "FileLocation", local));
+                    new StoredProcedureOperation().uZ(session.Context(null, "operationName", "UploadAttachment", "IssueId", (string)issue["id"], "FileLocation", local));
                 }
 
                 var select = session.Statement("Attachments", "SELECT * FROM Attachments");
@@ -98,7 +98,7 @@ namespace BackEnd.Tests.bj210Q {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
                 var upload = session.Context(null, "operationName", "UploadAttachment", "FileLocation", "/tmp/x.txt");
-                var ex = Assert.ThrowsAny<EvdeFenException>(() => new xAF().uZ(upload));
+                var ex = Assert.ThrowsAny<EvdeFenException>(() => new StoredProcedureOperation().uZ(upload));
                 Assert.Contains("IssueId/IssueKey is required", ex.Message);
                 Assert.Empty(site.AttachmentContent);
             }
@@ -110,7 +110,7 @@ namespace BackEnd.Tests.bj210Q {
                 var session = new JiraSession(JiraSession.Basic(site));
                 string local = Path.GetTempFileName();
                 var upload = session.Context(null, "operationName", "UploadAttachment", "IssueKey", "NOPE-1", "FileLocation", local);
-                var ex = Assert.ThrowsAny<EvdeFenException>(() => new xAF().uZ(upload));
+                var ex = Assert.ThrowsAny<EvdeFenException>(() => new StoredProcedureOperation().uZ(upload));
                 Assert.Contains("Issue does not exist", ex.Message);
             }
         }

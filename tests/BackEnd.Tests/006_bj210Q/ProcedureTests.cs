@@ -9,7 +9,7 @@ using Stubs.Jira;
 using Xunit;
 
 namespace BackEnd.Tests.bj210Q {
-    /// <summary>The stored procedures, run as the operation xAF runs them (operationName).</summary>
+    /// <summary>The stored procedures, run as the operation StoredProcedureOperation runs them (operationName).</summary>
     public class ProcedureTests {
         [Fact]
         public void TimeTrackingSettingsAndProviderAreSetAndRead() {
@@ -18,17 +18,17 @@ namespace BackEnd.Tests.bj210Q {
                 var session = new JiraSession(JiraSession.Basic(site));
 
                 var set = session.Context(null, "operationName", "SetTimeTrackingSettings", "workingHoursPerDay", "7.5", "workingDaysPerWeek", "4", "timeFormat", "days", "defaultUnit", "hour");
-                new xAF().uZ(set);
+                new StoredProcedureOperation().uZ(set);
                 Assert.Equal("true", Assert.Single(set.Rows).Cx("Success"));
 
                 var get = session.Context(null, "operationName", "GetTimeTrackingSettings");
-                new xAF().uZ(get);
+                new StoredProcedureOperation().uZ(get);
                 var options = Assert.Single(get.Rows);
                 Assert.Equal("7.5", options.Cx("workingHoursPerDay"));
                 Assert.Equal("days", options.Cx("timeFormat"));
 
                 var select = session.Context(null, "operationName", "SelectTimeTrackingProvider", "Key", "tempo");
-                new xAF().uZ(select);
+                new StoredProcedureOperation().uZ(select);
                 Assert.Equal("Tempo", (string)site.TimeTracking["name"]);
             }
         }
@@ -38,7 +38,7 @@ namespace BackEnd.Tests.bj210Q {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
                 var set = session.Context(null, "operationName", "SetTimeTrackingSettings", "workingHoursPerDay", "eight", "workingDaysPerWeek", "5");
-                Assert.Throws<EvdeFenException>(() => new xAF().uZ(set));
+                Assert.Throws<EvdeFenException>(() => new StoredProcedureOperation().uZ(set));
                 Assert.Equal(8, (int)site.TimeTrackingOptions["workingHoursPerDay"]);
             }
         }
@@ -48,7 +48,7 @@ namespace BackEnd.Tests.bj210Q {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
                 var select = session.Context(null, "operationName", "SelectTimeTrackingProvider", "Key", "nobody");
-                var ex = Assert.ThrowsAny<EvdeFenException>(() => new xAF().uZ(select));
+                var ex = Assert.ThrowsAny<EvdeFenException>(() => new StoredProcedureOperation().uZ(select));
                 Assert.Contains("nobody", ex.Message);
             }
         }
@@ -77,24 +77,24 @@ namespace BackEnd.Tests.bj210Q {
                 Assert.Equal(site.Url + "/plugins/servlet/oauth/request-token", session.Settings.Get("request_token_url"));
 
                 var url = session.Context(null, "operationName", "GetOAuthAuthorizationURL");
-                new xAF().uZ(url);
+                new StoredProcedureOperation().uZ(url);
                 string authorizationUrl = url.Rows.Single().Cx("url");
                 Assert.StartsWith(site.Url + "/plugins/servlet/oauth/authorize?oauth_token=", authorizationUrl);
                 string requestToken = Uri.UnescapeDataString(authorizationUrl.Substring(authorizationUrl.IndexOf('=') + 1));
 
                 string verifier = site.Authorize(requestToken);
                 var token = session.Context(null, "operationName", "GetOAuthAccessToken", "AuthToken", requestToken, "OAuthVerifier", verifier);
-                new xAF().uZ(token);
+                new StoredProcedureOperation().uZ(token);
                 var granted = token.Rows.Single();
                 Assert.StartsWith("at-", granted.Cx("OAuthAccessToken"));
                 Assert.StartsWith("sh-", granted.Cx("OAuthRefreshToken"));
 
                 var refresh = session.Context(null, "operationName", "RefreshOAuthAccessToken", "OAuthAccessToken", granted.Cx("OAuthAccessToken"), "OAuthRefreshToken", granted.Cx("OAuthRefreshToken"));
-                new xAF().uZ(refresh);
+                new StoredProcedureOperation().uZ(refresh);
                 Assert.NotEqual(granted.Cx("OAuthAccessToken"), refresh.Rows.Single().Cx("OAuthAccessToken"));
 
                 var reused = session.Context(null, "operationName", "GetOAuthAccessToken", "AuthToken", requestToken, "OAuthVerifier", verifier);
-                var ex = Assert.ThrowsAny<EvdeFenException>(() => new xAF().uZ(reused));
+                var ex = Assert.ThrowsAny<EvdeFenException>(() => new StoredProcedureOperation().uZ(reused));
                 Assert.Contains("token_rejected", ex.Message);
 
                 var signed = new JiraSession(connection + ";AuthScheme=OAuth;OAuthAccessToken=" + refresh.Rows.Single().Cx("OAuthAccessToken") + ";OAuthAccessTokenSecret=" + refresh.Rows.Single().Cx("OAuthAccessTokenSecret")).Context(null);
@@ -111,7 +111,7 @@ namespace BackEnd.Tests.bj210Q {
                 string other = SigningCertificate();
                 var session = new JiraSession("Url=" + site.Url + ";OAuthClientId=" + site.OAuthConsumerKey + ";OAuthVersion=1.0;CertificateStore=" + other + ";CertificateStoreType=PFXFILE;CertificateStorePassword=pw");
                 var url = session.Context(null, "operationName", "GetOAuthAuthorizationURL");
-                var ex = Assert.ThrowsAny<EvdeFenException>(() => new xAF().uZ(url));
+                var ex = Assert.ThrowsAny<EvdeFenException>(() => new StoredProcedureOperation().uZ(url));
                 Assert.Contains("signature_invalid", ex.Message);
             }
         }
@@ -123,7 +123,7 @@ namespace BackEnd.Tests.bj210Q {
                 Assert.Equal("https://auth.atlassian.com/authorize", session.Settings.Get("authorize_url"));
 
                 var context = session.Context(null, "operationName", "GetOAuthAuthorizationURL");
-                new xAF().uZ(context);
+                new StoredProcedureOperation().uZ(context);
                 string url = context.Rows.Single().Cx("URL");
                 Assert.StartsWith("https://auth.atlassian.com/authorize?", url);
                 Assert.Contains("client_id=client-2", url);
@@ -142,13 +142,13 @@ namespace BackEnd.Tests.bj210Q {
                     Assert.Equal("https://auth.atlassian.com/oauth/token", session.Settings.Get("access_token_url"));
 
                     var get = session.Context(null, "operationName", "GetOAuthAccessToken", "OAuthVerifier", site.IssueCode());
-                    new xAF().uZ(get);
+                    new StoredProcedureOperation().uZ(get);
                     var granted = get.Rows.Single();
                     Assert.StartsWith("bearer-", granted.Cx("OAuthAccessToken"));
                     Assert.Equal("cloud-1", granted.Cx("cloudId"));
 
                     var refresh = session.Context(null, "operationName", "RefreshOAuthAccessToken", "OAuthRefreshToken", granted.Cx("OAuthRefreshToken"));
-                    new xAF().uZ(refresh);
+                    new StoredProcedureOperation().uZ(refresh);
                     string token = refresh.Rows.Single().Cx("OAuthAccessToken");
                     Assert.NotEqual(granted.Cx("OAuthAccessToken"), token);
 
@@ -168,9 +168,9 @@ namespace BackEnd.Tests.bj210Q {
                 using (var proxy = new AtlassianProxy(site, new System.Security.Cryptography.X509Certificates.X509Certificate2(pfx, "pw"))) {
                     var session = new JiraSession("Url=" + site.Url + ";OAuthClientId=client-2;OAuthVersion=2.0;cloudId=cloud-1;ProxyServer=127.0.0.1;ProxyPort=" + proxy.Port + ";SSLServerCert=*");
                     string code = site.IssueCode();
-                    new xAF().uZ(session.Context(null, "operationName", "GetOAuthAccessToken", "OAuthVerifier", code));
+                    new StoredProcedureOperation().uZ(session.Context(null, "operationName", "GetOAuthAccessToken", "OAuthVerifier", code));
                     var again = session.Context(null, "operationName", "GetOAuthAccessToken", "OAuthVerifier", code);
-                    var ex = Assert.Throws<HttpStatusException>(() => new xAF().uZ(again));
+                    var ex = Assert.Throws<HttpStatusException>(() => new StoredProcedureOperation().uZ(again));
                     Assert.Equal(400, ex.GetStatusCode());
                 }
             }

@@ -46,7 +46,7 @@ namespace BackEnd.Tests.bj210Q {
                 Assert.Equal(new[] { "Key", "Name", "DisplayName", "EmailAddress", "Active", "TimeZone", "GroupName" }, users.Rows.Select(r => r.Cx("ColumnName")));
 
                 var create = session.Context(null, "operationName", "CreateCustomField", "Name", "Story Points", "Type", "com.atlassian.jira.plugin.system.customfieldtypes:float", "SearcherKey", "com.atlassian.jira.plugin.system.customfieldtypes:exactnumber");
-                new xAF().uZ(create);
+                new StoredProcedureOperation().uZ(create);
                 var field = site.Collections["field"].Single(f => (bool)f["custom"]);
                 Assert.Equal("Story Points", (string)field["name"]);
 
