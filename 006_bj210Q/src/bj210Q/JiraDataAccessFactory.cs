@@ -52,7 +52,7 @@ namespace bj210Q
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTCOLUMNS", typeof(ListColumnsOperation));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.TESTCONNECTION", typeof(TestConnectionOperation));
 			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.EXECUTEOPERATION", typeof(StoredProcedureOperation));
-			JiraDataAccessFactory.TypeRegistry.Ad ("COREOPS.CREATESCHEMA", typeof(WD));
+			JiraDataAccessFactory.TypeRegistry.Ad ("COREOPS.CREATESCHEMA", typeof(CreateSchemaOperation));
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.UseOAuth, "*");
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.ExpandAsteriskColumn, true);
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.ADOOpsTableAliasAsPrefix, false);

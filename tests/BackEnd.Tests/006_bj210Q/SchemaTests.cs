@@ -81,7 +81,7 @@ namespace BackEnd.Tests.bj210Q {
         public void CreateSchemaNeedsATable() {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
-                var ex = Assert.ThrowsAny<EvdeFenException>(() => new WD().uZ(session.Context(null, "FileLocation", "/tmp")));
+                var ex = Assert.ThrowsAny<EvdeFenException>(() => new CreateSchemaOperation().uZ(session.Context(null, "FileLocation", "/tmp")));
                 Assert.Contains("TableName", ex.Message);
             }
         }

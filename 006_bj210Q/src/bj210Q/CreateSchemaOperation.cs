@@ -8,7 +8,7 @@ namespace bj210Q {
     /// CreateSchema: lists a table's columns (as ListColumns does) and writes them as a table
     /// script, FileName or TableName.rsd in FileLocation.
     /// </summary>
-    class WD : JE {
+    class CreateSchemaOperation : JE {
         public string Ax() { return ""; }
 
         public void uZ(kMG context) {
