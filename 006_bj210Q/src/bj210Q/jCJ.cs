@@ -311,7 +311,7 @@ namespace bj210Q
                 context.QF(new xAn(), this.cgk);
             } else if(Vo.ao(operationName, "CreateCustomField")) {
             
-                context.QF(new xAD(), this.cgk);
+                context.QF(new CreateCustomFieldOperation(), this.cgk);
             } else if(Vo.ao(operationName, "SelectTimeTrackingProvider")) {
             
                 context.QF(new xFF(), this.cgk);
