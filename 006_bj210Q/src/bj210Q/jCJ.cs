@@ -267,7 +267,7 @@ namespace bj210Q
         
             if(Vo.ao(operationName, "ChangeIssueStatus")) {
             
-                context.QF(new xAp(), this.cgk);
+                context.QF(new ChangeIssueStatusOperation(), this.cgk);
             } else if(Vo.ao(operationName, "GetOAuthAccessToken")) {
             
                 // Each OAuth operation picks between two handlers on this.k; the same flag also

@@ -6,7 +6,7 @@ namespace bj210Q
 	/// <summary>
 	/// Applies an issue transition: it POSTs the TransitionId to the issue's transitions endpoint.
 	/// </summary>
-	class xAp : JE
+	class ChangeIssueStatusOperation : JE
 	{
 		public string Ax ()
 		{
