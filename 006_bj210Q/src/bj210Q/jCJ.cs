@@ -304,7 +304,7 @@ namespace bj210Q
                 // Attachment transfers clear the error-message encoding option before their
                 // handler is queued.
                 this.cgk.wB("errormessageencoding", null);
-                context.QF(new xAG(), this.cgk);
+                context.QF(new DownloadAttachmentOperation(), this.cgk);
             } else if(Vo.ao(operationName, "UploadAttachment")) {
             
                 this.cgk.wB("errormessageencoding", null);

@@ -7,7 +7,7 @@ namespace bj210Q
 	/// <summary>
 	/// Downloads an attachment to disk. Both AttachmentId and FileLocation are required.
 	/// </summary>
-	class xAG : JE
+	class DownloadAttachmentOperation : JE
 	{
 		public string Ax ()
 		{
