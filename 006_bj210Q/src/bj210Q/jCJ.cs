@@ -308,7 +308,7 @@ namespace bj210Q
             } else if(Vo.ao(operationName, "UploadAttachment")) {
             
                 this.cgk.wB("errormessageencoding", null);
-                context.QF(new xAn(), this.cgk);
+                context.QF(new UploadAttachmentOperation(), this.cgk);
             } else if(Vo.ao(operationName, "CreateCustomField")) {
             
                 context.QF(new CreateCustomFieldOperation(), this.cgk);

@@ -7,7 +7,7 @@ namespace bj210Q
 	/// <summary>
 	/// Uploads a file as an attachment to an issue; IssueId takes precedence over IssueKey.
 	/// </summary>
-	class xAn : JE
+	class UploadAttachmentOperation : JE
 	{
 		public string Ax ()
 		{
