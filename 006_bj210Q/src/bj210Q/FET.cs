@@ -14,13 +14,13 @@ namespace bj210Q {
 
         public FET(IDataConnection connection, IDataAccess inner) : base(connection, inner) { }
 
-        private FEp Operations {
+        private OperationLayer Operations {
             get {
                 IDataAccess layer = Inner;
-                while (!(layer is FEp)) {
+                while (!(layer is OperationLayer)) {
                     layer = layer.GetNext();
                 }
-                return (FEp)layer;
+                return (OperationLayer)layer;
             }
         }
 

@@ -26,14 +26,14 @@ namespace bj210Q
 			// Each layer wraps the one created before it.
 			bool isPlain=!(options == EvdeFen.Sql.DataAccessOptions.EnhancedQuery);
 			if (!isPlain) {
-				baseLayer = new FEp (connection, null);
+				baseLayer = new OperationLayer (connection, null);
 				secondLayer = new FET (connection, baseLayer);
 				thirdLayer = new FLc (connection, secondLayer);
 				fourthLayer = new pS (connection, thirdLayer);
 				fifthLayer = new nM (connection, fourthLayer);
 				result = new xAH (connection, fifthLayer);
 			} else {
-				baseLayer = new FEp (connection, null);
+				baseLayer = new OperationLayer (connection, null);
 				plainSecondLayer = new FET (connection, baseLayer);
 				plainThirdLayer = new pS (connection, plainSecondLayer);
 				result = new nM (connection, plainThirdLayer);

@@ -69,7 +69,7 @@ namespace BackEnd.Tests.bj210Q {
             return Statement(table, sql, null, extra);
         }
 
-        /// <summary>A context for a statement whose @name markers take the values given, bound as FEp binds a statement's parameters.</summary>
+        /// <summary>A context for a statement whose @name markers take the values given, bound as OperationLayer binds a statement's parameters.</summary>
         public kMG Statement(string table, string sql, EvdeFen.Sql.QueryParameterCollection parameters, params string[] extra) {
             var context = Context(table, extra);
             var parser = EvdeFen.Sql.SqlParser.Parse(sql);

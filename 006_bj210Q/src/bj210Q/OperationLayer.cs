@@ -9,20 +9,20 @@ namespace bj210Q {
     /// EXEC, COREOPS.CREATESCHEMA for EXEC CreateSchema) in a context holding the connection's settings, the table, the "connection" and the
     /// "query", and hands back the rows it pushed as a result set.
     /// </summary>
-    class FEp : DataAccessLayer {
+    class OperationLayer : DataAccessLayer {
         private const string Operations = "MELMETRO.JIRAADOOPS.";
 
         /// <summary>The script block (by method) that calls each operation.</summary>
         private static readonly FDT<string, string> Methods = new FDT<string, string>();
 
-        static FEp() {
+        static OperationLayer() {
             Methods.Ad("SELECT", "GET");
             Methods.Ad("INSERT", "POST");
             Methods.Ad("UPDATE", "MERGE");
             Methods.Ad("DELETE", "DELETE");
         }
 
-        public FEp(IDataConnection connection, IDataAccess inner) : base(connection, inner) { }
+        public OperationLayer(IDataConnection connection, IDataAccess inner) : base(connection, inner) { }
 
         public override IDataStatement CreateStatement(SQLQuery query) {
             return new Statement(Connection, query);
