@@ -27,14 +27,14 @@ namespace bj210Q
 			bool isPlain=!(options == EvdeFen.Sql.DataAccessOptions.EnhancedQuery);
 			if (!isPlain) {
 				baseLayer = new OperationLayer (connection, null);
-				secondLayer = new FET (connection, baseLayer);
+				secondLayer = new SchemaLayer (connection, baseLayer);
 				thirdLayer = new FLc (connection, secondLayer);
 				fourthLayer = new pS (connection, thirdLayer);
 				fifthLayer = new nM (connection, fourthLayer);
 				result = new xAH (connection, fifthLayer);
 			} else {
 				baseLayer = new OperationLayer (connection, null);
-				plainSecondLayer = new FET (connection, baseLayer);
+				plainSecondLayer = new SchemaLayer (connection, baseLayer);
 				plainThirdLayer = new pS (connection, plainSecondLayer);
 				result = new nM (connection, plainThirdLayer);
 			}

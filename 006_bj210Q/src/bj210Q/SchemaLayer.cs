@@ -7,12 +7,12 @@ namespace bj210Q {
     /// The schema layer: the tables and views (LISTTABLES, LISTVIEWS) and a table's columns
     /// (LISTCOLUMNS), run through the operations below and kept once read.
     /// </summary>
-    class FET : DataAccessLayer {
+    class SchemaLayer : DataAccessLayer {
         private TableInfo[] tables;
         private TableInfo[] views;
         private readonly FDT<string, ColumnInfo[]> columns = new FDT<string, ColumnInfo[]>();
 
-        public FET(IDataConnection connection, IDataAccess inner) : base(connection, inner) { }
+        public SchemaLayer(IDataConnection connection, IDataAccess inner) : base(connection, inner) { }
 
         private OperationLayer Operations {
             get {
