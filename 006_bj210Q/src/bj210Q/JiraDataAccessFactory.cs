@@ -22,13 +22,13 @@ namespace bj210Q
 			EvdeFen.Sql.IDataAccess plainSecondLayer;
 			EvdeFen.Sql.IDataAccess plainThirdLayer;
 			EvdeFen.Sql.IDataAccess result;
-			// EnhancedQuery wraps the base access in six layers; the plain path skips FLc and xAH.
+			// EnhancedQuery wraps the base access in six layers; the plain path skips CriteriaLayer and xAH.
 			// Each layer wraps the one created before it.
 			bool isPlain=!(options == EvdeFen.Sql.DataAccessOptions.EnhancedQuery);
 			if (!isPlain) {
 				baseLayer = new OperationLayer (connection, null);
 				secondLayer = new SchemaLayer (connection, baseLayer);
-				thirdLayer = new FLc (connection, secondLayer);
+				thirdLayer = new CriteriaLayer (connection, secondLayer);
 				fourthLayer = new pS (connection, thirdLayer);
 				fifthLayer = new nM (connection, fourthLayer);
 				result = new xAH (connection, fifthLayer);

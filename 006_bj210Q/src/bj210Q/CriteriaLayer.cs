@@ -10,8 +10,8 @@ namespace bj210Q {
     /// others are applied here to the rows that come back. A part on a column the rows do not carry
     /// (an input or pseudo-column such as JQL) is left to the service.
     /// </summary>
-    class FLc : DataAccessLayer {
-        public FLc(IDataConnection connection, IDataAccess inner) : base(connection, inner) { }
+    class CriteriaLayer : DataAccessLayer {
+        public CriteriaLayer(IDataConnection connection, IDataAccess inner) : base(connection, inner) { }
 
         public override IResultSet ExecuteQuery(IDataStatement statement, QueryParameterCollection parameters, int behavior) {
             IResultSet result = Inner.ExecuteQuery(statement, parameters, behavior);
