@@ -29,13 +29,13 @@ namespace bj210Q
 				baseLayer = new OperationLayer (connection, null);
 				secondLayer = new SchemaLayer (connection, baseLayer);
 				thirdLayer = new CriteriaLayer (connection, secondLayer);
-				fourthLayer = new pS (connection, thirdLayer);
+				fourthLayer = new PagingLayer (connection, thirdLayer);
 				fifthLayer = new nM (connection, fourthLayer);
 				result = new xAH (connection, fifthLayer);
 			} else {
 				baseLayer = new OperationLayer (connection, null);
 				plainSecondLayer = new SchemaLayer (connection, baseLayer);
-				plainThirdLayer = new pS (connection, plainSecondLayer);
+				plainThirdLayer = new PagingLayer (connection, plainSecondLayer);
 				result = new nM (connection, plainThirdLayer);
 			}
 			return result;

@@ -60,7 +60,7 @@ namespace bj210Q {
             }
             var select = (SqlQueryStatement)parser.GetStatement();
             IResultSet joined = new Joined(runs);
-            return select.GetLimit() < 0 && select.GetOffset() <= 0 ? joined : new pS.Page(joined, Math.Max(select.GetOffset(), 0), select.GetLimit());
+            return select.GetLimit() < 0 && select.GetOffset() <= 0 ? joined : new PagingLayer.Page(joined, Math.Max(select.GetOffset(), 0), select.GetLimit());
         }
 
         /// <summary>The columns a condition compares.</summary>

@@ -6,8 +6,8 @@ namespace bj210Q {
     /// The paging layer: the operations read every page the service has, so a SELECT's OFFSET and
     /// LIMIT (or TOP) are applied here to the rows that come back.
     /// </summary>
-    class pS : DataAccessLayer {
-        public pS(IDataConnection connection, IDataAccess inner) : base(connection, inner) { }
+    class PagingLayer : DataAccessLayer {
+        public PagingLayer(IDataConnection connection, IDataAccess inner) : base(connection, inner) { }
 
         public override IResultSet ExecuteQuery(IDataStatement statement, QueryParameterCollection parameters, int behavior) {
             IResultSet result = Inner.ExecuteQuery(statement, parameters, behavior);
