@@ -30,13 +30,13 @@ namespace bj210Q
 				secondLayer = new SchemaLayer (connection, baseLayer);
 				thirdLayer = new CriteriaLayer (connection, secondLayer);
 				fourthLayer = new PagingLayer (connection, thirdLayer);
-				fifthLayer = new nM (connection, fourthLayer);
+				fifthLayer = new ColumnLayer (connection, fourthLayer);
 				result = new xAH (connection, fifthLayer);
 			} else {
 				baseLayer = new OperationLayer (connection, null);
 				plainSecondLayer = new SchemaLayer (connection, baseLayer);
 				plainThirdLayer = new PagingLayer (connection, plainSecondLayer);
-				result = new nM (connection, plainThirdLayer);
+				result = new ColumnLayer (connection, plainThirdLayer);
 			}
 			return result;
 		}

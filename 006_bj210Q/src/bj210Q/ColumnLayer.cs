@@ -8,8 +8,8 @@ namespace bj210Q {
     /// aliases, in its order; * stands for the table's columns (JiraDataAccessFactory's ExpandAsteriskColumn), or for
     /// every column the rows carry when the table lists none. A named column the rows lack reads as DBNull.
     /// </summary>
-    class nM : DataAccessLayer {
-        public nM(IDataConnection connection, IDataAccess inner) : base(connection, inner) { }
+    class ColumnLayer : DataAccessLayer {
+        public ColumnLayer(IDataConnection connection, IDataAccess inner) : base(connection, inner) { }
 
         public override IResultSet ExecuteQuery(IDataStatement statement, QueryParameterCollection parameters, int behavior) {
             IResultSet result = Inner.ExecuteQuery(statement, parameters, behavior);
