@@ -22,7 +22,7 @@ namespace bj210Q
 			EvdeFen.Sql.IDataAccess plainSecondLayer;
 			EvdeFen.Sql.IDataAccess plainThirdLayer;
 			EvdeFen.Sql.IDataAccess result;
-			// EnhancedQuery wraps the base access in six layers; the plain path skips CriteriaLayer and xAH.
+			// EnhancedQuery wraps the base access in six layers; the plain path skips CriteriaLayer and RequiredInputLayer.
 			// Each layer wraps the one created before it.
 			bool isPlain=!(options == EvdeFen.Sql.DataAccessOptions.EnhancedQuery);
 			if (!isPlain) {
@@ -31,7 +31,7 @@ namespace bj210Q
 				thirdLayer = new CriteriaLayer (connection, secondLayer);
 				fourthLayer = new PagingLayer (connection, thirdLayer);
 				fifthLayer = new ColumnLayer (connection, fourthLayer);
-				result = new xAH (connection, fifthLayer);
+				result = new RequiredInputLayer (connection, fifthLayer);
 			} else {
 				baseLayer = new OperationLayer (connection, null);
 				plainSecondLayer = new SchemaLayer (connection, baseLayer);

@@ -10,8 +10,8 @@ namespace bj210Q {
     /// this same chain, and the rows of the runs joined (OFFSET and LIMIT
     /// then apply to the joined rows). Every other call goes to the layer below.
     /// </summary>
-    class xAH : DataAccessLayer {
-        public xAH(IDataConnection connection, IDataAccess inner) : base(connection, inner) { }
+    class RequiredInputLayer : DataAccessLayer {
+        public RequiredInputLayer(IDataConnection connection, IDataAccess inner) : base(connection, inner) { }
 
         public override IResultSet ExecuteQuery(IDataStatement statement, QueryParameterCollection parameters, int behavior) {
             SqlParser parser = statement.GetQuery().GetQuery();
