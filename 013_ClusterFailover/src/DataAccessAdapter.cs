@@ -70,7 +70,7 @@ namespace Cluster.Failover {
         return null;
       }
 
-      public bool FI(TG operation) {
+      public bool FI(DataSourceOperation operation) {
         return true;
       }
 

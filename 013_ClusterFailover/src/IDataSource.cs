@@ -19,7 +19,7 @@ namespace Cluster.Failover {
     TypeSizer FC();
     TypeMapping FV();
     /// <summary>Whether the data source allows an operation.</summary>
-    bool FI(TG operation);
+    bool FI(DataSourceOperation operation);
     /// <summary>Whether a read-only data source still allows procedure calls.</summary>
     bool Fy();
     /// <summary>The definition of a procedure, or null.</summary>

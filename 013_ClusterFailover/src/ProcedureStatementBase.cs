@@ -109,7 +109,7 @@ namespace Cluster.Failover
     protected internal override void ValidateExecution()
     {
       base.ValidateExecution();
-      if (avq && !avj.FI(TG.Q))
+      if (avq && !avj.FI(DataSourceOperation.Q))
       {
         throw ErrorBuilder.D("SpStatement", "The provider does not allow the \"{0}\" operation.", "EXECUTE");
       }

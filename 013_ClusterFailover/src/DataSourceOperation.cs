@@ -1,6 +1,6 @@
 namespace Cluster.Failover {
   /// <summary>The operations a data source may refuse: Q is EXECUTE.</summary>
-  internal enum TG {
+  internal enum DataSourceOperation {
     Q
   }
 }
