@@ -21,7 +21,7 @@ namespace Cluster.Failover {
       return null;
     }
 
-    public global::QueryResult o(TI call, ColumnCollector collector) {
+    public global::QueryResult o(LocalProcedureCall call, ColumnCollector collector) {
       throw new DataAccessException("ExecuteException", "The procedure '" + call.Name + "' does not exist.");
     }
 

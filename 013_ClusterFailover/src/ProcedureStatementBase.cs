@@ -442,7 +442,7 @@ namespace Cluster.Failover
 
         ColumnCollector collector = new ColumnCollector();
 
-        QueryResult result = activeServices.o(TI.I(oTable.GetName(), map), collector);
+        QueryResult result = activeServices.o(LocalProcedureCall.I(oTable.GetName(), map), collector);
         activeServices.l(result, recordsetBinding);
 
         // Whatever the local procedure produces, the caller always receives an empty result set
