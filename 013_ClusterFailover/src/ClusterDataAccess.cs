@@ -1062,8 +1062,8 @@ StringIndexMap<string, ColumnMetadataCollection> result = innerContext.GetStatem
 return result;
 }
 
-public TR GetTransactionInfo() {
-TR result = innerContext.GetTransactionInfo();
+public TransactionInfo GetTransactionInfo() {
+TransactionInfo result = innerContext.GetTransactionInfo();
 return result;
 }
 

@@ -31,7 +31,7 @@ namespace Cluster.Failover {
     object GetService(Type serviceType);
     void ReportEvent(string source, int code, string message, string detail);
     StringIndexMap<string, ColumnMetadataCollection> GetStatementResults(SqlStatement statement);
-    TR GetTransactionInfo();
+    TransactionInfo GetTransactionInfo();
     IDataSource GetEndpoint();
     ChannelList<string> GetPropertyValues(string name);
     void OnStatus(string message, int code);

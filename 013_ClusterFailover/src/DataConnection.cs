@@ -212,7 +212,7 @@ namespace Cluster.Failover {
       return null;
     }
 
-    public TR GetTransactionInfo() {
+    public TransactionInfo GetTransactionInfo() {
       return null;
     }
 

@@ -5,6 +5,6 @@ namespace Cluster.Failover {
   /// <summary>
   /// The transaction state of a connection.
   /// </summary>
-  internal class TR {
+  internal class TransactionInfo {
   }
 }
