@@ -78,9 +78,9 @@ namespace Cluster.Failover {
         return false;
       }
 
-      public XWQ a(string catalog, string schema, string procedure, bool exact) {
+      public ProcedureRecordset a(string catalog, string schema, string procedure, bool exact) {
         SpInfo[] procedures = access.GetProcedures(catalog, schema, procedure);
-        return procedures == null || procedures.Length == 0 ? null : new XWQ(access.GetProcedureParameters(catalog, schema, procedure));
+        return procedures == null || procedures.Length == 0 ? null : new ProcedureRecordset(access.GetProcedureParameters(catalog, schema, procedure));
       }
 
       public ProcedureInfo F(string catalog, string schema, string procedure) {

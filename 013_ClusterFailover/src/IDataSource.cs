@@ -23,7 +23,7 @@ namespace Cluster.Failover {
     /// <summary>Whether a read-only data source still allows procedure calls.</summary>
     bool Fy();
     /// <summary>The definition of a procedure, or null.</summary>
-    XWQ a(string catalog, string schema, string procedure, bool exact);
+    ProcedureRecordset a(string catalog, string schema, string procedure, bool exact);
     /// <summary>The parameters of a procedure.</summary>
     ProcedureInfo F(string catalog, string schema, string procedure);
     /// <summary>How parameters are bound.</summary>

@@ -189,7 +189,7 @@ namespace Cluster.Failover
             if (!(Procedure != null && Procedure.D() > 0))
             {
               SqlTable oTable = GetProcedureTable();
-              XWQ oRecordsetDef = null;
+              ProcedureRecordset oRecordsetDef = null;
               // A lookup failure is treated the same as finding nothing, so the caller gets the
               // "does not exist" error instead.
               try

@@ -3,10 +3,10 @@ using EvdeFen.Sql;
 
 namespace Cluster.Failover {
   /// <summary>The record set a stored procedure is defined with: its parameters and result columns.</summary>
-  internal sealed class XWQ {
+  internal sealed class ProcedureRecordset {
     private readonly SpParameterInfo[] parameters;
 
-    public XWQ(SpParameterInfo[] parameters) {
+    public ProcedureRecordset(SpParameterInfo[] parameters) {
       this.parameters = parameters ?? new SpParameterInfo[0];
     }
 
