@@ -85,7 +85,7 @@ namespace Cluster.Failover
 			}
 			catch (Exception ex)
 			{
-				// There is no separate TO branch here, so every exception goes through the
+				// There is no separate MetadataTimeoutException branch here, so every exception goes through the
 				// ReportMetadataExceptions setting.
 				if (connection.HX("ReportMetadataExceptions", false))
 					throw;

@@ -49,11 +49,11 @@ namespace Cluster.Failover
 			PrimaryKeyInfo[] pkis = null;
 			try
 			{
-				// TO is rethrown. Other errors follow ReportMetadataExceptions and are logged
+				// MetadataTimeoutException is rethrown. Other errors follow ReportMetadataExceptions and are logged
 				// under "META"/"Schema" rather than the "SQL " category used elsewhere.
 				pkis = connection.r(catalogName, schemaName, tableName, null);
 			}
-			catch (TO)
+			catch (MetadataTimeoutException)
 			{
 				throw;
 			}

@@ -85,9 +85,9 @@ namespace Cluster.Failover
 			{
 				columns = connection.S(catalogName, schemaName, tableName, options);
 			}
-			catch (TO)
+			catch (MetadataTimeoutException)
 			{
-				// TO exceptions are always rethrown, whatever the ReportMetadataExceptions setting
+				// MetadataTimeoutException exceptions are always rethrown, whatever the ReportMetadataExceptions setting
 				// says.
 				throw;
 			}

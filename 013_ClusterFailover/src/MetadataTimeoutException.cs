@@ -2,8 +2,8 @@ using System;
 
 namespace Cluster.Failover {
   /// <summary>A metadata read that ran out of time; never swallowed by the system tables.</summary>
-  internal class TO : Exception {
-    public TO(string message) : base(message) {
+  internal class MetadataTimeoutException : Exception {
+    public MetadataTimeoutException(string message) : base(message) {
     }
   }
 }
