@@ -28,7 +28,7 @@ namespace BackEnd
                 connection.SetConnectionProperty(pair.Key, pair.Value);
             }
             var chain = XeroDataAccessFactory.CreateDataAccess(connection, DataAccessOptions.EnhancedQuery);
-            if (!StringHelper2.wa(connection.GetConnectionProperty("AlternateServers")))
+            if (!StringHelper2.IsNullOrEmpty(connection.GetConnectionProperty("AlternateServers")))
             {
                 chain = new ClusterDataAccess(connection, chain, new ServerClusterConnection(connection));
             }

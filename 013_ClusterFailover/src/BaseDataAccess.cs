@@ -61,7 +61,7 @@ namespace Cluster.Failover {
     /// <summary>With InitiateOAuth set, the OAUTH operation gets or refreshes the access token first.</summary>
     private void InitiateOAuth() {
       string initiate = connection.GetConnectionProperty("InitiateOAuth");
-      if (StringHelper2.wa(initiate) || StringHelper2.pO(initiate, "OFF"))
+      if (StringHelper2.IsNullOrEmpty(initiate) || StringHelper2.pO(initiate, "OFF"))
         return;
       IRequestCommand operation = (IRequestCommand)Activator.CreateInstance(XeroDataAccessFactory.TypeRegistry.Get("MELMETRO.XEROADOOPS.OAUTH"));
       operation.ProcessRequest(new OperationQuery(connection, null, null, new XeroRequestContext(), null, new RequestRunner(connection, null, null)));
@@ -102,7 +102,7 @@ namespace Cluster.Failover {
     public TableInfo[] GetTables(string catalog, string schema, string table, string[] types) {
       List<TableInfo> tables = new List<TableInfo>();
       foreach (string name in TableDefinitions.GetTableNames(GetLocation(), StringHelper2.pH(schema, connection.GetSchemaName()))) {
-        if (!StringHelper2.wa(table) && !StringHelper2.Hj(table, name))
+        if (!StringHelper2.IsNullOrEmpty(table) && !StringHelper2.Hj(table, name))
           continue;
         TableInfo info = TableDefinitions.GetTable(GetLocation(), connection.GetCatalogName(), name);
         if (types == null || types.Length == 0 || Array.Exists(types, t => StringHelper2.pO(t, info.GetTableType())))
@@ -263,7 +263,7 @@ namespace Cluster.Failover {
       int at = Array.FindIndex(rows.GetMetadata(), c => StringHelper2.pO(c.GetColumnName(), key));
       while (rows.Next()) {
         string value = Convert.ToString(rows.GetValue(at));
-        if (!StringHelper2.wa(value) && !keys.Contains(value))
+        if (!StringHelper2.IsNullOrEmpty(value) && !keys.Contains(value))
           keys.Add(value);
       }
       return keys;

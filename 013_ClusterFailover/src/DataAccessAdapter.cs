@@ -28,7 +28,7 @@ namespace Cluster.Failover {
       }
 
       public ColumnInfo[] S(string catalog, string schema, string table, ColumnQueryOptions options) {
-        if (!StringHelper2.wa(table))
+        if (!StringHelper2.IsNullOrEmpty(table))
           return access.GetColumns(catalog, schema, table);
         System.Collections.Generic.List<ColumnInfo> all = new System.Collections.Generic.List<ColumnInfo>();
         foreach (TableInfo info in access.GetTables(catalog, schema, null, null))

@@ -53,7 +53,7 @@ namespace Cluster.Failover
 			
 			ChannelList<IRequestContext> resultList = new ChannelList<IRequestContext>();
 			// An explicitly named temp table yields no rows, and no metadata call is made.
-			if (StringHelper2.wa(tableName) == false && EvdeFen.Sql.SqlUtilities.IsTempTable(tableName) == true)
+			if (StringHelper2.IsNullOrEmpty(tableName) == false && EvdeFen.Sql.SqlUtilities.IsTempTable(tableName) == true)
 				return resultList;
 
 			SystemTableProvider.ColumnFilter columnName = j(statement, "ColumnName", parameters);
@@ -130,7 +130,7 @@ namespace Cluster.Failover
 
 						string pkName = column.GetExtraInfo("PrimaryKeyName");
 						// An empty primary key name leaves that cell unset.
-						if (!StringHelper2.wa(pkName))
+						if (!StringHelper2.IsNullOrEmpty(pkName))
 						{
 							rowData.x(PrimaryKeyNameIndex, pkName);
 						}

@@ -25,11 +25,11 @@ namespace Cluster.Failover {
       bool get = StringHelper2.pO(initiate, "GETANDREFRESH");
       if (!get && !StringHelper2.pO(initiate, "REFRESH"))
         return;
-      if (!StringHelper2.wa(Connection.GetConnectionProperty("OAuthAccessToken")) && !HasExpired())
+      if (!StringHelper2.IsNullOrEmpty(Connection.GetConnectionProperty("OAuthAccessToken")) && !HasExpired())
         return;
       string refreshToken = Connection.GetConnectionProperty("OAuthRefreshToken");
       string form;
-      if (!StringHelper2.wa(refreshToken))
+      if (!StringHelper2.IsNullOrEmpty(refreshToken))
         form = "grant_type=refresh_token&refresh_token=" + Uri.EscapeDataString(refreshToken);
       else if (get)
         form = "grant_type=client_credentials";
@@ -60,7 +60,7 @@ namespace Cluster.Failover {
     }
 
     private string GetTokenAddress() {
-      return StringHelper2.wa(Connection.GetConnectionProperty("Server")) ? DefaultTokenAddress : XeroApi.GetHostRoot(Connection) + "connect/token";
+      return StringHelper2.IsNullOrEmpty(Connection.GetConnectionProperty("Server")) ? DefaultTokenAddress : XeroApi.GetHostRoot(Connection) + "connect/token";
     }
 
     private void Save(string name, object value) {

@@ -10,10 +10,6 @@ namespace Cluster.Failover {
   /// </summary>
   internal static class StringHelper2 {
     /// <summary>True when the text is null or empty.</summary>
-    public static bool wa(string value) {
-      return string.IsNullOrEmpty(value);
-    }
-
     public static bool IsNullOrEmpty(string value) {
       return string.IsNullOrEmpty(value);
     }

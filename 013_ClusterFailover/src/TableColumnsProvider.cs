@@ -145,7 +145,7 @@ namespace Cluster.Failover
 				// A column counts as a key here if it is flagged as a key or has a non-empty
 				// reference. This wider test drives the IsKey filter and the display size, while
 				// the IsKey output cell below uses GetIsKey alone.
-				Boolean isKey = column.GetIsKey() || !StringHelper2.wa(column.GetReference());
+				Boolean isKey = column.GetIsKey() || !StringHelper2.IsNullOrEmpty(column.GetReference());
 
 				if (isKeyOnly && !isKey)
 					continue;

@@ -121,7 +121,7 @@ namespace Cluster.Failover {
 
     private static IEnumerable<string> ListDefinitions(string location) {
       List<string> names = new List<string>();
-      if (!StringHelper2.wa(location) && Directory.Exists(location)) {
+      if (!StringHelper2.IsNullOrEmpty(location) && Directory.Exists(location)) {
         foreach (string file in Directory.GetFiles(location, "*.rsd"))
           names.Add(Path.GetFileNameWithoutExtension(file));
       }
@@ -135,12 +135,12 @@ namespace Cluster.Failover {
     }
 
     private static XElement Load(string location, string table) {
-      if (StringHelper2.wa(table))
+      if (StringHelper2.IsNullOrEmpty(table))
         return null;
       foreach (string name in ListDefinitions(location)) {
         if (!StringHelper2.pO(name, table))
           continue;
-        string file = StringHelper2.wa(location) ? null : Path.Combine(location, name + ".rsd");
+        string file = StringHelper2.IsNullOrEmpty(location) ? null : Path.Combine(location, name + ".rsd");
         if (file != null && File.Exists(file))
           return XDocument.Load(file).Root;
         using (Stream stream = typeof(TableDefinitions).Assembly.GetManifestResourceStream(ResourcePrefix + name + ".rsd"))

@@ -17,7 +17,7 @@ namespace Cluster.Failover {
     /// <summary>The root address of the API as the connection names it now.</summary>
     internal static string GetApiRoot(IDataConnection connection) {
       string server = connection.GetConnectionProperty("Server");
-      if (StringHelper2.wa(server))
+      if (StringHelper2.IsNullOrEmpty(server))
         return DefaultApiRoot;
       return GetHostRoot(connection).TrimEnd('/') + ApiPath;
     }
@@ -25,11 +25,11 @@ namespace Cluster.Failover {
     /// <summary>The address of the API's host, where its tenant list (connections) is.</summary>
     internal static string GetHostRoot(IDataConnection connection) {
       string server = connection.GetConnectionProperty("Server");
-      if (StringHelper2.wa(server))
+      if (StringHelper2.IsNullOrEmpty(server))
         return DefaultApiRoot.Substring(0, DefaultApiRoot.Length - ApiPath.Length + 1);
       string port = connection.GetConnectionProperty("Port");
       string host = server.IndexOf(':') >= 0 && !server.StartsWith("[") ? "[" + server + "]" : server;
-      return "http://" + host + (StringHelper2.wa(port) ? "" : ":" + port) + "/";
+      return "http://" + host + (StringHelper2.IsNullOrEmpty(port) ? "" : ":" + port) + "/";
     }
 
     /// <summary>
@@ -39,10 +39,10 @@ namespace Cluster.Failover {
     /// </summary>
     internal static void ApplyProxy(IDataConnection connection, HttpWebRequest request) {
       string proxy = connection.GetConnectionProperty("ProxyServer");
-      if (!StringHelper2.wa(proxy))
+      if (!StringHelper2.IsNullOrEmpty(proxy))
         request.Proxy = new WebProxy(proxy, StringHelper2.u(connection.GetConnectionProperty("ProxyPort"), 80));
       string accepted = connection.GetConnectionProperty("SSLServerCert");
-      if (!StringHelper2.wa(accepted)) {
+      if (!StringHelper2.IsNullOrEmpty(accepted)) {
         request.ServerCertificateValidationCallback = (sender, certificate, chain, errors) =>
           errors == System.Net.Security.SslPolicyErrors.None || accepted == "*"
           || (certificate != null && string.Equals(accepted.Replace(":", "").Replace(" ", ""), certificate.GetCertHashString(), StringComparison.OrdinalIgnoreCase));
@@ -75,12 +75,12 @@ namespace Cluster.Failover {
       request.Accept = resource.StartsWith("connections", StringComparison.Ordinal) ? "application/json" : "application/xml";
       request.Timeout = StringHelper2.u(connection.GetConnectionProperty("Timeout"), 60) * 1000;
       string token = connection.GetConnectionProperty("OAuthAccessToken");
-      if (!StringHelper2.wa(token))
+      if (!StringHelper2.IsNullOrEmpty(token))
         request.Headers["Authorization"] = "Bearer " + token;
       string tenant = StringHelper2.pH(tenantId, connection.GetConnectionProperty("Tenant"));
-      if (!StringHelper2.wa(tenant))
+      if (!StringHelper2.IsNullOrEmpty(tenant))
         request.Headers["xero-tenant-id"] = tenant;
-      DateParser since = StringHelper2.wa(modifiedSince) ? null : DateParser.D(modifiedSince, true, false);
+      DateParser since = StringHelper2.IsNullOrEmpty(modifiedSince) ? null : DateParser.D(modifiedSince, true, false);
       if (since != null)
         request.IfModifiedSince = DateTime.Parse(since.HB("yyyy-MM-dd'T'HH:mm:ss", true), System.Globalization.CultureInfo.InvariantCulture);
       try {

@@ -273,7 +273,7 @@ namespace Cluster.Failover
       {
         // Only the first offset criterion is used; later ones are still treated as handled and
         // give no filter.
-        if (StringHelper2.wa(request.Og("offset")))
+        if (StringHelper2.IsNullOrEmpty(request.Og("offset")))
           request.LO("offset", value);
         return true;
       }

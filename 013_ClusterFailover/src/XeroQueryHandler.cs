@@ -59,7 +59,7 @@ namespace Cluster.Failover
       }
 
       resource = base.Properties.Og("Resource");
-      if (!StringHelper2.wa(base.Properties.Og("rows@next")))
+      if (!StringHelper2.IsNullOrEmpty(base.Properties.Og("rows@next")))
       {
         String[] nextParts;
         nextParts = StringHelper2.pf(base.Properties.Og("rows@next"), "|");
@@ -101,7 +101,7 @@ namespace Cluster.Failover
           if (StringHelper2.pO(column.GetColumnName(), "tenantid") && column.GetValueExpr() != null)
           {
             String tenantValue = column.GetValueExpr().Evaluate().GetValueAsString("");
-            if (!StringHelper2.wa(tenantValue))
+            if (!StringHelper2.IsNullOrEmpty(tenantValue))
             {
               TenantIdValue = tenantValue;
               break;
@@ -110,7 +110,7 @@ namespace Cluster.Failover
         }
       }
 
-      if (!StringHelper2.wa(TenantIdValue))
+      if (!StringHelper2.IsNullOrEmpty(TenantIdValue))
       {
         if (!XeroConnectionHelper.IsValidGuid(TenantIdValue))
         {
@@ -128,21 +128,21 @@ namespace Cluster.Failover
         base.Properties.LO("Resource", "History" + resource);
       }
 
-      if (StringHelper2.wa(ResourceId))
+      if (StringHelper2.IsNullOrEmpty(ResourceId))
       {
         ResourceId = XeroFilterBuilder.GetColumnValueFromStatement(statement, "Id");
       }
 
-      if (StringHelper2.wa(ResourceId))
+      if (StringHelper2.IsNullOrEmpty(ResourceId))
       {
         ResourceId = XeroFilterBuilder.GetColumnValueFromStatement(statement, KeyColumn);
       }
 
-      HasResourceId = !StringHelper2.wa(ResourceId);
-      if (StringHelper2.wa(ResourceId) && Schema == SchemaType.Files && resource.Equals("Associations"))
+      HasResourceId = !StringHelper2.IsNullOrEmpty(ResourceId);
+      if (StringHelper2.IsNullOrEmpty(ResourceId) && Schema == SchemaType.Files && resource.Equals("Associations"))
       {
         ResourceId = XeroFilterBuilder.GetColumnValueFromStatement(statement, "ObjectId");
-        if (!StringHelper2.wa(ResourceId))
+        if (!StringHelper2.IsNullOrEmpty(ResourceId))
         {
           // An ObjectId filter on file associations is sent as a path segment, so it gets a
           // leading '/'.
@@ -180,13 +180,13 @@ namespace Cluster.Failover
         {
           String childId;
           childId = XeroFilterBuilder.GetColumnValueFromStatement(statement, childColumn);
-          if (!StringHelper2.wa(projectId) && !StringHelper2.wa(childId))
+          if (!StringHelper2.IsNullOrEmpty(projectId) && !StringHelper2.IsNullOrEmpty(childId))
           {
             // Project tasks and time entries are addressed as "projectId/childId". With only a
             // ProjectId, the project itself is the resource.
             ResourceId = projectId + "/" + childId;
           }
-          else if (!StringHelper2.wa(projectId) && StringHelper2.wa(ResourceId))
+          else if (!StringHelper2.IsNullOrEmpty(projectId) && StringHelper2.IsNullOrEmpty(ResourceId))
           {
             ResourceId = projectId;
           }
@@ -205,7 +205,7 @@ namespace Cluster.Failover
 
       // A history table cannot be listed without a key, so a Get without ResourceId fails here
       // before any request is sent.
-      if (StringHelper2.wa(ResourceId) && Action.Equals("Get") && isHistory)
+      if (StringHelper2.IsNullOrEmpty(ResourceId) && Action.Equals("Get") && isHistory)
       {
         throw new XeroException("Xero", "A " + KeyColumn + " is required when using this history table");
       }
@@ -218,7 +218,7 @@ namespace Cluster.Failover
         SubRepeatElement = StringHelper2.pH(base.Properties.Og("SingularSubRepeatElement"), SubRepeatElement);
       }
 
-      if (!StringHelper2.wa(SubRepeatElement) && !StringHelper2.wa(ResourceId))
+      if (!StringHelper2.IsNullOrEmpty(SubRepeatElement) && !StringHelper2.IsNullOrEmpty(ResourceId))
       {
         // A composite line-item Id "3|ABC" is split here: PageToken becomes "3" and ResourceId
         // becomes "ABC". Later steps use PageToken as the line number.
@@ -229,7 +229,7 @@ namespace Cluster.Failover
           ResourceId = ResourceId.Substring(separator + 1);
         }
       }
-      else if (isHistory && !StringHelper2.wa(ResourceId))
+      else if (isHistory && !StringHelper2.IsNullOrEmpty(ResourceId))
       {
         // History ids may carry a "prefix/" part, and only the text after the first '/' is kept.
         // For example, "x/123" becomes "123".
@@ -260,7 +260,7 @@ namespace Cluster.Failover
         // date properties are reset before the filter is built. Asset lists get their own filter.
         bool supportsWhere = (Schema == SchemaType.Accounting || Schema == SchemaType.Payroll) && StringHelper2.pp(base.Properties.Og("SupportsWhere"), false);
         bool hasSpecialFilter = StringHelper2.pp(base.Properties.Og("HasSpecialFilter"), false);
-        if (!StringHelper2.wa(ResourceId))
+        if (!StringHelper2.IsNullOrEmpty(ResourceId))
         {
           base.Properties.LO("ResourceId", ResourceId);
           if (hasSpecialFilter)
@@ -292,7 +292,7 @@ namespace Cluster.Failover
             throw new XeroArgumentException(ExceptionMessageHelper.l(ex));
           }
 
-          if (!StringHelper2.wa(whereClause))
+          if (!StringHelper2.IsNullOrEmpty(whereClause))
           {
             base.Properties.LO("where", whereClause);
           }
@@ -322,7 +322,7 @@ namespace Cluster.Failover
           }
         }
 
-        if (!StringHelper2.wa(base.Properties.Og("OutputOffset")))
+        if (!StringHelper2.IsNullOrEmpty(base.Properties.Og("OutputOffset")))
         {
           // If OutputOffset is present but not numeric, it becomes -1, and then every counted row
           // passes the check in HandleResponse.
@@ -340,7 +340,7 @@ namespace Cluster.Failover
         // The asset list is fetched once per status, Registered, Draft and Disposed, only when
         // neither an id nor a status was given. Request is then cleared so the generic send below
         // does not issue a fourth call.
-        if (Schema == SchemaType.Assets && resource.Equals("Assets") && StringHelper2.wa(ResourceId) && StringHelper2.wa(base.Properties.Og("AssetStatusValue")))
+        if (Schema == SchemaType.Assets && resource.Equals("Assets") && StringHelper2.IsNullOrEmpty(ResourceId) && StringHelper2.IsNullOrEmpty(base.Properties.Og("AssetStatusValue")))
         {
           HasAssetStatusVariants = true;
           base.Properties.LO("AssetStatusValue", "Registered");
@@ -357,7 +357,7 @@ namespace Cluster.Failover
         // A Post that names an id becomes an update, and Action switches to Merge so
         // BuildRequestPaths treats nulls as Merge does. File associations are the exception and
         // stay inserts.
-        if (!StringHelper2.wa(ResourceId))
+        if (!StringHelper2.IsNullOrEmpty(ResourceId))
         {
           base.Properties.LO(KeyColumn, ResourceId);
           if (Schema == SchemaType.Files && resource.Equals("Associations"))
@@ -417,7 +417,7 @@ namespace Cluster.Failover
         // Only the first response's XML is kept. It is exposed on the properties before the
         // response paths are set and the follow-up read is issued.
         IRequestContext[] responses = Context.Ki(command, base.Properties);
-        if (!StringHelper2.wa(responses[0].Og("responseXML")))
+        if (!StringHelper2.IsNullOrEmpty(responses[0].Og("responseXML")))
         {
           base.Properties.LO("responseXML", responses[0].Og("responseXML"));
         }
@@ -440,7 +440,7 @@ namespace Cluster.Failover
       else if (Action.Equals("Merge"))
       {
         base.Properties.LO("Operation", "UPDATE");
-        if (!StringHelper2.wa(ResourceId))
+        if (!StringHelper2.IsNullOrEmpty(ResourceId))
         {
           base.Properties.LO(KeyColumn, ResourceId);
           base.Properties.LO("ResourceId", ResourceId);
@@ -497,7 +497,7 @@ namespace Cluster.Failover
         }
 
         IRequestContext[] responses = Context.Ki(command, base.Properties);
-        if (!StringHelper2.wa(responses[0].Og("responseXML")))
+        if (!StringHelper2.IsNullOrEmpty(responses[0].Og("responseXML")))
         {
           base.Properties.LO("responseXML", responses[0].Og("responseXML"));
         }
@@ -516,7 +516,7 @@ namespace Cluster.Failover
       else if (Action.Equals("Delete"))
       {
         base.Properties.LO("Operation", "DELETE");
-        if (!StringHelper2.wa(ResourceId))
+        if (!StringHelper2.IsNullOrEmpty(ResourceId))
         {
           base.Properties.LO(KeyColumn, ResourceId);
           base.Properties.LO("ResourceId", ResourceId);
@@ -590,7 +590,7 @@ namespace Cluster.Failover
         break;
       }
 
-      if (StringHelper2.wa(lineItemPath))
+      if (StringHelper2.IsNullOrEmpty(lineItemPath))
       {
         return;
       }
@@ -696,7 +696,7 @@ namespace Cluster.Failover
         index++;
       }
 
-      if (StringHelper2.wa(groupId))
+      if (StringHelper2.IsNullOrEmpty(groupId))
       {
         throw new XeroException("Xero", "ContactGroupID cannot be NULL or empty when inserting contacts.");
       }
@@ -719,7 +719,7 @@ namespace Cluster.Failover
 
       String aggregateValue;
       aggregateValue = request.Og("xmlRequestAggregateValue");
-      if (!StringHelper2.wa(aggregateValue))
+      if (!StringHelper2.IsNullOrEmpty(aggregateValue))
       {
         builder.gE(aggregateValue);
       }
@@ -777,19 +777,19 @@ namespace Cluster.Failover
       request.ON("xmlRequestPath");
       request.ON("xmlRequestPathValue");
       index = 0;
-      if (!StringHelper2.wa(groupId))
+      if (!StringHelper2.IsNullOrEmpty(groupId))
       {
         request.CC("xmlRequestPath", "/ContactGroups/ContactGroup/ContactGroupID", index);
         request.CC("xmlRequestPathValue", groupId, index++);
       }
 
-      if (!StringHelper2.wa(name))
+      if (!StringHelper2.IsNullOrEmpty(name))
       {
         request.CC("xmlRequestPath", "/ContactGroups/ContactGroup/Name", index);
         request.CC("xmlRequestPathValue", name, index++);
       }
 
-      if (!StringHelper2.wa(status))
+      if (!StringHelper2.IsNullOrEmpty(status))
       {
         request.CC("xmlRequestPath", "/ContactGroups/ContactGroup/Status", index);
         request.CC("xmlRequestPathValue", status, index++);
@@ -819,7 +819,7 @@ namespace Cluster.Failover
         }
 
         contactId = (String)rows.GetValue(0);
-        if (StringHelper2.wa(contactId))
+        if (StringHelper2.IsNullOrEmpty(contactId))
         {
           throw new XeroException("Xero", "ContactGroup ID '" + position + "|" + groupId + "' does not refer to a contact");
         }
@@ -1139,7 +1139,7 @@ namespace Cluster.Failover
       }
 
       // Rows that have no key value are dropped without counting toward paging.
-      if (!StringHelper2.wa(KeyColumn) && StringHelper2.wa(row.Og(KeyColumn)))
+      if (!StringHelper2.IsNullOrEmpty(KeyColumn) && StringHelper2.IsNullOrEmpty(row.Og(KeyColumn)))
       {
         return;
       }
@@ -1155,17 +1155,17 @@ namespace Cluster.Failover
         // A continuation token is handed out only while the limit is not yet reached and no single
         // resource was addressed. It has the form "pageNumber|nextPage", which ProcessRequest
         // splits back apart when it reads rows@next.
-        if (!StringHelper2.wa(nextPage) && !((PageNumber >= PageLimit + PageOffset && PageLimit >= 0) || HasResourceId))
+        if (!StringHelper2.IsNullOrEmpty(nextPage) && !((PageNumber >= PageLimit + PageOffset && PageLimit >= 0) || HasResourceId))
         {
           row.LO("rows@next", PageNumber + "|" + nextPage);
         }
 
-        if (!StringHelper2.wa(TenantIdValue))
+        if (!StringHelper2.IsNullOrEmpty(TenantIdValue))
         {
           row.LO("TenantId", TenantIdValue);
         }
 
-        if (!StringHelper2.wa(SubRepeatElement))
+        if (!StringHelper2.IsNullOrEmpty(SubRepeatElement))
         {
           String keyValue;
           keyValue = StringHelper2.pH(row.Og(KeyColumn), "");
@@ -1185,7 +1185,7 @@ namespace Cluster.Failover
           row.LO("Id", IdCounter + "|" + LastKeyValue);
         }
 
-        if (!StringHelper2.wa(LineItemIdPath))
+        if (!StringHelper2.IsNullOrEmpty(LineItemIdPath))
         {
           String lineItemId;
           lineItemId = row.Og(LineItemIdPath);
@@ -1199,7 +1199,7 @@ namespace Cluster.Failover
 
         // A Get with an Id such as "3|ABC" fetches the whole parent. This drops every line except
         // the third, the one whose counter matches PageToken.
-        if (StringHelper.j(Action, "Get") && !StringHelper2.wa(PageToken) && StringHelper2.u(PageToken, 1) != IdCounter)
+        if (StringHelper.j(Action, "Get") && !StringHelper2.IsNullOrEmpty(PageToken) && StringHelper2.u(PageToken, 1) != IdCounter)
         {
           return;
         }
@@ -1229,7 +1229,7 @@ namespace Cluster.Failover
         xpath = StringHelper2.pH(ColumnMetadata.Pg(index, "other:xPath"), "");
         String valueFormat;
         valueFormat = StringHelper2.pH(ColumnMetadata.Pg(index, "other:valueformat"), "");
-        if (!StringHelper2.wa(xpath))
+        if (!StringHelper2.IsNullOrEmpty(xpath))
         {
           request.LO("valueFormat#", valueFormat);
           if (!xpath.StartsWith("/"))
@@ -1309,7 +1309,7 @@ namespace Cluster.Failover
       bool renumber;
       // Renumbering applies to inserts that give no line number. New lines are then placed after
       // the line found on the existing row.
-      renumber = StringHelper2.wa(PageToken) && (StringHelper.j(Action, "Post") || (StringHelper.j(Action, "Merge") && Parser.GetStatementType() == EvdeFen.Sql.StatementType.INSERT));
+      renumber = StringHelper2.IsNullOrEmpty(PageToken) && (StringHelper.j(Action, "Post") || (StringHelper.j(Action, "Merge") && Parser.GetStatementType() == EvdeFen.Sql.StatementType.INSERT));
       StringIndexMap<String, int> columnIndexes;
       columnIndexes = new StringIndexMap<String, int>();
       int index = 0;
@@ -1332,9 +1332,9 @@ namespace Cluster.Failover
       String aggregatePath = null;
       String existingPosition = "1";
       int positionOffset = 0;
-      if (!StringHelper2.wa(ResourceId))
+      if (!StringHelper2.IsNullOrEmpty(ResourceId))
       {
-        if (StringHelper2.wa(SubRepeatElement))
+        if (StringHelper2.IsNullOrEmpty(SubRepeatElement))
         {
           nestedPrefix = "";
         }
@@ -1346,7 +1346,7 @@ namespace Cluster.Failover
         String sql;
         sql = "SELECT * FROM {0} WHERE {1}='{2}'";
         sql = StringHelper2.xt(sql, new String[] { request.Og("resource"), idColumn, EscapeLiteral(ResourceId) });
-        if (!StringHelper2.wa(TenantIdValue))
+        if (!StringHelper2.IsNullOrEmpty(TenantIdValue))
         {
           // The tenant filter is added only when a tenant was named. Without it, the read-back is
           // not limited to one tenant.
@@ -1390,7 +1390,7 @@ namespace Cluster.Failover
               Object value;
               value = rows.GetValue(index);
               bool hasValue;
-              hasValue = (value != null && !StringHelper2.wa(value + ""));
+              hasValue = (value != null && !StringHelper2.IsNullOrEmpty(value + ""));
               if (hasValue && columnIndexes.ContainsKey(columnName.ToLower()))
               {
                 int columnIndex;
@@ -1606,10 +1606,10 @@ namespace Cluster.Failover
       }
 
       bool hasAggregate;
-      hasAggregate = !StringHelper2.wa(aggregateValue);
+      hasAggregate = !StringHelper2.IsNullOrEmpty(aggregateValue);
       if (hasAggregate)
       {
-        if (StringHelper2.wa(aggregatePath))
+        if (StringHelper2.IsNullOrEmpty(aggregatePath))
         {
           // With no explicit xpath, the aggregate path is taken from SubRepeatElement after
           // rootPath, up to its last '/', with any trailing '/' removed first.
@@ -1622,7 +1622,7 @@ namespace Cluster.Failover
         }
       }
 
-      if (!StringHelper2.wa(ResourceId) && hasAggregate)
+      if (!StringHelper2.IsNullOrEmpty(ResourceId) && hasAggregate)
       {
         // When renumbering, every line-numbered value is moved into one XML node per line. The
         // nodes come before the supplied aggregate, so the existing lines and the new fragment go
@@ -1721,7 +1721,7 @@ namespace Cluster.Failover
         }
       }
 
-      if (!StringHelper2.wa(ResourceId))
+      if (!StringHelper2.IsNullOrEmpty(ResourceId))
       {
         if (columnIndexes.ContainsKey(KeyColumn.ToLower()))
         {
@@ -1738,7 +1738,7 @@ namespace Cluster.Failover
 
       if (hasAggregate)
       {
-        if (StringHelper2.wa(aggregatePath))
+        if (StringHelper2.IsNullOrEmpty(aggregatePath))
         {
           if (SubRepeatElement.EndsWith("/"))
           {
@@ -1783,7 +1783,7 @@ namespace Cluster.Failover
           path = GetColumnPath(columnIndex, rootPath);
           String category;
           category = StringHelper2.pH(ColumnMetadata.Pg(columnIndex, "other:Category"), "");
-          if (!StringHelper2.wa(category))
+          if (!StringHelper2.IsNullOrEmpty(category))
           {
             String categoryPath;
             // An other:Category entry "Name=Value" adds a sibling path. For example, with path
@@ -1886,7 +1886,7 @@ namespace Cluster.Failover
     {
       String path = StringHelper2.pH(ColumnMetadata.Pg(columnIndex, "other:xPath"), "");
       String columnName = StringHelper2.pH(ColumnMetadata.n(columnIndex), "");
-      if (StringHelper2.wa(path))
+      if (StringHelper2.IsNullOrEmpty(path))
       {
         path = RepeatElement.Substring(rootPath.Length) + "/" + columnName;
       }
@@ -1930,7 +1930,7 @@ namespace Cluster.Failover
 
         if (isArray)
         {
-          if (!StringHelper2.wa(ColumnMetadata.Pg(index, "other:xPath")))
+          if (!StringHelper2.IsNullOrEmpty(ColumnMetadata.Pg(index, "other:xPath")))
           {
             String path;
             path = StringHelper2.pH(ColumnMetadata.Pg(index, "other:xPath"), "");
@@ -1939,7 +1939,7 @@ namespace Cluster.Failover
               path = RepeatElement + "/" + path;
             }
 
-            if (!StringHelper2.wa(path) && !StringHelper2.wa(SubRepeatElement))
+            if (!StringHelper2.IsNullOrEmpty(path) && !StringHelper2.IsNullOrEmpty(SubRepeatElement))
             {
               if (path.StartsWith(SubRepeatElement))
               {

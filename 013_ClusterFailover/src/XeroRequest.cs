@@ -57,11 +57,11 @@ namespace Cluster.Failover {
         resource = resource.Substring(0, hash);
       }
       string address = resource;
-      if (!StringHelper2.wa(id))
+      if (!StringHelper2.IsNullOrEmpty(id))
         address += "/" + Uri.EscapeDataString(id.TrimStart('/')).Replace("%2F", "/");
       if (child != null) {
         address += "/" + child;
-        if (!StringHelper2.wa(request.Og("DeleteContactId")))
+        if (!StringHelper2.IsNullOrEmpty(request.Og("DeleteContactId")))
           address += "/" + Uri.EscapeDataString(request.Og("DeleteContactId"));
       }
       return address;
@@ -70,23 +70,23 @@ namespace Cluster.Failover {
     /// <summary>Reads the reply (or the reply of a write, kept as responseXML) page by page.</summary>
     protected void Read(IDataConnection connection, IRequestContext request, IRequestProcessor processor, RequestRunner runner, bool paged) {
       string kept = request.Og("responseXML");
-      if (!StringHelper2.wa(kept)) {
+      if (!StringHelper2.IsNullOrEmpty(kept)) {
         Emit(kept, request, processor, runner);
         return;
       }
-      bool single = !StringHelper2.wa(request.Og("ResourceId"));
+      bool single = !StringHelper2.IsNullOrEmpty(request.Og("ResourceId"));
       int page = StringHelper2.u(request.Og("page"), 1);
       while (true) {
         List<string> query = new List<string>();
         foreach (string name in FilterParameters) {
           string value = request.Og(name);
-          if (!StringHelper2.wa(value))
+          if (!StringHelper2.IsNullOrEmpty(value))
             query.Add(name + "=" + Uri.EscapeDataString(value));
         }
         string resource = request.Og("Resource").Split('#')[0];
         foreach (string[] list in ListParameters) {
           string value = request.Og(list[1]);
-          if (StringHelper2.pO(list[0], resource) && !StringHelper2.wa(value))
+          if (StringHelper2.pO(list[0], resource) && !StringHelper2.IsNullOrEmpty(value))
             query.Add(list[2] + "=" + Uri.EscapeDataString(value));
         }
         if (paged && !single)
@@ -107,7 +107,7 @@ namespace Cluster.Failover {
       int count = 0;
       foreach (XElement element in document.XPathSelectElements(repeat)) {
         count++;
-        List<XElement> lines = StringHelper2.wa(sub) || !sub.StartsWith(repeat + "/", StringComparison.Ordinal)
+        List<XElement> lines = StringHelper2.IsNullOrEmpty(sub) || !sub.StartsWith(repeat + "/", StringComparison.Ordinal)
           ? new List<XElement>()
           : element.XPathSelectElements(sub.Substring(repeat.Length + 1)).ToList();
         if (lines.Count == 0)
@@ -152,13 +152,13 @@ namespace Cluster.Failover {
       body.x(true);
       for (int i = 0; i < request.OM("xmlRequestPath"); i++) {
         string path = request.LJ("xmlRequestPath", i);
-        if (!StringHelper2.wa(path))
+        if (!StringHelper2.IsNullOrEmpty(path))
           body.l(path, request.LJ("xmlRequestPathValue", i) ?? "");
       }
       string text = body.ToString();
       string aggregate = request.Og("xmlRequestAggregateValue");
       string aggregatePath = request.Og("xmlRequestAggregatePath");
-      if (!StringHelper2.wa(aggregate) && !StringHelper2.wa(aggregatePath)) {
+      if (!StringHelper2.IsNullOrEmpty(aggregate) && !StringHelper2.IsNullOrEmpty(aggregatePath)) {
         string[] names = aggregatePath.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
         string close = names.Length == 0 ? null : "</" + names[names.Length - 1] + ">";
         int at = close == null ? -1 : text.LastIndexOf(close, StringComparison.Ordinal);

@@ -68,7 +68,7 @@ namespace Cluster.Failover
       try
       {
         TableInfo info = SqlExpressionHelper.A(conn, null, null, table, true, true);
-        return !StringHelper2.wa(info.GetExtraInfo(SliceColumnKey));
+        return !StringHelper2.IsNullOrEmpty(info.GetExtraInfo(SliceColumnKey));
       }
       catch (XeroException)
       {
@@ -183,7 +183,7 @@ namespace Cluster.Failover
         sb.gE(" WHERE [").gE(tables[i].GetAlias()).gE("]");
         sb.gE(".[").gE(sliceKey).gE("]");
         sb.gE(" IN (").gE(queryString);
-        if (!StringHelper2.wa(tenantId))
+        if (!StringHelper2.IsNullOrEmpty(tenantId))
         {
             // The tenant id is put into SQL text, so anything that is not a GUID is rejected
             // before it is inserted.
