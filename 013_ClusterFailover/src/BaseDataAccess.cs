@@ -61,7 +61,7 @@ namespace Cluster.Failover {
     /// <summary>With InitiateOAuth set, the OAUTH operation gets or refreshes the access token first.</summary>
     private void InitiateOAuth() {
       string initiate = connection.GetConnectionProperty("InitiateOAuth");
-      if (StringHelper2.IsNullOrEmpty(initiate) || StringHelper2.pO(initiate, "OFF"))
+      if (StringHelper2.IsNullOrEmpty(initiate) || StringHelper2.EqualsIgnoreCase(initiate, "OFF"))
         return;
       IRequestCommand operation = (IRequestCommand)Activator.CreateInstance(XeroDataAccessFactory.TypeRegistry.Get("MELMETRO.XEROADOOPS.OAUTH"));
       operation.ProcessRequest(new OperationQuery(connection, null, null, new XeroRequestContext(), null, new RequestRunner(connection, null, null)));
@@ -105,7 +105,7 @@ namespace Cluster.Failover {
         if (!StringHelper2.IsNullOrEmpty(table) && !StringHelper2.Hj(table, name))
           continue;
         TableInfo info = TableDefinitions.GetTable(GetLocation(), connection.GetCatalogName(), name);
-        if (types == null || types.Length == 0 || Array.Exists(types, t => StringHelper2.pO(t, info.GetTableType())))
+        if (types == null || types.Length == 0 || Array.Exists(types, t => StringHelper2.EqualsIgnoreCase(t, info.GetTableType())))
           tables.Add(info);
       }
       return tables.ToArray();
@@ -153,7 +153,7 @@ namespace Cluster.Failover {
         new IndexesProvider(), new KeyColumnsProvider(), new ProcedureParametersProvider()
       };
       foreach (SystemTableProvider candidate in tables) {
-        if (StringHelper2.pO(candidate.GetName(), table)) {
+        if (StringHelper2.EqualsIgnoreCase(candidate.GetName(), table)) {
           candidate.InitializeColumns();
           return candidate;
         }
@@ -260,7 +260,7 @@ namespace Cluster.Failover {
       ColumnInfo[] columns = GetColumns(null, null, table);
       RowResultSet rows = ClientQuery.Apply(read.GetSelect(), ToResultSet(columns, Run(read, StatementType.SELECT, table, parameters)));
       List<string> keys = new List<string>();
-      int at = Array.FindIndex(rows.GetMetadata(), c => StringHelper2.pO(c.GetColumnName(), key));
+      int at = Array.FindIndex(rows.GetMetadata(), c => StringHelper2.EqualsIgnoreCase(c.GetColumnName(), key));
       while (rows.Next()) {
         string value = Convert.ToString(rows.GetValue(at));
         if (!StringHelper2.IsNullOrEmpty(value) && !keys.Contains(value))

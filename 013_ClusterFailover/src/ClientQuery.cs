@@ -223,7 +223,7 @@ namespace Cluster.Failover {
 
     private static int IndexOf(ColumnInfo[] columns, string name) {
       for (int i = 0; i < columns.Length; i++) {
-        if (StringHelper2.pO(columns[i].GetColumnName(), name) || StringHelper2.pO(columns[i].GetColumnAlias(), name))
+        if (StringHelper2.EqualsIgnoreCase(columns[i].GetColumnName(), name) || StringHelper2.EqualsIgnoreCase(columns[i].GetColumnAlias(), name))
           return i;
       }
       return -1;

@@ -707,7 +707,7 @@ throw ex;
  // After a switch, only prepareQuery and executeQuery can be retried, and only with a fresh
  // statement. The old statement belongs to the previous server. Any other method name raises an
  // exception after the switch instead of retrying.
- isQuery = StringHelper2.pO(methodName, "prepareQuery") || StringHelper2.pO(methodName, "executeQuery");
+ isQuery = StringHelper2.EqualsIgnoreCase(methodName, "prepareQuery") || StringHelper2.EqualsIgnoreCase(methodName, "executeQuery");
 if (isQuery) {
  // If the first argument is not a statement, args stays unchanged and the loop retries with the
  // same arguments.
@@ -855,12 +855,12 @@ return result;
 /// </summary>
 public string GetConnectionProperty(string name) {
 string result;
-bool notServer = !clusterEnabled || !StringHelper2.pO(name, "Server");
+bool notServer = !clusterEnabled || !StringHelper2.EqualsIgnoreCase(name, "Server");
 if (!notServer) {
  result = servers.KR(serverIndex);
 }else
 {
- bool notPort = !clusterEnabled || ports == null || !StringHelper2.pO(name, "Port");
+ bool notPort = !clusterEnabled || ports == null || !StringHelper2.EqualsIgnoreCase(name, "Port");
 if (!notPort) {
  result = ports.KR(serverIndex);
 }else
@@ -939,7 +939,7 @@ return result;
 public void SetConnectionProperty(string name, string value) {
 string[] parts;
 int index;
-bool notServer = !StringHelper2.pO(name, "Server");
+bool notServer = !StringHelper2.EqualsIgnoreCase(name, "Server");
 if (!notServer) {
  parts = StringHelper2.hf(value, true, ",");
 // A single value leaves clustering as it was, so one host keeps the plain non-cluster path.
@@ -955,7 +955,7 @@ return;
 }
 }else
 {
- bool notPort = !StringHelper2.pO(name, "Port");
+ bool notPort = !StringHelper2.EqualsIgnoreCase(name, "Port");
 if (!notPort) {
  parts = StringHelper2.hf(value, true, ",");
 if (parts.Length > 1) {

@@ -26,7 +26,7 @@ namespace Cluster.Failover {
       ColumnInfo[] columns = connection.GetColumns(table.GetCatalog(), table.GetSchema(), table.GetName()) ?? new ColumnInfo[0];
       bool found = false;
       foreach (ColumnInfo info in columns) {
-        if (column is SqlWildcardColumn || StringHelper2.pO(info.GetColumnName(), column.GetColumnName())) {
+        if (column is SqlWildcardColumn || StringHelper2.EqualsIgnoreCase(info.GetColumnName(), column.GetColumnName())) {
           sink.CollectColumn(null, table, column, info);
           found = true;
         }

@@ -51,7 +51,7 @@ namespace Cluster.Failover {
     /// <summary>The position of a column, or -1.</summary>
     public int e(string name) {
       for (int i = 0; i < columns.Count; i++) {
-        if (StringHelper2.pO(columns[i].GetColumnName(), name))
+        if (StringHelper2.EqualsIgnoreCase(columns[i].GetColumnName(), name))
           return i;
       }
       return -1;
@@ -81,7 +81,7 @@ namespace Cluster.Failover {
       if (index < 0 || index >= columns.Count)
         return null;
       ColumnInfo column = columns[index];
-      if (StringHelper2.pO(name, "info:Required"))
+      if (StringHelper2.EqualsIgnoreCase(name, "info:Required"))
         return column.GetIsNullable() ? "false" : "true";
       string value = column.GetExtraInfo(name);
       if (value != null)
@@ -89,7 +89,7 @@ namespace Cluster.Failover {
       string[] names = column.ListExtraInfoNames();
       if (names != null) {
         foreach (string candidate in names) {
-          if (StringHelper2.pO(candidate, name))
+          if (StringHelper2.EqualsIgnoreCase(candidate, name))
             return column.GetExtraInfo(candidate);
         }
       }

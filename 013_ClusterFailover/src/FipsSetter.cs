@@ -7,7 +7,7 @@ namespace Cluster.Failover {
 
     public void Q(string setting) {
       int eq = setting.IndexOf('=');
-      if (eq > 0 && StringHelper2.pO(setting.Substring(0, eq).Trim(), "UseFIPSCompliantAPI"))
+      if (eq > 0 && StringHelper2.EqualsIgnoreCase(setting.Substring(0, eq).Trim(), "UseFIPSCompliantAPI"))
         UseFIPSCompliantAPI = StringHelper2.pp(setting.Substring(eq + 1), false);
     }
   }

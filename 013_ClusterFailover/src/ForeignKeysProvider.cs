@@ -59,7 +59,7 @@ namespace Cluster.Failover
 			SystemTableProvider.ColumnFilter tableName;
 			int ent;
 
-			if (StringHelper2.pO("FOREIGNKEY_TYPE_EXPORT", fkType))
+			if (StringHelper2.EqualsIgnoreCase("FOREIGNKEY_TYPE_EXPORT", fkType))
 			{
 				// Export looks up keys that reference the given table, so the filters come from
 				// the Referenced* columns and ent is 2.

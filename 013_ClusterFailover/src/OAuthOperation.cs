@@ -22,8 +22,8 @@ namespace Cluster.Failover {
     public void ProcessRequest(global::QueryResult query) {
       Initialize(query);
       string initiate = Connection.GetConnectionProperty("InitiateOAuth");
-      bool get = StringHelper2.pO(initiate, "GETANDREFRESH");
-      if (!get && !StringHelper2.pO(initiate, "REFRESH"))
+      bool get = StringHelper2.EqualsIgnoreCase(initiate, "GETANDREFRESH");
+      if (!get && !StringHelper2.EqualsIgnoreCase(initiate, "REFRESH"))
         return;
       if (!StringHelper2.IsNullOrEmpty(Connection.GetConnectionProperty("OAuthAccessToken")) && !HasExpired())
         return;

@@ -86,7 +86,7 @@ namespace Cluster.Failover
 				}
 				else if (columnName.O != null)
 				{
-					if (StringHelper2.pO(columnName.O, pki.GetColumnName()) == false)
+					if (StringHelper2.EqualsIgnoreCase(columnName.O, pki.GetColumnName()) == false)
 						continue;
 				}
 				global::ColumnFilter rowData = new global::ColumnFilter(base.R.Length);

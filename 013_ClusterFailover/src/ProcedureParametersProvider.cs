@@ -98,7 +98,7 @@ namespace Cluster.Failover
 				}
 				else if (columnName.O != null)
 				{
-					if (StringHelper2.pO(columnName.O, pi.GetParameterName()) == false)
+					if (StringHelper2.EqualsIgnoreCase(columnName.O, pi.GetParameterName()) == false)
 						continue;
 				}
 

@@ -90,44 +90,44 @@ namespace Cluster.Failover {
     /// returns null.
     /// </summary>
     public static string GetProperty(string name) {
-      if (StringHelper2.pO("Product", name)) {
+      if (StringHelper2.EqualsIgnoreCase("Product", name)) {
         return ProductName;
-      } else if (StringHelper2.pO("Edition", name)) {
+      } else if (StringHelper2.EqualsIgnoreCase("Edition", name)) {
         return EditionName;
-      } else if (StringHelper2.pO("Version", name)) {
+      } else if (StringHelper2.EqualsIgnoreCase("Version", name)) {
         // This literal repeats ProductVersion and has to be changed together with it.
         return "21.0.8091.0";
-      } else if (StringHelper2.pO("Datasource", name)) {
+      } else if (StringHelper2.EqualsIgnoreCase("Datasource", name)) {
         return DataSourceName;
-      } else if (StringHelper2.pO("NodeId", name)) {
+      } else if (StringHelper2.EqualsIgnoreCase("NodeId", name)) {
         return NodeIdProvider.p();
-      } else if (StringHelper2.pO("HelpURL", name)) {
+      } else if (StringHelper2.EqualsIgnoreCase("HelpURL", name)) {
         return "https://help.example/DXG/ado/default.htm";
-      } else if (StringHelper2.pO("SKU", name)) {
+      } else if (StringHelper2.EqualsIgnoreCase("SKU", name)) {
         return "DXG";
-      } else if (StringHelper2.pO("Lang", name)) {
+      } else if (StringHelper2.EqualsIgnoreCase("Lang", name)) {
         return "en";
-      } else if (StringHelper2.pO("License", name)) {
+      } else if (StringHelper2.EqualsIgnoreCase("License", name)) {
         return LicenseProvider.x();
-      } else if (StringHelper2.pO("Location", name)) {
+      } else if (StringHelper2.EqualsIgnoreCase("Location", name)) {
         return Assembly.GetExecutingAssembly().Location;
-      } else if (StringHelper2.pO("Environment", name)) {
+      } else if (StringHelper2.EqualsIgnoreCase("Environment", name)) {
         return Environment.Version.ToString();
-      } else if (StringHelper2.pO("DataSyncVersion", name)) {
+      } else if (StringHelper2.EqualsIgnoreCase("DataSyncVersion", name)) {
         return "Starter";
-      } else if (StringHelper2.pO("DataSyncCategory", name)) {
+      } else if (StringHelper2.EqualsIgnoreCase("DataSyncCategory", name)) {
         return "Source";
-      } else if (StringHelper2.pO("AppCfg", name)) {
+      } else if (StringHelper2.EqualsIgnoreCase("AppCfg", name)) {
         return "OAUTH_WEB";
-      } else if (StringHelper2.pO("DefaultLocation", name)) {
+      } else if (StringHelper2.EqualsIgnoreCase("DefaultLocation", name)) {
         // The folder still contains an unexpanded %APPDATA% token. Expanding it is left to the
         // caller.
         return GetDefaultLocation();
-      } else if (StringHelper2.pO("RealDB", name)) {
+      } else if (StringHelper2.EqualsIgnoreCase("RealDB", name)) {
         return "false";
-      } else if (StringHelper2.pO("MarketingCategory", name)) {
+      } else if (StringHelper2.EqualsIgnoreCase("MarketingCategory", name)) {
         return "accounting";
-      } else if (StringHelper2.pO("SNO", name)) {
+      } else if (StringHelper2.EqualsIgnoreCase("SNO", name)) {
         // Any exception from the license lookup becomes null, so an absent serial number and a
         // failed lookup look the same to callers.
         try {

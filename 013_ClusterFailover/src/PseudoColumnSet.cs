@@ -14,7 +14,7 @@ namespace Cluster.Failover {
         if (dot <= 0)
           continue;
         string entryTable = entry.Substring(0, dot);
-        if (entryTable == "*" || StringHelper2.pO(entryTable, table))
+        if (entryTable == "*" || StringHelper2.EqualsIgnoreCase(entryTable, table))
           columns.Add(entry.Substring(dot + 1));
       }
       return columns;
@@ -22,7 +22,7 @@ namespace Cluster.Failover {
 
     public static bool p(List<string> columns, string column) {
       foreach (string name in columns) {
-        if (name == "*" || StringHelper2.pO(name, column))
+        if (name == "*" || StringHelper2.EqualsIgnoreCase(name, column))
           return true;
       }
       return false;

@@ -17,7 +17,7 @@ namespace Cluster.Failover {
         tables = connection.GetViews(catalog, schema, table);
       if (tables != null) {
         foreach (TableInfo info in tables) {
-          if (!exact || StringHelper2.pO(info.GetTableName(), table))
+          if (!exact || StringHelper2.EqualsIgnoreCase(info.GetTableName(), table))
             return info;
         }
       }
@@ -83,9 +83,9 @@ namespace Cluster.Failover {
     private static SqlExpression ValueOf(SqlCriteria test, string column) {
       SqlGeneralColumn left = test.GetLeft() as SqlGeneralColumn;
       SqlGeneralColumn right = test.GetRight() as SqlGeneralColumn;
-      if (left != null && StringHelper2.pO(left.GetColumnName(), column))
+      if (left != null && StringHelper2.EqualsIgnoreCase(left.GetColumnName(), column))
         return test.GetRight();
-      if (right != null && StringHelper2.pO(right.GetColumnName(), column))
+      if (right != null && StringHelper2.EqualsIgnoreCase(right.GetColumnName(), column))
         return test.GetLeft();
       return null;
     }

@@ -15,10 +15,6 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Compares two texts without regard to case; two nulls are equal.</summary>
-    public static bool pO(string a, string b) {
-      return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
-    }
-
     public static bool EqualsIgnoreCase(string a, string b) {
       return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
     }
@@ -155,7 +151,7 @@ namespace Cluster.Failover {
       if (values == null)
         return -1;
       for (int i = 0; i < values.Length; i++) {
-        if (pO(values[i], value))
+        if (EqualsIgnoreCase(values[i], value))
           return i;
       }
       return -1;

@@ -100,7 +100,7 @@ namespace Cluster.Failover {
       if (test == null || (test.GetOperator() != ComparisonType.EQUAL && test.GetOperator() != ComparisonType.LIKE))
         return;
       SqlColumn column = test.GetLeft() as SqlColumn;
-      if (column == null || !StringHelper2.pO(column.GetColumnName(), columnName))
+      if (column == null || !StringHelper2.EqualsIgnoreCase(column.GetColumnName(), columnName))
         return;
       string value = ValueOf(test.GetRight(), parameters);
       if (test.GetOperator() == ComparisonType.EQUAL)

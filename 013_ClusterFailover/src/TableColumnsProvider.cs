@@ -158,7 +158,7 @@ namespace Cluster.Failover
 				}
 				else if (columnName.O != null)
 				{
-					if (StringHelper2.pO(columnName.O, column.GetColumnName()) == false)
+					if (StringHelper2.EqualsIgnoreCase(columnName.O, column.GetColumnName()) == false)
 						continue;
 				}
 				

@@ -24,7 +24,7 @@ namespace Cluster.Failover {
       SortedSet<string> names = new SortedSet<string>(StringComparer.OrdinalIgnoreCase);
       foreach (string name in ListDefinitions(location)) {
         XElement info = Load(location, name).Element(Rsb + "info");
-        if (schema == null || StringHelper2.pO((string)info.Attribute(Other + "schema"), schema))
+        if (schema == null || StringHelper2.EqualsIgnoreCase((string)info.Attribute(Other + "schema"), schema))
           names.Add(name);
       }
       return new List<string>(names);
@@ -77,7 +77,7 @@ namespace Cluster.Failover {
         return null;
       XElement methodScript = null;
       foreach (XElement candidate in script.Elements(Rsb + "script")) {
-        if (StringHelper2.pO((string)candidate.Attribute("method"), method))
+        if (StringHelper2.EqualsIgnoreCase((string)candidate.Attribute("method"), method))
           methodScript = candidate;
       }
       if (methodScript == null)
@@ -138,7 +138,7 @@ namespace Cluster.Failover {
       if (StringHelper2.IsNullOrEmpty(table))
         return null;
       foreach (string name in ListDefinitions(location)) {
-        if (!StringHelper2.pO(name, table))
+        if (!StringHelper2.EqualsIgnoreCase(name, table))
           continue;
         string file = StringHelper2.IsNullOrEmpty(location) ? null : Path.Combine(location, name + ".rsd");
         if (file != null && File.Exists(file))

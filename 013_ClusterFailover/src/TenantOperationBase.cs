@@ -29,13 +29,13 @@ namespace Cluster.Failover {
 
     /// <summary>The API a Schema setting names; Accounting when unset.</summary>
     internal static SchemaType GetSchemaType(string schema) {
-      if (StringHelper2.pO(schema, "ASSETS"))
+      if (StringHelper2.EqualsIgnoreCase(schema, "ASSETS"))
         return SchemaType.Assets;
-      if (StringHelper2.pO(schema, "FILES"))
+      if (StringHelper2.EqualsIgnoreCase(schema, "FILES"))
         return SchemaType.Files;
-      if (StringHelper2.pO(schema, "PAYROLLAUS"))
+      if (StringHelper2.EqualsIgnoreCase(schema, "PAYROLLAUS"))
         return SchemaType.Payroll;
-      if (StringHelper2.pO(schema, "PROJECTS"))
+      if (StringHelper2.EqualsIgnoreCase(schema, "PROJECTS"))
         return SchemaType.Projects;
       return SchemaType.Accounting;
     }

@@ -73,7 +73,7 @@ namespace Cluster.Failover
         {
             foreach (SqlColumn col in stmt.GetColumns())
             {
-                if (StringHelper2.pO(col.GetColumnName(), columnName))
+                if (StringHelper2.EqualsIgnoreCase(col.GetColumnName(), columnName))
                 {
                     SqlValue val2 = col.GetValueExpr().Evaluate();
                     val = (val2.GetValueType() == SqlValueType.NULL ? null : val2.GetValueAsString(""));
@@ -151,7 +151,7 @@ namespace Cluster.Failover
             }
           }
           string columnStr = gen.GetColumnName();
-          bool columnMatch = StringHelper2.pO(columnStr, columnName);
+          bool columnMatch = StringHelper2.EqualsIgnoreCase(columnStr, columnName);
           bool evaluate = otherEval.IsEvaluatable();
 
           // Only column = constant yields a value; other operators on the column, such as > or IN,
@@ -209,17 +209,17 @@ namespace Cluster.Failover
     private bool ParseUpdateDate(SqlGeneralColumn gen, SqlExpression eval, ComparisonType opType, string table, IRequestContext request)
     {
       string colName = gen.GetColumnName();
-      bool isModifiedColumn = StringHelper2.pO(colName, "UpdatedDateUTC") || StringHelper2.pO(colName, "ModifiedAfter") || StringHelper2.pO(colName, "CreatedDateUTC");
+      bool isModifiedColumn = StringHelper2.EqualsIgnoreCase(colName, "UpdatedDateUTC") || StringHelper2.EqualsIgnoreCase(colName, "ModifiedAfter") || StringHelper2.EqualsIgnoreCase(colName, "CreatedDateUTC");
       // && binds tighter than ||, so this is true for ModifiedAfter = x, or for any of the three
       // columns with > or >=.
-      bool nonInclusiveFilter = StringHelper2.pO(colName, "ModifiedAfter") && opType == ComparisonType.EQUAL || opType == ComparisonType.BIGGER || opType == ComparisonType.BIGGER_EQUAL;
+      bool nonInclusiveFilter = StringHelper2.EqualsIgnoreCase(colName, "ModifiedAfter") && opType == ComparisonType.EQUAL || opType == ComparisonType.BIGGER || opType == ComparisonType.BIGGER_EQUAL;
       SqlValue val = eval.Evaluate();
       string strVal = (val.GetValueType() == SqlValueType.NULL ? null : val.GetValueAsString(""));
       // A single modified-since parameter cannot express an OR, so under OR the criterion falls
       // through to the normal filter.
       if (isModifiedColumn && !inCriteria && nonInclusiveFilter)
       {
-        if (StringHelper2.pO(table, "Journals"))
+        if (StringHelper2.EqualsIgnoreCase(table, "Journals"))
           request.LO("modifiedafter", strVal);
         else
           request.LO("updateddateutc", strVal);
@@ -231,7 +231,7 @@ namespace Cluster.Failover
     private bool ParsePaymentsOnly(SqlGeneralColumn gen, SqlExpression eval, ComparisonType opType, string table, IRequestContext request)
     {
       string colName = gen.GetColumnName();
-      bool IsPaymentFilter = StringHelper2.pO(table, "Journals") && StringHelper2.pO(colName, "PaymentsOnly");
+      bool IsPaymentFilter = StringHelper2.EqualsIgnoreCase(table, "Journals") && StringHelper2.EqualsIgnoreCase(colName, "PaymentsOnly");
       if (IsPaymentFilter)
       {
         bool IsFilter = opType == ComparisonType.EQUAL;
@@ -264,7 +264,7 @@ namespace Cluster.Failover
     private bool ParseOffset(SqlGeneralColumn gen, SqlExpression eval, ComparisonType opType, string table, IRequestContext request)
     {
       string colName = gen.GetColumnName();
-      bool IsPaymentFilter = StringHelper2.pO(table, "Journals") && StringHelper2.pO(colName, "offset");
+      bool IsPaymentFilter = StringHelper2.EqualsIgnoreCase(table, "Journals") && StringHelper2.EqualsIgnoreCase(colName, "offset");
 
       bool IsFilter = opType == ComparisonType.EQUAL || opType == ComparisonType.BIGGER || opType == ComparisonType.BIGGER_EQUAL;
       SqlValue isPayment = eval.Evaluate();
@@ -362,11 +362,11 @@ namespace Cluster.Failover
 
         // TenantId picks the tenant and is applied elsewhere, so it adds nothing to the filter and
         // does not mark the query qualified.
-        if (StringHelper2.pO(columnStr, "TenantId"))
+        if (StringHelper2.EqualsIgnoreCase(columnStr, "TenantId"))
           return;
 
         // Id and Xero id columns are marked qualified and get no filter text here.
-        if (StringHelper2.pO(columnStr, "Id"))
+        if (StringHelper2.EqualsIgnoreCase(columnStr, "Id"))
         {
           qualified = true;
           return;

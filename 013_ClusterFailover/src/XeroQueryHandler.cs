@@ -63,7 +63,7 @@ namespace Cluster.Failover
       {
         String[] nextParts;
         nextParts = StringHelper2.pf(base.Properties.Og("rows@next"), "|");
-        if (StringHelper2.pO(resource, "Journals"))
+        if (StringHelper2.EqualsIgnoreCase(resource, "Journals"))
         {
           PageNumber = StringHelper2.u(nextParts[0], 0);
           base.Properties.LO("offset", nextParts[1]);
@@ -98,7 +98,7 @@ namespace Cluster.Failover
       {
         foreach (EvdeFen.Sql.SqlColumn column in statement.GetColumns())
         {
-          if (StringHelper2.pO(column.GetColumnName(), "tenantid") && column.GetValueExpr() != null)
+          if (StringHelper2.EqualsIgnoreCase(column.GetColumnName(), "tenantid") && column.GetValueExpr() != null)
           {
             String tenantValue = column.GetValueExpr().Evaluate().GetValueAsString("");
             if (!StringHelper2.IsNullOrEmpty(tenantValue))
@@ -121,7 +121,7 @@ namespace Cluster.Failover
       }
 
       bool isHistory = false;
-      if (Schema == SchemaType.Accounting && StringHelper2.pO(resource, "History"))
+      if (Schema == SchemaType.Accounting && StringHelper2.EqualsIgnoreCase(resource, "History"))
       {
         isHistory = true;
         resource = base.Properties.Og("History");
@@ -849,7 +849,7 @@ namespace Cluster.Failover
       bool hasStatus = false;
       foreach (EvdeFen.Sql.SqlColumn column in columns)
       {
-        if (StringHelper2.pO(column.GetColumnName(), "Status"))
+        if (StringHelper2.EqualsIgnoreCase(column.GetColumnName(), "Status"))
         {
           hasStatus = true;
           break;
@@ -902,7 +902,7 @@ namespace Cluster.Failover
       bool hasStatus = false;
       foreach (EvdeFen.Sql.SqlColumn column in columns)
       {
-        if (StringHelper2.pO(column.GetColumnName(), "Status"))
+        if (StringHelper2.EqualsIgnoreCase(column.GetColumnName(), "Status"))
         {
           hasStatus = true;
           break;
@@ -968,17 +968,17 @@ namespace Cluster.Failover
           continue;
         }
 
-        if (StringHelper2.pO(column.GetColumnName(), "LineItem_DiscountRate"))
+        if (StringHelper2.EqualsIgnoreCase(column.GetColumnName(), "LineItem_DiscountRate"))
         {
           hasDiscountRate = true;
           amountColumnCount++;
         }
-        else if (StringHelper2.pO(column.GetColumnName(), "LineItem_DiscountAmount"))
+        else if (StringHelper2.EqualsIgnoreCase(column.GetColumnName(), "LineItem_DiscountAmount"))
         {
           hasDiscountAmount = true;
           amountColumnCount++;
         }
-        else if (StringHelper2.pO(column.GetColumnName(), "LineItem_LineAmount"))
+        else if (StringHelper2.EqualsIgnoreCase(column.GetColumnName(), "LineItem_LineAmount"))
         {
           hasLineAmount = true;
           amountColumnCount++;
@@ -1248,7 +1248,7 @@ namespace Cluster.Failover
             request.LO("xmlArrayResponseAttrName#", columnName);
           }
         }
-        else if (!StringHelper2.pO(columnName, "Id"))
+        else if (!StringHelper2.EqualsIgnoreCase(columnName, "Id"))
         {
           request.LO("valueFormat#", valueFormat);
           request.LO("xmlResponsePath#", RepeatElement + "/" + columnName);
@@ -1366,7 +1366,7 @@ namespace Cluster.Failover
             index = 0;
             while (index < rows.GetColumnCount())
             {
-              if (StringHelper2.pO(metadata[index].GetColumnName(), "Id"))
+              if (StringHelper2.EqualsIgnoreCase(metadata[index].GetColumnName(), "Id"))
               {
                 String idValue;
                 idValue = rows.GetValue(index).ToString();
@@ -1456,7 +1456,7 @@ namespace Cluster.Failover
         columnName = column.GetColumnName();
         String key;
         key = columnName;
-        if (StringHelper2.pO(columnName, "tenantid"))
+        if (StringHelper2.EqualsIgnoreCase(columnName, "tenantid"))
         {
           index++;
           continue;

@@ -86,7 +86,7 @@ namespace Cluster.Failover {
         string resource = request.Og("Resource").Split('#')[0];
         foreach (string[] list in ListParameters) {
           string value = request.Og(list[1]);
-          if (StringHelper2.pO(list[0], resource) && !StringHelper2.IsNullOrEmpty(value))
+          if (StringHelper2.EqualsIgnoreCase(list[0], resource) && !StringHelper2.IsNullOrEmpty(value))
             query.Add(list[2] + "=" + Uri.EscapeDataString(value));
         }
         if (paged && !single)

@@ -150,7 +150,7 @@ namespace Cluster.Failover
       for (int i = 0; i < tables.Length; i++)
       {
         String table = tables[i].GetName();
-        bool isFiles = StringHelper2.pO(conn.GetConnectionProperty("Schema"), "Files") && StringHelper2.pO(table, "Associations");
+        bool isFiles = StringHelper2.EqualsIgnoreCase(conn.GetConnectionProperty("Schema"), "Files") && StringHelper2.EqualsIgnoreCase(table, "Associations");
 
         if(!(HasSliceColumn(conn, table)))
           continue;
@@ -252,7 +252,7 @@ namespace Cluster.Failover
           column_table = sqlGen.GetTable().GetAlias();
 
         bool IsFilter = op == ComparisonType.IN || op == ComparisonType.EQUAL;
-        if (StringHelper2.pO(column_table, table) && StringHelper2.pO(colName, column) && IsFilter)
+        if (StringHelper2.EqualsIgnoreCase(column_table, table) && StringHelper2.EqualsIgnoreCase(colName, column) && IsFilter)
           return true;
       }
       return false;
@@ -334,7 +334,7 @@ namespace Cluster.Failover
             if (val != null && val.GetValueType() != SqlValueType.NULL)
             {
               string name = ((SqlGeneralColumn)crit.GetLeft()).GetColumnName();
-              remove = StringHelper2.pO(name, columnName);
+              remove = StringHelper2.EqualsIgnoreCase(name, columnName);
             }
           }
           else if (crit.GetRight() is SqlGeneralColumn)
@@ -343,7 +343,7 @@ namespace Cluster.Failover
             if (val != null && val.GetValueType() != SqlValueType.NULL)
             {
               string name = ((SqlGeneralColumn)crit.GetRight()).GetColumnName();
-              remove = StringHelper2.pO(name, columnName);
+              remove = StringHelper2.EqualsIgnoreCase(name, columnName);
             }
           }
         }
@@ -367,7 +367,7 @@ namespace Cluster.Failover
             if (anyNull)
             {
               string name = ((SqlGeneralColumn)crit.GetLeft()).GetColumnName();
-              remove = StringHelper2.pO(name, columnName);
+              remove = StringHelper2.EqualsIgnoreCase(name, columnName);
             }
           }
         }
