@@ -231,7 +231,7 @@ namespace Cluster.Failover {
       int affected = 0;
       foreach (SqlParser run in runs) {
         foreach (StringIndexMap<string, string> row in Run(run, type, table, commandParameters))
-          affected += StringHelper2.u(row.Get("@affectedrows"), 0);
+          affected += StringHelper2.ToInt(row.Get("@affectedrows"), 0);
       }
       return new RowResultSet(new ColumnInfo[0], new List<object[]>(), affected);
     }

@@ -64,7 +64,7 @@ namespace Cluster.Failover {
       string expiresIn = c("OAuthExpiresIn");
       string timestamp = c("OAuthTokenTimestamp");
       long issued;
-      int seconds = StringHelper2.u(expiresIn, -1);
+      int seconds = StringHelper2.ToInt(expiresIn, -1);
       if (seconds > 0 && long.TryParse(timestamp, out issued)) {
         long now = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
         if (now >= issued + seconds * 1000L)
@@ -78,7 +78,7 @@ namespace Cluster.Failover {
     }
 
     private int GetRetryWaitTime() {
-      int wait = StringHelper2.u(c("RetryWaitTime"), -1);
+      int wait = StringHelper2.ToInt(c("RetryWaitTime"), -1);
       if (wait >= 0)
         return wait;
       object value = Connection == null ? null : Connection.GetDbOption(DbOptions.RetryWaitTime);

@@ -111,7 +111,7 @@ namespace Cluster.Failover {
     }
 
     public int GetIntOption(string name, int defaultValue) {
-      return StringHelper2.u(GetConnectionProperty(name), defaultValue);
+      return StringHelper2.ToInt(GetConnectionProperty(name), defaultValue);
     }
 
     public string GetStringOption(DbOptions option, string defaultValue) {

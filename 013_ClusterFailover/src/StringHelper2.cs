@@ -66,15 +66,11 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Reads an integer; a null, empty or unreadable text gives the default.</summary>
-    public static int u(string value, int defaultValue) {
+    public static int ToInt(string value, int defaultValue) {
       int result;
       if (value != null && int.TryParse(value.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out result))
         return result;
       return defaultValue;
-    }
-
-    public static int ToInt(string value, int defaultValue) {
-      return u(value, defaultValue);
     }
 
     public static string wj(int value) {

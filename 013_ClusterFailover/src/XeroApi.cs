@@ -40,7 +40,7 @@ namespace Cluster.Failover {
     internal static void ApplyProxy(IDataConnection connection, HttpWebRequest request) {
       string proxy = connection.GetConnectionProperty("ProxyServer");
       if (!StringHelper2.IsNullOrEmpty(proxy))
-        request.Proxy = new WebProxy(proxy, StringHelper2.u(connection.GetConnectionProperty("ProxyPort"), 80));
+        request.Proxy = new WebProxy(proxy, StringHelper2.ToInt(connection.GetConnectionProperty("ProxyPort"), 80));
       string accepted = connection.GetConnectionProperty("SSLServerCert");
       if (!StringHelper2.IsNullOrEmpty(accepted)) {
         request.ServerCertificateValidationCallback = (sender, certificate, chain, errors) =>
@@ -73,7 +73,7 @@ namespace Cluster.Failover {
       ApplyProxy(connection, request);
       request.Method = method;
       request.Accept = resource.StartsWith("connections", StringComparison.Ordinal) ? "application/json" : "application/xml";
-      request.Timeout = StringHelper2.u(connection.GetConnectionProperty("Timeout"), 60) * 1000;
+      request.Timeout = StringHelper2.ToInt(connection.GetConnectionProperty("Timeout"), 60) * 1000;
       string token = connection.GetConnectionProperty("OAuthAccessToken");
       if (!StringHelper2.IsNullOrEmpty(token))
         request.Headers["Authorization"] = "Bearer " + token;

@@ -65,12 +65,12 @@ namespace Cluster.Failover
         nextParts = StringHelper2.pf(base.Properties.Og("rows@next"), "|");
         if (StringHelper2.EqualsIgnoreCase(resource, "Journals"))
         {
-          PageNumber = StringHelper2.u(nextParts[0], 0);
+          PageNumber = StringHelper2.ToInt(nextParts[0], 0);
           base.Properties.LO("offset", nextParts[1]);
         }
         else
         {
-          PageNumber = StringHelper2.u(nextParts[0], 0);
+          PageNumber = StringHelper2.ToInt(nextParts[0], 0);
           base.Properties.LO("page", nextParts[1]);
         }
       }
@@ -326,7 +326,7 @@ namespace Cluster.Failover
         {
           // If OutputOffset is present but not numeric, it becomes -1, and then every counted row
           // passes the check in HandleResponse.
-          PageOffset = StringHelper2.u(base.Properties.Og("OutputOffset"), -1);
+          PageOffset = StringHelper2.ToInt(base.Properties.Og("OutputOffset"), -1);
         }
 
         // LIMIT is enforced in HandleResponse only when the filter can be applied remotely.
@@ -954,7 +954,7 @@ namespace Cluster.Failover
     /// </summary>
     private void ApplyLineItemAmountRules(IRequestContext request, EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns, String position)
     {
-      int targetLine = StringHelper2.u(position, -1);
+      int targetLine = StringHelper2.ToInt(position, -1);
       int amountColumnCount = 0;
       bool hasDiscountRate = false;
       bool hasDiscountAmount = false;
@@ -1012,7 +1012,7 @@ namespace Cluster.Failover
         int lineIndex;
         // The number between the first '[' and ']' is the zero-based line index. The highest index
         // found plus 1 gives the number of lines to check.
-        lineIndex = StringHelper2.u(StringHelper.j(path, open + 1, close), -1);
+        lineIndex = StringHelper2.ToInt(StringHelper.j(path, open + 1, close), -1);
         if (lineIndex + 1 > lineCount)
         {
           lineCount = lineIndex + 1;
@@ -1199,7 +1199,7 @@ namespace Cluster.Failover
 
         // A Get with an Id such as "3|ABC" fetches the whole parent. This drops every line except
         // the third, the one whose counter matches PageToken.
-        if (StringHelper.j(Action, "Get") && !StringHelper2.IsNullOrEmpty(PageToken) && StringHelper2.u(PageToken, 1) != IdCounter)
+        if (StringHelper.j(Action, "Get") && !StringHelper2.IsNullOrEmpty(PageToken) && StringHelper2.ToInt(PageToken, 1) != IdCounter)
         {
           return;
         }
@@ -1442,8 +1442,8 @@ namespace Cluster.Failover
           // Suppose the existing row ends on line 3. PageToken then becomes "4", and incoming "#1"
           // columns are shifted to "#4", so the new line is appended and does not overwrite line
           // 1.
-          PageToken = StringHelper2.wj(StringHelper2.u(existingPosition, 1) + 1);
-          positionOffset = StringHelper2.u(existingPosition, 0);
+          PageToken = StringHelper2.wj(StringHelper2.ToInt(existingPosition, 1) + 1);
+          positionOffset = StringHelper2.ToInt(existingPosition, 0);
         }
       }
 
@@ -1499,7 +1499,7 @@ namespace Cluster.Failover
             if (renumber)
             {
               int position;
-              position = StringHelper2.u(columnName.Substring(hashIndex + 1), 0);
+              position = StringHelper2.ToInt(columnName.Substring(hashIndex + 1), 0);
               key = baseName + "#" + (position + positionOffset);
             }
           }
@@ -1648,7 +1648,7 @@ namespace Cluster.Failover
               int position;
               // Line numbers count from 1 and list slots from 0, so "#2" goes into slot 1. Missing
               // slots are padded with null and skipped when building.
-              position = StringHelper2.u(name.Substring(hashIndex + 1), 1) - 1;
+              position = StringHelper2.ToInt(name.Substring(hashIndex + 1), 1) - 1;
               while (nodes.LJ() <= position)
               {
                 nodes.Add(null);
@@ -1762,7 +1762,7 @@ namespace Cluster.Failover
         hashIndex = baseName.IndexOf("#");
         if (hashIndex >= 0)
         {
-          position = StringHelper2.u(baseName.Substring(hashIndex + 1), 0);
+          position = StringHelper2.ToInt(baseName.Substring(hashIndex + 1), 0);
           baseName = baseName.Substring(0, +hashIndex);
         }
 

@@ -75,7 +75,7 @@ namespace Cluster.Failover {
         return;
       }
       bool single = !StringHelper2.IsNullOrEmpty(request.Og("ResourceId"));
-      int page = StringHelper2.u(request.Og("page"), 1);
+      int page = StringHelper2.ToInt(request.Og("page"), 1);
       while (true) {
         List<string> query = new List<string>();
         foreach (string name in FilterParameters) {
