@@ -4,7 +4,7 @@ namespace Cluster.Failover {
   /// <summary>The text an error is reported with.</summary>
   internal static class ErrorMessages {
     public static string l(Exception error) {
-      return StringHelper2.lK(error);
+      return StringHelper2.GetMessage(error);
     }
   }
 }

@@ -66,7 +66,7 @@ namespace Cluster.Failover
 			{
 				// Any lookup failure is wrapped in a XeroException and thrown. It is never logged
 				// and swallowed.
-				throw new XeroException("", StringHelper2.lK(ex), ex);
+				throw new XeroException("", StringHelper2.GetMessage(ex), ex);
 			}
 
 			if (null == iis)

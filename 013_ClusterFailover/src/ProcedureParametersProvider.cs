@@ -73,7 +73,7 @@ namespace Cluster.Failover
 			{
 				// Any lookup failure is wrapped in a XeroException and thrown. Unlike the table
 				// metadata providers, it is never logged and swallowed.
-				throw new XeroException("", StringHelper2.lK(ex), ex);
+				throw new XeroException("", StringHelper2.GetMessage(ex), ex);
 			}
 
 

@@ -82,14 +82,10 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The message of an error, or of its innermost cause when it has none.</summary>
-    public static string lK(Exception error) {
+    public static string GetMessage(Exception error) {
       if (error == null)
         return "";
-      return string.IsNullOrEmpty(error.Message) && error.InnerException != null ? lK(error.InnerException) : error.Message;
-    }
-
-    public static string GetMessage(Exception error) {
-      return lK(error);
+      return string.IsNullOrEmpty(error.Message) && error.InnerException != null ? GetMessage(error.InnerException) : error.Message;
     }
 
     public static string xe(string format, params object[] args) {

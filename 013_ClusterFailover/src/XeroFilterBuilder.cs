@@ -246,7 +246,7 @@ namespace Cluster.Failover
         }
         catch (Exception ex)
         {
-          throw new XeroException("Xero", "Could not convert PaymentsOnly filter to boolean: " + StringHelper2.lK(ex), ex);
+          throw new XeroException("Xero", "Could not convert PaymentsOnly filter to boolean: " + StringHelper2.GetMessage(ex), ex);
         }
         // The parameter is only set for equality outside OR; any other case is handled as an
         // ordinary criterion.

@@ -539,7 +539,7 @@ namespace Cluster.Failover
           }
           catch (Exception ex)
           {
-            throw new XeroException("Xero", "Could not get contact ID for ContactGroup ID: " + StringHelper2.lK(ex));
+            throw new XeroException("Xero", "Could not get contact ID for ContactGroup ID: " + StringHelper2.GetMessage(ex));
           }
         }
 

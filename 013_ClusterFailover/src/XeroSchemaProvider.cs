@@ -297,7 +297,7 @@ namespace Cluster.Failover
         }
         catch (Exception ex)
         {
-          throw new XeroException("Xero", StringHelper2.lK(ex), ex);
+          throw new XeroException("Xero", StringHelper2.GetMessage(ex), ex);
         }
       }
       return queries;
