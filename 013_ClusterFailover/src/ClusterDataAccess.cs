@@ -524,7 +524,7 @@ try {
  try {
  InnerDataAccess.Disconnect();
 } catch (System.Exception ex) {
- Log(1, LogCategory, StringHelper2.xe("Failed to execute method disconnect, error message: {0}", StringHelper2.GetMessage(ex)));
+ Log(1, LogCategory, StringHelper2.Format("Failed to execute method disconnect, error message: {0}", StringHelper2.GetMessage(ex)));
 throw ;
 }
 }finally
@@ -566,7 +566,7 @@ public override void CommitTransaction() {
 try {
  InnerDataAccess.CommitTransaction();
 } catch (System.Exception ex) {
- Log(5, LogCategory, StringHelper2.xe("Failed to commit transaction, error message: {0}", StringHelper2.GetMessage(ex)));
+ Log(5, LogCategory, StringHelper2.Format("Failed to commit transaction, error message: {0}", StringHelper2.GetMessage(ex)));
 throw ex;
 }
  inTransaction = false;
@@ -580,7 +580,7 @@ public override void RollbackTransaction() {
 try {
  InnerDataAccess.RollbackTransaction();
 } catch (System.Exception ex) {
- Log(5, LogCategory, StringHelper2.xe("Failed to rollback transaction, error message: {0}", StringHelper2.GetMessage(ex)));
+ Log(5, LogCategory, StringHelper2.Format("Failed to rollback transaction, error message: {0}", StringHelper2.GetMessage(ex)));
 throw ex;
 }
  inTransaction = false;
@@ -609,7 +609,7 @@ try {
  if (failure == null) {
 throw ;
 }
- Log(1, LogCategory, StringHelper2.xe("Switch successfully, but failed to update the transaction status, error message: {0}", StringHelper2.GetMessage(failure)));
+ Log(1, LogCategory, StringHelper2.Format("Switch successfully, but failed to update the transaction status, error message: {0}", StringHelper2.GetMessage(failure)));
  this.clusterConnection.HandleFailure(failure, "onChannelSwitched");
 }
 }
@@ -717,7 +717,7 @@ try {
  ((EvdeFen.Sql.IDataStatement)args[0]).Close();
 } catch (System.Exception closeError) {
  if (connection.GetLogger() != null) {
- connection.GetLogger().Log(3, ClusterDataAccess.LogCategory, StringHelper2.xe("Failed to close current statement, error message: {0}", StringHelper2.GetMessage(closeError)));
+ connection.GetLogger().Log(3, ClusterDataAccess.LogCategory, StringHelper2.Format("Failed to close current statement, error message: {0}", StringHelper2.GetMessage(closeError)));
 }
 }
  // The replacement statement is written back into args, so the next DynamicInvoke uses it. It is
@@ -725,7 +725,7 @@ try {
  args[0] = owner.CreateStatement(((EvdeFen.Sql.IDataStatement)args[0]).GetQuery());
 }else
 {
-throw new System.Exception(StringHelper2.xe("Invalid method name: {0}", methodName));
+throw new System.Exception(StringHelper2.Format("Invalid method name: {0}", methodName));
 }
 }
 }

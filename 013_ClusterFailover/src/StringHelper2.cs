@@ -88,19 +88,11 @@ namespace Cluster.Failover {
       return string.IsNullOrEmpty(error.Message) && error.InnerException != null ? GetMessage(error.InnerException) : error.Message;
     }
 
-    public static string xe(string format, params object[] args) {
-      return string.Format(CultureInfo.InvariantCulture, format, args);
-    }
-
     public static string Format(string format, params object[] args) {
       return string.Format(CultureInfo.InvariantCulture, format, args);
     }
 
     public static string FormatArgs(string format, string[] args) {
-      return string.Format(CultureInfo.InvariantCulture, format, (object[])args);
-    }
-
-    public static string xt(string format, string[] args) {
       return string.Format(CultureInfo.InvariantCulture, format, (object[])args);
     }
 

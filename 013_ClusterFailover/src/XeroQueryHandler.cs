@@ -804,7 +804,7 @@ namespace Cluster.Failover
       // so the delete can name it. Both parts are escaped by doubling quotes.
       String template = "SELECT Contact_ContactId FROM ContactGroups WHERE Id = '{0}|{1}'";
       String sql;
-      sql = StringHelper2.xt(template, new String[] { EscapeLiteral(position), EscapeLiteral(groupId) });
+      sql = StringHelper2.FormatArgs(template, new String[] { EscapeLiteral(position), EscapeLiteral(groupId) });
       QueryResult result;
       result = Connection.Pz().Hv(Connection, 1, sql);
       EvdeFen.Sql.IResultSet rows;
@@ -1345,7 +1345,7 @@ namespace Cluster.Failover
 
         String sql;
         sql = "SELECT * FROM {0} WHERE {1}='{2}'";
-        sql = StringHelper2.xt(sql, new String[] { request.Og("resource"), idColumn, EscapeLiteral(ResourceId) });
+        sql = StringHelper2.FormatArgs(sql, new String[] { request.Og("resource"), idColumn, EscapeLiteral(ResourceId) });
         if (!StringHelper2.IsNullOrEmpty(TenantIdValue))
         {
           // The tenant filter is added only when a tenant was named. Without it, the read-back is
