@@ -101,8 +101,8 @@ namespace Cluster.Failover {
     /// <summary>The tables of the connection's schema whose names match the pattern (% and _), from the table definitions.</summary>
     public TableInfo[] GetTables(string catalog, string schema, string table, string[] types) {
       List<TableInfo> tables = new List<TableInfo>();
-      foreach (string name in TableDefinitions.GetTableNames(GetLocation(), StringHelper2.pH(schema, connection.GetSchemaName()))) {
-        if (!StringHelper2.IsNullOrEmpty(table) && !StringHelper2.Hj(table, name))
+      foreach (string name in TableDefinitions.GetTableNames(GetLocation(), StringHelper2.ValueOrDefault(schema, connection.GetSchemaName()))) {
+        if (!StringHelper2.IsNullOrEmpty(table) && !StringHelper2.MatchesPattern(table, name))
           continue;
         TableInfo info = TableDefinitions.GetTable(GetLocation(), connection.GetCatalogName(), name);
         if (types == null || types.Length == 0 || Array.Exists(types, t => StringHelper2.EqualsIgnoreCase(t, info.GetTableType())))
@@ -273,7 +273,7 @@ namespace Cluster.Failover {
     private string GetKeyColumn(string table) {
       ColumnMetadataCollection columns = new ColumnMetadataCollection(GetColumns(null, null, table));
       for (int i = 0; i < columns.D(); i++) {
-        if (StringHelper2.pp(columns.Pg(i, "other:xeroId"), false))
+        if (StringHelper2.ParseBool(columns.Pg(i, "other:xeroId"), false))
           return columns.n(i);
       }
       for (int i = 0; i < columns.D(); i++) {

@@ -941,7 +941,7 @@ string[] parts;
 int index;
 bool notServer = !StringHelper2.EqualsIgnoreCase(name, "Server");
 if (!notServer) {
- parts = StringHelper2.hf(value, true, ",");
+ parts = StringHelper2.SplitNonEmpty(value, true, ",");
 // A single value leaves clustering as it was, so one host keeps the plain non-cluster path.
 if (parts.Length > 1) {
  servers = new ChannelList<string>();
@@ -957,7 +957,7 @@ return;
 {
  bool notPort = !StringHelper2.EqualsIgnoreCase(name, "Port");
 if (!notPort) {
- parts = StringHelper2.hf(value, true, ",");
+ parts = StringHelper2.SplitNonEmpty(value, true, ",");
 if (parts.Length > 1) {
  ports = new ChannelList<string>();
 for (index = 0; index < parts.Length; index++) {

@@ -53,7 +53,7 @@ namespace Cluster.Failover {
       }
 
       public bool HX(string name, bool defaultValue) {
-        return StringHelper2.pp(connection.GetConnectionProperty(name), defaultValue);
+        return StringHelper2.ParseBool(connection.GetConnectionProperty(name), defaultValue);
       }
 
       public void v(string message, int level, string module, string subModule) {

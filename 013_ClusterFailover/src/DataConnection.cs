@@ -34,7 +34,7 @@ namespace Cluster.Failover {
     }
 
     public string GetSchemaName() {
-      return StringHelper2.pH(GetConnectionProperty("Schema"), "Xero");
+      return StringHelper2.ValueOrDefault(GetConnectionProperty("Schema"), "Xero");
     }
 
     public ItemList<string> ListConnectionPropertyNames() {
@@ -56,7 +56,7 @@ namespace Cluster.Failover {
     }
 
     public ChannelList<string> GetPropertyValues(string name) {
-      return new ChannelList<string>(StringHelper2.hf(GetConnectionProperty(name), true, ","));
+      return new ChannelList<string>(StringHelper2.SplitNonEmpty(GetConnectionProperty(name), true, ","));
     }
 
     public IDataAccess GetDataAccess() {
@@ -107,7 +107,7 @@ namespace Cluster.Failover {
     }
 
     public bool GetBoolOption(string name, bool defaultValue) {
-      return StringHelper2.pp(GetConnectionProperty(name), defaultValue);
+      return StringHelper2.ParseBool(GetConnectionProperty(name), defaultValue);
     }
 
     public int GetIntOption(string name, int defaultValue) {

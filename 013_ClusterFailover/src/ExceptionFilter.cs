@@ -16,12 +16,12 @@ namespace Cluster.Failover {
     }
 
     public static bool pp(string value, bool defaultValue) {
-      return StringHelper2.pp(value, defaultValue);
+      return StringHelper2.ParseBool(value, defaultValue);
     }
 
     /// <summary>Matches a name against a pattern (% and _ wildcards), ignoring case.</summary>
     public static bool pO(string pattern, string name) {
-      return StringHelper2.Hj(pattern, name);
+      return StringHelper2.MatchesPattern(pattern, name);
     }
 
     /// <summary>

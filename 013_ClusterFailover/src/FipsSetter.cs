@@ -8,7 +8,7 @@ namespace Cluster.Failover {
     public void Q(string setting) {
       int eq = setting.IndexOf('=');
       if (eq > 0 && StringHelper2.EqualsIgnoreCase(setting.Substring(0, eq).Trim(), "UseFIPSCompliantAPI"))
-        UseFIPSCompliantAPI = StringHelper2.pp(setting.Substring(eq + 1), false);
+        UseFIPSCompliantAPI = StringHelper2.ParseBool(setting.Substring(eq + 1), false);
     }
   }
 }

@@ -51,7 +51,7 @@ namespace Cluster.Failover
 			SegmentBuilder sb = new SegmentBuilder();
 			// The requested type is normalized by Hp before comparison. Anything other than
 			// FOREIGNKEY_TYPE_EXPORT, including no value at all, is treated as import.
-			StringHelper2.Hp(fkType, sb);
+			StringHelper2.AppendUpper(fkType, sb);
 			fkType = sb.ToString();
 
 			SystemTableProvider.ColumnFilter catalogName;
@@ -110,13 +110,13 @@ namespace Cluster.Failover
 					string ctgName = (ent == 2 ? fki.GetPkCatalogName() : fki.GetFkCatalogName());
 					// A null name from the source passes the wildcard check instead of being
 					// dropped.
-					if(ctgName != null && StringHelper2.Hj(catalogName.l, ctgName) == false)
+					if(ctgName != null && StringHelper2.MatchesPattern(catalogName.l, ctgName) == false)
 						continue;
 				}
 				if (schemaName.l != null)
 				{
 					string schName = (ent == 2 ? fki.GetPkSchemaName() : fki.GetFkSchemaName());
-					if (schName != null && StringHelper2.Hj(schemaName.l, schName) == false)
+					if (schName != null && StringHelper2.MatchesPattern(schemaName.l, schName) == false)
 						continue;
 				}
 

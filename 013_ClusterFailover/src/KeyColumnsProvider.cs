@@ -69,18 +69,18 @@ namespace Cluster.Failover
 			// cannot be parsed.
 			if (isForeignKeyS != null && isKeyS != null)
 			{
-				isForeignKey = StringHelper2.pp(isForeignKeyS, false);
-				isKey = StringHelper2.pp(isKeyS, false);
+				isForeignKey = StringHelper2.ParseBool(isForeignKeyS, false);
+				isKey = StringHelper2.ParseBool(isKeyS, false);
 			}
 			else if (isForeignKeyS != null && isKeyS == null)
 			{
-				isForeignKey = StringHelper2.pp(isForeignKeyS, false);
+				isForeignKey = StringHelper2.ParseBool(isForeignKeyS, false);
 				isKey = false;
 			}
 			else if (isForeignKeyS == null && isKeyS != null)
 			{
 				isForeignKey = false;
-				isKey = StringHelper2.pp(isKeyS, true);
+				isKey = StringHelper2.ParseBool(isKeyS, true);
 			}
 			else
 			{
@@ -110,7 +110,7 @@ namespace Cluster.Failover
 						//Wildcard check;
 						if (columnName.l != null)
 						{
-							if (StringHelper2.Hj(columnName.l, column.GetColumnName()) == false)
+							if (StringHelper2.MatchesPattern(columnName.l, column.GetColumnName()) == false)
 								continue;
 						}
 						else if (columnName.O != null)

@@ -81,7 +81,7 @@ namespace Cluster.Failover
 				//Wildcard check;
 				if (columnName.l != null)
 				{
-					if (StringHelper2.Hj(columnName.l, pki.GetColumnName()) == false)
+					if (StringHelper2.MatchesPattern(columnName.l, pki.GetColumnName()) == false)
 						continue;
 				}
 				else if (columnName.O != null)

@@ -56,7 +56,7 @@ namespace Cluster.Failover
 			string schemaName = q(statement, "SchemaName", parameters);
 			string procedureName = q(statement, "ProcedureName", parameters);
 			SystemTableProvider.ColumnFilter columnName = j(statement, "ColumnName", parameters);
-			bool isOdbcTypeCode = StringHelper2.pp(q(statement, "IsOdbcTypeCode", parameters), false);
+			bool isOdbcTypeCode = StringHelper2.ParseBool(q(statement, "IsOdbcTypeCode", parameters), false);
 
 			ProcedureQueryOptions options = new ProcedureQueryOptions();
 			options.R = true;
@@ -93,7 +93,7 @@ namespace Cluster.Failover
 				//Wildcard check;
 				if (columnName.l != null)
 				{
-					if (StringHelper2.Hj(columnName.l, pi.GetParameterName()) == false)
+					if (StringHelper2.MatchesPattern(columnName.l, pi.GetParameterName()) == false)
 						continue;
 				}
 				else if (columnName.O != null)
@@ -116,7 +116,7 @@ namespace Cluster.Failover
 				rowData.x(NumericScaleIndex, "" + pi.GetScale());
 				rowData.x(IsNullableIndex, "" + pi.GetIsNullable());
 				rowData.x(IsRequiredIndex, "" + pi.GetIsRequired());
-				bool isArray = StringHelper2.pp(pi.GetExtraInfo("IsArray"), false);
+				bool isArray = StringHelper2.ParseBool(pi.GetExtraInfo("IsArray"), false);
 				rowData.x(IsArrayIndex, (isArray ? "true" : "false"));
 				rowData.x(DescriptionIndex, pi.GetDescription());
 				rowData.x(OrdinalIndex, "" + pi.GetOrdinal());

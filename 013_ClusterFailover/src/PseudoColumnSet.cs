@@ -9,7 +9,7 @@ namespace Cluster.Failover {
   internal static class PseudoColumnSet {
     public static List<string> l(string setting, string table) {
       List<string> columns = new List<string>();
-      foreach (string entry in StringHelper2.hf(setting, true, ",")) {
+      foreach (string entry in StringHelper2.SplitNonEmpty(setting, true, ",")) {
         int dot = entry.IndexOf('.');
         if (dot <= 0)
           continue;

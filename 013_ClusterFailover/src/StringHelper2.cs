@@ -23,7 +23,7 @@ namespace Cluster.Failover {
     /// Matches a name against a pattern where % stands for any run of characters and _ for one
     /// character, without regard to case.
     /// </summary>
-    public static bool Hj(string pattern, string value) {
+    public static bool MatchesPattern(string pattern, string value) {
       if (pattern == null || value == null)
         return pattern == value;
       return Like(pattern.ToLowerInvariant(), 0, value.ToLowerInvariant(), 0);
@@ -48,7 +48,7 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Reads "true"/"false" (also yes/no, on/off, 1/0); anything else gives the default.</summary>
-    public static bool pp(string value, bool defaultValue) {
+    public static bool ParseBool(string value, bool defaultValue) {
       if (string.IsNullOrEmpty(value))
         return defaultValue;
       switch (value.Trim().ToLowerInvariant()) {
@@ -61,7 +61,7 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The text, or the default when it is null or empty.</summary>
-    public static string pH(string value, string defaultValue) {
+    public static string ValueOrDefault(string value, string defaultValue) {
       return string.IsNullOrEmpty(value) ? defaultValue : value;
     }
 
@@ -73,7 +73,7 @@ namespace Cluster.Failover {
       return defaultValue;
     }
 
-    public static string wj(int value) {
+    public static string FormatInt(int value) {
       return value.ToString(CultureInfo.InvariantCulture);
     }
 
@@ -97,7 +97,7 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Splits on the separator and trims each part when asked; empty parts are dropped.</summary>
-    public static string[] hf(string value, bool trim, string separator) {
+    public static string[] SplitNonEmpty(string value, bool trim, string separator) {
       if (value == null)
         return new string[0];
       List<string> parts = new List<string>();
@@ -120,18 +120,18 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Splits on the separator, keeping every part as it is.</summary>
-    public static string[] pf(string value, string separator) {
+    public static string[] SplitAsIs(string value, string separator) {
       if (value == null)
         return new string[0];
       return value.Split(new string[] { separator }, StringSplitOptions.None);
     }
 
-    public static string hv(string value, string find, string replacement) {
+    public static string Replace(string value, string find, string replacement) {
       return value == null ? null : value.Replace(find, replacement);
     }
 
     /// <summary>The position of a text in the array, ignoring case, or -1.</summary>
-    public static int pn(string[] values, string value) {
+    public static int IndexOfIgnoreCase(string[] values, string value) {
       if (values == null)
         return -1;
       for (int i = 0; i < values.Length; i++) {
@@ -147,12 +147,12 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Escapes the characters that XML text cannot hold.</summary>
-    public static string uM(string value) {
+    public static string EscapeXml(string value) {
       return value == null ? null : System.Security.SecurityElement.Escape(value);
     }
 
     /// <summary>Writes a date/time text in the given format; a text that is no date stays as it is.</summary>
-    public static string xu(string value, string format) {
+    public static string FormatDate(string value, string format) {
       DateTime date;
       if (DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out date))
         return date.ToString(format, CultureInfo.InvariantCulture);
@@ -163,7 +163,7 @@ namespace Cluster.Failover {
     /// Copies the named values of one context into another; with replace set, a value the target
     /// holds already is overwritten.
     /// </summary>
-    public static void hj(IRequestContext from, IRequestContext to, bool replace) {
+    public static void CopyValues(IRequestContext from, IRequestContext to, bool replace) {
       foreach (string name in new List<string>(from.OO())) {
         if (replace || to.Og(name) == null)
           to.LO(name, from.Og(name));
@@ -171,7 +171,7 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Appends the upper-case form of a text to the builder.</summary>
-    public static void Hp(string value, SegmentBuilder builder) {
+    public static void AppendUpper(string value, SegmentBuilder builder) {
       if (value != null)
         builder.Append(value.ToUpperInvariant());
     }

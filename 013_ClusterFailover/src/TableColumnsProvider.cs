@@ -64,9 +64,9 @@ namespace Cluster.Failover
 			// ColumnName is read as a filter rather than a plain string so that it can carry
 			// either a wildcard pattern (l) or an exact name (O).
 			SystemTableProvider.ColumnFilter columnName = j(statement, "ColumnName", parameters);
-			bool isPseudoColumn = StringHelper2.pp(q(statement, "IsPseudoColumn", parameters), false);
-			bool isKeyOnly = StringHelper2.pp(q(statement, "IsKey", parameters), false);
-			bool isOdbcTypeCode = StringHelper2.pp(q(statement, "IsOdbcTypeCode", parameters), false);
+			bool isPseudoColumn = StringHelper2.ParseBool(q(statement, "IsPseudoColumn", parameters), false);
+			bool isKeyOnly = StringHelper2.ParseBool(q(statement, "IsKey", parameters), false);
+			bool isOdbcTypeCode = StringHelper2.ParseBool(q(statement, "IsOdbcTypeCode", parameters), false);
 			
 			ColumnQueryOptions options = new ColumnQueryOptions();
 			options.U = true;
@@ -122,7 +122,7 @@ namespace Cluster.Failover
 			for (int i = 0; i < columns.Length; i++)
 			{
 				ColumnInfo column = columns[i];
-				bool isPseudoColumnSelected = StringHelper2.pp(column.GetExtraInfo("IsPseudoColumn"), false);
+				bool isPseudoColumnSelected = StringHelper2.ParseBool(column.GetExtraInfo("IsPseudoColumn"), false);
 
 				// With IsPseudoColumn=true, only pseudo columns are returned. Otherwise a pseudo
 				// column is kept only when the PseudoColumns connection property names it for this
@@ -153,7 +153,7 @@ namespace Cluster.Failover
 				//Wildcard check;
 				if (columnName.l != null)
 				{
-					if (StringHelper2.Hj(columnName.l, column.GetColumnName()) == false)
+					if (StringHelper2.MatchesPattern(columnName.l, column.GetColumnName()) == false)
 						continue;
 				}
 				else if (columnName.O != null)
@@ -166,7 +166,7 @@ namespace Cluster.Failover
 				string dbTypeName = TypeMapper.j(column, connection.FV());
 				int length = column.GetColumnSize();
 				int scale = column.GetScale();
-				bool isArray = StringHelper2.pp(column.GetExtraInfo("IsArray"), false);
+				bool isArray = StringHelper2.ParseBool(column.GetExtraInfo("IsArray"), false);
 
 				global::ColumnFilter rowData = new global::ColumnFilter(R.Length);
 				rowData.p(R.Length);

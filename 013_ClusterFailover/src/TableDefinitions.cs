@@ -104,7 +104,7 @@ namespace Cluster.Failover {
     }
 
     private static bool Flag(XElement element, string name) {
-      return StringHelper2.pp((string)element.Attribute(name), false);
+      return StringHelper2.ParseBool((string)element.Attribute(name), false);
     }
 
     /// <summary>The other:* settings of an element, as name/value pairs ("other:xPath", "Name"...).</summary>

@@ -24,7 +24,7 @@ namespace Cluster.Failover {
       Context = (RequestRunner)query.OK("context");
       Schema = GetSchemaType(Connection.GetConnectionProperty("Schema"));
       QueryOptions = new XeroFilterBuilder();
-      QueryOptions.SetSupportsEnhancedSql(StringHelper2.pp(Connection.GetConnectionProperty("SupportEnhancedSQL"), true));
+      QueryOptions.SetSupportsEnhancedSql(StringHelper2.ParseBool(Connection.GetConnectionProperty("SupportEnhancedSQL"), true));
     }
 
     /// <summary>The API a Schema setting names; Accounting when unset.</summary>

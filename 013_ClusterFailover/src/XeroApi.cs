@@ -77,7 +77,7 @@ namespace Cluster.Failover {
       string token = connection.GetConnectionProperty("OAuthAccessToken");
       if (!StringHelper2.IsNullOrEmpty(token))
         request.Headers["Authorization"] = "Bearer " + token;
-      string tenant = StringHelper2.pH(tenantId, connection.GetConnectionProperty("Tenant"));
+      string tenant = StringHelper2.ValueOrDefault(tenantId, connection.GetConnectionProperty("Tenant"));
       if (!StringHelper2.IsNullOrEmpty(tenant))
         request.Headers["xero-tenant-id"] = tenant;
       DateParser since = StringHelper2.IsNullOrEmpty(modifiedSince) ? null : DateParser.D(modifiedSince, true, false);

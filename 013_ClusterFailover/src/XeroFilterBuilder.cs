@@ -356,9 +356,9 @@ namespace Cluster.Failover
         int col = columns.e(columnStr);
         int colType = columns.c(col);
 
-        bool required = StringHelper2.pp(columns.Pg(col, "info:Required"), false);
-        bool xeroId = StringHelper2.pp(columns.Pg(col, "other:xeroId"), false);
-        string xPath = StringHelper2.pH(columns.Pg(col, "other:xPath"), columnStr).Replace(@"/", ".");
+        bool required = StringHelper2.ParseBool(columns.Pg(col, "info:Required"), false);
+        bool xeroId = StringHelper2.ParseBool(columns.Pg(col, "other:xeroId"), false);
+        string xPath = StringHelper2.ValueOrDefault(columns.Pg(col, "other:xPath"), columnStr).Replace(@"/", ".");
 
         // TenantId picks the tenant and is applied elsewhere, so it adds nothing to the filter and
         // does not mark the query qualified.
@@ -378,7 +378,7 @@ namespace Cluster.Failover
           return;
         }
         
-        if (StringHelper2.pn(amibiousCols, table + ":" + columnStr) >= 0)
+        if (StringHelper2.IndexOfIgnoreCase(amibiousCols, table + ":" + columnStr) >= 0)
         {
           qualified = true;
           isAmbigruousFilter = true;
@@ -471,7 +471,7 @@ namespace Cluster.Failover
             if (colType == StringColumnType)
               request.LO(xPath + "Value", strVal);
             else if (colType == DateColumnType)
-              request.LO(xPath + "Value", StringHelper2.xu(strVal, "yyyy-MM-dd"));
+              request.LO(xPath + "Value", StringHelper2.FormatDate(strVal, "yyyy-MM-dd"));
             return;
           }
         }
@@ -512,7 +512,7 @@ namespace Cluster.Failover
           }
           else if (colType == BoolColumnType)
           {
-            bool val2 = StringHelper2.pp(strVal, false);
+            bool val2 = StringHelper2.ParseBool(strVal, false);
             sb.gE(val2 ? "true" : "false");
           }
           else
@@ -553,7 +553,7 @@ namespace Cluster.Failover
         int innerIndex = value.IndexOf("%", 1);
         bool innerWildcard = innerIndex >= 1 && innerIndex < value.Length - 1;
         bool otherWildcards = value.Contains("_") || value.Contains("[");
-        value = StringHelper2.hv(value, "%", "");
+        value = StringHelper2.Replace(value, "%", "");
         if (innerWildcard || otherWildcards)
           value = null;
         else if (leadingWildcard && trailingWildcard)

@@ -45,8 +45,8 @@ namespace Cluster.Failover
     {
       Initialize(query);
       Action = base.Properties.Og("Action");
-      RepeatElement = StringHelper2.pH(base.Properties.Og("RepeatElement"), "");
-      SubRepeatElement = StringHelper2.pH(base.Properties.Og("SubRepeatElement"), "");
+      RepeatElement = StringHelper2.ValueOrDefault(base.Properties.Og("RepeatElement"), "");
+      SubRepeatElement = StringHelper2.ValueOrDefault(base.Properties.Og("SubRepeatElement"), "");
       IsCollectionEndpoint = Schema == SchemaType.Files || Schema == SchemaType.Assets || Schema == SchemaType.Projects;
       String resource;
       if (IsCollectionEndpoint)
@@ -62,7 +62,7 @@ namespace Cluster.Failover
       if (!StringHelper2.IsNullOrEmpty(base.Properties.Og("rows@next")))
       {
         String[] nextParts;
-        nextParts = StringHelper2.pf(base.Properties.Og("rows@next"), "|");
+        nextParts = StringHelper2.SplitAsIs(base.Properties.Og("rows@next"), "|");
         if (StringHelper2.EqualsIgnoreCase(resource, "Journals"))
         {
           PageNumber = StringHelper2.ToInt(nextParts[0], 0);
@@ -214,8 +214,8 @@ namespace Cluster.Failover
       // element names are configured they replace the list ones, and otherwise the list ones stay.
       if (HasResourceId)
       {
-        RepeatElement = StringHelper2.pH(base.Properties.Og("SingularRepeatElement"), RepeatElement);
-        SubRepeatElement = StringHelper2.pH(base.Properties.Og("SingularSubRepeatElement"), SubRepeatElement);
+        RepeatElement = StringHelper2.ValueOrDefault(base.Properties.Og("SingularRepeatElement"), RepeatElement);
+        SubRepeatElement = StringHelper2.ValueOrDefault(base.Properties.Og("SingularSubRepeatElement"), SubRepeatElement);
       }
 
       if (!StringHelper2.IsNullOrEmpty(SubRepeatElement) && !StringHelper2.IsNullOrEmpty(ResourceId))
@@ -258,8 +258,8 @@ namespace Cluster.Failover
         // The filter source depends on the endpoint. With an id, only special filters are built.
         // With where support, a where clause is built. For other accounting or payroll tables, the
         // date properties are reset before the filter is built. Asset lists get their own filter.
-        bool supportsWhere = (Schema == SchemaType.Accounting || Schema == SchemaType.Payroll) && StringHelper2.pp(base.Properties.Og("SupportsWhere"), false);
-        bool hasSpecialFilter = StringHelper2.pp(base.Properties.Og("HasSpecialFilter"), false);
+        bool supportsWhere = (Schema == SchemaType.Accounting || Schema == SchemaType.Payroll) && StringHelper2.ParseBool(base.Properties.Og("SupportsWhere"), false);
+        bool hasSpecialFilter = StringHelper2.ParseBool(base.Properties.Og("HasSpecialFilter"), false);
         if (!StringHelper2.IsNullOrEmpty(ResourceId))
         {
           base.Properties.LO("ResourceId", ResourceId);
@@ -579,7 +579,7 @@ namespace Cluster.Failover
       {
         String lineItemFlag;
         lineItemFlag = ColumnMetadata.Pg(index, "other:xeroLineItemId");
-        if (!StringHelper2.pp(lineItemFlag, false))
+        if (!StringHelper2.ParseBool(lineItemFlag, false))
         {
           index++;
           continue;
@@ -712,7 +712,7 @@ namespace Cluster.Failover
       while (index < contactIds.LJ())
       {
         builder.gE("<Contact><ContactID>");
-        builder.gE(StringHelper2.uM(contactIds.KR(index)));
+        builder.gE(StringHelper2.EscapeXml(contactIds.KR(index)));
         builder.gE("</ContactID></Contact>");
         index++;
       }
@@ -1115,14 +1115,14 @@ namespace Cluster.Failover
         IRequestContext saved;
         saved = Context.OK();
         saved.Ov(row.Og());
-        StringHelper2.hj(row, saved, true);
+        StringHelper2.CopyValues(row, saved, true);
         Context.OR().ON("*");
         Context.KU("@affectedrows", "1");
         Context.OL();
         IsWriteOperation = false;
         row = Context.OR();
         row.Ov(saved.Og());
-        StringHelper2.hj(saved, row, true);
+        StringHelper2.CopyValues(saved, row, true);
       }
 
       // Asset rows come from three separate requests, one per status. Each row is copied into a
@@ -1168,7 +1168,7 @@ namespace Cluster.Failover
         if (!StringHelper2.IsNullOrEmpty(SubRepeatElement))
         {
           String keyValue;
-          keyValue = StringHelper2.pH(row.Og(KeyColumn), "");
+          keyValue = StringHelper2.ValueOrDefault(row.Og(KeyColumn), "");
           if (keyValue.Equals(LastKeyValue))
           {
             IdCounter++;
@@ -1224,11 +1224,11 @@ namespace Cluster.Failover
       while (index < ColumnMetadata.D())
       {
         String columnName;
-        columnName = StringHelper2.pH(ColumnMetadata.n(index), "");
+        columnName = StringHelper2.ValueOrDefault(ColumnMetadata.n(index), "");
         String xpath;
-        xpath = StringHelper2.pH(ColumnMetadata.Pg(index, "other:xPath"), "");
+        xpath = StringHelper2.ValueOrDefault(ColumnMetadata.Pg(index, "other:xPath"), "");
         String valueFormat;
-        valueFormat = StringHelper2.pH(ColumnMetadata.Pg(index, "other:valueformat"), "");
+        valueFormat = StringHelper2.ValueOrDefault(ColumnMetadata.Pg(index, "other:valueformat"), "");
         if (!StringHelper2.IsNullOrEmpty(xpath))
         {
           request.LO("valueFormat#", valueFormat);
@@ -1268,7 +1268,7 @@ namespace Cluster.Failover
       int index = 0;
       while (index < ColumnMetadata.D())
       {
-        if (StringHelper2.pp(ColumnMetadata.Pg(index, "other:xeroId"), false))
+        if (StringHelper2.ParseBool(ColumnMetadata.Pg(index, "other:xeroId"), false))
         {
           return ColumnMetadata.n(index);
         }
@@ -1316,7 +1316,7 @@ namespace Cluster.Failover
       while (index < ColumnMetadata.D())
       {
         columnIndexes.l(ColumnMetadata.n(index).ToLower(), index);
-        if (StringHelper2.pp(ColumnMetadata.Pg(index, "other:xeroId"), false))
+        if (StringHelper2.ParseBool(ColumnMetadata.Pg(index, "other:xeroId"), false))
         {
           idColumn = ColumnMetadata.n(index);
         }
@@ -1442,7 +1442,7 @@ namespace Cluster.Failover
           // Suppose the existing row ends on line 3. PageToken then becomes "4", and incoming "#1"
           // columns are shifted to "#4", so the new line is appended and does not overwrite line
           // 1.
-          PageToken = StringHelper2.wj(StringHelper2.ToInt(existingPosition, 1) + 1);
+          PageToken = StringHelper2.FormatInt(StringHelper2.ToInt(existingPosition, 1) + 1);
           positionOffset = StringHelper2.ToInt(existingPosition, 0);
         }
       }
@@ -1467,7 +1467,7 @@ namespace Cluster.Failover
           int columnIndex;
           columnIndex = columnIndexes.h(key.ToLower());
           bool isAggregate;
-          isAggregate = StringHelper2.pp(ColumnMetadata.Pg(columnIndex, "other:insertAggregate"), false);
+          isAggregate = StringHelper2.ParseBool(ColumnMetadata.Pg(columnIndex, "other:insertAggregate"), false);
           if (isAggregate)
           {
             // Insert-aggregate columns carry a raw body fragment instead of a field value. They
@@ -1482,7 +1482,7 @@ namespace Cluster.Failover
           path = GetColumnPath(columnIndex, rootPath);
           if (NestedColumnNames.Contains(key.ToLower()) && path.StartsWith(nestedPrefix))
           {
-            key += "#" + StringHelper2.pH(PageToken, "1");
+            key += "#" + StringHelper2.ValueOrDefault(PageToken, "1");
           }
         }
 
@@ -1507,9 +1507,9 @@ namespace Cluster.Failover
           bool isDate;
           isDate = ColumnMetadata.V(baseName) == 5;
           bool dateAsDateTime;
-          dateAsDateTime = StringHelper2.pp(ColumnMetadata.Pg(baseName, "other:dateasdatetime"), false);
+          dateAsDateTime = StringHelper2.ParseBool(ColumnMetadata.Pg(baseName, "other:dateasdatetime"), false);
           bool isArray;
-          isArray = StringHelper2.pp(ColumnMetadata.Pg(baseName, "other:isarray"), false);
+          isArray = StringHelper2.ParseBool(ColumnMetadata.Pg(baseName, "other:isarray"), false);
           EvdeFen.Sql.SqlValue sqlValue;
           sqlValue = column.EvaluateValue();
           if (sqlValue.GetValueType() == EvdeFen.Sql.SqlValueType.NULL)
@@ -1782,7 +1782,7 @@ namespace Cluster.Failover
           String path;
           path = GetColumnPath(columnIndex, rootPath);
           String category;
-          category = StringHelper2.pH(ColumnMetadata.Pg(columnIndex, "other:Category"), "");
+          category = StringHelper2.ValueOrDefault(ColumnMetadata.Pg(columnIndex, "other:Category"), "");
           if (!StringHelper2.IsNullOrEmpty(category))
           {
             String categoryPath;
@@ -1845,7 +1845,7 @@ namespace Cluster.Failover
             String[] parts;
             // Array values are comma-separated. "a,b" becomes parent[0]/leaf = a and
             // parent[1]/leaf = b.
-            parts = StringHelper2.hf(value, true, ",");
+            parts = StringHelper2.SplitNonEmpty(value, true, ",");
             int partIndex = 0;
             while (partIndex < parts.Length)
             {
@@ -1884,8 +1884,8 @@ namespace Cluster.Failover
     /// </summary>
     private String GetColumnPath(int columnIndex, String rootPath)
     {
-      String path = StringHelper2.pH(ColumnMetadata.Pg(columnIndex, "other:xPath"), "");
-      String columnName = StringHelper2.pH(ColumnMetadata.n(columnIndex), "");
+      String path = StringHelper2.ValueOrDefault(ColumnMetadata.Pg(columnIndex, "other:xPath"), "");
+      String columnName = StringHelper2.ValueOrDefault(ColumnMetadata.n(columnIndex), "");
       if (StringHelper2.IsNullOrEmpty(path))
       {
         path = RepeatElement.Substring(rootPath.Length) + "/" + columnName;
@@ -1918,9 +1918,9 @@ namespace Cluster.Failover
       while (index < ColumnMetadata.D())
       {
         bool isArray;
-        isArray = StringHelper2.pp(ColumnMetadata.Pg(index, "other:isarray"), false);
+        isArray = StringHelper2.ParseBool(ColumnMetadata.Pg(index, "other:isarray"), false);
         bool isRequired;
-        isRequired = StringHelper2.pp(ColumnMetadata.Pg(index, "Required"), false);
+        isRequired = StringHelper2.ParseBool(ColumnMetadata.Pg(index, "Required"), false);
         String columnName;
         columnName = ColumnMetadata.n(index);
         if (isRequired)
@@ -1933,7 +1933,7 @@ namespace Cluster.Failover
           if (!StringHelper2.IsNullOrEmpty(ColumnMetadata.Pg(index, "other:xPath")))
           {
             String path;
-            path = StringHelper2.pH(ColumnMetadata.Pg(index, "other:xPath"), "");
+            path = StringHelper2.ValueOrDefault(ColumnMetadata.Pg(index, "other:xPath"), "");
             if (!path.StartsWith("/"))
             {
               path = RepeatElement + "/" + path;

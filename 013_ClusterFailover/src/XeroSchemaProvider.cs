@@ -22,7 +22,7 @@ namespace Cluster.Failover
       {
         // If the property cannot be read, auto slicing for joins stays off instead of failing the
         // query.
-        this.autoExpand = StringHelper2.pp(conn.GetConnectionProperty("AutoExpandDetails"), false);
+        this.autoExpand = StringHelper2.ParseBool(conn.GetConnectionProperty("AutoExpandDetails"), false);
       }
       catch (XeroException)
       {
@@ -107,7 +107,7 @@ namespace Cluster.Failover
       try
       {
         TableInfo info = SqlExpressionHelper.A(conn, null, null, table, true, true);
-        return StringHelper2.pp(info.GetExtraInfo(AlwaysSliceKey), false);
+        return StringHelper2.ParseBool(info.GetExtraInfo(AlwaysSliceKey), false);
       }
       catch (XeroException)
       {
@@ -120,7 +120,7 @@ namespace Cluster.Failover
       try
       {
         TableInfo info = SqlExpressionHelper.A(conn, null, null, table, true, true);
-        return StringHelper2.pp(info.GetExtraInfo(AutoSliceKey), false);
+        return StringHelper2.ParseBool(info.GetExtraInfo(AutoSliceKey), false);
       }
       catch (XeroException)
       {
