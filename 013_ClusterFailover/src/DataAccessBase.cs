@@ -23,7 +23,7 @@ namespace Cluster.Failover {
     /// Starts a call of the given kind. A fresh call gets the full retry budget; a call that is a
     /// retry of the previous one keeps what is left of it.
     /// </summary>
-    protected internal void w(OperationKind kind) {
+    protected internal void BeginCall(OperationKind kind) {
       operation = kind;
       if (!retrying)
         retriesLeft = GetMaxRetries();
@@ -31,17 +31,17 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Starts a connect, which is retried by the same rule as the other calls.</summary>
-    protected internal void k() {
-      w(OperationKind.Query);
+    protected internal void BeginConnect() {
+      BeginCall(OperationKind.Query);
     }
 
     /// <summary>The retries left for the call in progress.</summary>
-    protected internal int Z() {
+    protected internal int RetriesLeft() {
       return retriesLeft;
     }
 
     /// <summary>Uses one retry and waits the retry time before it.</summary>
-    protected internal void EH() {
+    protected internal void UseRetry() {
       retriesLeft--;
       retrying = true;
       int wait = GetRetryWaitTime();
@@ -50,7 +50,7 @@ namespace Cluster.Failover {
     }
 
     /// <summary>A connection property of the chain's connection.</summary>
-    protected internal string c(string name) {
+    protected internal string GetConnectionProperty(string name) {
       return Connection == null ? null : Connection.GetConnectionProperty(name);
     }
 
@@ -58,11 +58,11 @@ namespace Cluster.Failover {
     /// Makes sure the OAuth token is fresh before the next page is read: an expired token is
     /// dropped so that the next request asks for a new one.
     /// </summary>
-    protected internal void S() {
+    protected internal void EnsureFreshToken() {
       if (Connection == null)
         return;
-      string expiresIn = c("OAuthExpiresIn");
-      string timestamp = c("OAuthTokenTimestamp");
+      string expiresIn = GetConnectionProperty("OAuthExpiresIn");
+      string timestamp = GetConnectionProperty("OAuthTokenTimestamp");
       long issued;
       int seconds = StringHelper2.ToInt(expiresIn, -1);
       if (seconds > 0 && long.TryParse(timestamp, out issued)) {
@@ -78,7 +78,7 @@ namespace Cluster.Failover {
     }
 
     private int GetRetryWaitTime() {
-      int wait = StringHelper2.ToInt(c("RetryWaitTime"), -1);
+      int wait = StringHelper2.ToInt(GetConnectionProperty("RetryWaitTime"), -1);
       if (wait >= 0)
         return wait;
       object value = Connection == null ? null : Connection.GetDbOption(DbOptions.RetryWaitTime);

@@ -15,17 +15,17 @@ namespace Cluster.Failover {
 		}
 
 		public bool GetAutoCommit() {
-			base.w(OperationKind.Metadata);
+			base.BeginCall(OperationKind.Metadata);
 			try {
 				if (this.inner != null) {
 					return this.inner.GetAutoCommit();
 				}
 			} catch (DataAccessException ex) {
-				// Retries only when the failure matches ConnectionLostException and base.Z() is
-				// nonzero. Any other failure, or a zero Z(), is rethrown. The retry calls this
-				// method again, so base.w runs again before the next attempt.
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.Z() != 0) {
-					base.EH();
+				// Retries only when the failure matches ConnectionLostException and base.RetriesLeft() is
+				// nonzero. Any other failure, or a zero RetriesLeft(), is rethrown. The retry calls this
+				// method again, so base.BeginCall runs again before the next attempt.
+				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+					base.UseRetry();
 					return this.GetAutoCommit();
 				}
 				// A bare throw keeps the inner exception's original stack trace.
@@ -36,63 +36,63 @@ namespace Cluster.Failover {
 		}
 
 		public void SetAutoCommit(bool autoCommit) {
-			base.w(OperationKind.Metadata);
+			base.BeginCall(OperationKind.Metadata);
 			try {
 				if (this.inner != null) {
 					this.inner.SetAutoCommit(autoCommit);
 				}
 			} catch (DataAccessException ex) {
 				// Same retry rule as GetAutoCommit, written as the negated test: rethrow unless
-				// the failure is a lost connection and Z() is nonzero.
-				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.Z() == 0) {
+				// the failure is a lost connection and RetriesLeft() is nonzero.
+				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
 					throw;
 				}
-				base.EH();
+				base.UseRetry();
 				this.SetAutoCommit(autoCommit);
 			}
 		}
 
 		public void BeginTransaction() {
-			base.w(OperationKind.Metadata);
+			base.BeginCall(OperationKind.Metadata);
 			try {
 				if (this.inner != null) {
 					this.inner.BeginTransaction();
 				}
 			} catch (DataAccessException ex) {
-				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.Z() == 0) {
+				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
 					throw;
 				}
-				base.EH();
+				base.UseRetry();
 				this.BeginTransaction();
 			}
 		}
 
 		public void CommitTransaction() {
-			base.w(OperationKind.Metadata);
+			base.BeginCall(OperationKind.Metadata);
 			try {
 				if (this.inner != null) {
 					this.inner.CommitTransaction();
 				}
 			} catch (DataAccessException ex) {
-				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.Z() == 0) {
+				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
 					throw;
 				}
-				base.EH();
+				base.UseRetry();
 				this.CommitTransaction();
 			}
 		}
 
 		public void RollbackTransaction() {
-			base.w(OperationKind.Metadata);
+			base.BeginCall(OperationKind.Metadata);
 			try {
 				if (this.inner != null) {
 					this.inner.RollbackTransaction();
 				}
 			} catch (DataAccessException ex) {
-				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.Z() == 0) {
+				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
 					throw;
 				}
-				base.EH();
+				base.UseRetry();
 				this.RollbackTransaction();
 			}
 		}
@@ -105,14 +105,14 @@ namespace Cluster.Failover {
 		}
 
 		public int GetIsolationLevel() {
-			base.w(OperationKind.Metadata);
+			base.BeginCall(OperationKind.Metadata);
 			try {
 				if (this.inner != null) {
 					return this.inner.GetIsolationLevel();
 				}
 			} catch (DataAccessException ex) {
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.Z() != 0) {
-					base.EH();
+				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+					base.UseRetry();
 					return this.GetIsolationLevel();
 				}
 				throw;
@@ -122,22 +122,22 @@ namespace Cluster.Failover {
 		}
 
 		public void SetIsolationLevel(int level) {
-			base.w(OperationKind.Metadata);
+			base.BeginCall(OperationKind.Metadata);
 			try {
 				if (this.inner != null) {
 					this.inner.SetIsolationLevel(level);
 				}
 			} catch (DataAccessException ex) {
-				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.Z() == 0) {
+				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
 					throw;
 				}
-				base.EH();
+				base.UseRetry();
 				this.SetIsolationLevel(level);
 			}
 		}
 
 		/// <summary>
-		/// Forwarded with no w call and no retry, so any failure reaches the caller directly.
+		/// Forwarded with no BeginCall call and no retry, so any failure reaches the caller directly.
 		/// </summary>
 		public void CancelQuery(EvdeFen.Sql.IDataStatement statement) {
 			if (this.inner != null) {
@@ -153,14 +153,14 @@ namespace Cluster.Failover {
 		}
 
 		public EvdeFen.Sql.CatalogInfo[] GetCatalogs() {
-			base.w(OperationKind.Metadata);
+			base.BeginCall(OperationKind.Metadata);
 			try {
 				if (this.inner != null) {
 					return this.inner.GetCatalogs();
 				}
 			} catch (DataAccessException ex) {
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.Z() != 0) {
-					base.EH();
+				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+					base.UseRetry();
 					return this.GetCatalogs();
 				}
 				throw;
@@ -171,14 +171,14 @@ namespace Cluster.Failover {
 		}
 
 		public EvdeFen.Sql.SchemaInfo[] GetSchemas(string catalog) {
-			base.w(OperationKind.Metadata);
+			base.BeginCall(OperationKind.Metadata);
 			try {
 				if (this.inner != null) {
 					return this.inner.GetSchemas(catalog);
 				}
 			} catch (DataAccessException ex) {
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.Z() != 0) {
-					base.EH();
+				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+					base.UseRetry();
 					return this.GetSchemas(catalog);
 				}
 				throw;
@@ -187,14 +187,14 @@ namespace Cluster.Failover {
 		}
 
 		public EvdeFen.Sql.TableInfo[] GetTables(string catalog, string schema, string table, string[] tableTypes) {
-			base.w(OperationKind.Metadata);
+			base.BeginCall(OperationKind.Metadata);
 			try {
 				if (this.inner != null) {
 					return this.inner.GetTables(catalog, schema, table, tableTypes);
 				}
 			} catch (DataAccessException ex) {
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.Z() != 0) {
-					base.EH();
+				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+					base.UseRetry();
 					return this.GetTables(catalog, schema, table, tableTypes);
 				}
 				throw;
@@ -203,14 +203,14 @@ namespace Cluster.Failover {
 		}
 
 		public EvdeFen.Sql.ColumnInfo[] GetColumns(string catalog, string schema, string table) {
-			base.w(OperationKind.Metadata);
+			base.BeginCall(OperationKind.Metadata);
 			try {
 				if (this.inner != null) {
 					return this.inner.GetColumns(catalog, schema, table);
 				}
 			} catch (DataAccessException ex) {
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.Z() != 0) {
-					base.EH();
+				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+					base.UseRetry();
 					return this.GetColumns(catalog, schema, table);
 				}
 				throw;
@@ -219,7 +219,7 @@ namespace Cluster.Failover {
 		}
 
 		public EvdeFen.Sql.PrimaryKeyInfo[] GetPrimaryKeys(string catalog, string schema, string table) {
-			// Unlike the other metadata calls, this has no w call and no retry, and it returns
+			// Unlike the other metadata calls, this has no BeginCall call and no retry, and it returns
 			// null rather than an empty array when there is no inner access.
 			if (this.inner != null) {
 				return this.inner.GetPrimaryKeys(catalog, schema, table);
@@ -235,14 +235,14 @@ namespace Cluster.Failover {
 		}
 
 		public EvdeFen.Sql.IndexInfo[] GetIndexes(string catalog, string schema, string table) {
-			base.w(OperationKind.Metadata);
+			base.BeginCall(OperationKind.Metadata);
 			try {
 				if (this.inner != null) {
 					return this.inner.GetIndexes(catalog, schema, table);
 				}
 			} catch (DataAccessException ex) {
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.Z() != 0) {
-					base.EH();
+				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+					base.UseRetry();
 					return this.GetIndexes(catalog, schema, table);
 				}
 				throw;
@@ -251,14 +251,14 @@ namespace Cluster.Failover {
 		}
 
 		public EvdeFen.Sql.SpInfo[] GetProcedures(string catalog, string schema, string procedure) {
-			base.w(OperationKind.Metadata);
+			base.BeginCall(OperationKind.Metadata);
 			try {
 				if (this.inner != null) {
 					return this.inner.GetProcedures(catalog, schema, procedure);
 				}
 			} catch (DataAccessException ex) {
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.Z() != 0) {
-					base.EH();
+				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+					base.UseRetry();
 					return this.GetProcedures(catalog, schema, procedure);
 				}
 				throw;
@@ -267,14 +267,14 @@ namespace Cluster.Failover {
 		}
 
 		public EvdeFen.Sql.SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procedure) {
-			base.w(OperationKind.Metadata);
+			base.BeginCall(OperationKind.Metadata);
 			try {
 				if (this.inner != null) {
 					return this.inner.GetProcedureParameters(catalog, schema, procedure);
 				}
 			} catch (DataAccessException ex) {
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.Z() != 0) {
-					base.EH();
+				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+					base.UseRetry();
 					return this.GetProcedureParameters(catalog, schema, procedure);
 				}
 				throw;
@@ -301,7 +301,7 @@ namespace Cluster.Failover {
 		}
 
 		public EvdeFen.Sql.IResultSet ExecuteQuery(EvdeFen.Sql.IDataStatement statement, EvdeFen.Sql.QueryParameterCollection parameters, int maxRows) {
-			base.w(OperationKind.Query);
+			base.BeginCall(OperationKind.Query);
 			try {
 				if (this.inner != null) {
 					EvdeFen.Sql.IResultSet resultSet = this.inner.ExecuteQuery(statement, parameters, maxRows);
@@ -313,8 +313,8 @@ namespace Cluster.Failover {
 					return resultSet;
 				}
 			} catch (DataAccessException ex) {
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.Z() != 0) {
-					base.EH();
+				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+					base.UseRetry();
 					// A retried query re-executes the whole statement with the same parameters and
 					// maxRows. The new result set gets its own watcher registration.
 					return this.ExecuteQuery(statement, parameters, maxRows);
@@ -326,33 +326,33 @@ namespace Cluster.Failover {
 		}
 
 		public void TestConnection() {
-			base.w(OperationKind.Query);
+			base.BeginCall(OperationKind.Query);
 			try {
 				if (this.inner != null) {
 					this.inner.TestConnection();
 				}
 			} catch (DataAccessException ex) {
-				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.Z() == 0) {
+				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
 					throw;
 				}
-				base.EH();
+				base.UseRetry();
 				this.TestConnection();
 			}
 		}
 
 		public void Connect() {
-			// Connect calls base.k() where the other guarded calls use base.w. Its retry rule is
+			// Connect calls base.BeginConnect() where the other guarded calls use base.BeginCall. Its retry rule is
 			// the same.
-			base.k();
+			base.BeginConnect();
 			try {
 				if (this.inner != null) {
 					this.inner.Connect();
 				}
 			} catch (DataAccessException ex) {
-				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.Z() == 0) {
+				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
 					throw;
 				}
-				base.EH();
+				base.UseRetry();
 				this.Connect();
 			}
 		}
@@ -367,10 +367,10 @@ namespace Cluster.Failover {
 		}
 
 		public void OnNextPage(object state) {
-			// The "_nextpage_ensureoauth" setting is passed to pp with true. S() runs only when
+			// The "_nextpage_ensureoauth" setting is passed to pp with true. EnsureFreshToken() runs only when
 			// that check passes, which refreshes authentication before the next page is read.
-			if (ExceptionFilter.pp(base.c("_nextpage_ensureoauth"), true)) {
-				this.S();
+			if (ExceptionFilter.pp(base.GetConnectionProperty("_nextpage_ensureoauth"), true)) {
+				this.EnsureFreshToken();
 			}
 		}
 
@@ -378,7 +378,7 @@ namespace Cluster.Failover {
 		}
 
 		public EvdeFen.Sql.IResultSet GetRelationalCatalogs(string filter) {
-			base.w(OperationKind.Query);
+			base.BeginCall(OperationKind.Query);
 			// These calls work only when the inner access also implements IRelationalDataAccess.
 			// Otherwise they return null, or do nothing, and they are never retried.
 			if (this.inner is EvdeFen.Sql.IRelationalDataAccess) {
@@ -388,7 +388,7 @@ namespace Cluster.Failover {
 		}
 
 		public EvdeFen.Sql.IResultSet GetRelationalUsers(string filter) {
-			base.w(OperationKind.Query);
+			base.BeginCall(OperationKind.Query);
 			if (this.inner is EvdeFen.Sql.IRelationalDataAccess) {
 				return ((EvdeFen.Sql.IRelationalDataAccess)this.inner).GetRelationalUsers(filter);
 			}
@@ -396,7 +396,7 @@ namespace Cluster.Failover {
 		}
 
 		public void ChangeCatalog(string catalog) {
-			base.w(OperationKind.Query);
+			base.BeginCall(OperationKind.Query);
 			if (this.inner is EvdeFen.Sql.IRelationalDataAccess) {
 				((EvdeFen.Sql.IRelationalDataAccess)this.inner).ChangeCatalog(catalog);
 			}
