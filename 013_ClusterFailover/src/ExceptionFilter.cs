@@ -7,7 +7,7 @@ namespace Cluster.Failover {
   /// </summary>
   internal static class ExceptionFilter {
     /// <summary>True when the error, or one of its inner causes, is of the given type.</summary>
-    public static bool Hy(Exception error, Type type) {
+    public static bool HasCause(Exception error, Type type) {
       for (Exception current = error; current != null; current = current.InnerException) {
         if (type.IsInstanceOfType(current))
           return true;
@@ -15,7 +15,7 @@ namespace Cluster.Failover {
       return false;
     }
 
-    public static bool pp(string value, bool defaultValue) {
+    public static bool ParseBool(string value, bool defaultValue) {
       return StringHelper2.ParseBool(value, defaultValue);
     }
 
@@ -29,7 +29,7 @@ namespace Cluster.Failover {
     /// comes from (0 the procedure, 1 the statement); name style 0 compares the names as written,
     /// any other style compares them without their leading '@'. Case is ignored.
     /// </summary>
-    public static bool Q(string name, int kind, string parameterName, int nameStyle) {
+    public static bool ParameterNamesMatch(string name, int kind, string parameterName, int nameStyle) {
       if (name == null || parameterName == null)
         return false;
       if (nameStyle != 0) {

@@ -318,7 +318,7 @@ namespace Cluster.Failover
       for (int i = 0; i < parameters.D(); ++i)
       {
         SpParameterInfo p = ((ListAccessor<SpParameterInfo>)parameters).n(i);
-        if (ExceptionFilter.Q(p.GetParameterName(), 0, parameterName, nameStyle))
+        if (ExceptionFilter.ParameterNamesMatch(p.GetParameterName(), 0, parameterName, nameStyle))
           return p;
       }
       return null;
@@ -335,7 +335,7 @@ namespace Cluster.Failover
       {
         SqlValueExpression value = oValues.KR(i);
 
-        if (ExceptionFilter.Q(value.GetParameterName(), 1, parameterName, nameStyle))
+        if (ExceptionFilter.ParameterNamesMatch(value.GetParameterName(), 1, parameterName, nameStyle))
         {
           ProcedureInfo oColumns = GetParameterProcedure();
           // The expression list may hold more entries than the parameter procedure. An index
@@ -374,7 +374,7 @@ namespace Cluster.Failover
       for (int i = 0; i < parameters.D(); ++i)
       {
         SpParameterInfo p = ((ListAccessor<SpParameterInfo>)parameters).n(i);
-        if (ExceptionFilter.Q(p.GetParameterName(), 0, parameterName, nameStyle))
+        if (ExceptionFilter.ParameterNamesMatch(p.GetParameterName(), 0, parameterName, nameStyle))
           return p;
       }
       return null;

@@ -24,7 +24,7 @@ namespace Cluster.Failover {
 				// Retries only when the failure matches ConnectionLostException and base.RetriesLeft() is
 				// nonzero. Any other failure, or a zero RetriesLeft(), is rethrown. The retry calls this
 				// method again, so base.BeginCall runs again before the next attempt.
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+				if (ExceptionFilter.HasCause(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
 					base.UseRetry();
 					return this.GetAutoCommit();
 				}
@@ -44,7 +44,7 @@ namespace Cluster.Failover {
 			} catch (DataAccessException ex) {
 				// Same retry rule as GetAutoCommit, written as the negated test: rethrow unless
 				// the failure is a lost connection and RetriesLeft() is nonzero.
-				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
+				if (!ExceptionFilter.HasCause(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
 					throw;
 				}
 				base.UseRetry();
@@ -59,7 +59,7 @@ namespace Cluster.Failover {
 					this.inner.BeginTransaction();
 				}
 			} catch (DataAccessException ex) {
-				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
+				if (!ExceptionFilter.HasCause(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
 					throw;
 				}
 				base.UseRetry();
@@ -74,7 +74,7 @@ namespace Cluster.Failover {
 					this.inner.CommitTransaction();
 				}
 			} catch (DataAccessException ex) {
-				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
+				if (!ExceptionFilter.HasCause(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
 					throw;
 				}
 				base.UseRetry();
@@ -89,7 +89,7 @@ namespace Cluster.Failover {
 					this.inner.RollbackTransaction();
 				}
 			} catch (DataAccessException ex) {
-				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
+				if (!ExceptionFilter.HasCause(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
 					throw;
 				}
 				base.UseRetry();
@@ -111,7 +111,7 @@ namespace Cluster.Failover {
 					return this.inner.GetIsolationLevel();
 				}
 			} catch (DataAccessException ex) {
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+				if (ExceptionFilter.HasCause(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
 					base.UseRetry();
 					return this.GetIsolationLevel();
 				}
@@ -128,7 +128,7 @@ namespace Cluster.Failover {
 					this.inner.SetIsolationLevel(level);
 				}
 			} catch (DataAccessException ex) {
-				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
+				if (!ExceptionFilter.HasCause(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
 					throw;
 				}
 				base.UseRetry();
@@ -159,7 +159,7 @@ namespace Cluster.Failover {
 					return this.inner.GetCatalogs();
 				}
 			} catch (DataAccessException ex) {
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+				if (ExceptionFilter.HasCause(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
 					base.UseRetry();
 					return this.GetCatalogs();
 				}
@@ -177,7 +177,7 @@ namespace Cluster.Failover {
 					return this.inner.GetSchemas(catalog);
 				}
 			} catch (DataAccessException ex) {
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+				if (ExceptionFilter.HasCause(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
 					base.UseRetry();
 					return this.GetSchemas(catalog);
 				}
@@ -193,7 +193,7 @@ namespace Cluster.Failover {
 					return this.inner.GetTables(catalog, schema, table, tableTypes);
 				}
 			} catch (DataAccessException ex) {
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+				if (ExceptionFilter.HasCause(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
 					base.UseRetry();
 					return this.GetTables(catalog, schema, table, tableTypes);
 				}
@@ -209,7 +209,7 @@ namespace Cluster.Failover {
 					return this.inner.GetColumns(catalog, schema, table);
 				}
 			} catch (DataAccessException ex) {
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+				if (ExceptionFilter.HasCause(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
 					base.UseRetry();
 					return this.GetColumns(catalog, schema, table);
 				}
@@ -241,7 +241,7 @@ namespace Cluster.Failover {
 					return this.inner.GetIndexes(catalog, schema, table);
 				}
 			} catch (DataAccessException ex) {
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+				if (ExceptionFilter.HasCause(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
 					base.UseRetry();
 					return this.GetIndexes(catalog, schema, table);
 				}
@@ -257,7 +257,7 @@ namespace Cluster.Failover {
 					return this.inner.GetProcedures(catalog, schema, procedure);
 				}
 			} catch (DataAccessException ex) {
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+				if (ExceptionFilter.HasCause(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
 					base.UseRetry();
 					return this.GetProcedures(catalog, schema, procedure);
 				}
@@ -273,7 +273,7 @@ namespace Cluster.Failover {
 					return this.inner.GetProcedureParameters(catalog, schema, procedure);
 				}
 			} catch (DataAccessException ex) {
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+				if (ExceptionFilter.HasCause(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
 					base.UseRetry();
 					return this.GetProcedureParameters(catalog, schema, procedure);
 				}
@@ -313,7 +313,7 @@ namespace Cluster.Failover {
 					return resultSet;
 				}
 			} catch (DataAccessException ex) {
-				if (ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
+				if (ExceptionFilter.HasCause(ex, typeof(ConnectionLostException)) && base.RetriesLeft() != 0) {
 					base.UseRetry();
 					// A retried query re-executes the whole statement with the same parameters and
 					// maxRows. The new result set gets its own watcher registration.
@@ -332,7 +332,7 @@ namespace Cluster.Failover {
 					this.inner.TestConnection();
 				}
 			} catch (DataAccessException ex) {
-				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
+				if (!ExceptionFilter.HasCause(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
 					throw;
 				}
 				base.UseRetry();
@@ -349,7 +349,7 @@ namespace Cluster.Failover {
 					this.inner.Connect();
 				}
 			} catch (DataAccessException ex) {
-				if (!ExceptionFilter.Hy(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
+				if (!ExceptionFilter.HasCause(ex, typeof(ConnectionLostException)) || base.RetriesLeft() == 0) {
 					throw;
 				}
 				base.UseRetry();
@@ -367,9 +367,9 @@ namespace Cluster.Failover {
 		}
 
 		public void OnNextPage(object state) {
-			// The "_nextpage_ensureoauth" setting is passed to pp with true. EnsureFreshToken() runs only when
+			// The "_nextpage_ensureoauth" setting is passed to ParseBool with true. EnsureFreshToken() runs only when
 			// that check passes, which refreshes authentication before the next page is read.
-			if (ExceptionFilter.pp(base.GetConnectionProperty("_nextpage_ensureoauth"), true)) {
+			if (ExceptionFilter.ParseBool(base.GetConnectionProperty("_nextpage_ensureoauth"), true)) {
 				this.EnsureFreshToken();
 			}
 		}
