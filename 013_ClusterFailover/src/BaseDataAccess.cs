@@ -168,7 +168,7 @@ namespace Cluster.Failover {
       foreach (IRequestContext row in system.ReadRows(new DataAccessAdapter(connection, this), select, parameters)) {
         object[] values = new object[columns.Length];
         for (int i = 0; i < columns.Length; i++)
-          values[i] = row.Og(columns[i].GetColumnName());
+          values[i] = row.GetValue(columns[i].GetColumnName());
         rows.Add(values);
       }
       return new RowResultSet(columns, rows, -1);

@@ -8,13 +8,13 @@ namespace Cluster.Failover {
   /// </summary>
   internal interface IRequestContext {
     /// <summary>The value of a name, or null.</summary>
-    string Og(string name);
+    string GetValue(string name);
 
     /// <summary>Every value, by name.</summary>
-    StringIndexMap<string, string> Og();
+    StringIndexMap<string, string> GetValues();
 
     /// <summary>Sets the value of a name; a name ending in '#' adds the value to that indexed name.</summary>
-    void LO(string name, string value);
+    void SetValue(string name, string value);
 
     /// <summary>The value at a position (from 0) of an indexed name, or null.</summary>
     string LJ(string name, int index);
@@ -23,13 +23,13 @@ namespace Cluster.Failover {
     void CC(string name, string value, int index);
 
     /// <summary>The number of values of an indexed name.</summary>
-    int OM(string name);
+    int GetCount(string name);
 
     /// <summary>Removes a name and its indexed values; "*" removes every value.</summary>
-    void ON(string name);
+    void RemoveValue(string name);
 
     /// <summary>The names that hold a value.</summary>
-    IEnumerable<string> OO();
+    IEnumerable<string> GetNames();
 
     /// <summary>Takes over every value of the given map.</summary>
     void Ov(StringIndexMap<string, string> values);

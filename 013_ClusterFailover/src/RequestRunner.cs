@@ -32,14 +32,14 @@ namespace Cluster.Failover {
 
     /// <summary>Sets a value of the current row.</summary>
     public void KU(string name, string value) {
-      current.LO(name, value);
+      current.SetValue(name, value);
     }
 
     /// <summary>Emits the current row and starts a new one.</summary>
     public void OL() {
       StringIndexMap<string, string> row = new StringIndexMap<string, string>();
-      foreach (string name in current.OO())
-        row.Put(name, current.Og(name));
+      foreach (string name in current.GetNames())
+        row.Put(name, current.GetValue(name));
       output.Add(row);
       current = NewRow();
     }

@@ -25,7 +25,7 @@ namespace Cluster.Failover {
         return;
       for (int i = 0; i < columns.Length && i < row.Count; i++) {
         if (columns[i] != null)
-          context.LO(columns[i].GetColumnName(), row.Get(i));
+          context.SetValue(columns[i].GetColumnName(), row.Get(i));
       }
     }
   }

@@ -164,9 +164,9 @@ namespace Cluster.Failover {
     /// holds already is overwritten.
     /// </summary>
     public static void CopyValues(IRequestContext from, IRequestContext to, bool replace) {
-      foreach (string name in new List<string>(from.OO())) {
-        if (replace || to.Og(name) == null)
-          to.LO(name, from.Og(name));
+      foreach (string name in new List<string>(from.GetNames())) {
+        if (replace || to.GetValue(name) == null)
+          to.SetValue(name, from.GetValue(name));
       }
     }
 

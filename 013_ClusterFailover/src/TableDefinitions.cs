@@ -84,7 +84,7 @@ namespace Cluster.Failover {
         return null;
       XeroRequestContext request = new XeroRequestContext();
       foreach (XElement set in script.Elements(Rsb + "set").Concat(methodScript.Elements(Rsb + "set")))
-        request.LO((string)set.Attribute("attr"), (string)set.Attribute("value"));
+        request.SetValue((string)set.Attribute("attr"), (string)set.Attribute("value"));
       XElement call = methodScript.Element(Rsb + "call");
       operation = call == null ? null : (string)call.Attribute("op");
       return request;

@@ -8,7 +8,7 @@ namespace Cluster.Failover {
   /// </summary>
   internal sealed class UpdateRequest : XeroRequest {
     protected override void Run(IDataConnection connection, IRequestContext request, IRequestProcessor processor, RequestRunner runner) {
-      bool insert = StringHelper2.EqualsIgnoreCase(request.Og("Operation"), "INSERT") && StringHelper2.IsNullOrEmpty(request.Og("ResourceId"));
+      bool insert = StringHelper2.EqualsIgnoreCase(request.GetValue("Operation"), "INSERT") && StringHelper2.IsNullOrEmpty(request.GetValue("ResourceId"));
       Reply(Write(connection, request, insert ? "PUT" : "POST", GetAddress(request)), processor, runner);
     }
   }

@@ -220,9 +220,9 @@ namespace Cluster.Failover
       if (isModifiedColumn && !inCriteria && nonInclusiveFilter)
       {
         if (StringHelper2.EqualsIgnoreCase(table, "Journals"))
-          request.LO("modifiedafter", strVal);
+          request.SetValue("modifiedafter", strVal);
         else
-          request.LO("updateddateutc", strVal);
+          request.SetValue("updateddateutc", strVal);
         return true;
       }
       return false;
@@ -254,7 +254,7 @@ namespace Cluster.Failover
         {
           if (IsFilter)
           {
-            request.LO("PaymentsOnly", value);
+            request.SetValue("PaymentsOnly", value);
             return true;
           }
         }
@@ -273,8 +273,8 @@ namespace Cluster.Failover
       {
         // Only the first offset criterion is used; later ones are still treated as handled and
         // give no filter.
-        if (StringHelper2.IsNullOrEmpty(request.Og("offset")))
-          request.LO("offset", value);
+        if (StringHelper2.IsNullOrEmpty(request.GetValue("offset")))
+          request.SetValue("offset", value);
         return true;
       }
       return false;
@@ -469,9 +469,9 @@ namespace Cluster.Failover
             // Equality on an ambiguous column becomes a request parameter named after the column
             // plus "Value"; types other than string and date are dropped here.
             if (colType == StringColumnType)
-              request.LO(xPath + "Value", strVal);
+              request.SetValue(xPath + "Value", strVal);
             else if (colType == DateColumnType)
-              request.LO(xPath + "Value", StringHelper2.FormatDate(strVal, "yyyy-MM-dd"));
+              request.SetValue(xPath + "Value", StringHelper2.FormatDate(strVal, "yyyy-MM-dd"));
             return;
           }
         }

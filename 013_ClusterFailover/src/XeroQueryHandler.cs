@@ -44,9 +44,9 @@ namespace Cluster.Failover
     public void ProcessRequest(global::QueryResult query)
     {
       Initialize(query);
-      Action = base.Properties.Og("Action");
-      RepeatElement = StringHelper2.ValueOrDefault(base.Properties.Og("RepeatElement"), "");
-      SubRepeatElement = StringHelper2.ValueOrDefault(base.Properties.Og("SubRepeatElement"), "");
+      Action = base.Properties.GetValue("Action");
+      RepeatElement = StringHelper2.ValueOrDefault(base.Properties.GetValue("RepeatElement"), "");
+      SubRepeatElement = StringHelper2.ValueOrDefault(base.Properties.GetValue("SubRepeatElement"), "");
       IsCollectionEndpoint = Schema == SchemaType.Files || Schema == SchemaType.Assets || Schema == SchemaType.Projects;
       String resource;
       if (IsCollectionEndpoint)
@@ -58,20 +58,20 @@ namespace Cluster.Failover
         RootPath = "/Response";
       }
 
-      resource = base.Properties.Og("Resource");
-      if (!StringHelper2.IsNullOrEmpty(base.Properties.Og("rows@next")))
+      resource = base.Properties.GetValue("Resource");
+      if (!StringHelper2.IsNullOrEmpty(base.Properties.GetValue("rows@next")))
       {
         String[] nextParts;
-        nextParts = StringHelper2.SplitAsIs(base.Properties.Og("rows@next"), "|");
+        nextParts = StringHelper2.SplitAsIs(base.Properties.GetValue("rows@next"), "|");
         if (StringHelper2.EqualsIgnoreCase(resource, "Journals"))
         {
           PageNumber = StringHelper2.ToInt(nextParts[0], 0);
-          base.Properties.LO("offset", nextParts[1]);
+          base.Properties.SetValue("offset", nextParts[1]);
         }
         else
         {
           PageNumber = StringHelper2.ToInt(nextParts[0], 0);
-          base.Properties.LO("page", nextParts[1]);
+          base.Properties.SetValue("page", nextParts[1]);
         }
       }
 
@@ -82,7 +82,7 @@ namespace Cluster.Failover
       ColumnMetadata = new ColumnMetadataCollection(columnInfos);
       KeyColumn = FindKeyColumn();
       ClassifyColumns();
-      base.Properties.LO("XeroKeyAttr", KeyColumn);
+      base.Properties.SetValue("XeroKeyAttr", KeyColumn);
       EvdeFen.Sql.IDataConnection connection = (EvdeFen.Sql.IDataConnection)query.OK("connection");
       if (statement is EvdeFen.Sql.SqlQueryStatement && SliceQueryHelper.HasSliceColumn(connection, table.GetName()))
       {
@@ -117,15 +117,15 @@ namespace Cluster.Failover
           throw new XeroException("Xero", "Provided TenantId value '" + TenantIdValue + "' is not valid, check the Tenants view.");
         }
 
-        base.Properties.LO("TenantId", TenantIdValue);
+        base.Properties.SetValue("TenantId", TenantIdValue);
       }
 
       bool isHistory = false;
       if (Schema == SchemaType.Accounting && StringHelper2.EqualsIgnoreCase(resource, "History"))
       {
         isHistory = true;
-        resource = base.Properties.Og("History");
-        base.Properties.LO("Resource", "History" + resource);
+        resource = base.Properties.GetValue("History");
+        base.Properties.SetValue("Resource", "History" + resource);
       }
 
       if (StringHelper2.IsNullOrEmpty(ResourceId))
@@ -214,8 +214,8 @@ namespace Cluster.Failover
       // element names are configured they replace the list ones, and otherwise the list ones stay.
       if (HasResourceId)
       {
-        RepeatElement = StringHelper2.ValueOrDefault(base.Properties.Og("SingularRepeatElement"), RepeatElement);
-        SubRepeatElement = StringHelper2.ValueOrDefault(base.Properties.Og("SingularSubRepeatElement"), SubRepeatElement);
+        RepeatElement = StringHelper2.ValueOrDefault(base.Properties.GetValue("SingularRepeatElement"), RepeatElement);
+        SubRepeatElement = StringHelper2.ValueOrDefault(base.Properties.GetValue("SingularSubRepeatElement"), SubRepeatElement);
       }
 
       if (!StringHelper2.IsNullOrEmpty(SubRepeatElement) && !StringHelper2.IsNullOrEmpty(ResourceId))
@@ -258,11 +258,11 @@ namespace Cluster.Failover
         // The filter source depends on the endpoint. With an id, only special filters are built.
         // With where support, a where clause is built. For other accounting or payroll tables, the
         // date properties are reset before the filter is built. Asset lists get their own filter.
-        bool supportsWhere = (Schema == SchemaType.Accounting || Schema == SchemaType.Payroll) && StringHelper2.ParseBool(base.Properties.Og("SupportsWhere"), false);
-        bool hasSpecialFilter = StringHelper2.ParseBool(base.Properties.Og("HasSpecialFilter"), false);
+        bool supportsWhere = (Schema == SchemaType.Accounting || Schema == SchemaType.Payroll) && StringHelper2.ParseBool(base.Properties.GetValue("SupportsWhere"), false);
+        bool hasSpecialFilter = StringHelper2.ParseBool(base.Properties.GetValue("HasSpecialFilter"), false);
         if (!StringHelper2.IsNullOrEmpty(ResourceId))
         {
-          base.Properties.LO("ResourceId", ResourceId);
+          base.Properties.SetValue("ResourceId", ResourceId);
           if (hasSpecialFilter)
           {
             try
@@ -279,13 +279,13 @@ namespace Cluster.Failover
         {
           // This property is blanked before the filter is built, so a value left from an earlier
           // statement on the shared properties is not sent.
-          base.Properties.LO("updateddateutc", "");
+          base.Properties.SetValue("updateddateutc", "");
           String whereClause;
           whereClause = "";
           try
           {
             whereClause = QueryOptions.BuildRequestFilter(Parser.GetSelect(), ColumnMetadata, base.Properties);
-            base.Properties.LO("isOrClause", QueryOptions.HasOrCondition() + "");
+            base.Properties.SetValue("isOrClause", QueryOptions.HasOrCondition() + "");
           }
           catch (Exception ex)
           {
@@ -294,13 +294,13 @@ namespace Cluster.Failover
 
           if (!StringHelper2.IsNullOrEmpty(whereClause))
           {
-            base.Properties.LO("where", whereClause);
+            base.Properties.SetValue("where", whereClause);
           }
         }
         else if (Schema == SchemaType.Accounting || Schema == SchemaType.Payroll)
         {
-          base.Properties.LO("modifiedafter", "");
-          base.Properties.LO("createddateutc", "");
+          base.Properties.SetValue("modifiedafter", "");
+          base.Properties.SetValue("createddateutc", "");
           try
           {
             QueryOptions.BuildRequestFilter(Parser.GetSelect(), ColumnMetadata, base.Properties);
@@ -322,11 +322,11 @@ namespace Cluster.Failover
           }
         }
 
-        if (!StringHelper2.IsNullOrEmpty(base.Properties.Og("OutputOffset")))
+        if (!StringHelper2.IsNullOrEmpty(base.Properties.GetValue("OutputOffset")))
         {
           // If OutputOffset is present but not numeric, it becomes -1, and then every counted row
           // passes the check in HandleResponse.
-          PageOffset = StringHelper2.ToInt(base.Properties.Og("OutputOffset"), -1);
+          PageOffset = StringHelper2.ToInt(base.Properties.GetValue("OutputOffset"), -1);
         }
 
         // LIMIT is enforced in HandleResponse only when the filter can be applied remotely.
@@ -340,14 +340,14 @@ namespace Cluster.Failover
         // The asset list is fetched once per status, Registered, Draft and Disposed, only when
         // neither an id nor a status was given. Request is then cleared so the generic send below
         // does not issue a fourth call.
-        if (Schema == SchemaType.Assets && resource.Equals("Assets") && StringHelper2.IsNullOrEmpty(ResourceId) && StringHelper2.IsNullOrEmpty(base.Properties.Og("AssetStatusValue")))
+        if (Schema == SchemaType.Assets && resource.Equals("Assets") && StringHelper2.IsNullOrEmpty(ResourceId) && StringHelper2.IsNullOrEmpty(base.Properties.GetValue("AssetStatusValue")))
         {
           HasAssetStatusVariants = true;
-          base.Properties.LO("AssetStatusValue", "Registered");
+          base.Properties.SetValue("AssetStatusValue", "Registered");
           Context.PQ(Request, base.Properties, this);
-          base.Properties.LO("AssetStatusValue", "Draft");
+          base.Properties.SetValue("AssetStatusValue", "Draft");
           Context.PQ(Request, base.Properties, this);
-          base.Properties.LO("AssetStatusValue", "Disposed");
+          base.Properties.SetValue("AssetStatusValue", "Disposed");
           Context.PQ(Request, base.Properties, this);
           Request = null;
         }
@@ -359,22 +359,22 @@ namespace Cluster.Failover
         // stay inserts.
         if (!StringHelper2.IsNullOrEmpty(ResourceId))
         {
-          base.Properties.LO(KeyColumn, ResourceId);
+          base.Properties.SetValue(KeyColumn, ResourceId);
           if (Schema == SchemaType.Files && resource.Equals("Associations"))
           {
-            base.Properties.LO("ResourceId", ResourceId);
-            base.Properties.LO("Operation", "INSERT");
+            base.Properties.SetValue("ResourceId", ResourceId);
+            base.Properties.SetValue("Operation", "INSERT");
           }
           else
           {
-            base.Properties.LO("ResourceId", ResourceId);
-            base.Properties.LO("Operation", "UPDATE");
+            base.Properties.SetValue("ResourceId", ResourceId);
+            base.Properties.SetValue("Operation", "UPDATE");
             Action = "Merge";
           }
         }
         else
         {
-          base.Properties.LO("Operation", "INSERT");
+          base.Properties.SetValue("Operation", "INSERT");
         }
 
         IRequestCommand command;
@@ -417,9 +417,9 @@ namespace Cluster.Failover
         // Only the first response's XML is kept. It is exposed on the properties before the
         // response paths are set and the follow-up read is issued.
         IRequestContext[] responses = Context.Ki(command, base.Properties);
-        if (!StringHelper2.IsNullOrEmpty(responses[0].Og("responseXML")))
+        if (!StringHelper2.IsNullOrEmpty(responses[0].GetValue("responseXML")))
         {
-          base.Properties.LO("responseXML", responses[0].Og("responseXML"));
+          base.Properties.SetValue("responseXML", responses[0].GetValue("responseXML"));
         }
 
         AddResponsePaths(base.Properties);
@@ -439,11 +439,11 @@ namespace Cluster.Failover
       }
       else if (Action.Equals("Merge"))
       {
-        base.Properties.LO("Operation", "UPDATE");
+        base.Properties.SetValue("Operation", "UPDATE");
         if (!StringHelper2.IsNullOrEmpty(ResourceId))
         {
-          base.Properties.LO(KeyColumn, ResourceId);
-          base.Properties.LO("ResourceId", ResourceId);
+          base.Properties.SetValue(KeyColumn, ResourceId);
+          base.Properties.SetValue("ResourceId", ResourceId);
         }
 
         IRequestCommand command;
@@ -497,9 +497,9 @@ namespace Cluster.Failover
         }
 
         IRequestContext[] responses = Context.Ki(command, base.Properties);
-        if (!StringHelper2.IsNullOrEmpty(responses[0].Og("responseXML")))
+        if (!StringHelper2.IsNullOrEmpty(responses[0].GetValue("responseXML")))
         {
-          base.Properties.LO("responseXML", responses[0].Og("responseXML"));
+          base.Properties.SetValue("responseXML", responses[0].GetValue("responseXML"));
         }
 
         IsWriteOperation = true;
@@ -515,11 +515,11 @@ namespace Cluster.Failover
       }
       else if (Action.Equals("Delete"))
       {
-        base.Properties.LO("Operation", "DELETE");
+        base.Properties.SetValue("Operation", "DELETE");
         if (!StringHelper2.IsNullOrEmpty(ResourceId))
         {
-          base.Properties.LO(KeyColumn, ResourceId);
-          base.Properties.LO("ResourceId", ResourceId);
+          base.Properties.SetValue(KeyColumn, ResourceId);
+          base.Properties.SetValue("ResourceId", ResourceId);
         }
 
         try
@@ -596,7 +596,7 @@ namespace Cluster.Failover
       }
 
       index = 0;
-      while (index < request.OM("xmlRequestPath"))
+      while (index < request.GetCount("xmlRequestPath"))
       {
         String path;
         path = request.LJ("xmlRequestPath", index);
@@ -678,7 +678,7 @@ namespace Cluster.Failover
       groupId = null;
       ChannelList<String> contactIds = new ChannelList<String>();
       int index = 0;
-      while (index < request.OM("xmlRequestPath"))
+      while (index < request.GetCount("xmlRequestPath"))
       {
         String path;
         path = request.LJ("xmlRequestPath", index);
@@ -704,8 +704,8 @@ namespace Cluster.Failover
       // The collected paths are cleared, because the whole request body is now carried by the
       // aggregate value. Any aggregate value already supplied is appended after the built
       // contacts.
-      request.ON("xmlRequestPath");
-      request.ON("xmlRequestPathValue");
+      request.RemoveValue("xmlRequestPath");
+      request.RemoveValue("xmlRequestPathValue");
       SegmentBuilder builder;
       builder = new SegmentBuilder();
       index = 0;
@@ -718,17 +718,17 @@ namespace Cluster.Failover
       }
 
       String aggregateValue;
-      aggregateValue = request.Og("xmlRequestAggregateValue");
+      aggregateValue = request.GetValue("xmlRequestAggregateValue");
       if (!StringHelper2.IsNullOrEmpty(aggregateValue))
       {
         builder.gE(aggregateValue);
       }
 
-      request.LO("xmlRequestAggregateValue", builder.ToString());
-      request.LO("xmlRequestAggregatePath", "/Contacts");
-      request.LO("Operation", "INSERT");
-      request.LO("Resource", "ContactGroup#Contacts");
-      request.LO("ResourceId", groupId);
+      request.SetValue("xmlRequestAggregateValue", builder.ToString());
+      request.SetValue("xmlRequestAggregatePath", "/Contacts");
+      request.SetValue("Operation", "INSERT");
+      request.SetValue("Resource", "ContactGroup#Contacts");
+      request.SetValue("ResourceId", groupId);
     }
 
     /// <summary>
@@ -752,7 +752,7 @@ namespace Cluster.Failover
       String status;
       status = null;
       int index = 0;
-      while (index < request.OM("xmlRequestPath"))
+      while (index < request.GetCount("xmlRequestPath"))
       {
         String path;
         path = request.LJ("xmlRequestPath", index);
@@ -774,8 +774,8 @@ namespace Cluster.Failover
         index++;
       }
 
-      request.ON("xmlRequestPath");
-      request.ON("xmlRequestPathValue");
+      request.RemoveValue("xmlRequestPath");
+      request.RemoveValue("xmlRequestPathValue");
       index = 0;
       if (!StringHelper2.IsNullOrEmpty(groupId))
       {
@@ -795,7 +795,7 @@ namespace Cluster.Failover
         request.CC("xmlRequestPathValue", status, index++);
       }
 
-      request.LO("ResourceId", ResourceId);
+      request.SetValue("ResourceId", ResourceId);
     }
 
     private void LoadContactGroupContact(IRequestContext request, String groupId, String position)
@@ -824,9 +824,9 @@ namespace Cluster.Failover
           throw new XeroException("Xero", "ContactGroup ID '" + position + "|" + groupId + "' does not refer to a contact");
         }
 
-        request.LO("Resource", "ContactGroups#Contacts");
-        request.LO("ResourceId", groupId);
-        request.LO("DeleteContactId", contactId);
+        request.SetValue("Resource", "ContactGroups#Contacts");
+        request.SetValue("ResourceId", groupId);
+        request.SetValue("DeleteContactId", contactId);
       }
       finally
       {
@@ -859,7 +859,7 @@ namespace Cluster.Failover
       if (!hasStatus)
       {
         int index = 0;
-        while (index < request.OM("xmlRequestPath"))
+        while (index < request.GetCount("xmlRequestPath"))
         {
           String path;
           path = request.LJ("xmlRequestPath", index);
@@ -879,7 +879,7 @@ namespace Cluster.Failover
         }
 
         int index = 0;
-        while (index < request.OM("xmlRequestPath"))
+        while (index < request.GetCount("xmlRequestPath"))
         {
           String path;
           path = request.LJ("xmlRequestPath", index);
@@ -912,7 +912,7 @@ namespace Cluster.Failover
       if (!hasStatus)
       {
         int index = 0;
-        while (index < request.OM("xmlRequestPath"))
+        while (index < request.GetCount("xmlRequestPath"))
         {
           String path;
           path = request.LJ("xmlRequestPath", index);
@@ -932,7 +932,7 @@ namespace Cluster.Failover
         }
 
         int index = 0;
-        while (index < request.OM("xmlRequestPath"))
+        while (index < request.GetCount("xmlRequestPath"))
         {
           String path;
           path = request.LJ("xmlRequestPath", index);
@@ -996,7 +996,7 @@ namespace Cluster.Failover
       String lineItemPrefix;
       lineItemPrefix = StringHelper.n(SubRepeatElement, 9);
       int index = 0;
-      while (index < request.OM("xmlRequestPath"))
+      while (index < request.GetCount("xmlRequestPath"))
       {
         String path;
         path = request.LJ("xmlRequestPath", index);
@@ -1114,14 +1114,14 @@ namespace Cluster.Failover
       {
         IRequestContext saved;
         saved = Context.OK();
-        saved.Ov(row.Og());
+        saved.Ov(row.GetValues());
         StringHelper2.CopyValues(row, saved, true);
-        Context.OR().ON("*");
+        Context.OR().RemoveValue("*");
         Context.KU("@affectedrows", "1");
         Context.OL();
         IsWriteOperation = false;
         row = Context.OR();
-        row.Ov(saved.Og());
+        row.Ov(saved.GetValues());
         StringHelper2.CopyValues(saved, row, true);
       }
 
@@ -1130,16 +1130,16 @@ namespace Cluster.Failover
       if (HasAssetStatusVariants)
       {
         Context.OR().Ov(false);
-        foreach (String key in row.OO())
+        foreach (String key in row.GetNames())
         {
-          Context.KU(key, row.Og(key));
+          Context.KU(key, row.GetValue(key));
         }
 
         row = Context.OR();
       }
 
       // Rows that have no key value are dropped without counting toward paging.
-      if (!StringHelper2.IsNullOrEmpty(KeyColumn) && StringHelper2.IsNullOrEmpty(row.Og(KeyColumn)))
+      if (!StringHelper2.IsNullOrEmpty(KeyColumn) && StringHelper2.IsNullOrEmpty(row.GetValue(KeyColumn)))
       {
         return;
       }
@@ -1151,24 +1151,24 @@ namespace Cluster.Failover
       {
         PageNumber++;
         String nextPage;
-        nextPage = row.Og("nextPage");
+        nextPage = row.GetValue("nextPage");
         // A continuation token is handed out only while the limit is not yet reached and no single
         // resource was addressed. It has the form "pageNumber|nextPage", which ProcessRequest
         // splits back apart when it reads rows@next.
         if (!StringHelper2.IsNullOrEmpty(nextPage) && !((PageNumber >= PageLimit + PageOffset && PageLimit >= 0) || HasResourceId))
         {
-          row.LO("rows@next", PageNumber + "|" + nextPage);
+          row.SetValue("rows@next", PageNumber + "|" + nextPage);
         }
 
         if (!StringHelper2.IsNullOrEmpty(TenantIdValue))
         {
-          row.LO("TenantId", TenantIdValue);
+          row.SetValue("TenantId", TenantIdValue);
         }
 
         if (!StringHelper2.IsNullOrEmpty(SubRepeatElement))
         {
           String keyValue;
-          keyValue = StringHelper2.ValueOrDefault(row.Og(KeyColumn), "");
+          keyValue = StringHelper2.ValueOrDefault(row.GetValue(KeyColumn), "");
           if (keyValue.Equals(LastKeyValue))
           {
             IdCounter++;
@@ -1182,13 +1182,13 @@ namespace Cluster.Failover
           // Line-item rows get a synthetic Id of the form "lineNumber|parentKey". The counter
           // restarts at 1 whenever the parent key changes, so the third line of parent ABC becomes
           // "3|ABC". ProcessRequest splits this form back into PageToken and ResourceId.
-          row.LO("Id", IdCounter + "|" + LastKeyValue);
+          row.SetValue("Id", IdCounter + "|" + LastKeyValue);
         }
 
         if (!StringHelper2.IsNullOrEmpty(LineItemIdPath))
         {
           String lineItemId;
-          lineItemId = row.Og(LineItemIdPath);
+          lineItemId = row.GetValue(LineItemIdPath);
           // Rows whose line item id was sent in the write request are skipped, so the result holds
           // only lines the request did not name.
           if (NodeValues.ContainsKey(lineItemId))
@@ -1231,7 +1231,7 @@ namespace Cluster.Failover
         valueFormat = StringHelper2.ValueOrDefault(ColumnMetadata.Pg(index, "other:valueformat"), "");
         if (!StringHelper2.IsNullOrEmpty(xpath))
         {
-          request.LO("valueFormat#", valueFormat);
+          request.SetValue("valueFormat#", valueFormat);
           if (!xpath.StartsWith("/"))
           {
             xpath = RepeatElement + "/" + xpath;
@@ -1239,20 +1239,20 @@ namespace Cluster.Failover
 
           if (!ArrayPaths.Contains(columnName.ToLower()))
           {
-            request.LO("xmlResponsePath#", xpath);
-            request.LO("xmlResponseAttrName#", columnName);
+            request.SetValue("xmlResponsePath#", xpath);
+            request.SetValue("xmlResponseAttrName#", columnName);
           }
           else
           {
-            request.LO("xmlArrayResponsePath#", xpath);
-            request.LO("xmlArrayResponseAttrName#", columnName);
+            request.SetValue("xmlArrayResponsePath#", xpath);
+            request.SetValue("xmlArrayResponseAttrName#", columnName);
           }
         }
         else if (!StringHelper2.EqualsIgnoreCase(columnName, "Id"))
         {
-          request.LO("valueFormat#", valueFormat);
-          request.LO("xmlResponsePath#", RepeatElement + "/" + columnName);
-          request.LO("xmlResponseAttrName#", columnName);
+          request.SetValue("valueFormat#", valueFormat);
+          request.SetValue("xmlResponsePath#", RepeatElement + "/" + columnName);
+          request.SetValue("xmlResponseAttrName#", columnName);
         }
 
         index++;
@@ -1345,7 +1345,7 @@ namespace Cluster.Failover
 
         String sql;
         sql = "SELECT * FROM {0} WHERE {1}='{2}'";
-        sql = StringHelper2.FormatArgs(sql, new String[] { request.Og("resource"), idColumn, EscapeLiteral(ResourceId) });
+        sql = StringHelper2.FormatArgs(sql, new String[] { request.GetValue("resource"), idColumn, EscapeLiteral(ResourceId) });
         if (!StringHelper2.IsNullOrEmpty(TenantIdValue))
         {
           // The tenant filter is added only when a tenant was named. Without it, the read-back is
@@ -1731,8 +1731,8 @@ namespace Cluster.Failover
           path = GetColumnPath(columnIndex, rootPath);
           // The resource's own key path is always sent with ResourceId, whether or not the
           // statement set it.
-          request.LO("xmlRequestPath#", path);
-          request.LO("xmlRequestPathValue#", ResourceId);
+          request.SetValue("xmlRequestPath#", path);
+          request.SetValue("xmlRequestPathValue#", ResourceId);
         }
       }
 
@@ -1748,8 +1748,8 @@ namespace Cluster.Failover
           aggregatePath = StringHelper.j(SubRepeatElement, rootPath.Length, SubRepeatElement.LastIndexOf('/'));
         }
 
-        request.LO("xmlRequestAggregatePath", aggregatePath);
-        request.LO("xmlRequestAggregateValue", aggregateValue);
+        request.SetValue("xmlRequestAggregatePath", aggregatePath);
+        request.SetValue("xmlRequestAggregateValue", aggregateValue);
       }
 
       foreach (String name in names)
@@ -1796,8 +1796,8 @@ namespace Cluster.Failover
             categoryValue = category.Substring(equalsIndex + 1);
             category = category.Substring(0, +equalsIndex);
             categoryPath = categoryPath + "/" + category;
-            request.LO("xmlRequestPath#", categoryPath);
-            request.LO("xmlRequestPathValue#", categoryValue);
+            request.SetValue("xmlRequestPath#", categoryPath);
+            request.SetValue("xmlRequestPathValue#", categoryValue);
           }
 
           if (position > 0)
@@ -1817,20 +1817,20 @@ namespace Cluster.Failover
               // Line-numbered values are placed under the line element with a zero-based index.
               // For example, "#2" becomes "LineItems/LineItem[1]/child".
               String linePath = linePrefix + "[" + (position - 1) + "]/" + childPath;
-              request.LO("xmlRequestPath#", linePath);
+              request.SetValue("xmlRequestPath#", linePath);
               if (dataType == 3)
               {
-                request.LO("xmlRequestPathValue#", value.ToLower());
+                request.SetValue("xmlRequestPathValue#", value.ToLower());
               }
               else if (dataType == 6)
               {
                 String dateValue;
                 dateValue = DateParser.D(value, false, true).HU("yyyy-MM-dd'T'HH:mm:ss");
-                request.LO("xmlRequestPathValue#", dateValue);
+                request.SetValue("xmlRequestPathValue#", dateValue);
               }
               else
               {
-                request.LO("xmlRequestPathValue#", value);
+                request.SetValue("xmlRequestPathValue#", value);
               }
             }
           }
@@ -1850,27 +1850,27 @@ namespace Cluster.Failover
             while (partIndex < parts.Length)
             {
               String itemPath = parentPath + "[" + partIndex + "]/" + leafName;
-              request.LO("xmlRequestPath#", itemPath);
-              request.LO("xmlRequestPathValue#", parts[partIndex]);
+              request.SetValue("xmlRequestPath#", itemPath);
+              request.SetValue("xmlRequestPathValue#", parts[partIndex]);
               partIndex++;
             }
           }
           else
           {
-            request.LO("xmlRequestPath#", path);
+            request.SetValue("xmlRequestPath#", path);
             if (dataType == 3)
             {
-              request.LO("xmlRequestPathValue#", value.ToLower());
+              request.SetValue("xmlRequestPathValue#", value.ToLower());
             }
             else if (dataType == 6)
             {
               String dateValue;
               dateValue = DateParser.D(value, false, true).HU("yyyy-MM-dd'T'HH:mm:ss");
-              request.LO("xmlRequestPathValue#", dateValue);
+              request.SetValue("xmlRequestPathValue#", dateValue);
             }
             else
             {
-              request.LO("xmlRequestPathValue#", value);
+              request.SetValue("xmlRequestPathValue#", value);
             }
           }
         }

@@ -48,8 +48,8 @@ namespace Cluster.Failover {
 
     /// <summary>The address of the resource: "Contacts", "Contacts/{id}", "ContactGroups/{id}/Contacts/{contact}".</summary>
     protected static string GetAddress(IRequestContext request) {
-      string resource = request.Og("Resource");
-      string id = request.Og("ResourceId");
+      string resource = request.GetValue("Resource");
+      string id = request.GetValue("ResourceId");
       string child = null;
       int hash = resource.IndexOf('#');
       if (hash >= 0) {
@@ -61,37 +61,37 @@ namespace Cluster.Failover {
         address += "/" + Uri.EscapeDataString(id.TrimStart('/')).Replace("%2F", "/");
       if (child != null) {
         address += "/" + child;
-        if (!StringHelper2.IsNullOrEmpty(request.Og("DeleteContactId")))
-          address += "/" + Uri.EscapeDataString(request.Og("DeleteContactId"));
+        if (!StringHelper2.IsNullOrEmpty(request.GetValue("DeleteContactId")))
+          address += "/" + Uri.EscapeDataString(request.GetValue("DeleteContactId"));
       }
       return address;
     }
 
     /// <summary>Reads the reply (or the reply of a write, kept as responseXML) page by page.</summary>
     protected void Read(IDataConnection connection, IRequestContext request, IRequestProcessor processor, RequestRunner runner, bool paged) {
-      string kept = request.Og("responseXML");
+      string kept = request.GetValue("responseXML");
       if (!StringHelper2.IsNullOrEmpty(kept)) {
         Emit(kept, request, processor, runner);
         return;
       }
-      bool single = !StringHelper2.IsNullOrEmpty(request.Og("ResourceId"));
-      int page = StringHelper2.ToInt(request.Og("page"), 1);
+      bool single = !StringHelper2.IsNullOrEmpty(request.GetValue("ResourceId"));
+      int page = StringHelper2.ToInt(request.GetValue("page"), 1);
       while (true) {
         List<string> query = new List<string>();
         foreach (string name in FilterParameters) {
-          string value = request.Og(name);
+          string value = request.GetValue(name);
           if (!StringHelper2.IsNullOrEmpty(value))
             query.Add(name + "=" + Uri.EscapeDataString(value));
         }
-        string resource = request.Og("Resource").Split('#')[0];
+        string resource = request.GetValue("Resource").Split('#')[0];
         foreach (string[] list in ListParameters) {
-          string value = request.Og(list[1]);
+          string value = request.GetValue(list[1]);
           if (StringHelper2.EqualsIgnoreCase(list[0], resource) && !StringHelper2.IsNullOrEmpty(value))
             query.Add(list[2] + "=" + Uri.EscapeDataString(value));
         }
         if (paged && !single)
           query.Add("page=" + page.ToString(CultureInfo.InvariantCulture));
-        string reply = XeroApi.Read(connection, GetAddress(request) + (query.Count > 0 ? "?" + string.Join("&", query) : ""), request.Og("TenantId"), request.Og("updateddateutc"));
+        string reply = XeroApi.Read(connection, GetAddress(request) + (query.Count > 0 ? "?" + string.Join("&", query) : ""), request.GetValue("TenantId"), request.GetValue("updateddateutc"));
         int rows = Emit(reply, request, processor, runner);
         if (!paged || single || rows < PageSize)
           return;
@@ -102,8 +102,8 @@ namespace Cluster.Failover {
     /// <summary>Hands every repeated element of a reply to the processor as a row; returns how many there were.</summary>
     protected static int Emit(string reply, IRequestContext request, IRequestProcessor processor, RequestRunner runner) {
       XDocument document = XDocument.Parse(reply);
-      string repeat = request.Og("RepeatElement");
-      string sub = request.Og("SubRepeatElement");
+      string repeat = request.GetValue("RepeatElement");
+      string sub = request.GetValue("SubRepeatElement");
       int count = 0;
       foreach (XElement element in document.XPathSelectElements(repeat)) {
         count++;
@@ -125,7 +125,7 @@ namespace Cluster.Failover {
 
     private static void Fill(IRequestContext row, IRequestContext request, string pathName, string attrName,
         XElement element, string repeat, XElement line, string sub) {
-      for (int i = 0; i < request.OM(pathName); i++) {
+      for (int i = 0; i < request.GetCount(pathName); i++) {
         string path = request.LJ(pathName, i);
         string name = request.LJ(attrName, i);
         XElement from = element;
@@ -139,7 +139,7 @@ namespace Cluster.Failover {
         if (relative == null)
           continue;
         string value = string.Join(",", from.XPathSelectElements(relative).Select(e => e.Value));
-        row.LO(name, value.Length == 0 && from.XPathSelectElement(relative) == null ? null : value);
+        row.SetValue(name, value.Length == 0 && from.XPathSelectElement(relative) == null ? null : value);
       }
     }
 
@@ -150,27 +150,27 @@ namespace Cluster.Failover {
     protected static string Write(IDataConnection connection, IRequestContext request, string method, string address) {
       XmlNodeBuffer body = new XmlNodeBuffer();
       body.x(true);
-      for (int i = 0; i < request.OM("xmlRequestPath"); i++) {
+      for (int i = 0; i < request.GetCount("xmlRequestPath"); i++) {
         string path = request.LJ("xmlRequestPath", i);
         if (!StringHelper2.IsNullOrEmpty(path))
           body.l(path, request.LJ("xmlRequestPathValue", i) ?? "");
       }
       string text = body.ToString();
-      string aggregate = request.Og("xmlRequestAggregateValue");
-      string aggregatePath = request.Og("xmlRequestAggregatePath");
+      string aggregate = request.GetValue("xmlRequestAggregateValue");
+      string aggregatePath = request.GetValue("xmlRequestAggregatePath");
       if (!StringHelper2.IsNullOrEmpty(aggregate) && !StringHelper2.IsNullOrEmpty(aggregatePath)) {
         string[] names = aggregatePath.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
         string close = names.Length == 0 ? null : "</" + names[names.Length - 1] + ">";
         int at = close == null ? -1 : text.LastIndexOf(close, StringComparison.Ordinal);
         text = at >= 0 ? text.Substring(0, at) + aggregate + text.Substring(at) : text + aggregate;
       }
-      return XeroApi.Send(connection, method, address, text, request.Og("TenantId"));
+      return XeroApi.Send(connection, method, address, text, request.GetValue("TenantId"));
     }
 
     /// <summary>Hands the reply of a write to the processor as one row holding it as responseXML.</summary>
     protected static void Reply(string reply, IRequestProcessor processor, RequestRunner runner) {
       IRequestContext row = runner.OK();
-      row.LO("responseXML", reply);
+      row.SetValue("responseXML", reply);
       processor.HandleResponse(row);
     }
   }

@@ -28,18 +28,18 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The value of a name; for an indexed name without a plain value, its first value.</summary>
-    public string Og(string name) {
+    public string GetValue(string name) {
       if (values.ContainsKey(name))
         return values.Get(name);
       List<string> list = lists.Get(name);
       return list != null && list.Count > 0 ? list[0] : null;
     }
 
-    public StringIndexMap<string, string> Og() {
+    public StringIndexMap<string, string> GetValues() {
       return values;
     }
 
-    public void LO(string name, string value) {
+    public void SetValue(string name, string value) {
       if (name.EndsWith("#", StringComparison.Ordinal))
         List(name.Substring(0, name.Length - 1)).Add(value);
       else
@@ -58,12 +58,12 @@ namespace Cluster.Failover {
       list[index] = value;
     }
 
-    public int OM(string name) {
+    public int GetCount(string name) {
       List<string> list = lists.Get(name);
       return list == null ? 0 : list.Count;
     }
 
-    public void ON(string name) {
+    public void RemoveValue(string name) {
       if (name == "*") {
         values.Clear();
         lists.Clear();
@@ -73,7 +73,7 @@ namespace Cluster.Failover {
       lists.Remove(name);
     }
 
-    public IEnumerable<string> OO() {
+    public IEnumerable<string> GetNames() {
       return values.Keys;
     }
 

@@ -29,7 +29,7 @@ namespace BackEnd.Tests.ClusterFailover
             string filter = Build("SELECT * FROM Contacts WHERE Name = 'Bob' AND EmailAddress <> 'x@example.org' AND UpdatedDateUTC > '2020-01-01'", request, out builder);
 
             Assert.Equal("(Name==\"Bob\") AND ((EmailAddress!=null) AND (EmailAddress!=\"x@example.org\"))", filter);
-            Assert.Equal("2020-01-01", request.Og("updateddateutc"));
+            Assert.Equal("2020-01-01", request.GetValue("updateddateutc"));
             Assert.True(builder.CanUseRemoteFilter());
 
             // LIKE narrows the request, and the client applies the pattern on what comes back.
@@ -56,8 +56,8 @@ namespace BackEnd.Tests.ClusterFailover
             var request = new XeroRequestContext();
             XeroFilterBuilder builder;
             Assert.Equal("", Build("SELECT * FROM Journals WHERE CreatedDateUTC >= '2021-02-03'", request, out builder));
-            Assert.Equal("2021-02-03", request.Og("modifiedafter"));
-            Assert.Null(request.Og("updateddateutc"));
+            Assert.Equal("2021-02-03", request.GetValue("modifiedafter"));
+            Assert.Null(request.GetValue("updateddateutc"));
         }
 
         [Fact]
