@@ -17,10 +17,10 @@ namespace Cluster.Failover {
     void SetValue(string name, string value);
 
     /// <summary>The value at a position (from 0) of an indexed name, or null.</summary>
-    string LJ(string name, int index);
+    string GetIndexedValue(string name, int index);
 
     /// <summary>Sets the value at a position (from 0) of an indexed name.</summary>
-    void CC(string name, string value, int index);
+    void SetIndexedValue(string name, string value, int index);
 
     /// <summary>The number of values of an indexed name.</summary>
     int GetCount(string name);
@@ -32,9 +32,9 @@ namespace Cluster.Failover {
     IEnumerable<string> GetNames();
 
     /// <summary>Takes over every value of the given map.</summary>
-    void Ov(StringIndexMap<string, string> values);
+    void ReplaceValues(StringIndexMap<string, string> values);
 
     /// <summary>Starts a new row: the values are dropped unless they are to be kept.</summary>
-    void Ov(bool keepValues);
+    void StartRow(bool keepValues);
   }
 }

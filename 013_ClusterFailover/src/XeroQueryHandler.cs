@@ -599,7 +599,7 @@ namespace Cluster.Failover
       while (index < request.GetCount("xmlRequestPath"))
       {
         String path;
-        path = request.LJ("xmlRequestPath", index);
+        path = request.GetIndexedValue("xmlRequestPath", index);
         int open;
         open = path.IndexOf('[');
         if (open == -1)
@@ -615,7 +615,7 @@ namespace Cluster.Failover
         // "LineItems/LineItem[2]/LineItemID" is compared as "LineItems/LineItem/LineItemID".
         plainPath = (path.Substring(0, +open) + path.Substring(close + 1));
         String value;
-        value = request.LJ("xmlRequestPathValue", index);
+        value = request.GetIndexedValue("xmlRequestPathValue", index);
         if (plainPath.EndsWith(lineItemPath))
         {
           NodeValues.l(value, value);
@@ -681,9 +681,9 @@ namespace Cluster.Failover
       while (index < request.GetCount("xmlRequestPath"))
       {
         String path;
-        path = request.LJ("xmlRequestPath", index);
+        path = request.GetIndexedValue("xmlRequestPath", index);
         String value;
-        value = request.LJ("xmlRequestPathValue", index);
+        value = request.GetIndexedValue("xmlRequestPathValue", index);
         if (path.EndsWith("ContactGroupID"))
         {
           groupId = value;
@@ -755,9 +755,9 @@ namespace Cluster.Failover
       while (index < request.GetCount("xmlRequestPath"))
       {
         String path;
-        path = request.LJ("xmlRequestPath", index);
+        path = request.GetIndexedValue("xmlRequestPath", index);
         String value;
-        value = request.LJ("xmlRequestPathValue", index);
+        value = request.GetIndexedValue("xmlRequestPathValue", index);
         if (path.EndsWith("ContactGroupID"))
         {
           groupId = value;
@@ -779,20 +779,20 @@ namespace Cluster.Failover
       index = 0;
       if (!StringHelper2.IsNullOrEmpty(groupId))
       {
-        request.CC("xmlRequestPath", "/ContactGroups/ContactGroup/ContactGroupID", index);
-        request.CC("xmlRequestPathValue", groupId, index++);
+        request.SetIndexedValue("xmlRequestPath", "/ContactGroups/ContactGroup/ContactGroupID", index);
+        request.SetIndexedValue("xmlRequestPathValue", groupId, index++);
       }
 
       if (!StringHelper2.IsNullOrEmpty(name))
       {
-        request.CC("xmlRequestPath", "/ContactGroups/ContactGroup/Name", index);
-        request.CC("xmlRequestPathValue", name, index++);
+        request.SetIndexedValue("xmlRequestPath", "/ContactGroups/ContactGroup/Name", index);
+        request.SetIndexedValue("xmlRequestPathValue", name, index++);
       }
 
       if (!StringHelper2.IsNullOrEmpty(status))
       {
-        request.CC("xmlRequestPath", "/ContactGroups/ContactGroup/Status", index);
-        request.CC("xmlRequestPathValue", status, index++);
+        request.SetIndexedValue("xmlRequestPath", "/ContactGroups/ContactGroup/Status", index);
+        request.SetIndexedValue("xmlRequestPathValue", status, index++);
       }
 
       request.SetValue("ResourceId", ResourceId);
@@ -862,10 +862,10 @@ namespace Cluster.Failover
         while (index < request.GetCount("xmlRequestPath"))
         {
           String path;
-          path = request.LJ("xmlRequestPath", index);
+          path = request.GetIndexedValue("xmlRequestPath", index);
           if (path.EndsWith("/Status"))
           {
-            request.CC("xmlRequestPath", "", index);
+            request.SetIndexedValue("xmlRequestPath", "", index);
           }
 
           index++;
@@ -882,10 +882,10 @@ namespace Cluster.Failover
         while (index < request.GetCount("xmlRequestPath"))
         {
           String path;
-          path = request.LJ("xmlRequestPath", index);
+          path = request.GetIndexedValue("xmlRequestPath", index);
           if (!path.EndsWith("/AccountID") && !path.EndsWith("/Status"))
           {
-            request.CC("xmlRequestPath", "", index);
+            request.SetIndexedValue("xmlRequestPath", "", index);
           }
 
           index++;
@@ -915,10 +915,10 @@ namespace Cluster.Failover
         while (index < request.GetCount("xmlRequestPath"))
         {
           String path;
-          path = request.LJ("xmlRequestPath", index);
+          path = request.GetIndexedValue("xmlRequestPath", index);
           if (path.EndsWith("/status"))
           {
-            request.CC("xmlRequestPath", "", index);
+            request.SetIndexedValue("xmlRequestPath", "", index);
           }
 
           index++;
@@ -935,10 +935,10 @@ namespace Cluster.Failover
         while (index < request.GetCount("xmlRequestPath"))
         {
           String path;
-          path = request.LJ("xmlRequestPath", index);
+          path = request.GetIndexedValue("xmlRequestPath", index);
           if (!path.EndsWith("/projectId") && !path.EndsWith("/status"))
           {
-            request.CC("xmlRequestPath", "", index);
+            request.SetIndexedValue("xmlRequestPath", "", index);
           }
 
           index++;
@@ -999,7 +999,7 @@ namespace Cluster.Failover
       while (index < request.GetCount("xmlRequestPath"))
       {
         String path;
-        path = request.LJ("xmlRequestPath", index);
+        path = request.GetIndexedValue("xmlRequestPath", index);
         if (!path.StartsWith(lineItemPrefix))
         {
           index++;
@@ -1045,36 +1045,36 @@ namespace Cluster.Failover
           {
             if (discountAmountIndex > -1)
             {
-              request.CC("xmlRequestPath", "", discountAmountIndex);
+              request.SetIndexedValue("xmlRequestPath", "", discountAmountIndex);
             }
 
             if (discountRateIndex > -1)
             {
-              request.CC("xmlRequestPath", "", discountRateIndex);
+              request.SetIndexedValue("xmlRequestPath", "", discountRateIndex);
             }
           }
           else if (hasDiscountAmount)
           {
             if (lineAmountIndex > -1)
             {
-              request.CC("xmlRequestPath", "", lineAmountIndex);
+              request.SetIndexedValue("xmlRequestPath", "", lineAmountIndex);
             }
 
             if (discountRateIndex > -1)
             {
-              request.CC("xmlRequestPath", "", discountRateIndex);
+              request.SetIndexedValue("xmlRequestPath", "", discountRateIndex);
             }
           }
           else if (hasDiscountRate)
           {
             if (lineAmountIndex > -1)
             {
-              request.CC("xmlRequestPath", "", lineAmountIndex);
+              request.SetIndexedValue("xmlRequestPath", "", lineAmountIndex);
             }
 
             if (discountAmountIndex > -1)
             {
-              request.CC("xmlRequestPath", "", discountAmountIndex);
+              request.SetIndexedValue("xmlRequestPath", "", discountAmountIndex);
             }
           }
         }
@@ -1084,17 +1084,17 @@ namespace Cluster.Failover
           {
             if (lineAmountIndex > -1)
             {
-              request.CC("xmlRequestPath", "", lineAmountIndex);
+              request.SetIndexedValue("xmlRequestPath", "", lineAmountIndex);
             }
 
             if (discountRateIndex > -1)
             {
-              request.CC("xmlRequestPath", "", discountRateIndex);
+              request.SetIndexedValue("xmlRequestPath", "", discountRateIndex);
             }
           }
           else if (discountRateIndex > -1 && lineAmountIndex > -1)
           {
-            request.CC("xmlRequestPath", "", lineAmountIndex);
+            request.SetIndexedValue("xmlRequestPath", "", lineAmountIndex);
           }
         }
 
@@ -1114,14 +1114,14 @@ namespace Cluster.Failover
       {
         IRequestContext saved;
         saved = Context.OK();
-        saved.Ov(row.GetValues());
+        saved.ReplaceValues(row.GetValues());
         StringHelper2.CopyValues(row, saved, true);
         Context.OR().RemoveValue("*");
         Context.KU("@affectedrows", "1");
         Context.OL();
         IsWriteOperation = false;
         row = Context.OR();
-        row.Ov(saved.GetValues());
+        row.ReplaceValues(saved.GetValues());
         StringHelper2.CopyValues(saved, row, true);
       }
 
@@ -1129,7 +1129,7 @@ namespace Cluster.Failover
       // fresh current row before the common handling runs.
       if (HasAssetStatusVariants)
       {
-        Context.OR().Ov(false);
+        Context.OR().StartRow(false);
         foreach (String key in row.GetNames())
         {
           Context.KU(key, row.GetValue(key));

@@ -126,8 +126,8 @@ namespace Cluster.Failover {
     private static void Fill(IRequestContext row, IRequestContext request, string pathName, string attrName,
         XElement element, string repeat, XElement line, string sub) {
       for (int i = 0; i < request.GetCount(pathName); i++) {
-        string path = request.LJ(pathName, i);
-        string name = request.LJ(attrName, i);
+        string path = request.GetIndexedValue(pathName, i);
+        string name = request.GetIndexedValue(attrName, i);
         XElement from = element;
         string relative = null;
         if (line != null && path.StartsWith(sub + "/", StringComparison.Ordinal)) {
@@ -151,9 +151,9 @@ namespace Cluster.Failover {
       XmlNodeBuffer body = new XmlNodeBuffer();
       body.x(true);
       for (int i = 0; i < request.GetCount("xmlRequestPath"); i++) {
-        string path = request.LJ("xmlRequestPath", i);
+        string path = request.GetIndexedValue("xmlRequestPath", i);
         if (!StringHelper2.IsNullOrEmpty(path))
-          body.l(path, request.LJ("xmlRequestPathValue", i) ?? "");
+          body.l(path, request.GetIndexedValue("xmlRequestPathValue", i) ?? "");
       }
       string text = body.ToString();
       string aggregate = request.GetValue("xmlRequestAggregateValue");

@@ -46,12 +46,12 @@ namespace Cluster.Failover {
         values.Put(name, value);
     }
 
-    public string LJ(string name, int index) {
+    public string GetIndexedValue(string name, int index) {
       List<string> list = lists.Get(name);
       return list != null && index >= 0 && index < list.Count ? list[index] : null;
     }
 
-    public void CC(string name, string value, int index) {
+    public void SetIndexedValue(string name, string value, int index) {
       List<string> list = List(name);
       while (list.Count <= index)
         list.Add(null);
@@ -77,14 +77,14 @@ namespace Cluster.Failover {
       return values.Keys;
     }
 
-    public void Ov(StringIndexMap<string, string> source) {
+    public void ReplaceValues(StringIndexMap<string, string> source) {
       StringIndexMap<string, string> copy = new StringIndexMap<string, string>();
       foreach (string key in source.Keys)
         copy.Put(key, source.Get(key));
       values = copy;
     }
 
-    public void Ov(bool keepValues) {
+    public void StartRow(bool keepValues) {
       if (!keepValues) {
         values = new StringIndexMap<string, string>();
         lists.Clear();
