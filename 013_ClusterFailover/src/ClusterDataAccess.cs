@@ -857,12 +857,12 @@ public string GetConnectionProperty(string name) {
 string result;
 bool notServer = !clusterEnabled || !StringHelper2.EqualsIgnoreCase(name, "Server");
 if (!notServer) {
- result = servers.KR(serverIndex);
+ result = servers.GetItem(serverIndex);
 }else
 {
  bool notPort = !clusterEnabled || ports == null || !StringHelper2.EqualsIgnoreCase(name, "Port");
 if (!notPort) {
- result = ports.KR(serverIndex);
+ result = ports.GetItem(serverIndex);
 }else
 {
  result = innerContext.GetConnectionProperty(name);
@@ -948,7 +948,7 @@ if (parts.Length > 1) {
 for (index = 0; index < parts.Length; index++) {
 servers.Add(parts[index]);
 }
-if (!clusterEnabled && servers.LJ() > 0) {
+if (!clusterEnabled && servers.GetCount() > 0) {
  clusterEnabled = true;
 }
 return;
@@ -963,7 +963,7 @@ if (parts.Length > 1) {
 for (index = 0; index < parts.Length; index++) {
 ports.Add(parts[index]);
 }
-if (!clusterEnabled && ports.LJ() > 0) {
+if (!clusterEnabled && ports.GetCount() > 0) {
  clusterEnabled = true;
 }
 return;
@@ -1141,14 +1141,14 @@ while(true)
 {
  // Comparing both sides modulo the count ends the walk after count-1 candidates, so the current
  // server is never retested as its own replacement.
- proceed = !(next % servers.LJ() == start % servers.LJ());
+ proceed = !(next % servers.GetCount() == start % servers.GetCount());
 if (!proceed) {
 break;
 }
 // serverIndex is moved before the test because TestConnection reads the server and port through
 // GetConnectionProperty, which indexes the lists by serverIndex. If every candidate fails,
 // serverIndex stays on the last one tried, not the starting one.
-serverIndex = next % servers.LJ();
+serverIndex = next % servers.GetCount();
 next++;
 try {
  // Any exception from the test counts as the server not answering; the walk moves on without
@@ -1159,7 +1159,7 @@ continue;
 }
  switched = true;
  message = new SegmentBuilder();
- server = servers.KR(serverIndex);
+ server = servers.GetItem(serverIndex);
  // When a ports list is set, it is indexed with the same serverIndex as servers, so both lists are
  // expected to have matching lengths; otherwise the single Port value is used.
  port = GetConnectionProperty("Port");

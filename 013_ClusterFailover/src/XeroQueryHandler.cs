@@ -709,10 +709,10 @@ namespace Cluster.Failover
       SegmentBuilder builder;
       builder = new SegmentBuilder();
       index = 0;
-      while (index < contactIds.LJ())
+      while (index < contactIds.GetCount())
       {
         builder.gE("<Contact><ContactID>");
-        builder.gE(StringHelper2.EscapeXml(contactIds.KR(index)));
+        builder.gE(StringHelper2.EscapeXml(contactIds.GetItem(index)));
         builder.gE("</ContactID></Contact>");
         index++;
       }
@@ -1581,7 +1581,7 @@ namespace Cluster.Failover
         existingIndex = names.IndexOf(key.ToLower());
         if (existingIndex >= 0)
         {
-          values.r(existingIndex, value);
+          values.ReplaceAt(existingIndex, value);
         }
         else
         {
@@ -1635,12 +1635,12 @@ namespace Cluster.Failover
           builder = new SegmentBuilder();
           int removed = 0;
           int count;
-          count = names.LJ();
+          count = names.GetCount();
           index = 0;
           while (index < count)
           {
             String name;
-            name = names.KR(index + removed);
+            name = names.GetItem(index + removed);
             int hashIndex;
             hashIndex = name.IndexOf("#");
             if (hashIndex != -1)
@@ -1649,15 +1649,15 @@ namespace Cluster.Failover
               // Line numbers count from 1 and list slots from 0, so "#2" goes into slot 1. Missing
               // slots are padded with null and skipped when building.
               position = StringHelper2.ToInt(name.Substring(hashIndex + 1), 1) - 1;
-              while (nodes.LJ() <= position)
+              while (nodes.GetCount() <= position)
               {
                 nodes.Add(null);
               }
 
-              if (nodes.KR(position) == null)
+              if (nodes.GetItem(position) == null)
               {
-                nodes.r(position, new XmlNodeBuffer());
-                nodes.KR(position).x(false);
+                nodes.ReplaceAt(position, new XmlNodeBuffer());
+                nodes.GetItem(position).x(false);
               }
 
               String baseName;
@@ -1673,7 +1673,7 @@ namespace Cluster.Failover
                   path = "/" + path;
                 }
 
-                nodes.KR(position).l(path, values.KR(index + removed));
+                nodes.GetItem(position).l(path, values.GetItem(index + removed));
                 names.RemoveAt(index + removed);
                 values.RemoveAt(index + removed);
                 // After a removal the next entry moves into the same slot. Decrementing removed
@@ -1701,12 +1701,12 @@ namespace Cluster.Failover
         {
           int removed = 0;
           int count;
-          count = names.LJ();
+          count = names.GetCount();
           index = 0;
           while (index < count)
           {
             String name;
-            name = names.KR(index + removed);
+            name = names.GetItem(index + removed);
             if (name.Contains("#"))
             {
               // Without renumbering, the aggregate replaces the line-numbered values, so they are
@@ -1756,7 +1756,7 @@ namespace Cluster.Failover
       {
         String baseName = name;
         // A NULL kept for Merge is sent as an empty value.
-        String value = values.KR(names.IndexOf(name)) == null ? "" : values.KR(names.IndexOf(name));
+        String value = values.GetItem(names.IndexOf(name)) == null ? "" : values.GetItem(names.IndexOf(name));
         int position = 0;
         int hashIndex;
         hashIndex = baseName.IndexOf("#");

@@ -277,13 +277,13 @@ namespace Cluster.Failover
       ChannelList<string> values = new ChannelList<string>();
       // Collects the slice values from the criteria; without any, the query stays one query.
       SqlExpressionHelper.q(select.GetCriteria(), values, sliceColumn);
-      if (values.LJ() == 0)
+      if (values.GetCount() == 0)
         return null;
 
-      SQLQuery[] queries = new SQLQuery[values.LJ()];
-      for (int i = 0; i < values.LJ(); i++)
+      SQLQuery[] queries = new SQLQuery[values.GetCount()];
+      for (int i = 0; i < values.GetCount(); i++)
       {
-        ColumnEqualityModifier modifier = new ColumnEqualityModifier(sliceColumn, values.KR(i));
+        ColumnEqualityModifier modifier = new ColumnEqualityModifier(sliceColumn, values.GetItem(i));
         // Each split query works on its own clone, so changing one does not affect the others.
         SqlParser sliced = new SqlParser((SqlSelectStatement)select.Clone());
         try
