@@ -6,7 +6,7 @@ namespace Cluster.Failover {
   internal sealed class DeleteFileOperation : XeroRequest {
     protected override void Run(IDataConnection connection, IRequestContext request, IRequestProcessor processor, RequestRunner runner) {
       XeroApi.Send(connection, "DELETE", GetAddress(request), null, request.GetValue("TenantId"));
-      processor.HandleResponse(runner.OR());
+      processor.HandleResponse(runner.CurrentRow());
       runner.Reset();
     }
   }

@@ -14,10 +14,10 @@ namespace Cluster.Failover {
       string reply = XeroApi.SendTo(Connection, XeroApi.GetHostRoot(Connection), "GET", "connections", null, null, null);
       foreach (object item in (IEnumerable)new JavaScriptSerializer().DeserializeObject(reply)) {
         IDictionary tenant = (IDictionary)item;
-        Context.KU("TenantId", Convert.ToString(tenant["tenantId"]));
-        Context.KU("TenantName", Convert.ToString(tenant["tenantName"]));
-        Context.KU("TenantType", Convert.ToString(tenant["tenantType"]));
-        Context.OL();
+        Context.SetValue("TenantId", Convert.ToString(tenant["tenantId"]));
+        Context.SetValue("TenantName", Convert.ToString(tenant["tenantName"]));
+        Context.SetValue("TenantType", Convert.ToString(tenant["tenantType"]));
+        Context.EmitRow();
       }
     }
   }

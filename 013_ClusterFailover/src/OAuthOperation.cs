@@ -44,8 +44,8 @@ namespace Cluster.Failover {
       Save("OAuthExpiresIn", reply["expires_in"]);
       Save("OAuthTokenTimestamp", (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).Ticks / TimeSpan.TicksPerMillisecond);
       foreach (string name in new[] { "OAuthAccessToken", "OAuthRefreshToken", "OAuthExpiresIn", "OAuthTokenTimestamp" })
-        Context.KU(name, Connection.GetConnectionProperty(name));
-      Context.OL();
+        Context.SetValue(name, Connection.GetConnectionProperty(name));
+      Context.EmitRow();
     }
 
     /// <summary>Whether OAuthExpiresIn seconds have passed since OAuthTokenTimestamp (milliseconds since 1970); a token without both never expires here.</summary>

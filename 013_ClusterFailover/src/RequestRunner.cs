@@ -5,7 +5,7 @@ using EvdeFen.Sql;
 namespace Cluster.Failover {
   /// <summary>
   /// Runs an operation's requests and collects the rows it emits. A request fills the current row
-  /// (OR) with a reply row's values and hands it to the operation, which emits it (OL) or drops it.
+  /// (CurrentRow) with a reply row's values and hands it to the operation, which emits it (EmitRow) or drops it.
   /// </summary>
   internal sealed class RequestRunner {
     private readonly IDataConnection connection;
@@ -21,22 +21,22 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The current row.</summary>
-    public IRequestContext OR() {
+    public IRequestContext CurrentRow() {
       return current;
     }
 
     /// <summary>A new, empty context.</summary>
-    public IRequestContext OK() {
+    public IRequestContext NewContext() {
       return new XeroRequestContext();
     }
 
     /// <summary>Sets a value of the current row.</summary>
-    public void KU(string name, string value) {
+    public void SetValue(string name, string value) {
       current.SetValue(name, value);
     }
 
     /// <summary>Emits the current row and starts a new one.</summary>
-    public void OL() {
+    public void EmitRow() {
       StringIndexMap<string, string> row = new StringIndexMap<string, string>();
       foreach (string name in current.GetNames())
         row.Put(name, current.GetValue(name));
@@ -45,12 +45,12 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Runs a request; its reply rows go to the processor.</summary>
-    public void PQ(IRequestCommand request, IRequestContext properties, IRequestProcessor processor) {
+    public void RunRequest(IRequestCommand request, IRequestContext properties, IRequestProcessor processor) {
       request.ProcessRequest(new OperationQuery(connection, query, parameters, properties, processor, this));
     }
 
     /// <summary>Runs a request and returns its replies.</summary>
-    public IRequestContext[] Ki(IRequestCommand request, IRequestContext properties) {
+    public IRequestContext[] GetReplies(IRequestCommand request, IRequestContext properties) {
       Collector replies = new Collector();
       request.ProcessRequest(new OperationQuery(connection, query, parameters, properties, replies, this));
       return replies.Rows.ToArray();

@@ -10,8 +10,8 @@ namespace Cluster.Failover {
     public void ProcessRequest(global::QueryResult query) {
       Initialize(query);
       XeroApi.Send(Connection, "GET", "Organisation", null);
-      Context.KU("Success", "true");
-      Context.OL();
+      Context.SetValue("Success", "true");
+      Context.EmitRow();
     }
   }
 }

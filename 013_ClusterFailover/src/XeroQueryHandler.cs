@@ -344,11 +344,11 @@ namespace Cluster.Failover
         {
           HasAssetStatusVariants = true;
           base.Properties.SetValue("AssetStatusValue", "Registered");
-          Context.PQ(Request, base.Properties, this);
+          Context.RunRequest(Request, base.Properties, this);
           base.Properties.SetValue("AssetStatusValue", "Draft");
-          Context.PQ(Request, base.Properties, this);
+          Context.RunRequest(Request, base.Properties, this);
           base.Properties.SetValue("AssetStatusValue", "Disposed");
-          Context.PQ(Request, base.Properties, this);
+          Context.RunRequest(Request, base.Properties, this);
           Request = null;
         }
       }
@@ -416,7 +416,7 @@ namespace Cluster.Failover
 
         // Only the first response's XML is kept. It is exposed on the properties before the
         // response paths are set and the follow-up read is issued.
-        IRequestContext[] responses = Context.Ki(command, base.Properties);
+        IRequestContext[] responses = Context.GetReplies(command, base.Properties);
         if (!StringHelper2.IsNullOrEmpty(responses[0].GetValue("responseXML")))
         {
           base.Properties.SetValue("responseXML", responses[0].GetValue("responseXML"));
@@ -496,7 +496,7 @@ namespace Cluster.Failover
           }
         }
 
-        IRequestContext[] responses = Context.Ki(command, base.Properties);
+        IRequestContext[] responses = Context.GetReplies(command, base.Properties);
         if (!StringHelper2.IsNullOrEmpty(responses[0].GetValue("responseXML")))
         {
           base.Properties.SetValue("responseXML", responses[0].GetValue("responseXML"));
@@ -562,7 +562,7 @@ namespace Cluster.Failover
 
       if (Request != null)
       {
-        Context.PQ(Request, base.Properties, this);
+        Context.RunRequest(Request, base.Properties, this);
       }
     }
 
@@ -1113,14 +1113,14 @@ namespace Cluster.Failover
       if (IsWriteOperation)
       {
         IRequestContext saved;
-        saved = Context.OK();
+        saved = Context.NewContext();
         saved.ReplaceValues(row.GetValues());
         StringHelper2.CopyValues(row, saved, true);
-        Context.OR().RemoveValue("*");
-        Context.KU("@affectedrows", "1");
-        Context.OL();
+        Context.CurrentRow().RemoveValue("*");
+        Context.SetValue("@affectedrows", "1");
+        Context.EmitRow();
         IsWriteOperation = false;
-        row = Context.OR();
+        row = Context.CurrentRow();
         row.ReplaceValues(saved.GetValues());
         StringHelper2.CopyValues(saved, row, true);
       }
@@ -1129,13 +1129,13 @@ namespace Cluster.Failover
       // fresh current row before the common handling runs.
       if (HasAssetStatusVariants)
       {
-        Context.OR().StartRow(false);
+        Context.CurrentRow().StartRow(false);
         foreach (String key in row.GetNames())
         {
-          Context.KU(key, row.GetValue(key));
+          Context.SetValue(key, row.GetValue(key));
         }
 
-        row = Context.OR();
+        row = Context.CurrentRow();
       }
 
       // Rows that have no key value are dropped without counting toward paging.
@@ -1208,7 +1208,7 @@ namespace Cluster.Failover
         // offset is applied on the client side.
         if (PageNumber > PageOffset)
         {
-          Context.OL();
+          Context.EmitRow();
         }
       }
     }

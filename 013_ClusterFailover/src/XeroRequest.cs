@@ -113,7 +113,7 @@ namespace Cluster.Failover {
         if (lines.Count == 0)
           lines.Add(null);
         foreach (XElement line in lines) {
-          IRequestContext row = runner.OR();
+          IRequestContext row = runner.CurrentRow();
           Fill(row, request, "xmlResponsePath", "xmlResponseAttrName", element, repeat, line, sub);
           Fill(row, request, "xmlArrayResponsePath", "xmlArrayResponseAttrName", element, repeat, line, sub);
           processor.HandleResponse(row);
@@ -169,7 +169,7 @@ namespace Cluster.Failover {
 
     /// <summary>Hands the reply of a write to the processor as one row holding it as responseXML.</summary>
     protected static void Reply(string reply, IRequestProcessor processor, RequestRunner runner) {
-      IRequestContext row = runner.OK();
+      IRequestContext row = runner.NewContext();
       row.SetValue("responseXML", reply);
       processor.HandleResponse(row);
     }
