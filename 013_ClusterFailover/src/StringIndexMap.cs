@@ -23,11 +23,6 @@ namespace Cluster.Failover {
       values[key] = value;
     }
 
-    /// <summary>Registers a value under a key (the same as Put).</summary>
-    public void l(K key, V value) {
-      Put(key, value);
-    }
-
     /// <summary>The value of a key, or the type's default when the key is absent.</summary>
     public V Get(K key) {
       V value;
@@ -35,7 +30,7 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The value of a key that is present.</summary>
-    public V h(K key) {
+    public V GetExisting(K key) {
       return values[key];
     }
 

@@ -206,10 +206,10 @@ namespace Cluster.Failover
 					// their source ordinals are.
 					string htKey = KeyBuilder.S(column.GetCatalogName(),column.GetSchemaName(), column.GetTableName());
 					if (indexHt.ContainsKey(htKey))
-						ordinal = indexHt.h(htKey) + 1;
+						ordinal = indexHt.GetExisting(htKey) + 1;
 					else
 						ordinal = 0;
-					indexHt.l(htKey, ordinal);
+					indexHt.Put(htKey, ordinal);
 				}	
 				rowData.x(OrdinalIndex, "" + ordinal);
 

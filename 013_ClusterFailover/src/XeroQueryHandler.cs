@@ -618,7 +618,7 @@ namespace Cluster.Failover
         value = request.GetIndexedValue("xmlRequestPathValue", index);
         if (plainPath.EndsWith(lineItemPath))
         {
-          NodeValues.l(value, value);
+          NodeValues.Put(value, value);
         }
 
         index++;
@@ -1018,7 +1018,7 @@ namespace Cluster.Failover
           lineCount = lineIndex + 1;
         }
 
-        pathIndexes.l(path, index);
+        pathIndexes.Put(path, index);
         index++;
       }
 
@@ -1032,11 +1032,11 @@ namespace Cluster.Failover
         String discountAmountPath;
         discountAmountPath = (lineItemPrefix + "[" + index + "]/DiscountAmount");
         int lineAmountIndex;
-        lineAmountIndex = pathIndexes.ContainsKey(lineAmountPath) ? pathIndexes.h(lineAmountPath) : -1;
+        lineAmountIndex = pathIndexes.ContainsKey(lineAmountPath) ? pathIndexes.GetExisting(lineAmountPath) : -1;
         int discountRateIndex;
-        discountRateIndex = pathIndexes.ContainsKey(discountRatePath) ? pathIndexes.h(discountRatePath) : -1;
+        discountRateIndex = pathIndexes.ContainsKey(discountRatePath) ? pathIndexes.GetExisting(discountRatePath) : -1;
         int discountAmountIndex;
-        discountAmountIndex = pathIndexes.ContainsKey(discountAmountPath) ? pathIndexes.h(discountAmountPath) : -1;
+        discountAmountIndex = pathIndexes.ContainsKey(discountAmountPath) ? pathIndexes.GetExisting(discountAmountPath) : -1;
         // Paths use zero-based indexes, while the target from PageToken counts from 1. So "[1]" is
         // line 2.
         if (index + 1 == targetLine)
@@ -1315,7 +1315,7 @@ namespace Cluster.Failover
       int index = 0;
       while (index < ColumnMetadata.D())
       {
-        columnIndexes.l(ColumnMetadata.n(index).ToLower(), index);
+        columnIndexes.Put(ColumnMetadata.n(index).ToLower(), index);
         if (StringHelper2.ParseBool(ColumnMetadata.Pg(index, "other:xeroId"), false))
         {
           idColumn = ColumnMetadata.n(index);
@@ -1394,7 +1394,7 @@ namespace Cluster.Failover
               if (hasValue && columnIndexes.ContainsKey(columnName.ToLower()))
               {
                 int columnIndex;
-                columnIndex = columnIndexes.h(columnName.ToLower());
+                columnIndex = columnIndexes.GetExisting(columnName.ToLower());
                 String path;
                 path = GetColumnPath(columnIndex, rootPath);
                 // Nested line-item values from the existing row are keyed by that row's line
@@ -1465,7 +1465,7 @@ namespace Cluster.Failover
         if (columnIndexes.ContainsKey(key.ToLower()))
         {
           int columnIndex;
-          columnIndex = columnIndexes.h(key.ToLower());
+          columnIndex = columnIndexes.GetExisting(key.ToLower());
           bool isAggregate;
           isAggregate = StringHelper2.ParseBool(ColumnMetadata.Pg(columnIndex, "other:insertAggregate"), false);
           if (isAggregate)
@@ -1665,7 +1665,7 @@ namespace Cluster.Failover
               if (columnIndexes.ContainsKey(baseName))
               {
                 int columnIndex;
-                columnIndex = columnIndexes.h(baseName);
+                columnIndex = columnIndexes.GetExisting(baseName);
                 String path;
                 path = GetColumnPath(columnIndex, rootPath).Replace(aggregatePath, "");
                 if (!path.StartsWith("/"))
@@ -1726,7 +1726,7 @@ namespace Cluster.Failover
         if (columnIndexes.ContainsKey(KeyColumn.ToLower()))
         {
           int columnIndex;
-          columnIndex = columnIndexes.h(KeyColumn.ToLower());
+          columnIndex = columnIndexes.GetExisting(KeyColumn.ToLower());
           String path;
           path = GetColumnPath(columnIndex, rootPath);
           // The resource's own key path is always sent with ResourceId, whether or not the
@@ -1769,7 +1769,7 @@ namespace Cluster.Failover
         if (columnIndexes.ContainsKey(baseName.ToLower()))
         {
           int columnIndex;
-          columnIndex = columnIndexes.h(baseName.ToLower());
+          columnIndex = columnIndexes.GetExisting(baseName.ToLower());
           int dataType;
           dataType = ColumnMetadata.r(columnIndex).GetDataType();
           bool isReadonly;
