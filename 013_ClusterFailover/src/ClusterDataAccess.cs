@@ -1163,7 +1163,7 @@ continue;
  // When a ports list is set, it is indexed with the same serverIndex as servers, so both lists are
  // expected to have matching lengths; otherwise the single Port value is used.
  port = GetConnectionProperty("Port");
- message.gE("Switch to Server [").gE(server).gE(":").gE(port).gE("], caused by [").gE(StringHelper2.GetMessage(cause)).gE("]");
+ message.AppendValue("Switch to Server [").AppendValue(server).AppendValue(":").AppendValue(port).AppendValue("], caused by [").AppendValue(StringHelper2.GetMessage(cause)).AppendValue("]");
  logger = innerContext.GetLogger();
  proceed = logger == null;
 if (!proceed) {

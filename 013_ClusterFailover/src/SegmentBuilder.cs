@@ -16,16 +16,12 @@ namespace Cluster.Failover {
       return this;
     }
 
-    public SegmentBuilder gE(object value) {
+    public SegmentBuilder AppendValue(object value) {
       text.Append(Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
       return this;
     }
 
     public int GetLength() {
-      return text.Length;
-    }
-
-    public int k() {
       return text.Length;
     }
 

@@ -303,22 +303,22 @@ namespace Cluster.Failover
         
         // Sides that produced no text are skipped, so a dropped criterion never leaves a dangling
         // AND or OR.
-        if (left.k() > 0)
-          builder.gE(left.ToString());
-        if (left.k() > 0 && right.k() > 0)
+        if (left.GetLength() > 0)
+          builder.AppendValue(left.ToString());
+        if (left.GetLength() > 0 && right.GetLength() > 0)
         {
           switch (c.GetLogicOp())
           {
             case SqlLogicalOperator.And:
-              builder.gE(" AND ");
+              builder.AppendValue(" AND ");
               break;
             case SqlLogicalOperator.Or:
-              builder.gE(" OR ");
+              builder.AppendValue(" OR ");
               break;
           }
         }
-        if (right.k() > 0)
-          builder.gE(right.ToString());
+        if (right.GetLength() > 0)
+          builder.AppendValue(right.ToString());
       }
       else if (expr is SqlCriteria)
       {
@@ -411,8 +411,8 @@ namespace Cluster.Failover
         SegmentBuilder sb = new SegmentBuilder();
         // Optional fields are null-guarded, for example (Reference!=null) AND (Reference=="abc").
         if(!required)
-            sb.gE("(").gE(xPath).gE("!=null) AND (");
-        sb.gE(xPath);
+            sb.AppendValue("(").AppendValue(xPath).AppendValue("!=null) AND (");
+        sb.AppendValue(xPath);
         bool unsupInteger = false;
         switch(opType)
         {
@@ -428,23 +428,23 @@ namespace Cluster.Failover
               break;
           case ComparisonType.EQUAL:
           case ComparisonType.IS:
-              sb.gE("==");
+              sb.AppendValue("==");
               break;
           case ComparisonType.NOT_EQUAL:
           case ComparisonType.IS_NOT:
-              sb.gE("!=");
+              sb.AppendValue("!=");
               break;
           case ComparisonType.BIGGER:
-              sb.gE(">");
+              sb.AppendValue(">");
               break;
           case ComparisonType.SMALLER:
-              sb.gE("<");
+              sb.AppendValue("<");
               break;
           case ComparisonType.BIGGER_EQUAL:
-              sb.gE(">=");
+              sb.AppendValue(">=");
               break;
           case ComparisonType.SMALLER_EQUAL:
-              sb.gE("<=");
+              sb.AppendValue("<=");
               break;
           default:
               qualified = true;
@@ -502,28 +502,28 @@ namespace Cluster.Failover
               else
                 throw new XeroException("XeroQueryItemImpl", "The Xero API does not this filter. To perform client side filtering, enable the SupportEnhancedSQL property");
             }
-            sb.gE(trimmedVal);
+            sb.AppendValue(trimmedVal);
           }
           else if (colType == DateColumnType || colType == DateTimeColumnType)
           {
             // we have a column that is of type datetime.
             // extract the clause value into a format string.
-            sb.gE(DateToISO8601String(strVal));
+            sb.AppendValue(DateToISO8601String(strVal));
           }
           else if (colType == BoolColumnType)
           {
             bool val2 = StringHelper2.ParseBool(strVal, false);
-            sb.gE(val2 ? "true" : "false");
+            sb.AppendValue(val2 ? "true" : "false");
           }
           else
           {
-            sb.gE(val.GetOriginalValue());
+            sb.AppendValue(val.GetOriginalValue());
           }
 
           // Closes the null-guard group opened above for columns that are not required.
           if (!required)
-            sb.gE(")");
-          builder.gE("(").gE(sb.ToString()).gE(")");
+            sb.AppendValue(")");
+          builder.AppendValue("(").AppendValue(sb.ToString()).AppendValue(")");
         }
       }
       else

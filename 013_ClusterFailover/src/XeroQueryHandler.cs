@@ -711,9 +711,9 @@ namespace Cluster.Failover
       index = 0;
       while (index < contactIds.GetCount())
       {
-        builder.gE("<Contact><ContactID>");
-        builder.gE(StringHelper2.EscapeXml(contactIds.GetItem(index)));
-        builder.gE("</ContactID></Contact>");
+        builder.AppendValue("<Contact><ContactID>");
+        builder.AppendValue(StringHelper2.EscapeXml(contactIds.GetItem(index)));
+        builder.AppendValue("</ContactID></Contact>");
         index++;
       }
 
@@ -721,7 +721,7 @@ namespace Cluster.Failover
       aggregateValue = request.GetValue("xmlRequestAggregateValue");
       if (!StringHelper2.IsNullOrEmpty(aggregateValue))
       {
-        builder.gE(aggregateValue);
+        builder.AppendValue(aggregateValue);
       }
 
       request.SetValue("xmlRequestAggregateValue", builder.ToString());
@@ -1690,11 +1690,11 @@ namespace Cluster.Failover
           {
             if (node != null)
             {
-              builder.gE(node.ToString());
+              builder.AppendValue(node.ToString());
             }
           }
 
-          builder.gE(aggregateValue);
+          builder.AppendValue(aggregateValue);
           aggregateValue = builder.ToString();
         }
         else

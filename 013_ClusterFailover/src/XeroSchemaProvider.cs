@@ -179,10 +179,10 @@ namespace Cluster.Failover
         String tenantId = SqlExpressionHelper.Z(query.GetCriteria(), "TenantId");
         String queryString = GetSliceTemplate(conn, table);
         SegmentBuilder sb = new SegmentBuilder();
-        sb.gE("SELECT * FROM [").gE(table).gE("]");
-        sb.gE(" WHERE [").gE(tables[i].GetAlias()).gE("]");
-        sb.gE(".[").gE(sliceKey).gE("]");
-        sb.gE(" IN (").gE(queryString);
+        sb.AppendValue("SELECT * FROM [").AppendValue(table).AppendValue("]");
+        sb.AppendValue(" WHERE [").AppendValue(tables[i].GetAlias()).AppendValue("]");
+        sb.AppendValue(".[").AppendValue(sliceKey).AppendValue("]");
+        sb.AppendValue(" IN (").AppendValue(queryString);
         if (!StringHelper2.IsNullOrEmpty(tenantId))
         {
             // The tenant id is put into SQL text, so anything that is not a GUID is rejected
@@ -190,12 +190,12 @@ namespace Cluster.Failover
             if (!XeroConnectionHelper.IsValidGuid(tenantId))
               throw new XeroException("Xero", "Provided TenantId value '" + tenantId + "' is not valid, check the Tenants view.");
             if (queryString.Contains("WHERE"))
-                sb.gE(" AND ");
+                sb.AppendValue(" AND ");
             else
-                sb.gE(" WHERE ");
-            sb.gE(" TenantId = '").gE(tenantId).gE("'");
+                sb.AppendValue(" WHERE ");
+            sb.AppendValue(" TenantId = '").AppendValue(tenantId).AppendValue("'");
         }
-        sb.gE(")");
+        sb.AppendValue(")");
         // now merge in criteria here.
         SqlParser key = SqlParser.Parse(sb.ToString());
         query.AddCondition(key.GetSelect().GetCriteria());
