@@ -272,13 +272,13 @@ namespace Cluster.Failover {
     /// <summary>The table's key column: the first marked other:xeroId, else the first key.</summary>
     private string GetKeyColumn(string table) {
       ColumnMetadataCollection columns = new ColumnMetadataCollection(GetColumns(null, null, table));
-      for (int i = 0; i < columns.D(); i++) {
-        if (StringHelper2.ParseBool(columns.Pg(i, "other:xeroId"), false))
-          return columns.n(i);
+      for (int i = 0; i < columns.Count(); i++) {
+        if (StringHelper2.ParseBool(columns.GetAttribute(i, "other:xeroId"), false))
+          return columns.GetName(i);
       }
-      for (int i = 0; i < columns.D(); i++) {
-        if (columns.rU(i))
-          return columns.n(i);
+      for (int i = 0; i < columns.Count(); i++) {
+        if (columns.IsKey(i))
+          return columns.GetName(i);
       }
       return null;
     }

@@ -26,30 +26,22 @@ namespace Cluster.Failover {
       return columns.Count;
     }
 
-    public int D() {
-      return columns.Count;
-    }
-
     public ColumnInfo Get(int index) {
       return columns[index];
     }
 
-    public ColumnInfo r(int index) {
-      return columns[index];
-    }
-
     /// <summary>The name of the column at a position.</summary>
-    public string n(int index) {
+    public string GetName(int index) {
       return columns[index].GetColumnName();
     }
 
     /// <summary>The data type of the column at a position.</summary>
-    public int c(int index) {
+    public int GetDataType(int index) {
       return index < 0 || index >= columns.Count ? -1 : columns[index].GetDataType();
     }
 
     /// <summary>The position of a column, or -1.</summary>
-    public int e(string name) {
+    public int IndexOf(string name) {
       for (int i = 0; i < columns.Count; i++) {
         if (StringHelper2.EqualsIgnoreCase(columns[i].GetColumnName(), name))
           return i;
@@ -58,18 +50,18 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The data type of a column named, or -1.</summary>
-    public int V(string name) {
-      return c(e(name));
+    public int GetDataType(string name) {
+      return GetDataType(IndexOf(name));
     }
 
     /// <summary>True when the column at a position is a key column.</summary>
-    public bool rU(int index) {
+    public bool IsKey(int index) {
       return columns[index].GetIsKey();
     }
 
     /// <summary>An attribute of the column named, or null.</summary>
-    public string Pg(string column, string name) {
-      return Pg(e(column), name);
+    public string GetAttribute(string column, string name) {
+      return GetAttribute(IndexOf(column), name);
     }
 
     /// <summary>
@@ -77,7 +69,7 @@ namespace Cluster.Failover {
     /// ("other:xPath", "info:Required"...); names match without regard to case. Null when the
     /// position or the attribute is absent.
     /// </summary>
-    public string Pg(int index, string name) {
+    public string GetAttribute(int index, string name) {
       if (index < 0 || index >= columns.Count)
         return null;
       ColumnInfo column = columns[index];

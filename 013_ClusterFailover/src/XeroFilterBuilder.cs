@@ -353,12 +353,12 @@ namespace Cluster.Failover
         bool isAmbigruousFilter = false;
 
         /* metadata determines optimal filter */
-        int col = columns.e(columnStr);
-        int colType = columns.c(col);
+        int col = columns.IndexOf(columnStr);
+        int colType = columns.GetDataType(col);
 
-        bool required = StringHelper2.ParseBool(columns.Pg(col, "info:Required"), false);
-        bool xeroId = StringHelper2.ParseBool(columns.Pg(col, "other:xeroId"), false);
-        string xPath = StringHelper2.ValueOrDefault(columns.Pg(col, "other:xPath"), columnStr).Replace(@"/", ".");
+        bool required = StringHelper2.ParseBool(columns.GetAttribute(col, "info:Required"), false);
+        bool xeroId = StringHelper2.ParseBool(columns.GetAttribute(col, "other:xeroId"), false);
+        string xPath = StringHelper2.ValueOrDefault(columns.GetAttribute(col, "other:xPath"), columnStr).Replace(@"/", ".");
 
         // TenantId picks the tenant and is applied elsewhere, so it adds nothing to the filter and
         // does not mark the query qualified.

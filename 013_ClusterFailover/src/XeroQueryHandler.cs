@@ -575,18 +575,18 @@ namespace Cluster.Failover
     {
       String lineItemPath = "";
       int index = 0;
-      while (index < ColumnMetadata.D())
+      while (index < ColumnMetadata.Count())
       {
         String lineItemFlag;
-        lineItemFlag = ColumnMetadata.Pg(index, "other:xeroLineItemId");
+        lineItemFlag = ColumnMetadata.GetAttribute(index, "other:xeroLineItemId");
         if (!StringHelper2.ParseBool(lineItemFlag, false))
         {
           index++;
           continue;
         }
 
-        lineItemPath = ColumnMetadata.Pg(index, "other:xpath");
-        LineItemIdPath = ColumnMetadata.n(index);
+        lineItemPath = ColumnMetadata.GetAttribute(index, "other:xpath");
+        LineItemIdPath = ColumnMetadata.GetName(index);
         break;
       }
 
@@ -1221,14 +1221,14 @@ namespace Cluster.Failover
     private void AddResponsePaths(IRequestContext request)
     {
       int index = 0;
-      while (index < ColumnMetadata.D())
+      while (index < ColumnMetadata.Count())
       {
         String columnName;
-        columnName = StringHelper2.ValueOrDefault(ColumnMetadata.n(index), "");
+        columnName = StringHelper2.ValueOrDefault(ColumnMetadata.GetName(index), "");
         String xpath;
-        xpath = StringHelper2.ValueOrDefault(ColumnMetadata.Pg(index, "other:xPath"), "");
+        xpath = StringHelper2.ValueOrDefault(ColumnMetadata.GetAttribute(index, "other:xPath"), "");
         String valueFormat;
-        valueFormat = StringHelper2.ValueOrDefault(ColumnMetadata.Pg(index, "other:valueformat"), "");
+        valueFormat = StringHelper2.ValueOrDefault(ColumnMetadata.GetAttribute(index, "other:valueformat"), "");
         if (!StringHelper2.IsNullOrEmpty(xpath))
         {
           request.SetValue("valueFormat#", valueFormat);
@@ -1266,22 +1266,22 @@ namespace Cluster.Failover
     private String FindKeyColumn()
     {
       int index = 0;
-      while (index < ColumnMetadata.D())
+      while (index < ColumnMetadata.Count())
       {
-        if (StringHelper2.ParseBool(ColumnMetadata.Pg(index, "other:xeroId"), false))
+        if (StringHelper2.ParseBool(ColumnMetadata.GetAttribute(index, "other:xeroId"), false))
         {
-          return ColumnMetadata.n(index);
+          return ColumnMetadata.GetName(index);
         }
 
         index++;
       }
 
       index = 0;
-      while (index < ColumnMetadata.D())
+      while (index < ColumnMetadata.Count())
       {
-        if (ColumnMetadata.rU(index))
+        if (ColumnMetadata.IsKey(index))
         {
-          return ColumnMetadata.n(index);
+          return ColumnMetadata.GetName(index);
         }
 
         index++;
@@ -1313,12 +1313,12 @@ namespace Cluster.Failover
       StringIndexMap<String, int> columnIndexes;
       columnIndexes = new StringIndexMap<String, int>();
       int index = 0;
-      while (index < ColumnMetadata.D())
+      while (index < ColumnMetadata.Count())
       {
-        columnIndexes.Put(ColumnMetadata.n(index).ToLower(), index);
-        if (StringHelper2.ParseBool(ColumnMetadata.Pg(index, "other:xeroId"), false))
+        columnIndexes.Put(ColumnMetadata.GetName(index).ToLower(), index);
+        if (StringHelper2.ParseBool(ColumnMetadata.GetAttribute(index, "other:xeroId"), false))
         {
-          idColumn = ColumnMetadata.n(index);
+          idColumn = ColumnMetadata.GetName(index);
         }
 
         index++;
@@ -1409,7 +1409,7 @@ namespace Cluster.Failover
                 }
 
                 int dataType;
-                dataType = ColumnMetadata.V(columnName);
+                dataType = ColumnMetadata.GetDataType(columnName);
                 // Type 3 values are lower-cased, and types 5 and 6 are reformatted as
                 // yyyy-MM-ddTHH:mm:ss before they are sent back.
                 if (dataType == 3)
@@ -1467,13 +1467,13 @@ namespace Cluster.Failover
           int columnIndex;
           columnIndex = columnIndexes.GetExisting(key.ToLower());
           bool isAggregate;
-          isAggregate = StringHelper2.ParseBool(ColumnMetadata.Pg(columnIndex, "other:insertAggregate"), false);
+          isAggregate = StringHelper2.ParseBool(ColumnMetadata.GetAttribute(columnIndex, "other:insertAggregate"), false);
           if (isAggregate)
           {
             // Insert-aggregate columns carry a raw body fragment instead of a field value. They
             // are set aside here and never added to names.
             aggregateValue = column.EvaluateValue().GetValueAsString(null);
-            aggregatePath = ColumnMetadata.Pg(columnIndex, "other:xpath");
+            aggregatePath = ColumnMetadata.GetAttribute(columnIndex, "other:xpath");
             index++;
             continue;
           }
@@ -1505,11 +1505,11 @@ namespace Cluster.Failover
           }
 
           bool isDate;
-          isDate = ColumnMetadata.V(baseName) == 5;
+          isDate = ColumnMetadata.GetDataType(baseName) == 5;
           bool dateAsDateTime;
-          dateAsDateTime = StringHelper2.ParseBool(ColumnMetadata.Pg(baseName, "other:dateasdatetime"), false);
+          dateAsDateTime = StringHelper2.ParseBool(ColumnMetadata.GetAttribute(baseName, "other:dateasdatetime"), false);
           bool isArray;
-          isArray = StringHelper2.ParseBool(ColumnMetadata.Pg(baseName, "other:isarray"), false);
+          isArray = StringHelper2.ParseBool(ColumnMetadata.GetAttribute(baseName, "other:isarray"), false);
           EvdeFen.Sql.SqlValue sqlValue;
           sqlValue = column.EvaluateValue();
           if (sqlValue.GetValueType() == EvdeFen.Sql.SqlValueType.NULL)
@@ -1550,11 +1550,11 @@ namespace Cluster.Failover
           if (!IsCollectionEndpoint)
           {
             int metadataIndex = 0;
-            while (metadataIndex < ColumnMetadata.D())
+            while (metadataIndex < ColumnMetadata.Count())
             {
-              if (ColumnMetadata.n(metadataIndex).ToLower().Equals(columnName.ToLower()))
+              if (ColumnMetadata.GetName(metadataIndex).ToLower().Equals(columnName.ToLower()))
               {
-                if (ColumnMetadata.c(metadataIndex) == 16)
+                if (ColumnMetadata.GetDataType(metadataIndex) == 16)
                 {
                   value = "";
                 }
@@ -1771,9 +1771,9 @@ namespace Cluster.Failover
           int columnIndex;
           columnIndex = columnIndexes.GetExisting(baseName.ToLower());
           int dataType;
-          dataType = ColumnMetadata.r(columnIndex).GetDataType();
+          dataType = ColumnMetadata.Get(columnIndex).GetDataType();
           bool isReadonly;
-          isReadonly = ColumnMetadata.r(columnIndex).GetIsReadonly();
+          isReadonly = ColumnMetadata.Get(columnIndex).GetIsReadonly();
           if (isReadonly)
           {
             continue;
@@ -1782,7 +1782,7 @@ namespace Cluster.Failover
           String path;
           path = GetColumnPath(columnIndex, rootPath);
           String category;
-          category = StringHelper2.ValueOrDefault(ColumnMetadata.Pg(columnIndex, "other:Category"), "");
+          category = StringHelper2.ValueOrDefault(ColumnMetadata.GetAttribute(columnIndex, "other:Category"), "");
           if (!StringHelper2.IsNullOrEmpty(category))
           {
             String categoryPath;
@@ -1884,8 +1884,8 @@ namespace Cluster.Failover
     /// </summary>
     private String GetColumnPath(int columnIndex, String rootPath)
     {
-      String path = StringHelper2.ValueOrDefault(ColumnMetadata.Pg(columnIndex, "other:xPath"), "");
-      String columnName = StringHelper2.ValueOrDefault(ColumnMetadata.n(columnIndex), "");
+      String path = StringHelper2.ValueOrDefault(ColumnMetadata.GetAttribute(columnIndex, "other:xPath"), "");
+      String columnName = StringHelper2.ValueOrDefault(ColumnMetadata.GetName(columnIndex), "");
       if (StringHelper2.IsNullOrEmpty(path))
       {
         path = RepeatElement.Substring(rootPath.Length) + "/" + columnName;
@@ -1915,14 +1915,14 @@ namespace Cluster.Failover
     private void ClassifyColumns()
     {
       int index = 0;
-      while (index < ColumnMetadata.D())
+      while (index < ColumnMetadata.Count())
       {
         bool isArray;
-        isArray = StringHelper2.ParseBool(ColumnMetadata.Pg(index, "other:isarray"), false);
+        isArray = StringHelper2.ParseBool(ColumnMetadata.GetAttribute(index, "other:isarray"), false);
         bool isRequired;
-        isRequired = StringHelper2.ParseBool(ColumnMetadata.Pg(index, "Required"), false);
+        isRequired = StringHelper2.ParseBool(ColumnMetadata.GetAttribute(index, "Required"), false);
         String columnName;
-        columnName = ColumnMetadata.n(index);
+        columnName = ColumnMetadata.GetName(index);
         if (isRequired)
         {
           RequiredColumns.Add(columnName);
@@ -1930,10 +1930,10 @@ namespace Cluster.Failover
 
         if (isArray)
         {
-          if (!StringHelper2.IsNullOrEmpty(ColumnMetadata.Pg(index, "other:xPath")))
+          if (!StringHelper2.IsNullOrEmpty(ColumnMetadata.GetAttribute(index, "other:xPath")))
           {
             String path;
-            path = StringHelper2.ValueOrDefault(ColumnMetadata.Pg(index, "other:xPath"), "");
+            path = StringHelper2.ValueOrDefault(ColumnMetadata.GetAttribute(index, "other:xPath"), "");
             if (!path.StartsWith("/"))
             {
               path = RepeatElement + "/" + path;
