@@ -994,7 +994,7 @@ namespace Cluster.Failover
       StringIndexMap<String, int> pathIndexes;
       pathIndexes = new StringIndexMap<String, int>();
       String lineItemPrefix;
-      lineItemPrefix = StringHelper.n(SubRepeatElement, 9);
+      lineItemPrefix = StringHelper.Substring(SubRepeatElement, 9);
       int index = 0;
       while (index < request.GetCount("xmlRequestPath"))
       {
@@ -1012,7 +1012,7 @@ namespace Cluster.Failover
         int lineIndex;
         // The number between the first '[' and ']' is the zero-based line index. The highest index
         // found plus 1 gives the number of lines to check.
-        lineIndex = StringHelper2.ToInt(StringHelper.j(path, open + 1, close), -1);
+        lineIndex = StringHelper2.ToInt(StringHelper.Substring(path, open + 1, close), -1);
         if (lineIndex + 1 > lineCount)
         {
           lineCount = lineIndex + 1;
@@ -1199,7 +1199,7 @@ namespace Cluster.Failover
 
         // A Get with an Id such as "3|ABC" fetches the whole parent. This drops every line except
         // the third, the one whose counter matches PageToken.
-        if (StringHelper.j(Action, "Get") && !StringHelper2.IsNullOrEmpty(PageToken) && StringHelper2.ToInt(PageToken, 1) != IdCounter)
+        if (StringHelper.AreEqual(Action, "Get") && !StringHelper2.IsNullOrEmpty(PageToken) && StringHelper2.ToInt(PageToken, 1) != IdCounter)
         {
           return;
         }
@@ -1309,7 +1309,7 @@ namespace Cluster.Failover
       bool renumber;
       // Renumbering applies to inserts that give no line number. New lines are then placed after
       // the line found on the existing row.
-      renumber = StringHelper2.IsNullOrEmpty(PageToken) && (StringHelper.j(Action, "Post") || (StringHelper.j(Action, "Merge") && Parser.GetStatementType() == EvdeFen.Sql.StatementType.INSERT));
+      renumber = StringHelper2.IsNullOrEmpty(PageToken) && (StringHelper.AreEqual(Action, "Post") || (StringHelper.AreEqual(Action, "Merge") && Parser.GetStatementType() == EvdeFen.Sql.StatementType.INSERT));
       StringIndexMap<String, int> columnIndexes;
       columnIndexes = new StringIndexMap<String, int>();
       int index = 0;
@@ -1594,7 +1594,7 @@ namespace Cluster.Failover
 
       // Required columns may be given plainly or as line 1 ("name#1"). The check is skipped when
       // an insert aggregate supplies the body.
-      if (StringHelper.j(Action, "Post") && aggregateValue == null)
+      if (StringHelper.AreEqual(Action, "Post") && aggregateValue == null)
       {
         foreach (String requiredColumn in RequiredColumns)
         {
@@ -1618,7 +1618,7 @@ namespace Cluster.Failover
             SubRepeatElement = SubRepeatElement.Substring(0, +(SubRepeatElement.Length - 1));
           }
 
-          aggregatePath = StringHelper.j(SubRepeatElement, rootPath.Length, SubRepeatElement.LastIndexOf('/'));
+          aggregatePath = StringHelper.Substring(SubRepeatElement, rootPath.Length, SubRepeatElement.LastIndexOf('/'));
         }
       }
 
@@ -1745,7 +1745,7 @@ namespace Cluster.Failover
             SubRepeatElement = SubRepeatElement.Substring(0, +(SubRepeatElement.Length - 1));
           }
 
-          aggregatePath = StringHelper.j(SubRepeatElement, rootPath.Length, SubRepeatElement.LastIndexOf('/'));
+          aggregatePath = StringHelper.Substring(SubRepeatElement, rootPath.Length, SubRepeatElement.LastIndexOf('/'));
         }
 
         request.SetValue("xmlRequestAggregatePath", aggregatePath);
