@@ -27,7 +27,7 @@ namespace Cluster.Failover {
         this.access = access;
       }
 
-      public ColumnInfo[] S(string catalog, string schema, string table, ColumnQueryOptions options) {
+      public ColumnInfo[] ReadColumns(string catalog, string schema, string table, ColumnQueryOptions options) {
         if (!StringHelper2.IsNullOrEmpty(table))
           return access.GetColumns(catalog, schema, table);
         System.Collections.Generic.List<ColumnInfo> all = new System.Collections.Generic.List<ColumnInfo>();
@@ -36,58 +36,58 @@ namespace Cluster.Failover {
         return all.ToArray();
       }
 
-      public PrimaryKeyInfo[] r(string catalog, string schema, string table, string keyName) {
+      public PrimaryKeyInfo[] ReadPrimaryKeys(string catalog, string schema, string table, string keyName) {
         return access.GetPrimaryKeys(catalog, schema, table);
       }
 
-      public ForeignKeyInfo[] y(string catalog, string schema, string table, int keyType) {
+      public ForeignKeyInfo[] ReadForeignKeys(string catalog, string schema, string table, int keyType) {
         return access.GetForeignKeys(catalog, schema, table, keyType);
       }
 
-      public IndexInfo[] V(string catalog, string schema, string table, IndexQueryOptions options) {
+      public IndexInfo[] ReadIndexes(string catalog, string schema, string table, IndexQueryOptions options) {
         return access.GetIndexes(catalog, schema, table);
       }
 
-      public SpParameterInfo[] t(string catalog, string schema, string procedure, ProcedureQueryOptions options) {
+      public SpParameterInfo[] ReadProcedureParameters(string catalog, string schema, string procedure, ProcedureQueryOptions options) {
         return access.GetProcedureParameters(catalog, schema, procedure);
       }
 
-      public bool HX(string name, bool defaultValue) {
+      public bool GetBoolProperty(string name, bool defaultValue) {
         return StringHelper2.ParseBool(connection.GetConnectionProperty(name), defaultValue);
       }
 
-      public void v(string message, int level, string module, string subModule) {
+      public void WriteLog(string message, int level, string module, string subModule) {
         ILogger logger = connection.GetLogger();
         if (logger != null)
           logger.Log(level, module, message, module, subModule);
       }
 
-      public TypeSizer FC() {
+      public TypeSizer GetTypeSizer() {
         return new TypeSizer();
       }
 
-      public TypeMapping FV() {
+      public TypeMapping GetTypeMapping() {
         return null;
       }
 
-      public bool FI(DataSourceOperation operation) {
+      public bool Allows(DataSourceOperation operation) {
         return true;
       }
 
-      public bool Fy() {
+      public bool AllowsProceduresWhenReadOnly() {
         return false;
       }
 
-      public ProcedureRecordset a(string catalog, string schema, string procedure, bool exact) {
+      public ProcedureRecordset GetProcedureRecordset(string catalog, string schema, string procedure, bool exact) {
         SpInfo[] procedures = access.GetProcedures(catalog, schema, procedure);
         return procedures == null || procedures.Length == 0 ? null : new ProcedureRecordset(access.GetProcedureParameters(catalog, schema, procedure));
       }
 
-      public ProcedureInfo F(string catalog, string schema, string procedure) {
+      public ProcedureInfo GetProcedureInfo(string catalog, string schema, string procedure) {
         return new ProcedureInfo(access.GetProcedureParameters(catalog, schema, procedure));
       }
 
-      public object CH() {
+      public object GetParameterBinding() {
         return null;
       }
 

@@ -28,7 +28,7 @@ namespace Cluster.Failover
       //
 
       r(Q, base.L
-      , avj.CH());
+      , avj.GetParameterBinding());
     }
     /// <summary>
     /// Loads only the procedure metadata, so ParameterProcedure and ParameterExpressions are left
@@ -47,7 +47,7 @@ namespace Cluster.Failover
           oTable = GetProcedureTable();
         try
         {
-          this.Procedure = avj.F(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName());
+          this.Procedure = avj.GetProcedureInfo(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName());
         }
         catch (Exception _e_)
         {

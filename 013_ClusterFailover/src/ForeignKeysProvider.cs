@@ -81,17 +81,17 @@ namespace Cluster.Failover
 			{
 				// Only the exact parts (O) go to the lookup. Wildcard patterns are applied
 				// afterwards, and only to catalog and schema.
-				fkis = connection.y(catalogName.O, schemaName.O, tableName.O, ent);
+				fkis = connection.ReadForeignKeys(catalogName.O, schemaName.O, tableName.O, ent);
 			}
 			catch (Exception ex)
 			{
 				// There is no separate MetadataTimeoutException branch here, so every exception goes through the
 				// ReportMetadataExceptions setting.
-				if (connection.HX("ReportMetadataExceptions", false))
+				if (connection.GetBoolProperty("ReportMetadataExceptions", false))
 					throw;
 				else
 				{
-					connection.v(ExceptionMessageHelper.l(ex), 1, "SQL ", "Transc");
+					connection.WriteLog(ExceptionMessageHelper.l(ex), 1, "SQL ", "Transc");
 				}
 			}
 			

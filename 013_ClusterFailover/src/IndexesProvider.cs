@@ -60,7 +60,7 @@ namespace Cluster.Failover
 			IndexInfo[] iis;
 			try
 			{
-				iis = connection.V(catalogName, schemaName, tableName, options);
+				iis = connection.ReadIndexes(catalogName, schemaName, tableName, options);
 			}
 			catch(Exception ex)
 			{

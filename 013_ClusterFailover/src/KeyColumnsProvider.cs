@@ -99,7 +99,7 @@ namespace Cluster.Failover
 					options.E = false;
 					options.k = true;
 					options.Q = true;
-					ColumnInfo[] columns = connection.S(catalogName, schemaName, tableName, options);
+					ColumnInfo[] columns = connection.ReadColumns(catalogName, schemaName, tableName, options);
 					// A null result is treated as empty.
 					for (int i = 0; columns != null && i < columns.Length; i++)
 					{
@@ -148,7 +148,7 @@ namespace Cluster.Failover
 				}
 				catch (Exception e)
 				{
-					connection.v(ExceptionMessageHelper.l(e), 1, "SQL ", "Transc");
+					connection.WriteLog(ExceptionMessageHelper.l(e), 1, "SQL ", "Transc");
 				}
 			}
 
@@ -157,7 +157,7 @@ namespace Cluster.Failover
 				try
 				{
 					// Passes 1, the value ForeignKeysProvider uses for the import direction.
-					ForeignKeyInfo[] fkis = connection.y(catalogName, schemaName, tableName, 1);
+					ForeignKeyInfo[] fkis = connection.ReadForeignKeys(catalogName, schemaName, tableName, 1);
 					// The ColumnName filter is not applied to foreign-key rows.
 					for (int i = 0; fkis != null && i < fkis.Length; i++)
 					{
@@ -188,7 +188,7 @@ namespace Cluster.Failover
 				}
 				catch (Exception e)
 				{
-					connection.v(ExceptionMessageHelper.l(e), 1, "SQL ", "Transc");
+					connection.WriteLog(ExceptionMessageHelper.l(e), 1, "SQL ", "Transc");
 				}
 			}
 			

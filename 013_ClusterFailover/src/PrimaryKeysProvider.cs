@@ -51,7 +51,7 @@ namespace Cluster.Failover
 			{
 				// MetadataTimeoutException is rethrown. Other errors follow ReportMetadataExceptions and are logged
 				// under "META"/"Schema" rather than the "SQL " category used elsewhere.
-				pkis = connection.r(catalogName, schemaName, tableName, null);
+				pkis = connection.ReadPrimaryKeys(catalogName, schemaName, tableName, null);
 			}
 			catch (MetadataTimeoutException)
 			{
@@ -59,11 +59,11 @@ namespace Cluster.Failover
 			}
 			catch (Exception ex)
 			{
-				if (connection.HX("ReportMetadataExceptions", false))
+				if (connection.GetBoolProperty("ReportMetadataExceptions", false))
 					throw;
 				else
 				{
-					connection.v(ExceptionMessageHelper.l(ex), 1, "META", "Schema");
+					connection.WriteLog(ExceptionMessageHelper.l(ex), 1, "META", "Schema");
 				}
 			}
 

@@ -67,7 +67,7 @@ namespace Cluster.Failover
 			SpParameterInfo[] pis;
 			try
 			{
-				pis = connection.t(catalogName, schemaName, procedureName, options);				
+				pis = connection.ReadProcedureParameters(catalogName, schemaName, procedureName, options);				
 			}
 			catch(Exception ex)
 			{

@@ -109,12 +109,12 @@ namespace Cluster.Failover
     protected internal override void ValidateExecution()
     {
       base.ValidateExecution();
-      if (avq && !avj.FI(DataSourceOperation.Q))
+      if (avq && !avj.Allows(DataSourceOperation.Q))
       {
         throw ErrorBuilder.D("SpStatement", "The provider does not allow the \"{0}\" operation.", "EXECUTE");
       }
       // With the readonly option set, execution is refused unless Fy() allows it.
-      if (avj.HX("readonly", false) && !avj.Fy())
+      if (avj.GetBoolProperty("readonly", false) && !avj.AllowsProceduresWhenReadOnly())
       {
         throw ErrorBuilder.D("ExecuteException", "The read-only data source supports only SELECT queries.");
       }
@@ -182,7 +182,7 @@ namespace Cluster.Failover
       {
         try
         {
-          if (avj.HX("ValidateStoredProcedureParameters", false))
+          if (avj.GetBoolProperty("ValidateStoredProcedureParameters", false))
           {
             // A procedure already loaded with at least one parameter counts as existing, and the
             // metadata lookup is skipped.
@@ -194,7 +194,7 @@ namespace Cluster.Failover
               // "does not exist" error instead.
               try
               {
-                oRecordsetDef = avj.a(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName(), true);
+                oRecordsetDef = avj.GetProcedureRecordset(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName(), true);
               }
               catch (Exception)
               {
@@ -250,7 +250,7 @@ namespace Cluster.Failover
       {
         // In strict mode every bound parameter must name a real procedure parameter, or execution
         // fails.
-        bool inParamsAreStrict = avj.HX("ValidateStoredProcedureParameters", false);
+        bool inParamsAreStrict = avj.GetBoolProperty("ValidateStoredProcedureParameters", false);
 
         int count2 = base.L.Size();
         for (int i = 0; i < count2; ++i)
@@ -305,7 +305,7 @@ namespace Cluster.Failover
         }
 
         if (Q.GetStatement() != null)
-          r(Q, base.L, avj.CH());
+          r(Q, base.L, avj.GetParameterBinding());
       }
     }
 
@@ -463,7 +463,7 @@ namespace Cluster.Failover
         SqlTable oTable = GetProcedureTable();
         try
         {
-          this.Procedure = avj.F(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName());
+          this.Procedure = avj.GetProcedureInfo(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName());
         }
         catch (Exception e)
         {

@@ -73,17 +73,17 @@ namespace Cluster.Failover
 			options.E = false;
 			options.k = true;
 			options.Q = true;
-			if(connection.HX("ShowAPICallColumn", false))
+			if(connection.GetBoolProperty("ShowAPICallColumn", false))
 				options.x = true;
 
 			// Defaults to true. When false, ordinals are renumbered per table further down instead
 			// of being taken from the source column.
-			bool naturalColumnOrdinal = connection.HX("NaturalColumnOrdinal", true);
+			bool naturalColumnOrdinal = connection.GetBoolProperty("NaturalColumnOrdinal", true);
 
 			ColumnInfo[] columns = null;
 			try
 			{
-				columns = connection.S(catalogName, schemaName, tableName, options);
+				columns = connection.ReadColumns(catalogName, schemaName, tableName, options);
 			}
 			catch (MetadataTimeoutException)
 			{
@@ -95,11 +95,11 @@ namespace Cluster.Failover
 			{
 				// With ReportMetadataExceptions off (the default), the error is logged and columns
 				// stays null. The query then returns an empty list instead of failing.
-				if (connection.HX("ReportMetadataExceptions", false))
+				if (connection.GetBoolProperty("ReportMetadataExceptions", false))
 					throw;
 				else
 				{
-					connection.v(ExceptionMessageHelper.l(ex), 1, "SQL ", "Transc");
+					connection.WriteLog(ExceptionMessageHelper.l(ex), 1, "SQL ", "Transc");
 				}
 			}
 			
@@ -117,7 +117,7 @@ namespace Cluster.Failover
 				
 			ChannelList<IRequestContext> resultList = new ChannelList<IRequestContext>();
 
-			TypeSizer typeSizer = connection.FC();
+			TypeSizer typeSizer = connection.GetTypeSizer();
 
 			for (int i = 0; i < columns.Length; i++)
 			{
@@ -163,7 +163,7 @@ namespace Cluster.Failover
 				}
 				
 				int dbType = column.GetDataType();
-				string dbTypeName = TypeMapper.j(column, connection.FV());
+				string dbTypeName = TypeMapper.j(column, connection.GetTypeMapping());
 				int length = column.GetColumnSize();
 				int scale = column.GetScale();
 				bool isArray = StringHelper2.ParseBool(column.GetExtraInfo("IsArray"), false);
