@@ -22,18 +22,18 @@ namespace Cluster.Failover
 			this.Q = 12;
 			bdj = new ColumnDefinition[0];
 			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
-			this.R[CatalogNameIndex] = b(CatalogNameIndex, "CatalogName", 255);
-			this.R[SchemaNameIndex] = b(SchemaNameIndex, "SchemaName", 255);
-			this.R[TableNameIndex] = b(TableNameIndex, "TableName", 512);
-			this.R[ColumnNameIndex] = b(ColumnNameIndex, "ColumnName", 512);
-			this.R[PrimaryKeyNameIndex] = b(PrimaryKeyNameIndex, "PrimaryKeyName", 255);
-			this.R[ForeignKeyNameIndex] = b(ForeignKeyNameIndex, "ForeignKeyName", 255);
-			this.R[ReferencedCatalogNameIndex] = b(ReferencedCatalogNameIndex, "ReferencedCatalogName", 512);
-			this.R[ReferencedSchemaNameIndex] = b(ReferencedSchemaNameIndex, "ReferencedSchemaName", 512);
-			this.R[ReferencedTableNameIndex] = b(ReferencedTableNameIndex, "ReferencedTableName", 512);
-			this.R[ReferencedColumnNameIndex] = b(ReferencedColumnNameIndex, "ReferencedColumnName", 512);
-			this.R[ForeignKeyTypeIndex] = b(ForeignKeyTypeIndex, "ForeignKeyType", 20);
-			this.R[KeySeqIndex] = x(KeySeqIndex, "KeySeq");
+			this.R[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
+			this.R[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
+			this.R[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
+			this.R[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
+			this.R[PrimaryKeyNameIndex] = TextColumn(PrimaryKeyNameIndex, "PrimaryKeyName", 255);
+			this.R[ForeignKeyNameIndex] = TextColumn(ForeignKeyNameIndex, "ForeignKeyName", 255);
+			this.R[ReferencedCatalogNameIndex] = TextColumn(ReferencedCatalogNameIndex, "ReferencedCatalogName", 512);
+			this.R[ReferencedSchemaNameIndex] = TextColumn(ReferencedSchemaNameIndex, "ReferencedSchemaName", 512);
+			this.R[ReferencedTableNameIndex] = TextColumn(ReferencedTableNameIndex, "ReferencedTableName", 512);
+			this.R[ReferencedColumnNameIndex] = TextColumn(ReferencedColumnNameIndex, "ReferencedColumnName", 512);
+			this.R[ForeignKeyTypeIndex] = TextColumn(ForeignKeyTypeIndex, "ForeignKeyType", 20);
+			this.R[KeySeqIndex] = IntColumn(KeySeqIndex, "KeySeq");
 			base.InitializeColumns();
 		}
 
@@ -47,7 +47,7 @@ namespace Cluster.Failover
 		{
 			IDataSource connection = (IDataSource)((DataAccessAdapter)dataAccess).GetConnection();
 			
-			string fkType = q(statement, "ForeignKeyType", parameters);
+			string fkType = GetFilterValue(statement, "ForeignKeyType", parameters);
 			SegmentBuilder sb = new SegmentBuilder();
 			// The requested type is normalized by Hp before comparison. Anything other than
 			// FOREIGNKEY_TYPE_EXPORT, including no value at all, is treated as import.
@@ -64,16 +64,16 @@ namespace Cluster.Failover
 				// Export looks up keys that reference the given table, so the filters come from
 				// the Referenced* columns and ent is 2.
 				ent = 2;
-				catalogName = j(statement, "ReferencedCatalogName", parameters);
-				schemaName = j(statement, "ReferencedSchemaName", parameters);
-				tableName = j(statement, "ReferencedTableName", parameters);
+				catalogName = GetFilter(statement, "ReferencedCatalogName", parameters);
+				schemaName = GetFilter(statement, "ReferencedSchemaName", parameters);
+				tableName = GetFilter(statement, "ReferencedTableName", parameters);
 			}
 			else
 			{
 				ent = 1;
-				catalogName = j(statement, "CatalogName", parameters);
-				schemaName = j(statement, "SchemaName", parameters);
-				tableName = j(statement, "TableName", parameters);
+				catalogName = GetFilter(statement, "CatalogName", parameters);
+				schemaName = GetFilter(statement, "SchemaName", parameters);
+				tableName = GetFilter(statement, "TableName", parameters);
 			}
 						
 			ForeignKeyInfo[] fkis = null;
@@ -138,7 +138,7 @@ namespace Cluster.Failover
 				// supplied.
 				rowData.x(ForeignKeyTypeIndex, (ent == 2 ? "FOREIGNKEY_TYPE_EXPORT" : "FOREIGNKEY_TYPE_IMPORT"));
 				rowData.x(KeySeqIndex, "" + fki.GetKeySeq());
-				this.l(rowData, fki);
+				this.FillCustomColumns(rowData, fki);
 
 				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)), true);
 				resultList.Add(row);

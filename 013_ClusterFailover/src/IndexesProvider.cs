@@ -22,18 +22,18 @@ namespace Cluster.Failover
 			this.Q = 10;
 			bdj = new ColumnDefinition[0];
 			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
-			this.R[CatalogNameIndex] = b(CatalogNameIndex, "CatalogName", 255);
-			this.R[SchemaNameIndex] = b(SchemaNameIndex, "SchemaName", 255);
-			this.R[TableNameIndex] = b(TableNameIndex, "TableName", 512);
-			this.R[IndexNameIndex] = b(IndexNameIndex, "IndexName", 255);
-			this.R[ColumnNameIndex] = b(ColumnNameIndex, "ColumnName", 255);
-			this.R[IsUniqueIndex] = q(IsUniqueIndex, "IsUnique");
-			this.R[IsPrimaryIndex] = q(IsPrimaryIndex, "IsPrimary");
-			this.R[TypeIndex] = x(TypeIndex, "Type");
-			this.R[SortOrderIndex] = b(SortOrderIndex, "SortOrder", 255);
+			this.R[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
+			this.R[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
+			this.R[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
+			this.R[IndexNameIndex] = TextColumn(IndexNameIndex, "IndexName", 255);
+			this.R[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 255);
+			this.R[IsUniqueIndex] = BoolColumn(IsUniqueIndex, "IsUnique");
+			this.R[IsPrimaryIndex] = BoolColumn(IsPrimaryIndex, "IsPrimary");
+			this.R[TypeIndex] = IntColumn(TypeIndex, "Type");
+			this.R[SortOrderIndex] = TextColumn(SortOrderIndex, "SortOrder", 255);
 			// The visible column name is "Ordinal_Position", with an underscore, unlike the other
 			// providers' "Ordinal".
-			this.R[OrdinalPositionIndex] = x(OrdinalPositionIndex, "Ordinal_Position");
+			this.R[OrdinalPositionIndex] = IntColumn(OrdinalPositionIndex, "Ordinal_Position");
 			base.InitializeColumns();
 		}
 
@@ -47,9 +47,9 @@ namespace Cluster.Failover
 		{
 			IDataSource connection = (IDataSource)((DataAccessAdapter)dataAccess).GetConnection();
 
-			string catalogName = q(statement, "CatalogName", parameters);
-			string schemaName = q(statement, "SchemaName", parameters);
-			string tableName = q(statement, "TableName", parameters);
+			string catalogName = GetFilterValue(statement, "CatalogName", parameters);
+			string schemaName = GetFilterValue(statement, "SchemaName", parameters);
+			string tableName = GetFilterValue(statement, "TableName", parameters);
 
 			IndexQueryOptions options = new IndexQueryOptions();
 			options.S = false;

@@ -22,18 +22,18 @@ namespace Cluster.Failover
 			this.Q = 12;
 			bdj = new ColumnDefinition[0];
 			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
-			this.R[CatalogNameIndex] = b(CatalogNameIndex, "CatalogName", 255);
-			this.R[SchemaNameIndex] = b(SchemaNameIndex, "SchemaName", 255);
-			this.R[TableNameIndex] = b(TableNameIndex, "TableName", 512);
-			this.R[ColumnNameIndex] = b(ColumnNameIndex, "ColumnName", 512);
-			this.R[IsKeyIndex] = q(IsKeyIndex, "IsKey");
-			this.R[IsForeignKeyIndex] = q(IsForeignKeyIndex, "IsForeignKey");
-			this.R[PrimaryKeyNameIndex] = b(PrimaryKeyNameIndex, "PrimaryKeyName", 255);
-			this.R[ForeignKeyNameIndex] = b(ForeignKeyNameIndex, "ForeignKeyName", 255);
-			this.R[ReferencedCatalogNameIndex] = b(ReferencedCatalogNameIndex, "ReferencedCatalogName", 512);
-			this.R[ReferencedSchemaNameIndex] = b(ReferencedSchemaNameIndex, "ReferencedSchemaName", 512);
-			this.R[ReferencedTableNameIndex] = b(ReferencedTableNameIndex, "ReferencedTableName", 512);
-			this.R[ReferencedColumnNameIndex] = b(ReferencedColumnNameIndex, "ReferencedColumnName", 512);
+			this.R[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
+			this.R[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
+			this.R[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
+			this.R[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
+			this.R[IsKeyIndex] = BoolColumn(IsKeyIndex, "IsKey");
+			this.R[IsForeignKeyIndex] = BoolColumn(IsForeignKeyIndex, "IsForeignKey");
+			this.R[PrimaryKeyNameIndex] = TextColumn(PrimaryKeyNameIndex, "PrimaryKeyName", 255);
+			this.R[ForeignKeyNameIndex] = TextColumn(ForeignKeyNameIndex, "ForeignKeyName", 255);
+			this.R[ReferencedCatalogNameIndex] = TextColumn(ReferencedCatalogNameIndex, "ReferencedCatalogName", 512);
+			this.R[ReferencedSchemaNameIndex] = TextColumn(ReferencedSchemaNameIndex, "ReferencedSchemaName", 512);
+			this.R[ReferencedTableNameIndex] = TextColumn(ReferencedTableNameIndex, "ReferencedTableName", 512);
+			this.R[ReferencedColumnNameIndex] = TextColumn(ReferencedColumnNameIndex, "ReferencedColumnName", 512);
 			base.InitializeColumns();
 		}
 		
@@ -47,18 +47,18 @@ namespace Cluster.Failover
 		{
 			IDataSource connection = (IDataSource)((DataAccessAdapter)dataAccess).GetConnection();
 
-			string catalogName = q(statement, "CatalogName", parameters);
-			string schemaName = q(statement, "SchemaName", parameters);
-			string tableName = q(statement, "TableName", parameters);
+			string catalogName = GetFilterValue(statement, "CatalogName", parameters);
+			string schemaName = GetFilterValue(statement, "SchemaName", parameters);
+			string tableName = GetFilterValue(statement, "TableName", parameters);
 			
 			ChannelList<IRequestContext> resultList = new ChannelList<IRequestContext>();
 			// An explicitly named temp table yields no rows, and no metadata call is made.
 			if (StringHelper2.IsNullOrEmpty(tableName) == false && EvdeFen.Sql.SqlUtilities.IsTempTable(tableName) == true)
 				return resultList;
 
-			SystemTableProvider.ColumnFilter columnName = j(statement, "ColumnName", parameters);
-			string isForeignKeyS = q(statement, "IsForeignKey", parameters);
-			string isKeyS = q(statement, "IsKey", parameters);
+			SystemTableProvider.ColumnFilter columnName = GetFilter(statement, "ColumnName", parameters);
+			string isForeignKeyS = GetFilterValue(statement, "IsForeignKey", parameters);
+			string isKeyS = GetFilterValue(statement, "IsKey", parameters);
 
 			bool isForeignKey;
 			bool isKey;
@@ -140,7 +140,7 @@ namespace Cluster.Failover
 						rowData.x(ReferencedSchemaNameIndex, null);
 						rowData.x(ReferencedTableNameIndex, null);
 						rowData.x(ReferencedColumnNameIndex, null);
-						this.l(rowData, column);
+						this.FillCustomColumns(rowData, column);
 
 						IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)), true);
 						resultList.Add(row);
@@ -181,7 +181,7 @@ namespace Cluster.Failover
 						rowData.x(ReferencedSchemaNameIndex, (pkSchemaName != null ? pkSchemaName : connection.GetSchemaName()));
 						rowData.x(ReferencedTableNameIndex, fki.GetPkTableName());
 						rowData.x(ReferencedColumnNameIndex, fki.GetPkColumnName());
-						this.l(rowData, fki);
+						this.FillCustomColumns(rowData, fki);
 						IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)), true);
 						resultList.Add(row);
 					}

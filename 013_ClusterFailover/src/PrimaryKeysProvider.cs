@@ -22,12 +22,12 @@ namespace Cluster.Failover
 			this.Q = 6;
 			bdj = new ColumnDefinition[0];
 			base.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
-			base.R[CatalogNameIndex] = b(CatalogNameIndex, "CatalogName", 255);
-			base.R[SchemaNameIndex] = b(SchemaNameIndex, "SchemaName", 255);
-			base.R[TableNameIndex] = b(TableNameIndex, "TableName", 512);
-			base.R[ColumnNameIndex] = b(ColumnNameIndex, "ColumnName", 512);
-			base.R[KeySeqIndex] = x(KeySeqIndex, "KeySeq");
-			base.R[KeyNameIndex] = b(KeyNameIndex, "KeyName", 255);
+			base.R[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
+			base.R[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
+			base.R[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
+			base.R[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
+			base.R[KeySeqIndex] = IntColumn(KeySeqIndex, "KeySeq");
+			base.R[KeyNameIndex] = TextColumn(KeyNameIndex, "KeyName", 255);
 			base.InitializeColumns();
 		}
 
@@ -41,10 +41,10 @@ namespace Cluster.Failover
 		{
 			IDataSource connection = (IDataSource)((DataAccessAdapter)dataAccess).GetConnection();
 
-			string catalogName = q(statement, "CatalogName", parameters);
-			string schemaName = q(statement, "SchemaName", parameters);
-			string tableName = q(statement, "TableName", parameters);
-			SystemTableProvider.ColumnFilter columnName = j(statement, "ColumnName", parameters);
+			string catalogName = GetFilterValue(statement, "CatalogName", parameters);
+			string schemaName = GetFilterValue(statement, "SchemaName", parameters);
+			string tableName = GetFilterValue(statement, "TableName", parameters);
+			SystemTableProvider.ColumnFilter columnName = GetFilter(statement, "ColumnName", parameters);
 
 			PrimaryKeyInfo[] pkis = null;
 			try
@@ -97,7 +97,7 @@ namespace Cluster.Failover
 				rowData.x(ColumnNameIndex, pki.GetColumnName());
 				rowData.x(KeySeqIndex, "" + pki.GetKeySeq());
 				rowData.x(KeyNameIndex, pki.GetKeyName());
-				this.l(rowData, pki);
+				this.FillCustomColumns(rowData, pki);
 
 				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)), true);
 				resultList.Add(row);

@@ -22,23 +22,23 @@ namespace Cluster.Failover
 			this.Q = 17;
 			bdj = new ColumnDefinition[0];
 			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
-			this.R[CatalogNameIndex] = b(CatalogNameIndex, "CatalogName", 255);
-			this.R[SchemaNameIndex] = b(SchemaNameIndex, "SchemaName", 255);
-			this.R[ProcedureNameIndex] = b(ProcedureNameIndex, "ProcedureName", 512);
-			this.R[ColumnNameIndex] = b(ColumnNameIndex, "ColumnName", 512);
-			this.R[DirectionIndex] = b(DirectionIndex, "Direction");
-			this.R[DataTypeIndex] = b(DataTypeIndex, "DataType");
-			this.R[DataTypeNameIndex] = b(DataTypeNameIndex, "DataTypeName", 32);
-			this.R[NumericPrecisionIndex] = b(NumericPrecisionIndex, "NumericPrecision");
-			this.R[LengthIndex] = b(LengthIndex, "Length");
-			this.R[NumericScaleIndex] = b(NumericScaleIndex, "NumericScale");
-			this.R[IsNullableIndex] = q(IsNullableIndex, "IsNullable");
-			this.R[IsRequiredIndex] = q(IsRequiredIndex, "IsRequired");
-			this.R[IsArrayIndex] = q(IsArrayIndex, "IsArray");
-			this.R[DescriptionIndex] = b(DescriptionIndex, "Description", 512);
-			this.R[OrdinalIndex] = b(OrdinalIndex, "Ordinal");
-			this.R[ValuesIndex] = b(ValuesIndex, "Values", 2000);
-			this.R[IsOdbcTypeCodeIndex] = x(IsOdbcTypeCodeIndex, "IsOdbcTypeCode", true);
+			this.R[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
+			this.R[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
+			this.R[ProcedureNameIndex] = TextColumn(ProcedureNameIndex, "ProcedureName", 512);
+			this.R[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
+			this.R[DirectionIndex] = IntColumn(DirectionIndex, "Direction");
+			this.R[DataTypeIndex] = IntColumn(DataTypeIndex, "DataType");
+			this.R[DataTypeNameIndex] = TextColumn(DataTypeNameIndex, "DataTypeName", 32);
+			this.R[NumericPrecisionIndex] = IntColumn(NumericPrecisionIndex, "NumericPrecision");
+			this.R[LengthIndex] = IntColumn(LengthIndex, "Length");
+			this.R[NumericScaleIndex] = IntColumn(NumericScaleIndex, "NumericScale");
+			this.R[IsNullableIndex] = BoolColumn(IsNullableIndex, "IsNullable");
+			this.R[IsRequiredIndex] = BoolColumn(IsRequiredIndex, "IsRequired");
+			this.R[IsArrayIndex] = BoolColumn(IsArrayIndex, "IsArray");
+			this.R[DescriptionIndex] = TextColumn(DescriptionIndex, "Description", 512);
+			this.R[OrdinalIndex] = IntColumn(OrdinalIndex, "Ordinal");
+			this.R[ValuesIndex] = TextColumn(ValuesIndex, "Values", 2000);
+			this.R[IsOdbcTypeCodeIndex] = BoolColumn(IsOdbcTypeCodeIndex, "IsOdbcTypeCode", true);
 			base.InitializeColumns();
 		}
 
@@ -52,11 +52,11 @@ namespace Cluster.Failover
 		{
 			IDataSource connection = (IDataSource)((DataAccessAdapter)dataAccess).GetConnection();
 
-			string catalogName = q(statement, "CatalogName", parameters);
-			string schemaName = q(statement, "SchemaName", parameters);
-			string procedureName = q(statement, "ProcedureName", parameters);
-			SystemTableProvider.ColumnFilter columnName = j(statement, "ColumnName", parameters);
-			bool isOdbcTypeCode = StringHelper2.ParseBool(q(statement, "IsOdbcTypeCode", parameters), false);
+			string catalogName = GetFilterValue(statement, "CatalogName", parameters);
+			string schemaName = GetFilterValue(statement, "SchemaName", parameters);
+			string procedureName = GetFilterValue(statement, "ProcedureName", parameters);
+			SystemTableProvider.ColumnFilter columnName = GetFilter(statement, "ColumnName", parameters);
+			bool isOdbcTypeCode = StringHelper2.ParseBool(GetFilterValue(statement, "IsOdbcTypeCode", parameters), false);
 
 			ProcedureQueryOptions options = new ProcedureQueryOptions();
 			options.R = true;
@@ -107,7 +107,7 @@ namespace Cluster.Failover
 				rowData.x(ProcedureNameIndex, pi.GetProcedureName());
 				rowData.x(ColumnNameIndex, pi.GetParameterName());
 				rowData.x(DirectionIndex, "" + pi.GetParamType());
-				rowData.x(DataTypeIndex, "" + (isOdbcTypeCode ? j(pi.GetDataType()) : pi.GetDataType()));
+				rowData.x(DataTypeIndex, "" + (isOdbcTypeCode ? GetOdbcType(pi.GetDataType()) : pi.GetDataType()));
 				rowData.x(DataTypeNameIndex, pi.GetDataTypeName());
 				// Precision, length and scale are written as-is even when negative, unlike
 				// sys_tablecolumns, which leaves those cells unset.
@@ -123,7 +123,7 @@ namespace Cluster.Failover
 				// The extra info key here is lowercase "values".
 				rowData.x(ValuesIndex, pi.GetExtraInfo("values"));
 
-				this.l(rowData, pi);
+				this.FillCustomColumns(rowData, pi);
 
 				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)),true);
 				resultList.Add(row);

@@ -35,34 +35,29 @@ namespace Cluster.Failover {
     /// <summary>Adds the customised columns after the fixed ones; derived tables set the fixed ones first.</summary>
     public virtual void InitializeColumns() {
       for (int i = 0; i < bdj.Length && Q + i < R.Length; i++)
-        R[Q + i] = b(Q + i, bdj[i].Name, 2000);
+        R[Q + i] = TextColumn(Q + i, bdj[i].Name, 2000);
       bdk = R;
     }
 
     public abstract ChannelList<IRequestContext> ReadRows(IDataAccess dataAccess, SqlQueryStatement statement, QueryParameterCollection parameters);
 
     /// <summary>A text column.</summary>
-    protected internal ColumnInfo b(int ordinal, string columnName, int size) {
+    protected internal ColumnInfo TextColumn(int ordinal, string columnName, int size) {
       return Column(ordinal, columnName, System.Data.DbType.String, size, false);
     }
 
     /// <summary>A whole-number column.</summary>
-    protected internal ColumnInfo b(int ordinal, string columnName) {
-      return Column(ordinal, columnName, System.Data.DbType.Int32, 4, false);
-    }
-
-    /// <summary>A whole-number column.</summary>
-    protected internal ColumnInfo x(int ordinal, string columnName) {
+    protected internal ColumnInfo IntColumn(int ordinal, string columnName) {
       return Column(ordinal, columnName, System.Data.DbType.Int32, 4, false);
     }
 
     /// <summary>A true/false column, hidden from SELECT * when asked.</summary>
-    protected internal ColumnInfo x(int ordinal, string columnName, bool hidden) {
+    protected internal ColumnInfo BoolColumn(int ordinal, string columnName, bool hidden) {
       return Column(ordinal, columnName, System.Data.DbType.Boolean, 1, hidden);
     }
 
     /// <summary>A true/false column.</summary>
-    protected internal ColumnInfo q(int ordinal, string columnName) {
+    protected internal ColumnInfo BoolColumn(int ordinal, string columnName) {
       return Column(ordinal, columnName, System.Data.DbType.Boolean, 1, false);
     }
 
@@ -71,17 +66,17 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The customised columns an option names ("Name" or "Name:type" entries); none when unset.</summary>
-    protected internal ColumnDefinition[] n(DbOptions option) {
+    protected internal ColumnDefinition[] GetCustomColumns(DbOptions option) {
       return new ColumnDefinition[0];
     }
 
     /// <summary>The value a statement's WHERE sets a column to with "=" (a parameter's value for "@p"), or null.</summary>
-    protected internal string q(SqlQueryStatement statement, string columnName, QueryParameterCollection parameters) {
-      return j(statement, columnName, parameters).O;
+    protected internal string GetFilterValue(SqlQueryStatement statement, string columnName, QueryParameterCollection parameters) {
+      return GetFilter(statement, columnName, parameters).O;
     }
 
     /// <summary>What a statement's WHERE asks of a column: an exact value (O) or a LIKE pattern (l).</summary>
-    protected internal ColumnFilter j(SqlQueryStatement statement, string columnName, QueryParameterCollection parameters) {
+    protected internal ColumnFilter GetFilter(SqlQueryStatement statement, string columnName, QueryParameterCollection parameters) {
       ColumnFilter filter = new ColumnFilter();
       Find(statement == null ? null : statement.GetCriteria(), columnName, parameters, filter);
       return filter;
@@ -122,14 +117,14 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Fills the customised columns of a row from the record's extra information.</summary>
-    protected internal void l(global::ColumnFilter row, object record) {
+    protected internal void FillCustomColumns(global::ColumnFilter row, object record) {
       IExtraInfo extra = record as IExtraInfo;
       for (int i = 0; i < bdj.Length; i++)
         row.x(Q + i, extra == null ? null : extra.GetExtraInfo(bdj[i].Name));
     }
 
     /// <summary>The ODBC type code of a DbType.</summary>
-    protected internal int j(int dbType) {
+    protected internal int GetOdbcType(int dbType) {
       switch ((System.Data.DbType)dbType) {
         case System.Data.DbType.Boolean: return -7;
         case System.Data.DbType.Byte: return -6;

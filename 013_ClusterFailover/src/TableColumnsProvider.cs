@@ -20,31 +20,31 @@ namespace Cluster.Failover
 		public override void InitializeColumns()
 		{
 			this.Q = 21;
-			bdj = n(EvdeFen.Sql.DbOptions.CustomizedSysTableColumns);
+			bdj = GetCustomColumns(EvdeFen.Sql.DbOptions.CustomizedSysTableColumns);
 			// The array holds the fixed columns plus the customized ones from bdj. Every fixed
 			// index below must stay under Q (21) so it never overlaps an appended entry.
 			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
-			this.R[CatalogNameIndex] = b(CatalogNameIndex, "CatalogName", 255);
-			this.R[SchemaNameIndex] = b(SchemaNameIndex, "SchemaName", 255);
-			this.R[TableNameIndex] = b(TableNameIndex, "TableName", 512);
-			this.R[ColumnNameIndex] = b(ColumnNameIndex, "ColumnName", 512);
-			this.R[DataTypeIndex] = b(DataTypeIndex, "DataType");
-			this.R[DataTypeNameIndex] = b(DataTypeNameIndex, "DataTypeName", 32);
-			this.R[LengthIndex] = b(LengthIndex, "Length");
-			this.R[DisplaySizeIndex] = b(DisplaySizeIndex, "DisplaySize");
-			this.R[NumericScaleIndex] = b(NumericScaleIndex, "NumericScale");
-			this.R[IsNullableIndex] = q(IsNullableIndex, "IsNullable");
-			this.R[DescriptionIndex] = b(DescriptionIndex, "Description", 1024);
-			this.R[OrdinalIndex] = b(OrdinalIndex, "Ordinal");
-			this.R[IsAutoIncrementIndex] = q(IsAutoIncrementIndex, "IsAutoIncrement");
-			this.R[IsGeneratedColumnIndex] = q(IsGeneratedColumnIndex, "IsGeneratedColumn");
-			this.R[IsReadOnlyIndex] = q(IsReadOnlyIndex, "IsReadOnly");
-			this.R[IsKeyIndex] = q(IsKeyIndex, "IsKey");
-			this.R[NumericPrecisionIndex] = b(NumericPrecisionIndex, "NumericPrecision");
-			this.R[IsHiddenIndex] = q(IsHiddenIndex, "IsHidden");
-			this.R[IsArrayIndex] = q(IsArrayIndex, "IsArray");
-			this.R[IsPseudoColumnIndex] = x(IsPseudoColumnIndex, "IsPseudoColumn", true);
-			this.R[IsOdbcTypeCodeIndex] = x(IsOdbcTypeCodeIndex, "IsOdbcTypeCode", true);
+			this.R[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
+			this.R[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
+			this.R[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
+			this.R[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
+			this.R[DataTypeIndex] = IntColumn(DataTypeIndex, "DataType");
+			this.R[DataTypeNameIndex] = TextColumn(DataTypeNameIndex, "DataTypeName", 32);
+			this.R[LengthIndex] = IntColumn(LengthIndex, "Length");
+			this.R[DisplaySizeIndex] = IntColumn(DisplaySizeIndex, "DisplaySize");
+			this.R[NumericScaleIndex] = IntColumn(NumericScaleIndex, "NumericScale");
+			this.R[IsNullableIndex] = BoolColumn(IsNullableIndex, "IsNullable");
+			this.R[DescriptionIndex] = TextColumn(DescriptionIndex, "Description", 1024);
+			this.R[OrdinalIndex] = IntColumn(OrdinalIndex, "Ordinal");
+			this.R[IsAutoIncrementIndex] = BoolColumn(IsAutoIncrementIndex, "IsAutoIncrement");
+			this.R[IsGeneratedColumnIndex] = BoolColumn(IsGeneratedColumnIndex, "IsGeneratedColumn");
+			this.R[IsReadOnlyIndex] = BoolColumn(IsReadOnlyIndex, "IsReadOnly");
+			this.R[IsKeyIndex] = BoolColumn(IsKeyIndex, "IsKey");
+			this.R[NumericPrecisionIndex] = IntColumn(NumericPrecisionIndex, "NumericPrecision");
+			this.R[IsHiddenIndex] = BoolColumn(IsHiddenIndex, "IsHidden");
+			this.R[IsArrayIndex] = BoolColumn(IsArrayIndex, "IsArray");
+			this.R[IsPseudoColumnIndex] = BoolColumn(IsPseudoColumnIndex, "IsPseudoColumn", true);
+			this.R[IsOdbcTypeCodeIndex] = BoolColumn(IsOdbcTypeCodeIndex, "IsOdbcTypeCode", true);
 			base.InitializeColumns();
 		}
 		
@@ -58,15 +58,15 @@ namespace Cluster.Failover
 		{
 			IDataSource connection = (IDataSource)((DataAccessAdapter)dataAccess).GetConnection();
 
-			string catalogName = q(statement, "CatalogName", parameters);
-			string schemaName = q(statement, "SchemaName", parameters);
-			string tableName = q(statement, "TableName", parameters); 
+			string catalogName = GetFilterValue(statement, "CatalogName", parameters);
+			string schemaName = GetFilterValue(statement, "SchemaName", parameters);
+			string tableName = GetFilterValue(statement, "TableName", parameters); 
 			// ColumnName is read as a filter rather than a plain string so that it can carry
 			// either a wildcard pattern (l) or an exact name (O).
-			SystemTableProvider.ColumnFilter columnName = j(statement, "ColumnName", parameters);
-			bool isPseudoColumn = StringHelper2.ParseBool(q(statement, "IsPseudoColumn", parameters), false);
-			bool isKeyOnly = StringHelper2.ParseBool(q(statement, "IsKey", parameters), false);
-			bool isOdbcTypeCode = StringHelper2.ParseBool(q(statement, "IsOdbcTypeCode", parameters), false);
+			SystemTableProvider.ColumnFilter columnName = GetFilter(statement, "ColumnName", parameters);
+			bool isPseudoColumn = StringHelper2.ParseBool(GetFilterValue(statement, "IsPseudoColumn", parameters), false);
+			bool isKeyOnly = StringHelper2.ParseBool(GetFilterValue(statement, "IsKey", parameters), false);
+			bool isOdbcTypeCode = StringHelper2.ParseBool(GetFilterValue(statement, "IsOdbcTypeCode", parameters), false);
 			
 			ColumnQueryOptions options = new ColumnQueryOptions();
 			options.U = true;
@@ -176,7 +176,7 @@ namespace Cluster.Failover
 				rowData.x(ColumnNameIndex, column.GetColumnName());
 				// When IsOdbcTypeCode is requested, the type code is passed through j before it is
 				// written.
-				rowData.x(DataTypeIndex, "" + (isOdbcTypeCode ? j(dbType): dbType));
+				rowData.x(DataTypeIndex, "" + (isOdbcTypeCode ? GetOdbcType(dbType): dbType));
 				rowData.x(DataTypeNameIndex, dbTypeName);
 
 				// A negative length or scale is left as an unset cell. Display size is only
@@ -225,7 +225,7 @@ namespace Cluster.Failover
 				rowData.x(IsArrayIndex, (isArray ? "true" : "false"));
 				rowData.x(IsPseudoColumnIndex, (isPseudoColumnSelected ? "true" : "false"));
 				
-				this.l(rowData, column);
+				this.FillCustomColumns(rowData, column);
 
 				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)),true);
 				resultList.Add(row);
