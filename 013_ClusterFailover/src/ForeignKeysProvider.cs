@@ -19,21 +19,21 @@ namespace Cluster.Failover
 		/// </summary>
 		public override void InitializeColumns()
 		{
-			this.Q = 12;
-			bdj = new ColumnDefinition[0];
-			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
-			this.R[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
-			this.R[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
-			this.R[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
-			this.R[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
-			this.R[PrimaryKeyNameIndex] = TextColumn(PrimaryKeyNameIndex, "PrimaryKeyName", 255);
-			this.R[ForeignKeyNameIndex] = TextColumn(ForeignKeyNameIndex, "ForeignKeyName", 255);
-			this.R[ReferencedCatalogNameIndex] = TextColumn(ReferencedCatalogNameIndex, "ReferencedCatalogName", 512);
-			this.R[ReferencedSchemaNameIndex] = TextColumn(ReferencedSchemaNameIndex, "ReferencedSchemaName", 512);
-			this.R[ReferencedTableNameIndex] = TextColumn(ReferencedTableNameIndex, "ReferencedTableName", 512);
-			this.R[ReferencedColumnNameIndex] = TextColumn(ReferencedColumnNameIndex, "ReferencedColumnName", 512);
-			this.R[ForeignKeyTypeIndex] = TextColumn(ForeignKeyTypeIndex, "ForeignKeyType", 20);
-			this.R[KeySeqIndex] = IntColumn(KeySeqIndex, "KeySeq");
+			this.FixedColumnCount = 12;
+			CustomColumns = new ColumnDefinition[0];
+			this.Columns = new EvdeFen.Sql.ColumnInfo[FixedColumnCount + CustomColumns.Length];
+			this.Columns[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
+			this.Columns[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
+			this.Columns[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
+			this.Columns[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
+			this.Columns[PrimaryKeyNameIndex] = TextColumn(PrimaryKeyNameIndex, "PrimaryKeyName", 255);
+			this.Columns[ForeignKeyNameIndex] = TextColumn(ForeignKeyNameIndex, "ForeignKeyName", 255);
+			this.Columns[ReferencedCatalogNameIndex] = TextColumn(ReferencedCatalogNameIndex, "ReferencedCatalogName", 512);
+			this.Columns[ReferencedSchemaNameIndex] = TextColumn(ReferencedSchemaNameIndex, "ReferencedSchemaName", 512);
+			this.Columns[ReferencedTableNameIndex] = TextColumn(ReferencedTableNameIndex, "ReferencedTableName", 512);
+			this.Columns[ReferencedColumnNameIndex] = TextColumn(ReferencedColumnNameIndex, "ReferencedColumnName", 512);
+			this.Columns[ForeignKeyTypeIndex] = TextColumn(ForeignKeyTypeIndex, "ForeignKeyType", 20);
+			this.Columns[KeySeqIndex] = IntColumn(KeySeqIndex, "KeySeq");
 			base.InitializeColumns();
 		}
 
@@ -120,8 +120,8 @@ namespace Cluster.Failover
 						continue;
 				}
 
-				global::ColumnFilter rowData = new global::ColumnFilter(R.Length);
-				rowData.p(R.Length);
+				global::ColumnFilter rowData = new global::ColumnFilter(Columns.Length);
+				rowData.p(Columns.Length);
 				rowData.x(CatalogNameIndex, fki.GetFkCatalogName());
 				rowData.x(SchemaNameIndex, fki.GetFkSchemaName());
 				rowData.x(TableNameIndex, fki.GetFkTableName());
@@ -140,7 +140,7 @@ namespace Cluster.Failover
 				rowData.x(KeySeqIndex, "" + fki.GetKeySeq());
 				this.FillCustomColumns(rowData, fki);
 
-				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)), true);
+				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, RowColumns, rowData, null)), true);
 				resultList.Add(row);
 			}
 			return resultList;			

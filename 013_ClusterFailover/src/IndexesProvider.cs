@@ -19,21 +19,21 @@ namespace Cluster.Failover
 		/// </summary>
 		public override void InitializeColumns()
 		{
-			this.Q = 10;
-			bdj = new ColumnDefinition[0];
-			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
-			this.R[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
-			this.R[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
-			this.R[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
-			this.R[IndexNameIndex] = TextColumn(IndexNameIndex, "IndexName", 255);
-			this.R[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 255);
-			this.R[IsUniqueIndex] = BoolColumn(IsUniqueIndex, "IsUnique");
-			this.R[IsPrimaryIndex] = BoolColumn(IsPrimaryIndex, "IsPrimary");
-			this.R[TypeIndex] = IntColumn(TypeIndex, "Type");
-			this.R[SortOrderIndex] = TextColumn(SortOrderIndex, "SortOrder", 255);
+			this.FixedColumnCount = 10;
+			CustomColumns = new ColumnDefinition[0];
+			this.Columns = new EvdeFen.Sql.ColumnInfo[FixedColumnCount + CustomColumns.Length];
+			this.Columns[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
+			this.Columns[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
+			this.Columns[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
+			this.Columns[IndexNameIndex] = TextColumn(IndexNameIndex, "IndexName", 255);
+			this.Columns[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 255);
+			this.Columns[IsUniqueIndex] = BoolColumn(IsUniqueIndex, "IsUnique");
+			this.Columns[IsPrimaryIndex] = BoolColumn(IsPrimaryIndex, "IsPrimary");
+			this.Columns[TypeIndex] = IntColumn(TypeIndex, "Type");
+			this.Columns[SortOrderIndex] = TextColumn(SortOrderIndex, "SortOrder", 255);
 			// The visible column name is "Ordinal_Position", with an underscore, unlike the other
 			// providers' "Ordinal".
-			this.R[OrdinalPositionIndex] = IntColumn(OrdinalPositionIndex, "Ordinal_Position");
+			this.Columns[OrdinalPositionIndex] = IntColumn(OrdinalPositionIndex, "Ordinal_Position");
 			base.InitializeColumns();
 		}
 
@@ -78,8 +78,8 @@ namespace Cluster.Failover
 			for (int i = 0; i < iis.Length; i++)
 			{
 				IndexInfo ii = iis[i];
-				global::ColumnFilter rowData = new global::ColumnFilter(this.R.Length);
-				rowData.p(this.R.Length);
+				global::ColumnFilter rowData = new global::ColumnFilter(this.Columns.Length);
+				rowData.p(this.Columns.Length);
 				rowData.x(CatalogNameIndex, ii.GetCatalogName());
 				rowData.x(SchemaNameIndex, ii.GetSchemaName());
 				rowData.x(TableNameIndex, ii.GetTableName());
@@ -91,7 +91,7 @@ namespace Cluster.Failover
 				rowData.x(SortOrderIndex, ii.GetSortOrder());
 				rowData.x(OrdinalPositionIndex, "" + ii.GetOrdinal());
 
-				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)), true);
+				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, RowColumns, rowData, null)), true);
 				resultList.Add(row);
 			}
 			return resultList;			

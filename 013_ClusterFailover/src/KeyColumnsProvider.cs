@@ -19,21 +19,21 @@ namespace Cluster.Failover
 		/// </summary>
 		public override void InitializeColumns()
 		{
-			this.Q = 12;
-			bdj = new ColumnDefinition[0];
-			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
-			this.R[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
-			this.R[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
-			this.R[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
-			this.R[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
-			this.R[IsKeyIndex] = BoolColumn(IsKeyIndex, "IsKey");
-			this.R[IsForeignKeyIndex] = BoolColumn(IsForeignKeyIndex, "IsForeignKey");
-			this.R[PrimaryKeyNameIndex] = TextColumn(PrimaryKeyNameIndex, "PrimaryKeyName", 255);
-			this.R[ForeignKeyNameIndex] = TextColumn(ForeignKeyNameIndex, "ForeignKeyName", 255);
-			this.R[ReferencedCatalogNameIndex] = TextColumn(ReferencedCatalogNameIndex, "ReferencedCatalogName", 512);
-			this.R[ReferencedSchemaNameIndex] = TextColumn(ReferencedSchemaNameIndex, "ReferencedSchemaName", 512);
-			this.R[ReferencedTableNameIndex] = TextColumn(ReferencedTableNameIndex, "ReferencedTableName", 512);
-			this.R[ReferencedColumnNameIndex] = TextColumn(ReferencedColumnNameIndex, "ReferencedColumnName", 512);
+			this.FixedColumnCount = 12;
+			CustomColumns = new ColumnDefinition[0];
+			this.Columns = new EvdeFen.Sql.ColumnInfo[FixedColumnCount + CustomColumns.Length];
+			this.Columns[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
+			this.Columns[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
+			this.Columns[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
+			this.Columns[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
+			this.Columns[IsKeyIndex] = BoolColumn(IsKeyIndex, "IsKey");
+			this.Columns[IsForeignKeyIndex] = BoolColumn(IsForeignKeyIndex, "IsForeignKey");
+			this.Columns[PrimaryKeyNameIndex] = TextColumn(PrimaryKeyNameIndex, "PrimaryKeyName", 255);
+			this.Columns[ForeignKeyNameIndex] = TextColumn(ForeignKeyNameIndex, "ForeignKeyName", 255);
+			this.Columns[ReferencedCatalogNameIndex] = TextColumn(ReferencedCatalogNameIndex, "ReferencedCatalogName", 512);
+			this.Columns[ReferencedSchemaNameIndex] = TextColumn(ReferencedSchemaNameIndex, "ReferencedSchemaName", 512);
+			this.Columns[ReferencedTableNameIndex] = TextColumn(ReferencedTableNameIndex, "ReferencedTableName", 512);
+			this.Columns[ReferencedColumnNameIndex] = TextColumn(ReferencedColumnNameIndex, "ReferencedColumnName", 512);
 			base.InitializeColumns();
 		}
 		
@@ -119,8 +119,8 @@ namespace Cluster.Failover
 								continue;
 						}
 						
-						global::ColumnFilter rowData = new global::ColumnFilter(R.Length);
-						rowData.p(R.Length);
+						global::ColumnFilter rowData = new global::ColumnFilter(Columns.Length);
+						rowData.p(Columns.Length);
 						rowData.x(CatalogNameIndex, column.GetCatalogName());
 						rowData.x(SchemaNameIndex, column.GetSchemaName());
 						rowData.x(TableNameIndex, column.GetTableName());
@@ -142,7 +142,7 @@ namespace Cluster.Failover
 						rowData.x(ReferencedColumnNameIndex, null);
 						this.FillCustomColumns(rowData, column);
 
-						IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)), true);
+						IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, RowColumns, rowData, null)), true);
 						resultList.Add(row);
 					}
 				}
@@ -163,8 +163,8 @@ namespace Cluster.Failover
 					{
 						ForeignKeyInfo fki = fkis[i];
 
-						global::ColumnFilter rowData = new global::ColumnFilter(R.Length);
-						rowData.p(R.Length);
+						global::ColumnFilter rowData = new global::ColumnFilter(Columns.Length);
+						rowData.p(Columns.Length);
 						rowData.x(CatalogNameIndex, fki.GetFkCatalogName());
 						rowData.x(SchemaNameIndex, fki.GetFkSchemaName());
 						rowData.x(TableNameIndex, fki.GetFkTableName());
@@ -182,7 +182,7 @@ namespace Cluster.Failover
 						rowData.x(ReferencedTableNameIndex, fki.GetPkTableName());
 						rowData.x(ReferencedColumnNameIndex, fki.GetPkColumnName());
 						this.FillCustomColumns(rowData, fki);
-						IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)), true);
+						IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, RowColumns, rowData, null)), true);
 						resultList.Add(row);
 					}
 				}

@@ -19,15 +19,15 @@ namespace Cluster.Failover
 		/// </summary>
 		public override void InitializeColumns()
 		{
-			this.Q = 6;
-			bdj = new ColumnDefinition[0];
-			base.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
-			base.R[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
-			base.R[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
-			base.R[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
-			base.R[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
-			base.R[KeySeqIndex] = IntColumn(KeySeqIndex, "KeySeq");
-			base.R[KeyNameIndex] = TextColumn(KeyNameIndex, "KeyName", 255);
+			this.FixedColumnCount = 6;
+			CustomColumns = new ColumnDefinition[0];
+			base.Columns = new EvdeFen.Sql.ColumnInfo[FixedColumnCount + CustomColumns.Length];
+			base.Columns[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
+			base.Columns[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
+			base.Columns[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
+			base.Columns[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
+			base.Columns[KeySeqIndex] = IntColumn(KeySeqIndex, "KeySeq");
+			base.Columns[KeyNameIndex] = TextColumn(KeyNameIndex, "KeyName", 255);
 			base.InitializeColumns();
 		}
 
@@ -89,8 +89,8 @@ namespace Cluster.Failover
 					if (StringHelper2.EqualsIgnoreCase(columnName.O, pki.GetColumnName()) == false)
 						continue;
 				}
-				global::ColumnFilter rowData = new global::ColumnFilter(base.R.Length);
-				rowData.p(base.R.Length);
+				global::ColumnFilter rowData = new global::ColumnFilter(base.Columns.Length);
+				rowData.p(base.Columns.Length);
 				rowData.x(CatalogNameIndex, pki.GetCatalogName());
 				rowData.x(SchemaNameIndex, pki.GetSchemaName());
 				rowData.x(TableNameIndex, pki.GetTableName());
@@ -99,7 +99,7 @@ namespace Cluster.Failover
 				rowData.x(KeyNameIndex, pki.GetKeyName());
 				this.FillCustomColumns(rowData, pki);
 
-				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)), true);
+				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, RowColumns, rowData, null)), true);
 				resultList.Add(row);
 			}
 			return resultList;

@@ -19,26 +19,26 @@ namespace Cluster.Failover
 		/// </summary>
 		public override void InitializeColumns()
 		{
-			this.Q = 17;
-			bdj = new ColumnDefinition[0];
-			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
-			this.R[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
-			this.R[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
-			this.R[ProcedureNameIndex] = TextColumn(ProcedureNameIndex, "ProcedureName", 512);
-			this.R[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
-			this.R[DirectionIndex] = IntColumn(DirectionIndex, "Direction");
-			this.R[DataTypeIndex] = IntColumn(DataTypeIndex, "DataType");
-			this.R[DataTypeNameIndex] = TextColumn(DataTypeNameIndex, "DataTypeName", 32);
-			this.R[NumericPrecisionIndex] = IntColumn(NumericPrecisionIndex, "NumericPrecision");
-			this.R[LengthIndex] = IntColumn(LengthIndex, "Length");
-			this.R[NumericScaleIndex] = IntColumn(NumericScaleIndex, "NumericScale");
-			this.R[IsNullableIndex] = BoolColumn(IsNullableIndex, "IsNullable");
-			this.R[IsRequiredIndex] = BoolColumn(IsRequiredIndex, "IsRequired");
-			this.R[IsArrayIndex] = BoolColumn(IsArrayIndex, "IsArray");
-			this.R[DescriptionIndex] = TextColumn(DescriptionIndex, "Description", 512);
-			this.R[OrdinalIndex] = IntColumn(OrdinalIndex, "Ordinal");
-			this.R[ValuesIndex] = TextColumn(ValuesIndex, "Values", 2000);
-			this.R[IsOdbcTypeCodeIndex] = BoolColumn(IsOdbcTypeCodeIndex, "IsOdbcTypeCode", true);
+			this.FixedColumnCount = 17;
+			CustomColumns = new ColumnDefinition[0];
+			this.Columns = new EvdeFen.Sql.ColumnInfo[FixedColumnCount + CustomColumns.Length];
+			this.Columns[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
+			this.Columns[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
+			this.Columns[ProcedureNameIndex] = TextColumn(ProcedureNameIndex, "ProcedureName", 512);
+			this.Columns[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
+			this.Columns[DirectionIndex] = IntColumn(DirectionIndex, "Direction");
+			this.Columns[DataTypeIndex] = IntColumn(DataTypeIndex, "DataType");
+			this.Columns[DataTypeNameIndex] = TextColumn(DataTypeNameIndex, "DataTypeName", 32);
+			this.Columns[NumericPrecisionIndex] = IntColumn(NumericPrecisionIndex, "NumericPrecision");
+			this.Columns[LengthIndex] = IntColumn(LengthIndex, "Length");
+			this.Columns[NumericScaleIndex] = IntColumn(NumericScaleIndex, "NumericScale");
+			this.Columns[IsNullableIndex] = BoolColumn(IsNullableIndex, "IsNullable");
+			this.Columns[IsRequiredIndex] = BoolColumn(IsRequiredIndex, "IsRequired");
+			this.Columns[IsArrayIndex] = BoolColumn(IsArrayIndex, "IsArray");
+			this.Columns[DescriptionIndex] = TextColumn(DescriptionIndex, "Description", 512);
+			this.Columns[OrdinalIndex] = IntColumn(OrdinalIndex, "Ordinal");
+			this.Columns[ValuesIndex] = TextColumn(ValuesIndex, "Values", 2000);
+			this.Columns[IsOdbcTypeCodeIndex] = BoolColumn(IsOdbcTypeCodeIndex, "IsOdbcTypeCode", true);
 			base.InitializeColumns();
 		}
 
@@ -87,8 +87,8 @@ namespace Cluster.Failover
 				SpParameterInfo pi = pis[i];
 				// The row is allocated before the filter runs. Skipped parameters simply discard
 				// it.
-				global::ColumnFilter rowData = new global::ColumnFilter(this.R.Length);
-				rowData.p(this.R.Length);
+				global::ColumnFilter rowData = new global::ColumnFilter(this.Columns.Length);
+				rowData.p(this.Columns.Length);
 
 				//Wildcard check;
 				if (columnName.l != null)
@@ -125,7 +125,7 @@ namespace Cluster.Failover
 
 				this.FillCustomColumns(rowData, pi);
 
-				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)),true);
+				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, RowColumns, rowData, null)),true);
 				resultList.Add(row);
 			}
 			return resultList;			

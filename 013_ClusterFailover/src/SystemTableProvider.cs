@@ -6,19 +6,19 @@ using EvdeFen.Sql;
 namespace Cluster.Failover {
   /// <summary>
   /// The base of the system tables that GetSchema reads (sys_tablecolumns, sys_primarykeys...):
-  /// their columns (R; the first Q fixed, then the customised ones of bdj), the filters a
+  /// their columns (Columns; the first FixedColumnCount fixed, then the CustomColumns), the filters a
   /// statement puts on them, and their rows read through the data access.
   /// </summary>
   internal abstract class SystemTableProvider {
     private readonly string name;
     /// <summary>The columns of the table.</summary>
-    protected internal ColumnInfo[] R = new ColumnInfo[0];
+    protected internal ColumnInfo[] Columns = new ColumnInfo[0];
     /// <summary>The number of fixed columns.</summary>
-    protected internal int Q;
+    protected internal int FixedColumnCount;
     /// <summary>The customised columns, after the fixed ones.</summary>
-    protected internal ColumnDefinition[] bdj = new ColumnDefinition[0];
+    protected internal ColumnDefinition[] CustomColumns = new ColumnDefinition[0];
     /// <summary>The columns that rows are read with, once InitializeColumns has run.</summary>
-    protected internal ColumnInfo[] bdk = new ColumnInfo[0];
+    protected internal ColumnInfo[] RowColumns = new ColumnInfo[0];
 
     protected SystemTableProvider(string name) {
       this.name = name;
@@ -29,14 +29,14 @@ namespace Cluster.Failover {
     }
 
     public ColumnInfo[] GetColumns() {
-      return bdk;
+      return RowColumns;
     }
 
     /// <summary>Adds the customised columns after the fixed ones; derived tables set the fixed ones first.</summary>
     public virtual void InitializeColumns() {
-      for (int i = 0; i < bdj.Length && Q + i < R.Length; i++)
-        R[Q + i] = TextColumn(Q + i, bdj[i].Name, 2000);
-      bdk = R;
+      for (int i = 0; i < CustomColumns.Length && FixedColumnCount + i < Columns.Length; i++)
+        Columns[FixedColumnCount + i] = TextColumn(FixedColumnCount + i, CustomColumns[i].Name, 2000);
+      RowColumns = Columns;
     }
 
     public abstract ChannelList<IRequestContext> ReadRows(IDataAccess dataAccess, SqlQueryStatement statement, QueryParameterCollection parameters);
@@ -119,8 +119,8 @@ namespace Cluster.Failover {
     /// <summary>Fills the customised columns of a row from the record's extra information.</summary>
     protected internal void FillCustomColumns(global::ColumnFilter row, object record) {
       IExtraInfo extra = record as IExtraInfo;
-      for (int i = 0; i < bdj.Length; i++)
-        row.x(Q + i, extra == null ? null : extra.GetExtraInfo(bdj[i].Name));
+      for (int i = 0; i < CustomColumns.Length; i++)
+        row.x(FixedColumnCount + i, extra == null ? null : extra.GetExtraInfo(CustomColumns[i].Name));
     }
 
     /// <summary>The ODBC type code of a DbType.</summary>

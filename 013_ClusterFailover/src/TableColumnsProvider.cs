@@ -19,32 +19,32 @@ namespace Cluster.Failover
 		/// </summary>
 		public override void InitializeColumns()
 		{
-			this.Q = 21;
-			bdj = GetCustomColumns(EvdeFen.Sql.DbOptions.CustomizedSysTableColumns);
-			// The array holds the fixed columns plus the customized ones from bdj. Every fixed
-			// index below must stay under Q (21) so it never overlaps an appended entry.
-			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
-			this.R[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
-			this.R[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
-			this.R[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
-			this.R[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
-			this.R[DataTypeIndex] = IntColumn(DataTypeIndex, "DataType");
-			this.R[DataTypeNameIndex] = TextColumn(DataTypeNameIndex, "DataTypeName", 32);
-			this.R[LengthIndex] = IntColumn(LengthIndex, "Length");
-			this.R[DisplaySizeIndex] = IntColumn(DisplaySizeIndex, "DisplaySize");
-			this.R[NumericScaleIndex] = IntColumn(NumericScaleIndex, "NumericScale");
-			this.R[IsNullableIndex] = BoolColumn(IsNullableIndex, "IsNullable");
-			this.R[DescriptionIndex] = TextColumn(DescriptionIndex, "Description", 1024);
-			this.R[OrdinalIndex] = IntColumn(OrdinalIndex, "Ordinal");
-			this.R[IsAutoIncrementIndex] = BoolColumn(IsAutoIncrementIndex, "IsAutoIncrement");
-			this.R[IsGeneratedColumnIndex] = BoolColumn(IsGeneratedColumnIndex, "IsGeneratedColumn");
-			this.R[IsReadOnlyIndex] = BoolColumn(IsReadOnlyIndex, "IsReadOnly");
-			this.R[IsKeyIndex] = BoolColumn(IsKeyIndex, "IsKey");
-			this.R[NumericPrecisionIndex] = IntColumn(NumericPrecisionIndex, "NumericPrecision");
-			this.R[IsHiddenIndex] = BoolColumn(IsHiddenIndex, "IsHidden");
-			this.R[IsArrayIndex] = BoolColumn(IsArrayIndex, "IsArray");
-			this.R[IsPseudoColumnIndex] = BoolColumn(IsPseudoColumnIndex, "IsPseudoColumn", true);
-			this.R[IsOdbcTypeCodeIndex] = BoolColumn(IsOdbcTypeCodeIndex, "IsOdbcTypeCode", true);
+			this.FixedColumnCount = 21;
+			CustomColumns = GetCustomColumns(EvdeFen.Sql.DbOptions.CustomizedSysTableColumns);
+			// The array holds the fixed columns plus the customized ones from CustomColumns. Every fixed
+			// index below must stay under FixedColumnCount (21) so it never overlaps an appended entry.
+			this.Columns = new EvdeFen.Sql.ColumnInfo[FixedColumnCount + CustomColumns.Length];
+			this.Columns[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
+			this.Columns[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
+			this.Columns[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
+			this.Columns[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
+			this.Columns[DataTypeIndex] = IntColumn(DataTypeIndex, "DataType");
+			this.Columns[DataTypeNameIndex] = TextColumn(DataTypeNameIndex, "DataTypeName", 32);
+			this.Columns[LengthIndex] = IntColumn(LengthIndex, "Length");
+			this.Columns[DisplaySizeIndex] = IntColumn(DisplaySizeIndex, "DisplaySize");
+			this.Columns[NumericScaleIndex] = IntColumn(NumericScaleIndex, "NumericScale");
+			this.Columns[IsNullableIndex] = BoolColumn(IsNullableIndex, "IsNullable");
+			this.Columns[DescriptionIndex] = TextColumn(DescriptionIndex, "Description", 1024);
+			this.Columns[OrdinalIndex] = IntColumn(OrdinalIndex, "Ordinal");
+			this.Columns[IsAutoIncrementIndex] = BoolColumn(IsAutoIncrementIndex, "IsAutoIncrement");
+			this.Columns[IsGeneratedColumnIndex] = BoolColumn(IsGeneratedColumnIndex, "IsGeneratedColumn");
+			this.Columns[IsReadOnlyIndex] = BoolColumn(IsReadOnlyIndex, "IsReadOnly");
+			this.Columns[IsKeyIndex] = BoolColumn(IsKeyIndex, "IsKey");
+			this.Columns[NumericPrecisionIndex] = IntColumn(NumericPrecisionIndex, "NumericPrecision");
+			this.Columns[IsHiddenIndex] = BoolColumn(IsHiddenIndex, "IsHidden");
+			this.Columns[IsArrayIndex] = BoolColumn(IsArrayIndex, "IsArray");
+			this.Columns[IsPseudoColumnIndex] = BoolColumn(IsPseudoColumnIndex, "IsPseudoColumn", true);
+			this.Columns[IsOdbcTypeCodeIndex] = BoolColumn(IsOdbcTypeCodeIndex, "IsOdbcTypeCode", true);
 			base.InitializeColumns();
 		}
 		
@@ -168,8 +168,8 @@ namespace Cluster.Failover
 				int scale = column.GetScale();
 				bool isArray = StringHelper2.ParseBool(column.GetExtraInfo("IsArray"), false);
 
-				global::ColumnFilter rowData = new global::ColumnFilter(R.Length);
-				rowData.p(R.Length);
+				global::ColumnFilter rowData = new global::ColumnFilter(Columns.Length);
+				rowData.p(Columns.Length);
 				rowData.x(CatalogNameIndex, column.GetCatalogName());
 				rowData.x(SchemaNameIndex, column.GetSchemaName());
 				rowData.x(TableNameIndex, column.GetTableName());
@@ -227,7 +227,7 @@ namespace Cluster.Failover
 				
 				this.FillCustomColumns(rowData, column);
 
-				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)),true);
+				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, RowColumns, rowData, null)),true);
 				resultList.Add(row);
 			}
 			return resultList;			
