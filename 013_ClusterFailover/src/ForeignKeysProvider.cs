@@ -120,7 +120,7 @@ namespace Cluster.Failover
 						continue;
 				}
 
-				global::ColumnFilter rowData = new global::ColumnFilter(Columns.Length);
+				SystemTableRow rowData = new SystemTableRow(Columns.Length);
 				rowData.p(Columns.Length);
 				rowData.x(CatalogNameIndex, fki.GetFkCatalogName());
 				rowData.x(SchemaNameIndex, fki.GetFkSchemaName());

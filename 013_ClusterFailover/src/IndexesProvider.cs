@@ -78,7 +78,7 @@ namespace Cluster.Failover
 			for (int i = 0; i < iis.Length; i++)
 			{
 				IndexInfo ii = iis[i];
-				global::ColumnFilter rowData = new global::ColumnFilter(this.Columns.Length);
+				SystemTableRow rowData = new SystemTableRow(this.Columns.Length);
 				rowData.p(this.Columns.Length);
 				rowData.x(CatalogNameIndex, ii.GetCatalogName());
 				rowData.x(SchemaNameIndex, ii.GetSchemaName());

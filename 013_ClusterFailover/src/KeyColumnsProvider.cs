@@ -119,7 +119,7 @@ namespace Cluster.Failover
 								continue;
 						}
 						
-						global::ColumnFilter rowData = new global::ColumnFilter(Columns.Length);
+						SystemTableRow rowData = new SystemTableRow(Columns.Length);
 						rowData.p(Columns.Length);
 						rowData.x(CatalogNameIndex, column.GetCatalogName());
 						rowData.x(SchemaNameIndex, column.GetSchemaName());
@@ -163,7 +163,7 @@ namespace Cluster.Failover
 					{
 						ForeignKeyInfo fki = fkis[i];
 
-						global::ColumnFilter rowData = new global::ColumnFilter(Columns.Length);
+						SystemTableRow rowData = new SystemTableRow(Columns.Length);
 						rowData.p(Columns.Length);
 						rowData.x(CatalogNameIndex, fki.GetFkCatalogName());
 						rowData.x(SchemaNameIndex, fki.GetFkSchemaName());

@@ -89,7 +89,7 @@ namespace Cluster.Failover
 					if (StringHelper2.EqualsIgnoreCase(columnName.O, pki.GetColumnName()) == false)
 						continue;
 				}
-				global::ColumnFilter rowData = new global::ColumnFilter(base.Columns.Length);
+				SystemTableRow rowData = new SystemTableRow(base.Columns.Length);
 				rowData.p(base.Columns.Length);
 				rowData.x(CatalogNameIndex, pki.GetCatalogName());
 				rowData.x(SchemaNameIndex, pki.GetSchemaName());

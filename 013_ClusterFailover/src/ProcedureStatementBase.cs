@@ -448,7 +448,7 @@ namespace Cluster.Failover
         // Whatever the local procedure produces, the caller always receives an empty result set
         // with no columns.
         return new ResultSetBuilder(avj, null).I(new ColumnInfo[0
-        ], new ColumnList<ColumnFilter>()).Y();
+        ], new ColumnList<SystemTableRow>()).Y();
       }
     }
 

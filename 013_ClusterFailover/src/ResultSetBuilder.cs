@@ -12,9 +12,9 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Sets the columns and the rows.</summary>
-    public ResultSetBuilder I(ColumnInfo[] columns, ColumnList<global::ColumnFilter> values) {
+    public ResultSetBuilder I(ColumnInfo[] columns, ColumnList<SystemTableRow> values) {
       this.columns = columns;
-      foreach (global::ColumnFilter row in values) {
+      foreach (SystemTableRow row in values) {
         object[] cells = new object[columns.Length];
         for (int i = 0; i < cells.Length; i++)
           cells[i] = row.Get(i);

@@ -168,7 +168,7 @@ namespace Cluster.Failover
 				int scale = column.GetScale();
 				bool isArray = StringHelper2.ParseBool(column.GetExtraInfo("IsArray"), false);
 
-				global::ColumnFilter rowData = new global::ColumnFilter(Columns.Length);
+				SystemTableRow rowData = new SystemTableRow(Columns.Length);
 				rowData.p(Columns.Length);
 				rowData.x(CatalogNameIndex, column.GetCatalogName());
 				rowData.x(SchemaNameIndex, column.GetSchemaName());

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>The values of one system-table row, by column position.</summary>
-internal sealed class ColumnFilter {
+internal sealed class SystemTableRow {
   private readonly List<string> values;
 
-  public ColumnFilter(int capacity) {
+  public SystemTableRow(int capacity) {
     values = new List<string>(capacity);
   }
 
