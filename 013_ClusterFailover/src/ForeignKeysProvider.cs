@@ -81,7 +81,7 @@ namespace Cluster.Failover
 			{
 				// Only the exact parts (O) go to the lookup. Wildcard patterns are applied
 				// afterwards, and only to catalog and schema.
-				fkis = connection.ReadForeignKeys(catalogName.O, schemaName.O, tableName.O, ent);
+				fkis = connection.ReadForeignKeys(catalogName.Value, schemaName.Value, tableName.Value, ent);
 			}
 			catch (Exception ex)
 			{
@@ -105,39 +105,39 @@ namespace Cluster.Failover
 				ForeignKeyInfo fki = fkis[j];
 
 				//Wildcard check;
-				if (catalogName.l != null)
+				if (catalogName.Pattern != null)
 				{
 					string ctgName = (ent == 2 ? fki.GetPkCatalogName() : fki.GetFkCatalogName());
 					// A null name from the source passes the wildcard check instead of being
 					// dropped.
-					if(ctgName != null && StringHelper2.MatchesPattern(catalogName.l, ctgName) == false)
+					if(ctgName != null && StringHelper2.MatchesPattern(catalogName.Pattern, ctgName) == false)
 						continue;
 				}
-				if (schemaName.l != null)
+				if (schemaName.Pattern != null)
 				{
 					string schName = (ent == 2 ? fki.GetPkSchemaName() : fki.GetFkSchemaName());
-					if (schName != null && StringHelper2.MatchesPattern(schemaName.l, schName) == false)
+					if (schName != null && StringHelper2.MatchesPattern(schemaName.Pattern, schName) == false)
 						continue;
 				}
 
 				SystemTableRow rowData = new SystemTableRow(Columns.Length);
-				rowData.p(Columns.Length);
-				rowData.x(CatalogNameIndex, fki.GetFkCatalogName());
-				rowData.x(SchemaNameIndex, fki.GetFkSchemaName());
-				rowData.x(TableNameIndex, fki.GetFkTableName());
-				rowData.x(ColumnNameIndex, fki.GetFkColumnName());
-				rowData.x(PrimaryKeyNameIndex, fki.GetPkName());
-				rowData.x(ForeignKeyNameIndex, fki.GetFkName());
+				rowData.EnsureSize(Columns.Length);
+				rowData.Set(CatalogNameIndex, fki.GetFkCatalogName());
+				rowData.Set(SchemaNameIndex, fki.GetFkSchemaName());
+				rowData.Set(TableNameIndex, fki.GetFkTableName());
+				rowData.Set(ColumnNameIndex, fki.GetFkColumnName());
+				rowData.Set(PrimaryKeyNameIndex, fki.GetPkName());
+				rowData.Set(ForeignKeyNameIndex, fki.GetFkName());
 				string pkCatalogName = fki.GetPkCatalogName();
-				rowData.x(ReferencedCatalogNameIndex, (pkCatalogName != null ? pkCatalogName : connection.GetCatalogName()));
+				rowData.Set(ReferencedCatalogNameIndex, (pkCatalogName != null ? pkCatalogName : connection.GetCatalogName()));
 				string pkSchemaName = fki.GetPkSchemaName();
-				rowData.x(ReferencedSchemaNameIndex, (pkSchemaName != null ? pkSchemaName : connection.GetSchemaName()));
-				rowData.x(ReferencedTableNameIndex, fki.GetPkTableName());
-				rowData.x(ReferencedColumnNameIndex, fki.GetPkColumnName());
+				rowData.Set(ReferencedSchemaNameIndex, (pkSchemaName != null ? pkSchemaName : connection.GetSchemaName()));
+				rowData.Set(ReferencedTableNameIndex, fki.GetPkTableName());
+				rowData.Set(ReferencedColumnNameIndex, fki.GetPkColumnName());
 				// The type cell reflects the direction that was queried, not the value the caller
 				// supplied.
-				rowData.x(ForeignKeyTypeIndex, (ent == 2 ? "FOREIGNKEY_TYPE_EXPORT" : "FOREIGNKEY_TYPE_IMPORT"));
-				rowData.x(KeySeqIndex, "" + fki.GetKeySeq());
+				rowData.Set(ForeignKeyTypeIndex, (ent == 2 ? "FOREIGNKEY_TYPE_EXPORT" : "FOREIGNKEY_TYPE_IMPORT"));
+				rowData.Set(KeySeqIndex, "" + fki.GetKeySeq());
 				this.FillCustomColumns(rowData, fki);
 
 				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, RowColumns, rowData, null)), true);

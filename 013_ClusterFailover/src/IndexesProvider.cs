@@ -79,17 +79,17 @@ namespace Cluster.Failover
 			{
 				IndexInfo ii = iis[i];
 				SystemTableRow rowData = new SystemTableRow(this.Columns.Length);
-				rowData.p(this.Columns.Length);
-				rowData.x(CatalogNameIndex, ii.GetCatalogName());
-				rowData.x(SchemaNameIndex, ii.GetSchemaName());
-				rowData.x(TableNameIndex, ii.GetTableName());
-				rowData.x(IndexNameIndex, ii.GetIndexName());
-				rowData.x(ColumnNameIndex, ii.GetColumnName());
-				rowData.x(IsUniqueIndex, "" + ii.GetIsUnique());
-				rowData.x(IsPrimaryIndex, "" + ii.GetIsprimary());
-				rowData.x(TypeIndex, "" + ii.GetType());
-				rowData.x(SortOrderIndex, ii.GetSortOrder());
-				rowData.x(OrdinalPositionIndex, "" + ii.GetOrdinal());
+				rowData.EnsureSize(this.Columns.Length);
+				rowData.Set(CatalogNameIndex, ii.GetCatalogName());
+				rowData.Set(SchemaNameIndex, ii.GetSchemaName());
+				rowData.Set(TableNameIndex, ii.GetTableName());
+				rowData.Set(IndexNameIndex, ii.GetIndexName());
+				rowData.Set(ColumnNameIndex, ii.GetColumnName());
+				rowData.Set(IsUniqueIndex, "" + ii.GetIsUnique());
+				rowData.Set(IsPrimaryIndex, "" + ii.GetIsprimary());
+				rowData.Set(TypeIndex, "" + ii.GetType());
+				rowData.Set(SortOrderIndex, ii.GetSortOrder());
+				rowData.Set(OrdinalPositionIndex, "" + ii.GetOrdinal());
 
 				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, RowColumns, rowData, null)), true);
 				resultList.Add(row);

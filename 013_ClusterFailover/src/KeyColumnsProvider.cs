@@ -108,38 +108,38 @@ namespace Cluster.Failover
 							continue;
 						
 						//Wildcard check;
-						if (columnName.l != null)
+						if (columnName.Pattern != null)
 						{
-							if (StringHelper2.MatchesPattern(columnName.l, column.GetColumnName()) == false)
+							if (StringHelper2.MatchesPattern(columnName.Pattern, column.GetColumnName()) == false)
 								continue;
 						}
-						else if (columnName.O != null)
+						else if (columnName.Value != null)
 						{
-							if (StringHelper2.EqualsIgnoreCase(columnName.O, column.GetColumnName()) == false)
+							if (StringHelper2.EqualsIgnoreCase(columnName.Value, column.GetColumnName()) == false)
 								continue;
 						}
 						
 						SystemTableRow rowData = new SystemTableRow(Columns.Length);
-						rowData.p(Columns.Length);
-						rowData.x(CatalogNameIndex, column.GetCatalogName());
-						rowData.x(SchemaNameIndex, column.GetSchemaName());
-						rowData.x(TableNameIndex, column.GetTableName());
-						rowData.x(ColumnNameIndex, column.GetColumnName());
-						rowData.x(IsKeyIndex, "true");
-						rowData.x(IsForeignKeyIndex, "false");
+						rowData.EnsureSize(Columns.Length);
+						rowData.Set(CatalogNameIndex, column.GetCatalogName());
+						rowData.Set(SchemaNameIndex, column.GetSchemaName());
+						rowData.Set(TableNameIndex, column.GetTableName());
+						rowData.Set(ColumnNameIndex, column.GetColumnName());
+						rowData.Set(IsKeyIndex, "true");
+						rowData.Set(IsForeignKeyIndex, "false");
 
 						string pkName = column.GetExtraInfo("PrimaryKeyName");
 						// An empty primary key name leaves that cell unset.
 						if (!StringHelper2.IsNullOrEmpty(pkName))
 						{
-							rowData.x(PrimaryKeyNameIndex, pkName);
+							rowData.Set(PrimaryKeyNameIndex, pkName);
 						}
 						
-						rowData.x(ForeignKeyNameIndex, null);
-						rowData.x(ReferencedCatalogNameIndex, null);
-						rowData.x(ReferencedSchemaNameIndex, null);
-						rowData.x(ReferencedTableNameIndex, null);
-						rowData.x(ReferencedColumnNameIndex, null);
+						rowData.Set(ForeignKeyNameIndex, null);
+						rowData.Set(ReferencedCatalogNameIndex, null);
+						rowData.Set(ReferencedSchemaNameIndex, null);
+						rowData.Set(ReferencedTableNameIndex, null);
+						rowData.Set(ReferencedColumnNameIndex, null);
 						this.FillCustomColumns(rowData, column);
 
 						IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, RowColumns, rowData, null)), true);
@@ -164,23 +164,23 @@ namespace Cluster.Failover
 						ForeignKeyInfo fki = fkis[i];
 
 						SystemTableRow rowData = new SystemTableRow(Columns.Length);
-						rowData.p(Columns.Length);
-						rowData.x(CatalogNameIndex, fki.GetFkCatalogName());
-						rowData.x(SchemaNameIndex, fki.GetFkSchemaName());
-						rowData.x(TableNameIndex, fki.GetFkTableName());
-						rowData.x(ColumnNameIndex, fki.GetFkColumnName());
-						rowData.x(IsKeyIndex, "false");
-						rowData.x(IsForeignKeyIndex, "true");
-						rowData.x(PrimaryKeyNameIndex, fki.GetPkName());
-						rowData.x(ForeignKeyNameIndex, fki.GetFkName());
+						rowData.EnsureSize(Columns.Length);
+						rowData.Set(CatalogNameIndex, fki.GetFkCatalogName());
+						rowData.Set(SchemaNameIndex, fki.GetFkSchemaName());
+						rowData.Set(TableNameIndex, fki.GetFkTableName());
+						rowData.Set(ColumnNameIndex, fki.GetFkColumnName());
+						rowData.Set(IsKeyIndex, "false");
+						rowData.Set(IsForeignKeyIndex, "true");
+						rowData.Set(PrimaryKeyNameIndex, fki.GetPkName());
+						rowData.Set(ForeignKeyNameIndex, fki.GetFkName());
 						string pkCatalogName = fki.GetPkCatalogName();
 						// When the referenced catalog or schema is null, the connection's current
 						// catalog or schema is used instead.
-						rowData.x(ReferencedCatalogNameIndex, (pkCatalogName != null ? pkCatalogName : connection.GetCatalogName()));
+						rowData.Set(ReferencedCatalogNameIndex, (pkCatalogName != null ? pkCatalogName : connection.GetCatalogName()));
 						string pkSchemaName = fki.GetPkSchemaName();
-						rowData.x(ReferencedSchemaNameIndex, (pkSchemaName != null ? pkSchemaName : connection.GetSchemaName()));
-						rowData.x(ReferencedTableNameIndex, fki.GetPkTableName());
-						rowData.x(ReferencedColumnNameIndex, fki.GetPkColumnName());
+						rowData.Set(ReferencedSchemaNameIndex, (pkSchemaName != null ? pkSchemaName : connection.GetSchemaName()));
+						rowData.Set(ReferencedTableNameIndex, fki.GetPkTableName());
+						rowData.Set(ReferencedColumnNameIndex, fki.GetPkColumnName());
 						this.FillCustomColumns(rowData, fki);
 						IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, RowColumns, rowData, null)), true);
 						resultList.Add(row);

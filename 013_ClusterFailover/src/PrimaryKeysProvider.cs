@@ -79,24 +79,24 @@ namespace Cluster.Failover
 				PrimaryKeyInfo pki = pkis[j];
 
 				//Wildcard check;
-				if (columnName.l != null)
+				if (columnName.Pattern != null)
 				{
-					if (StringHelper2.MatchesPattern(columnName.l, pki.GetColumnName()) == false)
+					if (StringHelper2.MatchesPattern(columnName.Pattern, pki.GetColumnName()) == false)
 						continue;
 				}
-				else if (columnName.O != null)
+				else if (columnName.Value != null)
 				{
-					if (StringHelper2.EqualsIgnoreCase(columnName.O, pki.GetColumnName()) == false)
+					if (StringHelper2.EqualsIgnoreCase(columnName.Value, pki.GetColumnName()) == false)
 						continue;
 				}
 				SystemTableRow rowData = new SystemTableRow(base.Columns.Length);
-				rowData.p(base.Columns.Length);
-				rowData.x(CatalogNameIndex, pki.GetCatalogName());
-				rowData.x(SchemaNameIndex, pki.GetSchemaName());
-				rowData.x(TableNameIndex, pki.GetTableName());
-				rowData.x(ColumnNameIndex, pki.GetColumnName());
-				rowData.x(KeySeqIndex, "" + pki.GetKeySeq());
-				rowData.x(KeyNameIndex, pki.GetKeyName());
+				rowData.EnsureSize(base.Columns.Length);
+				rowData.Set(CatalogNameIndex, pki.GetCatalogName());
+				rowData.Set(SchemaNameIndex, pki.GetSchemaName());
+				rowData.Set(TableNameIndex, pki.GetTableName());
+				rowData.Set(ColumnNameIndex, pki.GetColumnName());
+				rowData.Set(KeySeqIndex, "" + pki.GetKeySeq());
+				rowData.Set(KeyNameIndex, pki.GetKeyName());
 				this.FillCustomColumns(rowData, pki);
 
 				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, RowColumns, rowData, null)), true);

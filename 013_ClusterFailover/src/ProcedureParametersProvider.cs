@@ -88,40 +88,40 @@ namespace Cluster.Failover
 				// The row is allocated before the filter runs. Skipped parameters simply discard
 				// it.
 				SystemTableRow rowData = new SystemTableRow(this.Columns.Length);
-				rowData.p(this.Columns.Length);
+				rowData.EnsureSize(this.Columns.Length);
 
 				//Wildcard check;
-				if (columnName.l != null)
+				if (columnName.Pattern != null)
 				{
-					if (StringHelper2.MatchesPattern(columnName.l, pi.GetParameterName()) == false)
+					if (StringHelper2.MatchesPattern(columnName.Pattern, pi.GetParameterName()) == false)
 						continue;
 				}
-				else if (columnName.O != null)
+				else if (columnName.Value != null)
 				{
-					if (StringHelper2.EqualsIgnoreCase(columnName.O, pi.GetParameterName()) == false)
+					if (StringHelper2.EqualsIgnoreCase(columnName.Value, pi.GetParameterName()) == false)
 						continue;
 				}
 
-				rowData.x(CatalogNameIndex, pi.GetCatalogName());
-				rowData.x(SchemaNameIndex, pi.GetSchemaName());
-				rowData.x(ProcedureNameIndex, pi.GetProcedureName());
-				rowData.x(ColumnNameIndex, pi.GetParameterName());
-				rowData.x(DirectionIndex, "" + pi.GetParamType());
-				rowData.x(DataTypeIndex, "" + (isOdbcTypeCode ? GetOdbcType(pi.GetDataType()) : pi.GetDataType()));
-				rowData.x(DataTypeNameIndex, pi.GetDataTypeName());
+				rowData.Set(CatalogNameIndex, pi.GetCatalogName());
+				rowData.Set(SchemaNameIndex, pi.GetSchemaName());
+				rowData.Set(ProcedureNameIndex, pi.GetProcedureName());
+				rowData.Set(ColumnNameIndex, pi.GetParameterName());
+				rowData.Set(DirectionIndex, "" + pi.GetParamType());
+				rowData.Set(DataTypeIndex, "" + (isOdbcTypeCode ? GetOdbcType(pi.GetDataType()) : pi.GetDataType()));
+				rowData.Set(DataTypeNameIndex, pi.GetDataTypeName());
 				// Precision, length and scale are written as-is even when negative, unlike
 				// sys_tablecolumns, which leaves those cells unset.
-				rowData.x(NumericPrecisionIndex, "" + pi.GetPrecision());
-				rowData.x(LengthIndex, "" + pi.GetColumnSize());
-				rowData.x(NumericScaleIndex, "" + pi.GetScale());
-				rowData.x(IsNullableIndex, "" + pi.GetIsNullable());
-				rowData.x(IsRequiredIndex, "" + pi.GetIsRequired());
+				rowData.Set(NumericPrecisionIndex, "" + pi.GetPrecision());
+				rowData.Set(LengthIndex, "" + pi.GetColumnSize());
+				rowData.Set(NumericScaleIndex, "" + pi.GetScale());
+				rowData.Set(IsNullableIndex, "" + pi.GetIsNullable());
+				rowData.Set(IsRequiredIndex, "" + pi.GetIsRequired());
 				bool isArray = StringHelper2.ParseBool(pi.GetExtraInfo("IsArray"), false);
-				rowData.x(IsArrayIndex, (isArray ? "true" : "false"));
-				rowData.x(DescriptionIndex, pi.GetDescription());
-				rowData.x(OrdinalIndex, "" + pi.GetOrdinal());
+				rowData.Set(IsArrayIndex, (isArray ? "true" : "false"));
+				rowData.Set(DescriptionIndex, pi.GetDescription());
+				rowData.Set(OrdinalIndex, "" + pi.GetOrdinal());
 				// The extra info key here is lowercase "values".
-				rowData.x(ValuesIndex, pi.GetExtraInfo("values"));
+				rowData.Set(ValuesIndex, pi.GetExtraInfo("values"));
 
 				this.FillCustomColumns(rowData, pi);
 

@@ -72,10 +72,10 @@ namespace Cluster.Failover {
 
     /// <summary>The value a statement's WHERE sets a column to with "=" (a parameter's value for "@p"), or null.</summary>
     protected internal string GetFilterValue(SqlQueryStatement statement, string columnName, QueryParameterCollection parameters) {
-      return GetFilter(statement, columnName, parameters).O;
+      return GetFilter(statement, columnName, parameters).Value;
     }
 
-    /// <summary>What a statement's WHERE asks of a column: an exact value (O) or a LIKE pattern (l).</summary>
+    /// <summary>What a statement's WHERE asks of a column: an exact value (Value) or a LIKE pattern (Pattern).</summary>
     protected internal ColumnFilter GetFilter(SqlQueryStatement statement, string columnName, QueryParameterCollection parameters) {
       ColumnFilter filter = new ColumnFilter();
       Find(statement == null ? null : statement.GetCriteria(), columnName, parameters, filter);
@@ -99,9 +99,9 @@ namespace Cluster.Failover {
         return;
       string value = ValueOf(test.GetRight(), parameters);
       if (test.GetOperator() == ComparisonType.EQUAL)
-        filter.O = value;
+        filter.Value = value;
       else
-        filter.l = value;
+        filter.Pattern = value;
     }
 
     private static string ValueOf(SqlExpression expression, QueryParameterCollection parameters) {
@@ -120,7 +120,7 @@ namespace Cluster.Failover {
     protected internal void FillCustomColumns(SystemTableRow row, object record) {
       IExtraInfo extra = record as IExtraInfo;
       for (int i = 0; i < CustomColumns.Length; i++)
-        row.x(FixedColumnCount + i, extra == null ? null : extra.GetExtraInfo(CustomColumns[i].Name));
+        row.Set(FixedColumnCount + i, extra == null ? null : extra.GetExtraInfo(CustomColumns[i].Name));
     }
 
     /// <summary>The ODBC type code of a DbType.</summary>
@@ -145,8 +145,8 @@ namespace Cluster.Failover {
 
     /// <summary>What a WHERE asks of a name column: an exact value (O) or a LIKE pattern (l).</summary>
     internal sealed class ColumnFilter {
-      public string O;
-      public string l;
+      public string Value;
+      public string Pattern;
     }
   }
 }

@@ -10,14 +10,14 @@ internal sealed class SystemTableRow {
   }
 
   /// <summary>Makes room for the given number of values, each null until set.</summary>
-  public void p(int count) {
+  public void EnsureSize(int count) {
     while (values.Count < count)
       values.Add(null);
   }
 
   /// <summary>Sets the value at a position.</summary>
-  public void x(int index, string value) {
-    p(index + 1);
+  public void Set(int index, string value) {
+    EnsureSize(index + 1);
     values[index] = value;
   }
 

@@ -151,14 +151,14 @@ namespace Cluster.Failover
 					continue;
 			
 				//Wildcard check;
-				if (columnName.l != null)
+				if (columnName.Pattern != null)
 				{
-					if (StringHelper2.MatchesPattern(columnName.l, column.GetColumnName()) == false)
+					if (StringHelper2.MatchesPattern(columnName.Pattern, column.GetColumnName()) == false)
 						continue;
 				}
-				else if (columnName.O != null)
+				else if (columnName.Value != null)
 				{
-					if (StringHelper2.EqualsIgnoreCase(columnName.O, column.GetColumnName()) == false)
+					if (StringHelper2.EqualsIgnoreCase(columnName.Value, column.GetColumnName()) == false)
 						continue;
 				}
 				
@@ -169,30 +169,30 @@ namespace Cluster.Failover
 				bool isArray = StringHelper2.ParseBool(column.GetExtraInfo("IsArray"), false);
 
 				SystemTableRow rowData = new SystemTableRow(Columns.Length);
-				rowData.p(Columns.Length);
-				rowData.x(CatalogNameIndex, column.GetCatalogName());
-				rowData.x(SchemaNameIndex, column.GetSchemaName());
-				rowData.x(TableNameIndex, column.GetTableName());
-				rowData.x(ColumnNameIndex, column.GetColumnName());
+				rowData.EnsureSize(Columns.Length);
+				rowData.Set(CatalogNameIndex, column.GetCatalogName());
+				rowData.Set(SchemaNameIndex, column.GetSchemaName());
+				rowData.Set(TableNameIndex, column.GetTableName());
+				rowData.Set(ColumnNameIndex, column.GetColumnName());
 				// When IsOdbcTypeCode is requested, the type code is passed through j before it is
 				// written.
-				rowData.x(DataTypeIndex, "" + (isOdbcTypeCode ? GetOdbcType(dbType): dbType));
-				rowData.x(DataTypeNameIndex, dbTypeName);
+				rowData.Set(DataTypeIndex, "" + (isOdbcTypeCode ? GetOdbcType(dbType): dbType));
+				rowData.Set(DataTypeNameIndex, dbTypeName);
 
 				// A negative length or scale is left as an unset cell. Display size is only
 				// computed when the length is known.
 				if (length > -1)
 				{
-					rowData.x(LengthIndex, "" + length);
+					rowData.Set(LengthIndex, "" + length);
 					string displaySize = "" + typeSizer.HW(dbType, length, isKey);
-					rowData.x(DisplaySizeIndex, displaySize);
+					rowData.Set(DisplaySizeIndex, displaySize);
 				}
 
 				if (scale > -1)
-					rowData.x(NumericScaleIndex, "" + scale);
+					rowData.Set(NumericScaleIndex, "" + scale);
 
-				rowData.x(IsNullableIndex, "" + column.GetIsNullable());
-				rowData.x(DescriptionIndex, column.GetDescription());
+				rowData.Set(IsNullableIndex, "" + column.GetIsNullable());
+				rowData.Set(DescriptionIndex, column.GetDescription());
 				
 				int ordinal = 0; 
 				if (naturalColumnOrdinal)
@@ -211,19 +211,19 @@ namespace Cluster.Failover
 						ordinal = 0;
 					indexHt.Put(htKey, ordinal);
 				}	
-				rowData.x(OrdinalIndex, "" + ordinal);
+				rowData.Set(OrdinalIndex, "" + ordinal);
 
-				rowData.x(IsAutoIncrementIndex, "" + column.GetIsAutoIncrement());
-				rowData.x(IsGeneratedColumnIndex, "" + column.GetIsDbGenerated());
-				rowData.x(IsReadOnlyIndex, "" + column.GetIsReadonly());
-				rowData.x(IsKeyIndex, "" + column.GetIsKey());
+				rowData.Set(IsAutoIncrementIndex, "" + column.GetIsAutoIncrement());
+				rowData.Set(IsGeneratedColumnIndex, "" + column.GetIsDbGenerated());
+				rowData.Set(IsReadOnlyIndex, "" + column.GetIsReadonly());
+				rowData.Set(IsKeyIndex, "" + column.GetIsKey());
 
 				if (column.GetPrecision() > -1)
-					rowData.x(NumericPrecisionIndex, "" + column.GetPrecision());
+					rowData.Set(NumericPrecisionIndex, "" + column.GetPrecision());
 
-				rowData.x(IsHiddenIndex, "" + column.GetIsHidden());
-				rowData.x(IsArrayIndex, (isArray ? "true" : "false"));
-				rowData.x(IsPseudoColumnIndex, (isPseudoColumnSelected ? "true" : "false"));
+				rowData.Set(IsHiddenIndex, "" + column.GetIsHidden());
+				rowData.Set(IsArrayIndex, (isArray ? "true" : "false"));
+				rowData.Set(IsPseudoColumnIndex, (isPseudoColumnSelected ? "true" : "false"));
 				
 				this.FillCustomColumns(rowData, column);
 
