@@ -54,28 +54,28 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The data access the statement runs through.</summary>
-    protected internal IDataAccess k() {
+    protected internal IDataAccess GetDataAccess() {
       return dataAccess;
     }
 
     /// <summary>The result type the statement asks for.</summary>
-    protected internal int b() {
+    protected internal int GetResultType() {
       return resultType;
     }
 
     /// <summary>The behaviour (row limit) the statement runs with.</summary>
-    protected internal int h() {
+    protected internal int GetBehavior() {
       return behavior;
     }
 
     /// <summary>Binds the parameters into the parsed statement.</summary>
-    protected internal void r(SqlParser query, QueryParameterCollection parameters, object options) {
+    protected internal void BindParameters(SqlParser query, QueryParameterCollection parameters, object options) {
       if (query != null && parameters != null && parameters.Size() > 0)
         query.BindParameters(parameters);
     }
 
     /// <summary>Prepares a statement for the query through the data access.</summary>
-    protected internal IDataStatement PT(IDataAccess access, SQLQuery query) {
+    protected internal IDataStatement PrepareStatement(IDataAccess access, SQLQuery query) {
       IDataStatement statement = access.CreateStatement(query);
       avm = access.PrepareQuery(statement);
       return statement;

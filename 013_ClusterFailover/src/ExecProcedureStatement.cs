@@ -27,7 +27,7 @@ namespace Cluster.Failover
       // NOTE: Pay attention we are binding to the Q.GetExec().GetParameterList() which is the parameter list from the EXEC clause.
       //
 
-      r(Q, base.L
+      BindParameters(Q, base.L
       , avj.GetParameterBinding());
     }
     /// <summary>

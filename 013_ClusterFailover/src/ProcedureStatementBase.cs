@@ -72,7 +72,7 @@ namespace Cluster.Failover
       // handled procedure.
       BindParameters();
 
-      IDataAccess o_DataAccess = base.k();
+      IDataAccess o_DataAccess = base.GetDataAccess();
 
       IResultSet ret;
       if (0 == GetExecutionMode())
@@ -85,15 +85,15 @@ namespace Cluster.Failover
         // later calls take the first branch.
         if (null != avl && null != avm)
         {
-          ret = o_DataAccess.ExecuteQuery(avl, base.L, h());
+          ret = o_DataAccess.ExecuteQuery(avl, base.L, GetBehavior());
         }
         else
         {
-          SQLQuery statement = new SQLQuery(Q, base.b(), null, null);
-          avl = PT(o_DataAccess, statement);
+          SQLQuery statement = new SQLQuery(Q, base.GetResultType(), null, null);
+          avl = PrepareStatement(o_DataAccess, statement);
           if (avl is ProcedureBinder)
             ((ProcedureBinder)avl).F(this);
-          ret = o_DataAccess.ExecuteQuery(avl, base.L, h());
+          ret = o_DataAccess.ExecuteQuery(avl, base.L, GetBehavior());
         }
 
         // A null result from the data source is reported as a missing procedure.
@@ -305,7 +305,7 @@ namespace Cluster.Failover
         }
 
         if (Q.GetStatement() != null)
-          r(Q, base.L, avj.GetParameterBinding());
+          BindParameters(Q, base.L, avj.GetParameterBinding());
       }
     }
 
