@@ -1,6 +1,6 @@
 namespace Cluster.Failover {
   /// <summary>Positional access to a list's items.</summary>
   internal interface ListAccessor<T> {
-    T n(int index);
+    T Get(int index);
   }
 }

@@ -16,30 +16,22 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The number of parameters.</summary>
-    public int D() {
-      return parameters.Count;
-    }
-
     public int Count {
       get { return parameters.Count; }
     }
 
     /// <summary>Adds a parameter.</summary>
-    public void j(SpParameterInfo parameter) {
+    public void Add(SpParameterInfo parameter) {
       parameters.Add(parameter);
     }
 
     /// <summary>The parameter at a position.</summary>
-    public SpParameterInfo n(int index) {
-      return parameters[index];
-    }
-
     public SpParameterInfo Get(int index) {
       return parameters[index];
     }
 
     /// <summary>The name of the parameter at a position.</summary>
-    public string r(int index) {
+    public string GetName(int index) {
       return parameters[index].GetParameterName();
     }
 

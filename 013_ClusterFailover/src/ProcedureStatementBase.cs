@@ -151,7 +151,7 @@ namespace Cluster.Failover
             int index = oValues.IndexOf(oValue);
             if (0 <= index)
             {
-              String paramName = oColumns.r(index);
+              String paramName = oColumns.GetName(index);
               // SP parameter names do not always start with "@"
               if (paramName.StartsWith("@"))
                 parameters.Set(i, oValue.Clone(paramName));
@@ -186,7 +186,7 @@ namespace Cluster.Failover
           {
             // A procedure already loaded with at least one parameter counts as existing, and the
             // metadata lookup is skipped.
-            if (!(Procedure != null && Procedure.D() > 0))
+            if (!(Procedure != null && Procedure.Count > 0))
             {
               SqlTable oTable = GetProcedureTable();
               ProcedureRecordset oRecordsetDef = null;
@@ -315,9 +315,9 @@ namespace Cluster.Failover
     )
     {
       ProcedureInfo parameters = GetProcedure();
-      for (int i = 0; i < parameters.D(); ++i)
+      for (int i = 0; i < parameters.Count; ++i)
       {
-        SpParameterInfo p = ((ListAccessor<SpParameterInfo>)parameters).n(i);
+        SpParameterInfo p = ((ListAccessor<SpParameterInfo>)parameters).Get(i);
         if (ExceptionFilter.ParameterNamesMatch(p.GetParameterName(), 0, parameterName, nameStyle))
           return p;
       }
@@ -340,8 +340,8 @@ namespace Cluster.Failover
           ProcedureInfo oColumns = GetParameterProcedure();
           // The expression list may hold more entries than the parameter procedure. An index
           // beyond the procedure yields no match.
-          if (i < oColumns.D())
-            return ((ListAccessor<SpParameterInfo>)oColumns).n(i);
+          if (i < oColumns.Count)
+            return ((ListAccessor<SpParameterInfo>)oColumns).Get(i);
         }
       }
 
@@ -356,10 +356,10 @@ namespace Cluster.Failover
       ExpressionList<SqlValueExpression> oValues = GetParameterExpressions();
       ProcedureInfo oColumns = GetParameterProcedure();
 
-      for (int i = 0; i < oValues.LJ() && i < oColumns.D(); ++i)
+      for (int i = 0; i < oValues.LJ() && i < oColumns.Count; ++i)
       {
         if (oValues.KR(i).IsAnonymousParameter() && position-- == 0)
-          return ((ListAccessor<SpParameterInfo>)oColumns).n(i);
+          return ((ListAccessor<SpParameterInfo>)oColumns).Get(i);
       }
 
       return null;
@@ -371,9 +371,9 @@ namespace Cluster.Failover
     )
     {
       ProcedureInfo parameters = GetParameterProcedure();
-      for (int i = 0; i < parameters.D(); ++i)
+      for (int i = 0; i < parameters.Count; ++i)
       {
-        SpParameterInfo p = ((ListAccessor<SpParameterInfo>)parameters).n(i);
+        SpParameterInfo p = ((ListAccessor<SpParameterInfo>)parameters).Get(i);
         if (ExceptionFilter.ParameterNamesMatch(p.GetParameterName(), 0, parameterName, nameStyle))
           return p;
       }
@@ -475,7 +475,7 @@ namespace Cluster.Failover
         // procedure. An EXEC binds the whole procedure list directly.
         if (Q != null && Q.GetStatement() != null && Q.GetStatementType() != EvdeFen.Sql.StatementType.EXEC)
         {
-          int count = this.Procedure.D();
+          int count = this.Procedure.Count;
           SqlCollection<SqlValueExpression
 >
             parameters = Q.GetStatement().GetParameterList();
@@ -505,7 +505,7 @@ namespace Cluster.Failover
               if (i >= parameters.Size())
               {
                 SpParameterInfo
-                  o = ((ListAccessor<SpParameterInfo>)this.Procedure).n(i);
+                  o = ((ListAccessor<SpParameterInfo>)this.Procedure).Get(i);
                 if (o.GetIsRequired() && o.GetExtraInfo("default") == null)
                 {
                   throw ErrorBuilder.D("ExecuteException", "The number of parameters does not match.");
@@ -517,7 +517,7 @@ namespace Cluster.Failover
               if (value != null && value.IsParameter())
               {
                 SpParameterInfo
-                  o = ((ListAccessor<SpParameterInfo>)this.Procedure).n(i);
+                  o = ((ListAccessor<SpParameterInfo>)this.Procedure).Get(i);
                 switch (o.GetParamType())
                 {
                 // Only parameter types 1, 2 and 4 are recorded. A parameter of any other type is
@@ -525,7 +525,7 @@ namespace Cluster.Failover
                 case 1:
                 case 2:
                 case 4:
-                  this.ParameterProcedure.j(o);
+                  this.ParameterProcedure.Add(o);
                   ParameterExpressions.Add(value);
                   break;
                 }
@@ -553,7 +553,7 @@ namespace Cluster.Failover
                 case 1:
                 case 2:
                 case 4:
-                  this.ParameterProcedure.j(o);
+                  this.ParameterProcedure.Add(o);
                   ParameterExpressions.Add(value);
                   break;
                 }
