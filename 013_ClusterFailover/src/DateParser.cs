@@ -14,7 +14,7 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Reads a date/time; text that is none fails with a XeroException when strict, else gives null.</summary>
-    public static DateParser D(string text, bool assumeUtc, bool strict) {
+    public static DateParser Parse(string text, bool assumeUtc, bool strict) {
       DateTime parsed;
       DateTimeStyles styles = assumeUtc ? DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal : DateTimeStyles.AssumeLocal;
       if (text != null && DateTime.TryParse(text.Trim(), CultureInfo.InvariantCulture, styles, out parsed))
@@ -25,13 +25,13 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The date in a format (quoted parts as in .NET formats), in UTC or as read.</summary>
-    public string HB(string format, bool utc) {
+    public string Format(string format, bool utc) {
       DateTime date = utc ? value.ToUniversalTime() : value;
       return date.ToString(format, CultureInfo.InvariantCulture);
     }
 
     /// <summary>The date, as read, in a format.</summary>
-    public string HU(string format) {
+    public string Format(string format) {
       return value.ToString(format, CultureInfo.InvariantCulture);
     }
   }

@@ -10,7 +10,7 @@ namespace Cluster.Failover {
   internal static class SqlTreeExtensions {
     /// <summary>The value as a date, read as DateParser reads text.</summary>
     public static DateParser GetValueAsDate(this SqlValue value, SourceDataTimeFormats formats, CultureInfo culture) {
-      return DateParser.D(Convert.ToString(value.GetOriginalValue(), culture), false, true);
+      return DateParser.Parse(Convert.ToString(value.GetOriginalValue(), culture), false, true);
     }
 
     /// <summary>A copy of a parameter expression under another name.</summary>

@@ -80,9 +80,9 @@ namespace Cluster.Failover {
       string tenant = StringHelper2.ValueOrDefault(tenantId, connection.GetConnectionProperty("Tenant"));
       if (!StringHelper2.IsNullOrEmpty(tenant))
         request.Headers["xero-tenant-id"] = tenant;
-      DateParser since = StringHelper2.IsNullOrEmpty(modifiedSince) ? null : DateParser.D(modifiedSince, true, false);
+      DateParser since = StringHelper2.IsNullOrEmpty(modifiedSince) ? null : DateParser.Parse(modifiedSince, true, false);
       if (since != null)
-        request.IfModifiedSince = DateTime.Parse(since.HB("yyyy-MM-dd'T'HH:mm:ss", true), System.Globalization.CultureInfo.InvariantCulture);
+        request.IfModifiedSince = DateTime.Parse(since.Format("yyyy-MM-dd'T'HH:mm:ss", true), System.Globalization.CultureInfo.InvariantCulture);
       try {
         if (body != null) {
           request.ContentType = "application/xml";

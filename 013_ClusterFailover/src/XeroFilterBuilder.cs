@@ -582,7 +582,7 @@ namespace Cluster.Failover
       DateParser date_Obj = null;
       try
       {
-        date_Obj = DateParser.D(date, assumeUtc, true);
+        date_Obj = DateParser.Parse(date, assumeUtc, true);
       }
       catch (XeroException)
       {
@@ -590,7 +590,7 @@ namespace Cluster.Failover
       }
       // The date is written in UTC with milliseconds, for example
       // DateTime.Parse("2020-01-02T03:04:05.000Z").
-      string val = "DateTime.Parse(\"" + date_Obj.HB("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", true) + "\")";
+      string val = "DateTime.Parse(\"" + date_Obj.Format("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", true) + "\")";
       return val;
     }
 

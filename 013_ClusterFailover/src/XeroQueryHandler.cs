@@ -1419,8 +1419,8 @@ namespace Cluster.Failover
                 else if (dataType == 5 || dataType == 6)
                 {
                   DateParser date;
-                  date = DateParser.D(rows.GetValue(index).ToString(), false, true);
-                  values.Add(date.HU("yyyy-MM-dd'T'HH:mm:ss"));
+                  date = DateParser.Parse(rows.GetValue(index).ToString(), false, true);
+                  values.Add(date.Format("yyyy-MM-dd'T'HH:mm:ss"));
                 }
                 else
                 {
@@ -1518,12 +1518,12 @@ namespace Cluster.Failover
           }
           else if (isDate && dateAsDateTime)
           {
-            value = sqlValue.GetValueAsDate(null, System.Globalization.CultureInfo.CurrentCulture).HU("yyyy-MM-dd");
+            value = sqlValue.GetValueAsDate(null, System.Globalization.CultureInfo.CurrentCulture).Format("yyyy-MM-dd");
             value += "T00:00:00";
           }
           else if (!isArray && isDate)
           {
-            value = sqlValue.GetValueAsDate(null, System.Globalization.CultureInfo.CurrentCulture).HU("yyyy-MM-dd");
+            value = sqlValue.GetValueAsDate(null, System.Globalization.CultureInfo.CurrentCulture).Format("yyyy-MM-dd");
           }
           else
           {
@@ -1825,7 +1825,7 @@ namespace Cluster.Failover
               else if (dataType == 6)
               {
                 String dateValue;
-                dateValue = DateParser.D(value, false, true).HU("yyyy-MM-dd'T'HH:mm:ss");
+                dateValue = DateParser.Parse(value, false, true).Format("yyyy-MM-dd'T'HH:mm:ss");
                 request.SetValue("xmlRequestPathValue#", dateValue);
               }
               else
@@ -1865,7 +1865,7 @@ namespace Cluster.Failover
             else if (dataType == 6)
             {
               String dateValue;
-              dateValue = DateParser.D(value, false, true).HU("yyyy-MM-dd'T'HH:mm:ss");
+              dateValue = DateParser.Parse(value, false, true).Format("yyyy-MM-dd'T'HH:mm:ss");
               request.SetValue("xmlRequestPathValue#", dateValue);
             }
             else
