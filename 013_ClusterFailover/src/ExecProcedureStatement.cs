@@ -51,7 +51,7 @@ namespace Cluster.Failover
         }
         catch (Exception _e_)
         {
-          throw new DataAccessException("StoredProcedureStatement", ErrorMessages.l(_e_), _e_);
+          throw new DataAccessException("StoredProcedureStatement", ErrorMessages.GetMessage(_e_), _e_);
         }
       }
     }

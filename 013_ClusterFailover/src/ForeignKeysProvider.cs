@@ -91,7 +91,7 @@ namespace Cluster.Failover
 					throw;
 				else
 				{
-					connection.WriteLog(ExceptionMessageHelper.l(ex), 1, "SQL ", "Transc");
+					connection.WriteLog(ExceptionMessageHelper.GetMessage(ex), 1, "SQL ", "Transc");
 				}
 			}
 			

@@ -148,7 +148,7 @@ namespace Cluster.Failover
 				}
 				catch (Exception e)
 				{
-					connection.WriteLog(ExceptionMessageHelper.l(e), 1, "SQL ", "Transc");
+					connection.WriteLog(ExceptionMessageHelper.GetMessage(e), 1, "SQL ", "Transc");
 				}
 			}
 
@@ -188,7 +188,7 @@ namespace Cluster.Failover
 				}
 				catch (Exception e)
 				{
-					connection.WriteLog(ExceptionMessageHelper.l(e), 1, "SQL ", "Transc");
+					connection.WriteLog(ExceptionMessageHelper.GetMessage(e), 1, "SQL ", "Transc");
 				}
 			}
 			

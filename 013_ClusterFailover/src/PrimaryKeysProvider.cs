@@ -63,7 +63,7 @@ namespace Cluster.Failover
 					throw;
 				else
 				{
-					connection.WriteLog(ExceptionMessageHelper.l(ex), 1, "META", "Schema");
+					connection.WriteLog(ExceptionMessageHelper.GetMessage(ex), 1, "META", "Schema");
 				}
 			}
 

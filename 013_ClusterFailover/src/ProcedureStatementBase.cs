@@ -467,7 +467,7 @@ namespace Cluster.Failover
         }
         catch (Exception e)
         {
-          throw new DataAccessException("StoredProcedureStatement", ErrorMessages.l(e), e);
+          throw new DataAccessException("StoredProcedureStatement", ErrorMessages.GetMessage(e), e);
         }
 
 

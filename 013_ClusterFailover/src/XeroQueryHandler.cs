@@ -271,7 +271,7 @@ namespace Cluster.Failover
             }
             catch (Exception ex)
             {
-              throw new XeroArgumentException(ExceptionMessageHelper.l(ex));
+              throw new XeroArgumentException(ExceptionMessageHelper.GetMessage(ex));
             }
           }
         }
@@ -289,7 +289,7 @@ namespace Cluster.Failover
           }
           catch (Exception ex)
           {
-            throw new XeroArgumentException(ExceptionMessageHelper.l(ex));
+            throw new XeroArgumentException(ExceptionMessageHelper.GetMessage(ex));
           }
 
           if (!StringHelper2.IsNullOrEmpty(whereClause))
@@ -307,7 +307,7 @@ namespace Cluster.Failover
           }
           catch (Exception ex)
           {
-            throw new XeroArgumentException(ExceptionMessageHelper.l(ex));
+            throw new XeroArgumentException(ExceptionMessageHelper.GetMessage(ex));
           }
         }
         else if (Schema == SchemaType.Assets && resource.Equals("Assets"))
@@ -318,7 +318,7 @@ namespace Cluster.Failover
           }
           catch (Exception ex)
           {
-            throw new XeroArgumentException(ExceptionMessageHelper.l(ex));
+            throw new XeroArgumentException(ExceptionMessageHelper.GetMessage(ex));
           }
         }
 
@@ -397,7 +397,7 @@ namespace Cluster.Failover
         }
         catch (Exception ex)
         {
-          throw new XeroException("", ExceptionMessageHelper.l(ex));
+          throw new XeroException("", ExceptionMessageHelper.GetMessage(ex));
         }
 
         if (Schema == SchemaType.Accounting)
@@ -462,7 +462,7 @@ namespace Cluster.Failover
         }
         catch (Exception ex)
         {
-          throw new XeroException("Xero", ExceptionMessageHelper.l(ex));
+          throw new XeroException("Xero", ExceptionMessageHelper.GetMessage(ex));
         }
 
         if (Schema == SchemaType.Accounting)
@@ -528,7 +528,7 @@ namespace Cluster.Failover
         }
         catch (Exception ex)
         {
-          throw new XeroException("Xero", ExceptionMessageHelper.l(ex));
+          throw new XeroException("Xero", ExceptionMessageHelper.GetMessage(ex));
         }
 
         if (Schema == SchemaType.Accounting && resource.Equals("ContactGroups"))
@@ -1532,7 +1532,7 @@ namespace Cluster.Failover
         }
         catch (Exception ex)
         {
-          throw new XeroException("", ExceptionMessageHelper.l(ex));
+          throw new XeroException("", ExceptionMessageHelper.GetMessage(ex));
         }
 
         // For Post, a NULL column is simply left out.
