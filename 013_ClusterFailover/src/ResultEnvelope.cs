@@ -12,7 +12,7 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Marks the row as taken by its reader.</summary>
-    public void Of() {
+    public void MarkTaken() {
       if (payload != null)
         payload.Taken = true;
     }
