@@ -595,14 +595,14 @@ private void OnChannelSwitched() {
 System.Exception failure;
 while (true) {
 TransportChannel channel = this.clusterConnection.GetCurrentChannel();
-if (channel.A()) {
+if (channel.IsTransactionStateCurrent()) {
 break;
 }
 try {
  // The flag is cleared before Y() is called, so even when Y() fails the owner no longer reports an
  // open transaction.
  inTransaction = false;
- channel.Y();
+ channel.UpdateTransactionState();
  break;
 } catch (System.Exception ex) {
  failure = this.clusterConnection.UnwrapException(ex);

@@ -108,12 +108,12 @@ namespace Cluster.Failover {
     }
 
     /// <summary>True when the channel's transaction state is up to date.</summary>
-    public bool A() {
+    public bool IsTransactionStateCurrent() {
       return transactionStateCurrent;
     }
 
     /// <summary>Brings the channel's transaction state up to date: a new server holds no open transaction.</summary>
-    public void Y() {
+    public void UpdateTransactionState() {
       transactionStateCurrent = true;
     }
 
