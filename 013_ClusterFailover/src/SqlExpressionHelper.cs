@@ -11,7 +11,7 @@ namespace Cluster.Failover {
     /// The metadata record of a table, through the connection. A table the connection does not
     /// know fails with a XeroException.
     /// </summary>
-    public static TableInfo A(IDataConnection connection, string catalog, string schema, string table, bool includeViews, bool exact) {
+    public static TableInfo GetTable(IDataConnection connection, string catalog, string schema, string table, bool includeViews, bool exact) {
       TableInfo[] tables = connection.GetTables(catalog, schema, table);
       if ((tables == null || tables.Length == 0) && includeViews)
         tables = connection.GetViews(catalog, schema, table);
@@ -25,24 +25,24 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The columns of a table, through the connection.</summary>
-    public static ColumnInfo[] Q(IDataConnection connection, string catalog, string schema, string table) {
+    public static ColumnInfo[] GetColumns(IDataConnection connection, string catalog, string schema, string table) {
       return connection.GetColumns(catalog, schema, table);
     }
 
     public static ColumnMetadataCollection GetTableMetadata(IDataConnection connection, string catalog, string schema, string table) {
-      return new ColumnMetadataCollection(Q(connection, catalog, schema, table));
+      return new ColumnMetadataCollection(GetColumns(connection, catalog, schema, table));
     }
 
     /// <summary>
     /// The value a criteria tree sets a column to with "=": found under AND only, since under OR no
     /// single value holds for every row. Null when there is none.
     /// </summary>
-    public static string Z(SqlExpression criteria, string column) {
+    public static string GetEqualValue(SqlExpression criteria, string column) {
       if (criteria is SqlCondition) {
         SqlCondition condition = (SqlCondition)criteria;
         if (condition.GetLogicOp() != SqlLogicalOperator.And)
           return null;
-        return Z(condition.GetLeft(), column) ?? Z(condition.GetRight(), column);
+        return GetEqualValue(condition.GetLeft(), column) ?? GetEqualValue(condition.GetRight(), column);
       }
       SqlCriteria test = criteria as SqlCriteria;
       if (test == null || test.GetOperator() != ComparisonType.EQUAL)
@@ -58,11 +58,11 @@ namespace Cluster.Failover {
     /// Adds to the list every value a criteria tree compares a column with by "=" or IN, under AND
     /// and under OR.
     /// </summary>
-    public static void q(SqlExpression criteria, ChannelList<string> values, string column) {
+    public static void CollectValues(SqlExpression criteria, ChannelList<string> values, string column) {
       if (criteria is SqlCondition) {
         SqlCondition condition = (SqlCondition)criteria;
-        q(condition.GetLeft(), values, column);
-        q(condition.GetRight(), values, column);
+        CollectValues(condition.GetLeft(), values, column);
+        CollectValues(condition.GetRight(), values, column);
         return;
       }
       SqlCriteria test = criteria as SqlCriteria;

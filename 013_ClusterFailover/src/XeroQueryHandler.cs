@@ -78,7 +78,7 @@ namespace Cluster.Failover
       EvdeFen.Sql.SqlStatement statement = Parser.GetStatement();
       EvdeFen.Sql.SqlTable table = statement.GetTable();
       EvdeFen.Sql.ColumnInfo[] columnInfos;
-      columnInfos = SqlExpressionHelper.Q(Connection, table.GetCatalog(), table.GetSchema(), table.GetName());
+      columnInfos = SqlExpressionHelper.GetColumns(Connection, table.GetCatalog(), table.GetSchema(), table.GetName());
       ColumnMetadata = new ColumnMetadataCollection(columnInfos);
       KeyColumn = FindKeyColumn();
       ClassifyColumns();
@@ -87,12 +87,12 @@ namespace Cluster.Failover
       if (statement is EvdeFen.Sql.SqlQueryStatement && SliceQueryHelper.HasSliceColumn(connection, table.GetName()))
       {
         EvdeFen.Sql.SqlParser parser = (EvdeFen.Sql.SqlParser)query.OK("query");
-        ResourceId = SqlExpressionHelper.Z((EvdeFen.Sql.SqlExpression)parser.GetStatement().GetCriteria(), SliceQueryHelper.GetSliceColumn(connection, table.GetName()));
+        ResourceId = SqlExpressionHelper.GetEqualValue((EvdeFen.Sql.SqlExpression)parser.GetStatement().GetCriteria(), SliceQueryHelper.GetSliceColumn(connection, table.GetName()));
       }
 
       if (statement is EvdeFen.Sql.SqlQueryStatement || statement is EvdeFen.Sql.SqlUpdateStatement || statement is EvdeFen.Sql.SqlDeleteStatement)
       {
-        TenantIdValue = SqlExpressionHelper.Z((EvdeFen.Sql.SqlExpression)statement.GetCriteria(), "TenantId");
+        TenantIdValue = SqlExpressionHelper.GetEqualValue((EvdeFen.Sql.SqlExpression)statement.GetCriteria(), "TenantId");
       }
       else if (statement is EvdeFen.Sql.SqlXsertStatement)
       {

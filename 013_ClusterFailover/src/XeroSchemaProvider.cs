@@ -67,7 +67,7 @@ namespace Cluster.Failover
     {
       try
       {
-        TableInfo info = SqlExpressionHelper.A(conn, null, null, table, true, true);
+        TableInfo info = SqlExpressionHelper.GetTable(conn, null, null, table, true, true);
         return !StringHelper2.IsNullOrEmpty(info.GetExtraInfo(SliceColumnKey));
       }
       catch (XeroException)
@@ -80,7 +80,7 @@ namespace Cluster.Failover
     {
       try
       {
-        TableInfo info = SqlExpressionHelper.A(conn, null, null, table, true, true);
+        TableInfo info = SqlExpressionHelper.GetTable(conn, null, null, table, true, true);
         return info.GetExtraInfo(SliceColumnKey);
       }
       catch (XeroException)
@@ -93,7 +93,7 @@ namespace Cluster.Failover
     {
       try
       {
-        TableInfo info = SqlExpressionHelper.A(conn, null, null, table, true, true);
+        TableInfo info = SqlExpressionHelper.GetTable(conn, null, null, table, true, true);
         return info.GetExtraInfo(SliceTemplateKey);
       }
       catch (XeroException)
@@ -106,7 +106,7 @@ namespace Cluster.Failover
     {
       try
       {
-        TableInfo info = SqlExpressionHelper.A(conn, null, null, table, true, true);
+        TableInfo info = SqlExpressionHelper.GetTable(conn, null, null, table, true, true);
         return StringHelper2.ParseBool(info.GetExtraInfo(AlwaysSliceKey), false);
       }
       catch (XeroException)
@@ -119,7 +119,7 @@ namespace Cluster.Failover
     {
       try
       {
-        TableInfo info = SqlExpressionHelper.A(conn, null, null, table, true, true);
+        TableInfo info = SqlExpressionHelper.GetTable(conn, null, null, table, true, true);
         return StringHelper2.ParseBool(info.GetExtraInfo(AutoSliceKey), false);
       }
       catch (XeroException)
@@ -176,7 +176,7 @@ namespace Cluster.Failover
         }
 
         // restrict the slice column to the values of the slice template, optionally for one tenant
-        String tenantId = SqlExpressionHelper.Z(query.GetCriteria(), "TenantId");
+        String tenantId = SqlExpressionHelper.GetEqualValue(query.GetCriteria(), "TenantId");
         String queryString = GetSliceTemplate(conn, table);
         SegmentBuilder sb = new SegmentBuilder();
         sb.AppendValue("SELECT * FROM [").AppendValue(table).AppendValue("]");
@@ -276,7 +276,7 @@ namespace Cluster.Failover
       string sliceColumn = GetSliceColumn(source, table);
       ChannelList<string> values = new ChannelList<string>();
       // Collects the slice values from the criteria; without any, the query stays one query.
-      SqlExpressionHelper.q(select.GetCriteria(), values, sliceColumn);
+      SqlExpressionHelper.CollectValues(select.GetCriteria(), values, sliceColumn);
       if (values.GetCount() == 0)
         return null;
 
