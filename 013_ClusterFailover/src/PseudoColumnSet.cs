@@ -7,7 +7,7 @@ namespace Cluster.Failover {
   /// comma separated, "*" for any table or column.
   /// </summary>
   internal static class PseudoColumnSet {
-    public static List<string> l(string setting, string table) {
+    public static List<string> Parse(string setting, string table) {
       List<string> columns = new List<string>();
       foreach (string entry in StringHelper2.SplitNonEmpty(setting, true, ",")) {
         int dot = entry.IndexOf('.');
@@ -20,7 +20,7 @@ namespace Cluster.Failover {
       return columns;
     }
 
-    public static bool p(List<string> columns, string column) {
+    public static bool Contains(List<string> columns, string column) {
       foreach (string name in columns) {
         if (name == "*" || StringHelper2.EqualsIgnoreCase(name, column))
           return true;

@@ -109,7 +109,7 @@ namespace Cluster.Failover
 			string ps = connection.GetConnectionProperty("PseudoColumns");
 			// The pseudo column names configured on the connection are resolved for the requested
 			// table only.
-			var pseudoColumns = PseudoColumnSet.l(ps, tableName);
+			var pseudoColumns = PseudoColumnSet.Parse(ps, tableName);
 
 			StringIndexMap<string, int> indexHt = null;
 			if(!naturalColumnOrdinal)
@@ -137,7 +137,7 @@ namespace Cluster.Failover
 					if (isPseudoColumnSelected)
 					{
 						//Normal column set, but select PseudoColumns;
-						if (!PseudoColumnSet.p(pseudoColumns, column.GetColumnName()))
+						if (!PseudoColumnSet.Contains(pseudoColumns, column.GetColumnName()))
 							continue;
 					}
 				}
