@@ -100,7 +100,7 @@ namespace Cluster.Failover {
       } else if (StringHelper2.EqualsIgnoreCase("Datasource", name)) {
         return DataSourceName;
       } else if (StringHelper2.EqualsIgnoreCase("NodeId", name)) {
-        return NodeIdProvider.p();
+        return NodeIdProvider.GetNodeId();
       } else if (StringHelper2.EqualsIgnoreCase("HelpURL", name)) {
         return "https://help.example/DXG/ado/default.htm";
       } else if (StringHelper2.EqualsIgnoreCase("SKU", name)) {
