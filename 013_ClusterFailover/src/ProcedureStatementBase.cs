@@ -436,7 +436,7 @@ namespace Cluster.Failover
             QueryParameter p = base.L.Get(i);
             // Parameter names are lowercased, so the local lookup is case-insensitive. A parameter
             // with a null name would throw here.
-            map.k(p.GetName().ToLower(), p.GetValueAsString());
+            map.Set(p.GetName().ToLower(), p.GetValueAsString());
           }
         }
 
