@@ -163,7 +163,7 @@ namespace Cluster.Failover
 				}
 				
 				int dbType = column.GetDataType();
-				string dbTypeName = TypeMapper.j(column, connection.GetTypeMapping());
+				string dbTypeName = TypeMapper.GetTypeName(column, connection.GetTypeMapping());
 				int length = column.GetColumnSize();
 				int scale = column.GetScale();
 				bool isArray = StringHelper2.ParseBool(column.GetExtraInfo("IsArray"), false);
