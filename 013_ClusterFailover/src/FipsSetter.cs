@@ -5,7 +5,7 @@ namespace Cluster.Failover {
   internal sealed class FipsSetter {
     internal static bool UseFIPSCompliantAPI;
 
-    public void Q(string setting) {
+    public void Apply(string setting) {
       int eq = setting.IndexOf('=');
       if (eq > 0 && StringHelper2.EqualsIgnoreCase(setting.Substring(0, eq).Trim(), "UseFIPSCompliantAPI"))
         UseFIPSCompliantAPI = StringHelper2.ParseBool(setting.Substring(eq + 1), false);

@@ -82,7 +82,7 @@ namespace Cluster.Failover {
     }
 
     public static void EnableFipsCompliance() {
-      new FipsSetter().Q("UseFIPSCompliantAPI=true");
+      new FipsSetter().Apply("UseFIPSCompliantAPI=true");
     }
 
     /// <summary>
