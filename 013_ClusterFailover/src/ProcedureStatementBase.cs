@@ -99,7 +99,7 @@ namespace Cluster.Failover
         // A null result from the data source is reported as a missing procedure.
         if (ret == null)
         {
-          throw ErrorBuilder.D("ExecuteException", "The \"{0}\" Stored Procedure is not found.", Q.GetOriginal());
+          throw ErrorBuilder.Create("ExecuteException", "The \"{0}\" Stored Procedure is not found.", Q.GetOriginal());
         }
       }
 
@@ -111,12 +111,12 @@ namespace Cluster.Failover
       base.ValidateExecution();
       if (avq && !avj.Allows(DataSourceOperation.Q))
       {
-        throw ErrorBuilder.D("SpStatement", "The provider does not allow the \"{0}\" operation.", "EXECUTE");
+        throw ErrorBuilder.Create("SpStatement", "The provider does not allow the \"{0}\" operation.", "EXECUTE");
       }
       // With the readonly option set, execution is refused unless Fy() allows it.
       if (avj.GetBoolProperty("readonly", false) && !avj.AllowsProceduresWhenReadOnly())
       {
-        throw ErrorBuilder.D("ExecuteException", "The read-only data source supports only SELECT queries.");
+        throw ErrorBuilder.Create("ExecuteException", "The read-only data source supports only SELECT queries.");
       }
     }
 
@@ -201,7 +201,7 @@ namespace Cluster.Failover
               }
               if (oRecordsetDef == null || oRecordsetDef.D() == 0)
               {
-                throw ErrorBuilder.D("ExecuteException", "The procedure '{0}' does not exist.", oTable.GetName());
+                throw ErrorBuilder.Create("ExecuteException", "The procedure '{0}' does not exist.", oTable.GetName());
               }
             }
           }
@@ -258,7 +258,7 @@ namespace Cluster.Failover
           QueryParameter
             p = base.L.Get(i);
           if (p == null)
-            throw ErrorBuilder.D("ExecuteException", "Unable to bind the parameter: {0}.", i);
+            throw ErrorBuilder.Create("ExecuteException", "Unable to bind the parameter: {0}.", i);
 
           string pname = p.GetName();
           SpParameterInfo
@@ -298,7 +298,7 @@ namespace Cluster.Failover
               // Strict check for parameter name (e.g. @paramName#3 or paramNamehereis#2)
               if (null == FindProcedureParameter(pname, paramType))
               {
-                throw ErrorBuilder.D("ExecuteException", "The parameter '{0}' does not exist.", pname);
+                throw ErrorBuilder.Create("ExecuteException", "The parameter '{0}' does not exist.", pname);
               }
             }
           }
@@ -423,7 +423,7 @@ namespace Cluster.Failover
       ResultSource recordsetBinding = activeServices.I(oTable.GetName() + ".rsb", ProcedureCatalog.S);
       if (recordsetBinding == null)
       {
-        throw ErrorBuilder.D("ExecuteException", "The procedure '{0}' does not exist.", oTable.GetName());
+        throw ErrorBuilder.Create("ExecuteException", "The procedure '{0}' does not exist.", oTable.GetName());
       }
       else
       {
@@ -508,7 +508,7 @@ namespace Cluster.Failover
                   o = ((ListAccessor<SpParameterInfo>)this.Procedure).Get(i);
                 if (o.GetIsRequired() && o.GetExtraInfo("default") == null)
                 {
-                  throw ErrorBuilder.D("ExecuteException", "The number of parameters does not match.");
+                  throw ErrorBuilder.Create("ExecuteException", "The number of parameters does not match.");
                 }
                 continue;
               }
@@ -545,7 +545,7 @@ namespace Cluster.Failover
                   o = FindProcedureParameter(value.GetParameterName(), 1);
                 if (o == null)
                 {
-                  throw ErrorBuilder.D("ExecuteException", "Unable to bind the parameter: {0}.", value.GetParameterName());
+                  throw ErrorBuilder.Create("ExecuteException", "Unable to bind the parameter: {0}.", value.GetParameterName());
                 }
 
                 switch (o.GetParamType())
