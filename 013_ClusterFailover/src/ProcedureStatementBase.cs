@@ -420,7 +420,7 @@ namespace Cluster.Failover
       ProcedureCatalog activeServices = new ProcedureCatalog(avj, null);
       // Requires a ".rsb" binding resource named after the procedure. Without one, the procedure
       // is reported as missing.
-      ResultSource recordsetBinding = activeServices.I(oTable.GetName() + ".rsb", ProcedureCatalog.S);
+      ResultSource recordsetBinding = activeServices.GetBinding(oTable.GetName() + ".rsb", ProcedureCatalog.S);
       if (recordsetBinding == null)
       {
         throw ErrorBuilder.Create("ExecuteException", "The procedure '{0}' does not exist.", oTable.GetName());
@@ -442,8 +442,8 @@ namespace Cluster.Failover
 
         ColumnCollector collector = new ColumnCollector();
 
-        QueryResult result = activeServices.o(LocalProcedureCall.I(oTable.GetName(), map), collector);
-        activeServices.l(result, recordsetBinding);
+        QueryResult result = activeServices.Execute(LocalProcedureCall.I(oTable.GetName(), map), collector);
+        activeServices.Bind(result, recordsetBinding);
 
         // Whatever the local procedure produces, the caller always receives an empty result set
         // with no columns.
