@@ -16,12 +16,12 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The statement the columns belong to.</summary>
-    public SqlStatement h() {
+    public SqlStatement GetStatement() {
       return statement;
     }
 
     /// <summary>Hands the table columns a statement column resolves to to the sink, or the error when it resolves to none.</summary>
-    public void h(SqlColumn column, IColumnSink sink) {
+    public void Bind(SqlColumn column, IColumnSink sink) {
       SqlTable table = statement.GetTable();
       ColumnInfo[] columns = connection.GetColumns(table.GetCatalog(), table.GetSchema(), table.GetName()) ?? new ColumnInfo[0];
       bool found = false;
@@ -33,10 +33,6 @@ namespace Cluster.Failover {
       }
       if (!found && !(column is SqlWildcardColumn))
         sink.CollectError(null, table, column, new DataAccessException("Core", "The column [" + column.GetColumnName() + "] does not exist."), new bool[1]);
-    }
-
-    public void Bind(SqlColumn column, IColumnSink sink) {
-      h(column, sink);
     }
   }
 }

@@ -30,7 +30,7 @@ namespace Cluster.Failover
     }
     public SqlStatement GetStatement()
     {
-      SqlStatement s = binder.h();
+      SqlStatement s = binder.GetStatement();
       return s;
     }
 
@@ -47,7 +47,7 @@ namespace Cluster.Failover
         c = new MetaInfoCollector();
       for (int i = 0; i < columns.Size(); ++i)
       {
-        binder.h(columns.Get(i), c);
+        binder.Bind(columns.Get(i), c);
       }
       return c.
         Results
@@ -64,7 +64,7 @@ namespace Cluster.Failover
     {
       ColumnMetaReader.MetaInfoCollector
         oVisitor = new MetaInfoCollector();
-      binder.h(column, oVisitor);
+      binder.Bind(column, oVisitor);
       MetaInfo ret = oVisitor.
         Results
         .
