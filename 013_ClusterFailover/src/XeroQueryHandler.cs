@@ -1657,7 +1657,7 @@ namespace Cluster.Failover
               if (nodes.GetItem(position) == null)
               {
                 nodes.ReplaceAt(position, new XmlNodeBuffer());
-                nodes.GetItem(position).x(false);
+                nodes.GetItem(position).SetKeepEmptyValues(false);
               }
 
               String baseName;
@@ -1673,7 +1673,7 @@ namespace Cluster.Failover
                   path = "/" + path;
                 }
 
-                nodes.GetItem(position).l(path, values.GetItem(index + removed));
+                nodes.GetItem(position).Add(path, values.GetItem(index + removed));
                 names.RemoveAt(index + removed);
                 values.RemoveAt(index + removed);
                 // After a removal the next entry moves into the same slot. Decrementing removed

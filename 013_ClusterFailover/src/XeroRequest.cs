@@ -149,11 +149,11 @@ namespace Cluster.Failover {
     /// </summary>
     protected static string Write(IDataConnection connection, IRequestContext request, string method, string address) {
       XmlNodeBuffer body = new XmlNodeBuffer();
-      body.x(true);
+      body.SetKeepEmptyValues(true);
       for (int i = 0; i < request.GetCount("xmlRequestPath"); i++) {
         string path = request.GetIndexedValue("xmlRequestPath", i);
         if (!StringHelper2.IsNullOrEmpty(path))
-          body.l(path, request.GetIndexedValue("xmlRequestPathValue", i) ?? "");
+          body.Add(path, request.GetIndexedValue("xmlRequestPathValue", i) ?? "");
       }
       string text = body.ToString();
       string aggregate = request.GetValue("xmlRequestAggregateValue");

@@ -15,12 +15,12 @@ namespace Cluster.Failover {
     private bool keepEmpty;
 
     /// <summary>Whether values that are empty are written as empty elements.</summary>
-    public void x(bool keepEmptyValues) {
+    public void SetKeepEmptyValues(bool keepEmptyValues) {
       keepEmpty = keepEmptyValues;
     }
 
     /// <summary>Adds a value at a path.</summary>
-    public void l(string path, string value) {
+    public void Add(string path, string value) {
       pairs.Add(new KeyValuePair<string, string>(path, value));
     }
 
