@@ -13,8 +13,8 @@ namespace bj210Q
 		{
 			// The tables below get their columns from the internal schema files returned by BY,
 			// not from the service's field list.
-			bool isInternalTable = Vo.ao (((kpA)(object)this).E, "Users") || Vo.ao (((kpA)(object)this).E, "Attachments") || Vo.ao (((kpA)(object)this).E, "Projects") || Vo.ao (((kpA)(object)this).E, "Comments") || Vo.ao (((kpA)(object)this).E, "Watchers") || Vo.ao (((kpA)(object)this).E, "Worklogs") || Vo.ao (((kpA)(object)this).E, "IssueChangeLogs") || Vo.ao (((kpA)(object)this).E, "Roles") || Vo.ao (((kpA)(object)this).E, "FavouriteFilters") || Vo.ao (((kpA)(object)this).E, "Filters") || Vo.ao (((kpA)(object)this).E, "TimeTrackingProviders") || Vo.ao (((kpA)(object)this).E, "IssueCustomFieldOptions");
-			bool isIssues= Vo.ao (((kpA)(object)this).E, "Issues");
+			bool isInternalTable = Vo.ao (((RestOperation)(object)this).E, "Users") || Vo.ao (((RestOperation)(object)this).E, "Attachments") || Vo.ao (((RestOperation)(object)this).E, "Projects") || Vo.ao (((RestOperation)(object)this).E, "Comments") || Vo.ao (((RestOperation)(object)this).E, "Watchers") || Vo.ao (((RestOperation)(object)this).E, "Worklogs") || Vo.ao (((RestOperation)(object)this).E, "IssueChangeLogs") || Vo.ao (((RestOperation)(object)this).E, "Roles") || Vo.ao (((RestOperation)(object)this).E, "FavouriteFilters") || Vo.ao (((RestOperation)(object)this).E, "Filters") || Vo.ao (((RestOperation)(object)this).E, "TimeTrackingProviders") || Vo.ao (((RestOperation)(object)this).E, "IssueCustomFieldOptions");
+			bool isIssues= Vo.ao (((RestOperation)(object)this).E, "Issues");
 			bool check=!isInternalTable;
 			if (!check) {
 				this.h ();

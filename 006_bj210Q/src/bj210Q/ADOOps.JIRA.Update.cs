@@ -7,17 +7,17 @@ namespace bj210Q
 	{
 		public override void Bk ()
 		{
-			((kpA)(object)this).s.t ();
-			this.cgl = this.N + ((kpA)(object)this).s.n ();
+			((RestOperation)(object)this).s.t ();
+			this.cgl = this.N + ((RestOperation)(object)this).s.n ();
 			// Sprints are updated with POST; every other table uses PUT.
 			this.cgm = (Vo.ao (this.E, "Sprints") ? "post" : "put");
-			this.cgk.wB ("postdata", this.I (((xAM)(object)((kpA)(object)this).s).ckl, this.E, true, false, this.cgi));
+			this.cgk.wB ("postdata", this.I (((xAM)(object)((RestOperation)(object)this).s).ckl, this.E, true, false, this.cgi));
 			this.F = true;
 		}
 
 		public override void BJ (koi row)
 		{
-			((kpA)(object)this).F.Add (row);
+			((RestOperation)(object)this).F.Add (row);
 		}
 	}
 }

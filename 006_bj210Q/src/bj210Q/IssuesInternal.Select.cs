@@ -49,7 +49,7 @@ namespace bj210Q
 					this.isIssueSubQuery = true;
 					this.isSearch = false;
 					base.G = parts [0];
-					kpM query = ((kpA)(object)this).s;
+					kpM query = ((RestOperation)(object)this).s;
 					string[] sqlParts = new string[5];
 					sqlParts [0] = "SELECT * FROM ";
 					sqlParts [1] = base.E;
@@ -60,32 +60,32 @@ namespace bj210Q
 					query.t (EvdeFen.Sql.SqlParser.Parse (string.Concat (sqlParts)).GetStatement ());
 				}
 			}
-			((xAM)(object)((kpA)(object)this).s).LW (Vo.aw (W.GetConnectionProperty ("IncludeCustomFields"), false));
-			((xAM)(object)((kpA)(object)this).s).Lh (this.isSearch);
-			((xAM)(object)((kpA)(object)this).s).LC (Vo.aw (((kpF)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
+			((xAM)(object)((RestOperation)(object)this).s).LW (Vo.aw (W.GetConnectionProperty ("IncludeCustomFields"), false));
+			((xAM)(object)((RestOperation)(object)this).s).Lh (this.isSearch);
+			((xAM)(object)((RestOperation)(object)this).s).LC (Vo.aw (((kpF)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
 			skip=Vo.Sz (this.cgk.Cx ("JiraTableCode"));
 			if (!skip) {
-				((kpA)(object)this).s.ph (this.cgk.Cx ("JiraTableCode"));
+				((RestOperation)(object)this).s.ph (this.cgk.Cx ("JiraTableCode"));
 			}
 			base.BS ();
 		}
 
 		public override void BB ()
 		{
-			this.cgl = this.N + ((kpA)(object)this).s.n ();
-			this.isSearch = ((xAM)(object)((kpA)(object)this).s).W ();
-			this.alternatePaging = ((xAM)(object)((kpA)(object)this).s).a ();
-			((kpA)(object)this).a = this.P (this.alternatePaging, this.isSearch, ((xAM)(object)((kpA)(object)this).s).C);
-			bool skip=!((xAM)(object)((kpA)(object)this).s).f ();
+			this.cgl = this.N + ((RestOperation)(object)this).s.n ();
+			this.isSearch = ((xAM)(object)((RestOperation)(object)this).s).W ();
+			this.alternatePaging = ((xAM)(object)((RestOperation)(object)this).s).a ();
+			((RestOperation)(object)this).a = this.P (this.alternatePaging, this.isSearch, ((xAM)(object)((RestOperation)(object)this).s).C);
+			bool skip=!((xAM)(object)((RestOperation)(object)this).s).f ();
 			if (!skip) {
 				this.cgm = "post";
-				this.cgk.wB ("postdata", ((xAM)(object)((kpA)(object)this).s).n ());
+				this.cgk.wB ("postdata", ((xAM)(object)((RestOperation)(object)this).s).n ());
 			}
 			this.Y.t ("/json/issues/changelog/histories/items");
 			this.Y.t ("/json/values/items");
 			// In search mode, custom field types are resolved under the sub-repeat path, because
 			// records sit inside each issue.
-			this.v (this.customFieldTypes, this.isSearch ? this.cgk.Cx ("subrepeatelement") : ((kpA)(object)this).a);
+			this.v (this.customFieldTypes, this.isSearch ? this.cgk.Cx ("subrepeatelement") : ((RestOperation)(object)this).a);
 			skip=!Vo.ao(base.E, "Issues");
 			if (!skip) {
 				this.cgi.QR ("CustomFieldsType", this.customFieldTypes);

@@ -1,6 +1,6 @@
 namespace bj210Q {
     
-    internal partial class JiraOperation : kpA {
+    internal partial class JiraOperation : RestOperation {
         
         public bool T;
         
@@ -12,13 +12,13 @@ namespace bj210Q {
         }
         
         public override void Bm(kMG context) {
-            kpA.B = new string[] {
+            RestOperation.B = new string[] {
                 "/json/message",
                 "/json/errorMessages/*",
                 "/json/errors/*",
                 "/json/errors/elementErrors/*/errors/*"
             };
-            kpA.cgg = new string[] { "/json/errors" };
+            RestOperation.cgg = new string[] { "/json/errors" };
             base.Bm(context);
             if (!Vo.Sz(cgk.Cx("user")) && !Vo.Sz(cgk.Cx("password"))) {
                 cgk.wB("api_key", Vo.id(cgk.Cx("user") + ":" + cgk.Cx("password")));
@@ -305,14 +305,14 @@ namespace bj210Q {
         }
         
         protected internal void RegisterXPaths(FDT<string, KG> customFields, string repeatXPath) {
-            kpA.j(cgk, "__total", "/json/total");
-            kpA.j(cgk, "__isLast", "/json/isLast");
+            RestOperation.j(cgk, "__total", "/json/total");
+            RestOperation.j(cgk, "__isLast", "/json/isLast");
             if (Vo.ao(E, "Audit")) {
-                kpA.j(cgk, "__startat", "/json/offset");
-                kpA.j(cgk, "__maxresults", "/json/limit");
+                RestOperation.j(cgk, "__startat", "/json/offset");
+                RestOperation.j(cgk, "__maxresults", "/json/limit");
             } else {
-                kpA.j(cgk, "__startat", "/json/startAt");
-                kpA.j(cgk, "__maxresults", "/json/maxResults");
+                RestOperation.j(cgk, "__startat", "/json/startAt");
+                RestOperation.j(cgk, "__maxresults", "/json/maxResults");
             }
             string nestedPath = null;
             if (Vo.ao(E, "comments")) {
@@ -325,8 +325,8 @@ namespace bj210Q {
                 nestedPath = "/json/issues/fields/attachment/";
             }
             if (nestedPath != null) {
-                kpA.j(cgk, "tableTotal", nestedPath + "total");
-                kpA.j(cgk, "tableMax", nestedPath + "maxResults");
+                RestOperation.j(cgk, "tableTotal", nestedPath + "total");
+                RestOperation.j(cgk, "tableMax", nestedPath + "maxResults");
             }
             EvdeFen.Sql.ColumnInfo[] columns = base.v.f();
             foreach (EvdeFen.Sql.ColumnInfo column in columns) {
@@ -338,9 +338,9 @@ namespace bj210Q {
                 } else {
                     string relativePath = column.GetExtraInfo("other:relativexpath");
                     if (!Vo.Sz(relativePath)) {
-                        kpA.j(cgk, column.GetColumnName(), repeatXPath + "/" + relativePath);
+                        RestOperation.j(cgk, column.GetColumnName(), repeatXPath + "/" + relativePath);
                     } else if (!Vo.Sz(column.GetExtraInfo("other:absolutexpath"))) {
-                        kpA.j(cgk, column.GetColumnName(), column.GetExtraInfo("other:absolutexpath"));
+                        RestOperation.j(cgk, column.GetColumnName(), column.GetExtraInfo("other:absolutexpath"));
                     }
                 }
             }
@@ -425,7 +425,7 @@ namespace bj210Q {
         public virtual void BL(kMG context) {
             Bm(context);
             cgm = "delete";
-            ((kpA)this).a = "/";
+            ((RestOperation)this).a = "/";
         }
         
         public virtual void Bw() {
@@ -446,7 +446,7 @@ namespace bj210Q {
             }
             if (cgn != null) {
                 Y.Iq(cgl);
-                Y.t(((kpA)this).a);
+                Y.t(((RestOperation)this).a);
                 Y.b(cgm);
                 y((JE)cgn, cgk, (nk)this, Y);
             }

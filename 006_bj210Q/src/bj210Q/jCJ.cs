@@ -245,11 +245,11 @@ namespace bj210Q
     {
         public override void Bk() {
         
-            ((kpA)this).s.t();
+            ((RestOperation)this).s.t();
             // The statement must be built by t() before n() is read, since the URL suffix comes
             // from the built statement.
-            this.cgl = this.N + ((kpA)this).s.n();
-            this.cgk.wB("postdata", this.I(((xAM)((kpA)this).s).ckl, this.E, false, false, this.cgi));
+            this.cgl = this.N + ((RestOperation)this).s.n();
+            this.cgk.wB("postdata", this.I(((xAM)((RestOperation)this).s).ckl, this.E, false, false, this.cgi));
             this.I = true;
         }
     }
@@ -337,16 +337,16 @@ namespace bj210Q
         
             // Uploads to Attachments switch to the UPLOAD method and carry the file columns as
             // options rather than as post body fields.
-            if(Vo.ao(((kpA)this).E, "Attachments")) {
+            if(Vo.ao(((RestOperation)this).E, "Attachments")) {
             
                 this.cgm = "UPLOAD";
                 this.CopyAttachmentColumns(this.cgj.GetStatement().GetColumns());
                 this.cgk.wB("filename", this.q());
             }
         
-            ((kpA)this).s.t();
-            this.cgl = ((kpA)this).N + ((kpA)this).s.n();
-            this.cgk.wB("postdata", this.I(((xAM)((kpA)this).s).ckl, ((kpA)this).E, false, false, this.cgi));
+            ((RestOperation)this).s.t();
+            this.cgl = ((RestOperation)this).N + ((RestOperation)this).s.n();
+            this.cgk.wB("postdata", this.I(((xAM)((RestOperation)this).s).ckl, ((RestOperation)this).E, false, false, this.cgi));
             this.N = true;
         }
         
@@ -356,16 +356,16 @@ namespace bj210Q
         /// </summary>
         public override void BF(iG rows) {
         
-            if(Vo.ao(((kpA)this).E, "Issues")) {
+            if(Vo.ao(((RestOperation)this).E, "Issues")) {
             
                 // Cloud instances use the v3 REST path for bulk creation, e.g. ".../rest/api/2/"
                 // becomes ".../rest/api/3/issue/bulk".
                 if(Vo.aw(this.cgk.Cx("IsCloudInstance"), false)) {
                 
-                    this.cgl = Vo.bm(((kpA)this).N, "rest/api/2", "rest/api/3") + "issue/bulk";
+                    this.cgl = Vo.bm(((RestOperation)this).N, "rest/api/2", "rest/api/3") + "issue/bulk";
                 } else {
                 
-                    this.cgl = ((kpA)this).N + "issue/bulk";
+                    this.cgl = ((RestOperation)this).N + "issue/bulk";
                 }
             
                 this.cgk.wB("requesttype", "post");
@@ -411,18 +411,18 @@ namespace bj210Q
                 }
             
                 // Each Attachments row is uploaded as a single row is.
-                if(Vo.ao(((kpA)this).E, "Attachments")) {
+                if(Vo.ao(((RestOperation)this).E, "Attachments")) {
                 
                     this.cgk.wB("requesttype", "UPLOAD");
                     this.CopyAttachmentColumns(columns);
                     this.cgk.wB("filename", this.q());
                 }
             
-                ((xAM)((kpA)this).s).Lk(columns);
-                ((kpA)this).s.t();
-                this.cgk.wB("repeatelementxpath", ((kpA)this).a);
-                this.cgk.wB("url", ((kpA)this).N + ((kpA)this).s.n());
-                this.cgk.wB("postdata", this.I(((xAM)((kpA)this).s).ckl, ((kpA)this).E, false, false, this.cgi));
+                ((xAM)((RestOperation)this).s).Lk(columns);
+                ((RestOperation)this).s.t();
+                this.cgk.wB("repeatelementxpath", ((RestOperation)this).a);
+                this.cgk.wB("url", ((RestOperation)this).N + ((RestOperation)this).s.n());
+                this.cgk.wB("postdata", this.I(((xAM)((RestOperation)this).s).ckl, ((RestOperation)this).E, false, false, this.cgi));
                 this.cgi.Hd(this.cgn, this.cgk, this);
             }
         

@@ -162,7 +162,7 @@ namespace bj210Q {
             try {
                 var json = JObject.Parse(body);
                 var parts = new List<string>();
-                foreach (var xpath in kpA.B ?? new string[0]) {
+                foreach (var xpath in RestOperation.B ?? new string[0]) {
                     foreach (var token in JiraResultSet.Select(json, xpath.Replace("/*", ""))) {
                         if (token is JValue) { parts.Add(token.ToString()); }
                         else if (token is JObject o) { parts.AddRange(o.Properties().Where(p => p.Value is JValue).Select(p => p.Value.ToString())); }

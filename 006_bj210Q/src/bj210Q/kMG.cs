@@ -35,7 +35,7 @@ namespace bj210Q {
         }
         /// <summary>Runs a request for an operation: each row of the reply goes to the operation's BJ.</summary>
         public void VY(JE handler, koi requestSettings, nk owner, koi row) {
-            var operation = owner as kpA;
+            var operation = owner as RestOperation;
             if (operation != null) {
                 requestSettings = requestSettings.Copy();
                 requestSettings.wB("url", operation.cgl);

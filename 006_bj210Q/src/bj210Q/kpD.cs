@@ -9,9 +9,9 @@ namespace bj210Q {
 
         /// <summary>Reads the columns of the table's schema file (named by BY, else the table's own script TableName.rsd) into o.</summary>
         public void h() {
-            string file = (string)BY().O(((kpA)this).E.ToLowerInvariant());
-            if (file == null && RsdSchema.Exists(((kpA)this).E + ".rsd")) {
-                file = ((kpA)this).E + ".rsd";
+            string file = (string)BY().O(((RestOperation)this).E.ToLowerInvariant());
+            if (file == null && RsdSchema.Exists(((RestOperation)this).E + ".rsd")) {
+                file = ((RestOperation)this).E + ".rsd";
             }
             if (file != null) {
                 foreach (var column in RsdSchema.Columns(file)) {
@@ -44,7 +44,7 @@ namespace bj210Q {
         /// <summary>A table with a script of its own (TableName.rsd) has its columns in the script's info.</summary>
         public override void uZ(kMG context) {
             Bm(context);
-            if (RsdSchema.Exists(((kpA)this).E + ".rsd")) {
+            if (RsdSchema.Exists(((RestOperation)this).E + ".rsd")) {
                 h();
                 E();
                 return;

@@ -7,7 +7,7 @@ namespace bj210Q {
     /// connection (W) and lets the subclass create its handlers (BA); Execute sends cgm to cgl
     /// through the result handler cgn and hands each row to BJ.
     /// </summary>
-    abstract class kpA : JE {
+    abstract class RestOperation : JE {
         public static string[] B;
         public static string[] cgg;
         public string N;
