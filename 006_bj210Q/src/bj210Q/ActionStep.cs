@@ -11,7 +11,7 @@ namespace bj210Q {
     abstract class ActionStep : JE {
         public string Ax() { return ""; }
 
-        public void uZ(kMG context) {
+        public void uZ(OperationContext context) {
             var settings = new NameValueCollection();
             koi row = context.CQ();
             var names = row.CS(); var values = row.CY();

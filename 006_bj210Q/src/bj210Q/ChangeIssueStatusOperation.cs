@@ -13,7 +13,7 @@ namespace bj210Q
 			string result = null;
 			return result;
 		}
-		public void uZ (kMG op)
+		public void uZ (OperationContext op)
 		{
 			string transitionId=op.CQ ("TransitionId");
 			string issue;

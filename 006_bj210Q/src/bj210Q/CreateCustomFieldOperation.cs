@@ -15,7 +15,7 @@ namespace bj210Q
 			return result;
 		}
 
-		public void uZ (kMG op)
+		public void uZ (OperationContext op)
 		{
 			string url=op.CQ ("BaseApiUrl");
 			bool check=!Vo.aw(op.CQ ("IsCloudInstance"), false);
@@ -31,7 +31,7 @@ namespace bj210Q
 			request.n ("post");
 		}
 
-		public virtual void i (kMG op)
+		public virtual void i (OperationContext op)
 		{
 			string id=op.CA ().Cx ("id");
 			string key=op.CA ().Cx ("key");
@@ -49,7 +49,7 @@ namespace bj210Q
 		{
 		}
 
-		private string BuildFieldBody (kMG op)
+		private string BuildFieldBody (OperationContext op)
 		{
 			koi input=op.Cu ();
 			string name=input.Cx ("Name");
@@ -70,7 +70,7 @@ namespace bj210Q
 			return result;
 		}
 
-		private kDr CreateResponseHandler (kMG op)
+		private kDr CreateResponseHandler (OperationContext op)
 		{
 			kDr handler=new kDr (op, false);
 			handler.N.Add ("/json");

@@ -11,7 +11,7 @@ namespace bj210Q {
     class CreateSchemaOperation : JE {
         public string Ax() { return ""; }
 
-        public void uZ(kMG context) {
+        public void uZ(OperationContext context) {
             string table = context.CQ("TableName");
             if (Vo.Sz(table)) {
                 throw xFA.s("500", "'{0}' is required for this operation.", new object[] { "TableName" });

@@ -14,7 +14,7 @@ namespace bj210Q
 			string result=null;
 			return result;
 		}
-		public void uZ (kMG op)
+		public void uZ (OperationContext op)
 		{
 			xAL request=new xAL ();
 			koi input=op.CQ ();

@@ -53,7 +53,7 @@ namespace bj210Q {
                         // The rows of a temporary table stay with the connection, for an INSERT ... SELECT from it.
                         return new OperationRows(sql.GetTableName(), new List<koi>(), ((JiraDataConnection)Connection).uB().Keep(parser.GetInsert()));
                     }
-                    kMG change = Run(parser.GetStatementType().ToString(), sql.GetTableName(), parser);
+                    OperationContext change = Run(parser.GetStatementType().ToString(), sql.GetTableName(), parser);
                     return new OperationRows(sql.GetTableName(), new List<koi>(), change.CC("RowsAffected") as int? ?? change.Rows.Count);
                 default:
                     throw new NotSupportedException(parser.GetStatementType() + " statements are not supported.");
@@ -68,7 +68,7 @@ namespace bj210Q {
         /// Runs the operation registered under that name: its context holds the connection's
         /// settings, the table and the extra settings (name, value...), the connection and the query.
         /// </summary>
-        internal kMG Run(string operation, string table, SqlParser query, params string[] extra) {
+        internal OperationContext Run(string operation, string table, SqlParser query, params string[] extra) {
             var row = new koi();
             var connection = Connection as JiraDataConnection;
             if (connection != null) {
@@ -96,7 +96,7 @@ namespace bj210Q {
             for (int i = 0; i + 1 < extra.Length; i += 2) {
                 row.wB(extra[i], extra[i + 1]);
             }
-            var context = new kMG(row, row);
+            var context = new OperationContext(row, row);
             context.QR("connection", Connection);
             if (query != null) {
                 context.QR("query", query);

@@ -11,7 +11,7 @@ namespace bj210Q {
         public JiraOperation() {
         }
         
-        public override void Bm(kMG context) {
+        public override void Bm(OperationContext context) {
             RestOperation.B = new string[] {
                 "/json/message",
                 "/json/errorMessages/*",
@@ -82,7 +82,7 @@ namespace bj210Q {
             }
         }
         
-        public string I(FMq<xAM.sj> fields, string tableName, bool skipSubTask, bool useDocumentFormat, kMG context) {
+        public string I(FMq<xAM.sj> fields, string tableName, bool skipSubTask, bool useDocumentFormat, OperationContext context) {
             kZ json = new kZ();
             for (int index = 0; index < fields.wT(); index++) {
                 xAM.sj field = fields.QG(index);
@@ -195,7 +195,7 @@ namespace bj210Q {
             return json.ToString();
         }
         
-        private static string GetTimezone(kMG context, koi settings, string baseUrl) {
+        private static string GetTimezone(OperationContext context, koi settings, string baseUrl) {
             string timezone = Vo.aK((string)kDq.f(context, "Timezone"), settings.Cx("Timezone"));
             if (Vo.Sz(timezone)) {
                 koi requestSettings = context.CQ();
@@ -417,12 +417,12 @@ namespace bj210Q {
         
         public abstract void Bk();
         
-        public virtual void uZ(kMG context) {
+        public virtual void uZ(OperationContext context) {
             this.BL(context);
             Bw();
         }
         
-        public virtual void BL(kMG context) {
+        public virtual void BL(OperationContext context) {
             Bm(context);
             cgm = "delete";
             ((RestOperation)this).a = "/";
@@ -490,7 +490,7 @@ namespace bj210Q {
         protected JiraActionOperation() {
         }
         
-        public virtual void uZ(kMG context) {
+        public virtual void uZ(OperationContext context) {
             Bm(context);
             q();
             ic.K(context, new FDT<string, koU>(), new object());

@@ -17,7 +17,7 @@ namespace bj210Q {
         public string a = "/json";
         public kpM s;
         public koi cgk;
-        public kMG cgi;
+        public OperationContext cgi;
         public SqlParser cgj;
         public kDV cgn;
         public kBL U;
@@ -27,7 +27,7 @@ namespace bj210Q {
         public JiraDataConnection W;
         protected internal bool k;
 
-        public virtual void Bm(kMG context) {
+        public virtual void Bm(OperationContext context) {
             cgi = context;
             cgk = context.CQ();
             E = Vo.aK(cgk.Cx("TableName"), cgk.Cx("table"));
@@ -107,7 +107,7 @@ namespace bj210Q {
         public virtual string Ax() { return null; }
 
         /// <summary>Runs the operation: set up, then build and send the request.</summary>
-        public virtual void uZ(kMG context) {
+        public virtual void uZ(OperationContext context) {
             Bm(context);
             Execute();
         }

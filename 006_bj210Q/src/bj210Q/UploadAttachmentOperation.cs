@@ -15,7 +15,7 @@ namespace bj210Q
 			return result;
 		}
 
-		public void uZ (kMG op)
+		public void uZ (OperationContext op)
 		{
 			string issue;
 			bool check=Vo.Sz(op.CQ("IssueId"));

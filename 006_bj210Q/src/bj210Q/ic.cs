@@ -7,7 +7,7 @@ namespace bj210Q {
     /// <summary>Metadata lookups and the URL and type helpers of the operations.</summary>
     static class ic {
         /// <summary>The table's metadata, as ListTables and ListViews report it (kept in the context).</summary>
-        public static TableInfo t(kMG context, string table, bool required) {
+        public static TableInfo t(OperationContext context, string table, bool required) {
             var tables = context.CC("tables") as FDT<string, TableInfo>;
             if (tables == null) {
                 tables = new FDT<string, TableInfo>();
@@ -32,7 +32,7 @@ namespace bj210Q {
         }
 
         /// <summary>A context for a metadata step: the same settings (the site's address) and connection, no statement.</summary>
-        private static kMG Sub(kMG context, string table) {
+        private static OperationContext Sub(OperationContext context, string table) {
             var settings = context.CQ();
             settings.wB("TableName", table);
             // Inside a request the "url" setting is the request's address: the step starts from the site's.
@@ -40,7 +40,7 @@ namespace bj210Q {
             if (site != null && site.Settings.Get("Url") != null) {
                 settings.wB("url", site.Settings.Get("Url"));
             }
-            var sub = new kMG(settings, null);
+            var sub = new OperationContext(settings, null);
             sub.QR("connection", context.CC("connection"));
             sub.QR("cache", kDq.X(context));
             return sub;
@@ -63,7 +63,7 @@ namespace bj210Q {
             return (sq == null ? null : sq.CR().Values.b("columns:" + table) as Jn) ?? new Jn();
         }
         /// <summary>The table's columns, as ListColumns reports them (kept in the context).</summary>
-        public static Jn E(kMG context, string table) {
+        public static Jn E(OperationContext context, string table) {
             var known = context.CC("columns:" + table) as Jn;
             if (known != null) { return known; }
             var sub = Sub(context, table);
@@ -94,7 +94,7 @@ namespace bj210Q {
         }
         public static int MF(string typeName, int defaultType) { return Vo.ao(typeName, "aggregate") ? kU<kW>.a : defaultType; }
         public static void Aj(ColumnInfo[] columns, rA connection, kqJ<koi> rows) { }
-        public static void K(kMG context, FDT<string, koU> outputs, object owner) { }
+        public static void K(OperationContext context, FDT<string, koU> outputs, object owner) { }
         /// <summary>Whether an operator is in a column's supported list ("=,!=,IS,IS_NOT").</summary>
         public static bool Mc(string supportedOperators, ComparisonType operation) {
             string op = new SqlCriteria(null, operation, null).GetOperatorAsString().Replace(' ', '_');

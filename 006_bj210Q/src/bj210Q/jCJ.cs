@@ -99,7 +99,7 @@ namespace bj210Q
         /// Base setup runs before the helper is created, and the helper's two setup calls run
         /// before the options below are registered.
         /// </summary>
-        public override void uQ(kMG context, IDataConnection connection, koi settings) {
+        public override void uQ(OperationContext context, IDataConnection connection, koi settings) {
         
             this.P(context, connection, settings);
             helper = new xFE(context, connection, settings);
@@ -129,7 +129,7 @@ namespace bj210Q
         /// <summary>
         /// SN must run before ST; ST dereferences this map without a null check.
         /// </summary>
-        public override void SN(kMG context) {
+        public override void SN(OperationContext context) {
         
             customFieldTypes = (FDT<string, kpF.KG>)context.CC("CustomFieldsType");
         }
@@ -256,7 +256,7 @@ namespace bj210Q
     
     class StoredProcedureOperation : kpF, JE
     {
-        public void uZ(kMG context) {
+        public void uZ(OperationContext context) {
         
             this.Bm(context);
             this.cgk.wB("IsStoredProcedure", "true");
@@ -462,7 +462,7 @@ namespace bj210Q
         Jn issuesTable = new Jn();
         private bool isCustom;
     
-        public override void SN(kMG context) {
+        public override void SN(OperationContext context) {
         
             issuesTable = ic.E(context, "Issues");
         }
@@ -530,7 +530,7 @@ namespace bj210Q
         /// Existing columns are renamed first so their names are registered as used before any new
         /// field column is named.
         /// </summary>
-        public override void SN(kMG context) {
+        public override void SN(OperationContext context) {
         
             this.RenameExistingColumns();
             useSimpleNames = Vo.aw(context.CQ("UseSimpleNames"), false);

@@ -5,7 +5,7 @@ namespace bj210Q {
     abstract class kDA : kpF {
         public new bool F;
 
-        public override void uZ(kMG context) {
+        public override void uZ(OperationContext context) {
             Bm(context);
             Be();
             Bk();

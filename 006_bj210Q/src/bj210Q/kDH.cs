@@ -4,6 +4,6 @@ namespace bj210Q {
     /// <summary>Writes a downloaded reply to a local file.</summary>
     class kDH : kDx {
         internal readonly string Path;
-        public kDH(kMG context, string path) { Path = path; }
+        public kDH(OperationContext context, string path) { Path = path; }
     }
 }

@@ -14,7 +14,7 @@ namespace bj210Q {
     /// credentials, Sw the body, S and C see the headers and status, Sk maps an error.
     /// </summary>
     class kDV : JE {
-        protected internal kMG F;
+        protected internal OperationContext F;
         protected internal kDT chi = new kDT();
         protected internal sr v = new sr();
         protected internal sp A;
@@ -23,8 +23,8 @@ namespace bj210Q {
         private readonly List<kGH> rowHandlers = new List<kGH>();
 
         public kDV() { }
-        public kDV(kMG op) { F = op; }
-        public kDV(kMG op, kDx handler) { F = op; this.handler = handler; }
+        public kDV(OperationContext op) { F = op; }
+        public kDV(OperationContext op, kDx handler) { F = op; this.handler = handler; }
 
         /// <summary>An error status and its message.</summary>
         public sealed class sp {
@@ -66,7 +66,7 @@ namespace bj210Q {
         public string Ax() { return null; }
 
         /// <summary>Runs the request the context names: url and requesttype when given, else the OpSettings request.</summary>
-        public void uZ(kMG context) {
+        public void uZ(OperationContext context) {
             F = context;
             var request = context.CC("OpSettings") as kDT;
             if (!Vo.Sz(context.CQ("requesttype")) || request == null) {
@@ -87,7 +87,7 @@ namespace bj210Q {
             }
         }
 
-        private koi[] Execute(kMG context) {
+        private koi[] Execute(OperationContext context) {
             F = context;
             foreach (var header in context.CQ().CS().Select((name, i) => new { name, i }).Where(h => Vo.ao(h.name, "header:name")).ToList()) {
                 chi.K(context.CQ().wC("header:name", 0), context.CQ().wC("header:value", 0));
@@ -173,7 +173,7 @@ namespace bj210Q {
             return body;
         }
 
-        private koi[] Rows(kMG context, string text) {
+        private koi[] Rows(OperationContext context, string text) {
             if (Vo.Sz(text.Trim())) { return new koi[0]; }
             JToken root = JToken.Parse(text);
             string xpath = Vo.aK(context.CQ("repeatelementxpath"), chi.XPaths.Count > 0 ? chi.XPaths[0] : "/json");

@@ -3,12 +3,12 @@ using System.Collections.Generic;
 
 namespace bj210Q {
     static class kDq {
-        public static object f(kMG context, string key) { return X(context).Values.b(key); }
-        public static void P(kMG context, string key, object value) { X(context).Values.Ad(key, value); }
+        public static object f(OperationContext context, string key) { return X(context).Values.b(key); }
+        public static void P(OperationContext context, string key, object value) { X(context).Values.Ad(key, value); }
         public static object P(GE cache, string key) { return cache.Values.b(key); }
         public static void n(GE cache, string key, object value) { cache.Values.Ad(key, value); }
         /// <summary>The connection's memory, kept in the context under "cache".</summary>
-        public static GE X(kMG context) {
+        public static GE X(OperationContext context) {
             var cache = context.CC("cache") as GE;
             if (cache == null) { cache = new GE(); context.QR("cache", cache); }
             return cache;

@@ -6,7 +6,7 @@ namespace bj210Q {
     class kDr : kDx {
         public readonly List<string> N = new List<string>();
         public readonly kDw F = new kDw();
-        public kDr(kMG context, bool single) { }
+        public kDr(OperationContext context, bool single) { }
         public void SQ(object owner) { }
         public void BJ() { }
     }

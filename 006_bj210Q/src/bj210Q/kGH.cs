@@ -7,8 +7,8 @@ namespace bj210Q {
         internal readonly bool GivesRows;
         public kGH() { }
         public kGH(bool a, bool b) { GivesRows = a; }
-        public virtual void SN(kMG op) { }
-        public virtual void SC(kMG op) { }
+        public virtual void SN(OperationContext op) { }
+        public virtual void SC(OperationContext op) { }
         public virtual void ST(koi row) { }
         public virtual void SG(koi row) { }
         public virtual bool SH() { return false; }

@@ -4,8 +4,8 @@ namespace bj210Q {
     /// <summary>The OAuth 1.0 signing settings of a request (iq signature method, pk/pz/Hq/Hf the certificate, t the token).</summary>
     class kLF {
         internal int Method; internal string Store; internal string StoreType; internal string Password; internal string Subject; internal string Token;
-        internal kMG Context;
-        public static kLF pt(kMG context) { return new kLF { Context = context }; }
+        internal OperationContext Context;
+        public static kLF pt(OperationContext context) { return new kLF { Context = context }; }
         public void iq(int method) { Method = method; }
         public void pk(string value) { Store = value; }
         public void pz(string value) { StoreType = value; }

@@ -3,7 +3,7 @@ using System;
 namespace bj210Q {
     /// <summary>Parses a JSON value (throws Eq when it is not JSON).</summary>
     class kS {
-        public kS(kMG context) { }
+        public kS(OperationContext context) { }
         public void q(string text) {
             try { Newtonsoft.Json.Linq.JToken.Parse(text); } catch (Newtonsoft.Json.JsonException ex) { throw new Eq("500", ex.Message); }
         }

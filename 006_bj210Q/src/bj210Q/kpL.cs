@@ -6,7 +6,7 @@ namespace bj210Q {
     abstract class kpL : kpF {
         public FMq<kpi> H = new FMq<kpi>();
 
-        public override void uZ(kMG context) {
+        public override void uZ(OperationContext context) {
             Bm(context);
             BC();
             // The read-only tables with a script of their own that the operation does not list by name.

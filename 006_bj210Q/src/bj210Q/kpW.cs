@@ -34,7 +34,7 @@ namespace bj210Q {
         }
 
         /// <summary>Reads the first page, then each page its rows queued.</summary>
-        public override void uZ(kMG context) {
+        public override void uZ(OperationContext context) {
             RunPage(context, null);
             while (chc.Tokens.Count > 0) {
                 string token = chc.Tokens[0];
@@ -45,7 +45,7 @@ namespace bj210Q {
             }
         }
 
-        private void RunPage(kMG context, string token) {
+        private void RunPage(OperationContext context, string token) {
             Bm(context);
             Be();
             BQ();

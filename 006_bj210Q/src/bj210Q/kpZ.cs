@@ -3,7 +3,7 @@ using System;
 namespace bj210Q {
     /// <summary>TestConnection.</summary>
     abstract class kpZ : kpF {
-        public override void uZ(kMG context) {
+        public override void uZ(OperationContext context) {
             Bm(context);
             BF();
             Execute();

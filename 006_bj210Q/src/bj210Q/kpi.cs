@@ -10,7 +10,7 @@ namespace bj210Q {
         public void h(string key, string value) { Extra.Ad(key, value); }
 
         /// <summary>Pushes the tables as result rows: name, description and extra info.</summary>
-        internal static void Push(kMG context, FMq<kpi> tables) {
+        internal static void Push(OperationContext context, FMq<kpi> tables) {
             foreach (var table in tables) {
                 context.Qm("TableName", table.Name);
                 context.Qm("Description", table.Description);

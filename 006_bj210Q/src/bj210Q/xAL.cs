@@ -14,13 +14,13 @@ namespace bj210Q
 		public xAL ()
 		{
 		}
-		public xAL (kMG op):base(op)
+		public xAL (OperationContext op):base(op)
 		{
 		}
-		public xAL (kMG op, kDx handler):base(op, handler)
+		public xAL (OperationContext op, kDx handler):base(op, handler)
 		{
 		}
-		private string CreateSsoToken(kMG op)
+		private string CreateSsoToken(OperationContext op)
 		{
 			kLF settings=kLF.pt(op);
 			settings.iq (1);

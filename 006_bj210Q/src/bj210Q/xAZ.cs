@@ -4,7 +4,7 @@ namespace bj210Q {
     /// <summary>GetTimeTrackingSettings: the options of configuration/timetracking/options as one row.</summary>
     sealed class xAZ : JE {
         public string Ax() { return ""; }
-        public void uZ(kMG context) {
+        public void uZ(OperationContext context) {
             var request = new xAL(context);
             request.l(null, context.CQ("BaseApiUrl") + "configuration/timetracking/options");
             foreach (var row in request.n("get")) {

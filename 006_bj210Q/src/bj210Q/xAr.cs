@@ -10,7 +10,7 @@ namespace bj210Q
 	/// </summary>
 	class xAr : kGH
 	{
-		private kMG context;
+		private OperationContext context;
 		private FMq<koi> rows= new FMq<koi> ();
 		private string projectId=null;
 		private string projectKey=null;
@@ -19,7 +19,7 @@ namespace bj210Q
 		{
 		}
 
-		public override void SN (kMG op)
+		public override void SN (OperationContext op)
 		{
 			this.context = op;
 			// ProjectId and ProjectKey come from the operation inputs and are copied onto every
@@ -28,7 +28,7 @@ namespace bj210Q
 			this.projectKey = op.CQ ("ProjectKey");
 		}
 
-		public override void SC (kMG op)
+		public override void SC (OperationContext op)
 		{
 			koi row;
 			kqZ<koi> enumerator = this.rows.O ();

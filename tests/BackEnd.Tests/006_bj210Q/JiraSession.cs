@@ -46,7 +46,7 @@ namespace BackEnd.Tests.bj210Q {
         }
 
         /// <summary>A context for one operation on a table, with the connection and extra settings.</summary>
-        public kMG Context(string table, params string[] extra) {
+        public OperationContext Context(string table, params string[] extra) {
             var settings = new koi();
             settings.Cd(false);
             foreach (var pair in Settings.Pairs) {
@@ -59,18 +59,18 @@ namespace BackEnd.Tests.bj210Q {
             for (int i = 0; i + 1 < extra.Length; i += 2) {
                 settings.wB(extra[i], extra[i + 1]);
             }
-            var context = new kMG(settings, settings);
+            var context = new OperationContext(settings, settings);
             context.QR("connection", Connection);
             return context;
         }
 
         /// <summary>A context for a statement: its table, parsed as the engine parses it.</summary>
-        public kMG Statement(string table, string sql, params string[] extra) {
+        public OperationContext Statement(string table, string sql, params string[] extra) {
             return Statement(table, sql, null, extra);
         }
 
         /// <summary>A context for a statement whose @name markers take the values given, bound as OperationLayer binds a statement's parameters.</summary>
-        public kMG Statement(string table, string sql, EvdeFen.Sql.QueryParameterCollection parameters, params string[] extra) {
+        public OperationContext Statement(string table, string sql, EvdeFen.Sql.QueryParameterCollection parameters, params string[] extra) {
             var context = Context(table, extra);
             var parser = EvdeFen.Sql.SqlParser.Parse(sql);
             if (parameters != null) {
@@ -89,7 +89,7 @@ namespace BackEnd.Tests.bj210Q {
             return parameters;
         }
 
-        public static List<koi> Rows(kMG context) {
+        public static List<koi> Rows(OperationContext context) {
             return context.Rows;
         }
     }

@@ -7,13 +7,13 @@ namespace bj210Q {
     /// An operation's context: its settings (CQ), shared objects (QR/CC), the input row (Cu),
     /// the output row being built (CA, Qm) and the rows pushed (Cw); QJ and QF run a sub-step.
     /// </summary>
-    class kMG {
+    class OperationContext {
         private readonly koi settings;
         private readonly koi input;
         private readonly FDT<string, object> objects = new FDT<string, object>();
         private koi output = new koi();
         internal readonly List<koi> Rows = new List<koi>();
-        public kMG(koi settings, koi input) { this.settings = settings; this.input = input ?? new koi(); }
+        public OperationContext(koi settings, koi input) { this.settings = settings; this.input = input ?? new koi(); }
         public string CQ(string name) { return settings.Cx(name); }
         public koi CQ() { return settings.Copy(); }
         public void QR(string name, object value) { objects.Ad(name, value); }
@@ -24,7 +24,7 @@ namespace bj210Q {
         public void Cw() { Rows.Add(output); output = new koi(); }
         /// <summary>Runs a step with other settings and returns the rows it pushed.</summary>
         public koi[] QJ(JE step, koi stepSettings) {
-            var sub = new kMG(stepSettings, input);
+            var sub = new OperationContext(stepSettings, input);
             foreach (var key in objects.Keys()) { sub.QR(key, objects.b(key)); }
             step.uZ(sub);
             return sub.Rows.ToArray();
