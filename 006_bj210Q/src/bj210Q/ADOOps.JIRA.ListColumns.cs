@@ -37,7 +37,7 @@ namespace bj210Q
 			this.cgn.j (new xAE (this.o));
 		}
 
-		public override void AB (koi row)
+		public override void AB (ValueRow row)
 		{
 		}
 

@@ -50,7 +50,7 @@ namespace bj210Q
 			}
 		}
 
-		public override void AB (koi row)
+		public override void AB (ValueRow row)
 		{
 		}
 	}

@@ -15,7 +15,7 @@ namespace bj210Q
 			this.F = true;
 		}
 
-		public override void BJ (koi row)
+		public override void BJ (ValueRow row)
 		{
 			((RestOperation)(object)this).F.Add (row);
 		}

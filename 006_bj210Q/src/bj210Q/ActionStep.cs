@@ -13,7 +13,7 @@ namespace bj210Q {
 
         public void uZ(OperationContext context) {
             var settings = new NameValueCollection();
-            koi row = context.CQ();
+            ValueRow row = context.CQ();
             var names = row.CS(); var values = row.CY();
             for (int i = 0; i < names.Count; i++) {
                 settings.AddWithoutName(names[i], values[i]);

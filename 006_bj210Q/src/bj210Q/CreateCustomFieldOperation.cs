@@ -45,13 +45,13 @@ namespace bj210Q
 			op.Cw ();
 		}
 
-		public virtual void d (FMq<koi> rows)
+		public virtual void d (FMq<ValueRow> rows)
 		{
 		}
 
 		private string BuildFieldBody (OperationContext op)
 		{
-			koi input=op.Cu ();
+			ValueRow input=op.Cu ();
 			string name=input.Cx ("Name");
 			string type=input.Cx ("Type");
 			string searcherKey=input.Cx ("SearcherKey");

@@ -17,7 +17,7 @@ namespace bj210Q
 		public void uZ (OperationContext op)
 		{
 			xAL request=new xAL ();
-			koi input=op.CQ ();
+			ValueRow input=op.CQ ();
 			Vo.bD (op.Cu (), input,false);
 			bool check=!Vo.Sz(op.CQ ("AttachmentId")) && !Vo.Sz(op.CQ ("FileLocation"));
 			if (!check) {
@@ -32,8 +32,8 @@ namespace bj210Q
 			input.wB ("url", url);
 			input.wB ("requesttype", "get");
 			input.wB ("repeatelementxpath", "/json");
-			koi[] results=op.QJ ((JE)(object)request, input);
-			koi attachment=results [0];
+			ValueRow[] results=op.QJ ((JE)(object)request, input);
+			ValueRow attachment=results [0];
 			string content=attachment.Cx ("Content");
 			string path=op.CQ ("FileLocation");
 			bool isFile=false;

@@ -26,7 +26,7 @@ namespace bj210Q
 			this.cache = kDq.X (this.cgi);
 			this.BS ();
 			this.cgi.QR ("OpSettings", this.Y);
-			this.cgi.VY ((JE)this.cgn, this.cgk, (nk)this, (koi)null);
+			this.cgi.VY ((JE)this.cgn, this.cgk, (nk)this, (ValueRow)null);
 		}
 
 		protected internal override void BS ()
@@ -92,7 +92,7 @@ namespace bj210Q
 			}
 		}
 
-		public override void SH (koi row)
+		public override void SH (ValueRow row)
 		{
 			// Page tokens are queued only while processing the first row of a page.
 			bool skip=!(this.A == 1);
@@ -105,7 +105,7 @@ namespace bj210Q
 			}
 		}
 
-		public override void Su (koi row)
+		public override void Su (ValueRow row)
 		{
 			bool skip;
 			skip = this.ShouldSkip (row);
@@ -123,7 +123,7 @@ namespace bj210Q
 			}
 		}
 
-		private void HandlePaging (koi row)
+		private void HandlePaging (ValueRow row)
 		{
 			// The service's maxResults overrides the requested page size, because the server may
 			// cap it lower.
@@ -167,7 +167,7 @@ namespace bj210Q
 			}
 		}
 
-		private void QueueIssuePages (koi row)
+		private void QueueIssuePages (ValueRow row)
 		{
 			string issueId = row.Cx ("IssueId");
 			int tableTotal=Vo.aj(row.Cx("tableTotal"), 0);
@@ -184,7 +184,7 @@ namespace bj210Q
 			this.lastIssueId = issueId;
 		}
 
-		private bool ShouldSkip (koi row)
+		private bool ShouldSkip (ValueRow row)
 		{
 			bool skip=false;
 			bool noRepeatElement=this.repeatElement == null;
@@ -204,7 +204,7 @@ namespace bj210Q
 			return result;
 		}
 
-		private void ApplyCarryOver (koi row)
+		private void ApplyCarryOver (ValueRow row)
 		{
 			row.wB ("IssueId", this.carryOver.IssueId);
 			row.wB ("IssueKey", this.carryOver.IssueKey);

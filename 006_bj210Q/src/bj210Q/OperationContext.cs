@@ -8,33 +8,33 @@ namespace bj210Q {
     /// the output row being built (CA, Qm) and the rows pushed (Cw); QJ and QF run a sub-step.
     /// </summary>
     class OperationContext {
-        private readonly koi settings;
-        private readonly koi input;
+        private readonly ValueRow settings;
+        private readonly ValueRow input;
         private readonly FDT<string, object> objects = new FDT<string, object>();
-        private koi output = new koi();
-        internal readonly List<koi> Rows = new List<koi>();
-        public OperationContext(koi settings, koi input) { this.settings = settings; this.input = input ?? new koi(); }
+        private ValueRow output = new ValueRow();
+        internal readonly List<ValueRow> Rows = new List<ValueRow>();
+        public OperationContext(ValueRow settings, ValueRow input) { this.settings = settings; this.input = input ?? new ValueRow(); }
         public string CQ(string name) { return settings.Cx(name); }
-        public koi CQ() { return settings.Copy(); }
+        public ValueRow CQ() { return settings.Copy(); }
         public void QR(string name, object value) { objects.Ad(name, value); }
         public object CC(string name) { return objects.b(name); }
-        public koi CA() { return output; }
-        public koi Cu() { return input; }
+        public ValueRow CA() { return output; }
+        public ValueRow Cu() { return input; }
         public void Qm(string name, string value) { output.wB(name, value); }
-        public void Cw() { Rows.Add(output); output = new koi(); }
+        public void Cw() { Rows.Add(output); output = new ValueRow(); }
         /// <summary>Runs a step with other settings and returns the rows it pushed.</summary>
-        public koi[] QJ(JE step, koi stepSettings) {
+        public ValueRow[] QJ(JE step, ValueRow stepSettings) {
             var sub = new OperationContext(stepSettings, input);
             foreach (var key in objects.Keys()) { sub.QR(key, objects.b(key)); }
             step.uZ(sub);
             return sub.Rows.ToArray();
         }
         /// <summary>Runs a step with other settings; the rows it pushes are this context's rows.</summary>
-        public void QF(JE step, koi stepSettings) {
+        public void QF(JE step, ValueRow stepSettings) {
             foreach (var row in QJ(step, stepSettings)) { Rows.Add(row); }
         }
         /// <summary>Runs a request for an operation: each row of the reply goes to the operation's BJ.</summary>
-        public void VY(JE handler, koi requestSettings, nk owner, koi row) {
+        public void VY(JE handler, ValueRow requestSettings, nk owner, ValueRow row) {
             var operation = owner as RestOperation;
             if (operation != null) {
                 requestSettings = requestSettings.Copy();
@@ -46,6 +46,6 @@ namespace bj210Q {
                 if (operation != null) { operation.BJ(result); } else { Rows.Add(result); }
             }
         }
-        public void Hd(kDV handler, koi requestSettings, object owner) { QF(handler, requestSettings); }
+        public void Hd(kDV handler, ValueRow requestSettings, object owner) { QF(handler, requestSettings); }
     }
 }

@@ -51,10 +51,10 @@ namespace bj210Q {
                 case StatementType.DELETE:
                     if (parser.GetStatementType() == StatementType.INSERT && sql.GetTableName().EndsWith("#TEMP", StringComparison.OrdinalIgnoreCase)) {
                         // The rows of a temporary table stay with the connection, for an INSERT ... SELECT from it.
-                        return new OperationRows(sql.GetTableName(), new List<koi>(), ((JiraDataConnection)Connection).uB().Keep(parser.GetInsert()));
+                        return new OperationRows(sql.GetTableName(), new List<ValueRow>(), ((JiraDataConnection)Connection).uB().Keep(parser.GetInsert()));
                     }
                     OperationContext change = Run(parser.GetStatementType().ToString(), sql.GetTableName(), parser);
-                    return new OperationRows(sql.GetTableName(), new List<koi>(), change.CC("RowsAffected") as int? ?? change.Rows.Count);
+                    return new OperationRows(sql.GetTableName(), new List<ValueRow>(), change.CC("RowsAffected") as int? ?? change.Rows.Count);
                 default:
                     throw new NotSupportedException(parser.GetStatementType() + " statements are not supported.");
             }
@@ -69,7 +69,7 @@ namespace bj210Q {
         /// settings, the table and the extra settings (name, value...), the connection and the query.
         /// </summary>
         internal OperationContext Run(string operation, string table, SqlParser query, params string[] extra) {
-            var row = new koi();
+            var row = new ValueRow();
             var connection = Connection as JiraDataConnection;
             if (connection != null) {
                 row.Cd(false);

@@ -4,16 +4,16 @@ using EvdeFen.Sql;
 
 namespace bj210Q {
     /// <summary>
-    /// The rows an operation pushed (koi) as the engine's result set: one string column per name
+    /// The rows an operation pushed (ValueRow) as the engine's result set: one string column per name
     /// the rows carry, in the order first seen; a name a row lacks reads as DBNull.
     /// </summary>
     class OperationRows : ResultSetBase {
-        private readonly List<koi> rows;
+        private readonly List<ValueRow> rows;
         private readonly ColumnInfo[] columns;
         private readonly int affected;
         private int position = -1;
 
-        public OperationRows(string table, List<koi> rows, int affected) {
+        public OperationRows(string table, List<ValueRow> rows, int affected) {
             this.rows = rows;
             this.affected = affected;
             var names = new List<string>();

@@ -195,17 +195,17 @@ namespace bj210Q {
             return json.ToString();
         }
         
-        private static string GetTimezone(OperationContext context, koi settings, string baseUrl) {
+        private static string GetTimezone(OperationContext context, ValueRow settings, string baseUrl) {
             string timezone = Vo.aK((string)kDq.f(context, "Timezone"), settings.Cx("Timezone"));
             if (Vo.Sz(timezone)) {
-                koi requestSettings = context.CQ();
+                ValueRow requestSettings = context.CQ();
                 Vo.bD(settings, requestSettings, false);
                 kDT request = new kDT();
                 request.Iq(baseUrl + "/rest/api/2/myself");
                 request.b("get");
                 request.t("/json");
                 context.QR("OpSettings", request);
-                koi[] rows = context.QJ(new xAL(), requestSettings);
+                ValueRow[] rows = context.QJ(new xAL(), requestSettings);
                 if (rows.Length == 1) {
                     timezone = rows[0].Cx("Timezone");
                 }
@@ -406,7 +406,7 @@ namespace bj210Q {
         
         protected internal string selectTableName;
         
-        protected internal kqJ<koi> deletedRows = new kqJ<koi>();
+        protected internal kqJ<ValueRow> deletedRows = new kqJ<ValueRow>();
         
         protected internal EvdeFen.Sql.ColumnInfo[] resultColumns = null;
         
@@ -464,11 +464,11 @@ namespace bj210Q {
             throw new Eq("Generic Delete", "You must override this method.");
         }
         
-        public virtual void Bx(koi row) {
+        public virtual void Bx(ValueRow row) {
             throw new Eq("Generic Delete", "You must override this method.");
         }
         
-        public virtual void AB(koi row) {
+        public virtual void AB(ValueRow row) {
             if (subConnection != null) {
                 this.Bx(row);
             } else {
@@ -476,7 +476,7 @@ namespace bj210Q {
             }
         }
         
-        public virtual void BJ(koi row) {
+        public virtual void BJ(ValueRow row) {
             cgi.Cw();
         }
         

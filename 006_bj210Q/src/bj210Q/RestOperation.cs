@@ -16,14 +16,14 @@ namespace bj210Q {
         public string cgm = "get";
         public string a = "/json";
         public kpM s;
-        public koi cgk;
+        public ValueRow cgk;
         public OperationContext cgi;
         public SqlParser cgj;
         public kDV cgn;
         public kBL U;
         public Jn v = new Jn();
         public kDT Y = new kDT();
-        public FMq<koi> F = new FMq<koi>();
+        public FMq<ValueRow> F = new FMq<ValueRow>();
         public JiraDataConnection W;
         protected internal bool k;
 
@@ -97,12 +97,12 @@ namespace bj210Q {
         public virtual void BF() { }
         public virtual void Bk() { }
         /// <summary>A row of the reply: pushed as a result row.</summary>
-        public virtual void BJ(koi row) {
+        public virtual void BJ(ValueRow row) {
             cgi.CA().CZ(row.CS());
             cgi.CA().Bo(row.CY());
             cgi.Cw();
         }
-        public virtual void AB(koi row) { }
+        public virtual void AB(ValueRow row) { }
 
         public virtual string Ax() { return null; }
 
@@ -113,12 +113,12 @@ namespace bj210Q {
         }
 
         /// <summary>Registers where a column is read in the reply ("__total" at "/json/total").</summary>
-        public static void j(koi settings, string column, string xpath) {
+        public static void j(ValueRow settings, string column, string xpath) {
             settings.wB("xpath:" + column, xpath);
         }
 
         /// <summary>Sends the request described by request through handler, with settings.</summary>
-        public void y(JE handler, koi settings, nk owner, kDT request) {
+        public void y(JE handler, ValueRow settings, nk owner, kDT request) {
             cgi.QR("OpSettings", request);
             settings.wB("url", request.uV());
             settings.wB("requesttype", request.O());
@@ -133,7 +133,7 @@ namespace bj210Q {
             Y.b(cgm);
             Y.t(a);
             cgi.QR("OpSettings", Y);
-            koi settings = cgk.Copy();
+            ValueRow settings = cgk.Copy();
             settings.wB("url", cgl);
             settings.wB("requesttype", cgm);
             settings.wB("repeatelementxpath", Vo.aK(cgk.Cx("repeatelementxpath"), a));

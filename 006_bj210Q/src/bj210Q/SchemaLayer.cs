@@ -78,7 +78,7 @@ namespace bj210Q {
         }
 
         /// <summary>The "other:" values of a row, as name, value pairs.</summary>
-        private static List<string> Extras(koi row) {
+        private static List<string> Extras(ValueRow row) {
             var extras = new List<string>();
             var names = row.CS();
             var values = row.CY();

@@ -47,7 +47,7 @@ namespace bj210Q
 			}
 			string url=Vo.GE(op.CQ ("BaseApiUrl")+"issue/{0}/attachments", new string[1]{issue});
 			xAL request=new xAL (op);
-			koi input=op.CQ ();
+			ValueRow input=op.CQ ();
 			Vo.bD (op.Cu (), input, false);
 			input.wB ("url", url);
 			input.wB ("requesttype", "upload");
@@ -57,7 +57,7 @@ namespace bj210Q
 			input.wB ("header:value", "nocheck");
 			input.wB ("filename", fileName);
 			input.wB ("filepath", fileLocation);
-			koi[] results= op.QJ ((JE)(object)request, input);
+			ValueRow[] results= op.QJ ((JE)(object)request, input);
 			op.CA ().Cp ("*");
 			// The first returned record's id is reported; an empty result reports Success false
 			// and no id.

@@ -26,7 +26,7 @@ namespace bj210Q {
         public static string[] GF(string s, string separator) { return s.Split(new[] { separator }, StringSplitOptions.None); }
         public static string v(string path) { return Path.GetFileName(path.Replace('\\', '/')); }
         /// <summary>Copies every value of one row into another (only missing names unless overwrite).</summary>
-        public static void bD(koi source, koi target, bool overwrite) {
+        public static void bD(ValueRow source, ValueRow target, bool overwrite) {
             var names = source.CS(); var values = source.CY();
             for (int i = 0; i < names.Count; i++) {
                 if (overwrite || target.Cx(names[i]) == null) { target.wB(names[i], values[i]); }

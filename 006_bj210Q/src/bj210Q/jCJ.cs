@@ -99,7 +99,7 @@ namespace bj210Q
         /// Base setup runs before the helper is created, and the helper's two setup calls run
         /// before the options below are registered.
         /// </summary>
-        public override void uQ(OperationContext context, IDataConnection connection, koi settings) {
+        public override void uQ(OperationContext context, IDataConnection connection, ValueRow settings) {
         
             this.P(context, connection, settings);
             helper = new xFE(context, connection, settings);
@@ -138,7 +138,7 @@ namespace bj210Q
         /// Fills each custom-field column of the row from the raw keys the row already holds, as
         /// described by the "CustomFieldsType" map loaded in SN.
         /// </summary>
-        public override void ST(koi row) {
+        public override void ST(ValueRow row) {
         
             kqn keys = customFieldTypes.f();
         
@@ -158,7 +158,7 @@ namespace bj210Q
             }
         }
         
-        private string ReadValue(kpF.KG field, koi row) {
+        private string ReadValue(kpF.KG field, ValueRow row) {
         
             kcq result = new kcq();
         
@@ -429,12 +429,12 @@ namespace bj210Q
             this.cgn = null;
         }
         
-        public override void BJ(koi row) {
+        public override void BJ(ValueRow row) {
         
             this.F.Add(row);
         }
         
-        public override void Bx(koi row) {
+        public override void Bx(ValueRow row) {
         
             // Each row reported through here is marked successful before it is collected.
             row.wB("Success", "true");
@@ -470,7 +470,7 @@ namespace bj210Q
         /// <summary>
         /// Remembers whether the current row is a custom field so SH and ST act on the same row.
         /// </summary>
-        public override void SG(koi row) {
+        public override void SG(ValueRow row) {
         
             this.isCustom = Vo.aw(row.Cx("Custom"), false);
         }
@@ -480,7 +480,7 @@ namespace bj210Q
             return !this.isCustom;
         }
         
-        public override void ST(koi row) {
+        public override void ST(ValueRow row) {
         
             if(this.isCustom) {
             
@@ -492,7 +492,7 @@ namespace bj210Q
         /// Finds the Issues column whose url name matches the field id; returns null when none
         /// matches.
         /// </summary>
-        private string FindColumnName(koi row) {
+        private string FindColumnName(ValueRow row) {
         
             EvdeFen.Sql.ColumnInfo[] columns = issuesTable.f();
             string id = row.Cx("Id");
@@ -543,7 +543,7 @@ namespace bj210Q
         /// Decides per metadata row whether to skip it: non-custom fields are skipped when their
         /// system or type is already handled, or when a column with that id or name already exists.
         /// </summary>
-        public override void SG(koi row) {
+        public override void SG(ValueRow row) {
         
             string id = row.Cx("id");
             string name = row.Cx("name");
@@ -561,7 +561,7 @@ namespace bj210Q
             return !this.skip;
         }
         
-        public override void ST(koi row) {
+        public override void ST(ValueRow row) {
         
             string separator = "/";
             string id = row.Cx("id");

@@ -41,7 +41,7 @@ namespace bj210Q {
         }
 
         public void l(string body, string url) { postData = body; chi.Iq(url); }
-        public koi[] n(string method) { chi.b(method); return Execute(F); }
+        public ValueRow[] n(string method) { chi.b(method); return Execute(F); }
         public void E(Type handlerType, kDM.sY kind) { rowHandlers.Add((kGH)Activator.CreateInstance(handlerType)); }
         public void j(kGH rowHandler) { rowHandlers.Add(rowHandler); }
 
@@ -87,7 +87,7 @@ namespace bj210Q {
             }
         }
 
-        private koi[] Execute(OperationContext context) {
+        private ValueRow[] Execute(OperationContext context) {
             F = context;
             foreach (var header in context.CQ().CS().Select((name, i) => new { name, i }).Where(h => Vo.ao(h.name, "header:name")).ToList()) {
                 chi.K(context.CQ().wC("header:name", 0), context.CQ().wC("header:value", 0));
@@ -148,12 +148,12 @@ namespace bj210Q {
                 string message = ErrorText(text);
                 C(v.Status, message);
                 Sk(new Eq(v.Status.ToString(), message));
-                return new koi[0];
+                return new ValueRow[0];
             }
             var download = handler as kDH ?? Bd() as kDH;
             if (download != null) {
                 File.WriteAllBytes(download.Path, content);
-                return new koi[0];
+                return new ValueRow[0];
             }
             return Rows(context, text);
         }
@@ -173,8 +173,8 @@ namespace bj210Q {
             return body;
         }
 
-        private koi[] Rows(OperationContext context, string text) {
-            if (Vo.Sz(text.Trim())) { return new koi[0]; }
+        private ValueRow[] Rows(OperationContext context, string text) {
+            if (Vo.Sz(text.Trim())) { return new ValueRow[0]; }
             JToken root = JToken.Parse(text);
             string xpath = Vo.aK(context.CQ("repeatelementxpath"), chi.XPaths.Count > 0 ? chi.XPaths[0] : "/json");
             string subRepeat = context.CQ("SubRepeatElement");
@@ -183,7 +183,7 @@ namespace bj210Q {
                 xpath = subRepeat;
             }
             foreach (var rowHandler in rowHandlers) { rowHandler.SN(context); }
-            var rows = new List<koi>();
+            var rows = new List<ValueRow>();
             var settings = context.CQ();
             var mappings = new List<KeyValuePair<string, string>>();
             for (int i = 0; i < settings.CS().Count; i++) {
@@ -192,7 +192,7 @@ namespace bj210Q {
                 }
             }
             foreach (var element in JiraResultSet.Select(root, xpath)) {
-                var row = new koi();
+                var row = new ValueRow();
                 row.Cd(false);
                 foreach (var mapping in mappings) {
                     string relative = mapping.Value.StartsWith(xpath + "/", StringComparison.OrdinalIgnoreCase) ? mapping.Value.Substring(xpath.Length + 1) : Up(xpath, mapping.Value);
@@ -220,7 +220,7 @@ namespace bj210Q {
                     // The reply's own fields were only there for the handlers: the row is the mapped columns and what the handlers added.
                     var names = row.CS().Take(mapped).Concat(row.CS().Skip(raw)).ToList();
                     var values = row.CY().Take(mapped).Concat(row.CY().Skip(raw)).ToList();
-                    row = new koi();
+                    row = new ValueRow();
                     row.CZ(names);
                     row.Bo(values);
                 }

@@ -4,6 +4,6 @@ namespace bj210Q {
     /// <summary>The affected-row count and rows of a change.</summary>
     static class kDp {
         public static void v(OperationContext context, int count) { context.QR("RowsAffected", count); }
-        public static void b(OperationContext context, FMq<koi> rows) { foreach (var row in rows) { context.Rows.Add(row); } }
+        public static void b(OperationContext context, FMq<ValueRow> rows) { foreach (var row in rows) { context.Rows.Add(row); } }
     }
 }

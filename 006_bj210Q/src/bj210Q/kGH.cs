@@ -9,8 +9,8 @@ namespace bj210Q {
         public kGH(bool a, bool b) { GivesRows = a; }
         public virtual void SN(OperationContext op) { }
         public virtual void SC(OperationContext op) { }
-        public virtual void ST(koi row) { }
-        public virtual void SG(koi row) { }
+        public virtual void ST(ValueRow row) { }
+        public virtual void SG(ValueRow row) { }
         public virtual bool SH() { return false; }
         public virtual bool So() { return true; }
     }

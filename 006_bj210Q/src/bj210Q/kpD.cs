@@ -39,7 +39,7 @@ namespace bj210Q {
             E();
         }
 
-        public override void BJ(koi row) { }
+        public override void BJ(ValueRow row) { }
 
         /// <summary>A table with a script of its own (TableName.rsd) has its columns in the script's info.</summary>
         public override void uZ(OperationContext context) {

@@ -8,7 +8,7 @@ namespace bj210Q {
         public new FMq<object> E = new FMq<object>();
 
         public virtual void BF(iG rows) { }
-        public virtual void Bx(koi row) { }
+        public virtual void Bx(ValueRow row) { }
 
         public FMq<string> K(iG rows) { return BuildBulkUpdates(rows); }
         public string q() { return GetFileName(); }

@@ -21,8 +21,8 @@ namespace bj210Q {
             s.t();
             BB();
         }
-        public virtual void SH(koi row) { }
-        public virtual void Su(koi row) { }
+        public virtual void SH(ValueRow row) { }
+        public virtual void Su(ValueRow row) { }
 
         /// <summary>Registers the columns' paths (custom fields into the map) under the repeat path.</summary>
         public void v(FDT<string, KG> customFields, string repeatXPath) {
@@ -55,7 +55,7 @@ namespace bj210Q {
             BC();
         }
 
-        public override void BJ(koi row) {
+        public override void BJ(ValueRow row) {
             A++;
             SH(row);
             Su(row);

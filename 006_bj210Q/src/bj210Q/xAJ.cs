@@ -16,7 +16,7 @@ namespace bj210Q
 		internal string IssueUpdatedDate;
 		internal string ProjectId;
 		internal string ProjectName;
-		public xAJ (koi row)
+		public xAJ (ValueRow row)
 		{
 			this.IssueId = row.Cx ("IssueId");
 			this.IssueKey = row.Cx ("IssueKey");

@@ -11,7 +11,7 @@ namespace bj210Q
 	class xAr : kGH
 	{
 		private OperationContext context;
-		private FMq<koi> rows= new FMq<koi> ();
+		private FMq<ValueRow> rows= new FMq<ValueRow> ();
 		private string projectId=null;
 		private string projectKey=null;
 
@@ -30,8 +30,8 @@ namespace bj210Q
 
 		public override void SC (OperationContext op)
 		{
-			koi row;
-			kqZ<koi> enumerator = this.rows.O ();
+			ValueRow row;
+			kqZ<ValueRow> enumerator = this.rows.O ();
 			bool isNull;
 			try {
 				while (enumerator.MoveNext ()) {
@@ -48,12 +48,12 @@ namespace bj210Q
 			}
 		}
 
-		public override void ST (koi roles)
+		public override void ST (ValueRow roles)
 		{
 			FMq<string> names = new FMq<string> ();
 			string name;
 			string roleName;
-			koi row;
+			ValueRow row;
 			string[] columns = roles.CC ();
 			bool skip;
 			for (int i = 0; i < columns.Length; i++) {

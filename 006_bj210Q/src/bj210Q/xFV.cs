@@ -8,7 +8,7 @@ namespace bj210Q {
     sealed class xFV : ActionStep {
         protected override void Run(ActionProperties props) { new JiraOAuth2ClientConfiguration().GetAccessToken(props); }
 
-        public static string P(OperationContext context, koi settings, string accessToken) {
+        public static string P(OperationContext context, ValueRow settings, string accessToken) {
             var metadata = new NameValueCollection();
             for (int i = 0; i < settings.CS().Count; i++) {
                 metadata.AddWithoutName(settings.CS()[i], settings.CY()[i]);

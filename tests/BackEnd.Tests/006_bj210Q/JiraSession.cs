@@ -47,7 +47,7 @@ namespace BackEnd.Tests.bj210Q {
 
         /// <summary>A context for one operation on a table, with the connection and extra settings.</summary>
         public OperationContext Context(string table, params string[] extra) {
-            var settings = new koi();
+            var settings = new ValueRow();
             settings.Cd(false);
             foreach (var pair in Settings.Pairs) {
                 settings.wB(pair.Key, pair.Value);
@@ -89,7 +89,7 @@ namespace BackEnd.Tests.bj210Q {
             return parameters;
         }
 
-        public static List<koi> Rows(OperationContext context) {
+        public static List<ValueRow> Rows(OperationContext context) {
             return context.Rows;
         }
     }

@@ -7,7 +7,7 @@ namespace bj210Q {
     /// A settings row or result row: ordered names and values, looked up without case. A name may
     /// stand more than once (CJ counts, wC reads the n-th).
     /// </summary>
-    class koi {
+    class ValueRow {
         private List<string> names = new List<string>();
         private List<string> values = new List<string>();
         private bool replaceValues = true;
@@ -33,7 +33,7 @@ namespace bj210Q {
             }
             return null;
         }
-        internal koi Copy() { var copy = new koi(); copy.names = new List<string>(names); copy.values = new List<string>(values); return copy; }
+        internal ValueRow Copy() { var copy = new ValueRow(); copy.names = new List<string>(names); copy.values = new List<string>(values); return copy; }
         private int IndexOf(string name) { return names.FindIndex(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase)); }
     }
 }
