@@ -8,7 +8,7 @@ namespace bj210Q {
     /// Runs one of the JIRA actions as an operation step: the step's settings are the action's
     /// inputs (with the connection's), and the rows it commits are the step's rows.
     /// </summary>
-    abstract class ActionStep : JE {
+    abstract class ActionStep : IOperationStep {
         public string Ax() { return ""; }
 
         public void uZ(OperationContext context) {

@@ -6,7 +6,7 @@ namespace bj210Q
 	/// <summary>
 	/// Applies an issue transition: it POSTs the TransitionId to the issue's transitions endpoint.
 	/// </summary>
-	class ChangeIssueStatusOperation : JE
+	class ChangeIssueStatusOperation : IOperationStep
 	{
 		public string Ax ()
 		{

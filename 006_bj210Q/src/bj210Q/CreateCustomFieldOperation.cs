@@ -7,7 +7,7 @@ namespace bj210Q
 	/// <summary>
 	/// Creates a custom field and returns only its id, key and name.
 	/// </summary>
-	class CreateCustomFieldOperation : JE, kM, kH
+	class CreateCustomFieldOperation : IOperationStep, kM, kH
 	{
 		public string Ax ()
 		{

@@ -8,7 +8,7 @@ namespace bj210Q {
     /// CreateSchema: lists a table's columns (as ListColumns does) and writes them as a table
     /// script, FileName or TableName.rsd in FileLocation.
     /// </summary>
-    class CreateSchemaOperation : JE {
+    class CreateSchemaOperation : IOperationStep {
         public string Ax() { return ""; }
 
         public void uZ(OperationContext context) {

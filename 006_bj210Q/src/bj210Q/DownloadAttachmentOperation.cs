@@ -7,7 +7,7 @@ namespace bj210Q
 	/// <summary>
 	/// Downloads an attachment to disk. Both AttachmentId and FileLocation are required.
 	/// </summary>
-	class DownloadAttachmentOperation : JE
+	class DownloadAttachmentOperation : IOperationStep
 	{
 		public string Ax ()
 		{
@@ -32,7 +32,7 @@ namespace bj210Q
 			input.wB ("url", url);
 			input.wB ("requesttype", "get");
 			input.wB ("repeatelementxpath", "/json");
-			ValueRow[] results=op.QJ ((JE)(object)request, input);
+			ValueRow[] results=op.QJ ((IOperationStep)(object)request, input);
 			ValueRow attachment=results [0];
 			string content=attachment.Cx ("Content");
 			string path=op.CQ ("FileLocation");

@@ -26,7 +26,7 @@ namespace bj210Q
 			this.cache = kDq.X (this.cgi);
 			this.BS ();
 			this.cgi.QR ("OpSettings", this.Y);
-			this.cgi.VY ((JE)this.cgn, this.cgk, (nk)this, (ValueRow)null);
+			this.cgi.VY ((IOperationStep)this.cgn, this.cgk, (nk)this, (ValueRow)null);
 		}
 
 		protected internal override void BS ()

@@ -23,18 +23,18 @@ namespace bj210Q {
         public void Qm(string name, string value) { output.wB(name, value); }
         public void Cw() { Rows.Add(output); output = new ValueRow(); }
         /// <summary>Runs a step with other settings and returns the rows it pushed.</summary>
-        public ValueRow[] QJ(JE step, ValueRow stepSettings) {
+        public ValueRow[] QJ(IOperationStep step, ValueRow stepSettings) {
             var sub = new OperationContext(stepSettings, input);
             foreach (var key in objects.Keys()) { sub.QR(key, objects.b(key)); }
             step.uZ(sub);
             return sub.Rows.ToArray();
         }
         /// <summary>Runs a step with other settings; the rows it pushes are this context's rows.</summary>
-        public void QF(JE step, ValueRow stepSettings) {
+        public void QF(IOperationStep step, ValueRow stepSettings) {
             foreach (var row in QJ(step, stepSettings)) { Rows.Add(row); }
         }
         /// <summary>Runs a request for an operation: each row of the reply goes to the operation's BJ.</summary>
-        public void VY(JE handler, ValueRow requestSettings, nk owner, ValueRow row) {
+        public void VY(IOperationStep handler, ValueRow requestSettings, nk owner, ValueRow row) {
             var operation = owner as RestOperation;
             if (operation != null) {
                 requestSettings = requestSettings.Copy();

@@ -400,7 +400,7 @@ namespace bj210Q {
         }
     }
     
-    internal abstract class JiraDeleteOperation : JiraOperation, kpk, nk, JE {
+    internal abstract class JiraDeleteOperation : JiraOperation, kpk, nk, IOperationStep {
         
         protected internal rA subConnection;
         
@@ -448,7 +448,7 @@ namespace bj210Q {
                 Y.Iq(cgl);
                 Y.t(((RestOperation)this).a);
                 Y.b(cgm);
-                y((JE)cgn, cgk, (nk)this, Y);
+                y((IOperationStep)cgn, cgk, (nk)this, Y);
             }
             if (subConnection != null) {
                 ic.Aj(resultColumns, subConnection, deletedRows);
@@ -485,7 +485,7 @@ namespace bj210Q {
         }
     }
     
-    internal abstract class JiraActionOperation : JiraOperation, JE {
+    internal abstract class JiraActionOperation : JiraOperation, IOperationStep {
         
         protected JiraActionOperation() {
         }

@@ -7,7 +7,7 @@ namespace bj210Q {
     /// connection (W) and lets the subclass create its handlers (BA); Execute sends cgm to cgl
     /// through the result handler cgn and hands each row to BJ.
     /// </summary>
-    abstract class RestOperation : JE {
+    abstract class RestOperation : IOperationStep {
         public static string[] B;
         public static string[] cgg;
         public string N;
@@ -118,7 +118,7 @@ namespace bj210Q {
         }
 
         /// <summary>Sends the request described by request through handler, with settings.</summary>
-        public void y(JE handler, ValueRow settings, nk owner, kDT request) {
+        public void y(IOperationStep handler, ValueRow settings, nk owner, kDT request) {
             cgi.QR("OpSettings", request);
             settings.wB("url", request.uV());
             settings.wB("requesttype", request.O());

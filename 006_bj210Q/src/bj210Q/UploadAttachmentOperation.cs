@@ -7,7 +7,7 @@ namespace bj210Q
 	/// <summary>
 	/// Uploads a file as an attachment to an issue; IssueId takes precedence over IssueKey.
 	/// </summary>
-	class UploadAttachmentOperation : JE
+	class UploadAttachmentOperation : IOperationStep
 	{
 		public string Ax ()
 		{
@@ -57,7 +57,7 @@ namespace bj210Q
 			input.wB ("header:value", "nocheck");
 			input.wB ("filename", fileName);
 			input.wB ("filepath", fileLocation);
-			ValueRow[] results= op.QJ ((JE)(object)request, input);
+			ValueRow[] results= op.QJ ((IOperationStep)(object)request, input);
 			op.CA ().Cp ("*");
 			// The first returned record's id is reported; an empty result reports Success false
 			// and no id.

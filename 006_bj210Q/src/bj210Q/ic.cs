@@ -11,7 +11,7 @@ namespace bj210Q {
             var tables = context.CC("tables") as FDT<string, TableInfo>;
             if (tables == null) {
                 tables = new FDT<string, TableInfo>();
-                foreach (JE list in new JE[] { new ListTablesOperation(), new ListViewsOperation() }) {
+                foreach (IOperationStep list in new IOperationStep[] { new ListTablesOperation(), new ListViewsOperation() }) {
                     foreach (var row in Sub(context, null).QJ(list, Sub(context, null).CQ())) {
                         var extras = new List<string>();
                         var names = row.CS(); var values = row.CY();

@@ -254,7 +254,7 @@ namespace bj210Q
         }
     }
     
-    class StoredProcedureOperation : kpF, JE
+    class StoredProcedureOperation : kpF, IOperationStep
     {
         public void uZ(OperationContext context) {
         

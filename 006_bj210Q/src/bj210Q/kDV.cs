@@ -13,7 +13,7 @@ namespace bj210Q {
     /// Runs one REST request for a step and pushes the rows of its JSON reply: BZ adds the
     /// credentials, Sw the body, S and C see the headers and status, Sk maps an error.
     /// </summary>
-    class kDV : JE {
+    class kDV : IOperationStep {
         protected internal OperationContext F;
         protected internal kDT chi = new kDT();
         protected internal sr v = new sr();
