@@ -23,7 +23,7 @@ namespace bj210Q {
         }
 
         public GE CR() { return cache; }
-        public rA uB() { return new rA(this); }
+        public SubConnection uB() { return new SubConnection(this); }
         public void E(string constraintType, string operationName) { ConstraintType = constraintType; OperationName = operationName; }
     }
 }

@@ -402,7 +402,7 @@ namespace bj210Q {
     
     internal abstract class JiraDeleteOperation : JiraOperation, kpk, nk, IOperationStep {
         
-        protected internal rA subConnection;
+        protected internal SubConnection subConnection;
         
         protected internal string selectTableName;
         

@@ -93,7 +93,7 @@ namespace bj210Q {
             }
         }
         public static int MF(string typeName, int defaultType) { return Vo.ao(typeName, "aggregate") ? kU<kW>.a : defaultType; }
-        public static void Aj(ColumnInfo[] columns, rA connection, kqJ<ValueRow> rows) { }
+        public static void Aj(ColumnInfo[] columns, SubConnection connection, kqJ<ValueRow> rows) { }
         public static void K(OperationContext context, FDT<string, koU> outputs, object owner) { }
         /// <summary>Whether an operator is in a column's supported list ("=,!=,IS,IS_NOT").</summary>
         public static bool Mc(string supportedOperators, ComparisonType operation) {

@@ -24,7 +24,7 @@ namespace bj210Q {
                 var select = new SqlSelectStatement();
                 select.SetColumns(insert.GetColumns());
                 insert.SetSelect(select);
-                BF(new iG(rA.Names(insert), rA.Rows(insert)));
+                BF(new iG(SubConnection.Names(insert), SubConnection.Rows(insert)));
                 kDp.v(cgi, insert.GetValues().Size());
                 return;
             }

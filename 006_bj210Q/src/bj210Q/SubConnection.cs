@@ -5,9 +5,9 @@ using EvdeFen.Sql;
 
 namespace bj210Q {
     /// <summary>A sub-connection that reads the rows of an INSERT's or DELETE's source table (v).</summary>
-    class rA {
+    class SubConnection {
         private readonly JiraDataConnection connection;
-        public rA(JiraDataConnection connection) { this.connection = connection; }
+        public SubConnection(JiraDataConnection connection) { this.connection = connection; }
         /// <summary>The rows of a temporary table ("Issues#TEMP") that the connection holds; once read, the table is cleared.</summary>
         public iG v(SqlTable table) {
             var temp = connection.CR().Values.b("temp:" + table.GetName()) as Tuple<string[], List<string[]>>;
