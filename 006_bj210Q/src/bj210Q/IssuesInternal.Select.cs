@@ -14,7 +14,7 @@ namespace bj210Q
 		private bool isWorklogs=false;
 		private string repeatElement = null;
 		private xAJ carryOver;
-		private GE cache;
+		private ConnectionMemory cache;
 		private FDT<string, kpF.KG> customFieldTypes= new FDT<string, kpF.KG> ();
 		private bool alternatePaging=false;
 		private string lastIssueId="";

@@ -10,7 +10,7 @@ namespace bj210Q {
     /// adds what opening it finds (authentication scheme, cookies, cloud or server).
     /// </summary>
     class JiraDataConnection : SqlConnectionBase {
-        private readonly GE cache = new GE();
+        private readonly ConnectionMemory cache = new ConnectionMemory();
         internal string ConstraintType;
         internal string OperationName;
 
@@ -22,7 +22,7 @@ namespace bj210Q {
             }
         }
 
-        public GE CR() { return cache; }
+        public ConnectionMemory CR() { return cache; }
         public SubConnection uB() { return new SubConnection(this); }
         public void E(string constraintType, string operationName) { ConstraintType = constraintType; OperationName = operationName; }
     }

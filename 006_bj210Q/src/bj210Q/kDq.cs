@@ -5,12 +5,12 @@ namespace bj210Q {
     static class kDq {
         public static object f(OperationContext context, string key) { return X(context).Values.b(key); }
         public static void P(OperationContext context, string key, object value) { X(context).Values.Ad(key, value); }
-        public static object P(GE cache, string key) { return cache.Values.b(key); }
-        public static void n(GE cache, string key, object value) { cache.Values.Ad(key, value); }
+        public static object P(ConnectionMemory cache, string key) { return cache.Values.b(key); }
+        public static void n(ConnectionMemory cache, string key, object value) { cache.Values.Ad(key, value); }
         /// <summary>The connection's memory, kept in the context under "cache".</summary>
-        public static GE X(OperationContext context) {
-            var cache = context.CC("cache") as GE;
-            if (cache == null) { cache = new GE(); context.QR("cache", cache); }
+        public static ConnectionMemory X(OperationContext context) {
+            var cache = context.CC("cache") as ConnectionMemory;
+            if (cache == null) { cache = new ConnectionMemory(); context.QR("cache", cache); }
             return cache;
         }
         public static void j(List<string> items, bool descending) {

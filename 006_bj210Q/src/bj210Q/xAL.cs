@@ -126,7 +126,7 @@ namespace bj210Q
 					if (!check) {
 						check=!Vo.aw(this.F.CQ ("IsLDAP"), false);
 						if (!check) {
-							GE cache=((JiraDataConnection)(object)this.F.CC("connection")).CR();
+							ConnectionMemory cache=((JiraDataConnection)(object)this.F.CC("connection")).CR();
 							// Under LDAP, cached cookies are cleared so the next request logs in
 							// again.
 							kDq.n(cache, "Cookies", (object)null);
