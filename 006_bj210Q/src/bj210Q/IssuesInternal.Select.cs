@@ -15,7 +15,7 @@ namespace bj210Q
 		private string repeatElement = null;
 		private xAJ carryOver;
 		private ConnectionMemory cache;
-		private FDT<string, kpF.KG> customFieldTypes= new FDT<string, kpF.KG> ();
+		private FDT<string, TableOperation.KG> customFieldTypes= new FDT<string, TableOperation.KG> ();
 		private bool alternatePaging=false;
 		private string lastIssueId="";
 		private string lastId="";
@@ -33,7 +33,7 @@ namespace bj210Q
 		{
 			this.repeatElement = this.cgk.Cx ("RepeatElement");
 			this.isWorklogs = Vo.ao (base.E, "Worklogs");
-			this.isSearch = (Vo.aw (this.cgk.Cx ("IsSearch"), false) || Vo.aw (((kpF)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
+			this.isSearch = (Vo.aw (this.cgk.Cx ("IsSearch"), false) || Vo.aw (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
 			bool skip=Vo.Sz (base.G);
 			string[] parts;
 			if (!skip) {
@@ -62,7 +62,7 @@ namespace bj210Q
 			}
 			((xAM)(object)((RestOperation)(object)this).s).LW (Vo.aw (W.GetConnectionProperty ("IncludeCustomFields"), false));
 			((xAM)(object)((RestOperation)(object)this).s).Lh (this.isSearch);
-			((xAM)(object)((RestOperation)(object)this).s).LC (Vo.aw (((kpF)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
+			((xAM)(object)((RestOperation)(object)this).s).LC (Vo.aw (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
 			skip=Vo.Sz (this.cgk.Cx ("JiraTableCode"));
 			if (!skip) {
 				((RestOperation)(object)this).s.ph (this.cgk.Cx ("JiraTableCode"));

@@ -124,14 +124,14 @@ namespace bj210Q
     
     class kZZ : kGH
     {
-        private FDT<string, kpF.KG> customFieldTypes;
+        private FDT<string, TableOperation.KG> customFieldTypes;
     
         /// <summary>
         /// SN must run before ST; ST dereferences this map without a null check.
         /// </summary>
         public override void SN(OperationContext context) {
         
-            customFieldTypes = (FDT<string, kpF.KG>)context.CC("CustomFieldsType");
+            customFieldTypes = (FDT<string, TableOperation.KG>)context.CC("CustomFieldsType");
         }
         
         /// <summary>
@@ -146,7 +146,7 @@ namespace bj210Q
             
                 string key = (string)keys.Bo();
                 string columnName = customFieldTypes.b(key).F;
-                kpF.KG fieldType = customFieldTypes.b(key);
+                TableOperation.KG fieldType = customFieldTypes.b(key);
                 string value = this.ReadValue(fieldType, row);
             
                 // Empty values are not written, so any value the row already holds under that
@@ -158,11 +158,11 @@ namespace bj210Q
             }
         }
         
-        private string ReadValue(kpF.KG field, ValueRow row) {
+        private string ReadValue(TableOperation.KG field, ValueRow row) {
         
             kcq result = new kcq();
         
-            if(field.Q == kpF.Kz.CASCADING_SELECT) {
+            if(field.Q == TableOperation.Kz.CASCADING_SELECT) {
             
                 string key = field.A + "_value";
             
@@ -254,7 +254,7 @@ namespace bj210Q
         }
     }
     
-    class StoredProcedureOperation : kpF, IOperationStep
+    class StoredProcedureOperation : TableOperation, IOperationStep
     {
         public void uZ(OperationContext context) {
         
@@ -579,7 +579,7 @@ namespace bj210Q
             
                 string schemaCustom = row.Cx("schema_custom");
                 customType = this.GetLastSegment(schemaCustom);
-                kpF.Kz fieldKind = kpF.a(customType);
+                TableOperation.Kz fieldKind = TableOperation.a(customType);
                 bool isTempo = schemaCustom.Contains("tempo");
                 bool isEpic = customType.Contains("epic");
             
@@ -593,7 +593,7 @@ namespace bj210Q
             
                 // For these multi-value kinds the insert path uses "/" but later read paths switch
                 // to "_", e.g. "fields_customfield_10" instead of "fields/customfield_10".
-                if(fieldKind == kpF.Kz.CASCADING_SELECT || fieldKind == kpF.Kz.FIXVERSIONS || fieldKind == kpF.Kz.VERSIONS || fieldKind == kpF.Kz.RADIO_BUTTONS || fieldKind == kpF.Kz.MULTICHECKBOXES || fieldKind == kpF.Kz.MULTISELECT || fieldKind == kpF.Kz.MULTIUSERPICKER) {
+                if(fieldKind == TableOperation.Kz.CASCADING_SELECT || fieldKind == TableOperation.Kz.FIXVERSIONS || fieldKind == TableOperation.Kz.VERSIONS || fieldKind == TableOperation.Kz.RADIO_BUTTONS || fieldKind == TableOperation.Kz.MULTICHECKBOXES || fieldKind == TableOperation.Kz.MULTISELECT || fieldKind == TableOperation.Kz.MULTIUSERPICKER) {
                 
                     insertXPath = "fields" + separator + id;
                     separator = "_";
@@ -602,7 +602,7 @@ namespace bj210Q
                 FMq<kpV> extraColumns = new FMq<kpV>();
                 string fieldPath = "fields" + separator + id;
             
-                if(fieldKind == kpF.Kz.PROJECT) {
+                if(fieldKind == TableOperation.Kz.PROJECT) {
                 
                     kpV keyColumn = new kpV(name + "Key");
                     keyColumn.t("other:relativexpath", fieldPath + "/key");
@@ -611,7 +611,7 @@ namespace bj210Q
                     nameColumn.cgs = true;
                     nameColumn.t("other:relativexpath", fieldPath + "/name");
                     extraColumns.Add(nameColumn);
-                } else if(fieldKind == kpF.Kz.RESOLUTION) {
+                } else if(fieldKind == TableOperation.Kz.RESOLUTION) {
                 
                     kpV nameColumn = new kpV(name + "_Name");
                     nameColumn.t("other:relativexpath", fieldPath + "/name");
@@ -620,7 +620,7 @@ namespace bj210Q
                     displayNameColumn.cgs = true;
                     displayNameColumn.t("other:relativexpath", fieldPath + "/displayName");
                     extraColumns.Add(displayNameColumn);
-                } else if(fieldKind == kpF.Kz.MULTISELECT) {
+                } else if(fieldKind == TableOperation.Kz.MULTISELECT) {
                 
                     kpV nameColumn = new kpV(name + "_Names");
                     nameColumn.t("other:relativexpath", fieldPath + "_name");
@@ -629,7 +629,7 @@ namespace bj210Q
                     displayNameColumn.cgs = true;
                     displayNameColumn.t("other:relativexpath", fieldPath + "_displayname");
                     extraColumns.Add(displayNameColumn);
-                } else if(fieldKind == kpF.Kz.PRIORITY) {
+                } else if(fieldKind == TableOperation.Kz.PRIORITY) {
                 
                     kpV priorityColumn = new kpV(name);
                     priorityColumn.t("other:relativexpath", fieldPath + "/name");
@@ -693,7 +693,7 @@ namespace bj210Q
                     }
                 
                     extraColumns.Add(epicColumn);
-                } else if((fieldKind == kpF.Kz.INT || fieldKind == kpF.Kz.FLOAT) && !this.IsSimpleType(dataType)) {
+                } else if((fieldKind == TableOperation.Kz.INT || fieldKind == TableOperation.Kz.FLOAT) && !this.IsSimpleType(dataType)) {
                 
                     aggregate = "/" + fieldPath;
                 }

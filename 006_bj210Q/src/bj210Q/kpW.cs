@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace bj210Q {
     /// <summary>Select: C page size, G page token, T offset, A the row number in the page, chc the page queue.</summary>
-    abstract class kpW : kpF, nk {
+    abstract class kpW : TableOperation, nk {
         public int C = 50;
         public string G;
         public string T = "0";

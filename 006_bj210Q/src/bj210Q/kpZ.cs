@@ -2,7 +2,7 @@ using System;
 
 namespace bj210Q {
     /// <summary>TestConnection.</summary>
-    abstract class kpZ : kpF {
+    abstract class kpZ : TableOperation {
         public override void uZ(OperationContext context) {
             Bm(context);
             BF();
