@@ -7,7 +7,7 @@ namespace bj210Q
 	/// Column listing for the service's tables; which schema files back each table depends on the
 	/// deployment type.
 	/// </summary>
-	class ListColumnsOperation : kpD
+	class ListColumnsOperation : ListColumnsOperationBase
 	{
 		public override void BC ()
 		{

@@ -2,7 +2,7 @@ using System;
 
 namespace bj210Q {
     /// <summary>ListColumns: o the columns found; BY names the schema file of each table.</summary>
-    abstract class kpD : TableOperation {
+    abstract class ListColumnsOperationBase : TableOperation {
         public FMq<kpV> o = new FMq<kpV>();
 
         public virtual kqG BY() { return new kqG(); }
