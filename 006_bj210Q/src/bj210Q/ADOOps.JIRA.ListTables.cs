@@ -7,7 +7,7 @@ namespace bj210Q
 	/// Registers the base tables. The extra-info keys set here are read back by the select
 	/// operation as RepeatElement, SubRepeatElement, XPath and IsSearch.
 	/// </summary>
-	class ListTablesOperation : kpG
+	class ListTablesOperation : ListTablesOperationBase
 	{
 		public override void Bm ()
 		{

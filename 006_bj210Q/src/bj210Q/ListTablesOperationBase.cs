@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace bj210Q {
     /// <summary>ListTables: j the tables found, then the tables with a script of their own.</summary>
-    abstract class kpG : TableOperation {
+    abstract class ListTablesOperationBase : TableOperation {
         public FMq<kpi> j = new FMq<kpi>();
         public virtual void Bm() { }
         public virtual void BL() { }
