@@ -7,7 +7,7 @@ namespace bj210Q
 	/// Read-only views; Filters, IssueCustomFieldOptions and TimeTrackingProviders are listed only
 	/// when T is true, matching the Cloud schema files.
 	/// </summary>
-	class ListViewsOperation : kpL
+	class ListViewsOperation : ListViewsOperationBase
 	{
 		public override void BC ()
 		{

@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace bj210Q {
     /// <summary>ListViews: H the views found, then the read-only tables with a script of their own.</summary>
-    abstract class kpL : TableOperation {
+    abstract class ListViewsOperationBase : TableOperation {
         public FMq<kpi> H = new FMq<kpi>();
 
         public override void uZ(OperationContext context) {
