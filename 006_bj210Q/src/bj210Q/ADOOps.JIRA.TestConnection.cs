@@ -3,7 +3,7 @@ using System.Data.SqlTypes;
 
 namespace bj210Q
 {
-	class TestConnectionOperation : kpZ
+	class TestConnectionOperation : TestConnectionOperationBase
 	{
 		public override void BF ()
 		{

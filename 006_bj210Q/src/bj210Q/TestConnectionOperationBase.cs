@@ -2,7 +2,7 @@ using System;
 
 namespace bj210Q {
     /// <summary>TestConnection.</summary>
-    abstract class kpZ : TableOperation {
+    abstract class TestConnectionOperationBase : TableOperation {
         public override void uZ(OperationContext context) {
             Bm(context);
             BF();
