@@ -8,7 +8,7 @@ namespace bj210Q
 	/// Select operation. Paging tokens are "offset" for plain pages or "offset:IssueId:id" for
 	/// child pages of one issue. The cache keeps issue data and paging state between pages.
 	/// </summary>
-	class SelectOperation : kpW
+	class SelectOperation : SelectOperationBase
 	{
 		private bool isSearch=false;
 		private bool isWorklogs=false;

@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace bj210Q {
     /// <summary>Select: C page size, G page token, T offset, A the row number in the page, chc the page queue.</summary>
-    abstract class kpW : TableOperation, nk {
+    abstract class SelectOperationBase : TableOperation, nk {
         public int C = 50;
         public string G;
         public string T = "0";
@@ -39,7 +39,7 @@ namespace bj210Q {
             while (chc.Tokens.Count > 0) {
                 string token = chc.Tokens[0];
                 chc.Tokens.RemoveAt(0);
-                var next = (kpW)Activator.CreateInstance(GetType());
+                var next = (SelectOperationBase)Activator.CreateInstance(GetType());
                 next.chc = chc;
                 next.RunPage(context, token);
             }
