@@ -3,7 +3,7 @@ using System.Data.SqlTypes;
 
 namespace bj210Q
 {
-	class UpdateOperation : kDA
+	class UpdateOperation : UpdateOperationBase
 	{
 		public override void Bk ()
 		{

@@ -2,7 +2,7 @@ using System;
 
 namespace bj210Q {
     /// <summary>Update: F tells that the reply is the updated row.</summary>
-    abstract class kDA : TableOperation {
+    abstract class UpdateOperationBase : TableOperation {
         public new bool F;
 
         public override void uZ(OperationContext context) {
