@@ -241,7 +241,7 @@ namespace bj210Q
         }
     }
     
-    class DeleteOperation : kpx
+    class DeleteOperation : DeleteOperationBase
     {
         public override void Bk() {
         

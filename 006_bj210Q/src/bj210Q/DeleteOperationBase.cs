@@ -2,7 +2,7 @@ using System;
 
 namespace bj210Q {
     /// <summary>Delete: I tells that a row was deleted.</summary>
-    abstract class kpx : JiraDeleteOperation {
+    abstract class DeleteOperationBase : JiraDeleteOperation {
         public new bool I { get { return hasAffectedRow; } set { hasAffectedRow = value; } }
     }
 }
