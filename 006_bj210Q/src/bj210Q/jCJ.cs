@@ -331,7 +331,7 @@ namespace bj210Q
         }
     }
     
-    class InsertOperation : kpJ
+    class InsertOperation : InsertOperationBase
     {
         public override void Bk() {
         

@@ -3,7 +3,7 @@ using EvdeFen.Sql;
 
 namespace bj210Q {
     /// <summary>Insert: N tells the reply is the new row; E the rows of a bulk insert.</summary>
-    abstract class kpJ : TableOperation {
+    abstract class InsertOperationBase : TableOperation {
         public new bool N;
         public new FMq<object> E = new FMq<object>();
 
