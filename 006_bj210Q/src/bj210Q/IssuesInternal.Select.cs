@@ -49,7 +49,7 @@ namespace bj210Q
 					this.isIssueSubQuery = true;
 					this.isSearch = false;
 					base.G = parts [0];
-					kpM query = ((RestOperation)(object)this).s;
+					QueryBuilder query = ((RestOperation)(object)this).s;
 					string[] sqlParts = new string[5];
 					sqlParts [0] = "SELECT * FROM ";
 					sqlParts [1] = base.E;

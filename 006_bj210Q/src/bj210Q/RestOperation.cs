@@ -15,7 +15,7 @@ namespace bj210Q {
         public string cgl;
         public string cgm = "get";
         public string a = "/json";
-        public kpM s;
+        public QueryBuilder s;
         public ValueRow cgk;
         public OperationContext cgi;
         public SqlParser cgj;

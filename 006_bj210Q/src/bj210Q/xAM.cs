@@ -5,7 +5,7 @@ using EvdeFen.Sql;
 
 namespace bj210Q
 {
-	internal class xAM : kpM
+	internal class xAM : QueryBuilder
 	{
 		public bool ckm = false;
 

@@ -7,7 +7,7 @@ namespace EvdeFen.Sql.VirtualTable {
     abstract class kpq {
         protected internal IDataConnection bdv;
         protected internal SQLQuery bdw;
-        protected internal kpM v;
+        protected internal QueryBuilder v;
         protected internal Jn D;
         public virtual void BG() { }
         /// <summary>Whether the server can run the condition.</summary>

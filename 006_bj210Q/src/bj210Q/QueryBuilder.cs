@@ -6,7 +6,7 @@ namespace bj210Q {
     /// The query builder: Q the table, F the statement type, U the columns, C the statement, N the
     /// conditions left to the client, d the mirrored filters, cgr/cgq page size and start.
     /// </summary>
-    abstract class kpM {
+    abstract class QueryBuilder {
         public string Q;
         public StatementType F = StatementType.SELECT;
         public Jn U = new Jn();
