@@ -60,9 +60,9 @@ namespace bj210Q
 					query.t (EvdeFen.Sql.SqlParser.Parse (string.Concat (sqlParts)).GetStatement ());
 				}
 			}
-			((xAM)(object)((RestOperation)(object)this).s).LW (Vo.aw (W.GetConnectionProperty ("IncludeCustomFields"), false));
-			((xAM)(object)((RestOperation)(object)this).s).Lh (this.isSearch);
-			((xAM)(object)((RestOperation)(object)this).s).LC (Vo.aw (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
+			((JqlQueryBuilder)(object)((RestOperation)(object)this).s).LW (Vo.aw (W.GetConnectionProperty ("IncludeCustomFields"), false));
+			((JqlQueryBuilder)(object)((RestOperation)(object)this).s).Lh (this.isSearch);
+			((JqlQueryBuilder)(object)((RestOperation)(object)this).s).LC (Vo.aw (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
 			skip=Vo.Sz (this.cgk.Cx ("JiraTableCode"));
 			if (!skip) {
 				((RestOperation)(object)this).s.ph (this.cgk.Cx ("JiraTableCode"));
@@ -73,13 +73,13 @@ namespace bj210Q
 		public override void BB ()
 		{
 			this.cgl = this.N + ((RestOperation)(object)this).s.n ();
-			this.isSearch = ((xAM)(object)((RestOperation)(object)this).s).W ();
-			this.alternatePaging = ((xAM)(object)((RestOperation)(object)this).s).a ();
-			((RestOperation)(object)this).a = this.P (this.alternatePaging, this.isSearch, ((xAM)(object)((RestOperation)(object)this).s).C);
-			bool skip=!((xAM)(object)((RestOperation)(object)this).s).f ();
+			this.isSearch = ((JqlQueryBuilder)(object)((RestOperation)(object)this).s).W ();
+			this.alternatePaging = ((JqlQueryBuilder)(object)((RestOperation)(object)this).s).a ();
+			((RestOperation)(object)this).a = this.P (this.alternatePaging, this.isSearch, ((JqlQueryBuilder)(object)((RestOperation)(object)this).s).C);
+			bool skip=!((JqlQueryBuilder)(object)((RestOperation)(object)this).s).f ();
 			if (!skip) {
 				this.cgm = "post";
-				this.cgk.wB ("postdata", ((xAM)(object)((RestOperation)(object)this).s).n ());
+				this.cgk.wB ("postdata", ((JqlQueryBuilder)(object)((RestOperation)(object)this).s).n ());
 			}
 			this.Y.t ("/json/issues/changelog/histories/items");
 			this.Y.t ("/json/values/items");

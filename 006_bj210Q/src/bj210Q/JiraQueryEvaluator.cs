@@ -14,10 +14,10 @@ namespace bj210Q
         /// </summary>
         public override void BG()
         {
-            v = new xAM();
+            v = new JqlQueryBuilder();
             EvdeFen.Sql.TableInfo tableInfo = ic.j(bdv, null, null, bdw.GetQuery().GetStatement().GetTableName(), true, false);
             bool isSearch = EvdeFen.Sql.Tq.aw(tableInfo.GetExtraInfo("other:IsSearch"), false);
-            ((xAM)v).Lb(isSearch || EvdeFen.Sql.Tq.aw(tableInfo.GetExtraInfo("other:IsIssues"), false));
+            ((JqlQueryBuilder)v).Lb(isSearch || EvdeFen.Sql.Tq.aw(tableInfo.GetExtraInfo("other:IsIssues"), false));
         }
 
 

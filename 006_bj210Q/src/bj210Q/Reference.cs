@@ -28,7 +28,7 @@ namespace bj210Q {
             bool isOAuthOperation = Vo.ao(operationName, "GetOAuthAccessToken") || Vo.ao(operationName, "GetOAuthAuthorizationURL") || Vo.ao(operationName, "RefreshOAuthAccessToken");
             N = useOAuth2 && !isOAuthOperation ? "https://api.atlassian.com/ex/jira/" + xFV.P(context, cgk, cgk.Cx("token")) : cgk.Cx("url");
             if (cgj != null && !cgj.IsStoredProcedure() && base.s != null) {
-                ((xAM)base.s).LA(GetTimezone(cgi, cgk, N));
+                ((JqlQueryBuilder)base.s).LA(GetTimezone(cgi, cgk, N));
             }
             N += GetApiPath(E);
             cgk.wB("TableName", E);
@@ -39,7 +39,7 @@ namespace bj210Q {
         public override void BA() {
             cgn = new xAL();
             this.U = new kZL();
-            base.s = new xAM();
+            base.s = new JqlQueryBuilder();
         }
         
         public override void Be() {
@@ -63,9 +63,9 @@ namespace bj210Q {
             if (base.s != null) {
                 N = cgk.Cx("url") + GetApiPath(E);
                 T = Vo.aw(cgk.Cx("IsCloudInstance"), false);
-                ((xAM)base.s).ckm = T;
-                ((xAM)base.s).LQ(Vo.aw(cgk.Cx("notifyUsers"), true));
-                ((xAM)base.s).Ls(Vo.aw(cgk.Cx("UseDefaultOrderBy"), true));
+                ((JqlQueryBuilder)base.s).ckm = T;
+                ((JqlQueryBuilder)base.s).LQ(Vo.aw(cgk.Cx("notifyUsers"), true));
+                ((JqlQueryBuilder)base.s).Ls(Vo.aw(cgk.Cx("UseDefaultOrderBy"), true));
             }
         }
         
@@ -82,10 +82,10 @@ namespace bj210Q {
             }
         }
         
-        public string I(FMq<xAM.sj> fields, string tableName, bool skipSubTask, bool useDocumentFormat, OperationContext context) {
+        public string I(FMq<JqlQueryBuilder.sj> fields, string tableName, bool skipSubTask, bool useDocumentFormat, OperationContext context) {
             kZ json = new kZ();
             for (int index = 0; index < fields.wT(); index++) {
-                xAM.sj field = fields.QG(index);
+                JqlQueryBuilder.sj field = fields.QG(index);
                 if (Vo.aw(field.s.GetExtraInfo("other:readonly"), false)) {
                     throw xFA.s("", "Column {0} is readonly.", new object[] { field.s.GetColumnName() });
                 }
@@ -237,10 +237,10 @@ namespace bj210Q {
             EvdeFen.Sql.ColumnInfo[] targetColumns = mapping.Y;
             int count = 0;
             while (rows.Au()) {
-                FMq<xAM.sj> fields = new FMq<xAM.sj>();
+                FMq<JqlQueryBuilder.sj> fields = new FMq<JqlQueryBuilder.sj>();
                 for (int i = 0; i < sourceNames.Length; i++) {
                     if (rows.uY(rows.uS(sourceNames[i])) && rows.um(rows.uS(sourceNames[i])) != null) {
-                        xAM.sj field = new xAM.sj();
+                        JqlQueryBuilder.sj field = new JqlQueryBuilder.sj();
                         field.G = rows.um(rows.uS(sourceNames[i]));
                         field.s = targetColumns[i];
                         fields.Add(field);
@@ -289,7 +289,7 @@ namespace bj210Q {
             if (!Vo.Sz(xpath)) {
                 return xpath;
             }
-            if (((xAM)base.s).g() || isSearch) {
+            if (((JqlQueryBuilder)base.s).g() || isSearch) {
                 return "/json/issues";
             }
             if (isSingleObject) {

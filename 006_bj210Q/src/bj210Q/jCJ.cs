@@ -249,7 +249,7 @@ namespace bj210Q
             // The statement must be built by t() before n() is read, since the URL suffix comes
             // from the built statement.
             this.cgl = this.N + ((RestOperation)this).s.n();
-            this.cgk.wB("postdata", this.I(((xAM)((RestOperation)this).s).ckl, this.E, false, false, this.cgi));
+            this.cgk.wB("postdata", this.I(((JqlQueryBuilder)((RestOperation)this).s).ckl, this.E, false, false, this.cgi));
             this.I = true;
         }
     }
@@ -346,7 +346,7 @@ namespace bj210Q
         
             ((RestOperation)this).s.t();
             this.cgl = ((RestOperation)this).N + ((RestOperation)this).s.n();
-            this.cgk.wB("postdata", this.I(((xAM)((RestOperation)this).s).ckl, ((RestOperation)this).E, false, false, this.cgi));
+            this.cgk.wB("postdata", this.I(((JqlQueryBuilder)((RestOperation)this).s).ckl, ((RestOperation)this).E, false, false, this.cgi));
             this.N = true;
         }
         
@@ -418,11 +418,11 @@ namespace bj210Q
                     this.cgk.wB("filename", this.q());
                 }
             
-                ((xAM)((RestOperation)this).s).Lk(columns);
+                ((JqlQueryBuilder)((RestOperation)this).s).Lk(columns);
                 ((RestOperation)this).s.t();
                 this.cgk.wB("repeatelementxpath", ((RestOperation)this).a);
                 this.cgk.wB("url", ((RestOperation)this).N + ((RestOperation)this).s.n());
-                this.cgk.wB("postdata", this.I(((xAM)((RestOperation)this).s).ckl, ((RestOperation)this).E, false, false, this.cgi));
+                this.cgk.wB("postdata", this.I(((JqlQueryBuilder)((RestOperation)this).s).ckl, ((RestOperation)this).E, false, false, this.cgi));
                 this.cgi.Hd(this.cgn, this.cgk, this);
             }
         

@@ -2,7 +2,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace bj210Q {
-    /// <summary>xAM's table of URL templates: the endpoint configuration under its engine names.</summary>
+    /// <summary>JqlQueryBuilder's table of URL templates: the endpoint configuration under its engine names.</summary>
     class xAq : EndpointConfiguration {
         public FDT<string, FDT<StatementType, string[]>> v { get { return Endpoints; } }
         public void W(bool isCloud, bool useUserSearch) { Initialize(isCloud, useUserSearch); }

@@ -5,12 +5,12 @@ using EvdeFen.Sql;
 
 namespace bj210Q
 {
-	internal class xAM : QueryBuilder
+	internal class JqlQueryBuilder : QueryBuilder
 	{
 		public bool ckm = false;
 
 		private bool notifyUsers = true;
-		public FMq<xAM.sj> ckl = new FMq<xAM.sj>();
+		public FMq<JqlQueryBuilder.sj> ckl = new FMq<JqlQueryBuilder.sj>();
 		protected internal string C = "";
 
 		private FMq<VV> parameters = new FMq<VV>();
@@ -807,12 +807,12 @@ namespace bj210Q
 			{
 				this.columnValues = base.C.GetColumns();
 			}
-			xAV serviceParams = xAM.GetServiceParams(this.Q, this.ckm);
+			xAV serviceParams = JqlQueryBuilder.GetServiceParams(this.Q, this.ckm);
 			foreach (SqlColumn c in this.columnValues)
 			{
 				TF expr = new TF();
 				ic.z((EvdeFen.Sql.SqlValueExpression)c.GetValueExpr(), expr);
-				xAM.sj cfi = new xAM.sj();
+				JqlQueryBuilder.sj cfi = new JqlQueryBuilder.sj();
 				ColumnInfo ci = this.U.U(c.GetColumnName());
 				cfi.s = ci;
 				if (this.IsUrlParameterColumn(base.C.GetTableName(), ci.GetColumnName()) && !Vo.Sz(expr.F))
