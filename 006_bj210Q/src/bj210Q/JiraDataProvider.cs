@@ -4,7 +4,7 @@ using EvdeFen.Sql.Json;
 
 namespace bj210Q
 {
-    internal class JiraDataProvider : kpo
+    internal class JiraDataProvider : DataProviderBase
     {
         public JiraDataProvider(EvdeFen.Sql.IDataConnection ctl, EvdeFen.Sql.IDataAccess va) : base(ctl, va)
         { }

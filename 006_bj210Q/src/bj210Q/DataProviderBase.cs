@@ -4,10 +4,10 @@ using EvdeFen.Sql;
 
 namespace bj210Q {
     /// <summary>The connection-scoped data provider: d the connection.</summary>
-    abstract class kpo {
+    abstract class DataProviderBase {
         protected IDataConnection d;
         protected IDataAccess Access;
-        protected kpo(IDataConnection connection, IDataAccess access) { d = connection; Access = access; }
+        protected DataProviderBase(IDataConnection connection, IDataAccess access) { d = connection; Access = access; }
         public virtual void BZ(SQLQuery query) { }
         public virtual List<sH> So(string table) { return new List<sH>(); }
     }
