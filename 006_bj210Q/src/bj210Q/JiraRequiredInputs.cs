@@ -4,7 +4,7 @@ using EvdeFen.Sql.VirtualTable;
 
 namespace bj210Q
 {
-    internal class JiraRequiredInputs : kpc
+    internal class JiraRequiredInputs : RequiredInputsBase
     {
         /// <summary>
         /// Lists, per table, the input columns a query on it must supply. Table keys are lowercase.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace bj210Q {
     /// <summary>The inputs each table requires (e), filled by BT.</summary>
-    abstract class kpc {
+    abstract class RequiredInputsBase {
         protected Dictionary<string, string[]> e = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
         public virtual void BT() { }
 
