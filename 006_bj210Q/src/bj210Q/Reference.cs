@@ -26,7 +26,7 @@ namespace bj210Q {
             useOAuth2 = (Vo.ao(cgk.Cx("AuthScheme"), "OAUTH") || Vo.ao(cgk.Cx("AuthScheme"), "AUTO")) && Vo.ao(cgk.Cx("OAuthVersion"), "2.0");
             string operationName = context.CQ("operationName");
             bool isOAuthOperation = Vo.ao(operationName, "GetOAuthAccessToken") || Vo.ao(operationName, "GetOAuthAuthorizationURL") || Vo.ao(operationName, "RefreshOAuthAccessToken");
-            N = useOAuth2 && !isOAuthOperation ? "https://api.atlassian.com/ex/jira/" + xFV.P(context, cgk, cgk.Cx("token")) : cgk.Cx("url");
+            N = useOAuth2 && !isOAuthOperation ? "https://api.atlassian.com/ex/jira/" + GetOAuth2AccessTokenStep.P(context, cgk, cgk.Cx("token")) : cgk.Cx("url");
             if (cgj != null && !cgj.IsStoredProcedure() && base.s != null) {
                 ((JqlQueryBuilder)base.s).LA(GetTimezone(cgi, cgk, N));
             }

@@ -274,7 +274,7 @@ namespace bj210Q
                 // adds the audience and prompt parameters for the authorization URL.
                 if(this.k) {
                 
-                    context.QF(new xFV(), this.cgk);
+                    context.QF(new GetOAuth2AccessTokenStep(), this.cgk);
                 } else {
                 
                     context.QF(new xFM(), this.cgk);

@@ -5,7 +5,7 @@ using EvdeFen.JIRA;
 
 namespace bj210Q {
     /// <summary>GetOAuthAccessToken with OAuth 2.0; P gives the site's cloud id for an access token.</summary>
-    sealed class xFV : ActionStep {
+    sealed class GetOAuth2AccessTokenStep : ActionStep {
         protected override void Run(ActionProperties props) { new JiraOAuth2ClientConfiguration().GetAccessToken(props); }
 
         public static string P(OperationContext context, ValueRow settings, string accessToken) {
