@@ -277,7 +277,7 @@ namespace bj210Q
                     context.QF(new GetOAuth2AccessTokenStep(), this.cgk);
                 } else {
                 
-                    context.QF(new xFM(), this.cgk);
+                    context.QF(new GetOAuth1AccessTokenStep(), this.cgk);
                 }
             } else if(Vo.ao(operationName, "GetOAuthAuthorizationURL")) {
             

@@ -3,7 +3,7 @@ using EvdeFen.JIRA;
 
 namespace bj210Q {
     /// <summary>GetOAuthAccessToken with OAuth 1.0.</summary>
-    sealed class xFM : ActionStep {
+    sealed class GetOAuth1AccessTokenStep : ActionStep {
         protected override void Run(ActionProperties props) { new GetOAuth1AccessToken().Execute(props); }
     }
 }
