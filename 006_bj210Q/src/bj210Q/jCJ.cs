@@ -285,7 +285,7 @@ namespace bj210Q
                 
                     this.cgk.wB("param:audience", "api.atlassian.com");
                     this.cgk.wB("param:prompt", "consent");
-                    context.QF(new kDS(), this.cgk);
+                    context.QF(new GetOAuth2AuthorizationUrlStep(), this.cgk);
                 } else {
                 
                     context.QF(new xFH(), this.cgk);

@@ -3,7 +3,7 @@ using EvdeFen.JIRA;
 
 namespace bj210Q {
     /// <summary>GetOAuthAuthorizationURL with OAuth 2.0.</summary>
-    sealed class kDS : ActionStep {
+    sealed class GetOAuth2AuthorizationUrlStep : ActionStep {
         protected override void Run(ActionProperties props) {
             props.Set("URL", new JiraOAuth2ClientConfiguration().GetAuthorizationUrl(props));
             props.Commit();
