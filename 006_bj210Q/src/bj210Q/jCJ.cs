@@ -288,7 +288,7 @@ namespace bj210Q
                     context.QF(new GetOAuth2AuthorizationUrlStep(), this.cgk);
                 } else {
                 
-                    context.QF(new xFH(), this.cgk);
+                    context.QF(new GetOAuth1AuthorizationUrlStep(), this.cgk);
                 }
             } else if(Vo.ao(operationName, "RefreshOAuthAccessToken")) {
             

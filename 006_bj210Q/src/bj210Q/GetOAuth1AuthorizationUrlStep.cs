@@ -3,7 +3,7 @@ using EvdeFen.JIRA;
 
 namespace bj210Q {
     /// <summary>GetOAuthAuthorizationURL with OAuth 1.0.</summary>
-    sealed class xFH : ActionStep {
+    sealed class GetOAuth1AuthorizationUrlStep : ActionStep {
         protected override void Run(ActionProperties props) { new GetWebOAuthAuthorizationUrl().Execute(props); }
     }
 }
