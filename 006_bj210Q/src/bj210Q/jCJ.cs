@@ -294,7 +294,7 @@ namespace bj210Q
             
                 if(this.k) {
                 
-                    context.QF(new kDD(), this.cgk);
+                    context.QF(new RefreshOAuth2AccessTokenStep(), this.cgk);
                 } else {
                 
                     context.QF(new xFo(), this.cgk);
