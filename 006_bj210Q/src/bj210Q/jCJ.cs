@@ -297,7 +297,7 @@ namespace bj210Q
                     context.QF(new RefreshOAuth2AccessTokenStep(), this.cgk);
                 } else {
                 
-                    context.QF(new xFo(), this.cgk);
+                    context.QF(new RefreshOAuth1AccessTokenStep(), this.cgk);
                 }
             } else if(Vo.ao(operationName, "DownloadAttachment")) {
             
