@@ -314,7 +314,7 @@ namespace bj210Q
                 context.QF(new CreateCustomFieldOperation(), this.cgk);
             } else if(Vo.ao(operationName, "SelectTimeTrackingProvider")) {
             
-                context.QF(new xFF(), this.cgk);
+                context.QF(new SelectTimeTrackingProviderStep(), this.cgk);
             } else if(Vo.ao(operationName, "SetTimeTrackingSettings")) {
             
                 context.QF(new xFk(), this.cgk);

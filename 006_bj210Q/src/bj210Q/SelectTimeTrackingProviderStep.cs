@@ -3,7 +3,7 @@ using EvdeFen.JIRA;
 
 namespace bj210Q {
     /// <summary>SelectTimeTrackingProvider.</summary>
-    sealed class xFF : ActionStep {
+    sealed class SelectTimeTrackingProviderStep : ActionStep {
         protected override void Run(ActionProperties props) { new SelectTimeTrackingProvider().Execute(props); }
     }
 }
