@@ -317,7 +317,7 @@ namespace bj210Q
                 context.QF(new SelectTimeTrackingProviderStep(), this.cgk);
             } else if(Vo.ao(operationName, "SetTimeTrackingSettings")) {
             
-                context.QF(new xFk(), this.cgk);
+                context.QF(new SetTimeTrackingSettingsStep(), this.cgk);
             } else if(Vo.ao(operationName, "GetTimeTrackingSettings")) {
             
                 context.QF(new xAZ(), this.cgk);

@@ -3,7 +3,7 @@ using EvdeFen.JIRA;
 
 namespace bj210Q {
     /// <summary>SetTimeTrackingSettings.</summary>
-    sealed class xFk : ActionStep {
+    sealed class SetTimeTrackingSettingsStep : ActionStep {
         protected override void Run(ActionProperties props) { new SetTimeTrackingSettings().Execute(props); }
     }
 }
