@@ -320,7 +320,7 @@ namespace bj210Q
                 context.QF(new SetTimeTrackingSettingsStep(), this.cgk);
             } else if(Vo.ao(operationName, "GetTimeTrackingSettings")) {
             
-                context.QF(new xAZ(), this.cgk);
+                context.QF(new GetTimeTrackingSettingsOperation(), this.cgk);
             }
         }
         

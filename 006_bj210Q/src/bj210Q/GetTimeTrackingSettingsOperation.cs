@@ -2,7 +2,7 @@ using System;
 
 namespace bj210Q {
     /// <summary>GetTimeTrackingSettings: the options of configuration/timetracking/options as one row.</summary>
-    sealed class xAZ : IOperationStep {
+    sealed class GetTimeTrackingSettingsOperation : IOperationStep {
         public string Ax() { return ""; }
         public void uZ(OperationContext context) {
             var request = new xAL(context);
