@@ -200,7 +200,7 @@ namespace bj210Q {
             if (Vo.Sz(timezone)) {
                 ValueRow requestSettings = context.CQ();
                 Vo.bD(settings, requestSettings, false);
-                kDT request = new kDT();
+                RestRequest request = new RestRequest();
                 request.Iq(baseUrl + "/rest/api/2/myself");
                 request.b("get");
                 request.t("/json");

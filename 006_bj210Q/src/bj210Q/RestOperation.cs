@@ -22,7 +22,7 @@ namespace bj210Q {
         public kDV cgn;
         public kBL U;
         public Jn v = new Jn();
-        public kDT Y = new kDT();
+        public RestRequest Y = new RestRequest();
         public FMq<ValueRow> F = new FMq<ValueRow>();
         public JiraDataConnection W;
         protected internal bool k;
@@ -118,7 +118,7 @@ namespace bj210Q {
         }
 
         /// <summary>Sends the request described by request through handler, with settings.</summary>
-        public void y(IOperationStep handler, ValueRow settings, nk owner, kDT request) {
+        public void y(IOperationStep handler, ValueRow settings, nk owner, RestRequest request) {
             cgi.QR("OpSettings", request);
             settings.wB("url", request.uV());
             settings.wB("requesttype", request.O());

@@ -15,7 +15,7 @@ namespace bj210Q {
     /// </summary>
     class kDV : IOperationStep {
         protected internal OperationContext F;
-        protected internal kDT chi = new kDT();
+        protected internal RestRequest chi = new RestRequest();
         protected internal sr v = new sr();
         protected internal sp A;
         private kDx handler;
@@ -68,7 +68,7 @@ namespace bj210Q {
         /// <summary>Runs the request the context names: url and requesttype when given, else the OpSettings request.</summary>
         public void uZ(OperationContext context) {
             F = context;
-            var request = context.CC("OpSettings") as kDT;
+            var request = context.CC("OpSettings") as RestRequest;
             if (!Vo.Sz(context.CQ("requesttype")) || request == null) {
                 chi.Iq(context.CQ("url"));
                 chi.b(Vo.aK(context.CQ("requesttype"), "get"));

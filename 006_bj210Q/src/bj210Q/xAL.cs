@@ -29,7 +29,7 @@ namespace bj210Q
 			settings.Hq (op.CQ ("CertificatePassword"));
 			settings.Hf (op.CQ ("CertificateSubject"));
 			settings.t (op.CQ ("token"));
-			string result=kGD.v(settings, ((kDT)(object)this.chi).O(), this.chi.uV());
+			string result=kGD.v(settings, ((RestRequest)(object)this.chi).O(), this.chi.uV());
 			return result;
 		}
 		public override void BZ()
@@ -58,7 +58,7 @@ namespace bj210Q
 		{
 			base.Sw (value);
 			byte[] content;
-			bool check=!Vo.ao(((kDT)(object)this.chi).O(), "UPLOAD");
+			bool check=!Vo.ao(((RestRequest)(object)this.chi).O(), "UPLOAD");
 			if (!check) {
 				// Uploads need the no-check header. ContentEncoded takes precedence over FilePath.
 				this.chi.K ("X-Atlassian-Token", "nocheck");

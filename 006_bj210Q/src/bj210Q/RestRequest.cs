@@ -5,7 +5,7 @@ namespace bj210Q {
     /// <summary>
     /// A REST request: Iq the address, b the method, t the repeat paths, l a bearer token, K a header.
     /// </summary>
-    class kDT {
+    class RestRequest {
         private string uri; private string method = "get"; private string token;
         internal readonly List<string> XPaths = new List<string>();
         internal readonly Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
