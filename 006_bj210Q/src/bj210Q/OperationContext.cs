@@ -46,6 +46,6 @@ namespace bj210Q {
                 if (operation != null) { operation.BJ(result); } else { Rows.Add(result); }
             }
         }
-        public void Hd(kDV handler, ValueRow requestSettings, object owner) { QF(handler, requestSettings); }
+        public void Hd(RestRequestStep handler, ValueRow requestSettings, object owner) { QF(handler, requestSettings); }
     }
 }

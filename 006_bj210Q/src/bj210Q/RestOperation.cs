@@ -19,7 +19,7 @@ namespace bj210Q {
         public ValueRow cgk;
         public OperationContext cgi;
         public SqlParser cgj;
-        public kDV cgn;
+        public RestRequestStep cgn;
         public kBL U;
         public Jn v = new Jn();
         public RestRequest Y = new RestRequest();

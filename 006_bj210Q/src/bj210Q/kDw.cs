@@ -7,6 +7,6 @@ namespace bj210Q {
         public void s(int kind) { }
         public void l(char separator) { Separator = separator; }
         public void a(string format) { }
-        public void X(kDV request) { }
+        public void X(RestRequestStep request) { }
     }
 }

@@ -8,7 +8,7 @@ namespace bj210Q
 	/// Request wrapper for the service: authentication, uploads, rate-limit timing and error
 	/// mapping.
 	/// </summary>
-	class xAL : kDV
+	class xAL : RestRequestStep
 	{
 		private int rateLimitDelay=-1;
 		public xAL ()
@@ -170,7 +170,7 @@ namespace bj210Q
 			// Only the first non-zero status is kept; later ones are ignored.
 			bool check=this.A != null || code == 0;
 			if (!check) {
-				this.A = new kDV.sp (string.Concat (code), message);
+				this.A = new RestRequestStep.sp (string.Concat (code), message);
 			}
 		}
 

@@ -13,7 +13,7 @@ namespace bj210Q {
     /// Runs one REST request for a step and pushes the rows of its JSON reply: BZ adds the
     /// credentials, Sw the body, S and C see the headers and status, Sk maps an error.
     /// </summary>
-    class kDV : IOperationStep {
+    class RestRequestStep : IOperationStep {
         protected internal OperationContext F;
         protected internal RestRequest chi = new RestRequest();
         protected internal sr v = new sr();
@@ -22,9 +22,9 @@ namespace bj210Q {
         private string postData;
         private readonly List<kGH> rowHandlers = new List<kGH>();
 
-        public kDV() { }
-        public kDV(OperationContext op) { F = op; }
-        public kDV(OperationContext op, kDx handler) { F = op; this.handler = handler; }
+        public RestRequestStep() { }
+        public RestRequestStep(OperationContext op) { F = op; }
+        public RestRequestStep(OperationContext op, kDx handler) { F = op; this.handler = handler; }
 
         /// <summary>An error status and its message.</summary>
         public sealed class sp {
