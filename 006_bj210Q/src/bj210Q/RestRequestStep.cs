@@ -20,7 +20,7 @@ namespace bj210Q {
         protected internal sp A;
         private kDx handler;
         private string postData;
-        private readonly List<kGH> rowHandlers = new List<kGH>();
+        private readonly List<ReplyRowHandler> rowHandlers = new List<ReplyRowHandler>();
 
         public RestRequestStep() { }
         public RestRequestStep(OperationContext op) { F = op; }
@@ -42,8 +42,8 @@ namespace bj210Q {
 
         public void l(string body, string url) { postData = body; chi.Iq(url); }
         public ValueRow[] n(string method) { chi.b(method); return Execute(F); }
-        public void E(Type handlerType, kDM.sY kind) { rowHandlers.Add((kGH)Activator.CreateInstance(handlerType)); }
-        public void j(kGH rowHandler) { rowHandlers.Add(rowHandler); }
+        public void E(Type handlerType, kDM.sY kind) { rowHandlers.Add((ReplyRowHandler)Activator.CreateInstance(handlerType)); }
+        public void j(ReplyRowHandler rowHandler) { rowHandlers.Add(rowHandler); }
 
         /// <summary>Adds the credentials: a token header, or Basic from the api_key setting.</summary>
         public virtual void BZ() {

@@ -122,7 +122,7 @@ namespace bj210Q
         }
     }
     
-    class kZZ : kGH
+    class kZZ : ReplyRowHandler
     {
         private FDT<string, TableOperation.KG> customFieldTypes;
     
@@ -457,7 +457,7 @@ namespace bj210Q
         }
     }
     
-    class xAx : kGH
+    class xAx : ReplyRowHandler
     {
         Jn issuesTable = new Jn();
         private bool isCustom;
@@ -510,7 +510,7 @@ namespace bj210Q
         }
     }
     
-    class xAE : kGH
+    class xAE : ReplyRowHandler
     {
         private FMq<kpV> columns;
         private FDT<string, string> handledTypes = new FDT<string, string>();

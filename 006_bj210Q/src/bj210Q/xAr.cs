@@ -8,7 +8,7 @@ namespace bj210Q
 	/// <summary>
 	/// Builds Roles rows for one project from a map of role name to role URL.
 	/// </summary>
-	class xAr : kGH
+	class xAr : ReplyRowHandler
 	{
 		private OperationContext context;
 		private FMq<ValueRow> rows= new FMq<ValueRow> ();
