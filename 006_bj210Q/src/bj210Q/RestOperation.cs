@@ -20,7 +20,7 @@ namespace bj210Q {
         public OperationContext cgi;
         public SqlParser cgj;
         public RestRequestStep cgn;
-        public kBL U;
+        public TableSettings U;
         public Jn v = new Jn();
         public RestRequest Y = new RestRequest();
         public FMq<ValueRow> F = new FMq<ValueRow>();

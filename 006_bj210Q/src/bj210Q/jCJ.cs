@@ -91,7 +91,7 @@ namespace bj210Q
     {
     }
     
-    class kZL : kBL
+    class kZL : TableSettings
     {
         private xFE helper;
     
