@@ -29,7 +29,7 @@ namespace bj210Q
 				}
 			}
 			kL body=new kL ();
-			body.d ("/json/transition/id", transitionId, kU<kW>.agw);
+			body.d ("/json/transition/id", transitionId, JsonTypeCodes<kW>.agw);
 			string url=Vo.GE(op.CQ ("BaseApiUrl")+"issue/{0}/transitions", new string[1]{issue});
 			xAL request=new xAL (op);
 			request.l (body.ToString (), url);

@@ -56,16 +56,16 @@ namespace bj210Q
 			string type=input.Cx ("Type");
 			string searcherKey=input.Cx ("SearcherKey");
 			kZ json=new kZ ();
-			json.v ("/json/name", name, kU<kW>.T);
-			json.v ("/json/type", type, kU<kW>.T);
+			json.v ("/json/name", name, JsonTypeCodes<kW>.T);
+			json.v ("/json/type", type, JsonTypeCodes<kW>.T);
 			// A description is sent only when it is given; name, type and searcherKey are always
 			// sent, even when null.
 			bool check=Vo.Sz(input.Cx ("Description"));
 			string result;
 			if (!check) {
-				json.v ("/json/description", input.Cx ("Description"), kU<kW>.T);
+				json.v ("/json/description", input.Cx ("Description"), JsonTypeCodes<kW>.T);
 			}
-			json.v ("/json/searcherKey", searcherKey, kU<kW>.T);
+			json.v ("/json/searcherKey", searcherKey, JsonTypeCodes<kW>.T);
 			result = json.ToString ();
 			return result;
 		}

@@ -107,7 +107,7 @@ namespace bj210Q {
                 if (fieldType != Kz.None) {
                     if (fieldType == Kz.MultiGroupPicker || fieldType == Kz.MultiUserPicker) {
                         if (Vo.Sz(field.G)) {
-                            json.v(target, null, kU<kW>.T);
+                            json.v(target, null, JsonTypeCodes<kW>.T);
                             continue;
                         }
                         target += "[0]/name";
@@ -117,10 +117,10 @@ namespace bj210Q {
                         if (!Vo.Sz(field.G)) {
                             string[] values = Vo.bs(field.G, true, ",");
                             for (int i = 0; i < values.Length; i++) {
-                                json.v(target + "[" + i + "]/value", values[i], ic.MR(dataType, kU<kW>.T));
+                                json.v(target + "[" + i + "]/value", values[i], ic.MR(dataType, JsonTypeCodes<kW>.T));
                             }
                         } else {
-                            json.v(target, null, kU<kW>.T);
+                            json.v(target, null, JsonTypeCodes<kW>.T);
                         }
                         continue;
                     } else if (fieldType == Kz.CascadingSelect) {
@@ -129,27 +129,27 @@ namespace bj210Q {
                             if (options.Length > 0 && Vo.Sz(options[0])) {
                                 throw xFA.s("", "No parent option selected for column '{0}'", new object[] { field.s.GetColumnName() });
                             }
-                            json.v(target + "/value", options[0], ic.MR(dataType, kU<kW>.T));
+                            json.v(target + "/value", options[0], ic.MR(dataType, JsonTypeCodes<kW>.T));
                             if (options.Length > 1 && !Vo.Sz(options[1])) {
-                                json.v(target + "/child/value", options[1], ic.MR(dataType, kU<kW>.T));
+                                json.v(target + "/child/value", options[1], ic.MR(dataType, JsonTypeCodes<kW>.T));
                             }
                         } else {
-                            json.v(target, null, kU<kW>.T);
+                            json.v(target, null, JsonTypeCodes<kW>.T);
                         }
                         continue;
                     } else if (fieldType == Kz.Labels) {
                         if (!Vo.Sz(field.G)) {
                             string[] labels = Vo.bs(field.G, true, ",");
                             for (int i = 0; i < labels.Length; i++) {
-                                json.v(target + "[" + i + "]", labels[i], ic.MR(dataType, kU<kW>.T));
+                                json.v(target + "[" + i + "]", labels[i], ic.MR(dataType, JsonTypeCodes<kW>.T));
                             }
                         } else {
-                            json.v(target + "[0]", "", kU<kW>.T);
+                            json.v(target + "[0]", "", JsonTypeCodes<kW>.T);
                         }
                         continue;
                     } else if (fieldType == Kz.RadioButtons || fieldType == Kz.Select) {
                         if (Vo.Sz(field.G)) {
-                            json.v(target, null, kU<kW>.T);
+                            json.v(target, null, JsonTypeCodes<kW>.T);
                             continue;
                         }
                         target += "/value";
@@ -158,14 +158,14 @@ namespace bj210Q {
                     if (!Vo.Sz(field.s.GetExtraInfo("other:insertField")) && Vo.ao("issues", tableName)) {
                         string insertField = field.s.GetExtraInfo("other:insertField");
                         target = "/JSON/update/" + insertField + "[0]";
-                        json.v(target, field.G, ic.MF("aggregate", kU<kW>.T));
+                        json.v(target, field.G, ic.MF("aggregate", JsonTypeCodes<kW>.T));
                         continue;
                     }
                     if (Vo.ao("Issues", tableName) && Vo.ao(field.s.GetColumnName(), "Labels")) {
                         string[] labels = Vo.bs(field.G, true, ",");
                         if (labels != null) {
                             for (int i = 0; i < labels.Length; i++) {
-                                json.v(target + "[" + i + "]", labels[i], ic.MR(dataType, kU<kW>.T));
+                                json.v(target + "[" + i + "]", labels[i], ic.MR(dataType, JsonTypeCodes<kW>.T));
                             }
                         }
                         continue;
@@ -173,20 +173,20 @@ namespace bj210Q {
                     if (Vo.ao("IssueTypes", tableName) && Vo.ao(field.s.GetColumnName(), "SubTask")) {
                         if (!skipSubTask && Vo.aw(field.G, false)) {
                             field.G = "subtask";
-                            json.v(target, field.G, kU<kW>.T);
+                            json.v(target, field.G, JsonTypeCodes<kW>.T);
                         }
                         continue;
                     }
                 }
-                int valueType = ic.MR(dataType, kU<kW>.T);
+                int valueType = ic.MR(dataType, JsonTypeCodes<kW>.T);
                 if (!Vo.Sz(field.s.GetExtraInfo("other:aggregate"))) {
-                    valueType = kU<kW>.a;
+                    valueType = JsonTypeCodes<kW>.a;
                     if (!Vo.Sz(customFieldType)) {
                         kS parser = new kS(context);
                         try {
                             parser.q(field.G);
                         } catch (Eq) {
-                            valueType = ic.MR(dataType, kU<kW>.T);
+                            valueType = ic.MR(dataType, JsonTypeCodes<kW>.T);
                         }
                     }
                 }
@@ -247,7 +247,7 @@ namespace bj210Q {
                     }
                 }
                 string issueJson = I(fields, E, false, true, cgi);
-                batch.v("/JSON/issueUpdates[" + count + "]", issueJson, kU<kW>.agu);
+                batch.v("/JSON/issueUpdates[" + count + "]", issueJson, JsonTypeCodes<kW>.agu);
                 count++;
                 if (count == 50) {
                     count = 0;
@@ -262,11 +262,11 @@ namespace bj210Q {
         }
         
         private void AddDocumentField(kZ json, string fieldName, string text) {
-            json.v("/JSON/fields/" + fieldName + "/type", "doc", kU<kW>.T);
-            json.v("/JSON/fields/" + fieldName + "/version", "1", kU<kW>.agw);
-            json.v("/JSON/fields/" + fieldName + "/content[0]/type", "paragraph", kU<kW>.T);
-            json.v("/JSON/fields/" + fieldName + "/content[0]/content[0]/type", "text", kU<kW>.T);
-            json.v("/JSON/fields/" + fieldName + "/content[0]/content[0]/text", text, kU<kW>.T);
+            json.v("/JSON/fields/" + fieldName + "/type", "doc", JsonTypeCodes<kW>.T);
+            json.v("/JSON/fields/" + fieldName + "/version", "1", JsonTypeCodes<kW>.agw);
+            json.v("/JSON/fields/" + fieldName + "/content[0]/type", "paragraph", JsonTypeCodes<kW>.T);
+            json.v("/JSON/fields/" + fieldName + "/content[0]/content[0]/type", "text", JsonTypeCodes<kW>.T);
+            json.v("/JSON/fields/" + fieldName + "/content[0]/content[0]/text", text, JsonTypeCodes<kW>.T);
         }
         
         protected internal string GetFileName() {

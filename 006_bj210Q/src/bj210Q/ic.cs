@@ -87,12 +87,12 @@ namespace bj210Q {
         /// <summary>The JSON type code of a column type (3 boolean, 8/9 numbers, else string).</summary>
         public static int MR(int dataType, int defaultType) {
             switch (dataType) {
-                case 3: return kU<kW>.ago;
-                case 8: case 9: case 11: return kU<kW>.agw;
+                case 3: return JsonTypeCodes<kW>.ago;
+                case 8: case 9: case 11: return JsonTypeCodes<kW>.agw;
                 default: return defaultType;
             }
         }
-        public static int MF(string typeName, int defaultType) { return Vo.ao(typeName, "aggregate") ? kU<kW>.a : defaultType; }
+        public static int MF(string typeName, int defaultType) { return Vo.ao(typeName, "aggregate") ? JsonTypeCodes<kW>.a : defaultType; }
         public static void Aj(ColumnInfo[] columns, SubConnection connection, kqJ<ValueRow> rows) { }
         public static void K(OperationContext context, FDT<string, koU> outputs, object owner) { }
         /// <summary>Whether an operator is in a column's supported list ("=,!=,IS,IS_NOT").</summary>

@@ -3,7 +3,7 @@ using EvdeFen.JIRA;
 
 namespace bj210Q {
     /// <summary>JSON value type codes: T string, agw number, a and agu JSON text, and the boolean and null codes.</summary>
-    static class kU<X> {
+    static class JsonTypeCodes<X> {
         public const int T = 0;
         public const int agw = 1;
         public const int a = 2;
