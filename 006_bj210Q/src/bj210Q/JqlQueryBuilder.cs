@@ -20,14 +20,14 @@ namespace bj210Q
 		{
 			string[] arr = GetUrlTemplates(this.Q);
 			this.BuildParameters();
-			string link = ic.g(this.parameters, arr, true);
+			string link = OperationHelpers.g(this.parameters, arr, true);
 			if (this.f())
 			{
 				this.jsonBody = this.BuildJsonBody(this.parameters);
 			}
 			else
 			{
-				string queryString = ic.AQ(this.parameters);
+				string queryString = OperationHelpers.AQ(this.parameters);
 				if (!Vo.Sz(queryString) && link.Contains("?"))
 				{
 					queryString = "&" + kcV.K(queryString, 1);
@@ -72,7 +72,7 @@ namespace bj210Q
 			{
 				if (sqlColumn is SqlGeneralColumn && !(sqlColumn is SqlWildcardColumn))
 				{
-					EvdeFen.Sql.ColumnInfo columnInfo = ic.t(sqlColumn.GetColumnName().ToLower(), this.U);
+					EvdeFen.Sql.ColumnInfo columnInfo = OperationHelpers.t(sqlColumn.GetColumnName().ToLower(), this.U);
 					string name = null;
 					if (!Vo.Sz(columnInfo.GetExtraInfo("other:fieldName")))
 					{
@@ -98,7 +98,7 @@ namespace bj210Q
 
 		public override bool Bd(EvdeFen.Sql.SqlOrderSpec sqlOrderSpec)
 		{
-			EvdeFen.Sql.ColumnInfo c = ic.t(sqlOrderSpec.GetResolvedColumnName(), this.U);
+			EvdeFen.Sql.ColumnInfo c = OperationHelpers.t(sqlOrderSpec.GetResolvedColumnName(), this.U);
 			bool serverSideOrderBy = Vo.aw(c.GetExtraInfo("other:serversideOrderBy"), false);
 			if (serverSideOrderBy)
 			{
@@ -215,13 +215,13 @@ namespace bj210Q
 			string valueString = left.Ad();
 			string op2 = new EvdeFen.Sql.SqlCriteria(null, operation, null).GetOperatorAsString();
 			bool forceExecModel;
-			ColumnInfo c = ic.t(valueString, this.U);
+			ColumnInfo c = OperationHelpers.t(valueString, this.U);
 			bool passThroughQueryParam = Vo.aw(c.GetExtraInfo("other:isQueryParameter"), false);
 			bool isOpSupported = false;
 			if (left.x.GetExtraInfo("other:supportedoperators") != null)
 			{
 				string supportedOps = Vo.bm(left.x.GetExtraInfo("other:supportedoperators"), " ", "_");
-				isOpSupported = ic.Mc(supportedOps, operation);
+				isOpSupported = OperationHelpers.Mc(supportedOps, operation);
 			}
 			if (this.F != EvdeFen.Sql.StatementType.SELECT)
 			{
@@ -400,7 +400,7 @@ namespace bj210Q
 		{
 			if (Vo.ao(this.Q, "Issues") || this.isApiException)
 			{
-				if (ic.AQ(this.parameters).Length > 5000)
+				if (OperationHelpers.AQ(this.parameters).Length > 5000)
 				{
 					return true;
 				}
@@ -811,7 +811,7 @@ namespace bj210Q
 			foreach (SqlColumn c in this.columnValues)
 			{
 				TF expr = new TF();
-				ic.z((EvdeFen.Sql.SqlValueExpression)c.GetValueExpr(), expr);
+				OperationHelpers.z((EvdeFen.Sql.SqlValueExpression)c.GetValueExpr(), expr);
 				JqlQueryBuilder.sj cfi = new JqlQueryBuilder.sj();
 				ColumnInfo ci = this.U.U(c.GetColumnName());
 				cfi.s = ci;

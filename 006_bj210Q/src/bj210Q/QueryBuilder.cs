@@ -36,7 +36,7 @@ namespace bj210Q {
             var criteria = expression as SqlCriteria;
             if (criteria != null) {
                 var column = criteria.GetLeft() as SqlColumn;
-                var left = new TF { x = ic.t(column == null ? null : column.GetColumnName(), U) };
+                var left = new TF { x = OperationHelpers.t(column == null ? null : column.GetColumnName(), U) };
                 var right = new TF();
                 var list = criteria.GetRight() as SqlExpressionList;
                 if (list != null) {

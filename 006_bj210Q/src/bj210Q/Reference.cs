@@ -44,7 +44,7 @@ namespace bj210Q {
         
         public override void Be() {
             base.Be();
-            tableInfo = ic.t(cgi, E, true);
+            tableInfo = OperationHelpers.t(cgi, E, true);
             if (Vo.Sz(cgk.Cx("RepeatElement")) && !Vo.Sz(tableInfo.GetExtraInfo("RepeatElement"))) {
                 cgk.wB("RepeatElement", tableInfo.GetExtraInfo("RepeatElement"));
             }
@@ -117,7 +117,7 @@ namespace bj210Q {
                         if (!Vo.Sz(field.G)) {
                             string[] values = Vo.bs(field.G, true, ",");
                             for (int i = 0; i < values.Length; i++) {
-                                json.v(target + "[" + i + "]/value", values[i], ic.MR(dataType, JsonTypeCodes<kW>.T));
+                                json.v(target + "[" + i + "]/value", values[i], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
                             }
                         } else {
                             json.v(target, null, JsonTypeCodes<kW>.T);
@@ -129,9 +129,9 @@ namespace bj210Q {
                             if (options.Length > 0 && Vo.Sz(options[0])) {
                                 throw xFA.s("", "No parent option selected for column '{0}'", new object[] { field.s.GetColumnName() });
                             }
-                            json.v(target + "/value", options[0], ic.MR(dataType, JsonTypeCodes<kW>.T));
+                            json.v(target + "/value", options[0], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
                             if (options.Length > 1 && !Vo.Sz(options[1])) {
-                                json.v(target + "/child/value", options[1], ic.MR(dataType, JsonTypeCodes<kW>.T));
+                                json.v(target + "/child/value", options[1], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
                             }
                         } else {
                             json.v(target, null, JsonTypeCodes<kW>.T);
@@ -141,7 +141,7 @@ namespace bj210Q {
                         if (!Vo.Sz(field.G)) {
                             string[] labels = Vo.bs(field.G, true, ",");
                             for (int i = 0; i < labels.Length; i++) {
-                                json.v(target + "[" + i + "]", labels[i], ic.MR(dataType, JsonTypeCodes<kW>.T));
+                                json.v(target + "[" + i + "]", labels[i], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
                             }
                         } else {
                             json.v(target + "[0]", "", JsonTypeCodes<kW>.T);
@@ -158,14 +158,14 @@ namespace bj210Q {
                     if (!Vo.Sz(field.s.GetExtraInfo("other:insertField")) && Vo.ao("issues", tableName)) {
                         string insertField = field.s.GetExtraInfo("other:insertField");
                         target = "/JSON/update/" + insertField + "[0]";
-                        json.v(target, field.G, ic.MF("aggregate", JsonTypeCodes<kW>.T));
+                        json.v(target, field.G, OperationHelpers.MF("aggregate", JsonTypeCodes<kW>.T));
                         continue;
                     }
                     if (Vo.ao("Issues", tableName) && Vo.ao(field.s.GetColumnName(), "Labels")) {
                         string[] labels = Vo.bs(field.G, true, ",");
                         if (labels != null) {
                             for (int i = 0; i < labels.Length; i++) {
-                                json.v(target + "[" + i + "]", labels[i], ic.MR(dataType, JsonTypeCodes<kW>.T));
+                                json.v(target + "[" + i + "]", labels[i], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
                             }
                         }
                         continue;
@@ -178,7 +178,7 @@ namespace bj210Q {
                         continue;
                     }
                 }
-                int valueType = ic.MR(dataType, JsonTypeCodes<kW>.T);
+                int valueType = OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T);
                 if (!Vo.Sz(field.s.GetExtraInfo("other:aggregate"))) {
                     valueType = JsonTypeCodes<kW>.a;
                     if (!Vo.Sz(customFieldType)) {
@@ -186,7 +186,7 @@ namespace bj210Q {
                         try {
                             parser.q(field.G);
                         } catch (Eq) {
-                            valueType = ic.MR(dataType, JsonTypeCodes<kW>.T);
+                            valueType = OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T);
                         }
                     }
                 }
@@ -451,7 +451,7 @@ namespace bj210Q {
                 y((IOperationStep)cgn, cgk, (nk)this, Y);
             }
             if (subConnection != null) {
-                ic.Aj(resultColumns, subConnection, deletedRows);
+                OperationHelpers.Aj(resultColumns, subConnection, deletedRows);
             } else if (this.F.wT() > 0) {
                 kDp.v(cgi, this.F.wT());
                 kDp.b(cgi, this.F);
@@ -493,7 +493,7 @@ namespace bj210Q {
         public virtual void uZ(OperationContext context) {
             Bm(context);
             q();
-            ic.K(context, new FDT<string, koU>(), new object());
+            OperationHelpers.K(context, new FDT<string, koU>(), new object());
         }
         
         public override void BA() {

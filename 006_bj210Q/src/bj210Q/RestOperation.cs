@@ -39,7 +39,7 @@ namespace bj210Q {
                 U.uQ(context, W, cgk);
             }
             if (s != null && cgj != null && !cgj.IsStoredProcedure()) {
-                v = ic.E(context, E);
+                v = OperationHelpers.E(context, E);
                 s.K(v);
                 s.pp(cgj.GetStatementType());
                 s.ph(E);

@@ -68,7 +68,7 @@ namespace bj210Q {
             if (known == null) {
                 var list = new List<ColumnInfo>();
                 foreach (var row in Operations.Run("LISTCOLUMNS", table, null).Rows) {
-                    list.Add(new ColumnInfo(list.Count, Connection.GetCatalogName(), Connection.GetSchemaName(), table, row.Cx("ColumnName"), ic.TypeCode(row.Cx("DataType")), 0, 0, 0, 0, false, false, false, true,
+                    list.Add(new ColumnInfo(list.Count, Connection.GetCatalogName(), Connection.GetSchemaName(), table, row.Cx("ColumnName"), OperationHelpers.TypeCode(row.Cx("DataType")), 0, 0, 0, 0, false, false, false, true,
                         Vo.aw(row.Cx("ReadOnly"), false), Vo.aw(row.Cx("key"), false), false, row.Cx("desc"), null, Extras(row)));
                 }
                 known = list.ToArray();

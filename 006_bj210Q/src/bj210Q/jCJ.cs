@@ -464,7 +464,7 @@ namespace bj210Q
     
         public override void SN(OperationContext context) {
         
-            issuesTable = ic.E(context, "Issues");
+            issuesTable = OperationHelpers.E(context, "Issues");
         }
         
         /// <summary>

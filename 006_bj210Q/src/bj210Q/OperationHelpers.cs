@@ -5,7 +5,7 @@ using EvdeFen.Sql;
 
 namespace bj210Q {
     /// <summary>Metadata lookups and the URL and type helpers of the operations.</summary>
-    static class ic {
+    static class OperationHelpers {
         /// <summary>The table's metadata, as ListTables and ListViews report it (kept in the context).</summary>
         public static TableInfo t(OperationContext context, string table, bool required) {
             var tables = context.CC("tables") as FDT<string, TableInfo>;
@@ -51,7 +51,7 @@ namespace bj210Q {
         public static ColumnInfo t(string column, Jn table) {
             return table.Find(column) ?? new ColumnInfo(column, 16, 0);
         }
-        /// <summary>The table's metadata as the connection last listed it (ic.t keeps it there).</summary>
+        /// <summary>The table's metadata as the connection last listed it (OperationHelpers.t keeps it there).</summary>
         public static TableInfo j(IDataConnection connection, string catalog, string schema, string table, bool a, bool b) {
             var sq = connection as JiraDataConnection;
             var tables = sq == null ? null : sq.CR().Values.b("tables") as FDT<string, TableInfo>;
