@@ -14,13 +14,13 @@ namespace bj210Q {
         public void uZ(OperationContext context) {
             string table = context.CQ("TableName");
             if (Vo.Sz(table)) {
-                throw xFA.s("500", "'{0}' is required for this operation.", new object[] { "TableName" });
+                throw ErrorFactory.s("500", "'{0}' is required for this operation.", new object[] { "TableName" });
             }
             string file = context.CQ("FileName");
             if (Vo.Sz(file)) {
                 string folder = context.CQ("FileLocation");
                 if (Vo.Sz(folder)) {
-                    throw xFA.s("500", "'{0}' or '{1}' is required for this operation.", new object[] { "FileName", "FileLocation" });
+                    throw ErrorFactory.s("500", "'{0}' or '{1}' is required for this operation.", new object[] { "FileName", "FileLocation" });
                 }
                 file = Path.Combine(folder, table + ".rsd");
             }

@@ -26,7 +26,7 @@ namespace bj210Q
 				object[] args = new object[2];
 				args [0] = "AttachmentId";
 				args [1] = "FileLocation";
-				throw xFA.s (code, message, args);
+				throw ErrorFactory.s (code, message, args);
 			}
 			string url=op.CQ ("BaseApiUrl")+"attachment/"+op.CQ("AttachmentId");
 			input.wB ("url", url);

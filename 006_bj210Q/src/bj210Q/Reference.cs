@@ -87,7 +87,7 @@ namespace bj210Q {
             for (int index = 0; index < fields.wT(); index++) {
                 JqlQueryBuilder.sj field = fields.QG(index);
                 if (Vo.aw(field.s.GetExtraInfo("other:readonly"), false)) {
-                    throw xFA.s("", "Column {0} is readonly.", new object[] { field.s.GetColumnName() });
+                    throw ErrorFactory.s("", "Column {0} is readonly.", new object[] { field.s.GetColumnName() });
                 }
                 string relativePath = Vo.Sz(field.s.GetExtraInfo("other:insertXPath")) ? field.s.GetExtraInfo("other:relativexpath") : field.s.GetExtraInfo("other:insertXPath");
                 if (Vo.Sz(relativePath)) {
@@ -127,7 +127,7 @@ namespace bj210Q {
                         if (!Vo.Sz(field.G)) {
                             string[] options = Vo.bs(field.G, false, "->");
                             if (options.Length > 0 && Vo.Sz(options[0])) {
-                                throw xFA.s("", "No parent option selected for column '{0}'", new object[] { field.s.GetColumnName() });
+                                throw ErrorFactory.s("", "No parent option selected for column '{0}'", new object[] { field.s.GetColumnName() });
                             }
                             json.v(target + "/value", options[0], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
                             if (options.Length > 1 && !Vo.Sz(options[1])) {
@@ -275,7 +275,7 @@ namespace bj210Q {
             }
             string filePath = cgk.Cx("FilePath");
             if (Vo.Sz(filePath)) {
-                throw xFA.s("500", "Column '{0}' or '{1}' is required.", new object[] { "FilePath", "Name" });
+                throw ErrorFactory.s("500", "Column '{0}' or '{1}' is required.", new object[] { "FilePath", "Name" });
             }
             try {
                 return Vo.v(filePath);

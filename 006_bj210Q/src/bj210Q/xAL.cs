@@ -75,7 +75,7 @@ namespace bj210Q
 						object[] args = new object[2];
 						args [0] = "FilePath";
 						args [1] = "ContentEncoded";
-						throw xFA.s (code, message, args);
+						throw ErrorFactory.s (code, message, args);
 					}
 				}
 				base.v.v ("file", this.F.CQ ("filename"), content);
@@ -113,7 +113,7 @@ namespace bj210Q
 						string text = "The [Epic Link] must specify the Key column of an issue of type 'Epic'";
 						object[] args = new object[1];
 						args [0] = "";
-						throw xFA.s (code, text, args);
+						throw ErrorFactory.s (code, text, args);
 					}
 					// A 404 or a missing-key message becomes "row not found", except for stored
 					// procedures, connection tests and unsupported options on
@@ -136,7 +136,7 @@ namespace bj210Q
 						// and no criteria were given.
 						check=Vo.aw(this.F.CQ ("IgnorePermissionsErrors"), false) && Vo.aw(this.F.CQ ("_noCriteriaSpecified"), false);
 						if (!check) {
-							throw xFA.s ("401", "You are not authorized for this operation.");
+							throw ErrorFactory.s ("401", "You are not authorized for this operation.");
 						}
 					} else {
 						check = !(ex is MB);
