@@ -93,7 +93,7 @@ namespace bj210Q
     
     class kZL : TableSettings
     {
-        private xFE helper;
+        private PagingSetup helper;
     
         /// <summary>
         /// Base setup runs before the helper is created, and the helper's two setup calls run
@@ -102,7 +102,7 @@ namespace bj210Q
         public override void uQ(OperationContext context, IDataConnection connection, ValueRow settings) {
         
             this.P(context, connection, settings);
-            helper = new xFE(context, connection, settings);
+            helper = new PagingSetup(context, connection, settings);
             helper.U();
             helper.r();
             this.b("notifyUsers", false);

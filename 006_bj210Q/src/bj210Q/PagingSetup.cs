@@ -3,9 +3,9 @@ using EvdeFen.Sql;
 
 namespace bj210Q {
     /// <summary>Sets up the paging settings of a table (U) and its page size (r).</summary>
-    class xFE {
+    class PagingSetup {
         private readonly ValueRow settings; private readonly IDataConnection connection;
-        public xFE(OperationContext context, IDataConnection connection, ValueRow settings) { this.settings = settings; this.connection = connection; }
+        public PagingSetup(OperationContext context, IDataConnection connection, ValueRow settings) { this.settings = settings; this.connection = connection; }
         public void U() { if (settings.Cx("PageSize") == null && connection != null) { settings.wB("PageSize", connection.GetConnectionProperty("PageSize")); } }
         public void r() { if (Vo.Sz(settings.Cx("PageSize"))) { settings.wB("PageSize", "50"); } }
     }
