@@ -46,11 +46,11 @@ namespace bj210Q
 		/// three extra tables (filters, time tracking providers, custom field options) get a
 		/// schema.
 		/// </summary>
-		public override kqG BY ()
+		public override StringMap BY ()
 		{
-			kqG schemas = new kqG ();
+			StringMap schemas = new StringMap ();
 			schemas.P ("issues", "IssuesInternal.rsd");
-			kqG result;
+			StringMap result;
 			bool isServer=!this.T;
 			if (!isServer) {
 				schemas.P ("users", "UsersCloudInternal.rsd");

@@ -5,7 +5,7 @@ namespace bj210Q {
     abstract class ListColumnsOperationBase : TableOperation {
         public FMq<kpV> o = new FMq<kpV>();
 
-        public virtual kqG BY() { return new kqG(); }
+        public virtual StringMap BY() { return new StringMap(); }
 
         /// <summary>Reads the columns of the table's schema file (named by BY, else the table's own script TableName.rsd) into o.</summary>
         public void h() {

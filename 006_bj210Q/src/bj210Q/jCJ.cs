@@ -893,7 +893,7 @@ namespace bj210Q
         
             foreach(kpV column in columns) {
             
-                kqG info = column.MF();
+                StringMap info = column.MF();
                 string urlName = (string)info.O("other:urlname");
                 string columnId = (string)info.O("jiracolumnid");
             

@@ -5,11 +5,11 @@ namespace bj210Q {
     /// <summary>A column that ListColumns reports: u name, A type name, p filterable, cgs read-only, Q pseudo column, t extra info.</summary>
     class kpV {
         public string u; public string A = "string"; public bool p; public bool cgs; public bool Q;
-        private readonly kqG extra = new kqG();
+        private readonly StringMap extra = new StringMap();
         internal readonly List<string> ExtraNames = new List<string>();
         public kpV(string name) { u = name; }
         public void t(string key, string value) { extra.P(key, value); ExtraNames.Add(key); }
-        public kqG MF() { return extra; }
+        public StringMap MF() { return extra; }
         public string j() { return u; }
         public void a(string name) { u = name; }
     }

@@ -2,7 +2,7 @@ using System;
 
 namespace bj210Q {
     /// <summary>A string map: P puts, O gets.</summary>
-    class kqG {
+    class StringMap {
         private readonly FDT<string, object> map = new FDT<string, object>();
         public void P(string key, object value) { map.Ad(key, value); }
         public object O(string key) { return map.b(key); }
