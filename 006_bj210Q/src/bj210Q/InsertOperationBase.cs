@@ -7,10 +7,10 @@ namespace bj210Q {
         public new bool N;
         public new FMq<object> E = new FMq<object>();
 
-        public virtual void BF(iG rows) { }
+        public virtual void BF(SubQueryRows rows) { }
         public virtual void Bx(ValueRow row) { }
 
-        public FMq<string> K(iG rows) { return BuildBulkUpdates(rows); }
+        public FMq<string> K(SubQueryRows rows) { return BuildBulkUpdates(rows); }
         public string q() { return GetFileName(); }
 
         /// <summary>Inserts the VALUES row, or the rows of several VALUES rows or of the INSERT's SELECT source (BF).</summary>
@@ -24,7 +24,7 @@ namespace bj210Q {
                 var select = new SqlSelectStatement();
                 select.SetColumns(insert.GetColumns());
                 insert.SetSelect(select);
-                BF(new iG(SubConnection.Names(insert), SubConnection.Rows(insert)));
+                BF(new SubQueryRows(SubConnection.Names(insert), SubConnection.Rows(insert)));
                 kDp.v(cgi, insert.GetValues().Size());
                 return;
             }

@@ -229,7 +229,7 @@ namespace bj210Q {
             return path;
         }
         
-        protected internal FMq<string> BuildBulkUpdates(iG rows) {
+        protected internal FMq<string> BuildBulkUpdates(SubQueryRows rows) {
             FMq<string> batches = new FMq<string>();
             kZ batch = new kZ();
             iD mapping = new iD(rows, cgj.GetInsert().GetSelect().GetColumns(), cgj.GetInsert().GetColumns(), cgj.GetInsert().GetTable(), (EvdeFen.Sql.IDataConnection)W);
@@ -432,7 +432,7 @@ namespace bj210Q {
             if (cgj.GetDelete().GetSelect() != null) {
                 selectTableName = cgj.GetDelete().GetSelect().GetTableName();
                 subConnection = W.uB();
-                iG rows;
+                SubQueryRows rows;
                 try {
                     rows = Vo.Sz(selectTableName) ? null : subConnection.v(new EvdeFen.Sql.SqlTable(selectTableName));
                 }
@@ -460,7 +460,7 @@ namespace bj210Q {
             }
         }
         
-        public virtual void BF(iG rows) {
+        public virtual void BF(SubQueryRows rows) {
             throw new Eq("Generic Delete", "You must override this method.");
         }
         

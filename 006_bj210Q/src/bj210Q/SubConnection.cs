@@ -9,13 +9,13 @@ namespace bj210Q {
         private readonly JiraDataConnection connection;
         public SubConnection(JiraDataConnection connection) { this.connection = connection; }
         /// <summary>The rows of a temporary table ("Issues#TEMP") that the connection holds; once read, the table is cleared.</summary>
-        public iG v(SqlTable table) {
+        public SubQueryRows v(SqlTable table) {
             var temp = connection.CR().Values.b("temp:" + table.GetName()) as Tuple<string[], List<string[]>>;
             if (temp == null) {
                 throw new Eq("500", "The table '" + table.GetName() + "' does not exist.");
             }
             connection.CR().Values.Ad("temp:" + table.GetName(), null);
-            return new iG(temp.Item1, temp.Item2);
+            return new SubQueryRows(temp.Item1, temp.Item2);
         }
 
         /// <summary>Adds the VALUES rows of an INSERT into a temporary table to the rows the connection holds for it; the count added.</summary>

@@ -354,7 +354,7 @@ namespace bj210Q
         /// Issues are created in batches through the bulk endpoint; every other table is posted one
         /// row at a time.
         /// </summary>
-        public override void BF(iG rows) {
+        public override void BF(SubQueryRows rows) {
         
             if(Vo.ao(((RestOperation)this).E, "Issues")) {
             
