@@ -605,7 +605,7 @@ namespace bj210Q
 		private string[] GetUrlTemplates(string srcDB)
 		{
 			bool isParam = this.parameters.wT() != 0 || this.d.h() != 0;
-			xAq urlMap = new xAq();
+			EndpointTemplates urlMap = new EndpointTemplates();
 			urlMap.W(this.ckm, isParam);
 			FDT<EvdeFen.Sql.StatementType, string[]> _urlMap8 = urlMap.v.b(srcDB.ToLower());
 			string[] result;
