@@ -44,9 +44,9 @@ namespace bj210Q
 
         public void RecurseFulfill(string fulfills)
         {
-            // The key is passed through xak.K before lookup, so keys stored in OperatorRequires
+            // The key is passed through ClauseKeys.K before lookup, so keys stored in OperatorRequires
             // must use the same form.
-            fulfills = xak.K(fulfills);
+            fulfills = ClauseKeys.K(fulfills);
             if (OperatorRequires.ContainsKey(fulfills))
             {
                 List<string> pendingFulfills = OperatorRequires[fulfills];

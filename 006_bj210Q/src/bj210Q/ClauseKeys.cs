@@ -2,7 +2,7 @@ using System;
 
 namespace bj210Q {
     /// <summary>Lower-cases a clause key so that requirement keys compare alike.</summary>
-    static class xak {
+    static class ClauseKeys {
         public static string K(string s) { return s == null ? null : s.ToLowerInvariant(); }
     }
 }
