@@ -57,7 +57,7 @@ namespace bj210Q {
         /// <summary>The rows of the result set that meet every condition.</summary>
         private sealed class Filtered : ResultSetBase {
             private readonly List<SqlConditionNode> conditions;
-            private readonly FDT<string, int> columns = new FDT<string, int>();
+            private readonly LookupMap<string, int> columns = new LookupMap<string, int>();
 
             public Filtered(IResultSet inner, List<SqlConditionNode> conditions) : base(inner) {
                 this.conditions = conditions;

@@ -3,7 +3,7 @@ using EvdeFen.Sql;
 
 namespace bj210Q {
   class EndpointConfiguration {
-    public FDT<string, FDT<EvdeFen.Sql.StatementType, string[]>> Endpoints;
+    public LookupMap<string, LookupMap<EvdeFen.Sql.StatementType, string[]>> Endpoints;
     /// <summary>
     /// Each call assigns a new map to Endpoints, so tables from an earlier call do not carry over.
     /// isCloud selects the hosted edition's endpoints; useUserSearch matters only when isCloud is
@@ -14,11 +14,11 @@ namespace bj210Q {
       // no entry for a statement type gets no endpoint for it; for example, "dashboards" registers
       // only Select. Braced parts such as {id}, {key}, {issueid} and {jql} are placeholders inside
       // the template strings.
-      Endpoints = new FDT<string, FDT<StatementType, string[]>>();
+      Endpoints = new LookupMap<string, LookupMap<StatementType, string[]>>();
       {
         // Each table block builds its own p, so no two tables share the same per-statement map or
         // array instance.
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         // The two search templates select comments across issues, without or with a {jql} filter.
         // The issue/... templates address a single issue by id or key, or one comment by {id}.
         p.Ad(StatementType.Select, new string[]{"search?expand=comment&fields=comment,updated,created", "search?jql={jql}&expand=comment&fields=comment,updated,created", "issue/{issueid}/comment", "issue/{issuekey}/comment", "issue/{issueid}/comment/{id}"});
@@ -28,7 +28,7 @@ namespace bj210Q {
         Endpoints.Ad("comments", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"search"});
         p.Ad(StatementType.Insert, new string[]{"issue"});
         // Paired templates take either the numeric id or the key of the same item, and this
@@ -38,17 +38,17 @@ namespace bj210Q {
         Endpoints.Ad("issues", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"dashboard", "dashboard/{id}"});
         Endpoints.Ad("dashboards", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"groups/picker"});
         Endpoints.Ad("groups", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"issuetype", "issuetype/{id}"});
         p.Ad(StatementType.Insert, new string[]{"issuetype"});
         p.Ad(StatementType.Update, new string[]{"issuetype/{id}"});
@@ -56,19 +56,19 @@ namespace bj210Q {
         Endpoints.Ad("issuetypes", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"role", "role/{id}"});
         p.Ad(StatementType.Update, new string[]{"role/{id}"});
         p.Ad(StatementType.Delete, new string[]{"role/{id}"});
         Endpoints.Ad("roles", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"project/{projectid}/role", "project/{projectkey}/role"});
         Endpoints.Ad("projectroles", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         // The hosted edition lists projects through project/search, and the self-run edition
         // through plain project. Both keep the same expand list, and the by-id and by-key
         // templates are identical in both branches.
@@ -84,7 +84,7 @@ namespace bj210Q {
         Endpoints.Ad("projects", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         // This uses the same edition split as "projects" but registers only the listing template.
         // Keep its expand list in step with the "projects" block so both tables receive the same
         // project fields.
@@ -97,7 +97,7 @@ namespace bj210Q {
         Endpoints.Ad("projectsissuetypes", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         // The listing templates use camel-case {projectId} and {projectKey}, unlike the lower-case
         // {projectid} used by "projectroles". The placeholder spelling must match whatever fills
         // the templates in.
@@ -108,7 +108,7 @@ namespace bj210Q {
         Endpoints.Ad("projectversions", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"project/{projectId}/components", "project/{projectKey}/components", "component/{id}"});
         p.Ad(StatementType.Insert, new string[]{"component"});
         p.Ad(StatementType.Update, new string[]{"component/{id}"});
@@ -116,7 +116,7 @@ namespace bj210Q {
         Endpoints.Ad("projectcomponents", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"board", "board/{id}"});
         p.Ad(StatementType.Insert, new string[]{"board"});
         // Boards register Select, Insert and Delete but no Update entry.
@@ -124,7 +124,7 @@ namespace bj210Q {
         Endpoints.Ad("boards", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         // Sprints have no listing template here; sprints for a board are read through the
         // "boardsprints" table.
         p.Ad(StatementType.Select, new string[]{"sprint/{id}"});
@@ -134,34 +134,34 @@ namespace bj210Q {
         Endpoints.Ad("sprints", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"board/{boardId}/sprint"});
         Endpoints.Ad("boardsprints", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"sprint/{sprintid}/issue", "sprint/{sprintid}/issue?jql={jql}"});
         Endpoints.Ad("sprintissues", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"board/{boardid}/issue", "board/{boardid}/issue?jql={jql}"});
         Endpoints.Ad("boardissues", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"board/{boardid}/configuration"});
         Endpoints.Ad("boardconfiguration", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"issue/{issueid}/votes", "issue/{issuekey}/votes"});
         p.Ad(StatementType.Insert, new string[]{"issue/{issueid}/votes", "issue/{issuekey}/votes"});
         p.Ad(StatementType.Delete, new string[]{"issue/{issueid}/votes", "issue/{issuekey}/votes"});
         Endpoints.Ad("votes", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         // The classic user/search endpoint is used whenever the caller asks for it or the self-run
         // edition is targeted. Only a hosted target with useUserSearch false switches to
         // users/search. The group/member entry stays the same in both branches.
@@ -181,64 +181,64 @@ namespace bj210Q {
         Endpoints.Ad("users", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"mypermissions"});
         Endpoints.Ad("mypermissions", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"permissions"});
         Endpoints.Ad("permissions", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"status", "status/{id}", "status/{name}"});
         Endpoints.Ad("statuses", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"issue/{issueid}/watchers", "issue/{issuekey}/watchers"});
         p.Ad(StatementType.Insert, new string[]{"issue/{issueid}/watchers", "issue/{issuekey}/watchers"});
         p.Ad(StatementType.Delete, new string[]{"issue/{issueid}/watchers", "issue/{issuekey}/watchers"});
         Endpoints.Ad("watchers", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"workflow"});
         Endpoints.Ad("workflows", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"field"});
         p.Ad(StatementType.Insert, new string[]{"field"});
         Endpoints.Ad("fields", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         // This shares the "field" template with the "fields" table but registers only Select, so
         // custom fields cannot be inserted through this table.
         p.Ad(StatementType.Select, new string[]{"field"});
         Endpoints.Ad("issuecustomfields", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"configuration"});
         Endpoints.Ad("configuration", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         // The listing form expands jql, but the single-filter form expands sharedUsers instead;
         // the two expand lists differ on purpose in these strings.
         p.Ad(StatementType.Select, new string[]{"filter/search?expand=jql,subscriptions,sharePermissions", "filter/{id}?expand=sharedUsers,subscriptions,sharePermissions"});
         Endpoints.Ad("filters", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"filter/favourite"});
         Endpoints.Ad("favouritefilters", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"search?expand=attachment&fields=attachment,created,updated", "search?jql={jql}&expand=attachment&fields=attachment,created,updated"});
         // Unlike the other per-issue templates, these attachment templates end with a slash.
         // Deletion goes through attachment/{id}, with no issue in the path.
@@ -247,7 +247,7 @@ namespace bj210Q {
         Endpoints.Ad("attachments", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         // Worklogs register six Select templates: two search forms, list by issue id or key, and
         // one worklog by issue id or key plus {id}.
         p.Ad(StatementType.Select, new string[]{"search?expand=worklog&fields=worklog,updated,created,project", "search?jql={jql}&expand=worklog&fields=worklog,updated,created,project", "issue/{issueid}/worklog", "issue/{issuekey}/worklog", "issue/{issueid}/worklog/{id}", "issue/{issuekey}/worklog/{id}"});
@@ -257,7 +257,7 @@ namespace bj210Q {
         Endpoints.Ad("worklogs", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         // Only the hosted edition gets the extra per-issue issue/{issueid}/changelog template. The
         // self-run edition reads change logs solely through the search endpoints with the
         // changelog expansion.
@@ -270,117 +270,117 @@ namespace bj210Q {
         Endpoints.Ad("issuechangelogs", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"search?expand=transitions&fields=transitions,created,updated", "search?jql={jql}&expand=transitions&fields=transitions,created,updated"});
         Endpoints.Ad("issuetransitions", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"search?expand=fixVersions&fields=fixVersions,created,updated", "search?jql={jql}&expand=fixVersions&fields=fixVersions,created,updated"});
         Endpoints.Ad("issuefixversions", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"search?expand=versions&fields=versions,created,updated", "search?jql={jql}&expand=versions&fields=versions,created,updated"});
         Endpoints.Ad("issueaffectedversions", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"search?expand=issuelinks&fields=issuelinks,created,updated", "search?jql={jql}&expand=issuelinks&fields=issuelinks,created,updated"});
         Endpoints.Ad("issuelinks", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"issueLinkType", "issueLinkType/{id}"});
         Endpoints.Ad("issuelinktypes", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"search?expand=components&fields=components,created,updated", "search?jql={jql}&expand=components&fields=components,created,updated"});
         Endpoints.Ad("issuecomponents", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"search?expand=subtasks&fields=subtasks,created,updated", "search?jql={jql}&expand=subtasks&fields=subtasks,created,updated"});
         Endpoints.Ad("issuesubtasks", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         // Security levels are reached only through their scheme, so a {securityschemeid} value is
         // required here.
         p.Ad(StatementType.Select, new string[]{"issuesecurityschemes/{securityschemeid}"});
         Endpoints.Ad("securitylevels", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"issuesecurityschemes", "issuesecurityschemes/{id}"});
         Endpoints.Ad("securityschemes", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         // Epics are read singly by id or key, or listed per board through {boardId}.
         p.Ad(StatementType.Select, new string[]{"epic/{id}", "epic/{key}", "board/{boardId}/epic"});
         Endpoints.Ad("epics", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"projectCategory", "projectCategory/{id}"});
         Endpoints.Ad("projectcategories", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"auditing/record"});
         Endpoints.Ad("audit", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"priority", "priority/{id}"});
         Endpoints.Ad("issuepriorities", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"settings/columns"});
         Endpoints.Ad("issuenavigatordefaultcolumns", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"resolution", "resolution/{id}"});
         Endpoints.Ad("issueresolutions", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"application-properties/advanced-settings"});
         Endpoints.Ad("advancedsettings", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         // This list is identical to the "statuses" list, so both tables read from the same
         // endpoints, and a change to one usually belongs in the other.
         p.Ad(StatementType.Select, new string[]{"status", "status/{id}", "status/{name}"});
         Endpoints.Ad("workflowstatuses", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"statuscategory", "statuscategory/{id}", "statuscategory/{key}"});
         Endpoints.Ad("workflowstatuscategories", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"configuration/timetracking/list"});
         Endpoints.Ad("timetrackingproviders", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"project/type", "project/type/{key}"});
         Endpoints.Ad("projecttypes", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"applicationrole", "applicationrole/{key}"});
         Endpoints.Ad("applicationroles", p);
       }
       {
-        var p = new FDT<StatementType, string[]>();
+        var p = new LookupMap<StatementType, string[]>();
         p.Ad(StatementType.Select, new string[]{"customFieldOption/{id}", "customField/{CustomFieldId}/option"});
         Endpoints.Ad("issuecustomfieldoptions", p);
       }

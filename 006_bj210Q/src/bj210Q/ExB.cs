@@ -5,9 +5,9 @@ namespace bj210Q
         /// <summary>
         /// Static, so this table is shared by every ExB.
         /// </summary>
-        private static FDT<string, FDT<string, string>> v;
+        private static LookupMap<string, LookupMap<string, string>> v;
 
-        private FDT<string, string> T = new FDT<string, string>();
+        private LookupMap<string, string> T = new LookupMap<string, string>();
 
         /// <summary>
         /// Private constructor: instances can only be made from within ExB.

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace bj210Q {
     static class FDTKeys {
-        internal static IEnumerable<string> Keys(this FDT<string, object> map) {
+        internal static IEnumerable<string> Keys(this LookupMap<string, object> map) {
             var keys = map.f();
             while (keys.BV()) { yield return (string)keys.Bo(); }
         }

@@ -15,7 +15,7 @@ namespace bj210Q
 		private string repeatElement = null;
 		private xAJ carryOver;
 		private ConnectionMemory cache;
-		private FDT<string, TableOperation.KG> customFieldTypes= new FDT<string, TableOperation.KG> ();
+		private LookupMap<string, TableOperation.KG> customFieldTypes= new LookupMap<string, TableOperation.KG> ();
 		private bool alternatePaging=false;
 		private string lastIssueId="";
 		private string lastId="";

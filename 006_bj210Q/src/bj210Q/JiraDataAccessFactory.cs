@@ -9,8 +9,8 @@ namespace bj210Q
 		/// <summary>
 		/// Operation names map to types when the operation is dispatched.
 		/// </summary>
-		public static FDT<string, Type> TypeRegistry=new FDT<string, Type> ();
-		public static FDT<string, Type> FallbackTypes=null;
+		public static LookupMap<string, Type> TypeRegistry=new LookupMap<string, Type> ();
+		public static LookupMap<string, Type> FallbackTypes=null;
 		public static EvdeFen.Sql.DbOptionBuilder OptionBuilder=new EvdeFen.Sql.DbOptionBuilder ();
 		public static EvdeFen.Sql.IDataAccess CreateDataAccess (EvdeFen.Sql.IDataConnection connection, EvdeFen.Sql.DataAccessOptions options)
 		{

@@ -607,7 +607,7 @@ namespace bj210Q
 			bool isParam = this.parameters.wT() != 0 || this.d.h() != 0;
 			EndpointTemplates urlMap = new EndpointTemplates();
 			urlMap.W(this.ckm, isParam);
-			FDT<EvdeFen.Sql.StatementType, string[]> _urlMap8 = urlMap.v.b(srcDB.ToLower());
+			LookupMap<EvdeFen.Sql.StatementType, string[]> _urlMap8 = urlMap.v.b(srcDB.ToLower());
 			string[] result;
 			if (_urlMap8 == null)
 			{

@@ -10,7 +10,7 @@ namespace bj210Q {
     class OperationContext {
         private readonly ValueRow settings;
         private readonly ValueRow input;
-        private readonly FDT<string, object> objects = new FDT<string, object>();
+        private readonly LookupMap<string, object> objects = new LookupMap<string, object>();
         private ValueRow output = new ValueRow();
         internal readonly List<ValueRow> Rows = new List<ValueRow>();
         public OperationContext(ValueRow settings, ValueRow input) { this.settings = settings; this.input = input ?? new ValueRow(); }

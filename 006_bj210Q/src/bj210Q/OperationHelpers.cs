@@ -8,9 +8,9 @@ namespace bj210Q {
     static class OperationHelpers {
         /// <summary>The table's metadata, as ListTables and ListViews report it (kept in the context).</summary>
         public static TableInfo t(OperationContext context, string table, bool required) {
-            var tables = context.CC("tables") as FDT<string, TableInfo>;
+            var tables = context.CC("tables") as LookupMap<string, TableInfo>;
             if (tables == null) {
-                tables = new FDT<string, TableInfo>();
+                tables = new LookupMap<string, TableInfo>();
                 foreach (IOperationStep list in new IOperationStep[] { new ListTablesOperation(), new ListViewsOperation() }) {
                     foreach (var row in Sub(context, null).QJ(list, Sub(context, null).CQ())) {
                         var extras = new List<string>();
@@ -54,7 +54,7 @@ namespace bj210Q {
         /// <summary>The table's metadata as the connection last listed it (OperationHelpers.t keeps it there).</summary>
         public static TableInfo j(IDataConnection connection, string catalog, string schema, string table, bool a, bool b) {
             var sq = connection as JiraDataConnection;
-            var tables = sq == null ? null : sq.CR().Values.b("tables") as FDT<string, TableInfo>;
+            var tables = sq == null ? null : sq.CR().Values.b("tables") as LookupMap<string, TableInfo>;
             return (tables == null ? null : tables.b(table)) ?? new TableInfo(table);
         }
         /// <summary>The table's columns as the connection last listed them.</summary>
@@ -94,7 +94,7 @@ namespace bj210Q {
         }
         public static int MF(string typeName, int defaultType) { return Vo.ao(typeName, "aggregate") ? JsonTypeCodes<kW>.a : defaultType; }
         public static void Aj(ColumnInfo[] columns, SubConnection connection, kqJ<ValueRow> rows) { }
-        public static void K(OperationContext context, FDT<string, koU> outputs, object owner) { }
+        public static void K(OperationContext context, LookupMap<string, koU> outputs, object owner) { }
         /// <summary>Whether an operator is in a column's supported list ("=,!=,IS,IS_NOT").</summary>
         public static bool Mc(string supportedOperators, ComparisonType operation) {
             string op = new SqlCriteria(null, operation, null).GetOperatorAsString().Replace(' ', '_');

@@ -13,7 +13,7 @@ namespace bj210Q {
         private const string Operations = "MELMETRO.JIRAADOOPS.";
 
         /// <summary>The script block (by method) that calls each operation.</summary>
-        private static readonly FDT<string, string> Methods = new FDT<string, string>();
+        private static readonly LookupMap<string, string> Methods = new LookupMap<string, string>();
 
         static OperationLayer() {
             Methods.Ad("SELECT", "GET");

@@ -12,7 +12,7 @@ namespace bj210Q {
         public Jn U = new Jn();
         public SqlStatement C;
         public FMq<kpp> N = new FMq<kpp>();
-        public FDT<string, kpH> d = new FDT<string, kpH>();
+        public LookupMap<string, kpH> d = new LookupMap<string, kpH>();
         public int cgr = 50;
         public string cgq = "0";
 

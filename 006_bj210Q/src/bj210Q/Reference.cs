@@ -304,7 +304,7 @@ namespace bj210Q {
             return "/json";
         }
         
-        protected internal void RegisterXPaths(FDT<string, KG> customFields, string repeatXPath) {
+        protected internal void RegisterXPaths(LookupMap<string, KG> customFields, string repeatXPath) {
             RestOperation.j(cgk, "__total", "/json/total");
             RestOperation.j(cgk, "__isLast", "/json/isLast");
             if (Vo.ao(E, "Audit")) {
@@ -493,7 +493,7 @@ namespace bj210Q {
         public virtual void uZ(OperationContext context) {
             Bm(context);
             q();
-            OperationHelpers.K(context, new FDT<string, koU>(), new object());
+            OperationHelpers.K(context, new LookupMap<string, koU>(), new object());
         }
         
         public override void BA() {

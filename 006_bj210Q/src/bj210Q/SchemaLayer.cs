@@ -10,7 +10,7 @@ namespace bj210Q {
     class SchemaLayer : DataAccessLayer {
         private TableInfo[] tables;
         private TableInfo[] views;
-        private readonly FDT<string, ColumnInfo[]> columns = new FDT<string, ColumnInfo[]>();
+        private readonly LookupMap<string, ColumnInfo[]> columns = new LookupMap<string, ColumnInfo[]>();
 
         public SchemaLayer(IDataConnection connection, IDataAccess inner) : base(connection, inner) { }
 

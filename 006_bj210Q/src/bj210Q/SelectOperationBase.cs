@@ -25,7 +25,7 @@ namespace bj210Q {
         public virtual void Su(ValueRow row) { }
 
         /// <summary>Registers the columns' paths (custom fields into the map) under the repeat path.</summary>
-        public void v(FDT<string, KG> customFields, string repeatXPath) {
+        public void v(LookupMap<string, KG> customFields, string repeatXPath) {
             RegisterXPaths(customFields, repeatXPath);
         }
 

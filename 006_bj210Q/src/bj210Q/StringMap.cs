@@ -3,7 +3,7 @@ using System;
 namespace bj210Q {
     /// <summary>A string map: P puts, O gets.</summary>
     class StringMap {
-        private readonly FDT<string, object> map = new FDT<string, object>();
+        private readonly LookupMap<string, object> map = new LookupMap<string, object>();
         public void P(string key, object value) { map.Ad(key, value); }
         public object O(string key) { return map.b(key); }
     }

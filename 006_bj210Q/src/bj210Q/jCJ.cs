@@ -124,14 +124,14 @@ namespace bj210Q
     
     class kZZ : ReplyRowHandler
     {
-        private FDT<string, TableOperation.KG> customFieldTypes;
+        private LookupMap<string, TableOperation.KG> customFieldTypes;
     
         /// <summary>
         /// SN must run before ST; ST dereferences this map without a null check.
         /// </summary>
         public override void SN(OperationContext context) {
         
-            customFieldTypes = (FDT<string, TableOperation.KG>)context.CC("CustomFieldsType");
+            customFieldTypes = (LookupMap<string, TableOperation.KG>)context.CC("CustomFieldsType");
         }
         
         /// <summary>
@@ -513,8 +513,8 @@ namespace bj210Q
     class xAE : ReplyRowHandler
     {
         private FMq<kpV> columns;
-        private FDT<string, string> handledTypes = new FDT<string, string>();
-        private FDT<string, string> handledSystems = new FDT<string, string>();
+        private LookupMap<string, string> handledTypes = new LookupMap<string, string>();
+        private LookupMap<string, string> handledSystems = new LookupMap<string, string>();
         private bool useSimpleNames = false;
         private bool skip;
         private FMq<string> usedNames = new FMq<string>();

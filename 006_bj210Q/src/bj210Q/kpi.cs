@@ -4,7 +4,7 @@ namespace bj210Q {
     /// <summary>A table's description and extra info, as ListTables and ListViews report it.</summary>
     class kpi {
         internal readonly string Name; internal string Description;
-        internal readonly FDT<string, string> Extra = new FDT<string, string>();
+        internal readonly LookupMap<string, string> Extra = new LookupMap<string, string>();
         public kpi(string name) { Name = name; }
         public void SV(string description) { Description = description; }
         public void h(string key, string value) { Extra.Ad(key, value); }

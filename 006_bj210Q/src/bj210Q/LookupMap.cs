@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace bj210Q {
     /// <summary>A map; string keys compare without case. b returns null for a missing key.</summary>
-    class FDT<K, V> {
+    class LookupMap<K, V> {
         private readonly Dictionary<K, V> map = typeof(K) == typeof(string)
             ? new Dictionary<K, V>((IEqualityComparer<K>)StringComparer.OrdinalIgnoreCase)
             : new Dictionary<K, V>();
