@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 namespace bj210Q {
-    static class FDTKeys {
+    static class LookupMapKeys {
         internal static IEnumerable<string> Keys(this LookupMap<string, object> map) {
             var keys = map.f();
             while (keys.BV()) { yield return (string)keys.Bo(); }
