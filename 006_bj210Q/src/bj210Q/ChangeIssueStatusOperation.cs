@@ -31,7 +31,7 @@ namespace bj210Q
 			kL body=new kL ();
 			body.d ("/json/transition/id", transitionId, JsonTypeCodes<kW>.agw);
 			string url=Vo.GE(op.CQ ("BaseApiUrl")+"issue/{0}/transitions", new string[1]{issue});
-			xAL request=new xAL (op);
+			JiraRequestStep request=new JiraRequestStep (op);
 			request.l (body.ToString (), url);
 			request.n ("post");
 			op.CA ().Cp ("*");

@@ -16,7 +16,7 @@ namespace bj210Q
 		}
 		public void uZ (OperationContext op)
 		{
-			xAL request=new xAL ();
+			JiraRequestStep request=new JiraRequestStep ();
 			ValueRow input=op.CQ ();
 			Vo.bD (op.Cu (), input,false);
 			bool check=!Vo.Sz(op.CQ ("AttachmentId")) && !Vo.Sz(op.CQ ("FileLocation"));
@@ -64,7 +64,7 @@ namespace bj210Q
 					path += op.CQ ("FileName");
 				}
 			}
-			request=new xAL (op, (kDx)new kDH (op, path));
+			request=new JiraRequestStep (op, (kDx)new kDH (op, path));
 			request.l (null, content);
 			request.n ("get");
 			op.CA ().Cp ("*");

@@ -5,7 +5,7 @@ namespace bj210Q {
     sealed class GetTimeTrackingSettingsOperation : IOperationStep {
         public string Ax() { return ""; }
         public void uZ(OperationContext context) {
-            var request = new xAL(context);
+            var request = new JiraRequestStep(context);
             request.l(null, context.CQ("BaseApiUrl") + "configuration/timetracking/options");
             foreach (var row in request.n("get")) {
                 context.CA().CZ(row.CS());

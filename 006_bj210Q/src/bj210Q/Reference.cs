@@ -37,7 +37,7 @@ namespace bj210Q {
         }
         
         public override void BA() {
-            cgn = new xAL();
+            cgn = new JiraRequestStep();
             this.U = new kZL();
             base.s = new JqlQueryBuilder();
         }
@@ -205,7 +205,7 @@ namespace bj210Q {
                 request.b("get");
                 request.t("/json");
                 context.QR("OpSettings", request);
-                ValueRow[] rows = context.QJ(new xAL(), requestSettings);
+                ValueRow[] rows = context.QJ(new JiraRequestStep(), requestSettings);
                 if (rows.Length == 1) {
                     timezone = rows[0].Cx("Timezone");
                 }

@@ -46,7 +46,7 @@ namespace bj210Q
 				}
 			}
 			string url=Vo.GE(op.CQ ("BaseApiUrl")+"issue/{0}/attachments", new string[1]{issue});
-			xAL request=new xAL (op);
+			JiraRequestStep request=new JiraRequestStep (op);
 			ValueRow input=op.CQ ();
 			Vo.bD (op.Cu (), input, false);
 			input.wB ("url", url);

@@ -8,16 +8,16 @@ namespace bj210Q
 	/// Request wrapper for the service: authentication, uploads, rate-limit timing and error
 	/// mapping.
 	/// </summary>
-	class xAL : RestRequestStep
+	class JiraRequestStep : RestRequestStep
 	{
 		private int rateLimitDelay=-1;
-		public xAL ()
+		public JiraRequestStep ()
 		{
 		}
-		public xAL (OperationContext op):base(op)
+		public JiraRequestStep (OperationContext op):base(op)
 		{
 		}
-		public xAL (OperationContext op, kDx handler):base(op, handler)
+		public JiraRequestStep (OperationContext op, kDx handler):base(op, handler)
 		{
 		}
 		private string CreateSsoToken(OperationContext op)
