@@ -13,7 +13,7 @@ namespace bj210Q
 		private bool isSearch=false;
 		private bool isWorklogs=false;
 		private string repeatElement = null;
-		private xAJ carryOver;
+		private ParentIssueFields carryOver;
 		private ConnectionMemory cache;
 		private LookupMap<string, TableOperation.KG> customFieldTypes= new LookupMap<string, TableOperation.KG> ();
 		private bool alternatePaging=false;
@@ -39,7 +39,7 @@ namespace bj210Q
 			if (!skip) {
 				// The cached carry-over is read and then removed, so each page token is consumed
 				// once.
-				this.carryOver = (xAJ)kDq.P (this.cache, base.G);
+				this.carryOver = (ParentIssueFields)kDq.P (this.cache, base.G);
 				this.cache.eS (base.G);
 				parts = Vo.GF (base.G, ":");
 				// A token such as "50:IssueId:10001" splits into three parts. The query is
@@ -178,7 +178,7 @@ namespace bj210Q
 			bool skip=(tableTotal<=tableMax || Vo.ao(issueId, this.lastIssueId));
 			if (!skip) {
 				pageToken = "0:IssueId:" + issueId;
-				kDq.n (this.cache, pageToken, (object)new xAJ (row));
+				kDq.n (this.cache, pageToken, (object)new ParentIssueFields (row));
 				this.chc.VL (pageToken);
 			}
 			this.lastIssueId = issueId;

@@ -7,7 +7,7 @@ namespace bj210Q
 	/// Parent issue fields kept between paging calls so child rows can be filled. Consumed marks
 	/// that the child pages were already queued.
 	/// </summary>
-	class xAJ
+	class ParentIssueFields
 	{
 		internal bool Consumed=false;
 		internal string IssueId;
@@ -16,7 +16,7 @@ namespace bj210Q
 		internal string IssueUpdatedDate;
 		internal string ProjectId;
 		internal string ProjectName;
-		public xAJ (ValueRow row)
+		public ParentIssueFields (ValueRow row)
 		{
 			this.IssueId = row.Cx ("IssueId");
 			this.IssueKey = row.Cx ("IssueKey");
