@@ -73,7 +73,7 @@ namespace bj210Q {
             base.BQ();
             if (cgn != null) {
                 if (Vo.ao(E, "ProjectRoles")) {
-                    cgn.E(typeof(xAr), kDM.sY.Custom);
+                    cgn.E(typeof(ProjectRolesHandler), kDM.sY.Custom);
                 } else if (Vo.ao(E, "Issues")) {
                     cgn.E(typeof(kZZ), kDM.sY.Custom);
                 } else if (Vo.ao(E, "IssueCustomFields")) {

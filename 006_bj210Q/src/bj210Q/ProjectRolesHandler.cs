@@ -8,14 +8,14 @@ namespace bj210Q
 	/// <summary>
 	/// Builds Roles rows for one project from a map of role name to role URL.
 	/// </summary>
-	class xAr : ReplyRowHandler
+	class ProjectRolesHandler : ReplyRowHandler
 	{
 		private OperationContext context;
 		private FMq<ValueRow> rows= new FMq<ValueRow> ();
 		private string projectId=null;
 		private string projectKey=null;
 
-		public xAr (): base (true, true)
+		public ProjectRolesHandler (): base (true, true)
 		{
 		}
 
