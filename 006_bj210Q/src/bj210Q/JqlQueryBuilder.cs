@@ -413,9 +413,9 @@ namespace bj210Q
 			return false;
 		}
 
-		private static xAV GetServiceParams(string srcDB, bool isJIRAServer)
+		private static WriteColumns GetServiceParams(string srcDB, bool isJIRAServer)
 		{
-			xAV retMap = new xAV();
+			WriteColumns retMap = new WriteColumns();
 			if (Vo.ao(srcDB, "ProjectVersions"))
 			{
 				retMap.P("ProjectId");
@@ -807,7 +807,7 @@ namespace bj210Q
 			{
 				this.columnValues = base.C.GetColumns();
 			}
-			xAV serviceParams = JqlQueryBuilder.GetServiceParams(this.Q, this.ckm);
+			WriteColumns serviceParams = JqlQueryBuilder.GetServiceParams(this.Q, this.ckm);
 			foreach (SqlColumn c in this.columnValues)
 			{
 				TF expr = new TF();

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace bj210Q {
     /// <summary>The columns an INSERT or UPDATE of a table must or may carry: P required, a given, K checks.</summary>
-    class xAV {
+    class WriteColumns {
         public readonly LookupMap<string, FMq<string>> cku = new LookupMap<string, FMq<string>>();
         private readonly List<string> required = new List<string>();
         private readonly List<string> given = new List<string>();
