@@ -49,10 +49,10 @@ namespace bj210Q
 
 		private bool isSpecifiedFields = false;
 		private bool useJql = false;
-		private kcq jqlBuilder = new kcq();
+		private TextBuilder jqlBuilder = new TextBuilder();
 		private string fields = null;
 		private bool conservativeJql = false;
-		private kcq orderBy = new kcq();
+		private TextBuilder orderBy = new TextBuilder();
 
 		public override void BR(EvdeFen.Sql.SqlStatement sqlStatement)
 		{
@@ -66,7 +66,7 @@ namespace bj210Q
 
 		public override void Bp(EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns)
 		{
-			kcq clause = new kcq();
+			TextBuilder clause = new TextBuilder();
 			Hashtable names2 = new Hashtable();
 			foreach (SqlColumn sqlColumn in columns)
 			{
@@ -186,7 +186,7 @@ namespace bj210Q
 			if (operation == EvdeFen.Sql.ComparisonType.IN || operation == EvdeFen.Sql.ComparisonType.NOT_IN)
 			{
 				setEntity = true;
-				kcq sb = new kcq("(");
+				TextBuilder sb = new TextBuilder("(");
 				int i = 0;
 				while (i < right.eV().wT())
 				{
@@ -561,7 +561,7 @@ namespace bj210Q
 			}
 		}
 
-		private void AppendTableFilter(kcq buf)
+		private void AppendTableFilter(TextBuilder buf)
 		{
 			string extrasql;
 			if (Vo.ao(this.Q, "Attachments"))
@@ -675,7 +675,7 @@ namespace bj210Q
 
 		private string EscapeJql(string tmpS)
 		{
-			kcq sb = new kcq();
+			TextBuilder sb = new TextBuilder();
 			char[] chars = tmpS.ToCharArray();
 			int i = 0;
 			while (i < chars.Length)
@@ -968,7 +968,7 @@ namespace bj210Q
 		{
 			date = this.TrimQuotes(date);
 			date = this.TrimParentheses(date);
-			kcq sbDates = new kcq();
+			TextBuilder sbDates = new TextBuilder();
 			if (date.Contains(","))
 			{
 				sbDates.BT('(').BT('"');

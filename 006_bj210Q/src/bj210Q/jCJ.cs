@@ -160,7 +160,7 @@ namespace bj210Q
         
         private string ReadValue(TableOperation.KG field, ValueRow row) {
         
-            kcq result = new kcq();
+            TextBuilder result = new TextBuilder();
         
             if(field.Q == TableOperation.Kz.CASCADING_SELECT) {
             
@@ -194,7 +194,7 @@ namespace bj210Q
                 // With no underscore LastIndexOf returns -1, so the insertion point becomes 0 and
                 // the placeholder lands at the start of the name.
                 int lastUnderscore = field.A.LastIndexOf("_");
-                kcq indexedName = new kcq(field.A);
+                TextBuilder indexedName = new TextBuilder(field.A);
                 indexedName.wx(lastUnderscore + 1, "{0}_");
                 // The "{0}" placeholders are filled with a running index below, so candidates
                 // cover both plain keys and indexed keys; e.g. "customfield_10_x" with the index
