@@ -26,7 +26,7 @@ namespace bj210Q
 			} else {
 				url += "field/";
 			}
-			JiraRequestStep request=new JiraRequestStep (op, (kDx)this.CreateResponseHandler (op));
+			JiraRequestStep request=new JiraRequestStep (op, (ReplyReader)this.CreateResponseHandler (op));
 			request.l (this.BuildFieldBody (op), url);
 			request.n ("post");
 		}

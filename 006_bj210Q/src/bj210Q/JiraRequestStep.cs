@@ -17,7 +17,7 @@ namespace bj210Q
 		public JiraRequestStep (OperationContext op):base(op)
 		{
 		}
-		public JiraRequestStep (OperationContext op, kDx handler):base(op, handler)
+		public JiraRequestStep (OperationContext op, ReplyReader handler):base(op, handler)
 		{
 		}
 		private string CreateSsoToken(OperationContext op)
@@ -81,7 +81,7 @@ namespace bj210Q
 				base.v.v ("file", this.F.CQ ("filename"), content);
 			}
 		}
-		public override kDx Bd()
+		public override ReplyReader Bd()
 		{
 			kDr handler =new kDr(this.F, false);
 			handler.F.s (kn.T);
@@ -89,7 +89,7 @@ namespace bj210Q
 			handler.F.a ("json");
 			handler.F.X (this);
 			handler.BJ ();
-			kDx result=handler;
+			ReplyReader result=handler;
 			return result;
 		}
 

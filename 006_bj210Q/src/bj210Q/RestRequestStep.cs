@@ -18,13 +18,13 @@ namespace bj210Q {
         protected internal RestRequest chi = new RestRequest();
         protected internal sr v = new sr();
         protected internal sp A;
-        private kDx handler;
+        private ReplyReader handler;
         private string postData;
         private readonly List<ReplyRowHandler> rowHandlers = new List<ReplyRowHandler>();
 
         public RestRequestStep() { }
         public RestRequestStep(OperationContext op) { F = op; }
-        public RestRequestStep(OperationContext op, kDx handler) { F = op; this.handler = handler; }
+        public RestRequestStep(OperationContext op, ReplyReader handler) { F = op; this.handler = handler; }
 
         /// <summary>An error status and its message.</summary>
         public sealed class sp {
@@ -58,7 +58,7 @@ namespace bj210Q {
         }
 
         public virtual void Sw(string value) { postData = value; }
-        public virtual kDx Bd() { return handler; }
+        public virtual ReplyReader Bd() { return handler; }
         public virtual void Sk(Exception ex) { if (ex != null) { throw ex; } }
         public virtual void S(string name, string value) { }
         public virtual void C(int code, string message) { }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace bj210Q {
     /// <summary>A reply reader with its repeat paths (N) and the step it reports to.</summary>
-    class kDr : kDx {
+    class kDr : ReplyReader {
         public readonly List<string> N = new List<string>();
         public readonly kDw F = new kDw();
         public kDr(OperationContext context, bool single) { }

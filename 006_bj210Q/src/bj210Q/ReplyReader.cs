@@ -2,5 +2,5 @@ using System;
 
 namespace bj210Q {
     /// <summary>Reads a reply's rows.</summary>
-    class kDx { }
+    class ReplyReader { }
 }
