@@ -64,7 +64,7 @@ namespace bj210Q
 					path += op.CQ ("FileName");
 				}
 			}
-			request=new JiraRequestStep (op, (ReplyReader)new kDH (op, path));
+			request=new JiraRequestStep (op, (ReplyReader)new FileReplyReader (op, path));
 			request.l (null, content);
 			request.n ("get");
 			op.CA ().Cp ("*");

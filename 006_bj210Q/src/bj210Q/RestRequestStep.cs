@@ -150,7 +150,7 @@ namespace bj210Q {
                 Sk(new Eq(v.Status.ToString(), message));
                 return new ValueRow[0];
             }
-            var download = handler as kDH ?? Bd() as kDH;
+            var download = handler as FileReplyReader ?? Bd() as FileReplyReader;
             if (download != null) {
                 File.WriteAllBytes(download.Path, content);
                 return new ValueRow[0];
