@@ -70,13 +70,13 @@ namespace bj210Q
 			return result;
 		}
 
-		private kDr CreateResponseHandler (OperationContext op)
+		private PathReplyReader CreateResponseHandler (OperationContext op)
 		{
-			kDr handler=new kDr (op, false);
+			PathReplyReader handler=new PathReplyReader (op, false);
 			handler.N.Add ("/json");
 			handler.SQ (this);
 			handler.BJ ();
-			kDr result=handler;
+			PathReplyReader result=handler;
 			return result;
 		}
 	}

@@ -83,7 +83,7 @@ namespace bj210Q
 		}
 		public override ReplyReader Bd()
 		{
-			kDr handler =new kDr(this.F, false);
+			PathReplyReader handler =new PathReplyReader(this.F, false);
 			handler.F.s (kn.T);
 			handler.F.l ('_');
 			handler.F.a ("json");

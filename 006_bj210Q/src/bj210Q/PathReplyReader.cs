@@ -3,10 +3,10 @@ using System.Collections.Generic;
 
 namespace bj210Q {
     /// <summary>A reply reader with its repeat paths (N) and the step it reports to.</summary>
-    class kDr : ReplyReader {
+    class PathReplyReader : ReplyReader {
         public readonly List<string> N = new List<string>();
         public readonly kDw F = new kDw();
-        public kDr(OperationContext context, bool single) { }
+        public PathReplyReader(OperationContext context, bool single) { }
         public void SQ(object owner) { }
         public void BJ() { }
     }
