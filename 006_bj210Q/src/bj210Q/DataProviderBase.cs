@@ -9,6 +9,6 @@ namespace bj210Q {
         protected IDataAccess Access;
         protected DataProviderBase(IDataConnection connection, IDataAccess access) { d = connection; Access = access; }
         public virtual void BZ(SQLQuery query) { }
-        public virtual List<sH> So(string table) { return new List<sH>(); }
+        public virtual List<ColumnLink> So(string table) { return new List<ColumnLink>(); }
     }
 }

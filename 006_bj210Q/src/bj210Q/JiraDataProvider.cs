@@ -31,46 +31,46 @@ namespace bj210Q
         /// Returns the parent links for table ru. Each entry names a column of this table, then the
         /// parent table and its column. Unknown tables get an empty list.
         /// </summary>
-        public override System.Collections.Generic.List<sH> So(string ru)
+        public override System.Collections.Generic.List<ColumnLink> So(string ru)
         {
-            System.Collections.Generic.List<sH> result = new System.Collections.Generic.List<sH>();
+            System.Collections.Generic.List<ColumnLink> result = new System.Collections.Generic.List<ColumnLink>();
             if (Tq.a(ru, "ProjectVersions") || Tq.a(ru, "ProjectComponents") || Tq.a(ru, "ProjectRoles"))
             {
-                result.Add(new sH("ProjectId", "Projects", "Id"));
-                result.Add(new sH("ProjectKey", "Projects", "Key"));
+                result.Add(new ColumnLink("ProjectId", "Projects", "Id"));
+                result.Add(new ColumnLink("ProjectKey", "Projects", "Key"));
                 // ProjectRoles gets only the two project links, with no Id link to itself.
                 if (Tq.a(ru, "ProjectVersions"))
                 {
-                    result.Add(new sH("Id", "ProjectVersions", "Id"));
+                    result.Add(new ColumnLink("Id", "ProjectVersions", "Id"));
                 }
                 else if (Tq.a(ru, "ProjectComponents"))
                 {
-                    result.Add(new sH("Id", "ProjectComponents", "Id"));
+                    result.Add(new ColumnLink("Id", "ProjectComponents", "Id"));
                 }
             }
             else if (Tq.a(ru, "BoardSprints") || Tq.a(ru, "BoardIssues") || Tq.a(ru, "BoardConfiguration"))
             {
-                result.Add(new sH("BoardId", "Boards", "Id"));
+                result.Add(new ColumnLink("BoardId", "Boards", "Id"));
             } else if (Tq.a(ru, "Sprints"))
             {
-                result.Add(new sH("Id", "BoardSprints", "Id"));
+                result.Add(new ColumnLink("Id", "BoardSprints", "Id"));
             }else if(Tq.a(ru, "SprintIssues"))
             {
-                result.Add(new sH("SprintId", "Sprints", "Id"));
+                result.Add(new ColumnLink("SprintId", "Sprints", "Id"));
                 // SprintIssues maps SprintId both to Sprints.Id and to its own SprintId column.
-                result.Add(new sH("SprintId", "SprintIssues", "SprintId"));
+                result.Add(new ColumnLink("SprintId", "SprintIssues", "SprintId"));
             }
             else if (Tq.a(ru, "Epics"))
             {
-                result.Add(new sH("BoardId", "Boards", "Id"));
-                result.Add(new sH("Id", "Epics", "Id"));
+                result.Add(new ColumnLink("BoardId", "Boards", "Id"));
+                result.Add(new ColumnLink("Id", "Epics", "Id"));
                 // Epics link to Boards by BoardId and to themselves by both Id and Key.
-                result.Add(new sH("Key", "Epics", "Key"));
+                result.Add(new ColumnLink("Key", "Epics", "Key"));
             }
             else if (Tq.a(ru, "SecurityLevels"))
             {
-                result.Add(new sH("SecuritySchemeId", "SecuritySchemes", "Id"));
-                result.Add(new sH("Id", "SecurityLevels", "Id"));
+                result.Add(new ColumnLink("SecuritySchemeId", "SecuritySchemes", "Id"));
+                result.Add(new ColumnLink("Id", "SecurityLevels", "Id"));
             }
             return result;
         }

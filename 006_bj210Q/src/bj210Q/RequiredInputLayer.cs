@@ -33,7 +33,7 @@ namespace bj210Q {
             if (Array.Exists(inputs, input => named.Exists(n => Vo.ao(n, input)))) {
                 return Inner.ExecuteQuery(statement, parameters, behavior);
             }
-            sH link = new JiraDataProvider(Connection, this).So(table).Find(l => !Vo.ao(l.ParentTable, table) && Array.Exists(inputs, input => Vo.ao(input, l.Column)));
+            ColumnLink link = new JiraDataProvider(Connection, this).So(table).Find(l => !Vo.ao(l.ParentTable, table) && Array.Exists(inputs, input => Vo.ao(input, l.Column)));
             if (link == null) {
                 return Inner.ExecuteQuery(statement, parameters, behavior);
             }
