@@ -3,7 +3,7 @@ using System;
 namespace bj210Q {
     /// <summary>ListColumns: o the columns found; BY names the schema file of each table.</summary>
     abstract class ListColumnsOperationBase : TableOperation {
-        public FMq<kpV> o = new FMq<kpV>();
+        public FMq<ListedColumn> o = new FMq<ListedColumn>();
 
         public virtual StringMap BY() { return new StringMap(); }
 

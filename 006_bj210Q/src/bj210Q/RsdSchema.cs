@@ -71,7 +71,7 @@ namespace bj210Q {
             }
         }
 
-        public static IEnumerable<kpV> Columns(string fileName) {
+        public static IEnumerable<ListedColumn> Columns(string fileName) {
             string path = PathOf(fileName);
             if (!File.Exists(path)) {
                 throw new Eq("500", "The table script '" + fileName + "' was not found.");
@@ -79,7 +79,7 @@ namespace bj210Q {
             XNamespace other = "http://apiscript.com/other?v1";
             var doc = XDocument.Load(path);
             foreach (var attr in doc.Descendants().Where(e => e.Name.LocalName == "attr")) {
-                var column = new kpV((string)attr.Attribute("name"));
+                var column = new ListedColumn((string)attr.Attribute("name"));
                 column.A = (string)attr.Attributes().FirstOrDefault(a => a.Name.LocalName == "type" && a.Name.Namespace != XNamespace.None) ?? "string";
                 column.cgs = Vo.aw((string)attr.Attribute("readonly"), false);
                 foreach (var a in attr.Attributes()) {

@@ -512,7 +512,7 @@ namespace bj210Q
     
     class xAE : ReplyRowHandler
     {
-        private FMq<kpV> columns;
+        private FMq<ListedColumn> columns;
         private LookupMap<string, string> handledTypes = new LookupMap<string, string>();
         private LookupMap<string, string> handledSystems = new LookupMap<string, string>();
         private bool useSimpleNames = false;
@@ -520,7 +520,7 @@ namespace bj210Q
         private FMq<string> usedNames = new FMq<string>();
         private bool isCloud;
     
-        public xAE(FMq<kpV> columns)
+        public xAE(FMq<ListedColumn> columns)
             : base(true, true) {
         
             this.columns = columns;
@@ -599,44 +599,44 @@ namespace bj210Q
                     separator = "_";
                 }
             
-                FMq<kpV> extraColumns = new FMq<kpV>();
+                FMq<ListedColumn> extraColumns = new FMq<ListedColumn>();
                 string fieldPath = "fields" + separator + id;
             
                 if(fieldKind == TableOperation.Kz.PROJECT) {
                 
-                    kpV keyColumn = new kpV(name + "Key");
+                    ListedColumn keyColumn = new ListedColumn(name + "Key");
                     keyColumn.t("other:relativexpath", fieldPath + "/key");
                     extraColumns.Add(keyColumn);
-                    kpV nameColumn = new kpV(name + "Name");
+                    ListedColumn nameColumn = new ListedColumn(name + "Name");
                     nameColumn.cgs = true;
                     nameColumn.t("other:relativexpath", fieldPath + "/name");
                     extraColumns.Add(nameColumn);
                 } else if(fieldKind == TableOperation.Kz.RESOLUTION) {
                 
-                    kpV nameColumn = new kpV(name + "_Name");
+                    ListedColumn nameColumn = new ListedColumn(name + "_Name");
                     nameColumn.t("other:relativexpath", fieldPath + "/name");
                     extraColumns.Add(nameColumn);
-                    kpV displayNameColumn = new kpV(name + "_DisplayName");
+                    ListedColumn displayNameColumn = new ListedColumn(name + "_DisplayName");
                     displayNameColumn.cgs = true;
                     displayNameColumn.t("other:relativexpath", fieldPath + "/displayName");
                     extraColumns.Add(displayNameColumn);
                 } else if(fieldKind == TableOperation.Kz.MULTISELECT) {
                 
-                    kpV nameColumn = new kpV(name + "_Names");
+                    ListedColumn nameColumn = new ListedColumn(name + "_Names");
                     nameColumn.t("other:relativexpath", fieldPath + "_name");
                     extraColumns.Add(nameColumn);
-                    kpV displayNameColumn = new kpV(name + "_DisplayNames");
+                    ListedColumn displayNameColumn = new ListedColumn(name + "_DisplayNames");
                     displayNameColumn.cgs = true;
                     displayNameColumn.t("other:relativexpath", fieldPath + "_displayname");
                     extraColumns.Add(displayNameColumn);
                 } else if(fieldKind == TableOperation.Kz.PRIORITY) {
                 
-                    kpV priorityColumn = new kpV(name);
+                    ListedColumn priorityColumn = new ListedColumn(name);
                     priorityColumn.t("other:relativexpath", fieldPath + "/name");
                     extraColumns.Add(priorityColumn);
                 } else if(isTempo) {
                 
-                    kpV tempoColumn = new kpV(name);
+                    ListedColumn tempoColumn = new ListedColumn(name);
                 
                     if(Vo.ao(name, "Iteration Field")) {
                     
@@ -656,7 +656,7 @@ namespace bj210Q
                             tempoColumn.cgs = true;
                             tempoColumn.t("other:relativexpath", fieldPath + "/value");
                             extraColumns.Add(tempoColumn);
-                            kpV idColumn = new kpV(name + "Id");
+                            ListedColumn idColumn = new ListedColumn(name + "Id");
                             idColumn.t("other:relativexpath", fieldPath + "/id");
                             idColumn.t("other:insertXPath", "fields/" + id);
                             extraColumns.Add(idColumn);
@@ -669,7 +669,7 @@ namespace bj210Q
                             tempoColumn.cgs = true;
                             tempoColumn.t("other:relativexpath", fieldPath + (Vo.ao(dataType, "option2") ? "/value" : "/name"));
                             extraColumns.Add(tempoColumn);
-                            kpV idColumn = new kpV("AccountId");
+                            ListedColumn idColumn = new ListedColumn("AccountId");
                             idColumn.t("other:relativexpath", fieldPath + "/id");
                             idColumn.t("other:insertXPath", "fields/" + id);
                             extraColumns.Add(idColumn);
@@ -682,7 +682,7 @@ namespace bj210Q
                     }
                 } else if(isEpic) {
                 
-                    kpV epicColumn = new kpV(name);
+                    ListedColumn epicColumn = new ListedColumn(name);
                 
                     if(Vo.ao(name, "Epic Status")) {
                     
@@ -707,7 +707,7 @@ namespace bj210Q
                     string mappedType = this.MapDataType(dataType);
                     string cfClause = "cf[" + customId + "]";
                 
-                    foreach(kpV column in extraColumns) {
+                    foreach(ListedColumn column in extraColumns) {
                     
                         column.A = mappedType;
                         column.u = this.MakeColumnName(column.u);
@@ -741,7 +741,7 @@ namespace bj210Q
                 }
             }
         
-            kpV fieldColumn = new kpV(this.MakeColumnName(name));
+            ListedColumn fieldColumn = new ListedColumn(this.MakeColumnName(name));
             fieldColumn.A = this.MapDataType(dataType);
         
             if(!Vo.Sz(operators)) {
@@ -891,7 +891,7 @@ namespace bj210Q
         /// </summary>
         private bool IsKnownColumn(string key) {
         
-            foreach(kpV column in columns) {
+            foreach(ListedColumn column in columns) {
             
                 StringMap info = column.MF();
                 string urlName = (string)info.O("other:urlname");
@@ -923,7 +923,7 @@ namespace bj210Q
         
         private void RenameExistingColumns() {
         
-            foreach(kpV column in columns) {
+            foreach(ListedColumn column in columns) {
             
                 string current = column.j();
                 column.a(this.MakeColumnName(current));
