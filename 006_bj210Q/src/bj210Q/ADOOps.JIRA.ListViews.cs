@@ -16,11 +16,11 @@ namespace bj210Q
 
 		public override void BB ()
 		{
-			kpi view = new kpi ("Watchers");
+			ListedTable view = new ListedTable ("Watchers");
 			view.SV ("Query the available Watchers in JIRA.");
 			view.h ("other:XPath", "/json/watchers");
 			this.H.Add (view);
-			view = new kpi ("IssueChangelogs");
+			view = new ListedTable ("IssueChangelogs");
 			view.SV ("Query the available IssueChangelogs in JIRA.");
 			// Changelog rows repeat per changed item, so one history entry can yield several rows.
 			view.h ("other:RepeatElement", "ItemField");
@@ -28,23 +28,23 @@ namespace bj210Q
 			view.h ("other:IsSearch", "true");
 			view.h ("other:XPath", "/json/values");
 			this.H.Add (view);
-			view = new kpi ("Roles");
+			view = new ListedTable ("Roles");
 			view.SV ("Query the available Roles in JIRA.");
 			this.H.Add (view);
-			view = new kpi ("FavouriteFilters");
+			view = new ListedTable ("FavouriteFilters");
 			view.SV ("Query the favourite filters in JIRA.");
 			this.H.Add (view);
 			bool isServer=!this.T;
 			if (!isServer) {
-				view = new kpi ("Filters");
+				view = new ListedTable ("Filters");
 				view.SV ("Query the set up Filters in JIRA.");
 				view.h ("other:XPath", "/json/values");
 				this.H.Add (view);
-				view = new kpi ("IssueCustomFieldOptions");
+				view = new ListedTable ("IssueCustomFieldOptions");
 				view.SV ("Query custom field options in JIRA.");
 				view.h ("other:XPath", "/json/values");
 				this.H.Add (view);
-				view = new kpi ("TimeTrackingProviders");
+				view = new ListedTable ("TimeTrackingProviders");
 				view.SV ("Query the list of all time tracking providers.");
 				this.H.Add (view);
 			}

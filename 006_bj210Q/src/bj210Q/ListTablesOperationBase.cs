@@ -4,7 +4,7 @@ using System.Linq;
 namespace bj210Q {
     /// <summary>ListTables: j the tables found, then the tables with a script of their own.</summary>
     abstract class ListTablesOperationBase : TableOperation {
-        public FMq<kpi> j = new FMq<kpi>();
+        public FMq<ListedTable> j = new FMq<ListedTable>();
         public virtual void Bm() { }
         public virtual void BL() { }
 
@@ -17,7 +17,7 @@ namespace bj210Q {
                     j.Add(table);
                 }
             }
-            kpi.Push(cgi, j);
+            ListedTable.Push(cgi, j);
         }
     }
 }

@@ -4,7 +4,7 @@ using System.Linq;
 namespace bj210Q {
     /// <summary>ListViews: H the views found, then the read-only tables with a script of their own.</summary>
     abstract class ListViewsOperationBase : TableOperation {
-        public FMq<kpi> H = new FMq<kpi>();
+        public FMq<ListedTable> H = new FMq<ListedTable>();
 
         public override void uZ(OperationContext context) {
             Bm(context);
@@ -15,7 +15,7 @@ namespace bj210Q {
                     H.Add(view);
                 }
             }
-            kpi.Push(cgi, H);
+            ListedTable.Push(cgi, H);
         }
     }
 }

@@ -30,7 +30,7 @@ namespace bj210Q {
         /// The tables with a script of their own (TableName.rsd; the *Internal.rsd files hold the
         /// columns of tables listed by name): views when the script only reads (a GET block alone).
         /// </summary>
-        public static IEnumerable<kpi> Tables(bool views) {
+        public static IEnumerable<ListedTable> Tables(bool views) {
             if (!Directory.Exists(Folder())) {
                 yield break;
             }
@@ -43,7 +43,7 @@ namespace bj210Q {
                 if (readOnly != views) {
                     continue;
                 }
-                var table = new kpi(Path.GetFileNameWithoutExtension(path));
+                var table = new ListedTable(Path.GetFileNameWithoutExtension(path));
                 var info = doc.Root.Elements().FirstOrDefault(e => e.Name.LocalName == "info");
                 table.SV(info == null ? null : (string)info.Attribute("desc"));
                 yield return table;

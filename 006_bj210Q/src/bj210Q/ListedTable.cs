@@ -2,15 +2,15 @@ using System;
 
 namespace bj210Q {
     /// <summary>A table's description and extra info, as ListTables and ListViews report it.</summary>
-    class kpi {
+    class ListedTable {
         internal readonly string Name; internal string Description;
         internal readonly LookupMap<string, string> Extra = new LookupMap<string, string>();
-        public kpi(string name) { Name = name; }
+        public ListedTable(string name) { Name = name; }
         public void SV(string description) { Description = description; }
         public void h(string key, string value) { Extra.Ad(key, value); }
 
         /// <summary>Pushes the tables as result rows: name, description and extra info.</summary>
-        internal static void Push(OperationContext context, FMq<kpi> tables) {
+        internal static void Push(OperationContext context, FMq<ListedTable> tables) {
             foreach (var table in tables) {
                 context.Qm("TableName", table.Name);
                 context.Qm("Description", table.Description);
