@@ -126,7 +126,7 @@ namespace bj210Q
 
 		private bool defaultOrder = true;
 
-		public override bool uw(EvdeFen.Sql.SqlExpression sqlExpression, FMq<kpH> filters, bool allowCfc)
+		public override bool uw(EvdeFen.Sql.SqlExpression sqlExpression, FMq<ClientComparison> filters, bool allowCfc)
 		{
 			if (sqlExpression is EvdeFen.Sql.SqlCondition && (this.useJql || this.conservativeJql))
 			{
@@ -174,7 +174,7 @@ namespace bj210Q
 			bool isMirror = Vo.aw(left.x.GetExtraInfo("other:mirror"), false);
 			if (isMirror)
 			{
-				this.d.Ad(left.x.GetColumnName().ToLower(), new kpH(left.F, right.F, operation, left.x));
+				this.d.Ad(left.x.GetColumnName().ToLower(), new ClientComparison(left.F, right.F, operation, left.x));
 			}
 			return this.AddComparison(operation, left, right, allowCfc, subExpr);
 		}

@@ -12,7 +12,7 @@ namespace bj210Q {
         public Jn U = new Jn();
         public SqlStatement C;
         public FMq<kpp> N = new FMq<kpp>();
-        public LookupMap<string, kpH> d = new LookupMap<string, kpH>();
+        public LookupMap<string, ClientComparison> d = new LookupMap<string, ClientComparison>();
         public int cgr = 50;
         public string cgq = "0";
 
@@ -20,7 +20,7 @@ namespace bj210Q {
         public virtual void BR(SqlStatement statement) {
             Bp(statement.GetColumns());
             if (statement.GetCriteria() != null) {
-                uw(statement.GetCriteria(), new FMq<kpH>(), false);
+                uw(statement.GetCriteria(), new FMq<ClientComparison>(), false);
             }
             var query = statement as SqlQueryStatement;
             if (query != null && query.GetOrderBy() != null) {
@@ -32,7 +32,7 @@ namespace bj210Q {
         public virtual void Bp(SqlCollection<SqlColumn> columns) { }
         public virtual bool Bd(SqlOrderSpec order) { return false; }
         /// <summary>Turns a condition into parameters; a comparison of a column with a value goes to L.</summary>
-        public virtual bool uw(SqlExpression expression, FMq<kpH> filters, bool allowCfc) {
+        public virtual bool uw(SqlExpression expression, FMq<ClientComparison> filters, bool allowCfc) {
             var criteria = expression as SqlCriteria;
             if (criteria != null) {
                 var column = criteria.GetLeft() as SqlColumn;

@@ -13,7 +13,7 @@ namespace EvdeFen.Sql.VirtualTable {
         /// <summary>Whether the server can run the condition.</summary>
         protected internal virtual bool eH(SqlExpression node) {
             var builder = v;
-            return builder != null && builder.uw(node, new FMq<kpH>(), false);
+            return builder != null && builder.uw(node, new FMq<ClientComparison>(), false);
         }
         public virtual IQueryEvaluationResult CanExecuteCUD(SQLQuery query) { return new DF(ResultInfo.None); }
     }
