@@ -55,7 +55,7 @@ namespace bj210Q
 			string name=input.Cx ("Name");
 			string type=input.Cx ("Type");
 			string searcherKey=input.Cx ("SearcherKey");
-			kZ json=new kZ ();
+			JsonPathDocument json=new JsonPathDocument ();
 			json.v ("/json/name", name, JsonTypeCodes<kW>.T);
 			json.v ("/json/type", type, JsonTypeCodes<kW>.T);
 			// A description is sent only when it is given; name, type and searcherKey are always

@@ -890,7 +890,7 @@ namespace bj210Q
 
 		private string BuildJsonBody(FMq<VV> params3)
 		{
-			kZ urlStr = new kZ();
+			JsonPathDocument urlStr = new JsonPathDocument();
 			VV obj;
 			using (kqZ<VV> enumerator = params3.O())
 			{

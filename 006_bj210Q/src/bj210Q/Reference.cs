@@ -83,7 +83,7 @@ namespace bj210Q {
         }
         
         public string I(FMq<JqlQueryBuilder.sj> fields, string tableName, bool skipSubTask, bool useDocumentFormat, OperationContext context) {
-            kZ json = new kZ();
+            JsonPathDocument json = new JsonPathDocument();
             for (int index = 0; index < fields.wT(); index++) {
                 JqlQueryBuilder.sj field = fields.QG(index);
                 if (Vo.aw(field.s.GetExtraInfo("other:readonly"), false)) {
@@ -231,7 +231,7 @@ namespace bj210Q {
         
         protected internal FMq<string> BuildBulkUpdates(SubQueryRows rows) {
             FMq<string> batches = new FMq<string>();
-            kZ batch = new kZ();
+            JsonPathDocument batch = new JsonPathDocument();
             iD mapping = new iD(rows, cgj.GetInsert().GetSelect().GetColumns(), cgj.GetInsert().GetColumns(), cgj.GetInsert().GetTable(), (EvdeFen.Sql.IDataConnection)W);
             string[] sourceNames = mapping.j;
             EvdeFen.Sql.ColumnInfo[] targetColumns = mapping.Y;
@@ -252,7 +252,7 @@ namespace bj210Q {
                 if (count == 50) {
                     count = 0;
                     batches.Add(batch.ToString());
-                    batch = new kZ();
+                    batch = new JsonPathDocument();
                 }
             }
             if (count != 0) {
@@ -261,7 +261,7 @@ namespace bj210Q {
             return batches;
         }
         
-        private void AddDocumentField(kZ json, string fieldName, string text) {
+        private void AddDocumentField(JsonPathDocument json, string fieldName, string text) {
             json.v("/JSON/fields/" + fieldName + "/type", "doc", JsonTypeCodes<kW>.T);
             json.v("/JSON/fields/" + fieldName + "/version", "1", JsonTypeCodes<kW>.agw);
             json.v("/JSON/fields/" + fieldName + "/content[0]/type", "paragraph", JsonTypeCodes<kW>.T);
