@@ -902,15 +902,15 @@ namespace bj210Q
 					if (Vo.ao(key, "fields"))
 					{
 						value = ToJsonArray(value);
-						urlStr.v("/JSON/" + key, value, ki.h);
+						urlStr.v("/JSON/" + key, value, QueryBodyTypeCodes.h);
 					}
 					else if (Vo.ao(key, "maxResults") || Vo.ao(key, "startAt"))
 					{
-						urlStr.v("/JSON/" + key, value, ki.C);
+						urlStr.v("/JSON/" + key, value, QueryBodyTypeCodes.C);
 					}
 					else
 					{
-						urlStr.v("/JSON/" + key, value, ki.e);
+						urlStr.v("/JSON/" + key, value, QueryBodyTypeCodes.e);
 					}
 				}
 			}
