@@ -120,7 +120,7 @@ namespace bj210Q
 					// IssueCustomFieldOptions.
 					check=((base.v.I() != 404 && !this.IsMissingRowError(message)) || (Vo.aw(this.F.CQ ("IsStoredProcedure"), false) || Vo.aw(this.F.CQ ("IsTestConnection"), false))) && !isOptionsError;
 					if (!check) {
-						throw new GS ("A row with that key was not found");
+						throw new NotFoundException ("A row with that key was not found");
 					}
 					check = (!message.Contains ("You cannot edit") && !message.Contains ("Unauthorized") && !message.Contains ("401"));
 					if (!check) {

@@ -96,7 +96,7 @@ namespace BackEnd.Tests.bj210Q {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
                 var update = session.Statement("Issues", "UPDATE Issues SET Summary = 'x' WHERE Key = 'PRJ-99'");
-                Assert.Throws<GS>(() => new UpdateOperation().uZ(update));
+                Assert.Throws<NotFoundException>(() => new UpdateOperation().uZ(update));
             }
         }
 
