@@ -139,10 +139,10 @@ namespace bj210Q
 							throw ErrorFactory.s ("401", "You are not authorized for this operation.");
 						}
 					} else {
-						check = !(ex is MB);
+						check = !(ex is RateLimitException);
 						if (!check) {
-							((MB)ex).j(this.rateLimitDelay);
-							throw (MB)ex;
+							((RateLimitException)ex).j(this.rateLimitDelay);
+							throw (RateLimitException)ex;
 						}
 						throw new Eq ("JIRA Exception", Vo.QK (ex));
 					}
