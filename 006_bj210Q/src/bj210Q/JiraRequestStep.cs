@@ -155,8 +155,8 @@ namespace bj210Q
 			bool check = !Vo.ao(name, "X-Ratelimit-Reset");
 			if (!check) {
 				try {
-					long resetTime = ES.d (value, false, true).Es ();
-					long delay = resetTime - ES.J ().Es ();
+					long resetTime = JiraDate.d (value, false, true).Es ();
+					long delay = resetTime - JiraDate.J ().Es ();
 					// Example: a reset 2000 ms from now gives a delay of 2100 ms. A date that
 					// fails to parse leaves the delay unchanged.
 					this.rateLimitDelay = (int)delay + 100;

@@ -341,7 +341,7 @@ namespace bj210Q
 					}
 					else
 					{
-						ES kz = ES.q(value, this.dateTimeFormat);
+						JiraDate kz = JiraDate.q(value, this.dateTimeFormat);
 						if ((operation == EvdeFen.Sql.ComparisonType.SMALLER || operation == EvdeFen.Sql.ComparisonType.SMALLER_EQUAL) && Vo.aw(c.GetExtraInfo("other:forceExecModel"), false))
 						{
 							kz.E(1);
@@ -372,7 +372,7 @@ namespace bj210Q
 					}
 					else
 					{
-						value = ES.d(value, false, true).VY("yyyy-MM-dd");
+						value = JiraDate.d(value, false, true).VY("yyyy-MM-dd");
 					}
 				}
 				if (!setEntity && (type == 16 || type == 5 || type == 6))
@@ -827,10 +827,10 @@ namespace bj210Q
 					}
 					if (ci.GetDataType() == 6 && !Vo.Sz(expr.F))
 					{
-						ES datetime;
+						JiraDate datetime;
 						if ((Vo.ao(this.Q, "worklogs") && Vo.ao(ci.GetColumnName(), "Started")) || Vo.ao(this.Q, "sprints") || Vo.ao(ci.GetExtraInfo("other:customFieldType"), "datetime"))
 						{
-							datetime = ES.d(expr.F, false, true);
+							datetime = JiraDate.d(expr.F, false, true);
 							string value = datetime.VY("");
 							if (kcV.K(value, value.Length - 4).Contains(":"))
 							{
@@ -840,7 +840,7 @@ namespace bj210Q
 						}
 						else
 						{
-							datetime = ES.q(expr.F, this.dateTimeFormat);
+							datetime = JiraDate.q(expr.F, this.dateTimeFormat);
 							expr.F = datetime.VY("yyyy-MM-dd HH:mm");
 						}
 					}
@@ -986,11 +986,11 @@ namespace bj210Q
 					}
 					if (isDate)
 					{
-						date2 = ES.d(date2, false, true).VY("yyyy-MM-dd");
+						date2 = JiraDate.d(date2, false, true).VY("yyyy-MM-dd");
 					}
 					else
 					{
-						date2 = ES.q(date2, this.dateTimeFormat).VY("yyyy-MM-dd HH:mm");
+						date2 = JiraDate.q(date2, this.dateTimeFormat).VY("yyyy-MM-dd HH:mm");
 					}
 					sbDates.BT(date2).BT('"');
 					first2 = false;
