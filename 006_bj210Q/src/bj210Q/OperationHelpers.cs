@@ -48,7 +48,7 @@ namespace bj210Q {
 
         /// <summary>A column type name as a type code: 16 string, 5 date, 6 datetime, 3 boolean, 8 integer, 9 decimal.</summary>
         internal static int TypeCode(string typeName) { return ZZ.r(typeName); }
-        public static ColumnInfo t(string column, Jn table) {
+        public static ColumnInfo t(string column, TableColumns table) {
             return table.Find(column) ?? new ColumnInfo(column, 16, 0);
         }
         /// <summary>The table's metadata as the connection last listed it (OperationHelpers.t keeps it there).</summary>
@@ -58,13 +58,13 @@ namespace bj210Q {
             return (tables == null ? null : tables.b(table)) ?? new TableInfo(table);
         }
         /// <summary>The table's columns as the connection last listed them.</summary>
-        public static Jn D(IDataConnection connection, string table) {
+        public static TableColumns D(IDataConnection connection, string table) {
             var sq = connection as JiraDataConnection;
-            return (sq == null ? null : sq.CR().Values.b("columns:" + table) as Jn) ?? new Jn();
+            return (sq == null ? null : sq.CR().Values.b("columns:" + table) as TableColumns) ?? new TableColumns();
         }
         /// <summary>The table's columns, as ListColumns reports them (kept in the context).</summary>
-        public static Jn E(OperationContext context, string table) {
-            var known = context.CC("columns:" + table) as Jn;
+        public static TableColumns E(OperationContext context, string table) {
+            var known = context.CC("columns:" + table) as TableColumns;
             if (known != null) { return known; }
             var sub = Sub(context, table);
             var columns = new List<ColumnInfo>();
@@ -78,7 +78,7 @@ namespace bj210Q {
                 columns.Add(new ColumnInfo(ordinal++, null, null, table, row.Cx("ColumnName"), TypeCode(row.Cx("DataType")), 0, 0, 0, 0, false, false, false, true,
                     Vo.aw(row.Cx("ReadOnly"), false), Vo.aw(row.Cx("key"), false), false, row.Cx("desc"), null, extras));
             }
-            known = new Jn(columns.ToArray());
+            known = new TableColumns(columns.ToArray());
             context.QR("columns:" + table, known);
             var connection = context.CC("connection") as JiraDataConnection;
             if (connection != null) { connection.CR().Values.Ad("columns:" + table, known); }

@@ -9,7 +9,7 @@ namespace bj210Q {
     abstract class QueryBuilder {
         public string Q;
         public StatementType F = StatementType.SELECT;
-        public Jn U = new Jn();
+        public TableColumns U = new TableColumns();
         public SqlStatement C;
         public FMq<kpp> N = new FMq<kpp>();
         public LookupMap<string, ClientComparison> d = new LookupMap<string, ClientComparison>();
@@ -66,7 +66,7 @@ namespace bj210Q {
         /// <summary>Builds the request from the statement.</summary>
         public void t() { if (C != null) { BR(C); } }
         public string n() { return BN(); }
-        public void K(Jn columns) { U = columns; }
+        public void K(TableColumns columns) { U = columns; }
         public void pp(StatementType type) { F = type; }
         public void ph(string table) { Q = table; }
     }

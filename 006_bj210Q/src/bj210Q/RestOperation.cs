@@ -21,7 +21,7 @@ namespace bj210Q {
         public SqlParser cgj;
         public RestRequestStep cgn;
         public TableSettings U;
-        public Jn v = new Jn();
+        public TableColumns v = new TableColumns();
         public RestRequest Y = new RestRequest();
         public FMq<ValueRow> F = new FMq<ValueRow>();
         public JiraDataConnection W;

@@ -12,7 +12,7 @@ namespace bj210Q {
             foreach (SqlColumn column in selectColumns) { names.Add(column.GetColumnName()); }
             j = names.ToArray();
             var targets = new List<ColumnInfo>();
-            Jn known = OperationHelpers.D(connection, table.GetName());
+            TableColumns known = OperationHelpers.D(connection, table.GetName());
             foreach (SqlColumn column in insertColumns) { targets.Add(OperationHelpers.t(column.GetColumnName(), known)); }
             Y = targets.ToArray();
         }

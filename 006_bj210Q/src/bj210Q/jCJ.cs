@@ -459,7 +459,7 @@ namespace bj210Q
     
     class xAx : ReplyRowHandler
     {
-        Jn issuesTable = new Jn();
+        TableColumns issuesTable = new TableColumns();
         private bool isCustom;
     
         public override void SN(OperationContext context) {

@@ -8,7 +8,7 @@ namespace EvdeFen.Sql.VirtualTable {
         protected internal IDataConnection bdv;
         protected internal SQLQuery bdw;
         protected internal QueryBuilder v;
-        protected internal Jn D;
+        protected internal TableColumns D;
         public virtual void BG() { }
         /// <summary>Whether the server can run the condition.</summary>
         protected internal virtual bool eH(SqlExpression node) {

@@ -4,10 +4,10 @@ using EvdeFen.Sql;
 
 namespace bj210Q {
     /// <summary>A table's columns.</summary>
-    class Jn {
+    class TableColumns {
         private readonly ColumnInfo[] columns;
-        public Jn() : this(new ColumnInfo[0]) { }
-        public Jn(ColumnInfo[] columns) { this.columns = columns; }
+        public TableColumns() : this(new ColumnInfo[0]) { }
+        public TableColumns(ColumnInfo[] columns) { this.columns = columns; }
         public ColumnInfo[] f() { return columns; }
         /// <summary>The column of that name; a name the table lacks is refused.</summary>
         public ColumnInfo U(string name) { return Find(name) ?? throw new Eq("500", "The column '" + name + "' does not exist."); }
