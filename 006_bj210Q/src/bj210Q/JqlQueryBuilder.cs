@@ -331,7 +331,7 @@ namespace bj210Q
 				int type = c.GetDataType();
 				if (!Vo.Sz(c.GetExtraInfo("other:urltype")))
 				{
-					type = ZZ.r(c.GetExtraInfo("other:urltype"));
+					type = ColumnTypeCodes.r(c.GetExtraInfo("other:urltype"));
 				}
 				if (type == 6 && operation != EvdeFen.Sql.ComparisonType.IS && operation != EvdeFen.Sql.ComparisonType.IS_NOT)
 				{

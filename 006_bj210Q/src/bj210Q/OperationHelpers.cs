@@ -47,7 +47,7 @@ namespace bj210Q {
         }
 
         /// <summary>A column type name as a type code: 16 string, 5 date, 6 datetime, 3 boolean, 8 integer, 9 decimal.</summary>
-        internal static int TypeCode(string typeName) { return ZZ.r(typeName); }
+        internal static int TypeCode(string typeName) { return ColumnTypeCodes.r(typeName); }
         public static ColumnInfo t(string column, TableColumns table) {
             return table.Find(column) ?? new ColumnInfo(column, 16, 0);
         }
