@@ -55,7 +55,7 @@ namespace bj210Q
             EvdeFen.Sql.SqlConditionNode condition = sqlStatementNode.GetCriteria();
             // Complete only when there is a WHERE condition that eH accepts. A missing or rejected
             // condition gives None.
-            return condition != null && eH(condition) ? (EvdeFen.Sql.IQueryEvaluationResult)(new DF(EvdeFen.Sql.ResultInfo.Complete)) : (EvdeFen.Sql.IQueryEvaluationResult)(new DF(EvdeFen.Sql.ResultInfo.None));
+            return condition != null && eH(condition) ? (EvdeFen.Sql.IQueryEvaluationResult)(new QueryEvaluationResult(EvdeFen.Sql.ResultInfo.Complete)) : (EvdeFen.Sql.IQueryEvaluationResult)(new QueryEvaluationResult(EvdeFen.Sql.ResultInfo.None));
         }
     }
 }

@@ -15,6 +15,6 @@ namespace EvdeFen.Sql.VirtualTable {
             var builder = v;
             return builder != null && builder.uw(node, new FMq<ClientComparison>(), false);
         }
-        public virtual IQueryEvaluationResult CanExecuteCUD(SQLQuery query) { return new DF(ResultInfo.None); }
+        public virtual IQueryEvaluationResult CanExecuteCUD(SQLQuery query) { return new QueryEvaluationResult(ResultInfo.None); }
     }
 }

@@ -3,9 +3,9 @@ using EvdeFen.Sql;
 
 namespace bj210Q {
     /// <summary>The result of a query evaluation.</summary>
-    class DF : IQueryEvaluationResult {
+    class QueryEvaluationResult : IQueryEvaluationResult {
         private readonly ResultInfo info;
-        public DF(ResultInfo info) { this.info = info; }
+        public QueryEvaluationResult(ResultInfo info) { this.info = info; }
         public ResultInfo GetResultInfo() { return info; }
         public SQLQuery GetExecutableQuery() { return null; }
         public DevOpsConnector.ItemList<object> GetUnsupportedElements() { return new DevOpsConnector.ItemList<object>(); }
