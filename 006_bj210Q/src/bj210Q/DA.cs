@@ -1,7 +1,0 @@
-using System;
-using EvdeFen.Sql;
-
-namespace bj210Q {
-    /// <summary>The always-true condition that marks a filter to run on the client.</summary>
-    static class DA { public static readonly SqlExpression d = new SqlCriteria(new SqlValueExpression(new SqlValue(SqlValueType.BOOLEAN, true))); }
-}
