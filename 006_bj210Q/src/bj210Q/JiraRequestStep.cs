@@ -68,7 +68,7 @@ namespace bj210Q
 				} else {
 					check = Vo.Sz (this.F.CQ ("FilePath"));
 					if (!check) {
-						content = BE.b (this.F, this.F.CQ ("FilePath"), 2);
+						content = UploadFileReader.b (this.F, this.F.CQ ("FilePath"), 2);
 					} else {
 						string code = "500";
 						string message = "Column '{0}' or '{1}' is required.";

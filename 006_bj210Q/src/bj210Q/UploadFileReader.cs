@@ -3,7 +3,7 @@ using System.IO;
 
 namespace bj210Q {
     /// <summary>Reads a local file for upload.</summary>
-    static class BE {
+    static class UploadFileReader {
         public static byte[] b(OperationContext context, string path, int mode) { return File.ReadAllBytes(path); }
     }
 }
