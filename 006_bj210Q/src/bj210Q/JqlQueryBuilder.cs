@@ -169,7 +169,7 @@ namespace bj210Q
 			this.N.Add(new kpp(sqlCondition, EvdeFen.Sql.OperationRank.Where));
 		}
 
-		public override bool L(EvdeFen.Sql.ComparisonType operation, TF left, TF right, bool allowCfc, EvdeFen.Sql.SqlExpression subExpr)
+		public override bool L(EvdeFen.Sql.ComparisonType operation, ComparisonSide left, ComparisonSide right, bool allowCfc, EvdeFen.Sql.SqlExpression subExpr)
 		{
 			bool isMirror = Vo.aw(left.x.GetExtraInfo("other:mirror"), false);
 			if (isMirror)
@@ -179,7 +179,7 @@ namespace bj210Q
 			return this.AddComparison(operation, left, right, allowCfc, subExpr);
 		}
 
-		private bool AddComparison(EvdeFen.Sql.ComparisonType operation, TF left, TF right, bool allowCfc, EvdeFen.Sql.SqlExpression subExpr)
+		private bool AddComparison(EvdeFen.Sql.ComparisonType operation, ComparisonSide left, ComparisonSide right, bool allowCfc, EvdeFen.Sql.SqlExpression subExpr)
 		{
 			string value = right.Ad();
 			bool setEntity = false;
@@ -810,7 +810,7 @@ namespace bj210Q
 			WriteColumns serviceParams = JqlQueryBuilder.GetServiceParams(this.Q, this.ckm);
 			foreach (SqlColumn c in this.columnValues)
 			{
-				TF expr = new TF();
+				ComparisonSide expr = new ComparisonSide();
 				OperationHelpers.z((EvdeFen.Sql.SqlValueExpression)c.GetValueExpr(), expr);
 				JqlQueryBuilder.sj cfi = new JqlQueryBuilder.sj();
 				ColumnInfo ci = this.U.U(c.GetColumnName());

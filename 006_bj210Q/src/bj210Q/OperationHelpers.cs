@@ -124,7 +124,7 @@ namespace bj210Q {
         public static string AQ(FMq<VV> parameters) {
             return parameters.Count == 0 ? "" : "?" + string.Join("&", parameters.Select(p => p.v + "=" + Uri.EscapeDataString(p.S ?? "")));
         }
-        public static void z(SqlValueExpression expression, TF target) {
+        public static void z(SqlValueExpression expression, ComparisonSide target) {
             var value = expression.Evaluate();
             target.F = value == null || value.IsNull() ? null : value.GetValueAsString();
         }

@@ -36,8 +36,8 @@ namespace bj210Q {
             var criteria = expression as SqlCriteria;
             if (criteria != null) {
                 var column = criteria.GetLeft() as SqlColumn;
-                var left = new TF { x = OperationHelpers.t(column == null ? null : column.GetColumnName(), U) };
-                var right = new TF();
+                var left = new ComparisonSide { x = OperationHelpers.t(column == null ? null : column.GetColumnName(), U) };
+                var right = new ComparisonSide();
                 var list = criteria.GetRight() as SqlExpressionList;
                 if (list != null) {
                     foreach (var item in list.GetExprList()) {
@@ -60,7 +60,7 @@ namespace bj210Q {
             return false;
         }
         public virtual void Bi(SqlCondition condition) { }
-        public virtual bool L(ComparisonType operation, TF left, TF right, bool allowCfc, SqlExpression subExpr) { return false; }
+        public virtual bool L(ComparisonType operation, ComparisonSide left, ComparisonSide right, bool allowCfc, SqlExpression subExpr) { return false; }
 
         public void t(SqlStatement statement) { C = statement; }
         /// <summary>Builds the request from the statement.</summary>

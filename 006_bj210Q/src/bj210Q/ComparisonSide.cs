@@ -3,7 +3,7 @@ using EvdeFen.Sql;
 
 namespace bj210Q {
     /// <summary>One side of a comparison: x the column, F the value, eV the IN list.</summary>
-    class TF {
+    class ComparisonSide {
         public ColumnInfo x;
         public string F;
         private readonly FMq<string> values = new FMq<string>();
