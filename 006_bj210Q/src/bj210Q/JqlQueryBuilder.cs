@@ -13,7 +13,7 @@ namespace bj210Q
 		public FMq<JqlQueryBuilder.sj> ckl = new FMq<JqlQueryBuilder.sj>();
 		protected internal string C = "";
 
-		private FMq<VV> parameters = new FMq<VV>();
+		private FMq<RequestParameter> parameters = new FMq<RequestParameter>();
 		private bool isSingleEntity = false;
 
 		public override string BN()
@@ -229,7 +229,7 @@ namespace bj210Q
 				if (isall)
 				{
 					string valueName = Vo.aK(c.GetExtraInfo("other:cudParameterName"), valueString);
-					this.parameters.Add(new VV(valueName, value, op2));
+					this.parameters.Add(new RequestParameter(valueName, value, op2));
 				}
 				forceExecModel = isall;
 			}
@@ -241,7 +241,7 @@ namespace bj210Q
 				}
 				else if (passThroughQueryParam)
 				{
-					this.parameters.Add(new VV("query", value, op2));
+					this.parameters.Add(new RequestParameter("query", value, op2));
 					forceExecModel = !this.AddClientFilter(c, operation);
 				}
 				else
@@ -265,11 +265,11 @@ namespace bj210Q
 					}
 					if ((Vo.ao(valueString, "IssueId") || Vo.ao(valueString, "IssueKey")) && operation == EvdeFen.Sql.ComparisonType.EQUAL)
 					{
-						this.parameters.Add(new VV(valueString, value, op2));
+						this.parameters.Add(new RequestParameter(valueString, value, op2));
 					}
 					else
 					{
-						this.parameters.Add(new VV(vn, value, op2));
+						this.parameters.Add(new RequestParameter(vn, value, op2));
 					}
 					forceExecModel = !this.AddClientFilter(c, operation);
 				}
@@ -306,7 +306,7 @@ namespace bj210Q
 			}
 			else if (Vo.aw(c.GetExtraInfo("other:mirror"), false))
 			{
-				this.parameters.Add(new VV(Vo.SP(originalValue), value));
+				this.parameters.Add(new RequestParameter(Vo.SP(originalValue), value));
 			}
 			else
 			{
@@ -512,17 +512,17 @@ namespace bj210Q
 					}
 					if (this.jqlBuilder.v() > 0)
 					{
-						this.parameters.Add(new VV("jql", this.jqlBuilder.ToString()));
+						this.parameters.Add(new RequestParameter("jql", this.jqlBuilder.ToString()));
 					}
 					if (Vo.ao(this.Q, "issues") || this.isApiException || Vo.ao(this.Q, "SprintIssues") || Vo.ao(this.Q, "BoardIssues"))
 					{
 						this.isSpecifiedFields = false;
-						this.parameters.Add(new VV("fields", this.fields));
+						this.parameters.Add(new RequestParameter("fields", this.fields));
 					}
 				}
 				if (Vo.ao(this.Q, "Groups"))
 				{
-					this.parameters.Add(new VV("maxResults", "1000"));
+					this.parameters.Add(new RequestParameter("maxResults", "1000"));
 				}
 				else
 				{
@@ -533,8 +533,8 @@ namespace bj210Q
 						sizeParam = "limit";
 						startParam = "offset";
 					}
-					this.parameters.Add(new VV(sizeParam, this.cgr + ""));
-					this.parameters.Add(new VV(startParam, this.cgq));
+					this.parameters.Add(new RequestParameter(sizeParam, this.cgr + ""));
+					this.parameters.Add(new RequestParameter(startParam, this.cgq));
 				}
 			}
 			else
@@ -547,7 +547,7 @@ namespace bj210Q
 				{
 					if (!this.HasParameter("username") && !this.ckm)
 					{
-						this.parameters.Add(new VV("username", "."));
+						this.parameters.Add(new RequestParameter("username", "."));
 					}
 				}
 				else
@@ -557,7 +557,7 @@ namespace bj210Q
 			}
 			if (!this.notifyUsers && ((Vo.ao(this.Q, "Issues") && this.F == EvdeFen.Sql.StatementType.UPDATE) || (Vo.ao(this.Q, "Worklogs") && this.F != EvdeFen.Sql.StatementType.SELECT)))
 			{
-				this.parameters.Add(new VV("notifyUsers", "false"));
+				this.parameters.Add(new RequestParameter("notifyUsers", "false"));
 			}
 		}
 
@@ -772,11 +772,11 @@ namespace bj210Q
 		{
 			if (this.parameters != null && this.parameters.wT() > 0)
 			{
-				using (kqZ<VV> itor = this.parameters.O())
+				using (kqZ<RequestParameter> itor = this.parameters.O())
 				{
 					while (itor.MoveNext())
 					{
-						VV clause = itor.get_Current();
+						RequestParameter clause = itor.get_Current();
 						if (Vo.ao(clause.v, fieldName))
 						{
 							return true;
@@ -793,7 +793,7 @@ namespace bj210Q
 			{
 				for (int i = 0; i < this.parameters.wT(); i++)
 				{
-					if (Vo.ao(((VV)this.parameters.QG(i)).v, fieldName))
+					if (Vo.ao(((RequestParameter)this.parameters.QG(i)).v, fieldName))
 					{
 						this.parameters.RemoveAt(i);
 					}
@@ -817,7 +817,7 @@ namespace bj210Q
 				cfi.s = ci;
 				if (this.IsUrlParameterColumn(base.C.GetTableName(), ci.GetColumnName()) && !Vo.Sz(expr.F))
 				{
-					this.parameters.Add(new VV(ci.GetColumnName(), expr.F));
+					this.parameters.Add(new RequestParameter(ci.GetColumnName(), expr.F));
 				}
 				else if (!ci.GetIsReadonly())
 				{
@@ -888,11 +888,11 @@ namespace bj210Q
 			return paramName;
 		}
 
-		private string BuildJsonBody(FMq<VV> params3)
+		private string BuildJsonBody(FMq<RequestParameter> params3)
 		{
 			JsonPathDocument urlStr = new JsonPathDocument();
-			VV obj;
-			using (kqZ<VV> enumerator = params3.O())
+			RequestParameter obj;
+			using (kqZ<RequestParameter> enumerator = params3.O())
 			{
 				while (enumerator.MoveNext())
 				{

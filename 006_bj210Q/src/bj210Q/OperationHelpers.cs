@@ -101,7 +101,7 @@ namespace bj210Q {
             return Vo.bs(supportedOperators, true, ",").Any(o => Vo.ao(o, op));
         }
         /// <summary>The first template whose {placeholders} the parameters all fill, filled in (parameters used are removed); with none, a refusal naming what the templates need.</summary>
-        public static string g(FMq<VV> parameters, string[] templates, bool encode) {
+        public static string g(FMq<RequestParameter> parameters, string[] templates, bool encode) {
             foreach (var template in templates.OrderByDescending(t => t.Count(c => c == '{'))) {
                 var names = Placeholders(template);
                 if (names.All(n => parameters.Any(p => Vo.ao(p.v, n) && p.Op == "="))) {
@@ -121,7 +121,7 @@ namespace bj210Q {
             return System.Text.RegularExpressions.Regex.Matches(template, "\\{([^}]+)\\}").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value).ToList();
         }
         /// <summary>The query string of the parameters, "?a=1&amp;b=2", or "" when there are none.</summary>
-        public static string AQ(FMq<VV> parameters) {
+        public static string AQ(FMq<RequestParameter> parameters) {
             return parameters.Count == 0 ? "" : "?" + string.Join("&", parameters.Select(p => p.v + "=" + Uri.EscapeDataString(p.S ?? "")));
         }
         public static void z(SqlValueExpression expression, ComparisonSide target) {
