@@ -74,7 +74,7 @@ namespace bj210Q
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.QueryEvaluation, typeof(xAo));
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.QuerySlicer, typeof(xAY));
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.UseExpandItemCriteria, new String[] {"User", "URL"});
-			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.PagingMode, FFx.I);
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.PagingMode, PagingModes.I);
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.UseRSBTime, true);
 		}
 	}

@@ -1,0 +1,5 @@
+using System;
+
+namespace bj210Q {
+    static class PagingModes { public const int I = 1; }
+}
