@@ -5,7 +5,7 @@ using EvdeFen.Sql.VirtualTable;
 
 namespace bj210Q {
     /// <summary>
-    /// The criteria layer of the enhanced query: the query evaluator (JiraDataAccessFactory's QueryEvaluation, xAo)
+    /// The criteria layer of the enhanced query: the query evaluator (JiraDataAccessFactory's QueryEvaluation, JiraQueryEvaluation)
     /// says which parts of a SELECT's WHERE the service runs (as JQL or request parameters); the
     /// others are applied here to the rows that come back. A part on a column the rows do not carry
     /// (an input or pseudo-column such as JQL) is left to the service.

@@ -1,0 +1,5 @@
+using System;
+
+namespace bj210Q {
+    class JiraQueryEvaluation : JiraQueryEvaluator { }
+}

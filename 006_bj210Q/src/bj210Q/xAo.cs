@@ -1,5 +1,0 @@
-using System;
-
-namespace bj210Q {
-    class xAo : JiraQueryEvaluator { }
-}
