@@ -72,7 +72,7 @@ namespace bj210Q
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.NormalizationOptions, EvdeFen.Sql.NormalizationOption.DEFAULT_NORMALIZATIONS);
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.SQLCapabilityCriteria, SqlCapabilities.A);
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.QueryEvaluation, typeof(JiraQueryEvaluation));
-			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.QuerySlicer, typeof(xAY));
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.QuerySlicer, typeof(JiraQuerySlicer));
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.UseExpandItemCriteria, new String[] {"User", "URL"});
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.PagingMode, PagingModes.I);
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.UseRSBTime, true);

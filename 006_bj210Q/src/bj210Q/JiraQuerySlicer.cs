@@ -1,5 +1,5 @@
 using System;
 
 namespace bj210Q {
-    class xAY { }
+    class JiraQuerySlicer { }
 }
