@@ -25,19 +25,19 @@ namespace bj210Q {
                 select.SetColumns(insert.GetColumns());
                 insert.SetSelect(select);
                 BF(new SubQueryRows(SubConnection.Names(insert), SubConnection.Rows(insert)));
-                kDp.v(cgi, insert.GetValues().Size());
+                ChangeResult.v(cgi, insert.GetValues().Size());
                 return;
             }
             if (insert != null && insert.GetSelect() != null) {
                 var rows = W.uB().v(new SqlTable(insert.GetSelect().GetTableName()));
                 BF(rows);
-                kDp.v(cgi, rows.Count);
+                ChangeResult.v(cgi, rows.Count);
                 return;
             }
             Bk();
             Execute();
-            kDp.v(cgi, Math.Max(1, F.wT()));
-            kDp.b(cgi, F);
+            ChangeResult.v(cgi, Math.Max(1, F.wT()));
+            ChangeResult.b(cgi, F);
         }
     }
 }

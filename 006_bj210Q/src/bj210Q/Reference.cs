@@ -453,10 +453,10 @@ namespace bj210Q {
             if (subConnection != null) {
                 OperationHelpers.Aj(resultColumns, subConnection, deletedRows);
             } else if (this.F.wT() > 0) {
-                kDp.v(cgi, this.F.wT());
-                kDp.b(cgi, this.F);
+                ChangeResult.v(cgi, this.F.wT());
+                ChangeResult.b(cgi, this.F);
             } else if (hasAffectedRow) {
-                kDp.v(cgi, 1);
+                ChangeResult.v(cgi, 1);
             }
         }
         

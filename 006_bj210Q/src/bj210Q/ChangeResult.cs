@@ -2,7 +2,7 @@ using System;
 
 namespace bj210Q {
     /// <summary>The affected-row count and rows of a change.</summary>
-    static class kDp {
+    static class ChangeResult {
         public static void v(OperationContext context, int count) { context.QR("RowsAffected", count); }
         public static void b(OperationContext context, FMq<ValueRow> rows) { foreach (var row in rows) { context.Rows.Add(row); } }
     }
