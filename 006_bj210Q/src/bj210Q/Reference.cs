@@ -73,11 +73,11 @@ namespace bj210Q {
             base.BQ();
             if (cgn != null) {
                 if (Vo.ao(E, "ProjectRoles")) {
-                    cgn.E(typeof(ProjectRolesHandler), kDM.sY.Custom);
+                    cgn.E(typeof(ProjectRolesHandler), RowHandlerKinds.sY.Custom);
                 } else if (Vo.ao(E, "Issues")) {
-                    cgn.E(typeof(kZZ), kDM.sY.Custom);
+                    cgn.E(typeof(kZZ), RowHandlerKinds.sY.Custom);
                 } else if (Vo.ao(E, "IssueCustomFields")) {
-                    cgn.E(typeof(xAx), kDM.sY.Custom);
+                    cgn.E(typeof(xAx), RowHandlerKinds.sY.Custom);
                 }
             }
         }

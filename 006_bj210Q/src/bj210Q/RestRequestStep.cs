@@ -42,7 +42,7 @@ namespace bj210Q {
 
         public void l(string body, string url) { postData = body; chi.Iq(url); }
         public ValueRow[] n(string method) { chi.b(method); return Execute(F); }
-        public void E(Type handlerType, kDM.sY kind) { rowHandlers.Add((ReplyRowHandler)Activator.CreateInstance(handlerType)); }
+        public void E(Type handlerType, RowHandlerKinds.sY kind) { rowHandlers.Add((ReplyRowHandler)Activator.CreateInstance(handlerType)); }
         public void j(ReplyRowHandler rowHandler) { rowHandlers.Add(rowHandler); }
 
         /// <summary>Adds the credentials: a token header, or Basic from the api_key setting.</summary>

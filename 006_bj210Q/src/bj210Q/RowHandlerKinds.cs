@@ -2,7 +2,7 @@ using System;
 
 namespace bj210Q {
     /// <summary>The kinds of row handler a request takes.</summary>
-    static class kDM {
+    static class RowHandlerKinds {
         public enum sY { Default, Custom }
     }
 }
