@@ -29,7 +29,7 @@ namespace bj210Q
 			settings.Hq (op.CQ ("CertificatePassword"));
 			settings.Hf (op.CQ ("CertificateSubject"));
 			settings.t (op.CQ ("token"));
-			string result=kGD.v(settings, ((RestRequest)(object)this.chi).O(), this.chi.uV());
+			string result=OAuth1Header.v(settings, ((RestRequest)(object)this.chi).O(), this.chi.uV());
 			return result;
 		}
 		public override void BZ()
