@@ -22,7 +22,7 @@ namespace bj210Q
 		}
 		private string CreateSsoToken(OperationContext op)
 		{
-			kLF settings=kLF.pt(op);
+			OAuth1SigningSettings settings=OAuth1SigningSettings.pt(op);
 			settings.iq (1);
 			settings.pk (op.CQ ("CertificateStore"));
 			settings.pz (op.CQ ("CertificateStoreType"));
