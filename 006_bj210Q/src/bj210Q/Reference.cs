@@ -182,7 +182,7 @@ namespace bj210Q {
                 if (!Vo.Sz(field.s.GetExtraInfo("other:aggregate"))) {
                     valueType = JsonTypeCodes<kW>.a;
                     if (!Vo.Sz(customFieldType)) {
-                        kS parser = new kS(context);
+                        JsonParser parser = new JsonParser(context);
                         try {
                             parser.q(field.G);
                         } catch (Eq) {
