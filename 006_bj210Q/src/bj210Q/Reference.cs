@@ -437,7 +437,7 @@ namespace bj210Q {
                     rows = Vo.Sz(selectTableName) ? null : subConnection.v(new EvdeFen.Sql.SqlTable(selectTableName));
                 }
                 catch (System.Exception ex) {
-                    throw new MJ(kSM.q(ex));
+                    throw new MJ(ExceptionText.q(ex));
                 }
                 this.BF(rows);
             }
