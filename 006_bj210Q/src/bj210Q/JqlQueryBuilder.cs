@@ -166,7 +166,7 @@ namespace bj210Q
 
 		public override void Bi(EvdeFen.Sql.SqlCondition sqlCondition)
 		{
-			this.N.Add(new kpp(sqlCondition, EvdeFen.Sql.OperationRank.Where));
+			this.N.Add(new ClientCondition(sqlCondition, EvdeFen.Sql.OperationRank.Where));
 		}
 
 		public override bool L(EvdeFen.Sql.ComparisonType operation, ComparisonSide left, ComparisonSide right, bool allowCfc, EvdeFen.Sql.SqlExpression subExpr)
@@ -276,7 +276,7 @@ namespace bj210Q
 			}
 			else
 			{
-				this.N.Add(new kpp(subExpr, EvdeFen.Sql.OperationRank.Where));
+				this.N.Add(new ClientCondition(subExpr, EvdeFen.Sql.OperationRank.Where));
 				return false;
 			}
 			return forceExecModel;
@@ -288,7 +288,7 @@ namespace bj210Q
 			bool isall = forceExecModel || operation == EvdeFen.Sql.ComparisonType.LIKE;
 			if (isall)
 			{
-				this.N.Add(new kpp(ClientFilterMarker.d, EvdeFen.Sql.OperationRank.Where));
+				this.N.Add(new ClientCondition(ClientFilterMarker.d, EvdeFen.Sql.OperationRank.Where));
 			}
 			return isall;
 		}

@@ -11,7 +11,7 @@ namespace bj210Q {
         public StatementType F = StatementType.SELECT;
         public TableColumns U = new TableColumns();
         public SqlStatement C;
-        public FMq<kpp> N = new FMq<kpp>();
+        public FMq<ClientCondition> N = new FMq<ClientCondition>();
         public LookupMap<string, ClientComparison> d = new LookupMap<string, ClientComparison>();
         public int cgr = 50;
         public string cgq = "0";
