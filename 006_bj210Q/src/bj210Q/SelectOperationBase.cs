@@ -8,7 +8,7 @@ namespace bj210Q {
         public string G;
         public string T = "0";
         public new int A;
-        public ld chc = new ld();
+        public PageTokenQueue chc = new PageTokenQueue();
 
         /// <summary>Builds the request from the statement: the builder gets the table's columns, the page and the statement.</summary>
         protected internal virtual void BS() {

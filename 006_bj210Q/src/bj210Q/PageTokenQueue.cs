@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace bj210Q {
     /// <summary>The queue of page tokens still to read.</summary>
-    class ld {
+    class PageTokenQueue {
         internal readonly List<string> Tokens = new List<string>();
         public void VL(string token) { Tokens.Add(token); }
     }
