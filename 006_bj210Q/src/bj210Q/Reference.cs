@@ -232,7 +232,7 @@ namespace bj210Q {
         protected internal FMq<string> BuildBulkUpdates(SubQueryRows rows) {
             FMq<string> batches = new FMq<string>();
             JsonPathDocument batch = new JsonPathDocument();
-            iD mapping = new iD(rows, cgj.GetInsert().GetSelect().GetColumns(), cgj.GetInsert().GetColumns(), cgj.GetInsert().GetTable(), (EvdeFen.Sql.IDataConnection)W);
+            InsertSelectColumns mapping = new InsertSelectColumns(rows, cgj.GetInsert().GetSelect().GetColumns(), cgj.GetInsert().GetColumns(), cgj.GetInsert().GetTable(), (EvdeFen.Sql.IDataConnection)W);
             string[] sourceNames = mapping.j;
             EvdeFen.Sql.ColumnInfo[] targetColumns = mapping.Y;
             int count = 0;

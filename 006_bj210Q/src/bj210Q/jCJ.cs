@@ -389,7 +389,7 @@ namespace bj210Q
         
             // Source and target columns are paired by position; index i in one array must match
             // index i in the other.
-            iD mapping = new iD(rows, this.cgj.GetInsert().GetSelect().GetColumns(), this.cgj.GetInsert().GetColumns(), this.cgj.GetInsert().GetTable(), this.W);
+            InsertSelectColumns mapping = new InsertSelectColumns(rows, this.cgj.GetInsert().GetSelect().GetColumns(), this.cgj.GetInsert().GetColumns(), this.cgj.GetInsert().GetTable(), this.W);
             string[] sourceColumns = mapping.j;
             EvdeFen.Sql.ColumnInfo[] targetColumns = mapping.Y;
             this.cgk.wB("requesttype", "post");

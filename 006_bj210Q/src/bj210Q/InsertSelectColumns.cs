@@ -5,9 +5,9 @@ using EvdeFen.Sql;
 
 namespace bj210Q {
     /// <summary>The source columns of an INSERT ... SELECT (j) and the target columns they go to (Y).</summary>
-    class iD {
+    class InsertSelectColumns {
         public string[] j; public ColumnInfo[] Y;
-        public iD(SubQueryRows rows, SqlCollection<SqlColumn> selectColumns, SqlCollection<SqlColumn> insertColumns, SqlTable table, IDataConnection connection) {
+        public InsertSelectColumns(SubQueryRows rows, SqlCollection<SqlColumn> selectColumns, SqlCollection<SqlColumn> insertColumns, SqlTable table, IDataConnection connection) {
             var names = new List<string>();
             foreach (SqlColumn column in selectColumns) { names.Add(column.GetColumnName()); }
             j = names.ToArray();
