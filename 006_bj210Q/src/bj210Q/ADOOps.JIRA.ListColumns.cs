@@ -13,8 +13,8 @@ namespace bj210Q
 		{
 			// The tables below get their columns from the internal schema files returned by BY,
 			// not from the service's field list.
-			bool isInternalTable = Vo.ao (((RestOperation)(object)this).E, "Users") || Vo.ao (((RestOperation)(object)this).E, "Attachments") || Vo.ao (((RestOperation)(object)this).E, "Projects") || Vo.ao (((RestOperation)(object)this).E, "Comments") || Vo.ao (((RestOperation)(object)this).E, "Watchers") || Vo.ao (((RestOperation)(object)this).E, "Worklogs") || Vo.ao (((RestOperation)(object)this).E, "IssueChangeLogs") || Vo.ao (((RestOperation)(object)this).E, "Roles") || Vo.ao (((RestOperation)(object)this).E, "FavouriteFilters") || Vo.ao (((RestOperation)(object)this).E, "Filters") || Vo.ao (((RestOperation)(object)this).E, "TimeTrackingProviders") || Vo.ao (((RestOperation)(object)this).E, "IssueCustomFieldOptions");
-			bool isIssues= Vo.ao (((RestOperation)(object)this).E, "Issues");
+			bool isInternalTable = StringUtil.ao (((RestOperation)(object)this).E, "Users") || StringUtil.ao (((RestOperation)(object)this).E, "Attachments") || StringUtil.ao (((RestOperation)(object)this).E, "Projects") || StringUtil.ao (((RestOperation)(object)this).E, "Comments") || StringUtil.ao (((RestOperation)(object)this).E, "Watchers") || StringUtil.ao (((RestOperation)(object)this).E, "Worklogs") || StringUtil.ao (((RestOperation)(object)this).E, "IssueChangeLogs") || StringUtil.ao (((RestOperation)(object)this).E, "Roles") || StringUtil.ao (((RestOperation)(object)this).E, "FavouriteFilters") || StringUtil.ao (((RestOperation)(object)this).E, "Filters") || StringUtil.ao (((RestOperation)(object)this).E, "TimeTrackingProviders") || StringUtil.ao (((RestOperation)(object)this).E, "IssueCustomFieldOptions");
+			bool isIssues= StringUtil.ao (((RestOperation)(object)this).E, "Issues");
 			bool check=!isInternalTable;
 			if (!check) {
 				this.h ();

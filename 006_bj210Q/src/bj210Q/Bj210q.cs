@@ -154,78 +154,78 @@ namespace bj210Q
 		/// </summary>
 		public static string GetProperty(string name)
 		{
-			if (Vo.ao("Product", name))
+			if (StringUtil.ao("Product", name))
 			{
 				return ProductName;
 			}
-			if (Vo.ao("Edition", name))
+			if (StringUtil.ao("Edition", name))
 			{
 				return Edition;
 			}
-			if (Vo.ao("Version", name))
+			if (StringUtil.ao("Version", name))
 			{
 				// This literal duplicates the Version constant, so both must change together.
 				return "21.0.8091.0";
 			}
-			if (Vo.ao("Datasource", name))
+			if (StringUtil.ao("Datasource", name))
 			{
 				return DataSource;
 			}
-			if (Vo.ao("NodeId", name))
+			if (StringUtil.ao("NodeId", name))
 			{
 				return kBD.M();
 			}
-			if (Vo.ao("HelpURL", name))
+			if (StringUtil.ao("HelpURL", name))
 			{
 				return "https://docs.provider.example/help/BJG/ado/default.htm";
 			}
-			if (Vo.ao("SKU", name))
+			if (StringUtil.ao("SKU", name))
 			{
 				return "BJG";
 			}
-			if (Vo.ao("Lang", name))
+			if (StringUtil.ao("Lang", name))
 			{
 				return "en";
 			}
-			if (Vo.ao("License", name))
+			if (StringUtil.ao("License", name))
 			{
 				return ExT.v();
 			}
-			if (Vo.ao("Location", name))
+			if (StringUtil.ao("Location", name))
 			{
 				return Assembly.GetExecutingAssembly().Location;
 			}
-			if (Vo.ao("Environment", name))
+			if (StringUtil.ao("Environment", name))
 			{
 				return Environment.Version.ToString();
 			}
-			if (Vo.ao("DataSyncVersion", name))
+			if (StringUtil.ao("DataSyncVersion", name))
 			{
 				return "Standard";
 			}
-			if (Vo.ao("DataSyncCategory", name))
+			if (StringUtil.ao("DataSyncCategory", name))
 			{
 				return "Source";
 			}
-			if (Vo.ao("AppCfg", name))
+			if (StringUtil.ao("AppCfg", name))
 			{
 				return "";
 			}
-			if (Vo.ao("DefaultLocation", name))
+			if (StringUtil.ao("DefaultLocation", name))
 			{
 				return GetDefaultLocation();
 			}
-			if (Vo.ao("RealDB", name))
+			if (StringUtil.ao("RealDB", name))
 			{
 				return "false";
 			}
-			if (Vo.ao("MarketingCategory", name))
+			if (StringUtil.ao("MarketingCategory", name))
 			{
 				return "popular,crm";
 			}
 			// Any exception while building this value is swallowed, and the caller gets null, the
 			// same result as for an unknown property name.
-			if (Vo.ao("SNO", name))
+			if (StringUtil.ao("SNO", name))
 			{
 				try
 				{

@@ -20,12 +20,12 @@ namespace bj210Q {
             };
             RestOperation.cgg = new string[] { "/json/errors" };
             base.Bm(context);
-            if (!Vo.Sz(cgk.Cx("user")) && !Vo.Sz(cgk.Cx("password"))) {
-                cgk.wB("api_key", Vo.id(cgk.Cx("user") + ":" + cgk.Cx("password")));
+            if (!StringUtil.Sz(cgk.Cx("user")) && !StringUtil.Sz(cgk.Cx("password"))) {
+                cgk.wB("api_key", StringUtil.id(cgk.Cx("user") + ":" + cgk.Cx("password")));
             }
-            useOAuth2 = (Vo.ao(cgk.Cx("AuthScheme"), "OAUTH") || Vo.ao(cgk.Cx("AuthScheme"), "AUTO")) && Vo.ao(cgk.Cx("OAuthVersion"), "2.0");
+            useOAuth2 = (StringUtil.ao(cgk.Cx("AuthScheme"), "OAUTH") || StringUtil.ao(cgk.Cx("AuthScheme"), "AUTO")) && StringUtil.ao(cgk.Cx("OAuthVersion"), "2.0");
             string operationName = context.CQ("operationName");
-            bool isOAuthOperation = Vo.ao(operationName, "GetOAuthAccessToken") || Vo.ao(operationName, "GetOAuthAuthorizationURL") || Vo.ao(operationName, "RefreshOAuthAccessToken");
+            bool isOAuthOperation = StringUtil.ao(operationName, "GetOAuthAccessToken") || StringUtil.ao(operationName, "GetOAuthAuthorizationURL") || StringUtil.ao(operationName, "RefreshOAuthAccessToken");
             N = useOAuth2 && !isOAuthOperation ? "https://api.atlassian.com/ex/jira/" + GetOAuth2AccessTokenStep.P(context, cgk, cgk.Cx("token")) : cgk.Cx("url");
             if (cgj != null && !cgj.IsStoredProcedure() && base.s != null) {
                 ((JqlQueryBuilder)base.s).LA(GetTimezone(cgi, cgk, N));
@@ -33,7 +33,7 @@ namespace bj210Q {
             N += GetApiPath(E);
             cgk.wB("TableName", E);
             cgk.wB("BaseApiUrl", N);
-            T = Vo.aw(cgk.Cx("IsCloudInstance"), false);
+            T = StringUtil.aw(cgk.Cx("IsCloudInstance"), false);
         }
         
         public override void BA() {
@@ -45,38 +45,38 @@ namespace bj210Q {
         public override void Be() {
             base.Be();
             tableInfo = OperationHelpers.t(cgi, E, true);
-            if (Vo.Sz(cgk.Cx("RepeatElement")) && !Vo.Sz(tableInfo.GetExtraInfo("RepeatElement"))) {
+            if (StringUtil.Sz(cgk.Cx("RepeatElement")) && !StringUtil.Sz(tableInfo.GetExtraInfo("RepeatElement"))) {
                 cgk.wB("RepeatElement", tableInfo.GetExtraInfo("RepeatElement"));
             }
-            if (Vo.Sz(cgk.Cx("SubRepeatElement")) && !Vo.Sz(tableInfo.GetExtraInfo("SubRepeatElement"))) {
+            if (StringUtil.Sz(cgk.Cx("SubRepeatElement")) && !StringUtil.Sz(tableInfo.GetExtraInfo("SubRepeatElement"))) {
                 cgk.wB("SubRepeatElement", tableInfo.GetExtraInfo("SubRepeatElement"));
             }
-            if (Vo.Sz(cgk.Cx("IsSearch")) && !Vo.Sz(tableInfo.GetExtraInfo("IsSearch"))) {
+            if (StringUtil.Sz(cgk.Cx("IsSearch")) && !StringUtil.Sz(tableInfo.GetExtraInfo("IsSearch"))) {
                 cgk.wB("IsSearch", tableInfo.GetExtraInfo("IsSearch"));
             }
-            if (Vo.Sz(cgk.Cx("CloudXPath")) && !Vo.Sz(tableInfo.GetExtraInfo("CloudXPath"))) {
+            if (StringUtil.Sz(cgk.Cx("CloudXPath")) && !StringUtil.Sz(tableInfo.GetExtraInfo("CloudXPath"))) {
                 cgk.wB("CloudXPath", tableInfo.GetExtraInfo("CloudXPath"));
             }
-            if (Vo.Sz(cgk.Cx("XPath")) && !Vo.Sz(tableInfo.GetExtraInfo("XPath"))) {
+            if (StringUtil.Sz(cgk.Cx("XPath")) && !StringUtil.Sz(tableInfo.GetExtraInfo("XPath"))) {
                 cgk.wB("XPath", tableInfo.GetExtraInfo("XPath"));
             }
             if (base.s != null) {
                 N = cgk.Cx("url") + GetApiPath(E);
-                T = Vo.aw(cgk.Cx("IsCloudInstance"), false);
+                T = StringUtil.aw(cgk.Cx("IsCloudInstance"), false);
                 ((JqlQueryBuilder)base.s).ckm = T;
-                ((JqlQueryBuilder)base.s).LQ(Vo.aw(cgk.Cx("notifyUsers"), true));
-                ((JqlQueryBuilder)base.s).Ls(Vo.aw(cgk.Cx("UseDefaultOrderBy"), true));
+                ((JqlQueryBuilder)base.s).LQ(StringUtil.aw(cgk.Cx("notifyUsers"), true));
+                ((JqlQueryBuilder)base.s).Ls(StringUtil.aw(cgk.Cx("UseDefaultOrderBy"), true));
             }
         }
         
         protected internal override void BQ() {
             base.BQ();
             if (cgn != null) {
-                if (Vo.ao(E, "ProjectRoles")) {
+                if (StringUtil.ao(E, "ProjectRoles")) {
                     cgn.E(typeof(ProjectRolesHandler), RowHandlerKinds.sY.Custom);
-                } else if (Vo.ao(E, "Issues")) {
+                } else if (StringUtil.ao(E, "Issues")) {
                     cgn.E(typeof(kZZ), RowHandlerKinds.sY.Custom);
-                } else if (Vo.ao(E, "IssueCustomFields")) {
+                } else if (StringUtil.ao(E, "IssueCustomFields")) {
                     cgn.E(typeof(xAx), RowHandlerKinds.sY.Custom);
                 }
             }
@@ -86,18 +86,18 @@ namespace bj210Q {
             JsonPathDocument json = new JsonPathDocument();
             for (int index = 0; index < fields.wT(); index++) {
                 JqlQueryBuilder.sj field = fields.QG(index);
-                if (Vo.aw(field.s.GetExtraInfo("other:readonly"), false)) {
+                if (StringUtil.aw(field.s.GetExtraInfo("other:readonly"), false)) {
                     throw ErrorFactory.s("", "Column {0} is readonly.", new object[] { field.s.GetColumnName() });
                 }
-                string relativePath = Vo.Sz(field.s.GetExtraInfo("other:insertXPath")) ? field.s.GetExtraInfo("other:relativexpath") : field.s.GetExtraInfo("other:insertXPath");
-                if (Vo.Sz(relativePath)) {
-                    relativePath = Vo.SP(field.s.GetColumnName());
+                string relativePath = StringUtil.Sz(field.s.GetExtraInfo("other:insertXPath")) ? field.s.GetExtraInfo("other:relativexpath") : field.s.GetExtraInfo("other:insertXPath");
+                if (StringUtil.Sz(relativePath)) {
+                    relativePath = StringUtil.SP(field.s.GetColumnName());
                 }
                 string target = "/JSON/" + relativePath;
-                if (useDocumentFormat && T && Vo.ao(E, "Issues")) {
-                    if (Vo.ao(field.s.GetColumnName(), "Description") || Vo.ao(field.s.GetColumnName(), "Environment")) {
+                if (useDocumentFormat && T && StringUtil.ao(E, "Issues")) {
+                    if (StringUtil.ao(field.s.GetColumnName(), "Description") || StringUtil.ao(field.s.GetColumnName(), "Environment")) {
                         AddDocumentField(json, field.s.GetColumnName().ToLower(), field.G);
-                    } else if (Vo.ao(field.s.GetExtraInfo("other:customFieldType"), "textarea")) {
+                    } else if (StringUtil.ao(field.s.GetExtraInfo("other:customFieldType"), "textarea")) {
                         AddDocumentField(json, field.s.GetExtraInfo("other:urlname"), field.G);
                     }
                 }
@@ -106,7 +106,7 @@ namespace bj210Q {
                 Kz fieldType = a(customFieldType);
                 if (fieldType != Kz.None) {
                     if (fieldType == Kz.MultiGroupPicker || fieldType == Kz.MultiUserPicker) {
-                        if (Vo.Sz(field.G)) {
+                        if (StringUtil.Sz(field.G)) {
                             json.v(target, null, JsonTypeCodes<kW>.T);
                             continue;
                         }
@@ -114,8 +114,8 @@ namespace bj210Q {
                     } else if (fieldType == Kz.Sprint) {
                         dataType = 11;
                     } else if (fieldType == Kz.MultiSelect || fieldType == Kz.MultiCheckboxes) {
-                        if (!Vo.Sz(field.G)) {
-                            string[] values = Vo.bs(field.G, true, ",");
+                        if (!StringUtil.Sz(field.G)) {
+                            string[] values = StringUtil.bs(field.G, true, ",");
                             for (int i = 0; i < values.Length; i++) {
                                 json.v(target + "[" + i + "]/value", values[i], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
                             }
@@ -124,13 +124,13 @@ namespace bj210Q {
                         }
                         continue;
                     } else if (fieldType == Kz.CascadingSelect) {
-                        if (!Vo.Sz(field.G)) {
-                            string[] options = Vo.bs(field.G, false, "->");
-                            if (options.Length > 0 && Vo.Sz(options[0])) {
+                        if (!StringUtil.Sz(field.G)) {
+                            string[] options = StringUtil.bs(field.G, false, "->");
+                            if (options.Length > 0 && StringUtil.Sz(options[0])) {
                                 throw ErrorFactory.s("", "No parent option selected for column '{0}'", new object[] { field.s.GetColumnName() });
                             }
                             json.v(target + "/value", options[0], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
-                            if (options.Length > 1 && !Vo.Sz(options[1])) {
+                            if (options.Length > 1 && !StringUtil.Sz(options[1])) {
                                 json.v(target + "/child/value", options[1], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
                             }
                         } else {
@@ -138,8 +138,8 @@ namespace bj210Q {
                         }
                         continue;
                     } else if (fieldType == Kz.Labels) {
-                        if (!Vo.Sz(field.G)) {
-                            string[] labels = Vo.bs(field.G, true, ",");
+                        if (!StringUtil.Sz(field.G)) {
+                            string[] labels = StringUtil.bs(field.G, true, ",");
                             for (int i = 0; i < labels.Length; i++) {
                                 json.v(target + "[" + i + "]", labels[i], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
                             }
@@ -148,21 +148,21 @@ namespace bj210Q {
                         }
                         continue;
                     } else if (fieldType == Kz.RadioButtons || fieldType == Kz.Select) {
-                        if (Vo.Sz(field.G)) {
+                        if (StringUtil.Sz(field.G)) {
                             json.v(target, null, JsonTypeCodes<kW>.T);
                             continue;
                         }
                         target += "/value";
                     }
                 } else {
-                    if (!Vo.Sz(field.s.GetExtraInfo("other:insertField")) && Vo.ao("issues", tableName)) {
+                    if (!StringUtil.Sz(field.s.GetExtraInfo("other:insertField")) && StringUtil.ao("issues", tableName)) {
                         string insertField = field.s.GetExtraInfo("other:insertField");
                         target = "/JSON/update/" + insertField + "[0]";
                         json.v(target, field.G, OperationHelpers.MF("aggregate", JsonTypeCodes<kW>.T));
                         continue;
                     }
-                    if (Vo.ao("Issues", tableName) && Vo.ao(field.s.GetColumnName(), "Labels")) {
-                        string[] labels = Vo.bs(field.G, true, ",");
+                    if (StringUtil.ao("Issues", tableName) && StringUtil.ao(field.s.GetColumnName(), "Labels")) {
+                        string[] labels = StringUtil.bs(field.G, true, ",");
                         if (labels != null) {
                             for (int i = 0; i < labels.Length; i++) {
                                 json.v(target + "[" + i + "]", labels[i], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
@@ -170,8 +170,8 @@ namespace bj210Q {
                         }
                         continue;
                     }
-                    if (Vo.ao("IssueTypes", tableName) && Vo.ao(field.s.GetColumnName(), "SubTask")) {
-                        if (!skipSubTask && Vo.aw(field.G, false)) {
+                    if (StringUtil.ao("IssueTypes", tableName) && StringUtil.ao(field.s.GetColumnName(), "SubTask")) {
+                        if (!skipSubTask && StringUtil.aw(field.G, false)) {
                             field.G = "subtask";
                             json.v(target, field.G, JsonTypeCodes<kW>.T);
                         }
@@ -179,9 +179,9 @@ namespace bj210Q {
                     }
                 }
                 int valueType = OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T);
-                if (!Vo.Sz(field.s.GetExtraInfo("other:aggregate"))) {
+                if (!StringUtil.Sz(field.s.GetExtraInfo("other:aggregate"))) {
                     valueType = JsonTypeCodes<kW>.a;
-                    if (!Vo.Sz(customFieldType)) {
+                    if (!StringUtil.Sz(customFieldType)) {
                         JsonParser parser = new JsonParser(context);
                         try {
                             parser.q(field.G);
@@ -196,10 +196,10 @@ namespace bj210Q {
         }
         
         private static string GetTimezone(OperationContext context, ValueRow settings, string baseUrl) {
-            string timezone = Vo.aK((string)kDq.f(context, "Timezone"), settings.Cx("Timezone"));
-            if (Vo.Sz(timezone)) {
+            string timezone = StringUtil.aK((string)kDq.f(context, "Timezone"), settings.Cx("Timezone"));
+            if (StringUtil.Sz(timezone)) {
                 ValueRow requestSettings = context.CQ();
-                Vo.bD(settings, requestSettings, false);
+                StringUtil.bD(settings, requestSettings, false);
                 RestRequest request = new RestRequest();
                 request.Iq(baseUrl + "/rest/api/2/myself");
                 request.b("get");
@@ -218,7 +218,7 @@ namespace bj210Q {
         }
         
         private string GetApiPath(string tableName) {
-            bool isAgileTable = Vo.ao(tableName, "Boards") || Vo.ao(tableName, "Sprints") || Vo.ao(tableName, "SprintIssues") || Vo.ao(tableName, "BoardIssues") || Vo.ao(tableName, "BoardSprints") || Vo.ao(tableName, "BoardConfiguration") || Vo.ao(tableName, "Epics");
+            bool isAgileTable = StringUtil.ao(tableName, "Boards") || StringUtil.ao(tableName, "Sprints") || StringUtil.ao(tableName, "SprintIssues") || StringUtil.ao(tableName, "BoardIssues") || StringUtil.ao(tableName, "BoardSprints") || StringUtil.ao(tableName, "BoardConfiguration") || StringUtil.ao(tableName, "Epics");
             string path = "/rest/";
             if (isAgileTable) {
                 path += "agile/1.0/";
@@ -270,15 +270,15 @@ namespace bj210Q {
         }
         
         protected internal string GetFileName() {
-            if (!Vo.Sz(cgk.Cx("Name"))) {
+            if (!StringUtil.Sz(cgk.Cx("Name"))) {
                 return cgk.Cx("name");
             }
             string filePath = cgk.Cx("FilePath");
-            if (Vo.Sz(filePath)) {
+            if (StringUtil.Sz(filePath)) {
                 throw ErrorFactory.s("500", "Column '{0}' or '{1}' is required.", new object[] { "FilePath", "Name" });
             }
             try {
-                return Vo.v(filePath);
+                return StringUtil.v(filePath);
             }
             catch (System.Exception) {
                 return filePath;
@@ -286,7 +286,7 @@ namespace bj210Q {
         }
         
         protected internal string GetRepeatXPath(bool isSingleObject, bool isSearch, string xpath) {
-            if (!Vo.Sz(xpath)) {
+            if (!StringUtil.Sz(xpath)) {
                 return xpath;
             }
             if (((JqlQueryBuilder)base.s).g() || isSearch) {
@@ -295,10 +295,10 @@ namespace bj210Q {
             if (isSingleObject) {
                 return "/json";
             }
-            if (T && !Vo.Sz(cgk.Cx("CloudXPath"))) {
+            if (T && !StringUtil.Sz(cgk.Cx("CloudXPath"))) {
                 return cgk.Cx("CloudXPath");
             }
-            if (!Vo.Sz(cgk.Cx("XPath"))) {
+            if (!StringUtil.Sz(cgk.Cx("XPath"))) {
                 return cgk.Cx("XPath");
             }
             return "/json";
@@ -307,7 +307,7 @@ namespace bj210Q {
         protected internal void RegisterXPaths(LookupMap<string, KG> customFields, string repeatXPath) {
             RestOperation.j(cgk, "__total", "/json/total");
             RestOperation.j(cgk, "__isLast", "/json/isLast");
-            if (Vo.ao(E, "Audit")) {
+            if (StringUtil.ao(E, "Audit")) {
                 RestOperation.j(cgk, "__startat", "/json/offset");
                 RestOperation.j(cgk, "__maxresults", "/json/limit");
             } else {
@@ -315,13 +315,13 @@ namespace bj210Q {
                 RestOperation.j(cgk, "__maxresults", "/json/maxResults");
             }
             string nestedPath = null;
-            if (Vo.ao(E, "comments")) {
+            if (StringUtil.ao(E, "comments")) {
                 nestedPath = "/json/issues/fields/comment/";
-            } else if (Vo.ao(E, "issuechangelogs")) {
+            } else if (StringUtil.ao(E, "issuechangelogs")) {
                 nestedPath = "/json/issues/changelog/";
-            } else if (Vo.ao(E, "worklogs")) {
+            } else if (StringUtil.ao(E, "worklogs")) {
                 nestedPath = "/json/issues/fields/worklog/";
-            } else if (Vo.ao(E, "attachments")) {
+            } else if (StringUtil.ao(E, "attachments")) {
                 nestedPath = "/json/issues/fields/attachment/";
             }
             if (nestedPath != null) {
@@ -331,15 +331,15 @@ namespace bj210Q {
             EvdeFen.Sql.ColumnInfo[] columns = base.v.f();
             foreach (EvdeFen.Sql.ColumnInfo column in columns) {
                 string customFieldType = column.GetExtraInfo("other:customFieldType");
-                if (!Vo.Sz(customFieldType) && column.GetExtraInfo("other:aggregate") == null) {
-                    string key = Vo.bm(column.GetExtraInfo("other:relativexpath"), "/", "_");
+                if (!StringUtil.Sz(customFieldType) && column.GetExtraInfo("other:aggregate") == null) {
+                    string key = StringUtil.bm(column.GetExtraInfo("other:relativexpath"), "/", "_");
                     KG customField = new KG(column.GetColumnName(), customFieldType, key);
                     customFields.Ad(key, customField);
                 } else {
                     string relativePath = column.GetExtraInfo("other:relativexpath");
-                    if (!Vo.Sz(relativePath)) {
+                    if (!StringUtil.Sz(relativePath)) {
                         RestOperation.j(cgk, column.GetColumnName(), repeatXPath + "/" + relativePath);
-                    } else if (!Vo.Sz(column.GetExtraInfo("other:absolutexpath"))) {
+                    } else if (!StringUtil.Sz(column.GetExtraInfo("other:absolutexpath"))) {
                         RestOperation.j(cgk, column.GetColumnName(), column.GetExtraInfo("other:absolutexpath"));
                     }
                 }
@@ -434,7 +434,7 @@ namespace bj210Q {
                 subConnection = W.uB();
                 SubQueryRows rows;
                 try {
-                    rows = Vo.Sz(selectTableName) ? null : subConnection.v(new EvdeFen.Sql.SqlTable(selectTableName));
+                    rows = StringUtil.Sz(selectTableName) ? null : subConnection.v(new EvdeFen.Sql.SqlTable(selectTableName));
                 }
                 catch (System.Exception ex) {
                     throw new MJ(ExceptionText.q(ex));

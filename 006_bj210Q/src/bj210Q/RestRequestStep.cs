@@ -48,12 +48,12 @@ namespace bj210Q {
         /// <summary>Adds the credentials: a token header, or Basic from the api_key setting.</summary>
         public virtual void BZ() {
             string token = F.CQ("token");
-            if (!Vo.Sz(token) && Vo.ao(F.CQ("OAuthVersion"), "2.0")) {
+            if (!StringUtil.Sz(token) && StringUtil.ao(F.CQ("OAuthVersion"), "2.0")) {
                 chi.K("Authorization", "Bearer " + token);
-            } else if (!Vo.Sz(F.CQ("api_key"))) {
+            } else if (!StringUtil.Sz(F.CQ("api_key"))) {
                 chi.K("Authorization", "Basic " + F.CQ("api_key"));
-            } else if (!Vo.Sz(F.CQ("user"))) {
-                chi.K("Authorization", "Basic " + Vo.id(F.CQ("user") + ":" + F.CQ("password")));
+            } else if (!StringUtil.Sz(F.CQ("user"))) {
+                chi.K("Authorization", "Basic " + StringUtil.id(F.CQ("user") + ":" + F.CQ("password")));
             }
         }
 
@@ -69,9 +69,9 @@ namespace bj210Q {
         public void uZ(OperationContext context) {
             F = context;
             var request = context.CC("OpSettings") as RestRequest;
-            if (!Vo.Sz(context.CQ("requesttype")) || request == null) {
+            if (!StringUtil.Sz(context.CQ("requesttype")) || request == null) {
                 chi.Iq(context.CQ("url"));
-                chi.b(Vo.aK(context.CQ("requesttype"), "get"));
+                chi.b(StringUtil.aK(context.CQ("requesttype"), "get"));
             } else {
                 chi.Iq(request.uV());
                 chi.b(request.O());
@@ -89,11 +89,11 @@ namespace bj210Q {
 
         private ValueRow[] Execute(OperationContext context) {
             F = context;
-            foreach (var header in context.CQ().CS().Select((name, i) => new { name, i }).Where(h => Vo.ao(h.name, "header:name")).ToList()) {
+            foreach (var header in context.CQ().CS().Select((name, i) => new { name, i }).Where(h => StringUtil.ao(h.name, "header:name")).ToList()) {
                 chi.K(context.CQ().wC("header:name", 0), context.CQ().wC("header:value", 0));
             }
             BZ();
-            bool upload = Vo.ao(chi.O(), "UPLOAD");
+            bool upload = StringUtil.ao(chi.O(), "UPLOAD");
             // A request sends the files that its own Sw adds, not those of an earlier request of this handler.
             v.Files.Clear();
             Sw(postData);
@@ -102,8 +102,8 @@ namespace bj210Q {
             web.Accept = "application/json";
             HttpRequestSettings.ApplyProxy(web, context.CQ("ProxyServer"), context.CQ("ProxyPort"), context.CQ("SSLServerCert"));
             foreach (var header in chi.Headers) { web.Headers[header.Key] = header.Value; }
-            string[] cookieNames = context.CQ().CS().Select((n, i) => Vo.ao(n, "cookiename") ? context.CQ().CY()[i] : null).Where(n => n != null).ToArray();
-            string[] cookieValues = context.CQ().CS().Select((n, i) => Vo.ao(n, "cookievalue") ? context.CQ().CY()[i] : null).Where(n => n != null).ToArray();
+            string[] cookieNames = context.CQ().CS().Select((n, i) => StringUtil.ao(n, "cookiename") ? context.CQ().CY()[i] : null).Where(n => n != null).ToArray();
+            string[] cookieValues = context.CQ().CS().Select((n, i) => StringUtil.ao(n, "cookievalue") ? context.CQ().CY()[i] : null).Where(n => n != null).ToArray();
             if (cookieNames.Length > 0) {
                 web.Headers[HttpRequestHeader.Cookie] = string.Join("; ", cookieNames.Select((n, i) => n + "=" + (i < cookieValues.Length ? cookieValues[i] : "")));
             }
@@ -174,11 +174,11 @@ namespace bj210Q {
         }
 
         private ValueRow[] Rows(OperationContext context, string text) {
-            if (Vo.Sz(text.Trim())) { return new ValueRow[0]; }
+            if (StringUtil.Sz(text.Trim())) { return new ValueRow[0]; }
             JToken root = JToken.Parse(text);
-            string xpath = Vo.aK(context.CQ("repeatelementxpath"), chi.XPaths.Count > 0 ? chi.XPaths[0] : "/json");
+            string xpath = StringUtil.aK(context.CQ("repeatelementxpath"), chi.XPaths.Count > 0 ? chi.XPaths[0] : "/json");
             string subRepeat = context.CQ("SubRepeatElement");
-            if (!Vo.Sz(subRepeat) && subRepeat.StartsWith(xpath + "/", StringComparison.OrdinalIgnoreCase)) {
+            if (!StringUtil.Sz(subRepeat) && subRepeat.StartsWith(xpath + "/", StringComparison.OrdinalIgnoreCase)) {
                 // Child records (an issue's attachments, comments...) repeat inside each element.
                 xpath = subRepeat;
             }

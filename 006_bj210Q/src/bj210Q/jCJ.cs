@@ -38,7 +38,7 @@ namespace bj210Q
             // order.
             string leftName = left.j().ToLower();
             string rightName = right.j().ToLower();
-            return Vo.Gj(leftName, rightName);
+            return StringUtil.Gj(leftName, rightName);
         }
         
         public string j() {
@@ -114,10 +114,10 @@ namespace bj210Q
         
             // Appends JSESSIONID to the existing lists instead of replacing them; with an empty
             // list the value starts with a leading comma.
-            string responseAttributes = Vo.aK(settings.Cx("sensitiveresponseattributes"), "");
+            string responseAttributes = StringUtil.aK(settings.Cx("sensitiveresponseattributes"), "");
             settings.wB("sensitiveresponseattributes", responseAttributes + ",JSESSIONID");
         
-            string urlParams = Vo.aK(settings.Cx("sensitiveurlparams"), "");
+            string urlParams = StringUtil.aK(settings.Cx("sensitiveurlparams"), "");
             settings.wB("sensitiveurlparams", urlParams + ",JSESSIONID");
         }
     }
@@ -151,7 +151,7 @@ namespace bj210Q
             
                 // Empty values are not written, so any value the row already holds under that
                 // column name is kept.
-                if(!Vo.Sz(value)) {
+                if(!StringUtil.Sz(value)) {
                 
                     row.wB(columnName, value);
                 }
@@ -181,7 +181,7 @@ namespace bj210Q
                     
                         string child = row.Cx(key);
                     
-                        if(!Vo.Sz(child)) {
+                        if(!StringUtil.Sz(child)) {
                         
                             // Parent and child are joined as "parent->child"; when only the child
                             // is present the result starts with "->".
@@ -219,9 +219,9 @@ namespace bj210Q
                     // a gap (0, 1, 3) drops every item after the gap.
                     int index = 0;
                 
-                    while(row.CJ(Vo.GE(candidate, new string[] { index + "" })) != 0) {
+                    while(row.CJ(StringUtil.GE(candidate, new string[] { index + "" })) != 0) {
                     
-                        string itemKey = Vo.GE(candidate, new string[] { index + "" });
+                        string itemKey = StringUtil.GE(candidate, new string[] { index + "" });
                         string item = row.Cx(itemKey);
                         // Multiple indexed items are joined with commas and no trailing separator,
                         // e.g. items "a", "b", "c" become "a,b,c".
@@ -265,10 +265,10 @@ namespace bj210Q
             string operationName = context.CQ("operationName");
             this.W.E(context.CQ("constraintType"), operationName);
         
-            if(Vo.ao(operationName, "ChangeIssueStatus")) {
+            if(StringUtil.ao(operationName, "ChangeIssueStatus")) {
             
                 context.QF(new ChangeIssueStatusOperation(), this.cgk);
-            } else if(Vo.ao(operationName, "GetOAuthAccessToken")) {
+            } else if(StringUtil.ao(operationName, "GetOAuthAccessToken")) {
             
                 // Each OAuth operation picks between two handlers on this.k; the same flag also
                 // adds the audience and prompt parameters for the authorization URL.
@@ -279,7 +279,7 @@ namespace bj210Q
                 
                     context.QF(new GetOAuth1AccessTokenStep(), this.cgk);
                 }
-            } else if(Vo.ao(operationName, "GetOAuthAuthorizationURL")) {
+            } else if(StringUtil.ao(operationName, "GetOAuthAuthorizationURL")) {
             
                 if(this.k) {
                 
@@ -290,7 +290,7 @@ namespace bj210Q
                 
                     context.QF(new GetOAuth1AuthorizationUrlStep(), this.cgk);
                 }
-            } else if(Vo.ao(operationName, "RefreshOAuthAccessToken")) {
+            } else if(StringUtil.ao(operationName, "RefreshOAuthAccessToken")) {
             
                 if(this.k) {
                 
@@ -299,26 +299,26 @@ namespace bj210Q
                 
                     context.QF(new RefreshOAuth1AccessTokenStep(), this.cgk);
                 }
-            } else if(Vo.ao(operationName, "DownloadAttachment")) {
+            } else if(StringUtil.ao(operationName, "DownloadAttachment")) {
             
                 // Attachment transfers clear the error-message encoding option before their
                 // handler is queued.
                 this.cgk.wB("errormessageencoding", null);
                 context.QF(new DownloadAttachmentOperation(), this.cgk);
-            } else if(Vo.ao(operationName, "UploadAttachment")) {
+            } else if(StringUtil.ao(operationName, "UploadAttachment")) {
             
                 this.cgk.wB("errormessageencoding", null);
                 context.QF(new UploadAttachmentOperation(), this.cgk);
-            } else if(Vo.ao(operationName, "CreateCustomField")) {
+            } else if(StringUtil.ao(operationName, "CreateCustomField")) {
             
                 context.QF(new CreateCustomFieldOperation(), this.cgk);
-            } else if(Vo.ao(operationName, "SelectTimeTrackingProvider")) {
+            } else if(StringUtil.ao(operationName, "SelectTimeTrackingProvider")) {
             
                 context.QF(new SelectTimeTrackingProviderStep(), this.cgk);
-            } else if(Vo.ao(operationName, "SetTimeTrackingSettings")) {
+            } else if(StringUtil.ao(operationName, "SetTimeTrackingSettings")) {
             
                 context.QF(new SetTimeTrackingSettingsStep(), this.cgk);
-            } else if(Vo.ao(operationName, "GetTimeTrackingSettings")) {
+            } else if(StringUtil.ao(operationName, "GetTimeTrackingSettings")) {
             
                 context.QF(new GetTimeTrackingSettingsOperation(), this.cgk);
             }
@@ -337,7 +337,7 @@ namespace bj210Q
         
             // Uploads to Attachments switch to the UPLOAD method and carry the file columns as
             // options rather than as post body fields.
-            if(Vo.ao(((RestOperation)this).E, "Attachments")) {
+            if(StringUtil.ao(((RestOperation)this).E, "Attachments")) {
             
                 this.cgm = "UPLOAD";
                 this.CopyAttachmentColumns(this.cgj.GetStatement().GetColumns());
@@ -356,13 +356,13 @@ namespace bj210Q
         /// </summary>
         public override void BF(SubQueryRows rows) {
         
-            if(Vo.ao(((RestOperation)this).E, "Issues")) {
+            if(StringUtil.ao(((RestOperation)this).E, "Issues")) {
             
                 // Cloud instances use the v3 REST path for bulk creation, e.g. ".../rest/api/2/"
                 // becomes ".../rest/api/3/issue/bulk".
-                if(Vo.aw(this.cgk.Cx("IsCloudInstance"), false)) {
+                if(StringUtil.aw(this.cgk.Cx("IsCloudInstance"), false)) {
                 
-                    this.cgl = Vo.bm(((RestOperation)this).N, "rest/api/2", "rest/api/3") + "issue/bulk";
+                    this.cgl = StringUtil.bm(((RestOperation)this).N, "rest/api/2", "rest/api/3") + "issue/bulk";
                 } else {
                 
                     this.cgl = ((RestOperation)this).N + "issue/bulk";
@@ -411,7 +411,7 @@ namespace bj210Q
                 }
             
                 // Each Attachments row is uploaded as a single row is.
-                if(Vo.ao(((RestOperation)this).E, "Attachments")) {
+                if(StringUtil.ao(((RestOperation)this).E, "Attachments")) {
                 
                     this.cgk.wB("requesttype", "UPLOAD");
                     this.CopyAttachmentColumns(columns);
@@ -449,7 +449,7 @@ namespace bj210Q
             
                 // Only these three columns are copied; any other column in the statement is
                 // ignored for uploads.
-                if(Vo.ao(columnName, "Name") || Vo.ao(columnName, "FilePath") || Vo.ao(columnName, "ContentEncoded")) {
+                if(StringUtil.ao(columnName, "Name") || StringUtil.ao(columnName, "FilePath") || StringUtil.ao(columnName, "ContentEncoded")) {
                 
                     this.cgk.wB(columnName, column.GetValueExpr().Evaluate().GetValueAsString(""));
                 }
@@ -472,7 +472,7 @@ namespace bj210Q
         /// </summary>
         public override void SG(ValueRow row) {
         
-            this.isCustom = Vo.aw(row.Cx("Custom"), false);
+            this.isCustom = StringUtil.aw(row.Cx("Custom"), false);
         }
         
         public override bool SH() {
@@ -499,7 +499,7 @@ namespace bj210Q
         
             foreach(EvdeFen.Sql.ColumnInfo column in columns) {
             
-                if(Vo.ao(id, column.GetExtraInfo("other:urlname"))) {
+                if(StringUtil.ao(id, column.GetExtraInfo("other:urlname"))) {
                 
                     string columnName = column.GetColumnName();
                     return columnName;
@@ -533,8 +533,8 @@ namespace bj210Q
         public override void SN(OperationContext context) {
         
             this.RenameExistingColumns();
-            useSimpleNames = Vo.aw(context.CQ("UseSimpleNames"), false);
-            isCloud = Vo.aw(context.CQ("IsCloudInstance"), false);
+            useSimpleNames = StringUtil.aw(context.CQ("UseSimpleNames"), false);
+            isCloud = StringUtil.aw(context.CQ("IsCloudInstance"), false);
             this.AddHandledTypes();
             this.AddHandledSystems();
         }
@@ -547,11 +547,11 @@ namespace bj210Q
         
             string id = row.Cx("id");
             string name = row.Cx("name");
-            string dataType = Vo.aK(row.Cx("schema_type"), "string");
+            string dataType = StringUtil.aK(row.Cx("schema_type"), "string");
             string systemType = row.Cx("schema_system");
-            bool isCustom = Vo.aw(row.Cx("custom"), false);
-            bool systemHandled = !Vo.Sz(systemType) && !Vo.Sz(this.handledSystems.b(systemType.ToLower()));
-            bool typeHandled = !Vo.Sz(this.handledTypes.b(dataType.ToLower()));
+            bool isCustom = StringUtil.aw(row.Cx("custom"), false);
+            bool systemHandled = !StringUtil.Sz(systemType) && !StringUtil.Sz(this.handledSystems.b(systemType.ToLower()));
+            bool typeHandled = !StringUtil.Sz(this.handledTypes.b(dataType.ToLower()));
             bool known = this.IsKnownColumn(id) || this.IsKnownColumn(name);
             this.skip = !isCustom && (systemHandled || typeHandled ? true : known);
         }
@@ -566,7 +566,7 @@ namespace bj210Q
             string separator = "/";
             string id = row.Cx("id");
             string name = row.Cx("name");
-            string dataType = Vo.aK(row.Cx("schema_type"), "string");
+            string dataType = StringUtil.aK(row.Cx("schema_type"), "string");
             string customId = row.Cx("schema_customId");
             string operators = "";
             string customType = "";
@@ -583,10 +583,10 @@ namespace bj210Q
                 bool isTempo = schemaCustom.Contains("tempo");
                 bool isEpic = customType.Contains("epic");
             
-                if(Vo.ao(customType, "datetime")) {
+                if(StringUtil.ao(customType, "datetime")) {
                 
                     dataType = "datetime";
-                } else if(Vo.ao(customType, "datepicker")) {
+                } else if(StringUtil.ao(customType, "datepicker")) {
                 
                     dataType = "date";
                 }
@@ -638,7 +638,7 @@ namespace bj210Q
                 
                     ListedColumn tempoColumn = new ListedColumn(name);
                 
-                    if(Vo.ao(name, "Iteration Field")) {
+                    if(StringUtil.ao(name, "Iteration Field")) {
                     
                         name = "Iteration";
                         tempoColumn.u = "Iteration";
@@ -667,13 +667,13 @@ namespace bj210Q
                         
                             tempoColumn.u = "AccountName";
                             tempoColumn.cgs = true;
-                            tempoColumn.t("other:relativexpath", fieldPath + (Vo.ao(dataType, "option2") ? "/value" : "/name"));
+                            tempoColumn.t("other:relativexpath", fieldPath + (StringUtil.ao(dataType, "option2") ? "/value" : "/name"));
                             extraColumns.Add(tempoColumn);
                             ListedColumn idColumn = new ListedColumn("AccountId");
                             idColumn.t("other:relativexpath", fieldPath + "/id");
                             idColumn.t("other:insertXPath", "fields/" + id);
                             extraColumns.Add(idColumn);
-                        } else if(Vo.ao(name, "Team")) {
+                        } else if(StringUtil.ao(name, "Team")) {
                         
                             tempoColumn.u = "TeamId";
                             tempoColumn.t("other:relativexpath", fieldPath);
@@ -684,7 +684,7 @@ namespace bj210Q
                 
                     ListedColumn epicColumn = new ListedColumn(name);
                 
-                    if(Vo.ao(name, "Epic Status")) {
+                    if(StringUtil.ao(name, "Epic Status")) {
                     
                         epicColumn.t("other:relativexpath", fieldPath + "/value");
                     } else {
@@ -714,11 +714,11 @@ namespace bj210Q
                     
                         // Columns with any supported operator are marked filterable; datetime ones
                         // also force the exec model option.
-                        if(!Vo.Sz(operators)) {
+                        if(!StringUtil.Sz(operators)) {
                         
                             column.p = true;
                         
-                            if(Vo.ao(column.A, "datetime")) {
+                            if(StringUtil.ao(column.A, "datetime")) {
                             
                                 column.t("other:forceExecModel", "true");
                             }
@@ -728,7 +728,7 @@ namespace bj210Q
                         column.t("other:cfclause", cfClause);
                         column.t("other:urlname", id);
                     
-                        if(!Vo.Sz(insertXPath)) {
+                        if(!StringUtil.Sz(insertXPath)) {
                         
                             column.t("other:insertXPath", insertXPath);
                         }
@@ -744,11 +744,11 @@ namespace bj210Q
             ListedColumn fieldColumn = new ListedColumn(this.MakeColumnName(name));
             fieldColumn.A = this.MapDataType(dataType);
         
-            if(!Vo.Sz(operators)) {
+            if(!StringUtil.Sz(operators)) {
             
                 fieldColumn.p = true;
             
-                if(Vo.ao(fieldColumn.A, "datetime")) {
+                if(StringUtil.ao(fieldColumn.A, "datetime")) {
                 
                     fieldColumn.t("other:forceExecModel", "true");
                 }
@@ -761,7 +761,7 @@ namespace bj210Q
             fieldColumn.t("other:aggregate", aggregate);
             fieldColumn.t("other:customFieldType", customType);
         
-            if(!Vo.Sz(customId)) {
+            if(!StringUtil.Sz(customId)) {
             
                 fieldColumn.t("other:cfclause", "cf[" + customId + "]");
             }
@@ -773,7 +773,7 @@ namespace bj210Q
         
             // Returns the text after the last ':', e.g. "com.x:select" gives "select"; a value
             // without ':' is returned whole.
-            string[] parts = Vo.bX(value, true, ':');
+            string[] parts = StringUtil.bX(value, true, ':');
             string last = parts[parts.Length - 1];
             return last;
         }
@@ -784,7 +784,7 @@ namespace bj210Q
         
             foreach(string simpleType in simpleTypes) {
             
-                if(Vo.ao(dataType, simpleType)) {
+                if(StringUtil.ao(dataType, simpleType)) {
                 
                     return true;
                 }
@@ -799,22 +799,22 @@ namespace bj210Q
         /// </summary>
         private string MapDataType(string dataType) {
         
-            if(Vo.ao(dataType, "integer") || Vo.ao(dataType, "int")) {
+            if(StringUtil.ao(dataType, "integer") || StringUtil.ao(dataType, "int")) {
             
                 return "integer";
             }
         
-            if(Vo.ao(dataType, "decimal") || Vo.ao(dataType, "double") || Vo.ao(dataType, "float") || Vo.ao(dataType, "number")) {
+            if(StringUtil.ao(dataType, "decimal") || StringUtil.ao(dataType, "double") || StringUtil.ao(dataType, "float") || StringUtil.ao(dataType, "number")) {
             
                 return "decimal";
             }
         
-            if(Vo.ao(dataType, "date")) {
+            if(StringUtil.ao(dataType, "date")) {
             
                 return "date";
             }
         
-            if(Vo.ao(dataType, "datetime")) {
+            if(StringUtil.ao(dataType, "datetime")) {
             
                 return "datetime";
             }
@@ -828,27 +828,27 @@ namespace bj210Q
         /// </summary>
         private string GetSupportedOperators(string customType) {
         
-            if(Vo.ao(customType, "datetime") || Vo.ao(customType, "datepicker") || Vo.ao(customType, "number")) {
+            if(StringUtil.ao(customType, "datetime") || StringUtil.ao(customType, "datepicker") || StringUtil.ao(customType, "number")) {
             
                 return "=,!=,>,>=,<,<=,IS,IS NOT,IN,NOT IN";
             }
         
-            if(customType.Contains("picker") || customType.Contains("select") || Vo.ao(customType, "radiobuttons") || Vo.ao(customType, "multicheckboxes") || Vo.ao(customType, "labels") || Vo.ao(customType, "float")) {
+            if(customType.Contains("picker") || customType.Contains("select") || StringUtil.ao(customType, "radiobuttons") || StringUtil.ao(customType, "multicheckboxes") || StringUtil.ao(customType, "labels") || StringUtil.ao(customType, "float")) {
             
                 return "=,!=,IS,IS NOT,IN,NOT IN";
             }
         
-            if(Vo.ao(customType, "textfield") || Vo.ao(customType, "textarea")) {
+            if(StringUtil.ao(customType, "textfield") || StringUtil.ao(customType, "textarea")) {
             
                 return "LIKE,NOT LIKE,IS,IS NOT";
             }
         
-            if(Vo.ao(customType, "project")) {
+            if(StringUtil.ao(customType, "project")) {
             
                 return "=,!=,IS,IS NOT,IN,NOT IN";
             }
         
-            if(Vo.ao(customType, "gh-sprint")) {
+            if(StringUtil.ao(customType, "gh-sprint")) {
             
                 return "IS,IS NOT";
             }
@@ -897,7 +897,7 @@ namespace bj210Q
                 string urlName = (string)info.O("other:urlname");
                 string columnId = (string)info.O("jiracolumnid");
             
-                if((Vo.ao(key, urlName) || Vo.ao(key, columnId)) && !column.Q) {
+                if((StringUtil.ao(key, urlName) || StringUtil.ao(key, columnId)) && !column.Q) {
                 
                     return true;
                 }
@@ -914,10 +914,10 @@ namespace bj210Q
         
             if(this.useSimpleNames) {
             
-                name = Vo.iw(name);
+                name = StringUtil.iw(name);
             }
         
-            string uniqueName = Vo.s(this.usedNames, name, true);
+            string uniqueName = StringUtil.s(this.usedNames, name, true);
             return uniqueName;
         }
         

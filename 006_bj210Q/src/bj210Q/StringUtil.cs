@@ -6,7 +6,7 @@ using EvdeFen.JIRA;
 
 namespace bj210Q {
     /// <summary>String helpers.</summary>
-    static class Vo {
+    static class StringUtil {
         public static bool ao(string a, string b) { return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
         public static bool Sz(string s) { return string.IsNullOrEmpty(s); }
         public static bool aw(string s, bool defaultValue) { return StringHelper.ConvertToBoolean(s, defaultValue); }
