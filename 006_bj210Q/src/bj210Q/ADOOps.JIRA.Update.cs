@@ -10,7 +10,7 @@ namespace bj210Q
 			((RestOperation)(object)this).s.t ();
 			this.cgl = this.N + ((RestOperation)(object)this).s.n ();
 			// Sprints are updated with POST; every other table uses PUT.
-			this.cgm = (StringUtil.ao (this.E, "Sprints") ? "post" : "put");
+			this.cgm = (StringUtil.EqualsIgnoreCase (this.E, "Sprints") ? "post" : "put");
 			this.cgk.wB ("postdata", this.I (((JqlQueryBuilder)(object)((RestOperation)(object)this).s).ckl, this.E, true, false, this.cgi));
 			this.F = true;
 		}

@@ -154,78 +154,78 @@ namespace bj210Q
 		/// </summary>
 		public static string GetProperty(string name)
 		{
-			if (StringUtil.ao("Product", name))
+			if (StringUtil.EqualsIgnoreCase("Product", name))
 			{
 				return ProductName;
 			}
-			if (StringUtil.ao("Edition", name))
+			if (StringUtil.EqualsIgnoreCase("Edition", name))
 			{
 				return Edition;
 			}
-			if (StringUtil.ao("Version", name))
+			if (StringUtil.EqualsIgnoreCase("Version", name))
 			{
 				// This literal duplicates the Version constant, so both must change together.
 				return "21.0.8091.0";
 			}
-			if (StringUtil.ao("Datasource", name))
+			if (StringUtil.EqualsIgnoreCase("Datasource", name))
 			{
 				return DataSource;
 			}
-			if (StringUtil.ao("NodeId", name))
+			if (StringUtil.EqualsIgnoreCase("NodeId", name))
 			{
 				return kBD.M();
 			}
-			if (StringUtil.ao("HelpURL", name))
+			if (StringUtil.EqualsIgnoreCase("HelpURL", name))
 			{
 				return "https://docs.provider.example/help/BJG/ado/default.htm";
 			}
-			if (StringUtil.ao("SKU", name))
+			if (StringUtil.EqualsIgnoreCase("SKU", name))
 			{
 				return "BJG";
 			}
-			if (StringUtil.ao("Lang", name))
+			if (StringUtil.EqualsIgnoreCase("Lang", name))
 			{
 				return "en";
 			}
-			if (StringUtil.ao("License", name))
+			if (StringUtil.EqualsIgnoreCase("License", name))
 			{
 				return ExT.v();
 			}
-			if (StringUtil.ao("Location", name))
+			if (StringUtil.EqualsIgnoreCase("Location", name))
 			{
 				return Assembly.GetExecutingAssembly().Location;
 			}
-			if (StringUtil.ao("Environment", name))
+			if (StringUtil.EqualsIgnoreCase("Environment", name))
 			{
 				return Environment.Version.ToString();
 			}
-			if (StringUtil.ao("DataSyncVersion", name))
+			if (StringUtil.EqualsIgnoreCase("DataSyncVersion", name))
 			{
 				return "Standard";
 			}
-			if (StringUtil.ao("DataSyncCategory", name))
+			if (StringUtil.EqualsIgnoreCase("DataSyncCategory", name))
 			{
 				return "Source";
 			}
-			if (StringUtil.ao("AppCfg", name))
+			if (StringUtil.EqualsIgnoreCase("AppCfg", name))
 			{
 				return "";
 			}
-			if (StringUtil.ao("DefaultLocation", name))
+			if (StringUtil.EqualsIgnoreCase("DefaultLocation", name))
 			{
 				return GetDefaultLocation();
 			}
-			if (StringUtil.ao("RealDB", name))
+			if (StringUtil.EqualsIgnoreCase("RealDB", name))
 			{
 				return "false";
 			}
-			if (StringUtil.ao("MarketingCategory", name))
+			if (StringUtil.EqualsIgnoreCase("MarketingCategory", name))
 			{
 				return "popular,crm";
 			}
 			// Any exception while building this value is swallowed, and the caller gets null, the
 			// same result as for an unknown property name.
-			if (StringUtil.ao("SNO", name))
+			if (StringUtil.EqualsIgnoreCase("SNO", name))
 			{
 				try
 				{

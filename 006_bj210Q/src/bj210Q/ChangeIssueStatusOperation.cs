@@ -17,11 +17,11 @@ namespace bj210Q
 		{
 			string transitionId=op.CQ ("TransitionId");
 			string issue;
-			bool check=StringUtil.Sz(op.CQ("IssueId"));
+			bool check=StringUtil.IsNullOrEmpty(op.CQ("IssueId"));
 			if (!check) {
 				issue = op.CQ ("IssueId");
 			} else {
-				check = StringUtil.Sz (op.CQ ("IssueKey"));
+				check = StringUtil.IsNullOrEmpty (op.CQ ("IssueKey"));
 				if (!check) {
 					issue = op.CQ ("IssueKey");
 				} else {
@@ -30,7 +30,7 @@ namespace bj210Q
 			}
 			kL body=new kL ();
 			body.d ("/json/transition/id", transitionId, JsonTypeCodes<kW>.agw);
-			string url=StringUtil.GE(op.CQ ("BaseApiUrl")+"issue/{0}/transitions", new string[1]{issue});
+			string url=StringUtil.Format(op.CQ ("BaseApiUrl")+"issue/{0}/transitions", new string[1]{issue});
 			JiraRequestStep request=new JiraRequestStep (op);
 			request.l (body.ToString (), url);
 			request.n ("post");

@@ -18,11 +18,11 @@ namespace bj210Q
 		public void uZ (OperationContext op)
 		{
 			string url=op.CQ ("BaseApiUrl");
-			bool check=!StringUtil.aw(op.CQ ("IsCloudInstance"), false);
+			bool check=!StringUtil.ToBool(op.CQ ("IsCloudInstance"), false);
 			if (!check) {
 				// Cloud instances call the field endpoint on API version 3 by replacing "api/2" in
 				// the base URL.
-				url = StringUtil.bm (url, "api/2", "api/3") + "field/";
+				url = StringUtil.Replace (url, "api/2", "api/3") + "field/";
 			} else {
 				url += "field/";
 			}
@@ -60,7 +60,7 @@ namespace bj210Q
 			json.v ("/json/type", type, JsonTypeCodes<kW>.T);
 			// A description is sent only when it is given; name, type and searcherKey are always
 			// sent, even when null.
-			bool check=StringUtil.Sz(input.Cx ("Description"));
+			bool check=StringUtil.IsNullOrEmpty(input.Cx ("Description"));
 			string result;
 			if (!check) {
 				json.v ("/json/description", input.Cx ("Description"), JsonTypeCodes<kW>.T);

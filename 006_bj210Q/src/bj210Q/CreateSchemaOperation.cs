@@ -13,13 +13,13 @@ namespace bj210Q {
 
         public void uZ(OperationContext context) {
             string table = context.CQ("TableName");
-            if (StringUtil.Sz(table)) {
+            if (StringUtil.IsNullOrEmpty(table)) {
                 throw ErrorFactory.s("500", "'{0}' is required for this operation.", new object[] { "TableName" });
             }
             string file = context.CQ("FileName");
-            if (StringUtil.Sz(file)) {
+            if (StringUtil.IsNullOrEmpty(file)) {
                 string folder = context.CQ("FileLocation");
-                if (StringUtil.Sz(folder)) {
+                if (StringUtil.IsNullOrEmpty(folder)) {
                     throw ErrorFactory.s("500", "'{0}' or '{1}' is required for this operation.", new object[] { "FileName", "FileLocation" });
                 }
                 file = Path.Combine(folder, table + ".rsd");
@@ -32,15 +32,15 @@ namespace bj210Q {
             var info = new XElement(api + "info", new XAttribute("title", table), new XAttribute("desc", ""));
             foreach (var column in columns) {
                 var attr = new XElement("attr", new XAttribute("name", column.Cx("ColumnName")));
-                if (!StringUtil.ao(column.Cx("DataType"), "string")) {
+                if (!StringUtil.EqualsIgnoreCase(column.Cx("DataType"), "string")) {
                     attr.Add(new XAttribute(xs + "type", column.Cx("DataType")));
                 }
-                if (StringUtil.aw(column.Cx("ReadOnly"), false)) {
+                if (StringUtil.ToBool(column.Cx("ReadOnly"), false)) {
                     attr.Add(new XAttribute("readonly", "true"));
                 }
                 var names = column.CS();
                 for (int i = 0; i < names.Count; i++) {
-                    if (names[i].StartsWith("other:") && !StringUtil.Sz(column.CY()[i])) {
+                    if (names[i].StartsWith("other:") && !StringUtil.IsNullOrEmpty(column.CY()[i])) {
                         attr.Add(new XAttribute(other + names[i].Substring(6), column.CY()[i]));
                     }
                 }

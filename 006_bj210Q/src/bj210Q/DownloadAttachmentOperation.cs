@@ -18,8 +18,8 @@ namespace bj210Q
 		{
 			JiraRequestStep request=new JiraRequestStep ();
 			ValueRow input=op.CQ ();
-			StringUtil.bD (op.Cu (), input,false);
-			bool check=!StringUtil.Sz(op.CQ ("AttachmentId")) && !StringUtil.Sz(op.CQ ("FileLocation"));
+			StringUtil.CopyValues (op.Cu (), input,false);
+			bool check=!StringUtil.IsNullOrEmpty(op.CQ ("AttachmentId")) && !StringUtil.IsNullOrEmpty(op.CQ ("FileLocation"));
 			if (!check) {
 				string code = "500";
 				string message = "'{0}' and '{1}' are required for this operation.";
@@ -55,7 +55,7 @@ namespace bj210Q
 			}
 			check = isFile;
 			if (!check) {
-				check = !StringUtil.Sz(op.CQ ("FileName"));
+				check = !StringUtil.IsNullOrEmpty(op.CQ ("FileName"));
 				if (!check) {
 					// Only the leaf of the server-supplied name is used, so the file stays inside
 					// the chosen directory.

@@ -32,19 +32,19 @@ namespace bj210Q
 		protected internal override void BS ()
 		{
 			this.repeatElement = this.cgk.Cx ("RepeatElement");
-			this.isWorklogs = StringUtil.ao (base.E, "Worklogs");
-			this.isSearch = (StringUtil.aw (this.cgk.Cx ("IsSearch"), false) || StringUtil.aw (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
-			bool skip=StringUtil.Sz (base.G);
+			this.isWorklogs = StringUtil.EqualsIgnoreCase (base.E, "Worklogs");
+			this.isSearch = (StringUtil.ToBool (this.cgk.Cx ("IsSearch"), false) || StringUtil.ToBool (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
+			bool skip=StringUtil.IsNullOrEmpty (base.G);
 			string[] parts;
 			if (!skip) {
 				// The cached carry-over is read and then removed, so each page token is consumed
 				// once.
 				this.carryOver = (ParentIssueFields)kDq.P (this.cache, base.G);
 				this.cache.eS (base.G);
-				parts = StringUtil.GF (base.G, ":");
+				parts = StringUtil.SplitExact (base.G, ":");
 				// A token such as "50:IssueId:10001" splits into three parts. The query is
 				// rewritten to fetch that issue's children directly instead of searching.
-				skip=(parts.Length != 3 || !StringUtil.ao (parts [1], "IssueId"));
+				skip=(parts.Length != 3 || !StringUtil.EqualsIgnoreCase (parts [1], "IssueId"));
 				if (!skip) {
 					this.isIssueSubQuery = true;
 					this.isSearch = false;
@@ -60,10 +60,10 @@ namespace bj210Q
 					query.t (EvdeFen.Sql.SqlParser.Parse (string.Concat (sqlParts)).GetStatement ());
 				}
 			}
-			((JqlQueryBuilder)(object)((RestOperation)(object)this).s).LW (StringUtil.aw (W.GetConnectionProperty ("IncludeCustomFields"), false));
+			((JqlQueryBuilder)(object)((RestOperation)(object)this).s).LW (StringUtil.ToBool (W.GetConnectionProperty ("IncludeCustomFields"), false));
 			((JqlQueryBuilder)(object)((RestOperation)(object)this).s).Lh (this.isSearch);
-			((JqlQueryBuilder)(object)((RestOperation)(object)this).s).LC (StringUtil.aw (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
-			skip=StringUtil.Sz (this.cgk.Cx ("JiraTableCode"));
+			((JqlQueryBuilder)(object)((RestOperation)(object)this).s).LC (StringUtil.ToBool (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
+			skip=StringUtil.IsNullOrEmpty (this.cgk.Cx ("JiraTableCode"));
 			if (!skip) {
 				((RestOperation)(object)this).s.ph (this.cgk.Cx ("JiraTableCode"));
 			}
@@ -86,7 +86,7 @@ namespace bj210Q
 			// In search mode, custom field types are resolved under the sub-repeat path, because
 			// records sit inside each issue.
 			this.v (this.customFieldTypes, this.isSearch ? this.cgk.Cx ("subrepeatelement") : ((RestOperation)(object)this).a);
-			skip=!StringUtil.ao(base.E, "Issues");
+			skip=!StringUtil.EqualsIgnoreCase(base.E, "Issues");
 			if (!skip) {
 				this.cgi.QR ("CustomFieldsType", this.customFieldTypes);
 			}
@@ -112,7 +112,7 @@ namespace bj210Q
 			if (!skip) {
 				// Carry-over fields are applied only when the row lacks issue data, which happens
 				// on child-query rows.
-				skip = (this.carryOver == null || !StringUtil.Sz (row.Cx ("IssueCreatedDate")));
+				skip = (this.carryOver == null || !StringUtil.IsNullOrEmpty (row.Cx ("IssueCreatedDate")));
 				if (!skip) {
 					this.ApplyCarryOver (row);
 				}
@@ -127,14 +127,14 @@ namespace bj210Q
 		{
 			// The service's maxResults overrides the requested page size, because the server may
 			// cap it lower.
-			base.C = StringUtil.aj (row.Cx ("__maxresults"), base.C);
-			int total = StringUtil.aj (row.Cx ("__total"), base.C);
-			bool isLast=StringUtil.aw(row.wC("__isLast", 0), true);
+			base.C = StringUtil.ToInt (row.Cx ("__maxresults"), base.C);
+			int total = StringUtil.ToInt (row.Cx ("__total"), base.C);
+			bool isLast=StringUtil.ToBool(row.wC("__isLast", 0), true);
 			bool hasPaging = (row.Cx ("__startat") != null && row.Cx ("__maxresults") != null && row.Cx ("__total") != null);
 			int offset=int.Parse (this.T);
 			// The first response queues every remaining page at once. This flag stops later pages
 			// from queuing duplicates.
-			bool consumed=this.isIssueSubQuery ? this.carryOver.Consumed : StringUtil.aw ((string)kDq.P (this.cache, "FirstLayerPaginationConsumed"), false);
+			bool consumed=this.isIssueSubQuery ? this.carryOver.Consumed : StringUtil.ToBool ((string)kDq.P (this.cache, "FirstLayerPaginationConsumed"), false);
 			string pageToken;
 			bool skip=consumed;
 			if (!skip) {
@@ -143,7 +143,7 @@ namespace bj210Q
 					// Example: startAt 0, max 50, total 120 queues offsets 50 and 100.
 					while (offset+base.C < total) {
 						offset += base.C;
-						pageToken = StringUtil.Sb (offset);
+						pageToken = StringUtil.FormatInt (offset);
 						skip = !this.isIssueSubQuery;
 						if (!skip) {
 							pageToken = pageToken + ":IssueId:" + this.carryOver.IssueId;
@@ -159,9 +159,9 @@ namespace bj210Q
 					// Without totals, the next page is requested unless the response says it is
 					// the last. Users is the exception: it keeps asking until a page comes back
 					// empty.
-					skip=(isLast && (hasPaging || !StringUtil.ao(base.E, "Users") || this.alternatePaging));
+					skip=(isLast && (hasPaging || !StringUtil.EqualsIgnoreCase(base.E, "Users") || this.alternatePaging));
 					if (!skip) {
-						this.chc.VL (StringUtil.Sb(offset+base.C));
+						this.chc.VL (StringUtil.FormatInt(offset+base.C));
 					}
 				}
 			}
@@ -170,12 +170,12 @@ namespace bj210Q
 		private void QueueIssuePages (ValueRow row)
 		{
 			string issueId = row.Cx ("IssueId");
-			int tableTotal=StringUtil.aj(row.Cx("tableTotal"), 0);
-			int tableMax=StringUtil.aj(row.Cx("tableMax"), 0);
+			int tableTotal=StringUtil.ToInt(row.Cx("tableTotal"), 0);
+			int tableMax=StringUtil.ToInt(row.Cx("tableMax"), 0);
 			string pageToken;
 			// Queues a child page only when the issue's embedded list is truncated (total above
 			// max), and only once per issue across consecutive rows.
-			bool skip=(tableTotal<=tableMax || StringUtil.ao(issueId, this.lastIssueId));
+			bool skip=(tableTotal<=tableMax || StringUtil.EqualsIgnoreCase(issueId, this.lastIssueId));
 			if (!skip) {
 				pageToken = "0:IssueId:" + issueId;
 				kDq.n (this.cache, pageToken, (object)new ParentIssueFields (row));
@@ -191,14 +191,14 @@ namespace bj210Q
 			if (!noRepeatElement) {
 				skip = (row.Cx (this.repeatElement) == null);
 			}
-			int tableTotal = StringUtil.aj (row.Cx ("tableTotal"), 0);
-			int tableMax=StringUtil.aj(row.Cx("tableMax"), 0);
+			int tableTotal = StringUtil.ToInt (row.Cx ("tableTotal"), 0);
+			int tableMax=StringUtil.ToInt(row.Cx("tableMax"), 0);
 			// Rows from a truncated embedded list are skipped here; the complete list comes from
 			// the queued child query instead.
 			skip = (skip || tableTotal > tableMax);
 			string id = row.Cx ("Id");
 			// Consecutive worklog rows with the same Id are treated as duplicates and dropped.
-			skip = (skip || (isWorklogs && StringUtil.ao (this.lastId, id)));
+			skip = (skip || (isWorklogs && StringUtil.EqualsIgnoreCase (this.lastId, id)));
 			this.lastId = id;
 			bool result = skip;
 			return result;

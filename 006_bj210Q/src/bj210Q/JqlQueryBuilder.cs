@@ -28,19 +28,19 @@ namespace bj210Q
 			else
 			{
 				string queryString = OperationHelpers.AQ(this.parameters);
-				if (!StringUtil.Sz(queryString) && link.Contains("?"))
+				if (!StringUtil.IsNullOrEmpty(queryString) && link.Contains("?"))
 				{
 					queryString = "&" + kcV.K(queryString, 1);
 				}
 				link = link + queryString;
 			}
-			string[] tbl = StringUtil.GF(link, "?");
-			link = StringUtil.bm(tbl[0], "+", "%20");
+			string[] tbl = StringUtil.SplitExact(link, "?");
+			link = StringUtil.Replace(tbl[0], "+", "%20");
 			if (tbl.Length == 2)
 			{
-				string querystring = StringUtil.bm(tbl[1], "%20", "+");
-				querystring = StringUtil.bm(querystring, "%2c", "%2C");
-				querystring = StringUtil.bm(querystring, ",", "%2C");
+				string querystring = StringUtil.Replace(tbl[1], "%20", "+");
+				querystring = StringUtil.Replace(querystring, "%2c", "%2C");
+				querystring = StringUtil.Replace(querystring, ",", "%2C");
 				link = link + "?" + querystring;
 			}
 			string result = link;
@@ -74,19 +74,19 @@ namespace bj210Q
 				{
 					EvdeFen.Sql.ColumnInfo columnInfo = OperationHelpers.t(sqlColumn.GetColumnName().ToLower(), this.U);
 					string name = null;
-					if (!StringUtil.Sz(columnInfo.GetExtraInfo("other:fieldName")))
+					if (!StringUtil.IsNullOrEmpty(columnInfo.GetExtraInfo("other:fieldName")))
 					{
 						name = columnInfo.GetExtraInfo("other:fieldName");
 					}
-					else if (!StringUtil.Sz(columnInfo.GetExtraInfo("other:urlname")))
+					else if (!StringUtil.IsNullOrEmpty(columnInfo.GetExtraInfo("other:urlname")))
 					{
 						name = columnInfo.GetExtraInfo("other:urlname");
 					}
-					else if (StringUtil.aw(columnInfo.GetExtraInfo("IsPseudoColumn"), false))
+					else if (StringUtil.ToBool(columnInfo.GetExtraInfo("IsPseudoColumn"), false))
 					{
 						name = columnInfo.GetColumnName();
 					}
-					if (!StringUtil.Sz(name) && !names2.ContainsKey(name))
+					if (!StringUtil.IsNullOrEmpty(name) && !names2.ContainsKey(name))
 					{
 						clause.BT(((names2.Count == 0) ? name : ("," + name)));
 						names2.Add(name, true);
@@ -99,7 +99,7 @@ namespace bj210Q
 		public override bool Bd(EvdeFen.Sql.SqlOrderSpec sqlOrderSpec)
 		{
 			EvdeFen.Sql.ColumnInfo c = OperationHelpers.t(sqlOrderSpec.GetResolvedColumnName(), this.U);
-			bool serverSideOrderBy = StringUtil.aw(c.GetExtraInfo("other:serversideOrderBy"), false);
+			bool serverSideOrderBy = StringUtil.ToBool(c.GetExtraInfo("other:serversideOrderBy"), false);
 			if (serverSideOrderBy)
 			{
 				bool isFirst = this.orderBy.v() == 0;
@@ -108,11 +108,11 @@ namespace bj210Q
 					this.orderBy.BT(", ");
 				}
 				string order = ((int)sqlOrderSpec.GetOrder() == 0) ? "ASC" : "DESC";
-				if (!StringUtil.Sz(c.GetExtraInfo("other:customFieldType")))
+				if (!StringUtil.IsNullOrEmpty(c.GetExtraInfo("other:customFieldType")))
 				{
 					this.orderBy.BT(c.GetExtraInfo("other:cfclause")).BT(" ").BT(order);
 				}
-				else if (!StringUtil.Sz(c.GetExtraInfo("other:urlname")))
+				else if (!StringUtil.IsNullOrEmpty(c.GetExtraInfo("other:urlname")))
 				{
 					this.orderBy.BT(c.GetExtraInfo("other:urlname")).BT(" ").BT(order);
 				}
@@ -171,7 +171,7 @@ namespace bj210Q
 
 		public override bool L(EvdeFen.Sql.ComparisonType operation, ComparisonSide left, ComparisonSide right, bool allowCfc, EvdeFen.Sql.SqlExpression subExpr)
 		{
-			bool isMirror = StringUtil.aw(left.x.GetExtraInfo("other:mirror"), false);
+			bool isMirror = StringUtil.ToBool(left.x.GetExtraInfo("other:mirror"), false);
 			if (isMirror)
 			{
 				this.d.Ad(left.x.GetColumnName().ToLower(), new ClientComparison(left.F, right.F, operation, left.x));
@@ -191,7 +191,7 @@ namespace bj210Q
 				while (i < right.eV().wT())
 				{
 					string stringValue = right.eV().QG(i);
-					if (this.isSpecifiedFields && (StringUtil.ao("key", left.x.GetColumnName()) || StringUtil.ao("id", left.x.GetColumnName())))
+					if (this.isSpecifiedFields && (StringUtil.EqualsIgnoreCase("key", left.x.GetColumnName()) || StringUtil.EqualsIgnoreCase("id", left.x.GetColumnName())))
 					{
 						stringValue = stringValue.ToLower();
 					}
@@ -216,19 +216,19 @@ namespace bj210Q
 			string op2 = new EvdeFen.Sql.SqlCriteria(null, operation, null).GetOperatorAsString();
 			bool forceExecModel;
 			ColumnInfo c = OperationHelpers.t(valueString, this.U);
-			bool passThroughQueryParam = StringUtil.aw(c.GetExtraInfo("other:isQueryParameter"), false);
+			bool passThroughQueryParam = StringUtil.ToBool(c.GetExtraInfo("other:isQueryParameter"), false);
 			bool isOpSupported = false;
 			if (left.x.GetExtraInfo("other:supportedoperators") != null)
 			{
-				string supportedOps = StringUtil.bm(left.x.GetExtraInfo("other:supportedoperators"), " ", "_");
+				string supportedOps = StringUtil.Replace(left.x.GetExtraInfo("other:supportedoperators"), " ", "_");
 				isOpSupported = OperationHelpers.Mc(supportedOps, operation);
 			}
 			if (this.F != EvdeFen.Sql.StatementType.SELECT)
 			{
-				bool isall = operation == EvdeFen.Sql.ComparisonType.EQUAL && (c.GetIsKey() || StringUtil.aw(left.eo().GetExtraInfo("other:isCUDFilter"), false));
+				bool isall = operation == EvdeFen.Sql.ComparisonType.EQUAL && (c.GetIsKey() || StringUtil.ToBool(left.eo().GetExtraInfo("other:isCUDFilter"), false));
 				if (isall)
 				{
-					string valueName = StringUtil.aK(c.GetExtraInfo("other:cudParameterName"), valueString);
+					string valueName = StringUtil.ValueOrDefault(c.GetExtraInfo("other:cudParameterName"), valueString);
 					this.parameters.Add(new RequestParameter(valueName, value, op2));
 				}
 				forceExecModel = isall;
@@ -246,9 +246,9 @@ namespace bj210Q
 				}
 				else
 				{
-					this.isSingleEntity |= (c.GetIsKey() || StringUtil.aw(left.eo().GetExtraInfo("other:isSingleEntityFilter"), false)) && !this.IsMultiEntityFilter(valueString);
+					this.isSingleEntity |= (c.GetIsKey() || StringUtil.ToBool(left.eo().GetExtraInfo("other:isSingleEntityFilter"), false)) && !this.IsMultiEntityFilter(valueString);
 					string vn = this.GetUrlParameterName(c);
-					if (StringUtil.ao(this.Q, "Groups"))
+					if (StringUtil.EqualsIgnoreCase(this.Q, "Groups"))
 					{
 						if (operation == EvdeFen.Sql.ComparisonType.NOT_EQUAL)
 						{
@@ -259,11 +259,11 @@ namespace bj210Q
 							return false;
 						}
 					}
-					if (StringUtil.ao(this.Q, "Users") && StringUtil.ao(valueString, "GroupName"))
+					if (StringUtil.EqualsIgnoreCase(this.Q, "Users") && StringUtil.EqualsIgnoreCase(valueString, "GroupName"))
 					{
 						this.C = "/json/values";
 					}
-					if ((StringUtil.ao(valueString, "IssueId") || StringUtil.ao(valueString, "IssueKey")) && operation == EvdeFen.Sql.ComparisonType.EQUAL)
+					if ((StringUtil.EqualsIgnoreCase(valueString, "IssueId") || StringUtil.EqualsIgnoreCase(valueString, "IssueKey")) && operation == EvdeFen.Sql.ComparisonType.EQUAL)
 					{
 						this.parameters.Add(new RequestParameter(valueString, value, op2));
 					}
@@ -284,7 +284,7 @@ namespace bj210Q
 
 		private bool AddClientFilter(EvdeFen.Sql.ColumnInfo c, EvdeFen.Sql.ComparisonType operation)
 		{
-			bool forceExecModel = StringUtil.aw(c.GetExtraInfo("other:forceExecModel"), false);
+			bool forceExecModel = StringUtil.ToBool(c.GetExtraInfo("other:forceExecModel"), false);
 			bool isall = forceExecModel || operation == EvdeFen.Sql.ComparisonType.LIKE;
 			if (isall)
 			{
@@ -295,18 +295,18 @@ namespace bj210Q
 
 		private bool AppendJqlCondition(EvdeFen.Sql.ComparisonType operation, bool allowCfc, string value, bool setEntity, string originalValue, string op, EvdeFen.Sql.ColumnInfo c)
 		{
-			if (allowCfc && StringUtil.ao(op, "LIKE"))
+			if (allowCfc && StringUtil.EqualsIgnoreCase(op, "LIKE"))
 			{
 				op = "NOT LIKE";
 			}
-			bool jqlExpr = StringUtil.ao(originalValue, "jql") && operation == EvdeFen.Sql.ComparisonType.EQUAL;
+			bool jqlExpr = StringUtil.EqualsIgnoreCase(originalValue, "jql") && operation == EvdeFen.Sql.ComparisonType.EQUAL;
 			if (jqlExpr)
 			{
 				this.jqlBuilder.BT(" ").BT(value).BT(" ");
 			}
-			else if (StringUtil.aw(c.GetExtraInfo("other:mirror"), false))
+			else if (StringUtil.ToBool(c.GetExtraInfo("other:mirror"), false))
 			{
-				this.parameters.Add(new RequestParameter(StringUtil.SP(originalValue), value));
+				this.parameters.Add(new RequestParameter(StringUtil.LowerFirst(originalValue), value));
 			}
 			else
 			{
@@ -317,19 +317,19 @@ namespace bj210Q
 						value = kcV.K(value, 1);
 					}
 					value = this.EscapeJql(value);
-					value = StringUtil.bm(StringUtil.bm(value, "_", "?"), "%", "*");
+					value = StringUtil.Replace(StringUtil.Replace(value, "_", "?"), "%", "*");
 					if (!value.EndsWith("*"))
 					{
 						value += "*";
 					}
 					if (this.HasNonAscii(value))
 					{
-						value = StringUtil.bm(value, "*", "\"*");
+						value = StringUtil.Replace(value, "*", "\"*");
 						value = this.EscapeJql(value);
 					}
 				}
 				int type = c.GetDataType();
-				if (!StringUtil.Sz(c.GetExtraInfo("other:urltype")))
+				if (!StringUtil.IsNullOrEmpty(c.GetExtraInfo("other:urltype")))
 				{
 					type = ColumnTypeCodes.r(c.GetExtraInfo("other:urltype"));
 				}
@@ -342,11 +342,11 @@ namespace bj210Q
 					else
 					{
 						JiraDate kz = JiraDate.q(value, this.dateTimeFormat);
-						if ((operation == EvdeFen.Sql.ComparisonType.SMALLER || operation == EvdeFen.Sql.ComparisonType.SMALLER_EQUAL) && StringUtil.aw(c.GetExtraInfo("other:forceExecModel"), false))
+						if ((operation == EvdeFen.Sql.ComparisonType.SMALLER || operation == EvdeFen.Sql.ComparisonType.SMALLER_EQUAL) && StringUtil.ToBool(c.GetExtraInfo("other:forceExecModel"), false))
 						{
 							kz.E(1);
 						}
-						else if ((operation == EvdeFen.Sql.ComparisonType.BIGGER || operation == EvdeFen.Sql.ComparisonType.BIGGER_EQUAL) && StringUtil.aw(c.GetExtraInfo("other:forceExecModel"), false))
+						else if ((operation == EvdeFen.Sql.ComparisonType.BIGGER || operation == EvdeFen.Sql.ComparisonType.BIGGER_EQUAL) && StringUtil.ToBool(c.GetExtraInfo("other:forceExecModel"), false))
 						{
 							kz.E(-1);
 						}
@@ -390,7 +390,7 @@ namespace bj210Q
 						value = "\"" + value + "\"";
 					}
 				}
-				this.jqlBuilder.BT(this.GetJqlField(c)).BT(" ").BT(this.ToJqlOperator(op)).BT(" ").BT(StringUtil.Sz(value) ? "NULL" : value).BT(" ");
+				this.jqlBuilder.BT(this.GetJqlField(c)).BT(" ").BT(this.ToJqlOperator(op)).BT(" ").BT(StringUtil.IsNullOrEmpty(value) ? "NULL" : value).BT(" ");
 				return true;
 			}
 			return false;
@@ -398,7 +398,7 @@ namespace bj210Q
 
 		public bool f()
 		{
-			if (StringUtil.ao(this.Q, "Issues") || this.isApiException)
+			if (StringUtil.EqualsIgnoreCase(this.Q, "Issues") || this.isApiException)
 			{
 				if (OperationHelpers.AQ(this.parameters).Length > 5000)
 				{
@@ -416,7 +416,7 @@ namespace bj210Q
 		private static WriteColumns GetServiceParams(string srcDB, bool isJIRAServer)
 		{
 			WriteColumns retMap = new WriteColumns();
-			if (StringUtil.ao(srcDB, "ProjectVersions"))
+			if (StringUtil.EqualsIgnoreCase(srcDB, "ProjectVersions"))
 			{
 				retMap.P("ProjectId");
 				retMap.P("ProjectKey");
@@ -427,15 +427,15 @@ namespace bj210Q
 				projectidList.Add("projectId");
 				retMap.cku.Ad("projectkey", projectidList);
 			}
-			else if (StringUtil.ao(srcDB, "projectcomponents"))
+			else if (StringUtil.EqualsIgnoreCase(srcDB, "projectcomponents"))
 			{
 				retMap.P("ProjectKey");
 			}
-			else if (StringUtil.ao(srcDB, "sprints"))
+			else if (StringUtil.EqualsIgnoreCase(srcDB, "sprints"))
 			{
 				retMap.P("OriginBoardId");
 			}
-			else if (StringUtil.ao(srcDB, "projects"))
+			else if (StringUtil.EqualsIgnoreCase(srcDB, "projects"))
 			{
 				retMap.P("Key");
 				retMap.P("Name");
@@ -454,11 +454,11 @@ namespace bj210Q
 
 		private string ToJqlOperator(string operator3)
 		{
-			if (StringUtil.ao(operator3, "LIKE"))
+			if (StringUtil.EqualsIgnoreCase(operator3, "LIKE"))
 			{
 				return "~";
 			}
-			if (StringUtil.ao(operator3, "NOT LIKE"))
+			if (StringUtil.EqualsIgnoreCase(operator3, "NOT LIKE"))
 			{
 				return "!~";
 			}
@@ -467,15 +467,15 @@ namespace bj210Q
 
 		private bool IsMultiEntityFilter(string valueString)
 		{
-			return StringUtil.ao("roles", this.Q) || StringUtil.ao("projectroles", this.Q) ||
-				(StringUtil.ao("projectcomponents", this.Q) && !StringUtil.ao(valueString, "id")) ||
-				(StringUtil.ao("projectversions", this.Q) && !StringUtil.ao(valueString, "id")) ||
-				(StringUtil.ao("boardsprints", this.Q) && !StringUtil.ao(valueString, "id")) ||
-				(StringUtil.ao("sprintissues", this.Q) && !StringUtil.ao(valueString, "id")) ||
-				(StringUtil.ao("boardissues", this.Q) && !StringUtil.ao(valueString, "id")) ||
-				(StringUtil.ao("comments", this.Q) && StringUtil.ao(valueString, "issueid")) ||
-				(StringUtil.ao("worklogs", this.Q) && StringUtil.ao(valueString, "issueid")) ||
-				(StringUtil.ao("epics", this.Q) && StringUtil.ao(valueString, "boardid"));
+			return StringUtil.EqualsIgnoreCase("roles", this.Q) || StringUtil.EqualsIgnoreCase("projectroles", this.Q) ||
+				(StringUtil.EqualsIgnoreCase("projectcomponents", this.Q) && !StringUtil.EqualsIgnoreCase(valueString, "id")) ||
+				(StringUtil.EqualsIgnoreCase("projectversions", this.Q) && !StringUtil.EqualsIgnoreCase(valueString, "id")) ||
+				(StringUtil.EqualsIgnoreCase("boardsprints", this.Q) && !StringUtil.EqualsIgnoreCase(valueString, "id")) ||
+				(StringUtil.EqualsIgnoreCase("sprintissues", this.Q) && !StringUtil.EqualsIgnoreCase(valueString, "id")) ||
+				(StringUtil.EqualsIgnoreCase("boardissues", this.Q) && !StringUtil.EqualsIgnoreCase(valueString, "id")) ||
+				(StringUtil.EqualsIgnoreCase("comments", this.Q) && StringUtil.EqualsIgnoreCase(valueString, "issueid")) ||
+				(StringUtil.EqualsIgnoreCase("worklogs", this.Q) && StringUtil.EqualsIgnoreCase(valueString, "issueid")) ||
+				(StringUtil.EqualsIgnoreCase("epics", this.Q) && StringUtil.EqualsIgnoreCase(valueString, "boardid"));
 		}
 
 		public bool W()
@@ -501,11 +501,11 @@ namespace bj210Q
 					if (!jql.Contains(" ORDER BY"))
 					{
 						string order = this.orderBy.ToString();
-						if (this.defaultOrder && StringUtil.Sz(order))
+						if (this.defaultOrder && StringUtil.IsNullOrEmpty(order))
 						{
 							this.jqlBuilder.BT(" ").BT("ORDER BY id ASC");
 						}
-						else if (!StringUtil.Sz(order))
+						else if (!StringUtil.IsNullOrEmpty(order))
 						{
 							this.jqlBuilder.BT(" ").BT(order);
 						}
@@ -514,13 +514,13 @@ namespace bj210Q
 					{
 						this.parameters.Add(new RequestParameter("jql", this.jqlBuilder.ToString()));
 					}
-					if (StringUtil.ao(this.Q, "issues") || this.isApiException || StringUtil.ao(this.Q, "SprintIssues") || StringUtil.ao(this.Q, "BoardIssues"))
+					if (StringUtil.EqualsIgnoreCase(this.Q, "issues") || this.isApiException || StringUtil.EqualsIgnoreCase(this.Q, "SprintIssues") || StringUtil.EqualsIgnoreCase(this.Q, "BoardIssues"))
 					{
 						this.isSpecifiedFields = false;
 						this.parameters.Add(new RequestParameter("fields", this.fields));
 					}
 				}
-				if (StringUtil.ao(this.Q, "Groups"))
+				if (StringUtil.EqualsIgnoreCase(this.Q, "Groups"))
 				{
 					this.parameters.Add(new RequestParameter("maxResults", "1000"));
 				}
@@ -528,7 +528,7 @@ namespace bj210Q
 				{
 					string sizeParam = "maxResults";
 					string startParam = "startAt";
-					if (StringUtil.ao(this.Q, "Audit"))
+					if (StringUtil.EqualsIgnoreCase(this.Q, "Audit"))
 					{
 						sizeParam = "limit";
 						startParam = "offset";
@@ -541,7 +541,7 @@ namespace bj210Q
 			{
 				this.AddColumnValues(this.F == EvdeFen.Sql.StatementType.INSERT);
 			}
-			if (this.F == EvdeFen.Sql.StatementType.SELECT && StringUtil.ao(this.Q, "users"))
+			if (this.F == EvdeFen.Sql.StatementType.SELECT && StringUtil.EqualsIgnoreCase(this.Q, "users"))
 			{
 				if (!this.HasParameter("groupname"))
 				{
@@ -555,7 +555,7 @@ namespace bj210Q
 					this.RemoveParameter("username");
 				}
 			}
-			if (!this.notifyUsers && ((StringUtil.ao(this.Q, "Issues") && this.F == EvdeFen.Sql.StatementType.UPDATE) || (StringUtil.ao(this.Q, "Worklogs") && this.F != EvdeFen.Sql.StatementType.SELECT)))
+			if (!this.notifyUsers && ((StringUtil.EqualsIgnoreCase(this.Q, "Issues") && this.F == EvdeFen.Sql.StatementType.UPDATE) || (StringUtil.EqualsIgnoreCase(this.Q, "Worklogs") && this.F != EvdeFen.Sql.StatementType.SELECT)))
 			{
 				this.parameters.Add(new RequestParameter("notifyUsers", "false"));
 			}
@@ -564,27 +564,27 @@ namespace bj210Q
 		private void AppendTableFilter(TextBuilder buf)
 		{
 			string extrasql;
-			if (StringUtil.ao(this.Q, "Attachments"))
+			if (StringUtil.EqualsIgnoreCase(this.Q, "Attachments"))
 			{
 				extrasql = "attachments IS NOT EMPTY";
 			}
-			else if (StringUtil.ao(this.Q, "Worklogs"))
+			else if (StringUtil.EqualsIgnoreCase(this.Q, "Worklogs"))
 			{
 				extrasql = "timespent IS NOT EMPTY";
 			}
-			else if (StringUtil.ao(this.Q, "IssueAffectedVersions"))
+			else if (StringUtil.EqualsIgnoreCase(this.Q, "IssueAffectedVersions"))
 			{
 				extrasql = "affectedVersion IS NOT EMPTY";
 			}
-			else if (StringUtil.ao(this.Q, "IssueComponents"))
+			else if (StringUtil.EqualsIgnoreCase(this.Q, "IssueComponents"))
 			{
 				extrasql = "component IS NOT EMPTY";
 			}
-			else if (StringUtil.ao(this.Q, "IssueSubtasks"))
+			else if (StringUtil.EqualsIgnoreCase(this.Q, "IssueSubtasks"))
 			{
 				extrasql = "issuetype NOT IN subtaskIssueTypes()";
 			}
-			else if (StringUtil.ao(this.Q, "IssueFixVersions"))
+			else if (StringUtil.EqualsIgnoreCase(this.Q, "IssueFixVersions"))
 			{
 				extrasql = "fixVersion is not EMPTY";
 			}
@@ -777,7 +777,7 @@ namespace bj210Q
 					while (itor.MoveNext())
 					{
 						RequestParameter clause = itor.get_Current();
-						if (StringUtil.ao(clause.v, fieldName))
+						if (StringUtil.EqualsIgnoreCase(clause.v, fieldName))
 						{
 							return true;
 						}
@@ -793,7 +793,7 @@ namespace bj210Q
 			{
 				for (int i = 0; i < this.parameters.wT(); i++)
 				{
-					if (StringUtil.ao(((RequestParameter)this.parameters.QG(i)).v, fieldName))
+					if (StringUtil.EqualsIgnoreCase(((RequestParameter)this.parameters.QG(i)).v, fieldName))
 					{
 						this.parameters.RemoveAt(i);
 					}
@@ -815,20 +815,20 @@ namespace bj210Q
 				JqlQueryBuilder.sj cfi = new JqlQueryBuilder.sj();
 				ColumnInfo ci = this.U.U(c.GetColumnName());
 				cfi.s = ci;
-				if (this.IsUrlParameterColumn(base.C.GetTableName(), ci.GetColumnName()) && !StringUtil.Sz(expr.F))
+				if (this.IsUrlParameterColumn(base.C.GetTableName(), ci.GetColumnName()) && !StringUtil.IsNullOrEmpty(expr.F))
 				{
 					this.parameters.Add(new RequestParameter(ci.GetColumnName(), expr.F));
 				}
 				else if (!ci.GetIsReadonly())
 				{
-					if (StringUtil.ao(this.Q, "sprints") && this.F == EvdeFen.Sql.StatementType.INSERT && StringUtil.ao("State", ci.GetColumnName()))
+					if (StringUtil.EqualsIgnoreCase(this.Q, "sprints") && this.F == EvdeFen.Sql.StatementType.INSERT && StringUtil.EqualsIgnoreCase("State", ci.GetColumnName()))
 					{
 						continue;
 					}
-					if (ci.GetDataType() == 6 && !StringUtil.Sz(expr.F))
+					if (ci.GetDataType() == 6 && !StringUtil.IsNullOrEmpty(expr.F))
 					{
 						JiraDate datetime;
-						if ((StringUtil.ao(this.Q, "worklogs") && StringUtil.ao(ci.GetColumnName(), "Started")) || StringUtil.ao(this.Q, "sprints") || StringUtil.ao(ci.GetExtraInfo("other:customFieldType"), "datetime"))
+						if ((StringUtil.EqualsIgnoreCase(this.Q, "worklogs") && StringUtil.EqualsIgnoreCase(ci.GetColumnName(), "Started")) || StringUtil.EqualsIgnoreCase(this.Q, "sprints") || StringUtil.EqualsIgnoreCase(ci.GetExtraInfo("other:customFieldType"), "datetime"))
 						{
 							datetime = JiraDate.d(expr.F, false, true);
 							string value = datetime.VY("");
@@ -845,7 +845,7 @@ namespace bj210Q
 						}
 					}
 					serviceParams.a(ci.GetColumnName());
-					if (!StringUtil.Sz(expr.F) || !doChkInsert)
+					if (!StringUtil.IsNullOrEmpty(expr.F) || !doChkInsert)
 					{
 						cfi.E(expr.F);
 						this.ckl.Add(cfi);
@@ -860,9 +860,9 @@ namespace bj210Q
 
 		private bool IsUrlParameterColumn(string tablename, string columnName)
 		{
-			if (StringUtil.ao(tablename, "comments") || StringUtil.ao(tablename, "worklogs") || StringUtil.ao(tablename, "issuefixversions") || StringUtil.ao(tablename, "attachments"))
+			if (StringUtil.EqualsIgnoreCase(tablename, "comments") || StringUtil.EqualsIgnoreCase(tablename, "worklogs") || StringUtil.EqualsIgnoreCase(tablename, "issuefixversions") || StringUtil.EqualsIgnoreCase(tablename, "attachments"))
 			{
-				return StringUtil.ao(columnName, "issueId") || StringUtil.ao(columnName, "issuekey");
+				return StringUtil.EqualsIgnoreCase(columnName, "issueId") || StringUtil.EqualsIgnoreCase(columnName, "issuekey");
 			}
 			return false;
 		}
@@ -876,7 +876,7 @@ namespace bj210Q
 			{
 				if (this.s != null && this.s.GetDataType() == 3)
 				{
-					val = StringUtil.SP(val);
+					val = StringUtil.LowerFirst(val);
 				}
 				this.G = val;
 			}
@@ -884,7 +884,7 @@ namespace bj210Q
 
 		private string GetUrlParameterName(EvdeFen.Sql.ColumnInfo c)
 		{
-			string paramName = StringUtil.Sz(c.GetExtraInfo("other:urlname")) ? c.GetColumnName() : c.GetExtraInfo("other:urlname");
+			string paramName = StringUtil.IsNullOrEmpty(c.GetExtraInfo("other:urlname")) ? c.GetColumnName() : c.GetExtraInfo("other:urlname");
 			return paramName;
 		}
 
@@ -899,12 +899,12 @@ namespace bj210Q
 					obj = enumerator.get_Current();
 					string key = obj.v;
 					string value = obj.S;
-					if (StringUtil.ao(key, "fields"))
+					if (StringUtil.EqualsIgnoreCase(key, "fields"))
 					{
 						value = ToJsonArray(value);
 						urlStr.v("/JSON/" + key, value, QueryBodyTypeCodes.h);
 					}
-					else if (StringUtil.ao(key, "maxResults") || StringUtil.ao(key, "startAt"))
+					else if (StringUtil.EqualsIgnoreCase(key, "maxResults") || StringUtil.EqualsIgnoreCase(key, "startAt"))
 					{
 						urlStr.v("/JSON/" + key, value, QueryBodyTypeCodes.C);
 					}
@@ -951,12 +951,12 @@ namespace bj210Q
 
 		private string GetJqlField(EvdeFen.Sql.ColumnInfo c)
 		{
-			string sql = StringUtil.Sz(c.GetExtraInfo("other:cfclause")) ? null : c.GetExtraInfo("other:cfclause");
-			if (!StringUtil.Sz(sql))
+			string sql = StringUtil.IsNullOrEmpty(c.GetExtraInfo("other:cfclause")) ? null : c.GetExtraInfo("other:cfclause");
+			if (!StringUtil.IsNullOrEmpty(sql))
 			{
 				return sql;
 			}
-			return StringUtil.Sz(c.GetExtraInfo("other:urlname")) ? c.GetColumnName() : c.GetExtraInfo("other:urlname");
+			return StringUtil.IsNullOrEmpty(c.GetExtraInfo("other:urlname")) ? c.GetColumnName() : c.GetExtraInfo("other:urlname");
 		}
 
 		public void Ls(bool supportSelect)

@@ -76,7 +76,7 @@ namespace bj210Q {
                     if (names[i].StartsWith("other:") || names[i] == "IsPseudoColumn") { extras.Add(names[i]); extras.Add(values[i]); }
                 }
                 columns.Add(new ColumnInfo(ordinal++, null, null, table, row.Cx("ColumnName"), TypeCode(row.Cx("DataType")), 0, 0, 0, 0, false, false, false, true,
-                    StringUtil.aw(row.Cx("ReadOnly"), false), StringUtil.aw(row.Cx("key"), false), false, row.Cx("desc"), null, extras));
+                    StringUtil.ToBool(row.Cx("ReadOnly"), false), StringUtil.ToBool(row.Cx("key"), false), false, row.Cx("desc"), null, extras));
             }
             known = new TableColumns(columns.ToArray());
             context.QR("columns:" + table, known);
@@ -92,22 +92,22 @@ namespace bj210Q {
                 default: return defaultType;
             }
         }
-        public static int MF(string typeName, int defaultType) { return StringUtil.ao(typeName, "aggregate") ? JsonTypeCodes<kW>.a : defaultType; }
+        public static int MF(string typeName, int defaultType) { return StringUtil.EqualsIgnoreCase(typeName, "aggregate") ? JsonTypeCodes<kW>.a : defaultType; }
         public static void Aj(ColumnInfo[] columns, SubConnection connection, kqJ<ValueRow> rows) { }
         public static void K(OperationContext context, LookupMap<string, koU> outputs, object owner) { }
         /// <summary>Whether an operator is in a column's supported list ("=,!=,IS,IS_NOT").</summary>
         public static bool Mc(string supportedOperators, ComparisonType operation) {
             string op = new SqlCriteria(null, operation, null).GetOperatorAsString().Replace(' ', '_');
-            return StringUtil.bs(supportedOperators, true, ",").Any(o => StringUtil.ao(o, op));
+            return StringUtil.Split(supportedOperators, true, ",").Any(o => StringUtil.EqualsIgnoreCase(o, op));
         }
         /// <summary>The first template whose {placeholders} the parameters all fill, filled in (parameters used are removed); with none, a refusal naming what the templates need.</summary>
         public static string g(FMq<RequestParameter> parameters, string[] templates, bool encode) {
             foreach (var template in templates.OrderByDescending(t => t.Count(c => c == '{'))) {
                 var names = Placeholders(template);
-                if (names.All(n => parameters.Any(p => StringUtil.ao(p.v, n) && p.Op == "="))) {
+                if (names.All(n => parameters.Any(p => StringUtil.EqualsIgnoreCase(p.v, n) && p.Op == "="))) {
                     string link = template;
                     foreach (var name in names) {
-                        var parameter = parameters.First(p => StringUtil.ao(p.v, name));
+                        var parameter = parameters.First(p => StringUtil.EqualsIgnoreCase(p.v, name));
                         link = link.Replace("{" + name + "}", encode ? Uri.EscapeDataString(parameter.S ?? "") : parameter.S);
                         parameters.Remove(parameter);
                     }

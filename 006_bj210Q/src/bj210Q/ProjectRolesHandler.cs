@@ -60,7 +60,7 @@ namespace bj210Q
 				name = columns [i];
 				// Drops the input columns that were echoed into the role map so they are not read
 				// as role names.
-				skip=StringUtil.ao(name, "ProjectId") || StringUtil.ao(name, "ProjectKey");
+				skip=StringUtil.EqualsIgnoreCase(name, "ProjectId") || StringUtil.EqualsIgnoreCase(name, "ProjectKey");
 				if (!skip) {
 					names.Add (name);
 				}

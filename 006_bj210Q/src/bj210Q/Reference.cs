@@ -20,12 +20,12 @@ namespace bj210Q {
             };
             RestOperation.cgg = new string[] { "/json/errors" };
             base.Bm(context);
-            if (!StringUtil.Sz(cgk.Cx("user")) && !StringUtil.Sz(cgk.Cx("password"))) {
-                cgk.wB("api_key", StringUtil.id(cgk.Cx("user") + ":" + cgk.Cx("password")));
+            if (!StringUtil.IsNullOrEmpty(cgk.Cx("user")) && !StringUtil.IsNullOrEmpty(cgk.Cx("password"))) {
+                cgk.wB("api_key", StringUtil.ToBase64(cgk.Cx("user") + ":" + cgk.Cx("password")));
             }
-            useOAuth2 = (StringUtil.ao(cgk.Cx("AuthScheme"), "OAUTH") || StringUtil.ao(cgk.Cx("AuthScheme"), "AUTO")) && StringUtil.ao(cgk.Cx("OAuthVersion"), "2.0");
+            useOAuth2 = (StringUtil.EqualsIgnoreCase(cgk.Cx("AuthScheme"), "OAUTH") || StringUtil.EqualsIgnoreCase(cgk.Cx("AuthScheme"), "AUTO")) && StringUtil.EqualsIgnoreCase(cgk.Cx("OAuthVersion"), "2.0");
             string operationName = context.CQ("operationName");
-            bool isOAuthOperation = StringUtil.ao(operationName, "GetOAuthAccessToken") || StringUtil.ao(operationName, "GetOAuthAuthorizationURL") || StringUtil.ao(operationName, "RefreshOAuthAccessToken");
+            bool isOAuthOperation = StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAccessToken") || StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAuthorizationURL") || StringUtil.EqualsIgnoreCase(operationName, "RefreshOAuthAccessToken");
             N = useOAuth2 && !isOAuthOperation ? "https://api.atlassian.com/ex/jira/" + GetOAuth2AccessTokenStep.P(context, cgk, cgk.Cx("token")) : cgk.Cx("url");
             if (cgj != null && !cgj.IsStoredProcedure() && base.s != null) {
                 ((JqlQueryBuilder)base.s).LA(GetTimezone(cgi, cgk, N));
@@ -33,7 +33,7 @@ namespace bj210Q {
             N += GetApiPath(E);
             cgk.wB("TableName", E);
             cgk.wB("BaseApiUrl", N);
-            T = StringUtil.aw(cgk.Cx("IsCloudInstance"), false);
+            T = StringUtil.ToBool(cgk.Cx("IsCloudInstance"), false);
         }
         
         public override void BA() {
@@ -45,38 +45,38 @@ namespace bj210Q {
         public override void Be() {
             base.Be();
             tableInfo = OperationHelpers.t(cgi, E, true);
-            if (StringUtil.Sz(cgk.Cx("RepeatElement")) && !StringUtil.Sz(tableInfo.GetExtraInfo("RepeatElement"))) {
+            if (StringUtil.IsNullOrEmpty(cgk.Cx("RepeatElement")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("RepeatElement"))) {
                 cgk.wB("RepeatElement", tableInfo.GetExtraInfo("RepeatElement"));
             }
-            if (StringUtil.Sz(cgk.Cx("SubRepeatElement")) && !StringUtil.Sz(tableInfo.GetExtraInfo("SubRepeatElement"))) {
+            if (StringUtil.IsNullOrEmpty(cgk.Cx("SubRepeatElement")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("SubRepeatElement"))) {
                 cgk.wB("SubRepeatElement", tableInfo.GetExtraInfo("SubRepeatElement"));
             }
-            if (StringUtil.Sz(cgk.Cx("IsSearch")) && !StringUtil.Sz(tableInfo.GetExtraInfo("IsSearch"))) {
+            if (StringUtil.IsNullOrEmpty(cgk.Cx("IsSearch")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("IsSearch"))) {
                 cgk.wB("IsSearch", tableInfo.GetExtraInfo("IsSearch"));
             }
-            if (StringUtil.Sz(cgk.Cx("CloudXPath")) && !StringUtil.Sz(tableInfo.GetExtraInfo("CloudXPath"))) {
+            if (StringUtil.IsNullOrEmpty(cgk.Cx("CloudXPath")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("CloudXPath"))) {
                 cgk.wB("CloudXPath", tableInfo.GetExtraInfo("CloudXPath"));
             }
-            if (StringUtil.Sz(cgk.Cx("XPath")) && !StringUtil.Sz(tableInfo.GetExtraInfo("XPath"))) {
+            if (StringUtil.IsNullOrEmpty(cgk.Cx("XPath")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("XPath"))) {
                 cgk.wB("XPath", tableInfo.GetExtraInfo("XPath"));
             }
             if (base.s != null) {
                 N = cgk.Cx("url") + GetApiPath(E);
-                T = StringUtil.aw(cgk.Cx("IsCloudInstance"), false);
+                T = StringUtil.ToBool(cgk.Cx("IsCloudInstance"), false);
                 ((JqlQueryBuilder)base.s).ckm = T;
-                ((JqlQueryBuilder)base.s).LQ(StringUtil.aw(cgk.Cx("notifyUsers"), true));
-                ((JqlQueryBuilder)base.s).Ls(StringUtil.aw(cgk.Cx("UseDefaultOrderBy"), true));
+                ((JqlQueryBuilder)base.s).LQ(StringUtil.ToBool(cgk.Cx("notifyUsers"), true));
+                ((JqlQueryBuilder)base.s).Ls(StringUtil.ToBool(cgk.Cx("UseDefaultOrderBy"), true));
             }
         }
         
         protected internal override void BQ() {
             base.BQ();
             if (cgn != null) {
-                if (StringUtil.ao(E, "ProjectRoles")) {
+                if (StringUtil.EqualsIgnoreCase(E, "ProjectRoles")) {
                     cgn.E(typeof(ProjectRolesHandler), RowHandlerKinds.sY.Custom);
-                } else if (StringUtil.ao(E, "Issues")) {
+                } else if (StringUtil.EqualsIgnoreCase(E, "Issues")) {
                     cgn.E(typeof(kZZ), RowHandlerKinds.sY.Custom);
-                } else if (StringUtil.ao(E, "IssueCustomFields")) {
+                } else if (StringUtil.EqualsIgnoreCase(E, "IssueCustomFields")) {
                     cgn.E(typeof(xAx), RowHandlerKinds.sY.Custom);
                 }
             }
@@ -86,18 +86,18 @@ namespace bj210Q {
             JsonPathDocument json = new JsonPathDocument();
             for (int index = 0; index < fields.wT(); index++) {
                 JqlQueryBuilder.sj field = fields.QG(index);
-                if (StringUtil.aw(field.s.GetExtraInfo("other:readonly"), false)) {
+                if (StringUtil.ToBool(field.s.GetExtraInfo("other:readonly"), false)) {
                     throw ErrorFactory.s("", "Column {0} is readonly.", new object[] { field.s.GetColumnName() });
                 }
-                string relativePath = StringUtil.Sz(field.s.GetExtraInfo("other:insertXPath")) ? field.s.GetExtraInfo("other:relativexpath") : field.s.GetExtraInfo("other:insertXPath");
-                if (StringUtil.Sz(relativePath)) {
-                    relativePath = StringUtil.SP(field.s.GetColumnName());
+                string relativePath = StringUtil.IsNullOrEmpty(field.s.GetExtraInfo("other:insertXPath")) ? field.s.GetExtraInfo("other:relativexpath") : field.s.GetExtraInfo("other:insertXPath");
+                if (StringUtil.IsNullOrEmpty(relativePath)) {
+                    relativePath = StringUtil.LowerFirst(field.s.GetColumnName());
                 }
                 string target = "/JSON/" + relativePath;
-                if (useDocumentFormat && T && StringUtil.ao(E, "Issues")) {
-                    if (StringUtil.ao(field.s.GetColumnName(), "Description") || StringUtil.ao(field.s.GetColumnName(), "Environment")) {
+                if (useDocumentFormat && T && StringUtil.EqualsIgnoreCase(E, "Issues")) {
+                    if (StringUtil.EqualsIgnoreCase(field.s.GetColumnName(), "Description") || StringUtil.EqualsIgnoreCase(field.s.GetColumnName(), "Environment")) {
                         AddDocumentField(json, field.s.GetColumnName().ToLower(), field.G);
-                    } else if (StringUtil.ao(field.s.GetExtraInfo("other:customFieldType"), "textarea")) {
+                    } else if (StringUtil.EqualsIgnoreCase(field.s.GetExtraInfo("other:customFieldType"), "textarea")) {
                         AddDocumentField(json, field.s.GetExtraInfo("other:urlname"), field.G);
                     }
                 }
@@ -106,7 +106,7 @@ namespace bj210Q {
                 Kz fieldType = a(customFieldType);
                 if (fieldType != Kz.None) {
                     if (fieldType == Kz.MultiGroupPicker || fieldType == Kz.MultiUserPicker) {
-                        if (StringUtil.Sz(field.G)) {
+                        if (StringUtil.IsNullOrEmpty(field.G)) {
                             json.v(target, null, JsonTypeCodes<kW>.T);
                             continue;
                         }
@@ -114,8 +114,8 @@ namespace bj210Q {
                     } else if (fieldType == Kz.Sprint) {
                         dataType = 11;
                     } else if (fieldType == Kz.MultiSelect || fieldType == Kz.MultiCheckboxes) {
-                        if (!StringUtil.Sz(field.G)) {
-                            string[] values = StringUtil.bs(field.G, true, ",");
+                        if (!StringUtil.IsNullOrEmpty(field.G)) {
+                            string[] values = StringUtil.Split(field.G, true, ",");
                             for (int i = 0; i < values.Length; i++) {
                                 json.v(target + "[" + i + "]/value", values[i], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
                             }
@@ -124,13 +124,13 @@ namespace bj210Q {
                         }
                         continue;
                     } else if (fieldType == Kz.CascadingSelect) {
-                        if (!StringUtil.Sz(field.G)) {
-                            string[] options = StringUtil.bs(field.G, false, "->");
-                            if (options.Length > 0 && StringUtil.Sz(options[0])) {
+                        if (!StringUtil.IsNullOrEmpty(field.G)) {
+                            string[] options = StringUtil.Split(field.G, false, "->");
+                            if (options.Length > 0 && StringUtil.IsNullOrEmpty(options[0])) {
                                 throw ErrorFactory.s("", "No parent option selected for column '{0}'", new object[] { field.s.GetColumnName() });
                             }
                             json.v(target + "/value", options[0], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
-                            if (options.Length > 1 && !StringUtil.Sz(options[1])) {
+                            if (options.Length > 1 && !StringUtil.IsNullOrEmpty(options[1])) {
                                 json.v(target + "/child/value", options[1], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
                             }
                         } else {
@@ -138,8 +138,8 @@ namespace bj210Q {
                         }
                         continue;
                     } else if (fieldType == Kz.Labels) {
-                        if (!StringUtil.Sz(field.G)) {
-                            string[] labels = StringUtil.bs(field.G, true, ",");
+                        if (!StringUtil.IsNullOrEmpty(field.G)) {
+                            string[] labels = StringUtil.Split(field.G, true, ",");
                             for (int i = 0; i < labels.Length; i++) {
                                 json.v(target + "[" + i + "]", labels[i], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
                             }
@@ -148,21 +148,21 @@ namespace bj210Q {
                         }
                         continue;
                     } else if (fieldType == Kz.RadioButtons || fieldType == Kz.Select) {
-                        if (StringUtil.Sz(field.G)) {
+                        if (StringUtil.IsNullOrEmpty(field.G)) {
                             json.v(target, null, JsonTypeCodes<kW>.T);
                             continue;
                         }
                         target += "/value";
                     }
                 } else {
-                    if (!StringUtil.Sz(field.s.GetExtraInfo("other:insertField")) && StringUtil.ao("issues", tableName)) {
+                    if (!StringUtil.IsNullOrEmpty(field.s.GetExtraInfo("other:insertField")) && StringUtil.EqualsIgnoreCase("issues", tableName)) {
                         string insertField = field.s.GetExtraInfo("other:insertField");
                         target = "/JSON/update/" + insertField + "[0]";
                         json.v(target, field.G, OperationHelpers.MF("aggregate", JsonTypeCodes<kW>.T));
                         continue;
                     }
-                    if (StringUtil.ao("Issues", tableName) && StringUtil.ao(field.s.GetColumnName(), "Labels")) {
-                        string[] labels = StringUtil.bs(field.G, true, ",");
+                    if (StringUtil.EqualsIgnoreCase("Issues", tableName) && StringUtil.EqualsIgnoreCase(field.s.GetColumnName(), "Labels")) {
+                        string[] labels = StringUtil.Split(field.G, true, ",");
                         if (labels != null) {
                             for (int i = 0; i < labels.Length; i++) {
                                 json.v(target + "[" + i + "]", labels[i], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
@@ -170,8 +170,8 @@ namespace bj210Q {
                         }
                         continue;
                     }
-                    if (StringUtil.ao("IssueTypes", tableName) && StringUtil.ao(field.s.GetColumnName(), "SubTask")) {
-                        if (!skipSubTask && StringUtil.aw(field.G, false)) {
+                    if (StringUtil.EqualsIgnoreCase("IssueTypes", tableName) && StringUtil.EqualsIgnoreCase(field.s.GetColumnName(), "SubTask")) {
+                        if (!skipSubTask && StringUtil.ToBool(field.G, false)) {
                             field.G = "subtask";
                             json.v(target, field.G, JsonTypeCodes<kW>.T);
                         }
@@ -179,9 +179,9 @@ namespace bj210Q {
                     }
                 }
                 int valueType = OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T);
-                if (!StringUtil.Sz(field.s.GetExtraInfo("other:aggregate"))) {
+                if (!StringUtil.IsNullOrEmpty(field.s.GetExtraInfo("other:aggregate"))) {
                     valueType = JsonTypeCodes<kW>.a;
-                    if (!StringUtil.Sz(customFieldType)) {
+                    if (!StringUtil.IsNullOrEmpty(customFieldType)) {
                         JsonParser parser = new JsonParser(context);
                         try {
                             parser.q(field.G);
@@ -196,10 +196,10 @@ namespace bj210Q {
         }
         
         private static string GetTimezone(OperationContext context, ValueRow settings, string baseUrl) {
-            string timezone = StringUtil.aK((string)kDq.f(context, "Timezone"), settings.Cx("Timezone"));
-            if (StringUtil.Sz(timezone)) {
+            string timezone = StringUtil.ValueOrDefault((string)kDq.f(context, "Timezone"), settings.Cx("Timezone"));
+            if (StringUtil.IsNullOrEmpty(timezone)) {
                 ValueRow requestSettings = context.CQ();
-                StringUtil.bD(settings, requestSettings, false);
+                StringUtil.CopyValues(settings, requestSettings, false);
                 RestRequest request = new RestRequest();
                 request.Iq(baseUrl + "/rest/api/2/myself");
                 request.b("get");
@@ -218,7 +218,7 @@ namespace bj210Q {
         }
         
         private string GetApiPath(string tableName) {
-            bool isAgileTable = StringUtil.ao(tableName, "Boards") || StringUtil.ao(tableName, "Sprints") || StringUtil.ao(tableName, "SprintIssues") || StringUtil.ao(tableName, "BoardIssues") || StringUtil.ao(tableName, "BoardSprints") || StringUtil.ao(tableName, "BoardConfiguration") || StringUtil.ao(tableName, "Epics");
+            bool isAgileTable = StringUtil.EqualsIgnoreCase(tableName, "Boards") || StringUtil.EqualsIgnoreCase(tableName, "Sprints") || StringUtil.EqualsIgnoreCase(tableName, "SprintIssues") || StringUtil.EqualsIgnoreCase(tableName, "BoardIssues") || StringUtil.EqualsIgnoreCase(tableName, "BoardSprints") || StringUtil.EqualsIgnoreCase(tableName, "BoardConfiguration") || StringUtil.EqualsIgnoreCase(tableName, "Epics");
             string path = "/rest/";
             if (isAgileTable) {
                 path += "agile/1.0/";
@@ -270,15 +270,15 @@ namespace bj210Q {
         }
         
         protected internal string GetFileName() {
-            if (!StringUtil.Sz(cgk.Cx("Name"))) {
+            if (!StringUtil.IsNullOrEmpty(cgk.Cx("Name"))) {
                 return cgk.Cx("name");
             }
             string filePath = cgk.Cx("FilePath");
-            if (StringUtil.Sz(filePath)) {
+            if (StringUtil.IsNullOrEmpty(filePath)) {
                 throw ErrorFactory.s("500", "Column '{0}' or '{1}' is required.", new object[] { "FilePath", "Name" });
             }
             try {
-                return StringUtil.v(filePath);
+                return StringUtil.FileName(filePath);
             }
             catch (System.Exception) {
                 return filePath;
@@ -286,7 +286,7 @@ namespace bj210Q {
         }
         
         protected internal string GetRepeatXPath(bool isSingleObject, bool isSearch, string xpath) {
-            if (!StringUtil.Sz(xpath)) {
+            if (!StringUtil.IsNullOrEmpty(xpath)) {
                 return xpath;
             }
             if (((JqlQueryBuilder)base.s).g() || isSearch) {
@@ -295,10 +295,10 @@ namespace bj210Q {
             if (isSingleObject) {
                 return "/json";
             }
-            if (T && !StringUtil.Sz(cgk.Cx("CloudXPath"))) {
+            if (T && !StringUtil.IsNullOrEmpty(cgk.Cx("CloudXPath"))) {
                 return cgk.Cx("CloudXPath");
             }
-            if (!StringUtil.Sz(cgk.Cx("XPath"))) {
+            if (!StringUtil.IsNullOrEmpty(cgk.Cx("XPath"))) {
                 return cgk.Cx("XPath");
             }
             return "/json";
@@ -307,7 +307,7 @@ namespace bj210Q {
         protected internal void RegisterXPaths(LookupMap<string, KG> customFields, string repeatXPath) {
             RestOperation.j(cgk, "__total", "/json/total");
             RestOperation.j(cgk, "__isLast", "/json/isLast");
-            if (StringUtil.ao(E, "Audit")) {
+            if (StringUtil.EqualsIgnoreCase(E, "Audit")) {
                 RestOperation.j(cgk, "__startat", "/json/offset");
                 RestOperation.j(cgk, "__maxresults", "/json/limit");
             } else {
@@ -315,13 +315,13 @@ namespace bj210Q {
                 RestOperation.j(cgk, "__maxresults", "/json/maxResults");
             }
             string nestedPath = null;
-            if (StringUtil.ao(E, "comments")) {
+            if (StringUtil.EqualsIgnoreCase(E, "comments")) {
                 nestedPath = "/json/issues/fields/comment/";
-            } else if (StringUtil.ao(E, "issuechangelogs")) {
+            } else if (StringUtil.EqualsIgnoreCase(E, "issuechangelogs")) {
                 nestedPath = "/json/issues/changelog/";
-            } else if (StringUtil.ao(E, "worklogs")) {
+            } else if (StringUtil.EqualsIgnoreCase(E, "worklogs")) {
                 nestedPath = "/json/issues/fields/worklog/";
-            } else if (StringUtil.ao(E, "attachments")) {
+            } else if (StringUtil.EqualsIgnoreCase(E, "attachments")) {
                 nestedPath = "/json/issues/fields/attachment/";
             }
             if (nestedPath != null) {
@@ -331,15 +331,15 @@ namespace bj210Q {
             EvdeFen.Sql.ColumnInfo[] columns = base.v.f();
             foreach (EvdeFen.Sql.ColumnInfo column in columns) {
                 string customFieldType = column.GetExtraInfo("other:customFieldType");
-                if (!StringUtil.Sz(customFieldType) && column.GetExtraInfo("other:aggregate") == null) {
-                    string key = StringUtil.bm(column.GetExtraInfo("other:relativexpath"), "/", "_");
+                if (!StringUtil.IsNullOrEmpty(customFieldType) && column.GetExtraInfo("other:aggregate") == null) {
+                    string key = StringUtil.Replace(column.GetExtraInfo("other:relativexpath"), "/", "_");
                     KG customField = new KG(column.GetColumnName(), customFieldType, key);
                     customFields.Ad(key, customField);
                 } else {
                     string relativePath = column.GetExtraInfo("other:relativexpath");
-                    if (!StringUtil.Sz(relativePath)) {
+                    if (!StringUtil.IsNullOrEmpty(relativePath)) {
                         RestOperation.j(cgk, column.GetColumnName(), repeatXPath + "/" + relativePath);
-                    } else if (!StringUtil.Sz(column.GetExtraInfo("other:absolutexpath"))) {
+                    } else if (!StringUtil.IsNullOrEmpty(column.GetExtraInfo("other:absolutexpath"))) {
                         RestOperation.j(cgk, column.GetColumnName(), column.GetExtraInfo("other:absolutexpath"));
                     }
                 }
@@ -434,7 +434,7 @@ namespace bj210Q {
                 subConnection = W.uB();
                 SubQueryRows rows;
                 try {
-                    rows = StringUtil.Sz(selectTableName) ? null : subConnection.v(new EvdeFen.Sql.SqlTable(selectTableName));
+                    rows = StringUtil.IsNullOrEmpty(selectTableName) ? null : subConnection.v(new EvdeFen.Sql.SqlTable(selectTableName));
                 }
                 catch (System.Exception ex) {
                     throw new MJ(ExceptionText.q(ex));

@@ -30,10 +30,10 @@ namespace bj210Q {
         public virtual void Bm(OperationContext context) {
             cgi = context;
             cgk = context.CQ();
-            E = StringUtil.aK(cgk.Cx("TableName"), cgk.Cx("table"));
+            E = StringUtil.ValueOrDefault(cgk.Cx("TableName"), cgk.Cx("table"));
             cgj = context.CC("query") as SqlParser;
             W = context.CC("connection") as JiraDataConnection;
-            k = StringUtil.ao(cgk.Cx("OAuthVersion"), "2.0");
+            k = StringUtil.EqualsIgnoreCase(cgk.Cx("OAuthVersion"), "2.0");
             BA();
             if (U != null) {
                 U.uQ(context, W, cgk);
@@ -69,7 +69,7 @@ namespace bj210Q {
                 return;
             }
             ColumnInfo info = v.Find(column.GetColumnName());
-            if (info != null && !StringUtil.Sz(info.GetExtraInfo("other:urlname")) && cgk.Cx(info.GetColumnName()) == null) {
+            if (info != null && !StringUtil.IsNullOrEmpty(info.GetExtraInfo("other:urlname")) && cgk.Cx(info.GetColumnName()) == null) {
                 var value = criteria.GetRight().Evaluate();
                 cgk.wB(info.GetColumnName(), value == null || value.IsNull() ? null : value.GetValueAsString());
             }
@@ -136,7 +136,7 @@ namespace bj210Q {
             ValueRow settings = cgk.Copy();
             settings.wB("url", cgl);
             settings.wB("requesttype", cgm);
-            settings.wB("repeatelementxpath", StringUtil.aK(cgk.Cx("repeatelementxpath"), a));
+            settings.wB("repeatelementxpath", StringUtil.ValueOrDefault(cgk.Cx("repeatelementxpath"), a));
             foreach (var row in cgi.QJ(cgn, settings)) {
                 BJ(row);
             }

@@ -48,12 +48,12 @@ namespace bj210Q {
         /// <summary>Adds the credentials: a token header, or Basic from the api_key setting.</summary>
         public virtual void BZ() {
             string token = F.CQ("token");
-            if (!StringUtil.Sz(token) && StringUtil.ao(F.CQ("OAuthVersion"), "2.0")) {
+            if (!StringUtil.IsNullOrEmpty(token) && StringUtil.EqualsIgnoreCase(F.CQ("OAuthVersion"), "2.0")) {
                 chi.K("Authorization", "Bearer " + token);
-            } else if (!StringUtil.Sz(F.CQ("api_key"))) {
+            } else if (!StringUtil.IsNullOrEmpty(F.CQ("api_key"))) {
                 chi.K("Authorization", "Basic " + F.CQ("api_key"));
-            } else if (!StringUtil.Sz(F.CQ("user"))) {
-                chi.K("Authorization", "Basic " + StringUtil.id(F.CQ("user") + ":" + F.CQ("password")));
+            } else if (!StringUtil.IsNullOrEmpty(F.CQ("user"))) {
+                chi.K("Authorization", "Basic " + StringUtil.ToBase64(F.CQ("user") + ":" + F.CQ("password")));
             }
         }
 
@@ -69,9 +69,9 @@ namespace bj210Q {
         public void uZ(OperationContext context) {
             F = context;
             var request = context.CC("OpSettings") as RestRequest;
-            if (!StringUtil.Sz(context.CQ("requesttype")) || request == null) {
+            if (!StringUtil.IsNullOrEmpty(context.CQ("requesttype")) || request == null) {
                 chi.Iq(context.CQ("url"));
-                chi.b(StringUtil.aK(context.CQ("requesttype"), "get"));
+                chi.b(StringUtil.ValueOrDefault(context.CQ("requesttype"), "get"));
             } else {
                 chi.Iq(request.uV());
                 chi.b(request.O());
@@ -89,11 +89,11 @@ namespace bj210Q {
 
         private ValueRow[] Execute(OperationContext context) {
             F = context;
-            foreach (var header in context.CQ().CS().Select((name, i) => new { name, i }).Where(h => StringUtil.ao(h.name, "header:name")).ToList()) {
+            foreach (var header in context.CQ().CS().Select((name, i) => new { name, i }).Where(h => StringUtil.EqualsIgnoreCase(h.name, "header:name")).ToList()) {
                 chi.K(context.CQ().wC("header:name", 0), context.CQ().wC("header:value", 0));
             }
             BZ();
-            bool upload = StringUtil.ao(chi.O(), "UPLOAD");
+            bool upload = StringUtil.EqualsIgnoreCase(chi.O(), "UPLOAD");
             // A request sends the files that its own Sw adds, not those of an earlier request of this handler.
             v.Files.Clear();
             Sw(postData);
@@ -102,8 +102,8 @@ namespace bj210Q {
             web.Accept = "application/json";
             HttpRequestSettings.ApplyProxy(web, context.CQ("ProxyServer"), context.CQ("ProxyPort"), context.CQ("SSLServerCert"));
             foreach (var header in chi.Headers) { web.Headers[header.Key] = header.Value; }
-            string[] cookieNames = context.CQ().CS().Select((n, i) => StringUtil.ao(n, "cookiename") ? context.CQ().CY()[i] : null).Where(n => n != null).ToArray();
-            string[] cookieValues = context.CQ().CS().Select((n, i) => StringUtil.ao(n, "cookievalue") ? context.CQ().CY()[i] : null).Where(n => n != null).ToArray();
+            string[] cookieNames = context.CQ().CS().Select((n, i) => StringUtil.EqualsIgnoreCase(n, "cookiename") ? context.CQ().CY()[i] : null).Where(n => n != null).ToArray();
+            string[] cookieValues = context.CQ().CS().Select((n, i) => StringUtil.EqualsIgnoreCase(n, "cookievalue") ? context.CQ().CY()[i] : null).Where(n => n != null).ToArray();
             if (cookieNames.Length > 0) {
                 web.Headers[HttpRequestHeader.Cookie] = string.Join("; ", cookieNames.Select((n, i) => n + "=" + (i < cookieValues.Length ? cookieValues[i] : "")));
             }
@@ -174,11 +174,11 @@ namespace bj210Q {
         }
 
         private ValueRow[] Rows(OperationContext context, string text) {
-            if (StringUtil.Sz(text.Trim())) { return new ValueRow[0]; }
+            if (StringUtil.IsNullOrEmpty(text.Trim())) { return new ValueRow[0]; }
             JToken root = JToken.Parse(text);
-            string xpath = StringUtil.aK(context.CQ("repeatelementxpath"), chi.XPaths.Count > 0 ? chi.XPaths[0] : "/json");
+            string xpath = StringUtil.ValueOrDefault(context.CQ("repeatelementxpath"), chi.XPaths.Count > 0 ? chi.XPaths[0] : "/json");
             string subRepeat = context.CQ("SubRepeatElement");
-            if (!StringUtil.Sz(subRepeat) && subRepeat.StartsWith(xpath + "/", StringComparison.OrdinalIgnoreCase)) {
+            if (!StringUtil.IsNullOrEmpty(subRepeat) && subRepeat.StartsWith(xpath + "/", StringComparison.OrdinalIgnoreCase)) {
                 // Child records (an issue's attachments, comments...) repeat inside each element.
                 xpath = subRepeat;
             }

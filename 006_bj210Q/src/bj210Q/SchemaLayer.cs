@@ -38,13 +38,13 @@ namespace bj210Q {
         /// <summary>The tables and views of the types asked for (TABLE, VIEW; every one without types), or the one named.</summary>
         public override TableInfo[] GetTables(string catalog, string schema, string table, string[] types) {
             var result = new List<TableInfo>();
-            if (types == null || Array.Exists(types, t => StringUtil.ao(t, "TABLE"))) {
+            if (types == null || Array.Exists(types, t => StringUtil.EqualsIgnoreCase(t, "TABLE"))) {
                 result.AddRange(tables ?? (tables = List("LISTTABLES", "TABLE")));
             }
-            if (types == null || Array.Exists(types, t => StringUtil.ao(t, "VIEW"))) {
+            if (types == null || Array.Exists(types, t => StringUtil.EqualsIgnoreCase(t, "VIEW"))) {
                 result.AddRange(views ?? (views = List("LISTVIEWS", "VIEW")));
             }
-            return table == null ? result.ToArray() : result.FindAll(t => StringUtil.ao(t.GetTableName(), table)).ToArray();
+            return table == null ? result.ToArray() : result.FindAll(t => StringUtil.EqualsIgnoreCase(t.GetTableName(), table)).ToArray();
         }
 
         private TableInfo[] List(string operation, string type) {
@@ -69,7 +69,7 @@ namespace bj210Q {
                 var list = new List<ColumnInfo>();
                 foreach (var row in Operations.Run("LISTCOLUMNS", table, null).Rows) {
                     list.Add(new ColumnInfo(list.Count, Connection.GetCatalogName(), Connection.GetSchemaName(), table, row.Cx("ColumnName"), OperationHelpers.TypeCode(row.Cx("DataType")), 0, 0, 0, 0, false, false, false, true,
-                        StringUtil.aw(row.Cx("ReadOnly"), false), StringUtil.aw(row.Cx("key"), false), false, row.Cx("desc"), null, Extras(row)));
+                        StringUtil.ToBool(row.Cx("ReadOnly"), false), StringUtil.ToBool(row.Cx("key"), false), false, row.Cx("desc"), null, Extras(row)));
                 }
                 known = list.ToArray();
                 columns.Ad(table, known);

@@ -13,7 +13,7 @@ namespace bj210Q {
         /// <summary>Builds the request from the statement: the builder gets the table's columns, the page and the statement.</summary>
         protected internal virtual void BS() {
             s.cgr = C;
-            s.cgq = StringUtil.Sz(G) ? "0" : G;
+            s.cgq = StringUtil.IsNullOrEmpty(G) ? "0" : G;
             T = s.cgq;
             if (s.C == null && cgj != null) {
                 s.t(cgj.GetStatement());
@@ -51,7 +51,7 @@ namespace bj210Q {
             BQ();
             G = token;
             A = 0;
-            C = StringUtil.aj(cgk.Cx("PageSize"), C);
+            C = StringUtil.ToInt(cgk.Cx("PageSize"), C);
             BC();
         }
 

@@ -18,11 +18,11 @@ namespace bj210Q
 		public void uZ (OperationContext op)
 		{
 			string issue;
-			bool check=StringUtil.Sz(op.CQ("IssueId"));
+			bool check=StringUtil.IsNullOrEmpty(op.CQ("IssueId"));
 			if (!check) {
 				issue = op.CQ ("IssueId");
 			} else {
-				check = StringUtil.Sz (op.CQ ("IssueKey"));
+				check = StringUtil.IsNullOrEmpty (op.CQ ("IssueKey"));
 				if (!check) {
 					issue = op.CQ ("IssueKey");
 				} else {
@@ -31,24 +31,24 @@ namespace bj210Q
 			}
 			string fileLocation=op.CQ ("FileLocation");
 			string fileName;
-			check=!StringUtil.Sz(fileLocation);
+			check=!StringUtil.IsNullOrEmpty(fileLocation);
 			if (!check) {
 				throw new Eq ("500", "You must provide a value for the FilePath property.");
 			}
 			fileName=op.CQ("FileName");
-			check=!StringUtil.Sz(fileName);
+			check=!StringUtil.IsNullOrEmpty(fileName);
 			if (!check) {
 				try {
 					// A failure to derive the name from the path is ignored, leaving the file name
 					// null.
-					fileName = StringUtil.v (fileLocation);
+					fileName = StringUtil.FileName (fileLocation);
 				} catch (System.Exception) {
 				}
 			}
-			string url=StringUtil.GE(op.CQ ("BaseApiUrl")+"issue/{0}/attachments", new string[1]{issue});
+			string url=StringUtil.Format(op.CQ ("BaseApiUrl")+"issue/{0}/attachments", new string[1]{issue});
 			JiraRequestStep request=new JiraRequestStep (op);
 			ValueRow input=op.CQ ();
-			StringUtil.bD (op.Cu (), input, false);
+			StringUtil.CopyValues (op.Cu (), input, false);
 			input.wB ("url", url);
 			input.wB ("requesttype", "upload");
 			input.wB ("repeatelementxpath", "/json");

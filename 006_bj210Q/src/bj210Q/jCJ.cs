@@ -38,7 +38,7 @@ namespace bj210Q
             // order.
             string leftName = left.j().ToLower();
             string rightName = right.j().ToLower();
-            return StringUtil.Gj(leftName, rightName);
+            return StringUtil.CompareOrdinal(leftName, rightName);
         }
         
         public string j() {
@@ -114,10 +114,10 @@ namespace bj210Q
         
             // Appends JSESSIONID to the existing lists instead of replacing them; with an empty
             // list the value starts with a leading comma.
-            string responseAttributes = StringUtil.aK(settings.Cx("sensitiveresponseattributes"), "");
+            string responseAttributes = StringUtil.ValueOrDefault(settings.Cx("sensitiveresponseattributes"), "");
             settings.wB("sensitiveresponseattributes", responseAttributes + ",JSESSIONID");
         
-            string urlParams = StringUtil.aK(settings.Cx("sensitiveurlparams"), "");
+            string urlParams = StringUtil.ValueOrDefault(settings.Cx("sensitiveurlparams"), "");
             settings.wB("sensitiveurlparams", urlParams + ",JSESSIONID");
         }
     }
@@ -151,7 +151,7 @@ namespace bj210Q
             
                 // Empty values are not written, so any value the row already holds under that
                 // column name is kept.
-                if(!StringUtil.Sz(value)) {
+                if(!StringUtil.IsNullOrEmpty(value)) {
                 
                     row.wB(columnName, value);
                 }
@@ -181,7 +181,7 @@ namespace bj210Q
                     
                         string child = row.Cx(key);
                     
-                        if(!StringUtil.Sz(child)) {
+                        if(!StringUtil.IsNullOrEmpty(child)) {
                         
                             // Parent and child are joined as "parent->child"; when only the child
                             // is present the result starts with "->".
@@ -219,9 +219,9 @@ namespace bj210Q
                     // a gap (0, 1, 3) drops every item after the gap.
                     int index = 0;
                 
-                    while(row.CJ(StringUtil.GE(candidate, new string[] { index + "" })) != 0) {
+                    while(row.CJ(StringUtil.Format(candidate, new string[] { index + "" })) != 0) {
                     
-                        string itemKey = StringUtil.GE(candidate, new string[] { index + "" });
+                        string itemKey = StringUtil.Format(candidate, new string[] { index + "" });
                         string item = row.Cx(itemKey);
                         // Multiple indexed items are joined with commas and no trailing separator,
                         // e.g. items "a", "b", "c" become "a,b,c".
@@ -265,10 +265,10 @@ namespace bj210Q
             string operationName = context.CQ("operationName");
             this.W.E(context.CQ("constraintType"), operationName);
         
-            if(StringUtil.ao(operationName, "ChangeIssueStatus")) {
+            if(StringUtil.EqualsIgnoreCase(operationName, "ChangeIssueStatus")) {
             
                 context.QF(new ChangeIssueStatusOperation(), this.cgk);
-            } else if(StringUtil.ao(operationName, "GetOAuthAccessToken")) {
+            } else if(StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAccessToken")) {
             
                 // Each OAuth operation picks between two handlers on this.k; the same flag also
                 // adds the audience and prompt parameters for the authorization URL.
@@ -279,7 +279,7 @@ namespace bj210Q
                 
                     context.QF(new GetOAuth1AccessTokenStep(), this.cgk);
                 }
-            } else if(StringUtil.ao(operationName, "GetOAuthAuthorizationURL")) {
+            } else if(StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAuthorizationURL")) {
             
                 if(this.k) {
                 
@@ -290,7 +290,7 @@ namespace bj210Q
                 
                     context.QF(new GetOAuth1AuthorizationUrlStep(), this.cgk);
                 }
-            } else if(StringUtil.ao(operationName, "RefreshOAuthAccessToken")) {
+            } else if(StringUtil.EqualsIgnoreCase(operationName, "RefreshOAuthAccessToken")) {
             
                 if(this.k) {
                 
@@ -299,26 +299,26 @@ namespace bj210Q
                 
                     context.QF(new RefreshOAuth1AccessTokenStep(), this.cgk);
                 }
-            } else if(StringUtil.ao(operationName, "DownloadAttachment")) {
+            } else if(StringUtil.EqualsIgnoreCase(operationName, "DownloadAttachment")) {
             
                 // Attachment transfers clear the error-message encoding option before their
                 // handler is queued.
                 this.cgk.wB("errormessageencoding", null);
                 context.QF(new DownloadAttachmentOperation(), this.cgk);
-            } else if(StringUtil.ao(operationName, "UploadAttachment")) {
+            } else if(StringUtil.EqualsIgnoreCase(operationName, "UploadAttachment")) {
             
                 this.cgk.wB("errormessageencoding", null);
                 context.QF(new UploadAttachmentOperation(), this.cgk);
-            } else if(StringUtil.ao(operationName, "CreateCustomField")) {
+            } else if(StringUtil.EqualsIgnoreCase(operationName, "CreateCustomField")) {
             
                 context.QF(new CreateCustomFieldOperation(), this.cgk);
-            } else if(StringUtil.ao(operationName, "SelectTimeTrackingProvider")) {
+            } else if(StringUtil.EqualsIgnoreCase(operationName, "SelectTimeTrackingProvider")) {
             
                 context.QF(new SelectTimeTrackingProviderStep(), this.cgk);
-            } else if(StringUtil.ao(operationName, "SetTimeTrackingSettings")) {
+            } else if(StringUtil.EqualsIgnoreCase(operationName, "SetTimeTrackingSettings")) {
             
                 context.QF(new SetTimeTrackingSettingsStep(), this.cgk);
-            } else if(StringUtil.ao(operationName, "GetTimeTrackingSettings")) {
+            } else if(StringUtil.EqualsIgnoreCase(operationName, "GetTimeTrackingSettings")) {
             
                 context.QF(new GetTimeTrackingSettingsOperation(), this.cgk);
             }
@@ -337,7 +337,7 @@ namespace bj210Q
         
             // Uploads to Attachments switch to the UPLOAD method and carry the file columns as
             // options rather than as post body fields.
-            if(StringUtil.ao(((RestOperation)this).E, "Attachments")) {
+            if(StringUtil.EqualsIgnoreCase(((RestOperation)this).E, "Attachments")) {
             
                 this.cgm = "UPLOAD";
                 this.CopyAttachmentColumns(this.cgj.GetStatement().GetColumns());
@@ -356,13 +356,13 @@ namespace bj210Q
         /// </summary>
         public override void BF(SubQueryRows rows) {
         
-            if(StringUtil.ao(((RestOperation)this).E, "Issues")) {
+            if(StringUtil.EqualsIgnoreCase(((RestOperation)this).E, "Issues")) {
             
                 // Cloud instances use the v3 REST path for bulk creation, e.g. ".../rest/api/2/"
                 // becomes ".../rest/api/3/issue/bulk".
-                if(StringUtil.aw(this.cgk.Cx("IsCloudInstance"), false)) {
+                if(StringUtil.ToBool(this.cgk.Cx("IsCloudInstance"), false)) {
                 
-                    this.cgl = StringUtil.bm(((RestOperation)this).N, "rest/api/2", "rest/api/3") + "issue/bulk";
+                    this.cgl = StringUtil.Replace(((RestOperation)this).N, "rest/api/2", "rest/api/3") + "issue/bulk";
                 } else {
                 
                     this.cgl = ((RestOperation)this).N + "issue/bulk";
@@ -411,7 +411,7 @@ namespace bj210Q
                 }
             
                 // Each Attachments row is uploaded as a single row is.
-                if(StringUtil.ao(((RestOperation)this).E, "Attachments")) {
+                if(StringUtil.EqualsIgnoreCase(((RestOperation)this).E, "Attachments")) {
                 
                     this.cgk.wB("requesttype", "UPLOAD");
                     this.CopyAttachmentColumns(columns);
@@ -449,7 +449,7 @@ namespace bj210Q
             
                 // Only these three columns are copied; any other column in the statement is
                 // ignored for uploads.
-                if(StringUtil.ao(columnName, "Name") || StringUtil.ao(columnName, "FilePath") || StringUtil.ao(columnName, "ContentEncoded")) {
+                if(StringUtil.EqualsIgnoreCase(columnName, "Name") || StringUtil.EqualsIgnoreCase(columnName, "FilePath") || StringUtil.EqualsIgnoreCase(columnName, "ContentEncoded")) {
                 
                     this.cgk.wB(columnName, column.GetValueExpr().Evaluate().GetValueAsString(""));
                 }
@@ -472,7 +472,7 @@ namespace bj210Q
         /// </summary>
         public override void SG(ValueRow row) {
         
-            this.isCustom = StringUtil.aw(row.Cx("Custom"), false);
+            this.isCustom = StringUtil.ToBool(row.Cx("Custom"), false);
         }
         
         public override bool SH() {
@@ -499,7 +499,7 @@ namespace bj210Q
         
             foreach(EvdeFen.Sql.ColumnInfo column in columns) {
             
-                if(StringUtil.ao(id, column.GetExtraInfo("other:urlname"))) {
+                if(StringUtil.EqualsIgnoreCase(id, column.GetExtraInfo("other:urlname"))) {
                 
                     string columnName = column.GetColumnName();
                     return columnName;
@@ -533,8 +533,8 @@ namespace bj210Q
         public override void SN(OperationContext context) {
         
             this.RenameExistingColumns();
-            useSimpleNames = StringUtil.aw(context.CQ("UseSimpleNames"), false);
-            isCloud = StringUtil.aw(context.CQ("IsCloudInstance"), false);
+            useSimpleNames = StringUtil.ToBool(context.CQ("UseSimpleNames"), false);
+            isCloud = StringUtil.ToBool(context.CQ("IsCloudInstance"), false);
             this.AddHandledTypes();
             this.AddHandledSystems();
         }
@@ -547,11 +547,11 @@ namespace bj210Q
         
             string id = row.Cx("id");
             string name = row.Cx("name");
-            string dataType = StringUtil.aK(row.Cx("schema_type"), "string");
+            string dataType = StringUtil.ValueOrDefault(row.Cx("schema_type"), "string");
             string systemType = row.Cx("schema_system");
-            bool isCustom = StringUtil.aw(row.Cx("custom"), false);
-            bool systemHandled = !StringUtil.Sz(systemType) && !StringUtil.Sz(this.handledSystems.b(systemType.ToLower()));
-            bool typeHandled = !StringUtil.Sz(this.handledTypes.b(dataType.ToLower()));
+            bool isCustom = StringUtil.ToBool(row.Cx("custom"), false);
+            bool systemHandled = !StringUtil.IsNullOrEmpty(systemType) && !StringUtil.IsNullOrEmpty(this.handledSystems.b(systemType.ToLower()));
+            bool typeHandled = !StringUtil.IsNullOrEmpty(this.handledTypes.b(dataType.ToLower()));
             bool known = this.IsKnownColumn(id) || this.IsKnownColumn(name);
             this.skip = !isCustom && (systemHandled || typeHandled ? true : known);
         }
@@ -566,7 +566,7 @@ namespace bj210Q
             string separator = "/";
             string id = row.Cx("id");
             string name = row.Cx("name");
-            string dataType = StringUtil.aK(row.Cx("schema_type"), "string");
+            string dataType = StringUtil.ValueOrDefault(row.Cx("schema_type"), "string");
             string customId = row.Cx("schema_customId");
             string operators = "";
             string customType = "";
@@ -583,10 +583,10 @@ namespace bj210Q
                 bool isTempo = schemaCustom.Contains("tempo");
                 bool isEpic = customType.Contains("epic");
             
-                if(StringUtil.ao(customType, "datetime")) {
+                if(StringUtil.EqualsIgnoreCase(customType, "datetime")) {
                 
                     dataType = "datetime";
-                } else if(StringUtil.ao(customType, "datepicker")) {
+                } else if(StringUtil.EqualsIgnoreCase(customType, "datepicker")) {
                 
                     dataType = "date";
                 }
@@ -638,7 +638,7 @@ namespace bj210Q
                 
                     ListedColumn tempoColumn = new ListedColumn(name);
                 
-                    if(StringUtil.ao(name, "Iteration Field")) {
+                    if(StringUtil.EqualsIgnoreCase(name, "Iteration Field")) {
                     
                         name = "Iteration";
                         tempoColumn.u = "Iteration";
@@ -667,13 +667,13 @@ namespace bj210Q
                         
                             tempoColumn.u = "AccountName";
                             tempoColumn.cgs = true;
-                            tempoColumn.t("other:relativexpath", fieldPath + (StringUtil.ao(dataType, "option2") ? "/value" : "/name"));
+                            tempoColumn.t("other:relativexpath", fieldPath + (StringUtil.EqualsIgnoreCase(dataType, "option2") ? "/value" : "/name"));
                             extraColumns.Add(tempoColumn);
                             ListedColumn idColumn = new ListedColumn("AccountId");
                             idColumn.t("other:relativexpath", fieldPath + "/id");
                             idColumn.t("other:insertXPath", "fields/" + id);
                             extraColumns.Add(idColumn);
-                        } else if(StringUtil.ao(name, "Team")) {
+                        } else if(StringUtil.EqualsIgnoreCase(name, "Team")) {
                         
                             tempoColumn.u = "TeamId";
                             tempoColumn.t("other:relativexpath", fieldPath);
@@ -684,7 +684,7 @@ namespace bj210Q
                 
                     ListedColumn epicColumn = new ListedColumn(name);
                 
-                    if(StringUtil.ao(name, "Epic Status")) {
+                    if(StringUtil.EqualsIgnoreCase(name, "Epic Status")) {
                     
                         epicColumn.t("other:relativexpath", fieldPath + "/value");
                     } else {
@@ -714,11 +714,11 @@ namespace bj210Q
                     
                         // Columns with any supported operator are marked filterable; datetime ones
                         // also force the exec model option.
-                        if(!StringUtil.Sz(operators)) {
+                        if(!StringUtil.IsNullOrEmpty(operators)) {
                         
                             column.p = true;
                         
-                            if(StringUtil.ao(column.A, "datetime")) {
+                            if(StringUtil.EqualsIgnoreCase(column.A, "datetime")) {
                             
                                 column.t("other:forceExecModel", "true");
                             }
@@ -728,7 +728,7 @@ namespace bj210Q
                         column.t("other:cfclause", cfClause);
                         column.t("other:urlname", id);
                     
-                        if(!StringUtil.Sz(insertXPath)) {
+                        if(!StringUtil.IsNullOrEmpty(insertXPath)) {
                         
                             column.t("other:insertXPath", insertXPath);
                         }
@@ -744,11 +744,11 @@ namespace bj210Q
             ListedColumn fieldColumn = new ListedColumn(this.MakeColumnName(name));
             fieldColumn.A = this.MapDataType(dataType);
         
-            if(!StringUtil.Sz(operators)) {
+            if(!StringUtil.IsNullOrEmpty(operators)) {
             
                 fieldColumn.p = true;
             
-                if(StringUtil.ao(fieldColumn.A, "datetime")) {
+                if(StringUtil.EqualsIgnoreCase(fieldColumn.A, "datetime")) {
                 
                     fieldColumn.t("other:forceExecModel", "true");
                 }
@@ -761,7 +761,7 @@ namespace bj210Q
             fieldColumn.t("other:aggregate", aggregate);
             fieldColumn.t("other:customFieldType", customType);
         
-            if(!StringUtil.Sz(customId)) {
+            if(!StringUtil.IsNullOrEmpty(customId)) {
             
                 fieldColumn.t("other:cfclause", "cf[" + customId + "]");
             }
@@ -773,7 +773,7 @@ namespace bj210Q
         
             // Returns the text after the last ':', e.g. "com.x:select" gives "select"; a value
             // without ':' is returned whole.
-            string[] parts = StringUtil.bX(value, true, ':');
+            string[] parts = StringUtil.Split(value, true, ':');
             string last = parts[parts.Length - 1];
             return last;
         }
@@ -784,7 +784,7 @@ namespace bj210Q
         
             foreach(string simpleType in simpleTypes) {
             
-                if(StringUtil.ao(dataType, simpleType)) {
+                if(StringUtil.EqualsIgnoreCase(dataType, simpleType)) {
                 
                     return true;
                 }
@@ -799,22 +799,22 @@ namespace bj210Q
         /// </summary>
         private string MapDataType(string dataType) {
         
-            if(StringUtil.ao(dataType, "integer") || StringUtil.ao(dataType, "int")) {
+            if(StringUtil.EqualsIgnoreCase(dataType, "integer") || StringUtil.EqualsIgnoreCase(dataType, "int")) {
             
                 return "integer";
             }
         
-            if(StringUtil.ao(dataType, "decimal") || StringUtil.ao(dataType, "double") || StringUtil.ao(dataType, "float") || StringUtil.ao(dataType, "number")) {
+            if(StringUtil.EqualsIgnoreCase(dataType, "decimal") || StringUtil.EqualsIgnoreCase(dataType, "double") || StringUtil.EqualsIgnoreCase(dataType, "float") || StringUtil.EqualsIgnoreCase(dataType, "number")) {
             
                 return "decimal";
             }
         
-            if(StringUtil.ao(dataType, "date")) {
+            if(StringUtil.EqualsIgnoreCase(dataType, "date")) {
             
                 return "date";
             }
         
-            if(StringUtil.ao(dataType, "datetime")) {
+            if(StringUtil.EqualsIgnoreCase(dataType, "datetime")) {
             
                 return "datetime";
             }
@@ -828,27 +828,27 @@ namespace bj210Q
         /// </summary>
         private string GetSupportedOperators(string customType) {
         
-            if(StringUtil.ao(customType, "datetime") || StringUtil.ao(customType, "datepicker") || StringUtil.ao(customType, "number")) {
+            if(StringUtil.EqualsIgnoreCase(customType, "datetime") || StringUtil.EqualsIgnoreCase(customType, "datepicker") || StringUtil.EqualsIgnoreCase(customType, "number")) {
             
                 return "=,!=,>,>=,<,<=,IS,IS NOT,IN,NOT IN";
             }
         
-            if(customType.Contains("picker") || customType.Contains("select") || StringUtil.ao(customType, "radiobuttons") || StringUtil.ao(customType, "multicheckboxes") || StringUtil.ao(customType, "labels") || StringUtil.ao(customType, "float")) {
+            if(customType.Contains("picker") || customType.Contains("select") || StringUtil.EqualsIgnoreCase(customType, "radiobuttons") || StringUtil.EqualsIgnoreCase(customType, "multicheckboxes") || StringUtil.EqualsIgnoreCase(customType, "labels") || StringUtil.EqualsIgnoreCase(customType, "float")) {
             
                 return "=,!=,IS,IS NOT,IN,NOT IN";
             }
         
-            if(StringUtil.ao(customType, "textfield") || StringUtil.ao(customType, "textarea")) {
+            if(StringUtil.EqualsIgnoreCase(customType, "textfield") || StringUtil.EqualsIgnoreCase(customType, "textarea")) {
             
                 return "LIKE,NOT LIKE,IS,IS NOT";
             }
         
-            if(StringUtil.ao(customType, "project")) {
+            if(StringUtil.EqualsIgnoreCase(customType, "project")) {
             
                 return "=,!=,IS,IS NOT,IN,NOT IN";
             }
         
-            if(StringUtil.ao(customType, "gh-sprint")) {
+            if(StringUtil.EqualsIgnoreCase(customType, "gh-sprint")) {
             
                 return "IS,IS NOT";
             }
@@ -897,7 +897,7 @@ namespace bj210Q
                 string urlName = (string)info.O("other:urlname");
                 string columnId = (string)info.O("jiracolumnid");
             
-                if((StringUtil.ao(key, urlName) || StringUtil.ao(key, columnId)) && !column.Q) {
+                if((StringUtil.EqualsIgnoreCase(key, urlName) || StringUtil.EqualsIgnoreCase(key, columnId)) && !column.Q) {
                 
                     return true;
                 }
@@ -914,10 +914,10 @@ namespace bj210Q
         
             if(this.useSimpleNames) {
             
-                name = StringUtil.iw(name);
+                name = StringUtil.SimpleName(name);
             }
         
-            string uniqueName = StringUtil.s(this.usedNames, name, true);
+            string uniqueName = StringUtil.UniqueName(this.usedNames, name, true);
             return uniqueName;
         }
         
