@@ -10,7 +10,7 @@ namespace bj210Q
 			// "myself" returns the signed-in user, so a successful call proves the credentials
 			// work. The flag stops a 404 from being reported as a missing row.
 			this.cgl = this.N + "myself";
-			this.cgk.wB ("IsTestConnection", "true");
+			this.cgk.SetValue ("IsTestConnection", "true");
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace bj210Q
 			this.cgl = this.N + ((RestOperation)(object)this).s.n ();
 			// Sprints are updated with POST; every other table uses PUT.
 			this.cgm = (StringUtil.EqualsIgnoreCase (this.E, "Sprints") ? "post" : "put");
-			this.cgk.wB ("postdata", this.I (((JqlQueryBuilder)(object)((RestOperation)(object)this).s).ckl, this.E, true, false, this.cgi));
+			this.cgk.SetValue ("postdata", this.I (((JqlQueryBuilder)(object)((RestOperation)(object)this).s).ckl, this.E, true, false, this.cgi));
 			this.F = true;
 		}
 

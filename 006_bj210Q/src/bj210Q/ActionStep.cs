@@ -14,7 +14,7 @@ namespace bj210Q {
         public void uZ(OperationContext context) {
             var settings = new NameValueCollection();
             ValueRow row = context.CQ();
-            var names = row.CS(); var values = row.CY();
+            var names = row.GetNames(); var values = row.GetValues();
             for (int i = 0; i < names.Count; i++) {
                 settings.AddWithoutName(names[i], values[i]);
             }

@@ -33,15 +33,15 @@ namespace bj210Q
 
 		public virtual void i (OperationContext op)
 		{
-			string id=op.CA ().Cx ("id");
-			string key=op.CA ().Cx ("key");
-			string name=op.CA ().Cx ("name");
+			string id=op.CA ().GetValue ("id");
+			string key=op.CA ().GetValue ("key");
+			string name=op.CA ().GetValue ("name");
 			// The raw response columns are cleared so the result has exactly three columns.
-			op.CA ().CS ().Clear ();
-			op.CA ().CY ().Clear ();
-			op.CA ().wB ("id", id);
-			op.CA ().wB ("key", key);
-			op.CA ().wB ("name", name);
+			op.CA ().GetNames ().Clear ();
+			op.CA ().GetValues ().Clear ();
+			op.CA ().SetValue ("id", id);
+			op.CA ().SetValue ("key", key);
+			op.CA ().SetValue ("name", name);
 			op.Cw ();
 		}
 
@@ -52,18 +52,18 @@ namespace bj210Q
 		private string BuildFieldBody (OperationContext op)
 		{
 			ValueRow input=op.Cu ();
-			string name=input.Cx ("Name");
-			string type=input.Cx ("Type");
-			string searcherKey=input.Cx ("SearcherKey");
+			string name=input.GetValue ("Name");
+			string type=input.GetValue ("Type");
+			string searcherKey=input.GetValue ("SearcherKey");
 			JsonPathDocument json=new JsonPathDocument ();
 			json.v ("/json/name", name, JsonTypeCodes<kW>.T);
 			json.v ("/json/type", type, JsonTypeCodes<kW>.T);
 			// A description is sent only when it is given; name, type and searcherKey are always
 			// sent, even when null.
-			bool check=StringUtil.IsNullOrEmpty(input.Cx ("Description"));
+			bool check=StringUtil.IsNullOrEmpty(input.GetValue ("Description"));
 			string result;
 			if (!check) {
-				json.v ("/json/description", input.Cx ("Description"), JsonTypeCodes<kW>.T);
+				json.v ("/json/description", input.GetValue ("Description"), JsonTypeCodes<kW>.T);
 			}
 			json.v ("/json/searcherKey", searcherKey, JsonTypeCodes<kW>.T);
 			result = json.ToString ();

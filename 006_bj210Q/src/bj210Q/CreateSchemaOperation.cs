@@ -31,17 +31,17 @@ namespace bj210Q {
             XNamespace other = "http://apiscript.com/other?v1";
             var info = new XElement(api + "info", new XAttribute("title", table), new XAttribute("desc", ""));
             foreach (var column in columns) {
-                var attr = new XElement("attr", new XAttribute("name", column.Cx("ColumnName")));
-                if (!StringUtil.EqualsIgnoreCase(column.Cx("DataType"), "string")) {
-                    attr.Add(new XAttribute(xs + "type", column.Cx("DataType")));
+                var attr = new XElement("attr", new XAttribute("name", column.GetValue("ColumnName")));
+                if (!StringUtil.EqualsIgnoreCase(column.GetValue("DataType"), "string")) {
+                    attr.Add(new XAttribute(xs + "type", column.GetValue("DataType")));
                 }
-                if (StringUtil.ToBool(column.Cx("ReadOnly"), false)) {
+                if (StringUtil.ToBool(column.GetValue("ReadOnly"), false)) {
                     attr.Add(new XAttribute("readonly", "true"));
                 }
-                var names = column.CS();
+                var names = column.GetNames();
                 for (int i = 0; i < names.Count; i++) {
-                    if (names[i].StartsWith("other:") && !StringUtil.IsNullOrEmpty(column.CY()[i])) {
-                        attr.Add(new XAttribute(other + names[i].Substring(6), column.CY()[i]));
+                    if (names[i].StartsWith("other:") && !StringUtil.IsNullOrEmpty(column.GetValues()[i])) {
+                        attr.Add(new XAttribute(other + names[i].Substring(6), column.GetValues()[i]));
                     }
                 }
                 info.Add(attr);

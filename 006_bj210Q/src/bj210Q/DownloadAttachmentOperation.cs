@@ -29,12 +29,12 @@ namespace bj210Q
 				throw ErrorFactory.s (code, message, args);
 			}
 			string url=op.CQ ("BaseApiUrl")+"attachment/"+op.CQ("AttachmentId");
-			input.wB ("url", url);
-			input.wB ("requesttype", "get");
-			input.wB ("repeatelementxpath", "/json");
+			input.SetValue ("url", url);
+			input.SetValue ("requesttype", "get");
+			input.SetValue ("repeatelementxpath", "/json");
 			ValueRow[] results=op.QJ ((IOperationStep)(object)request, input);
 			ValueRow attachment=results [0];
-			string content=attachment.Cx ("Content");
+			string content=attachment.GetValue ("Content");
 			string path=op.CQ ("FileLocation");
 			bool isFile=false;
 			// A dot in the path means it is a full file path; otherwise it is a directory and gets
@@ -59,7 +59,7 @@ namespace bj210Q
 				if (!check) {
 					// Only the leaf of the server-supplied name is used, so the file stays inside
 					// the chosen directory.
-					path += LeafName (attachment.Cx ("filename"));
+					path += LeafName (attachment.GetValue ("filename"));
 				} else {
 					path += op.CQ ("FileName");
 				}

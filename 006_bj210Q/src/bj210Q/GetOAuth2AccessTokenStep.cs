@@ -10,8 +10,8 @@ namespace bj210Q {
 
         public static string P(OperationContext context, ValueRow settings, string accessToken) {
             var metadata = new NameValueCollection();
-            for (int i = 0; i < settings.CS().Count; i++) {
-                metadata.AddWithoutName(settings.CS()[i], settings.CY()[i]);
+            for (int i = 0; i < settings.GetNames().Count; i++) {
+                metadata.AddWithoutName(settings.GetNames()[i], settings.GetValues()[i]);
             }
             var connection = context.CC("connection") as SqlConnectionBase ?? new SqlConnectionBase("");
             return JiraOAuth2ClientConfiguration.GetCloudId(new ActionProperties(connection, metadata), metadata, accessToken);

@@ -8,8 +8,8 @@ namespace bj210Q {
             var request = new JiraRequestStep(context);
             request.l(null, context.CQ("BaseApiUrl") + "configuration/timetracking/options");
             foreach (var row in request.n("get")) {
-                context.CA().CZ(row.CS());
-                context.CA().Bo(row.CY());
+                context.CA().CZ(row.GetNames());
+                context.CA().Bo(row.GetValues());
                 context.Cw();
             }
         }

@@ -31,9 +31,9 @@ namespace bj210Q
 
 		protected internal override void BS ()
 		{
-			this.repeatElement = this.cgk.Cx ("RepeatElement");
+			this.repeatElement = this.cgk.GetValue ("RepeatElement");
 			this.isWorklogs = StringUtil.EqualsIgnoreCase (base.E, "Worklogs");
-			this.isSearch = (StringUtil.ToBool (this.cgk.Cx ("IsSearch"), false) || StringUtil.ToBool (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
+			this.isSearch = (StringUtil.ToBool (this.cgk.GetValue ("IsSearch"), false) || StringUtil.ToBool (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
 			bool skip=StringUtil.IsNullOrEmpty (base.G);
 			string[] parts;
 			if (!skip) {
@@ -63,9 +63,9 @@ namespace bj210Q
 			((JqlQueryBuilder)(object)((RestOperation)(object)this).s).LW (StringUtil.ToBool (W.GetConnectionProperty ("IncludeCustomFields"), false));
 			((JqlQueryBuilder)(object)((RestOperation)(object)this).s).Lh (this.isSearch);
 			((JqlQueryBuilder)(object)((RestOperation)(object)this).s).LC (StringUtil.ToBool (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
-			skip=StringUtil.IsNullOrEmpty (this.cgk.Cx ("JiraTableCode"));
+			skip=StringUtil.IsNullOrEmpty (this.cgk.GetValue ("JiraTableCode"));
 			if (!skip) {
-				((RestOperation)(object)this).s.ph (this.cgk.Cx ("JiraTableCode"));
+				((RestOperation)(object)this).s.ph (this.cgk.GetValue ("JiraTableCode"));
 			}
 			base.BS ();
 		}
@@ -79,13 +79,13 @@ namespace bj210Q
 			bool skip=!((JqlQueryBuilder)(object)((RestOperation)(object)this).s).f ();
 			if (!skip) {
 				this.cgm = "post";
-				this.cgk.wB ("postdata", ((JqlQueryBuilder)(object)((RestOperation)(object)this).s).n ());
+				this.cgk.SetValue ("postdata", ((JqlQueryBuilder)(object)((RestOperation)(object)this).s).n ());
 			}
 			this.Y.t ("/json/issues/changelog/histories/items");
 			this.Y.t ("/json/values/items");
 			// In search mode, custom field types are resolved under the sub-repeat path, because
 			// records sit inside each issue.
-			this.v (this.customFieldTypes, this.isSearch ? this.cgk.Cx ("subrepeatelement") : ((RestOperation)(object)this).a);
+			this.v (this.customFieldTypes, this.isSearch ? this.cgk.GetValue ("subrepeatelement") : ((RestOperation)(object)this).a);
 			skip=!StringUtil.EqualsIgnoreCase(base.E, "Issues");
 			if (!skip) {
 				this.cgi.QR ("CustomFieldsType", this.customFieldTypes);
@@ -112,13 +112,13 @@ namespace bj210Q
 			if (!skip) {
 				// Carry-over fields are applied only when the row lacks issue data, which happens
 				// on child-query rows.
-				skip = (this.carryOver == null || !StringUtil.IsNullOrEmpty (row.Cx ("IssueCreatedDate")));
+				skip = (this.carryOver == null || !StringUtil.IsNullOrEmpty (row.GetValue ("IssueCreatedDate")));
 				if (!skip) {
 					this.ApplyCarryOver (row);
 				}
 				this.cgi.CA ().Cd (true);
-				this.cgi.CA ().CZ (row.CS ());
-				this.cgi.CA ().Bo (row.CY ());
+				this.cgi.CA ().CZ (row.GetNames ());
+				this.cgi.CA ().Bo (row.GetValues ());
 				this.cgi.Cw ();
 			}
 		}
@@ -127,10 +127,10 @@ namespace bj210Q
 		{
 			// The service's maxResults overrides the requested page size, because the server may
 			// cap it lower.
-			base.C = StringUtil.ToInt (row.Cx ("__maxresults"), base.C);
-			int total = StringUtil.ToInt (row.Cx ("__total"), base.C);
-			bool isLast=StringUtil.ToBool(row.wC("__isLast", 0), true);
-			bool hasPaging = (row.Cx ("__startat") != null && row.Cx ("__maxresults") != null && row.Cx ("__total") != null);
+			base.C = StringUtil.ToInt (row.GetValue ("__maxresults"), base.C);
+			int total = StringUtil.ToInt (row.GetValue ("__total"), base.C);
+			bool isLast=StringUtil.ToBool(row.GetValueAt("__isLast", 0), true);
+			bool hasPaging = (row.GetValue ("__startat") != null && row.GetValue ("__maxresults") != null && row.GetValue ("__total") != null);
 			int offset=int.Parse (this.T);
 			// The first response queues every remaining page at once. This flag stops later pages
 			// from queuing duplicates.
@@ -169,9 +169,9 @@ namespace bj210Q
 
 		private void QueueIssuePages (ValueRow row)
 		{
-			string issueId = row.Cx ("IssueId");
-			int tableTotal=StringUtil.ToInt(row.Cx("tableTotal"), 0);
-			int tableMax=StringUtil.ToInt(row.Cx("tableMax"), 0);
+			string issueId = row.GetValue ("IssueId");
+			int tableTotal=StringUtil.ToInt(row.GetValue("tableTotal"), 0);
+			int tableMax=StringUtil.ToInt(row.GetValue("tableMax"), 0);
 			string pageToken;
 			// Queues a child page only when the issue's embedded list is truncated (total above
 			// max), and only once per issue across consecutive rows.
@@ -189,14 +189,14 @@ namespace bj210Q
 			bool skip=false;
 			bool noRepeatElement=this.repeatElement == null;
 			if (!noRepeatElement) {
-				skip = (row.Cx (this.repeatElement) == null);
+				skip = (row.GetValue (this.repeatElement) == null);
 			}
-			int tableTotal = StringUtil.ToInt (row.Cx ("tableTotal"), 0);
-			int tableMax=StringUtil.ToInt(row.Cx("tableMax"), 0);
+			int tableTotal = StringUtil.ToInt (row.GetValue ("tableTotal"), 0);
+			int tableMax=StringUtil.ToInt(row.GetValue("tableMax"), 0);
 			// Rows from a truncated embedded list are skipped here; the complete list comes from
 			// the queued child query instead.
 			skip = (skip || tableTotal > tableMax);
-			string id = row.Cx ("Id");
+			string id = row.GetValue ("Id");
 			// Consecutive worklog rows with the same Id are treated as duplicates and dropped.
 			skip = (skip || (isWorklogs && StringUtil.EqualsIgnoreCase (this.lastId, id)));
 			this.lastId = id;
@@ -206,12 +206,12 @@ namespace bj210Q
 
 		private void ApplyCarryOver (ValueRow row)
 		{
-			row.wB ("IssueId", this.carryOver.IssueId);
-			row.wB ("IssueKey", this.carryOver.IssueKey);
-			row.wB ("IssueCreatedDate", this.carryOver.IssueCreatedDate);
-			row.wB ("IssueUpdatedDate", this.carryOver.IssueUpdatedDate);
-			row.wB ("ProjectId", this.carryOver.ProjectId);
-			row.wB ("ProjectName", this.carryOver.ProjectName);
+			row.SetValue ("IssueId", this.carryOver.IssueId);
+			row.SetValue ("IssueKey", this.carryOver.IssueKey);
+			row.SetValue ("IssueCreatedDate", this.carryOver.IssueCreatedDate);
+			row.SetValue ("IssueUpdatedDate", this.carryOver.IssueUpdatedDate);
+			row.SetValue ("ProjectId", this.carryOver.ProjectId);
+			row.SetValue ("ProjectName", this.carryOver.ProjectName);
 		}
 	}
 }

@@ -14,13 +14,13 @@ namespace bj210Q {
         private ValueRow output = new ValueRow();
         internal readonly List<ValueRow> Rows = new List<ValueRow>();
         public OperationContext(ValueRow settings, ValueRow input) { this.settings = settings; this.input = input ?? new ValueRow(); }
-        public string CQ(string name) { return settings.Cx(name); }
+        public string CQ(string name) { return settings.GetValue(name); }
         public ValueRow CQ() { return settings.Copy(); }
         public void QR(string name, object value) { objects.Ad(name, value); }
         public object CC(string name) { return objects.b(name); }
         public ValueRow CA() { return output; }
         public ValueRow Cu() { return input; }
-        public void Qm(string name, string value) { output.wB(name, value); }
+        public void Qm(string name, string value) { output.SetValue(name, value); }
         public void Cw() { Rows.Add(output); output = new ValueRow(); }
         /// <summary>Runs a step with other settings and returns the rows it pushed.</summary>
         public ValueRow[] QJ(IOperationStep step, ValueRow stepSettings) {
@@ -38,9 +38,9 @@ namespace bj210Q {
             var operation = owner as RestOperation;
             if (operation != null) {
                 requestSettings = requestSettings.Copy();
-                requestSettings.wB("url", operation.cgl);
-                requestSettings.wB("requesttype", operation.cgm);
-                requestSettings.wB("repeatelementxpath", operation.a);
+                requestSettings.SetValue("url", operation.cgl);
+                requestSettings.SetValue("requesttype", operation.cgm);
+                requestSettings.SetValue("repeatelementxpath", operation.a);
             }
             foreach (var result in QJ(handler, requestSettings)) {
                 if (operation != null) { operation.BJ(result); } else { Rows.Add(result); }

@@ -14,14 +14,14 @@ namespace bj210Q {
                 foreach (IOperationStep list in new IOperationStep[] { new ListTablesOperation(), new ListViewsOperation() }) {
                     foreach (var row in Sub(context, null).QJ(list, Sub(context, null).CQ())) {
                         var extras = new List<string>();
-                        var names = row.CS(); var values = row.CY();
+                        var names = row.GetNames(); var values = row.GetValues();
                         for (int i = 0; i < names.Count; i++) {
                             if (names[i].StartsWith("other:")) {
                                 extras.Add(names[i]); extras.Add(values[i]);
                                 extras.Add(names[i].Substring(6)); extras.Add(values[i]);
                             }
                         }
-                        tables.Ad(row.Cx("TableName"), new TableInfo(null, null, row.Cx("TableName"), "TABLE", null, row.Cx("Description"), false, extras));
+                        tables.Ad(row.GetValue("TableName"), new TableInfo(null, null, row.GetValue("TableName"), "TABLE", null, row.GetValue("Description"), false, extras));
                     }
                 }
                 context.QR("tables", tables);
@@ -34,11 +34,11 @@ namespace bj210Q {
         /// <summary>A context for a metadata step: the same settings (the site's address) and connection, no statement.</summary>
         private static OperationContext Sub(OperationContext context, string table) {
             var settings = context.CQ();
-            settings.wB("TableName", table);
+            settings.SetValue("TableName", table);
             // Inside a request the "url" setting is the request's address: the step starts from the site's.
             var site = context.CC("connection") as JiraDataConnection;
             if (site != null && site.Settings.Get("Url") != null) {
-                settings.wB("url", site.Settings.Get("Url"));
+                settings.SetValue("url", site.Settings.Get("Url"));
             }
             var sub = new OperationContext(settings, null);
             sub.QR("connection", context.CC("connection"));
@@ -71,12 +71,12 @@ namespace bj210Q {
             int ordinal = 0;
             foreach (var row in sub.QJ(new ListColumnsOperation(), sub.CQ())) {
                 var extras = new List<string>();
-                var names = row.CS(); var values = row.CY();
+                var names = row.GetNames(); var values = row.GetValues();
                 for (int i = 0; i < names.Count; i++) {
                     if (names[i].StartsWith("other:") || names[i] == "IsPseudoColumn") { extras.Add(names[i]); extras.Add(values[i]); }
                 }
-                columns.Add(new ColumnInfo(ordinal++, null, null, table, row.Cx("ColumnName"), TypeCode(row.Cx("DataType")), 0, 0, 0, 0, false, false, false, true,
-                    StringUtil.ToBool(row.Cx("ReadOnly"), false), StringUtil.ToBool(row.Cx("key"), false), false, row.Cx("desc"), null, extras));
+                columns.Add(new ColumnInfo(ordinal++, null, null, table, row.GetValue("ColumnName"), TypeCode(row.GetValue("DataType")), 0, 0, 0, 0, false, false, false, true,
+                    StringUtil.ToBool(row.GetValue("ReadOnly"), false), StringUtil.ToBool(row.GetValue("key"), false), false, row.GetValue("desc"), null, extras));
             }
             known = new TableColumns(columns.ToArray());
             context.QR("columns:" + table, known);

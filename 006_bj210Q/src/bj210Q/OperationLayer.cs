@@ -74,27 +74,27 @@ namespace bj210Q {
             if (connection != null) {
                 row.Cd(false);
                 foreach (var pair in connection.Settings.Pairs) {
-                    row.wB(pair.Key, pair.Value);
+                    row.SetValue(pair.Key, pair.Value);
                 }
                 row.Cd(true);
             }
             foreach (var name in Connection.ListConnectionPropertyNames()) {
-                if (row.Cx(name) == null) {
-                    row.wB(name, Connection.GetConnectionProperty(name));
+                if (row.GetValue(name) == null) {
+                    row.SetValue(name, Connection.GetConnectionProperty(name));
                 }
             }
             if (table != null) {
-                row.wB("TableName", table);
+                row.SetValue("TableName", table);
                 // A table with a script of its own: the inputs its block for the statement sets
                 // before it calls the operation (XPath...).
                 foreach (var input in RsdSchema.Inputs(table + ".rsd", Methods.b(operation.ToUpperInvariant()) ?? operation)) {
-                    if (row.Cx(input.Key) == null) {
-                        row.wB(input.Key, input.Value);
+                    if (row.GetValue(input.Key) == null) {
+                        row.SetValue(input.Key, input.Value);
                     }
                 }
             }
             for (int i = 0; i + 1 < extra.Length; i += 2) {
-                row.wB(extra[i], extra[i + 1]);
+                row.SetValue(extra[i], extra[i + 1]);
             }
             var context = new OperationContext(row, row);
             context.QR("connection", Connection);

@@ -18,7 +18,7 @@ namespace bj210Q {
             this.affected = affected;
             var names = new List<string>();
             foreach (var row in rows) {
-                foreach (var name in row.CS()) {
+                foreach (var name in row.GetNames()) {
                     if (!names.Exists(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase))) {
                         names.Add(name);
                     }
@@ -63,7 +63,7 @@ namespace bj210Q {
         }
 
         public override object GetValue(int colIndex) {
-            return rows[position].Cx(columns[colIndex].GetColumnName()) ?? (object)DBNull.Value;
+            return rows[position].GetValue(columns[colIndex].GetColumnName()) ?? (object)DBNull.Value;
         }
 
         public override object GetValue(int colIndex, int dataType) {

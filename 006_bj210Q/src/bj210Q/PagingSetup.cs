@@ -6,7 +6,7 @@ namespace bj210Q {
     class PagingSetup {
         private readonly ValueRow settings; private readonly IDataConnection connection;
         public PagingSetup(OperationContext context, IDataConnection connection, ValueRow settings) { this.settings = settings; this.connection = connection; }
-        public void U() { if (settings.Cx("PageSize") == null && connection != null) { settings.wB("PageSize", connection.GetConnectionProperty("PageSize")); } }
-        public void r() { if (StringUtil.IsNullOrEmpty(settings.Cx("PageSize"))) { settings.wB("PageSize", "50"); } }
+        public void U() { if (settings.GetValue("PageSize") == null && connection != null) { settings.SetValue("PageSize", connection.GetConnectionProperty("PageSize")); } }
+        public void r() { if (StringUtil.IsNullOrEmpty(settings.GetValue("PageSize"))) { settings.SetValue("PageSize", "50"); } }
     }
 }

@@ -18,12 +18,12 @@ namespace bj210Q
 		internal string ProjectName;
 		public ParentIssueFields (ValueRow row)
 		{
-			this.IssueId = row.Cx ("IssueId");
-			this.IssueKey = row.Cx ("IssueKey");
-			this.IssueCreatedDate = row.Cx ("IssueCreatedDate");
-			this.IssueUpdatedDate = row.Cx ("IssueUpdatedDate");
-			this.ProjectId = row.Cx ("ProjectId");
-			this.ProjectName = row.Cx ("ProjectName");
+			this.IssueId = row.GetValue ("IssueId");
+			this.IssueKey = row.GetValue ("IssueKey");
+			this.IssueCreatedDate = row.GetValue ("IssueCreatedDate");
+			this.IssueUpdatedDate = row.GetValue ("IssueUpdatedDate");
+			this.ProjectId = row.GetValue ("ProjectId");
+			this.ProjectName = row.GetValue ("ProjectName");
 		}
 	}
 }

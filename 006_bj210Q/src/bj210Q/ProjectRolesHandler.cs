@@ -36,8 +36,8 @@ namespace bj210Q
 			try {
 				while (enumerator.MoveNext ()) {
 					row = enumerator.Current;
-					op.CA ().CZ (row.CS ());
-					op.CA ().Bo (row.CY ());
+					op.CA ().CZ (row.GetNames ());
+					op.CA ().Bo (row.GetValues ());
 					op.Cw ();
 				}
 			} finally {
@@ -74,12 +74,12 @@ namespace bj210Q
 					roleName = enumerator.Current;
 					row=this.context.CQ ();
 					row.Cd (true);
-					row.wB ("RoleName", roleName);
+					row.SetValue ("RoleName", roleName);
 					// The role id is the last path segment of the role URL, so a URL ending in
 					// "/10002" gives "10002". A value with no slash is kept whole.
-					row.wB ("RoleId", roles.Cx (roleName).Substring (roles.Cx(roleName).LastIndexOf('/')+1));
-					row.wB ("ProjectId", this.projectId);
-					row.wB ("ProjectKey", this.projectKey);
+					row.SetValue ("RoleId", roles.GetValue (roleName).Substring (roles.GetValue(roleName).LastIndexOf('/')+1));
+					row.SetValue ("ProjectId", this.projectId);
+					row.SetValue ("ProjectKey", this.projectKey);
 					this.rows.Add (row);
 				}
 			} finally {

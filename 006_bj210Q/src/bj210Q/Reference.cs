@@ -20,20 +20,20 @@ namespace bj210Q {
             };
             RestOperation.cgg = new string[] { "/json/errors" };
             base.Bm(context);
-            if (!StringUtil.IsNullOrEmpty(cgk.Cx("user")) && !StringUtil.IsNullOrEmpty(cgk.Cx("password"))) {
-                cgk.wB("api_key", StringUtil.ToBase64(cgk.Cx("user") + ":" + cgk.Cx("password")));
+            if (!StringUtil.IsNullOrEmpty(cgk.GetValue("user")) && !StringUtil.IsNullOrEmpty(cgk.GetValue("password"))) {
+                cgk.SetValue("api_key", StringUtil.ToBase64(cgk.GetValue("user") + ":" + cgk.GetValue("password")));
             }
-            useOAuth2 = (StringUtil.EqualsIgnoreCase(cgk.Cx("AuthScheme"), "OAUTH") || StringUtil.EqualsIgnoreCase(cgk.Cx("AuthScheme"), "AUTO")) && StringUtil.EqualsIgnoreCase(cgk.Cx("OAuthVersion"), "2.0");
+            useOAuth2 = (StringUtil.EqualsIgnoreCase(cgk.GetValue("AuthScheme"), "OAUTH") || StringUtil.EqualsIgnoreCase(cgk.GetValue("AuthScheme"), "AUTO")) && StringUtil.EqualsIgnoreCase(cgk.GetValue("OAuthVersion"), "2.0");
             string operationName = context.CQ("operationName");
             bool isOAuthOperation = StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAccessToken") || StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAuthorizationURL") || StringUtil.EqualsIgnoreCase(operationName, "RefreshOAuthAccessToken");
-            N = useOAuth2 && !isOAuthOperation ? "https://api.atlassian.com/ex/jira/" + GetOAuth2AccessTokenStep.P(context, cgk, cgk.Cx("token")) : cgk.Cx("url");
+            N = useOAuth2 && !isOAuthOperation ? "https://api.atlassian.com/ex/jira/" + GetOAuth2AccessTokenStep.P(context, cgk, cgk.GetValue("token")) : cgk.GetValue("url");
             if (cgj != null && !cgj.IsStoredProcedure() && base.s != null) {
                 ((JqlQueryBuilder)base.s).LA(GetTimezone(cgi, cgk, N));
             }
             N += GetApiPath(E);
-            cgk.wB("TableName", E);
-            cgk.wB("BaseApiUrl", N);
-            T = StringUtil.ToBool(cgk.Cx("IsCloudInstance"), false);
+            cgk.SetValue("TableName", E);
+            cgk.SetValue("BaseApiUrl", N);
+            T = StringUtil.ToBool(cgk.GetValue("IsCloudInstance"), false);
         }
         
         public override void BA() {
@@ -45,27 +45,27 @@ namespace bj210Q {
         public override void Be() {
             base.Be();
             tableInfo = OperationHelpers.t(cgi, E, true);
-            if (StringUtil.IsNullOrEmpty(cgk.Cx("RepeatElement")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("RepeatElement"))) {
-                cgk.wB("RepeatElement", tableInfo.GetExtraInfo("RepeatElement"));
+            if (StringUtil.IsNullOrEmpty(cgk.GetValue("RepeatElement")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("RepeatElement"))) {
+                cgk.SetValue("RepeatElement", tableInfo.GetExtraInfo("RepeatElement"));
             }
-            if (StringUtil.IsNullOrEmpty(cgk.Cx("SubRepeatElement")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("SubRepeatElement"))) {
-                cgk.wB("SubRepeatElement", tableInfo.GetExtraInfo("SubRepeatElement"));
+            if (StringUtil.IsNullOrEmpty(cgk.GetValue("SubRepeatElement")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("SubRepeatElement"))) {
+                cgk.SetValue("SubRepeatElement", tableInfo.GetExtraInfo("SubRepeatElement"));
             }
-            if (StringUtil.IsNullOrEmpty(cgk.Cx("IsSearch")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("IsSearch"))) {
-                cgk.wB("IsSearch", tableInfo.GetExtraInfo("IsSearch"));
+            if (StringUtil.IsNullOrEmpty(cgk.GetValue("IsSearch")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("IsSearch"))) {
+                cgk.SetValue("IsSearch", tableInfo.GetExtraInfo("IsSearch"));
             }
-            if (StringUtil.IsNullOrEmpty(cgk.Cx("CloudXPath")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("CloudXPath"))) {
-                cgk.wB("CloudXPath", tableInfo.GetExtraInfo("CloudXPath"));
+            if (StringUtil.IsNullOrEmpty(cgk.GetValue("CloudXPath")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("CloudXPath"))) {
+                cgk.SetValue("CloudXPath", tableInfo.GetExtraInfo("CloudXPath"));
             }
-            if (StringUtil.IsNullOrEmpty(cgk.Cx("XPath")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("XPath"))) {
-                cgk.wB("XPath", tableInfo.GetExtraInfo("XPath"));
+            if (StringUtil.IsNullOrEmpty(cgk.GetValue("XPath")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("XPath"))) {
+                cgk.SetValue("XPath", tableInfo.GetExtraInfo("XPath"));
             }
             if (base.s != null) {
-                N = cgk.Cx("url") + GetApiPath(E);
-                T = StringUtil.ToBool(cgk.Cx("IsCloudInstance"), false);
+                N = cgk.GetValue("url") + GetApiPath(E);
+                T = StringUtil.ToBool(cgk.GetValue("IsCloudInstance"), false);
                 ((JqlQueryBuilder)base.s).ckm = T;
-                ((JqlQueryBuilder)base.s).LQ(StringUtil.ToBool(cgk.Cx("notifyUsers"), true));
-                ((JqlQueryBuilder)base.s).Ls(StringUtil.ToBool(cgk.Cx("UseDefaultOrderBy"), true));
+                ((JqlQueryBuilder)base.s).LQ(StringUtil.ToBool(cgk.GetValue("notifyUsers"), true));
+                ((JqlQueryBuilder)base.s).Ls(StringUtil.ToBool(cgk.GetValue("UseDefaultOrderBy"), true));
             }
         }
         
@@ -196,7 +196,7 @@ namespace bj210Q {
         }
         
         private static string GetTimezone(OperationContext context, ValueRow settings, string baseUrl) {
-            string timezone = StringUtil.ValueOrDefault((string)kDq.f(context, "Timezone"), settings.Cx("Timezone"));
+            string timezone = StringUtil.ValueOrDefault((string)kDq.f(context, "Timezone"), settings.GetValue("Timezone"));
             if (StringUtil.IsNullOrEmpty(timezone)) {
                 ValueRow requestSettings = context.CQ();
                 StringUtil.CopyValues(settings, requestSettings, false);
@@ -207,7 +207,7 @@ namespace bj210Q {
                 context.QR("OpSettings", request);
                 ValueRow[] rows = context.QJ(new JiraRequestStep(), requestSettings);
                 if (rows.Length == 1) {
-                    timezone = rows[0].Cx("Timezone");
+                    timezone = rows[0].GetValue("Timezone");
                 }
                 else {
                     timezone = "America/New_York";
@@ -270,10 +270,10 @@ namespace bj210Q {
         }
         
         protected internal string GetFileName() {
-            if (!StringUtil.IsNullOrEmpty(cgk.Cx("Name"))) {
-                return cgk.Cx("name");
+            if (!StringUtil.IsNullOrEmpty(cgk.GetValue("Name"))) {
+                return cgk.GetValue("name");
             }
-            string filePath = cgk.Cx("FilePath");
+            string filePath = cgk.GetValue("FilePath");
             if (StringUtil.IsNullOrEmpty(filePath)) {
                 throw ErrorFactory.s("500", "Column '{0}' or '{1}' is required.", new object[] { "FilePath", "Name" });
             }
@@ -295,11 +295,11 @@ namespace bj210Q {
             if (isSingleObject) {
                 return "/json";
             }
-            if (T && !StringUtil.IsNullOrEmpty(cgk.Cx("CloudXPath"))) {
-                return cgk.Cx("CloudXPath");
+            if (T && !StringUtil.IsNullOrEmpty(cgk.GetValue("CloudXPath"))) {
+                return cgk.GetValue("CloudXPath");
             }
-            if (!StringUtil.IsNullOrEmpty(cgk.Cx("XPath"))) {
-                return cgk.Cx("XPath");
+            if (!StringUtil.IsNullOrEmpty(cgk.GetValue("XPath"))) {
+                return cgk.GetValue("XPath");
             }
             return "/json";
         }

@@ -30,10 +30,10 @@ namespace bj210Q {
         public virtual void Bm(OperationContext context) {
             cgi = context;
             cgk = context.CQ();
-            E = StringUtil.ValueOrDefault(cgk.Cx("TableName"), cgk.Cx("table"));
+            E = StringUtil.ValueOrDefault(cgk.GetValue("TableName"), cgk.GetValue("table"));
             cgj = context.CC("query") as SqlParser;
             W = context.CC("connection") as JiraDataConnection;
-            k = StringUtil.EqualsIgnoreCase(cgk.Cx("OAuthVersion"), "2.0");
+            k = StringUtil.EqualsIgnoreCase(cgk.GetValue("OAuthVersion"), "2.0");
             BA();
             if (U != null) {
                 U.uQ(context, W, cgk);
@@ -69,9 +69,9 @@ namespace bj210Q {
                 return;
             }
             ColumnInfo info = v.Find(column.GetColumnName());
-            if (info != null && !StringUtil.IsNullOrEmpty(info.GetExtraInfo("other:urlname")) && cgk.Cx(info.GetColumnName()) == null) {
+            if (info != null && !StringUtil.IsNullOrEmpty(info.GetExtraInfo("other:urlname")) && cgk.GetValue(info.GetColumnName()) == null) {
                 var value = criteria.GetRight().Evaluate();
-                cgk.wB(info.GetColumnName(), value == null || value.IsNull() ? null : value.GetValueAsString());
+                cgk.SetValue(info.GetColumnName(), value == null || value.IsNull() ? null : value.GetValueAsString());
             }
         }
 
@@ -98,8 +98,8 @@ namespace bj210Q {
         public virtual void Bk() { }
         /// <summary>A row of the reply: pushed as a result row.</summary>
         public virtual void BJ(ValueRow row) {
-            cgi.CA().CZ(row.CS());
-            cgi.CA().Bo(row.CY());
+            cgi.CA().CZ(row.GetNames());
+            cgi.CA().Bo(row.GetValues());
             cgi.Cw();
         }
         public virtual void AB(ValueRow row) { }
@@ -114,14 +114,14 @@ namespace bj210Q {
 
         /// <summary>Registers where a column is read in the reply ("__total" at "/json/total").</summary>
         public static void j(ValueRow settings, string column, string xpath) {
-            settings.wB("xpath:" + column, xpath);
+            settings.SetValue("xpath:" + column, xpath);
         }
 
         /// <summary>Sends the request described by request through handler, with settings.</summary>
         public void y(IOperationStep handler, ValueRow settings, nk owner, RestRequest request) {
             cgi.QR("OpSettings", request);
-            settings.wB("url", request.uV());
-            settings.wB("requesttype", request.O());
+            settings.SetValue("url", request.uV());
+            settings.SetValue("requesttype", request.O());
             foreach (var row in cgi.QJ(handler, settings)) {
                 AB(row);
             }
@@ -134,9 +134,9 @@ namespace bj210Q {
             Y.t(a);
             cgi.QR("OpSettings", Y);
             ValueRow settings = cgk.Copy();
-            settings.wB("url", cgl);
-            settings.wB("requesttype", cgm);
-            settings.wB("repeatelementxpath", StringUtil.ValueOrDefault(cgk.Cx("repeatelementxpath"), a));
+            settings.SetValue("url", cgl);
+            settings.SetValue("requesttype", cgm);
+            settings.SetValue("repeatelementxpath", StringUtil.ValueOrDefault(cgk.GetValue("repeatelementxpath"), a));
             foreach (var row in cgi.QJ(cgn, settings)) {
                 BJ(row);
             }

@@ -81,16 +81,16 @@ namespace bj210Q {
             }
             postData = context.CQ("postdata");
             foreach (var row in Execute(context)) {
-                context.CA().CZ(row.CS());
-                context.CA().Bo(row.CY());
+                context.CA().CZ(row.GetNames());
+                context.CA().Bo(row.GetValues());
                 context.Cw();
             }
         }
 
         private ValueRow[] Execute(OperationContext context) {
             F = context;
-            foreach (var header in context.CQ().CS().Select((name, i) => new { name, i }).Where(h => StringUtil.EqualsIgnoreCase(h.name, "header:name")).ToList()) {
-                chi.K(context.CQ().wC("header:name", 0), context.CQ().wC("header:value", 0));
+            foreach (var header in context.CQ().GetNames().Select((name, i) => new { name, i }).Where(h => StringUtil.EqualsIgnoreCase(h.name, "header:name")).ToList()) {
+                chi.K(context.CQ().GetValueAt("header:name", 0), context.CQ().GetValueAt("header:value", 0));
             }
             BZ();
             bool upload = StringUtil.EqualsIgnoreCase(chi.O(), "UPLOAD");
@@ -102,8 +102,8 @@ namespace bj210Q {
             web.Accept = "application/json";
             HttpRequestSettings.ApplyProxy(web, context.CQ("ProxyServer"), context.CQ("ProxyPort"), context.CQ("SSLServerCert"));
             foreach (var header in chi.Headers) { web.Headers[header.Key] = header.Value; }
-            string[] cookieNames = context.CQ().CS().Select((n, i) => StringUtil.EqualsIgnoreCase(n, "cookiename") ? context.CQ().CY()[i] : null).Where(n => n != null).ToArray();
-            string[] cookieValues = context.CQ().CS().Select((n, i) => StringUtil.EqualsIgnoreCase(n, "cookievalue") ? context.CQ().CY()[i] : null).Where(n => n != null).ToArray();
+            string[] cookieNames = context.CQ().GetNames().Select((n, i) => StringUtil.EqualsIgnoreCase(n, "cookiename") ? context.CQ().GetValues()[i] : null).Where(n => n != null).ToArray();
+            string[] cookieValues = context.CQ().GetNames().Select((n, i) => StringUtil.EqualsIgnoreCase(n, "cookievalue") ? context.CQ().GetValues()[i] : null).Where(n => n != null).ToArray();
             if (cookieNames.Length > 0) {
                 web.Headers[HttpRequestHeader.Cookie] = string.Join("; ", cookieNames.Select((n, i) => n + "=" + (i < cookieValues.Length ? cookieValues[i] : "")));
             }
@@ -186,9 +186,9 @@ namespace bj210Q {
             var rows = new List<ValueRow>();
             var settings = context.CQ();
             var mappings = new List<KeyValuePair<string, string>>();
-            for (int i = 0; i < settings.CS().Count; i++) {
-                if (settings.CS()[i].StartsWith("xpath:", StringComparison.OrdinalIgnoreCase)) {
-                    mappings.Add(new KeyValuePair<string, string>(settings.CS()[i].Substring(6), settings.CY()[i]));
+            for (int i = 0; i < settings.GetNames().Count; i++) {
+                if (settings.GetNames()[i].StartsWith("xpath:", StringComparison.OrdinalIgnoreCase)) {
+                    mappings.Add(new KeyValuePair<string, string>(settings.GetNames()[i].Substring(6), settings.GetValues()[i]));
                 }
             }
             foreach (var element in JiraResultSet.Select(root, xpath)) {
@@ -201,14 +201,14 @@ namespace bj210Q {
                         : Value(JiraResultSet.Select(root, mapping.Value).FirstOrDefault());
                     // A column the reply does not hold is not in the row (it reads as null).
                     if (value != null) {
-                        row.wB(mapping.Key, value);
+                        row.SetValue(mapping.Key, value);
                     }
                 }
-                int mapped = row.CS().Count;
+                int mapped = row.GetNames().Count;
                 var flat = new JiraRow();
                 JiraResultSet.Flatten(element, "", flat);
-                foreach (var pair in flat.Values) { row.wB(pair.Key, pair.Value); }
-                int raw = row.CS().Count;
+                foreach (var pair in flat.Values) { row.SetValue(pair.Key, pair.Value); }
+                int raw = row.GetNames().Count;
                 row.Cd(true);
                 bool keep = true;
                 foreach (var rowHandler in rowHandlers) {
@@ -218,8 +218,8 @@ namespace bj210Q {
                 }
                 if (keep && mappings.Count > 0) {
                     // The reply's own fields were only there for the handlers: the row is the mapped columns and what the handlers added.
-                    var names = row.CS().Take(mapped).Concat(row.CS().Skip(raw)).ToList();
-                    var values = row.CY().Take(mapped).Concat(row.CY().Skip(raw)).ToList();
+                    var names = row.GetNames().Take(mapped).Concat(row.GetNames().Skip(raw)).ToList();
+                    var values = row.GetValues().Take(mapped).Concat(row.GetValues().Skip(raw)).ToList();
                     row = new ValueRow();
                     row.CZ(names);
                     row.Bo(values);

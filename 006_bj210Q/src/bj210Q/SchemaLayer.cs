@@ -50,7 +50,7 @@ namespace bj210Q {
         private TableInfo[] List(string operation, string type) {
             var list = new List<TableInfo>();
             foreach (var row in Operations.Run(operation, null, null).Rows) {
-                list.Add(new TableInfo(Connection.GetCatalogName(), Connection.GetSchemaName(), row.Cx("TableName"), type, null, row.Cx("Description"), false, Extras(row)));
+                list.Add(new TableInfo(Connection.GetCatalogName(), Connection.GetSchemaName(), row.GetValue("TableName"), type, null, row.GetValue("Description"), false, Extras(row)));
             }
             return list.ToArray();
         }
@@ -68,8 +68,8 @@ namespace bj210Q {
             if (known == null) {
                 var list = new List<ColumnInfo>();
                 foreach (var row in Operations.Run("LISTCOLUMNS", table, null).Rows) {
-                    list.Add(new ColumnInfo(list.Count, Connection.GetCatalogName(), Connection.GetSchemaName(), table, row.Cx("ColumnName"), OperationHelpers.TypeCode(row.Cx("DataType")), 0, 0, 0, 0, false, false, false, true,
-                        StringUtil.ToBool(row.Cx("ReadOnly"), false), StringUtil.ToBool(row.Cx("key"), false), false, row.Cx("desc"), null, Extras(row)));
+                    list.Add(new ColumnInfo(list.Count, Connection.GetCatalogName(), Connection.GetSchemaName(), table, row.GetValue("ColumnName"), OperationHelpers.TypeCode(row.GetValue("DataType")), 0, 0, 0, 0, false, false, false, true,
+                        StringUtil.ToBool(row.GetValue("ReadOnly"), false), StringUtil.ToBool(row.GetValue("key"), false), false, row.GetValue("desc"), null, Extras(row)));
                 }
                 known = list.ToArray();
                 columns.Ad(table, known);
@@ -80,8 +80,8 @@ namespace bj210Q {
         /// <summary>The "other:" values of a row, as name, value pairs.</summary>
         private static List<string> Extras(ValueRow row) {
             var extras = new List<string>();
-            var names = row.CS();
-            var values = row.CY();
+            var names = row.GetNames();
+            var values = row.GetValues();
             for (int i = 0; i < names.Count; i++) {
                 if (names[i].StartsWith("other:", StringComparison.OrdinalIgnoreCase)) {
                     extras.Add(names[i]);

@@ -51,7 +51,7 @@ namespace bj210Q {
             BQ();
             G = token;
             A = 0;
-            C = StringUtil.ToInt(cgk.Cx("PageSize"), C);
+            C = StringUtil.ToInt(cgk.GetValue("PageSize"), C);
             BC();
         }
 

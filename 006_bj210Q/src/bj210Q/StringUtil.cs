@@ -27,9 +27,9 @@ namespace bj210Q {
         public static string FileName(string path) { return Path.GetFileName(path.Replace('\\', '/')); }
         /// <summary>Copies every value of one row into another (only missing names unless overwrite).</summary>
         public static void CopyValues(ValueRow source, ValueRow target, bool overwrite) {
-            var names = source.CS(); var values = source.CY();
+            var names = source.GetNames(); var values = source.GetValues();
             for (int i = 0; i < names.Count; i++) {
-                if (overwrite || target.Cx(names[i]) == null) { target.wB(names[i], values[i]); }
+                if (overwrite || target.GetValue(names[i]) == null) { target.SetValue(names[i], values[i]); }
             }
         }
         public static string GetMessage(Exception ex) { return ex.Message; }

@@ -49,14 +49,14 @@ namespace bj210Q
 			JiraRequestStep request=new JiraRequestStep (op);
 			ValueRow input=op.CQ ();
 			StringUtil.CopyValues (op.Cu (), input, false);
-			input.wB ("url", url);
-			input.wB ("requesttype", "upload");
-			input.wB ("repeatelementxpath", "/json");
+			input.SetValue ("url", url);
+			input.SetValue ("requesttype", "upload");
+			input.SetValue ("repeatelementxpath", "/json");
 			// The service rejects attachment uploads without this header.
-			input.wB ("header:name", "X-Atlassian-Token");
-			input.wB ("header:value", "nocheck");
-			input.wB ("filename", fileName);
-			input.wB ("filepath", fileLocation);
+			input.SetValue ("header:name", "X-Atlassian-Token");
+			input.SetValue ("header:value", "nocheck");
+			input.SetValue ("filename", fileName);
+			input.SetValue ("filepath", fileLocation);
 			ValueRow[] results= op.QJ ((IOperationStep)(object)request, input);
 			op.CA ().Cp ("*");
 			// The first returned record's id is reported; an empty result reports Success false
@@ -64,7 +64,7 @@ namespace bj210Q
 			check=(results.Length <= 0);
 			if (!check) {
 				op.Qm ("Success", "true");
-				op.Qm ("AttachmentId", results [0].Cx ("id"));
+				op.Qm ("AttachmentId", results [0].GetValue ("id"));
 			} else {
 				op.Qm ("Success", "false");
 			}

@@ -114,11 +114,11 @@ namespace bj210Q
         
             // Appends JSESSIONID to the existing lists instead of replacing them; with an empty
             // list the value starts with a leading comma.
-            string responseAttributes = StringUtil.ValueOrDefault(settings.Cx("sensitiveresponseattributes"), "");
-            settings.wB("sensitiveresponseattributes", responseAttributes + ",JSESSIONID");
+            string responseAttributes = StringUtil.ValueOrDefault(settings.GetValue("sensitiveresponseattributes"), "");
+            settings.SetValue("sensitiveresponseattributes", responseAttributes + ",JSESSIONID");
         
-            string urlParams = StringUtil.ValueOrDefault(settings.Cx("sensitiveurlparams"), "");
-            settings.wB("sensitiveurlparams", urlParams + ",JSESSIONID");
+            string urlParams = StringUtil.ValueOrDefault(settings.GetValue("sensitiveurlparams"), "");
+            settings.SetValue("sensitiveurlparams", urlParams + ",JSESSIONID");
         }
     }
     
@@ -153,7 +153,7 @@ namespace bj210Q
                 // column name is kept.
                 if(!StringUtil.IsNullOrEmpty(value)) {
                 
-                    row.wB(columnName, value);
+                    row.SetValue(columnName, value);
                 }
             }
         }
@@ -168,18 +168,18 @@ namespace bj210Q
             
                 // The child value is only looked up when a parent value key exists; a child
                 // without a parent is never read.
-                if(row.CJ(key) != 0) {
+                if(row.CountOf(key) != 0) {
                 
-                    if(row.Cx(key) != null) {
+                    if(row.GetValue(key) != null) {
                     
-                        result.BT(row.Cx(key));
+                        result.BT(row.GetValue(key));
                     }
                 
                     key = field.A + "_child_value";
                 
-                    if(row.CJ(key) != 0) {
+                    if(row.CountOf(key) != 0) {
                     
-                        string child = row.Cx(key);
+                        string child = row.GetValue(key);
                     
                         if(!StringUtil.IsNullOrEmpty(child)) {
                         
@@ -208,9 +208,9 @@ namespace bj210Q
                 for(int i = 0; i < candidates.Length; i++) {
                     string candidate = candidates[i];
                 
-                    if(row.Cx(candidate) != null) {
+                    if(row.GetValue(candidate) != null) {
                     
-                        result.BT(row.Cx(candidate));
+                        result.BT(row.GetValue(candidate));
                     
                         break;
                     }
@@ -219,10 +219,10 @@ namespace bj210Q
                     // a gap (0, 1, 3) drops every item after the gap.
                     int index = 0;
                 
-                    while(row.CJ(StringUtil.Format(candidate, new string[] { index + "" })) != 0) {
+                    while(row.CountOf(StringUtil.Format(candidate, new string[] { index + "" })) != 0) {
                     
                         string itemKey = StringUtil.Format(candidate, new string[] { index + "" });
-                        string item = row.Cx(itemKey);
+                        string item = row.GetValue(itemKey);
                         // Multiple indexed items are joined with commas and no trailing separator,
                         // e.g. items "a", "b", "c" become "a,b,c".
                         result.BT((index == 0 ? item : "," + item));
@@ -249,7 +249,7 @@ namespace bj210Q
             // The statement must be built by t() before n() is read, since the URL suffix comes
             // from the built statement.
             this.cgl = this.N + ((RestOperation)this).s.n();
-            this.cgk.wB("postdata", this.I(((JqlQueryBuilder)((RestOperation)this).s).ckl, this.E, false, false, this.cgi));
+            this.cgk.SetValue("postdata", this.I(((JqlQueryBuilder)((RestOperation)this).s).ckl, this.E, false, false, this.cgi));
             this.I = true;
         }
     }
@@ -259,7 +259,7 @@ namespace bj210Q
         public void uZ(OperationContext context) {
         
             this.Bm(context);
-            this.cgk.wB("IsStoredProcedure", "true");
+            this.cgk.SetValue("IsStoredProcedure", "true");
             // Routes a stored-procedure name to its handler; an unrecognised name falls through
             // every branch and no handler is queued.
             string operationName = context.CQ("operationName");
@@ -283,8 +283,8 @@ namespace bj210Q
             
                 if(this.k) {
                 
-                    this.cgk.wB("param:audience", "api.atlassian.com");
-                    this.cgk.wB("param:prompt", "consent");
+                    this.cgk.SetValue("param:audience", "api.atlassian.com");
+                    this.cgk.SetValue("param:prompt", "consent");
                     context.QF(new GetOAuth2AuthorizationUrlStep(), this.cgk);
                 } else {
                 
@@ -303,11 +303,11 @@ namespace bj210Q
             
                 // Attachment transfers clear the error-message encoding option before their
                 // handler is queued.
-                this.cgk.wB("errormessageencoding", null);
+                this.cgk.SetValue("errormessageencoding", null);
                 context.QF(new DownloadAttachmentOperation(), this.cgk);
             } else if(StringUtil.EqualsIgnoreCase(operationName, "UploadAttachment")) {
             
-                this.cgk.wB("errormessageencoding", null);
+                this.cgk.SetValue("errormessageencoding", null);
                 context.QF(new UploadAttachmentOperation(), this.cgk);
             } else if(StringUtil.EqualsIgnoreCase(operationName, "CreateCustomField")) {
             
@@ -341,12 +341,12 @@ namespace bj210Q
             
                 this.cgm = "UPLOAD";
                 this.CopyAttachmentColumns(this.cgj.GetStatement().GetColumns());
-                this.cgk.wB("filename", this.q());
+                this.cgk.SetValue("filename", this.q());
             }
         
             ((RestOperation)this).s.t();
             this.cgl = ((RestOperation)this).N + ((RestOperation)this).s.n();
-            this.cgk.wB("postdata", this.I(((JqlQueryBuilder)((RestOperation)this).s).ckl, ((RestOperation)this).E, false, false, this.cgi));
+            this.cgk.SetValue("postdata", this.I(((JqlQueryBuilder)((RestOperation)this).s).ckl, ((RestOperation)this).E, false, false, this.cgi));
             this.N = true;
         }
         
@@ -360,7 +360,7 @@ namespace bj210Q
             
                 // Cloud instances use the v3 REST path for bulk creation, e.g. ".../rest/api/2/"
                 // becomes ".../rest/api/3/issue/bulk".
-                if(StringUtil.ToBool(this.cgk.Cx("IsCloudInstance"), false)) {
+                if(StringUtil.ToBool(this.cgk.GetValue("IsCloudInstance"), false)) {
                 
                     this.cgl = StringUtil.Replace(((RestOperation)this).N, "rest/api/2", "rest/api/3") + "issue/bulk";
                 } else {
@@ -368,9 +368,9 @@ namespace bj210Q
                     this.cgl = ((RestOperation)this).N + "issue/bulk";
                 }
             
-                this.cgk.wB("requesttype", "post");
-                this.cgk.wB("repeatelementxpath", "/json/issues");
-                this.cgk.wB("url", this.cgl);
+                this.cgk.SetValue("requesttype", "post");
+                this.cgk.SetValue("repeatelementxpath", "/json/issues");
+                this.cgk.SetValue("url", this.cgl);
                 FMq<string> batches = this.K(rows);
             
                 // One request is sent per batch returned by K, each replacing the previous post
@@ -378,7 +378,7 @@ namespace bj210Q
                 foreach(var batch in batches) {
                 
                     string postData = batch;
-                    this.cgk.wB("postdata", postData);
+                    this.cgk.SetValue("postdata", postData);
                     this.cgi.Hd(this.cgn, this.cgk, this);
                 }
             
@@ -392,7 +392,7 @@ namespace bj210Q
             InsertSelectColumns mapping = new InsertSelectColumns(rows, this.cgj.GetInsert().GetSelect().GetColumns(), this.cgj.GetInsert().GetColumns(), this.cgj.GetInsert().GetTable(), this.W);
             string[] sourceColumns = mapping.j;
             EvdeFen.Sql.ColumnInfo[] targetColumns = mapping.Y;
-            this.cgk.wB("requesttype", "post");
+            this.cgk.SetValue("requesttype", "post");
         
             while(rows.Au()) {
             
@@ -413,16 +413,16 @@ namespace bj210Q
                 // Each Attachments row is uploaded as a single row is.
                 if(StringUtil.EqualsIgnoreCase(((RestOperation)this).E, "Attachments")) {
                 
-                    this.cgk.wB("requesttype", "UPLOAD");
+                    this.cgk.SetValue("requesttype", "UPLOAD");
                     this.CopyAttachmentColumns(columns);
-                    this.cgk.wB("filename", this.q());
+                    this.cgk.SetValue("filename", this.q());
                 }
             
                 ((JqlQueryBuilder)((RestOperation)this).s).Lk(columns);
                 ((RestOperation)this).s.t();
-                this.cgk.wB("repeatelementxpath", ((RestOperation)this).a);
-                this.cgk.wB("url", ((RestOperation)this).N + ((RestOperation)this).s.n());
-                this.cgk.wB("postdata", this.I(((JqlQueryBuilder)((RestOperation)this).s).ckl, ((RestOperation)this).E, false, false, this.cgi));
+                this.cgk.SetValue("repeatelementxpath", ((RestOperation)this).a);
+                this.cgk.SetValue("url", ((RestOperation)this).N + ((RestOperation)this).s.n());
+                this.cgk.SetValue("postdata", this.I(((JqlQueryBuilder)((RestOperation)this).s).ckl, ((RestOperation)this).E, false, false, this.cgi));
                 this.cgi.Hd(this.cgn, this.cgk, this);
             }
         
@@ -437,7 +437,7 @@ namespace bj210Q
         public override void Bx(ValueRow row) {
         
             // Each row reported through here is marked successful before it is collected.
-            row.wB("Success", "true");
+            row.SetValue("Success", "true");
             E.Add((object) row);
         }
         
@@ -451,7 +451,7 @@ namespace bj210Q
                 // ignored for uploads.
                 if(StringUtil.EqualsIgnoreCase(columnName, "Name") || StringUtil.EqualsIgnoreCase(columnName, "FilePath") || StringUtil.EqualsIgnoreCase(columnName, "ContentEncoded")) {
                 
-                    this.cgk.wB(columnName, column.GetValueExpr().Evaluate().GetValueAsString(""));
+                    this.cgk.SetValue(columnName, column.GetValueExpr().Evaluate().GetValueAsString(""));
                 }
             }
         }
@@ -472,7 +472,7 @@ namespace bj210Q
         /// </summary>
         public override void SG(ValueRow row) {
         
-            this.isCustom = StringUtil.ToBool(row.Cx("Custom"), false);
+            this.isCustom = StringUtil.ToBool(row.GetValue("Custom"), false);
         }
         
         public override bool SH() {
@@ -484,7 +484,7 @@ namespace bj210Q
         
             if(this.isCustom) {
             
-                row.wB("EvdeFenName", this.FindColumnName(row));
+                row.SetValue("EvdeFenName", this.FindColumnName(row));
             }
         }
         
@@ -495,7 +495,7 @@ namespace bj210Q
         private string FindColumnName(ValueRow row) {
         
             EvdeFen.Sql.ColumnInfo[] columns = issuesTable.f();
-            string id = row.Cx("Id");
+            string id = row.GetValue("Id");
         
             foreach(EvdeFen.Sql.ColumnInfo column in columns) {
             
@@ -545,11 +545,11 @@ namespace bj210Q
         /// </summary>
         public override void SG(ValueRow row) {
         
-            string id = row.Cx("id");
-            string name = row.Cx("name");
-            string dataType = StringUtil.ValueOrDefault(row.Cx("schema_type"), "string");
-            string systemType = row.Cx("schema_system");
-            bool isCustom = StringUtil.ToBool(row.Cx("custom"), false);
+            string id = row.GetValue("id");
+            string name = row.GetValue("name");
+            string dataType = StringUtil.ValueOrDefault(row.GetValue("schema_type"), "string");
+            string systemType = row.GetValue("schema_system");
+            bool isCustom = StringUtil.ToBool(row.GetValue("custom"), false);
             bool systemHandled = !StringUtil.IsNullOrEmpty(systemType) && !StringUtil.IsNullOrEmpty(this.handledSystems.b(systemType.ToLower()));
             bool typeHandled = !StringUtil.IsNullOrEmpty(this.handledTypes.b(dataType.ToLower()));
             bool known = this.IsKnownColumn(id) || this.IsKnownColumn(name);
@@ -564,10 +564,10 @@ namespace bj210Q
         public override void ST(ValueRow row) {
         
             string separator = "/";
-            string id = row.Cx("id");
-            string name = row.Cx("name");
-            string dataType = StringUtil.ValueOrDefault(row.Cx("schema_type"), "string");
-            string customId = row.Cx("schema_customId");
+            string id = row.GetValue("id");
+            string name = row.GetValue("name");
+            string dataType = StringUtil.ValueOrDefault(row.GetValue("schema_type"), "string");
+            string customId = row.GetValue("schema_customId");
             string operators = "";
             string customType = "";
             string insertXPath = "";
@@ -577,7 +577,7 @@ namespace bj210Q
             // the single generic column below.
             if(id.StartsWith("customfield_")) {
             
-                string schemaCustom = row.Cx("schema_custom");
+                string schemaCustom = row.GetValue("schema_custom");
                 customType = this.GetLastSegment(schemaCustom);
                 TableOperation.Kz fieldKind = TableOperation.a(customType);
                 bool isTempo = schemaCustom.Contains("tempo");

@@ -22,8 +22,8 @@ namespace BackEnd.Tests.bj210Q {
                 var upload = session.Context(null, "operationName", "UploadAttachment", "IssueKey", (string)issue["key"], "FileLocation", local);
                 new StoredProcedureOperation().uZ(upload);
                 var uploaded = upload.Rows.Single();
-                Assert.Equal("true", uploaded.Cx("Success"));
-                string id = uploaded.Cx("AttachmentId");
+                Assert.Equal("true", uploaded.GetValue("Success"));
+                string id = uploaded.GetValue("AttachmentId");
                 Assert.Equal("line one\nline two", Encoding.UTF8.GetString(site.AttachmentContent[id]));
                 Assert.Equal("notes.txt", (string)issue["fields"]["attachment"][0]["filename"]);
 
@@ -50,10 +50,10 @@ namespace BackEnd.Tests.bj210Q {
 
                 var select = session.Statement("Attachments", "SELECT * FROM Attachments");
                 new SelectOperation().uZ(select);
-                Assert.Equal(new[] { (string)first["key"], (string)third["key"] }, select.Rows.Select(r => r.Cx("IssueKey")));
-                Assert.Equal((string)first["id"], select.Rows[0].Cx("IssueId"));
-                Assert.Equal("5", select.Rows[0].Cx("Size"));
-                string id = select.Rows[0].Cx("Id");
+                Assert.Equal(new[] { (string)first["key"], (string)third["key"] }, select.Rows.Select(r => r.GetValue("IssueKey")));
+                Assert.Equal((string)first["id"], select.Rows[0].GetValue("IssueId"));
+                Assert.Equal("5", select.Rows[0].GetValue("Size"));
+                string id = select.Rows[0].GetValue("Id");
 
                 var delete = session.Statement("Attachments", "DELETE FROM Attachments WHERE Id = @id", JiraSession.Values("id", id));
                 new DeleteOperation().uZ(delete);

@@ -17,7 +17,7 @@ namespace BackEnd.Tests.bj210Q {
                 var created = site.Issues.Single(i => (string)i["fields"]["summary"] == "Crash on save");
                 Assert.Equal("Bug", (string)created["fields"]["issuetype"]["name"]);
                 Assert.Equal(new[] { "ui", "save" }, created["fields"]["labels"].Select(l => (string)l));
-                Assert.Equal((string)created["key"], insert.Rows.Single().Cx("key"));
+                Assert.Equal((string)created["key"], insert.Rows.Single().GetValue("key"));
 
                 var update = session.Statement("Issues", "UPDATE Issues SET Summary = 'Crash on save as' WHERE Key = @key", JiraSession.Values("key", (string)created["key"]));
                 new UpdateOperation().uZ(update);

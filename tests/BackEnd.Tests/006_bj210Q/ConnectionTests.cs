@@ -18,7 +18,7 @@ namespace BackEnd.Tests.bj210Q {
                 new TestConnectionOperation().uZ(context);
 
                 var me = Assert.Single(JiraSession.Rows(context));
-                Assert.Equal("admin", me.Cx("name"));
+                Assert.Equal("admin", me.GetValue("name"));
                 Assert.Contains("GET /rest/api/2/myself", site.Requests);
             }
         }
@@ -34,7 +34,7 @@ namespace BackEnd.Tests.bj210Q {
                 var context = session.Context(null);
                 new TestConnectionOperation().uZ(context);
 
-                Assert.Equal("admin", Assert.Single(JiraSession.Rows(context)).Cx("name"));
+                Assert.Equal("admin", Assert.Single(JiraSession.Rows(context)).GetValue("name"));
                 Assert.Single(site.Requests, r => r.StartsWith("POST /rest/gadget/1.0/login"));
             }
         }

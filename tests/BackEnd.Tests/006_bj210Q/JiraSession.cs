@@ -50,14 +50,14 @@ namespace BackEnd.Tests.bj210Q {
             var settings = new ValueRow();
             settings.Cd(false);
             foreach (var pair in Settings.Pairs) {
-                settings.wB(pair.Key, pair.Value);
+                settings.SetValue(pair.Key, pair.Value);
             }
             settings.Cd(true);
             if (table != null) {
-                settings.wB("TableName", table);
+                settings.SetValue("TableName", table);
             }
             for (int i = 0; i + 1 < extra.Length; i += 2) {
-                settings.wB(extra[i], extra[i + 1]);
+                settings.SetValue(extra[i], extra[i + 1]);
             }
             var context = new OperationContext(settings, settings);
             context.QR("connection", Connection);

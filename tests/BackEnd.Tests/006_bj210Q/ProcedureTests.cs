@@ -19,13 +19,13 @@ namespace BackEnd.Tests.bj210Q {
 
                 var set = session.Context(null, "operationName", "SetTimeTrackingSettings", "workingHoursPerDay", "7.5", "workingDaysPerWeek", "4", "timeFormat", "days", "defaultUnit", "hour");
                 new StoredProcedureOperation().uZ(set);
-                Assert.Equal("true", Assert.Single(set.Rows).Cx("Success"));
+                Assert.Equal("true", Assert.Single(set.Rows).GetValue("Success"));
 
                 var get = session.Context(null, "operationName", "GetTimeTrackingSettings");
                 new StoredProcedureOperation().uZ(get);
                 var options = Assert.Single(get.Rows);
-                Assert.Equal("7.5", options.Cx("workingHoursPerDay"));
-                Assert.Equal("days", options.Cx("timeFormat"));
+                Assert.Equal("7.5", options.GetValue("workingHoursPerDay"));
+                Assert.Equal("days", options.GetValue("timeFormat"));
 
                 var select = session.Context(null, "operationName", "SelectTimeTrackingProvider", "Key", "tempo");
                 new StoredProcedureOperation().uZ(select);
@@ -78,7 +78,7 @@ namespace BackEnd.Tests.bj210Q {
 
                 var url = session.Context(null, "operationName", "GetOAuthAuthorizationURL");
                 new StoredProcedureOperation().uZ(url);
-                string authorizationUrl = url.Rows.Single().Cx("url");
+                string authorizationUrl = url.Rows.Single().GetValue("url");
                 Assert.StartsWith(site.Url + "/plugins/servlet/oauth/authorize?oauth_token=", authorizationUrl);
                 string requestToken = Uri.UnescapeDataString(authorizationUrl.Substring(authorizationUrl.IndexOf('=') + 1));
 
@@ -86,20 +86,20 @@ namespace BackEnd.Tests.bj210Q {
                 var token = session.Context(null, "operationName", "GetOAuthAccessToken", "AuthToken", requestToken, "OAuthVerifier", verifier);
                 new StoredProcedureOperation().uZ(token);
                 var granted = token.Rows.Single();
-                Assert.StartsWith("at-", granted.Cx("OAuthAccessToken"));
-                Assert.StartsWith("sh-", granted.Cx("OAuthRefreshToken"));
+                Assert.StartsWith("at-", granted.GetValue("OAuthAccessToken"));
+                Assert.StartsWith("sh-", granted.GetValue("OAuthRefreshToken"));
 
-                var refresh = session.Context(null, "operationName", "RefreshOAuthAccessToken", "OAuthAccessToken", granted.Cx("OAuthAccessToken"), "OAuthRefreshToken", granted.Cx("OAuthRefreshToken"));
+                var refresh = session.Context(null, "operationName", "RefreshOAuthAccessToken", "OAuthAccessToken", granted.GetValue("OAuthAccessToken"), "OAuthRefreshToken", granted.GetValue("OAuthRefreshToken"));
                 new StoredProcedureOperation().uZ(refresh);
-                Assert.NotEqual(granted.Cx("OAuthAccessToken"), refresh.Rows.Single().Cx("OAuthAccessToken"));
+                Assert.NotEqual(granted.GetValue("OAuthAccessToken"), refresh.Rows.Single().GetValue("OAuthAccessToken"));
 
                 var reused = session.Context(null, "operationName", "GetOAuthAccessToken", "AuthToken", requestToken, "OAuthVerifier", verifier);
                 var ex = Assert.ThrowsAny<EvdeFenException>(() => new StoredProcedureOperation().uZ(reused));
                 Assert.Contains("token_rejected", ex.Message);
 
-                var signed = new JiraSession(connection + ";AuthScheme=OAuth;OAuthAccessToken=" + refresh.Rows.Single().Cx("OAuthAccessToken") + ";OAuthAccessTokenSecret=" + refresh.Rows.Single().Cx("OAuthAccessTokenSecret")).Context(null);
+                var signed = new JiraSession(connection + ";AuthScheme=OAuth;OAuthAccessToken=" + refresh.Rows.Single().GetValue("OAuthAccessToken") + ";OAuthAccessTokenSecret=" + refresh.Rows.Single().GetValue("OAuthAccessTokenSecret")).Context(null);
                 new TestConnectionOperation().uZ(signed);
-                Assert.Equal("admin", signed.Rows.Single().Cx("name"));
+                Assert.Equal("admin", signed.Rows.Single().GetValue("name"));
             }
         }
 
@@ -124,7 +124,7 @@ namespace BackEnd.Tests.bj210Q {
 
                 var context = session.Context(null, "operationName", "GetOAuthAuthorizationURL");
                 new StoredProcedureOperation().uZ(context);
-                string url = context.Rows.Single().Cx("URL");
+                string url = context.Rows.Single().GetValue("URL");
                 Assert.StartsWith("https://auth.atlassian.com/authorize?", url);
                 Assert.Contains("client_id=client-2", url);
                 Assert.Contains("audience=api.atlassian.com", url);
@@ -144,18 +144,18 @@ namespace BackEnd.Tests.bj210Q {
                     var get = session.Context(null, "operationName", "GetOAuthAccessToken", "OAuthVerifier", site.IssueCode());
                     new StoredProcedureOperation().uZ(get);
                     var granted = get.Rows.Single();
-                    Assert.StartsWith("bearer-", granted.Cx("OAuthAccessToken"));
-                    Assert.Equal("cloud-1", granted.Cx("cloudId"));
+                    Assert.StartsWith("bearer-", granted.GetValue("OAuthAccessToken"));
+                    Assert.Equal("cloud-1", granted.GetValue("cloudId"));
 
-                    var refresh = session.Context(null, "operationName", "RefreshOAuthAccessToken", "OAuthRefreshToken", granted.Cx("OAuthRefreshToken"));
+                    var refresh = session.Context(null, "operationName", "RefreshOAuthAccessToken", "OAuthRefreshToken", granted.GetValue("OAuthRefreshToken"));
                     new StoredProcedureOperation().uZ(refresh);
-                    string token = refresh.Rows.Single().Cx("OAuthAccessToken");
-                    Assert.NotEqual(granted.Cx("OAuthAccessToken"), token);
+                    string token = refresh.Rows.Single().GetValue("OAuthAccessToken");
+                    Assert.NotEqual(granted.GetValue("OAuthAccessToken"), token);
 
                     var cloud = new JiraSession("Url=" + site.Url + ";AuthScheme=OAuth;OAuthClientId=client-2;OAuthVersion=2.0;OAuthAccessToken=" + token + through);
                     var me = cloud.Context(null);
                     new TestConnectionOperation().uZ(me);
-                    Assert.Equal("admin", me.Rows.Single().Cx("name"));
+                    Assert.Equal("admin", me.Rows.Single().GetValue("name"));
                     Assert.Equal(new[] { "auth.atlassian.com", "api.atlassian.com", "auth.atlassian.com", "api.atlassian.com", "api.atlassian.com" }, proxy.Connected.ToArray());
                 }
             }

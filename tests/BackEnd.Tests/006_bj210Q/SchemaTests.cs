@@ -33,7 +33,7 @@ namespace BackEnd.Tests.bj210Q {
                 var cloud = new JiraSession("Url=" + site.Url + ";User=admin;ApiToken=token");
                 var cloudViews = cloud.Context(null);
                 new ListViewsOperation().uZ(cloudViews);
-                Assert.Contains("TimeTrackingProviders", cloudViews.Rows.Select(r => r.Cx("TableName")));
+                Assert.Contains("TimeTrackingProviders", cloudViews.Rows.Select(r => r.GetValue("TableName")));
             }
         }
 
@@ -43,7 +43,7 @@ namespace BackEnd.Tests.bj210Q {
                 var session = new JiraSession(JiraSession.Basic(site));
                 var users = session.Context("Users");
                 new ListColumnsOperation().uZ(users);
-                Assert.Equal(new[] { "Key", "Name", "DisplayName", "EmailAddress", "Active", "TimeZone", "GroupName" }, users.Rows.Select(r => r.Cx("ColumnName")));
+                Assert.Equal(new[] { "Key", "Name", "DisplayName", "EmailAddress", "Active", "TimeZone", "GroupName" }, users.Rows.Select(r => r.GetValue("ColumnName")));
 
                 var create = session.Context(null, "operationName", "CreateCustomField", "Name", "Story Points", "Type", "com.atlassian.jira.plugin.system.customfieldtypes:float", "SearcherKey", "com.atlassian.jira.plugin.system.customfieldtypes:exactnumber");
                 new StoredProcedureOperation().uZ(create);
@@ -52,11 +52,11 @@ namespace BackEnd.Tests.bj210Q {
 
                 var issues = session.Context("Issues");
                 new ListColumnsOperation().uZ(issues);
-                var names = issues.Rows.Select(r => r.Cx("ColumnName")).ToList();
+                var names = issues.Rows.Select(r => r.GetValue("ColumnName")).ToList();
                 Assert.Contains("Summary", names);
-                var custom = issues.Rows.Single(r => r.Cx("ColumnName") == "Story Points");
-                Assert.Equal("fields/" + (string)field["id"], custom.Cx("other:relativexpath"));
-                Assert.Equal("float", custom.Cx("other:customFieldType"));
+                var custom = issues.Rows.Single(r => r.GetValue("ColumnName") == "Story Points");
+                Assert.Equal("fields/" + (string)field["id"], custom.GetValue("other:relativexpath"));
+                Assert.Equal("float", custom.GetValue("other:customFieldType"));
             }
         }
 

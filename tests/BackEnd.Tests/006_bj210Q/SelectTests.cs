@@ -19,9 +19,9 @@ namespace BackEnd.Tests.bj210Q {
                 var context = session.Statement("Issues", "SELECT * FROM Issues WHERE ProjectKey = 'PRJ' AND Summary LIKE '%bug%'");
                 new SelectOperation().uZ(context);
 
-                Assert.Equal(new[] { "PRJ-1", "PRJ-2", "PRJ-3", "PRJ-4", "PRJ-5" }, context.Rows.Select(r => r.Cx("Key")));
-                Assert.All(context.Rows, r => Assert.Equal("PRJ", r.Cx("ProjectKey")));
-                Assert.Equal("bug number 3", context.Rows[2].Cx("Summary"));
+                Assert.Equal(new[] { "PRJ-1", "PRJ-2", "PRJ-3", "PRJ-4", "PRJ-5" }, context.Rows.Select(r => r.GetValue("Key")));
+                Assert.All(context.Rows, r => Assert.Equal("PRJ", r.GetValue("ProjectKey")));
+                Assert.Equal("bug number 3", context.Rows[2].GetValue("Summary"));
                 var searches = site.Requests.Where(r => r.Contains("/rest/api/2/search")).ToList();
                 Assert.Equal(3, searches.Count);
                 Assert.Contains("project", System.Uri.UnescapeDataString(searches[0]));
@@ -42,7 +42,7 @@ namespace BackEnd.Tests.bj210Q {
                 var context = session.Statement("Issues", "SELECT Key FROM Issues WHERE ProjectKey IN ('PRJ', 'OTH') AND Created > '2020-01-01'");
                 new SelectOperation().uZ(context);
 
-                Assert.Equal(new[] { "PRJ-2", "OTH-1" }, context.Rows.Select(r => r.Cx("Key")));
+                Assert.Equal(new[] { "PRJ-2", "OTH-1" }, context.Rows.Select(r => r.GetValue("Key")));
                 string search = System.Uri.UnescapeDataString(site.Requests.Last(r => r.Contains("/search")));
                 Assert.Contains("project IN (\"PRJ\",\"OTH\")", search.Replace('+', ' '));
                 Assert.Contains("created > \"2020-01-01 00:00\"", search.Replace('+', ' '));
@@ -62,9 +62,9 @@ namespace BackEnd.Tests.bj210Q {
                 var context = session.Statement("Comments", "SELECT * FROM Comments");
                 new SelectOperation().uZ(context);
 
-                Assert.Equal(new[] { "first comment", "second comment" }, context.Rows.Select(r => r.Cx("Body")));
-                Assert.Equal((string)second["key"], context.Rows[1].Cx("IssueKey"));
-                Assert.Equal("admin", context.Rows[0].Cx("AuthorName"));
+                Assert.Equal(new[] { "first comment", "second comment" }, context.Rows.Select(r => r.GetValue("Body")));
+                Assert.Equal((string)second["key"], context.Rows[1].GetValue("IssueKey"));
+                Assert.Equal("admin", context.Rows[0].GetValue("AuthorName"));
             }
         }
 
@@ -75,7 +75,7 @@ namespace BackEnd.Tests.bj210Q {
                 var session = new JiraSession(JiraSession.Basic(site));
                 var context = session.Statement("Users", "SELECT * FROM Users");
                 new SelectOperation().uZ(context);
-                Assert.Equal(new[] { "admin", "jdoe" }, context.Rows.Select(r => r.Cx("Name")));
+                Assert.Equal(new[] { "admin", "jdoe" }, context.Rows.Select(r => r.GetValue("Name")));
                 Assert.Contains(site.Requests, r => r.StartsWith("GET /rest/api/2/user/search?") && r.Contains("username=."));
             }
         }
@@ -88,7 +88,7 @@ namespace BackEnd.Tests.bj210Q {
                 var session = new JiraSession(JiraSession.Basic(site));
                 var context = session.Statement("Projects", "SELECT * FROM Projects");
                 new SelectOperation().uZ(context);
-                Assert.Equal(new[] { "ABC", "XYZ" }, context.Rows.Select(r => r.Cx("Key")));
+                Assert.Equal(new[] { "ABC", "XYZ" }, context.Rows.Select(r => r.GetValue("Key")));
                 Assert.Contains(site.Requests, r => r.StartsWith("GET /rest/api/2/project?expand="));
             }
         }
