@@ -13,19 +13,19 @@ namespace bj210Q {
 
         public void uZ(OperationContext context) {
             var settings = new NameValueCollection();
-            ValueRow row = context.CQ();
+            ValueRow row = context.GetSettings();
             var names = row.GetNames(); var values = row.GetValues();
             for (int i = 0; i < names.Count; i++) {
                 settings.AddWithoutName(names[i], values[i]);
             }
-            var connection = context.CC("connection") as SqlConnectionBase ?? new SqlConnectionBase("");
+            var connection = context.GetObject("connection") as SqlConnectionBase ?? new SqlConnectionBase("");
             var props = new ActionProperties(connection, settings);
             Run(props);
             foreach (var committed in props.GetCommittedRows()) {
                 foreach (var pair in committed) {
-                    context.Qm(pair.Key, pair.Value);
+                    context.SetOutputValue(pair.Key, pair.Value);
                 }
-                context.Cw();
+                context.PushRow();
             }
         }
 

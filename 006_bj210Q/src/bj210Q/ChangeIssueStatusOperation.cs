@@ -15,30 +15,30 @@ namespace bj210Q
 		}
 		public void uZ (OperationContext op)
 		{
-			string transitionId=op.CQ ("TransitionId");
+			string transitionId=op.GetSetting ("TransitionId");
 			string issue;
-			bool check=StringUtil.IsNullOrEmpty(op.CQ("IssueId"));
+			bool check=StringUtil.IsNullOrEmpty(op.GetSetting("IssueId"));
 			if (!check) {
-				issue = op.CQ ("IssueId");
+				issue = op.GetSetting ("IssueId");
 			} else {
-				check = StringUtil.IsNullOrEmpty (op.CQ ("IssueKey"));
+				check = StringUtil.IsNullOrEmpty (op.GetSetting ("IssueKey"));
 				if (!check) {
-					issue = op.CQ ("IssueKey");
+					issue = op.GetSetting ("IssueKey");
 				} else {
 					throw new Eq ("500", "IssueId/IssueKey is required in order to perform this operation.");
 				}
 			}
 			kL body=new kL ();
 			body.d ("/json/transition/id", transitionId, JsonTypeCodes<kW>.agw);
-			string url=StringUtil.Format(op.CQ ("BaseApiUrl")+"issue/{0}/transitions", new string[1]{issue});
+			string url=StringUtil.Format(op.GetSetting ("BaseApiUrl")+"issue/{0}/transitions", new string[1]{issue});
 			JiraRequestStep request=new JiraRequestStep (op);
 			request.l (body.ToString (), url);
 			request.n ("post");
-			op.CA ().Cp ("*");
+			op.GetOutput ().Cp ("*");
 			// Success is reported as true unconditionally; failures surface as exceptions from the
 			// request.
-			op.Qm ("Success", "true");
-			op.Cw ();
+			op.SetOutputValue ("Success", "true");
+			op.PushRow ();
 		}
 	}
 }

@@ -17,8 +17,8 @@ namespace bj210Q
 
 		public void uZ (OperationContext op)
 		{
-			string url=op.CQ ("BaseApiUrl");
-			bool check=!StringUtil.ToBool(op.CQ ("IsCloudInstance"), false);
+			string url=op.GetSetting ("BaseApiUrl");
+			bool check=!StringUtil.ToBool(op.GetSetting ("IsCloudInstance"), false);
 			if (!check) {
 				// Cloud instances call the field endpoint on API version 3 by replacing "api/2" in
 				// the base URL.
@@ -33,16 +33,16 @@ namespace bj210Q
 
 		public virtual void i (OperationContext op)
 		{
-			string id=op.CA ().GetValue ("id");
-			string key=op.CA ().GetValue ("key");
-			string name=op.CA ().GetValue ("name");
+			string id=op.GetOutput ().GetValue ("id");
+			string key=op.GetOutput ().GetValue ("key");
+			string name=op.GetOutput ().GetValue ("name");
 			// The raw response columns are cleared so the result has exactly three columns.
-			op.CA ().GetNames ().Clear ();
-			op.CA ().GetValues ().Clear ();
-			op.CA ().SetValue ("id", id);
-			op.CA ().SetValue ("key", key);
-			op.CA ().SetValue ("name", name);
-			op.Cw ();
+			op.GetOutput ().GetNames ().Clear ();
+			op.GetOutput ().GetValues ().Clear ();
+			op.GetOutput ().SetValue ("id", id);
+			op.GetOutput ().SetValue ("key", key);
+			op.GetOutput ().SetValue ("name", name);
+			op.PushRow ();
 		}
 
 		public virtual void d (FMq<ValueRow> rows)
@@ -51,7 +51,7 @@ namespace bj210Q
 
 		private string BuildFieldBody (OperationContext op)
 		{
-			ValueRow input=op.Cu ();
+			ValueRow input=op.GetInput ();
 			string name=input.GetValue ("Name");
 			string type=input.GetValue ("Type");
 			string searcherKey=input.GetValue ("SearcherKey");

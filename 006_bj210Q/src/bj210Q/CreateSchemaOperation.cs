@@ -12,19 +12,19 @@ namespace bj210Q {
         public string Ax() { return ""; }
 
         public void uZ(OperationContext context) {
-            string table = context.CQ("TableName");
+            string table = context.GetSetting("TableName");
             if (StringUtil.IsNullOrEmpty(table)) {
                 throw ErrorFactory.s("500", "'{0}' is required for this operation.", new object[] { "TableName" });
             }
-            string file = context.CQ("FileName");
+            string file = context.GetSetting("FileName");
             if (StringUtil.IsNullOrEmpty(file)) {
-                string folder = context.CQ("FileLocation");
+                string folder = context.GetSetting("FileLocation");
                 if (StringUtil.IsNullOrEmpty(folder)) {
                     throw ErrorFactory.s("500", "'{0}' or '{1}' is required for this operation.", new object[] { "FileName", "FileLocation" });
                 }
                 file = Path.Combine(folder, table + ".rsd");
             }
-            var columns = context.QJ(new ListColumnsOperation(), context.CQ());
+            var columns = context.RunAndCollect(new ListColumnsOperation(), context.GetSettings());
 
             XNamespace api = "http://apiscript.com/ns?v1";
             XNamespace xs = "http://www.evdefen.com/ns/rsbscript/2";
@@ -54,9 +54,9 @@ namespace bj210Q {
                 new XElement(api + "script", new XAttribute("method", "GET"),
                     new XElement(api + "call", new XAttribute("op", "melmetro.jiraadoopsSelect"), new XElement(api + "push"))));
             script.Save(file);
-            context.Qm("FileData", file);
-            context.Qm("Result", "Success");
-            context.Cw();
+            context.SetOutputValue("FileData", file);
+            context.SetOutputValue("Result", "Success");
+            context.PushRow();
         }
     }
 }

@@ -17,9 +17,9 @@ namespace bj210Q
 		public void uZ (OperationContext op)
 		{
 			JiraRequestStep request=new JiraRequestStep ();
-			ValueRow input=op.CQ ();
-			StringUtil.CopyValues (op.Cu (), input,false);
-			bool check=!StringUtil.IsNullOrEmpty(op.CQ ("AttachmentId")) && !StringUtil.IsNullOrEmpty(op.CQ ("FileLocation"));
+			ValueRow input=op.GetSettings ();
+			StringUtil.CopyValues (op.GetInput (), input,false);
+			bool check=!StringUtil.IsNullOrEmpty(op.GetSetting ("AttachmentId")) && !StringUtil.IsNullOrEmpty(op.GetSetting ("FileLocation"));
 			if (!check) {
 				string code = "500";
 				string message = "'{0}' and '{1}' are required for this operation.";
@@ -28,14 +28,14 @@ namespace bj210Q
 				args [1] = "FileLocation";
 				throw ErrorFactory.s (code, message, args);
 			}
-			string url=op.CQ ("BaseApiUrl")+"attachment/"+op.CQ("AttachmentId");
+			string url=op.GetSetting ("BaseApiUrl")+"attachment/"+op.GetSetting("AttachmentId");
 			input.SetValue ("url", url);
 			input.SetValue ("requesttype", "get");
 			input.SetValue ("repeatelementxpath", "/json");
-			ValueRow[] results=op.QJ ((IOperationStep)(object)request, input);
+			ValueRow[] results=op.RunAndCollect ((IOperationStep)(object)request, input);
 			ValueRow attachment=results [0];
 			string content=attachment.GetValue ("Content");
-			string path=op.CQ ("FileLocation");
+			string path=op.GetSetting ("FileLocation");
 			bool isFile=false;
 			// A dot in the path means it is a full file path; otherwise it is a directory and gets
 			// a trailing separator matching the style it already uses.
@@ -55,21 +55,21 @@ namespace bj210Q
 			}
 			check = isFile;
 			if (!check) {
-				check = !StringUtil.IsNullOrEmpty(op.CQ ("FileName"));
+				check = !StringUtil.IsNullOrEmpty(op.GetSetting ("FileName"));
 				if (!check) {
 					// Only the leaf of the server-supplied name is used, so the file stays inside
 					// the chosen directory.
 					path += LeafName (attachment.GetValue ("filename"));
 				} else {
-					path += op.CQ ("FileName");
+					path += op.GetSetting ("FileName");
 				}
 			}
 			request=new JiraRequestStep (op, (ReplyReader)new FileReplyReader (op, path));
 			request.l (null, content);
 			request.n ("get");
-			op.CA ().Cp ("*");
-			op.Qm ("Success", "True");
-			op.Cw ();
+			op.GetOutput ().Cp ("*");
+			op.SetOutputValue ("Success", "True");
+			op.PushRow ();
 		}
 
 		private static string LeafName (string name)

@@ -13,7 +13,7 @@ namespace bj210Q {
             for (int i = 0; i < settings.GetNames().Count; i++) {
                 metadata.AddWithoutName(settings.GetNames()[i], settings.GetValues()[i]);
             }
-            var connection = context.CC("connection") as SqlConnectionBase ?? new SqlConnectionBase("");
+            var connection = context.GetObject("connection") as SqlConnectionBase ?? new SqlConnectionBase("");
             return JiraOAuth2ClientConfiguration.GetCloudId(new ActionProperties(connection, metadata), metadata, accessToken);
         }
     }

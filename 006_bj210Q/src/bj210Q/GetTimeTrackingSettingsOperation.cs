@@ -6,11 +6,11 @@ namespace bj210Q {
         public string Ax() { return ""; }
         public void uZ(OperationContext context) {
             var request = new JiraRequestStep(context);
-            request.l(null, context.CQ("BaseApiUrl") + "configuration/timetracking/options");
+            request.l(null, context.GetSetting("BaseApiUrl") + "configuration/timetracking/options");
             foreach (var row in request.n("get")) {
-                context.CA().CZ(row.GetNames());
-                context.CA().Bo(row.GetValues());
-                context.Cw();
+                context.GetOutput().CZ(row.GetNames());
+                context.GetOutput().Bo(row.GetValues());
+                context.PushRow();
             }
         }
     }

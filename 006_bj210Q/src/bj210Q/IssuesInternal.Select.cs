@@ -25,7 +25,7 @@ namespace bj210Q
 		{
 			this.cache = kDq.X (this.cgi);
 			this.BS ();
-			this.cgi.QR ("OpSettings", this.Y);
+			this.cgi.SetObject ("OpSettings", this.Y);
 			this.cgi.VY ((IOperationStep)this.cgn, this.cgk, (nk)this, (ValueRow)null);
 		}
 
@@ -88,7 +88,7 @@ namespace bj210Q
 			this.v (this.customFieldTypes, this.isSearch ? this.cgk.GetValue ("subrepeatelement") : ((RestOperation)(object)this).a);
 			skip=!StringUtil.EqualsIgnoreCase(base.E, "Issues");
 			if (!skip) {
-				this.cgi.QR ("CustomFieldsType", this.customFieldTypes);
+				this.cgi.SetObject ("CustomFieldsType", this.customFieldTypes);
 			}
 		}
 
@@ -116,10 +116,10 @@ namespace bj210Q
 				if (!skip) {
 					this.ApplyCarryOver (row);
 				}
-				this.cgi.CA ().Cd (true);
-				this.cgi.CA ().CZ (row.GetNames ());
-				this.cgi.CA ().Bo (row.GetValues ());
-				this.cgi.Cw ();
+				this.cgi.GetOutput ().Cd (true);
+				this.cgi.GetOutput ().CZ (row.GetNames ());
+				this.cgi.GetOutput ().Bo (row.GetValues ());
+				this.cgi.PushRow ();
 			}
 		}
 

@@ -24,25 +24,25 @@ namespace bj210Q
 		{
 			OAuth1SigningSettings settings=OAuth1SigningSettings.pt(op);
 			settings.iq (1);
-			settings.pk (op.CQ ("CertificateStore"));
-			settings.pz (op.CQ ("CertificateStoreType"));
-			settings.Hq (op.CQ ("CertificatePassword"));
-			settings.Hf (op.CQ ("CertificateSubject"));
-			settings.t (op.CQ ("token"));
+			settings.pk (op.GetSetting ("CertificateStore"));
+			settings.pz (op.GetSetting ("CertificateStoreType"));
+			settings.Hq (op.GetSetting ("CertificatePassword"));
+			settings.Hf (op.GetSetting ("CertificateSubject"));
+			settings.t (op.GetSetting ("token"));
 			string result=OAuth1Header.v(settings, ((RestRequest)(object)this.chi).O(), this.chi.uV());
 			return result;
 		}
 		public override void BZ()
 		{
-			bool useSso = StringUtil.ToBool(this.F.CQ("usesso"), false);
+			bool useSso = StringUtil.ToBool(this.F.GetSetting("usesso"), false);
 			bool check=useSso;
 			string token;
 			bool isOAuth1;
 			// With SSO the base authentication step is skipped entirely. OAuth 1.0 signs only when
 			// a token is present.
 			if (!check) {
-				token = this.F.CQ ("token");
-				isOAuth1 = StringUtil.EqualsIgnoreCase (this.F.CQ ("OAuthVersion"), "1.0");
+				token = this.F.GetSetting ("token");
+				isOAuth1 = StringUtil.EqualsIgnoreCase (this.F.GetSetting ("OAuthVersion"), "1.0");
 				check=!isOAuth1;
 				if (!check) {
 					check = StringUtil.IsNullOrEmpty (token);
@@ -62,13 +62,13 @@ namespace bj210Q
 			if (!check) {
 				// Uploads need the no-check header. ContentEncoded takes precedence over FilePath.
 				this.chi.K ("X-Atlassian-Token", "nocheck");
-				check=StringUtil.IsNullOrEmpty(this.F.CQ ("ContentEncoded"));
+				check=StringUtil.IsNullOrEmpty(this.F.GetSetting ("ContentEncoded"));
 				if (!check) {
-					content = StringUtil.FromBase64(this.F.CQ ("ContentEncoded"));
+					content = StringUtil.FromBase64(this.F.GetSetting ("ContentEncoded"));
 				} else {
-					check = StringUtil.IsNullOrEmpty (this.F.CQ ("FilePath"));
+					check = StringUtil.IsNullOrEmpty (this.F.GetSetting ("FilePath"));
 					if (!check) {
-						content = UploadFileReader.b (this.F, this.F.CQ ("FilePath"), 2);
+						content = UploadFileReader.b (this.F, this.F.GetSetting ("FilePath"), 2);
 					} else {
 						string code = "500";
 						string message = "Column '{0}' or '{1}' is required.";
@@ -78,7 +78,7 @@ namespace bj210Q
 						throw ErrorFactory.s (code, message, args);
 					}
 				}
-				base.v.v ("file", this.F.CQ ("filename"), content);
+				base.v.v ("file", this.F.GetSetting ("filename"), content);
 			}
 		}
 		public override ReplyReader Bd()
@@ -103,7 +103,7 @@ namespace bj210Q
 			if (!check) {
 				string message=StringUtil.OrEmpty(StringUtil.GetMessage (ex));
 				bool isBoardError=message.Contains("The board does not support sprints") || message.Contains("This board has no columns with a mapped status") || message.Contains("The board must be ordered by Rank in order to add a sprint");
-				string table=this.F.CQ ("tablename");
+				string table=this.F.GetSetting ("tablename");
 				bool isOptionsError=StringUtil.EqualsIgnoreCase(table, "IssueCustomFieldOptions") && base.v.I() == 400 && (StringUtil.Contains(message, "does not support options.", true) || StringUtil.Contains(message, "Global context does not exist for the field", true));
 				check=isBoardError;
 				if (!check) {
@@ -118,15 +118,15 @@ namespace bj210Q
 					// A 404 or a missing-key message becomes "row not found", except for stored
 					// procedures, connection tests and unsupported options on
 					// IssueCustomFieldOptions.
-					check=((base.v.I() != 404 && !this.IsMissingRowError(message)) || (StringUtil.ToBool(this.F.CQ ("IsStoredProcedure"), false) || StringUtil.ToBool(this.F.CQ ("IsTestConnection"), false))) && !isOptionsError;
+					check=((base.v.I() != 404 && !this.IsMissingRowError(message)) || (StringUtil.ToBool(this.F.GetSetting ("IsStoredProcedure"), false) || StringUtil.ToBool(this.F.GetSetting ("IsTestConnection"), false))) && !isOptionsError;
 					if (!check) {
 						throw new NotFoundException ("A row with that key was not found");
 					}
 					check = (!message.Contains ("You cannot edit") && !message.Contains ("Unauthorized") && !message.Contains ("401"));
 					if (!check) {
-						check=!StringUtil.ToBool(this.F.CQ ("IsLDAP"), false);
+						check=!StringUtil.ToBool(this.F.GetSetting ("IsLDAP"), false);
 						if (!check) {
-							ConnectionMemory cache=((JiraDataConnection)(object)this.F.CC("connection")).CR();
+							ConnectionMemory cache=((JiraDataConnection)(object)this.F.GetObject("connection")).CR();
 							// Under LDAP, cached cookies are cleared so the next request logs in
 							// again.
 							kDq.n(cache, "Cookies", (object)null);
@@ -134,7 +134,7 @@ namespace bj210Q
 						}
 						// Permission errors are ignored only when IgnorePermissionsErrors is set
 						// and no criteria were given.
-						check=StringUtil.ToBool(this.F.CQ ("IgnorePermissionsErrors"), false) && StringUtil.ToBool(this.F.CQ ("_noCriteriaSpecified"), false);
+						check=StringUtil.ToBool(this.F.GetSetting ("IgnorePermissionsErrors"), false) && StringUtil.ToBool(this.F.GetSetting ("_noCriteriaSpecified"), false);
 						if (!check) {
 							throw ErrorFactory.s ("401", "You are not authorized for this operation.");
 						}

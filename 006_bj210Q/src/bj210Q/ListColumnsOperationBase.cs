@@ -23,13 +23,13 @@ namespace bj210Q {
         /// <summary>Pushes the columns in o as result rows.</summary>
         public void E() {
             foreach (var column in o) {
-                cgi.Qm("ColumnName", column.u);
-                cgi.Qm("DataType", column.A);
-                cgi.Qm("ReadOnly", column.cgs ? "true" : "false");
+                cgi.SetOutputValue("ColumnName", column.u);
+                cgi.SetOutputValue("DataType", column.A);
+                cgi.SetOutputValue("ReadOnly", column.cgs ? "true" : "false");
                 foreach (var key in column.ExtraNames) {
-                    cgi.Qm(key, (string)column.MF().O(key));
+                    cgi.SetOutputValue(key, (string)column.MF().O(key));
                 }
-                cgi.Cw();
+                cgi.PushRow();
             }
         }
 

@@ -12,14 +12,14 @@ namespace bj210Q {
         /// <summary>Pushes the tables as result rows: name, description and extra info.</summary>
         internal static void Push(OperationContext context, FMq<ListedTable> tables) {
             foreach (var table in tables) {
-                context.Qm("TableName", table.Name);
-                context.Qm("Description", table.Description);
+                context.SetOutputValue("TableName", table.Name);
+                context.SetOutputValue("Description", table.Description);
                 var keys = table.Extra.f();
                 while (keys.BV()) {
                     string key = (string)keys.Bo();
-                    context.Qm(key, table.Extra.b(key));
+                    context.SetOutputValue(key, table.Extra.b(key));
                 }
-                context.Cw();
+                context.PushRow();
             }
         }
     }

@@ -6,7 +6,7 @@ namespace bj210Q {
     static class OAuth1Header {
         public static string v(OAuth1SigningSettings settings, string method, string url) {
             var auth = new OAuthSettings();
-            auth.ClientId = settings.Context.CQ("OAuthClientId");
+            auth.ClientId = settings.Context.GetSetting("OAuthClientId");
             auth.SetAccessToken(settings.Token);
             auth.SetSignatureMethod(settings.Method);
             auth.SetCertificateStore(settings.Store);

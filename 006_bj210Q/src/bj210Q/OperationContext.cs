@@ -4,8 +4,8 @@ using System.Linq;
 
 namespace bj210Q {
     /// <summary>
-    /// An operation's context: its settings (CQ), shared objects (QR/CC), the input row (Cu),
-    /// the output row being built (CA, Qm) and the rows pushed (Cw); QJ and QF run a sub-step.
+    /// An operation's context: its settings, shared objects, the input row,
+    /// the output row being built and the rows pushed; RunAndCollect and RunAndPush run a sub-step.
     /// </summary>
     class OperationContext {
         private readonly ValueRow settings;
@@ -14,24 +14,24 @@ namespace bj210Q {
         private ValueRow output = new ValueRow();
         internal readonly List<ValueRow> Rows = new List<ValueRow>();
         public OperationContext(ValueRow settings, ValueRow input) { this.settings = settings; this.input = input ?? new ValueRow(); }
-        public string CQ(string name) { return settings.GetValue(name); }
-        public ValueRow CQ() { return settings.Copy(); }
-        public void QR(string name, object value) { objects.Ad(name, value); }
-        public object CC(string name) { return objects.b(name); }
-        public ValueRow CA() { return output; }
-        public ValueRow Cu() { return input; }
-        public void Qm(string name, string value) { output.SetValue(name, value); }
-        public void Cw() { Rows.Add(output); output = new ValueRow(); }
+        public string GetSetting(string name) { return settings.GetValue(name); }
+        public ValueRow GetSettings() { return settings.Copy(); }
+        public void SetObject(string name, object value) { objects.Ad(name, value); }
+        public object GetObject(string name) { return objects.b(name); }
+        public ValueRow GetOutput() { return output; }
+        public ValueRow GetInput() { return input; }
+        public void SetOutputValue(string name, string value) { output.SetValue(name, value); }
+        public void PushRow() { Rows.Add(output); output = new ValueRow(); }
         /// <summary>Runs a step with other settings and returns the rows it pushed.</summary>
-        public ValueRow[] QJ(IOperationStep step, ValueRow stepSettings) {
+        public ValueRow[] RunAndCollect(IOperationStep step, ValueRow stepSettings) {
             var sub = new OperationContext(stepSettings, input);
-            foreach (var key in objects.Keys()) { sub.QR(key, objects.b(key)); }
+            foreach (var key in objects.Keys()) { sub.SetObject(key, objects.b(key)); }
             step.uZ(sub);
             return sub.Rows.ToArray();
         }
         /// <summary>Runs a step with other settings; the rows it pushes are this context's rows.</summary>
-        public void QF(IOperationStep step, ValueRow stepSettings) {
-            foreach (var row in QJ(step, stepSettings)) { Rows.Add(row); }
+        public void RunAndPush(IOperationStep step, ValueRow stepSettings) {
+            foreach (var row in RunAndCollect(step, stepSettings)) { Rows.Add(row); }
         }
         /// <summary>Runs a request for an operation: each row of the reply goes to the operation's BJ.</summary>
         public void VY(IOperationStep handler, ValueRow requestSettings, nk owner, ValueRow row) {
@@ -42,10 +42,10 @@ namespace bj210Q {
                 requestSettings.SetValue("requesttype", operation.cgm);
                 requestSettings.SetValue("repeatelementxpath", operation.a);
             }
-            foreach (var result in QJ(handler, requestSettings)) {
+            foreach (var result in RunAndCollect(handler, requestSettings)) {
                 if (operation != null) { operation.BJ(result); } else { Rows.Add(result); }
             }
         }
-        public void Hd(RestRequestStep handler, ValueRow requestSettings, object owner) { QF(handler, requestSettings); }
+        public void Hd(RestRequestStep handler, ValueRow requestSettings, object owner) { RunAndPush(handler, requestSettings); }
     }
 }

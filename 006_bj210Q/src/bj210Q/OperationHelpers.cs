@@ -8,11 +8,11 @@ namespace bj210Q {
     static class OperationHelpers {
         /// <summary>The table's metadata, as ListTables and ListViews report it (kept in the context).</summary>
         public static TableInfo t(OperationContext context, string table, bool required) {
-            var tables = context.CC("tables") as LookupMap<string, TableInfo>;
+            var tables = context.GetObject("tables") as LookupMap<string, TableInfo>;
             if (tables == null) {
                 tables = new LookupMap<string, TableInfo>();
                 foreach (IOperationStep list in new IOperationStep[] { new ListTablesOperation(), new ListViewsOperation() }) {
-                    foreach (var row in Sub(context, null).QJ(list, Sub(context, null).CQ())) {
+                    foreach (var row in Sub(context, null).RunAndCollect(list, Sub(context, null).GetSettings())) {
                         var extras = new List<string>();
                         var names = row.GetNames(); var values = row.GetValues();
                         for (int i = 0; i < names.Count; i++) {
@@ -24,8 +24,8 @@ namespace bj210Q {
                         tables.Ad(row.GetValue("TableName"), new TableInfo(null, null, row.GetValue("TableName"), "TABLE", null, row.GetValue("Description"), false, extras));
                     }
                 }
-                context.QR("tables", tables);
-                var connection = context.CC("connection") as JiraDataConnection;
+                context.SetObject("tables", tables);
+                var connection = context.GetObject("connection") as JiraDataConnection;
                 if (connection != null) { connection.CR().Values.Ad("tables", tables); }
             }
             return tables.b(table) ?? new TableInfo(table);
@@ -33,16 +33,16 @@ namespace bj210Q {
 
         /// <summary>A context for a metadata step: the same settings (the site's address) and connection, no statement.</summary>
         private static OperationContext Sub(OperationContext context, string table) {
-            var settings = context.CQ();
+            var settings = context.GetSettings();
             settings.SetValue("TableName", table);
             // Inside a request the "url" setting is the request's address: the step starts from the site's.
-            var site = context.CC("connection") as JiraDataConnection;
+            var site = context.GetObject("connection") as JiraDataConnection;
             if (site != null && site.Settings.Get("Url") != null) {
                 settings.SetValue("url", site.Settings.Get("Url"));
             }
             var sub = new OperationContext(settings, null);
-            sub.QR("connection", context.CC("connection"));
-            sub.QR("cache", kDq.X(context));
+            sub.SetObject("connection", context.GetObject("connection"));
+            sub.SetObject("cache", kDq.X(context));
             return sub;
         }
 
@@ -64,12 +64,12 @@ namespace bj210Q {
         }
         /// <summary>The table's columns, as ListColumns reports them (kept in the context).</summary>
         public static TableColumns E(OperationContext context, string table) {
-            var known = context.CC("columns:" + table) as TableColumns;
+            var known = context.GetObject("columns:" + table) as TableColumns;
             if (known != null) { return known; }
             var sub = Sub(context, table);
             var columns = new List<ColumnInfo>();
             int ordinal = 0;
-            foreach (var row in sub.QJ(new ListColumnsOperation(), sub.CQ())) {
+            foreach (var row in sub.RunAndCollect(new ListColumnsOperation(), sub.GetSettings())) {
                 var extras = new List<string>();
                 var names = row.GetNames(); var values = row.GetValues();
                 for (int i = 0; i < names.Count; i++) {
@@ -79,8 +79,8 @@ namespace bj210Q {
                     StringUtil.ToBool(row.GetValue("ReadOnly"), false), StringUtil.ToBool(row.GetValue("key"), false), false, row.GetValue("desc"), null, extras));
             }
             known = new TableColumns(columns.ToArray());
-            context.QR("columns:" + table, known);
-            var connection = context.CC("connection") as JiraDataConnection;
+            context.SetObject("columns:" + table, known);
+            var connection = context.GetObject("connection") as JiraDataConnection;
             if (connection != null) { connection.CR().Values.Ad("columns:" + table, known); }
             return known;
         }

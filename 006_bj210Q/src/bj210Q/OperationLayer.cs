@@ -54,7 +54,7 @@ namespace bj210Q {
                         return new OperationRows(sql.GetTableName(), new List<ValueRow>(), ((JiraDataConnection)Connection).uB().Keep(parser.GetInsert()));
                     }
                     OperationContext change = Run(parser.GetStatementType().ToString(), sql.GetTableName(), parser);
-                    return new OperationRows(sql.GetTableName(), new List<ValueRow>(), change.CC("RowsAffected") as int? ?? change.Rows.Count);
+                    return new OperationRows(sql.GetTableName(), new List<ValueRow>(), change.GetObject("RowsAffected") as int? ?? change.Rows.Count);
                 default:
                     throw new NotSupportedException(parser.GetStatementType() + " statements are not supported.");
             }
@@ -97,9 +97,9 @@ namespace bj210Q {
                 row.SetValue(extra[i], extra[i + 1]);
             }
             var context = new OperationContext(row, row);
-            context.QR("connection", Connection);
+            context.SetObject("connection", Connection);
             if (query != null) {
-                context.QR("query", query);
+                context.SetObject("query", query);
             }
             ((IOperationStep)Activator.CreateInstance(JiraDataAccessFactory.TypeRegistry.b(operation.Contains(".") ? operation : Operations + operation))).uZ(context);
             return context;

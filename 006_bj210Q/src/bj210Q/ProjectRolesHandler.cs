@@ -24,8 +24,8 @@ namespace bj210Q
 			this.context = op;
 			// ProjectId and ProjectKey come from the operation inputs and are copied onto every
 			// row, since the role map does not carry them.
-			this.projectId = op.CQ ("ProjectId");
-			this.projectKey = op.CQ ("ProjectKey");
+			this.projectId = op.GetSetting ("ProjectId");
+			this.projectKey = op.GetSetting ("ProjectKey");
 		}
 
 		public override void SC (OperationContext op)
@@ -36,9 +36,9 @@ namespace bj210Q
 			try {
 				while (enumerator.MoveNext ()) {
 					row = enumerator.Current;
-					op.CA ().CZ (row.GetNames ());
-					op.CA ().Bo (row.GetValues ());
-					op.Cw ();
+					op.GetOutput ().CZ (row.GetNames ());
+					op.GetOutput ().Bo (row.GetValues ());
+					op.PushRow ();
 				}
 			} finally {
 				isNull = (enumerator == null);
@@ -72,7 +72,7 @@ namespace bj210Q
 			try {
 				while (enumerator.MoveNext ()) {
 					roleName = enumerator.Current;
-					row=this.context.CQ ();
+					row=this.context.GetSettings ();
 					row.Cd (true);
 					row.SetValue ("RoleName", roleName);
 					// The role id is the last path segment of the role URL, so a URL ending in

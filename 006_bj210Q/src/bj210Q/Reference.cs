@@ -24,7 +24,7 @@ namespace bj210Q {
                 cgk.SetValue("api_key", StringUtil.ToBase64(cgk.GetValue("user") + ":" + cgk.GetValue("password")));
             }
             useOAuth2 = (StringUtil.EqualsIgnoreCase(cgk.GetValue("AuthScheme"), "OAUTH") || StringUtil.EqualsIgnoreCase(cgk.GetValue("AuthScheme"), "AUTO")) && StringUtil.EqualsIgnoreCase(cgk.GetValue("OAuthVersion"), "2.0");
-            string operationName = context.CQ("operationName");
+            string operationName = context.GetSetting("operationName");
             bool isOAuthOperation = StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAccessToken") || StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAuthorizationURL") || StringUtil.EqualsIgnoreCase(operationName, "RefreshOAuthAccessToken");
             N = useOAuth2 && !isOAuthOperation ? "https://api.atlassian.com/ex/jira/" + GetOAuth2AccessTokenStep.P(context, cgk, cgk.GetValue("token")) : cgk.GetValue("url");
             if (cgj != null && !cgj.IsStoredProcedure() && base.s != null) {
@@ -198,14 +198,14 @@ namespace bj210Q {
         private static string GetTimezone(OperationContext context, ValueRow settings, string baseUrl) {
             string timezone = StringUtil.ValueOrDefault((string)kDq.f(context, "Timezone"), settings.GetValue("Timezone"));
             if (StringUtil.IsNullOrEmpty(timezone)) {
-                ValueRow requestSettings = context.CQ();
+                ValueRow requestSettings = context.GetSettings();
                 StringUtil.CopyValues(settings, requestSettings, false);
                 RestRequest request = new RestRequest();
                 request.Iq(baseUrl + "/rest/api/2/myself");
                 request.b("get");
                 request.t("/json");
-                context.QR("OpSettings", request);
-                ValueRow[] rows = context.QJ(new JiraRequestStep(), requestSettings);
+                context.SetObject("OpSettings", request);
+                ValueRow[] rows = context.RunAndCollect(new JiraRequestStep(), requestSettings);
                 if (rows.Length == 1) {
                     timezone = rows[0].GetValue("Timezone");
                 }
@@ -477,7 +477,7 @@ namespace bj210Q {
         }
         
         public virtual void BJ(ValueRow row) {
-            cgi.Cw();
+            cgi.PushRow();
         }
         
         public string Ax() {

@@ -29,10 +29,10 @@ namespace bj210Q {
 
         public virtual void Bm(OperationContext context) {
             cgi = context;
-            cgk = context.CQ();
+            cgk = context.GetSettings();
             E = StringUtil.ValueOrDefault(cgk.GetValue("TableName"), cgk.GetValue("table"));
-            cgj = context.CC("query") as SqlParser;
-            W = context.CC("connection") as JiraDataConnection;
+            cgj = context.GetObject("query") as SqlParser;
+            W = context.GetObject("connection") as JiraDataConnection;
             k = StringUtil.EqualsIgnoreCase(cgk.GetValue("OAuthVersion"), "2.0");
             BA();
             if (U != null) {
@@ -98,9 +98,9 @@ namespace bj210Q {
         public virtual void Bk() { }
         /// <summary>A row of the reply: pushed as a result row.</summary>
         public virtual void BJ(ValueRow row) {
-            cgi.CA().CZ(row.GetNames());
-            cgi.CA().Bo(row.GetValues());
-            cgi.Cw();
+            cgi.GetOutput().CZ(row.GetNames());
+            cgi.GetOutput().Bo(row.GetValues());
+            cgi.PushRow();
         }
         public virtual void AB(ValueRow row) { }
 
@@ -119,10 +119,10 @@ namespace bj210Q {
 
         /// <summary>Sends the request described by request through handler, with settings.</summary>
         public void y(IOperationStep handler, ValueRow settings, nk owner, RestRequest request) {
-            cgi.QR("OpSettings", request);
+            cgi.SetObject("OpSettings", request);
             settings.SetValue("url", request.uV());
             settings.SetValue("requesttype", request.O());
-            foreach (var row in cgi.QJ(handler, settings)) {
+            foreach (var row in cgi.RunAndCollect(handler, settings)) {
                 AB(row);
             }
         }
@@ -132,12 +132,12 @@ namespace bj210Q {
             Y.Iq(cgl);
             Y.b(cgm);
             Y.t(a);
-            cgi.QR("OpSettings", Y);
+            cgi.SetObject("OpSettings", Y);
             ValueRow settings = cgk.Copy();
             settings.SetValue("url", cgl);
             settings.SetValue("requesttype", cgm);
             settings.SetValue("repeatelementxpath", StringUtil.ValueOrDefault(cgk.GetValue("repeatelementxpath"), a));
-            foreach (var row in cgi.QJ(cgn, settings)) {
+            foreach (var row in cgi.RunAndCollect(cgn, settings)) {
                 BJ(row);
             }
         }

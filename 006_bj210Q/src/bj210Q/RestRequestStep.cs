@@ -47,13 +47,13 @@ namespace bj210Q {
 
         /// <summary>Adds the credentials: a token header, or Basic from the api_key setting.</summary>
         public virtual void BZ() {
-            string token = F.CQ("token");
-            if (!StringUtil.IsNullOrEmpty(token) && StringUtil.EqualsIgnoreCase(F.CQ("OAuthVersion"), "2.0")) {
+            string token = F.GetSetting("token");
+            if (!StringUtil.IsNullOrEmpty(token) && StringUtil.EqualsIgnoreCase(F.GetSetting("OAuthVersion"), "2.0")) {
                 chi.K("Authorization", "Bearer " + token);
-            } else if (!StringUtil.IsNullOrEmpty(F.CQ("api_key"))) {
-                chi.K("Authorization", "Basic " + F.CQ("api_key"));
-            } else if (!StringUtil.IsNullOrEmpty(F.CQ("user"))) {
-                chi.K("Authorization", "Basic " + StringUtil.ToBase64(F.CQ("user") + ":" + F.CQ("password")));
+            } else if (!StringUtil.IsNullOrEmpty(F.GetSetting("api_key"))) {
+                chi.K("Authorization", "Basic " + F.GetSetting("api_key"));
+            } else if (!StringUtil.IsNullOrEmpty(F.GetSetting("user"))) {
+                chi.K("Authorization", "Basic " + StringUtil.ToBase64(F.GetSetting("user") + ":" + F.GetSetting("password")));
             }
         }
 
@@ -68,10 +68,10 @@ namespace bj210Q {
         /// <summary>Runs the request the context names: url and requesttype when given, else the OpSettings request.</summary>
         public void uZ(OperationContext context) {
             F = context;
-            var request = context.CC("OpSettings") as RestRequest;
-            if (!StringUtil.IsNullOrEmpty(context.CQ("requesttype")) || request == null) {
-                chi.Iq(context.CQ("url"));
-                chi.b(StringUtil.ValueOrDefault(context.CQ("requesttype"), "get"));
+            var request = context.GetObject("OpSettings") as RestRequest;
+            if (!StringUtil.IsNullOrEmpty(context.GetSetting("requesttype")) || request == null) {
+                chi.Iq(context.GetSetting("url"));
+                chi.b(StringUtil.ValueOrDefault(context.GetSetting("requesttype"), "get"));
             } else {
                 chi.Iq(request.uV());
                 chi.b(request.O());
@@ -79,18 +79,18 @@ namespace bj210Q {
             if (request != null) {
                 chi.XPaths.AddRange(request.XPaths);
             }
-            postData = context.CQ("postdata");
+            postData = context.GetSetting("postdata");
             foreach (var row in Execute(context)) {
-                context.CA().CZ(row.GetNames());
-                context.CA().Bo(row.GetValues());
-                context.Cw();
+                context.GetOutput().CZ(row.GetNames());
+                context.GetOutput().Bo(row.GetValues());
+                context.PushRow();
             }
         }
 
         private ValueRow[] Execute(OperationContext context) {
             F = context;
-            foreach (var header in context.CQ().GetNames().Select((name, i) => new { name, i }).Where(h => StringUtil.EqualsIgnoreCase(h.name, "header:name")).ToList()) {
-                chi.K(context.CQ().GetValueAt("header:name", 0), context.CQ().GetValueAt("header:value", 0));
+            foreach (var header in context.GetSettings().GetNames().Select((name, i) => new { name, i }).Where(h => StringUtil.EqualsIgnoreCase(h.name, "header:name")).ToList()) {
+                chi.K(context.GetSettings().GetValueAt("header:name", 0), context.GetSettings().GetValueAt("header:value", 0));
             }
             BZ();
             bool upload = StringUtil.EqualsIgnoreCase(chi.O(), "UPLOAD");
@@ -100,10 +100,10 @@ namespace bj210Q {
             var web = (HttpWebRequest)WebRequest.Create(chi.uV());
             web.Method = upload ? "POST" : chi.O().ToUpperInvariant();
             web.Accept = "application/json";
-            HttpRequestSettings.ApplyProxy(web, context.CQ("ProxyServer"), context.CQ("ProxyPort"), context.CQ("SSLServerCert"));
+            HttpRequestSettings.ApplyProxy(web, context.GetSetting("ProxyServer"), context.GetSetting("ProxyPort"), context.GetSetting("SSLServerCert"));
             foreach (var header in chi.Headers) { web.Headers[header.Key] = header.Value; }
-            string[] cookieNames = context.CQ().GetNames().Select((n, i) => StringUtil.EqualsIgnoreCase(n, "cookiename") ? context.CQ().GetValues()[i] : null).Where(n => n != null).ToArray();
-            string[] cookieValues = context.CQ().GetNames().Select((n, i) => StringUtil.EqualsIgnoreCase(n, "cookievalue") ? context.CQ().GetValues()[i] : null).Where(n => n != null).ToArray();
+            string[] cookieNames = context.GetSettings().GetNames().Select((n, i) => StringUtil.EqualsIgnoreCase(n, "cookiename") ? context.GetSettings().GetValues()[i] : null).Where(n => n != null).ToArray();
+            string[] cookieValues = context.GetSettings().GetNames().Select((n, i) => StringUtil.EqualsIgnoreCase(n, "cookievalue") ? context.GetSettings().GetValues()[i] : null).Where(n => n != null).ToArray();
             if (cookieNames.Length > 0) {
                 web.Headers[HttpRequestHeader.Cookie] = string.Join("; ", cookieNames.Select((n, i) => n + "=" + (i < cookieValues.Length ? cookieValues[i] : "")));
             }
@@ -176,15 +176,15 @@ namespace bj210Q {
         private ValueRow[] Rows(OperationContext context, string text) {
             if (StringUtil.IsNullOrEmpty(text.Trim())) { return new ValueRow[0]; }
             JToken root = JToken.Parse(text);
-            string xpath = StringUtil.ValueOrDefault(context.CQ("repeatelementxpath"), chi.XPaths.Count > 0 ? chi.XPaths[0] : "/json");
-            string subRepeat = context.CQ("SubRepeatElement");
+            string xpath = StringUtil.ValueOrDefault(context.GetSetting("repeatelementxpath"), chi.XPaths.Count > 0 ? chi.XPaths[0] : "/json");
+            string subRepeat = context.GetSetting("SubRepeatElement");
             if (!StringUtil.IsNullOrEmpty(subRepeat) && subRepeat.StartsWith(xpath + "/", StringComparison.OrdinalIgnoreCase)) {
                 // Child records (an issue's attachments, comments...) repeat inside each element.
                 xpath = subRepeat;
             }
             foreach (var rowHandler in rowHandlers) { rowHandler.SN(context); }
             var rows = new List<ValueRow>();
-            var settings = context.CQ();
+            var settings = context.GetSettings();
             var mappings = new List<KeyValuePair<string, string>>();
             for (int i = 0; i < settings.GetNames().Count; i++) {
                 if (settings.GetNames()[i].StartsWith("xpath:", StringComparison.OrdinalIgnoreCase)) {

@@ -18,24 +18,24 @@ namespace bj210Q
 		public void uZ (OperationContext op)
 		{
 			string issue;
-			bool check=StringUtil.IsNullOrEmpty(op.CQ("IssueId"));
+			bool check=StringUtil.IsNullOrEmpty(op.GetSetting("IssueId"));
 			if (!check) {
-				issue = op.CQ ("IssueId");
+				issue = op.GetSetting ("IssueId");
 			} else {
-				check = StringUtil.IsNullOrEmpty (op.CQ ("IssueKey"));
+				check = StringUtil.IsNullOrEmpty (op.GetSetting ("IssueKey"));
 				if (!check) {
-					issue = op.CQ ("IssueKey");
+					issue = op.GetSetting ("IssueKey");
 				} else {
 					throw new Eq ("500", "IssueId/IssueKey is required in order to perform this operation.");
 				}
 			}
-			string fileLocation=op.CQ ("FileLocation");
+			string fileLocation=op.GetSetting ("FileLocation");
 			string fileName;
 			check=!StringUtil.IsNullOrEmpty(fileLocation);
 			if (!check) {
 				throw new Eq ("500", "You must provide a value for the FilePath property.");
 			}
-			fileName=op.CQ("FileName");
+			fileName=op.GetSetting("FileName");
 			check=!StringUtil.IsNullOrEmpty(fileName);
 			if (!check) {
 				try {
@@ -45,10 +45,10 @@ namespace bj210Q
 				} catch (System.Exception) {
 				}
 			}
-			string url=StringUtil.Format(op.CQ ("BaseApiUrl")+"issue/{0}/attachments", new string[1]{issue});
+			string url=StringUtil.Format(op.GetSetting ("BaseApiUrl")+"issue/{0}/attachments", new string[1]{issue});
 			JiraRequestStep request=new JiraRequestStep (op);
-			ValueRow input=op.CQ ();
-			StringUtil.CopyValues (op.Cu (), input, false);
+			ValueRow input=op.GetSettings ();
+			StringUtil.CopyValues (op.GetInput (), input, false);
 			input.SetValue ("url", url);
 			input.SetValue ("requesttype", "upload");
 			input.SetValue ("repeatelementxpath", "/json");
@@ -57,18 +57,18 @@ namespace bj210Q
 			input.SetValue ("header:value", "nocheck");
 			input.SetValue ("filename", fileName);
 			input.SetValue ("filepath", fileLocation);
-			ValueRow[] results= op.QJ ((IOperationStep)(object)request, input);
-			op.CA ().Cp ("*");
+			ValueRow[] results= op.RunAndCollect ((IOperationStep)(object)request, input);
+			op.GetOutput ().Cp ("*");
 			// The first returned record's id is reported; an empty result reports Success false
 			// and no id.
 			check=(results.Length <= 0);
 			if (!check) {
-				op.Qm ("Success", "true");
-				op.Qm ("AttachmentId", results [0].GetValue ("id"));
+				op.SetOutputValue ("Success", "true");
+				op.SetOutputValue ("AttachmentId", results [0].GetValue ("id"));
 			} else {
-				op.Qm ("Success", "false");
+				op.SetOutputValue ("Success", "false");
 			}
-			op.Cw ();
+			op.PushRow ();
 		}
 	}
 }

@@ -131,7 +131,7 @@ namespace bj210Q
         /// </summary>
         public override void SN(OperationContext context) {
         
-            customFieldTypes = (LookupMap<string, TableOperation.KG>)context.CC("CustomFieldsType");
+            customFieldTypes = (LookupMap<string, TableOperation.KG>)context.GetObject("CustomFieldsType");
         }
         
         /// <summary>
@@ -262,22 +262,22 @@ namespace bj210Q
             this.cgk.SetValue("IsStoredProcedure", "true");
             // Routes a stored-procedure name to its handler; an unrecognised name falls through
             // every branch and no handler is queued.
-            string operationName = context.CQ("operationName");
-            this.W.E(context.CQ("constraintType"), operationName);
+            string operationName = context.GetSetting("operationName");
+            this.W.E(context.GetSetting("constraintType"), operationName);
         
             if(StringUtil.EqualsIgnoreCase(operationName, "ChangeIssueStatus")) {
             
-                context.QF(new ChangeIssueStatusOperation(), this.cgk);
+                context.RunAndPush(new ChangeIssueStatusOperation(), this.cgk);
             } else if(StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAccessToken")) {
             
                 // Each OAuth operation picks between two handlers on this.k; the same flag also
                 // adds the audience and prompt parameters for the authorization URL.
                 if(this.k) {
                 
-                    context.QF(new GetOAuth2AccessTokenStep(), this.cgk);
+                    context.RunAndPush(new GetOAuth2AccessTokenStep(), this.cgk);
                 } else {
                 
-                    context.QF(new GetOAuth1AccessTokenStep(), this.cgk);
+                    context.RunAndPush(new GetOAuth1AccessTokenStep(), this.cgk);
                 }
             } else if(StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAuthorizationURL")) {
             
@@ -285,42 +285,42 @@ namespace bj210Q
                 
                     this.cgk.SetValue("param:audience", "api.atlassian.com");
                     this.cgk.SetValue("param:prompt", "consent");
-                    context.QF(new GetOAuth2AuthorizationUrlStep(), this.cgk);
+                    context.RunAndPush(new GetOAuth2AuthorizationUrlStep(), this.cgk);
                 } else {
                 
-                    context.QF(new GetOAuth1AuthorizationUrlStep(), this.cgk);
+                    context.RunAndPush(new GetOAuth1AuthorizationUrlStep(), this.cgk);
                 }
             } else if(StringUtil.EqualsIgnoreCase(operationName, "RefreshOAuthAccessToken")) {
             
                 if(this.k) {
                 
-                    context.QF(new RefreshOAuth2AccessTokenStep(), this.cgk);
+                    context.RunAndPush(new RefreshOAuth2AccessTokenStep(), this.cgk);
                 } else {
                 
-                    context.QF(new RefreshOAuth1AccessTokenStep(), this.cgk);
+                    context.RunAndPush(new RefreshOAuth1AccessTokenStep(), this.cgk);
                 }
             } else if(StringUtil.EqualsIgnoreCase(operationName, "DownloadAttachment")) {
             
                 // Attachment transfers clear the error-message encoding option before their
                 // handler is queued.
                 this.cgk.SetValue("errormessageencoding", null);
-                context.QF(new DownloadAttachmentOperation(), this.cgk);
+                context.RunAndPush(new DownloadAttachmentOperation(), this.cgk);
             } else if(StringUtil.EqualsIgnoreCase(operationName, "UploadAttachment")) {
             
                 this.cgk.SetValue("errormessageencoding", null);
-                context.QF(new UploadAttachmentOperation(), this.cgk);
+                context.RunAndPush(new UploadAttachmentOperation(), this.cgk);
             } else if(StringUtil.EqualsIgnoreCase(operationName, "CreateCustomField")) {
             
-                context.QF(new CreateCustomFieldOperation(), this.cgk);
+                context.RunAndPush(new CreateCustomFieldOperation(), this.cgk);
             } else if(StringUtil.EqualsIgnoreCase(operationName, "SelectTimeTrackingProvider")) {
             
-                context.QF(new SelectTimeTrackingProviderStep(), this.cgk);
+                context.RunAndPush(new SelectTimeTrackingProviderStep(), this.cgk);
             } else if(StringUtil.EqualsIgnoreCase(operationName, "SetTimeTrackingSettings")) {
             
-                context.QF(new SetTimeTrackingSettingsStep(), this.cgk);
+                context.RunAndPush(new SetTimeTrackingSettingsStep(), this.cgk);
             } else if(StringUtil.EqualsIgnoreCase(operationName, "GetTimeTrackingSettings")) {
             
-                context.QF(new GetTimeTrackingSettingsOperation(), this.cgk);
+                context.RunAndPush(new GetTimeTrackingSettingsOperation(), this.cgk);
             }
         }
         
@@ -533,8 +533,8 @@ namespace bj210Q
         public override void SN(OperationContext context) {
         
             this.RenameExistingColumns();
-            useSimpleNames = StringUtil.ToBool(context.CQ("UseSimpleNames"), false);
-            isCloud = StringUtil.ToBool(context.CQ("IsCloudInstance"), false);
+            useSimpleNames = StringUtil.ToBool(context.GetSetting("UseSimpleNames"), false);
+            isCloud = StringUtil.ToBool(context.GetSetting("IsCloudInstance"), false);
             this.AddHandledTypes();
             this.AddHandledSystems();
         }

@@ -9,8 +9,8 @@ namespace bj210Q {
         public static void n(ConnectionMemory cache, string key, object value) { cache.Values.Ad(key, value); }
         /// <summary>The connection's memory, kept in the context under "cache".</summary>
         public static ConnectionMemory X(OperationContext context) {
-            var cache = context.CC("cache") as ConnectionMemory;
-            if (cache == null) { cache = new ConnectionMemory(); context.QR("cache", cache); }
+            var cache = context.GetObject("cache") as ConnectionMemory;
+            if (cache == null) { cache = new ConnectionMemory(); context.SetObject("cache", cache); }
             return cache;
         }
         public static void j(List<string> items, bool descending) {

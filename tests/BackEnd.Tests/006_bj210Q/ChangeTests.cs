@@ -27,7 +27,7 @@ namespace BackEnd.Tests.bj210Q {
                 var delete = session.Statement("Issues", "DELETE FROM Issues WHERE Id = @id", JiraSession.Values("id", (string)created["id"]));
                 new DeleteOperation().uZ(delete);
                 Assert.DoesNotContain(created, site.Issues);
-                Assert.Equal(1, delete.CC("RowsAffected"));
+                Assert.Equal(1, delete.GetObject("RowsAffected"));
                 Assert.Single(site.Issues);
             }
         }
@@ -73,7 +73,7 @@ namespace BackEnd.Tests.bj210Q {
                 var insert = session.Statement("Comments", "INSERT INTO Comments (IssueKey, Body) SELECT IssueKey, Body FROM [Comments#TEMP]");
                 new InsertOperation().uZ(insert);
 
-                Assert.Equal(2, insert.CC("RowsAffected"));
+                Assert.Equal(2, insert.GetObject("RowsAffected"));
             }
         }
 

@@ -60,7 +60,7 @@ namespace BackEnd.Tests.bj210Q {
                 settings.SetValue(extra[i], extra[i + 1]);
             }
             var context = new OperationContext(settings, settings);
-            context.QR("connection", Connection);
+            context.SetObject("connection", Connection);
             return context;
         }
 
@@ -76,7 +76,7 @@ namespace BackEnd.Tests.bj210Q {
             if (parameters != null) {
                 parser.BindParameters(parameters);
             }
-            context.QR("query", parser);
+            context.SetObject("query", parser);
             return context;
         }
 
