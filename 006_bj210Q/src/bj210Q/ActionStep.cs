@@ -9,9 +9,9 @@ namespace bj210Q {
     /// inputs (with the connection's), and the rows it commits are the step's rows.
     /// </summary>
     abstract class ActionStep : IOperationStep {
-        public string Ax() { return ""; }
+        public string GetResultName() { return ""; }
 
-        public void uZ(OperationContext context) {
+        public void RunStep(OperationContext context) {
             var settings = new NameValueCollection();
             ValueRow row = context.GetSettings();
             var names = row.GetNames(); var values = row.GetValues();

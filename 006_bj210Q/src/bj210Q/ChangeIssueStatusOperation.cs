@@ -8,12 +8,12 @@ namespace bj210Q
 	/// </summary>
 	class ChangeIssueStatusOperation : IOperationStep
 	{
-		public string Ax ()
+		public string GetResultName ()
 		{
 			string result = null;
 			return result;
 		}
-		public void uZ (OperationContext op)
+		public void RunStep (OperationContext op)
 		{
 			string transitionId=op.GetSetting ("TransitionId");
 			string issue;

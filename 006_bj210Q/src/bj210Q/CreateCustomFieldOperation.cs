@@ -9,13 +9,13 @@ namespace bj210Q
 	/// </summary>
 	class CreateCustomFieldOperation : IOperationStep, kM, kH
 	{
-		public string Ax ()
+		public string GetResultName ()
 		{
 			string result = null;
 			return result;
 		}
 
-		public void uZ (OperationContext op)
+		public void RunStep (OperationContext op)
 		{
 			string url=op.GetSetting ("BaseApiUrl");
 			bool check=!StringUtil.ToBool(op.GetSetting ("IsCloudInstance"), false);

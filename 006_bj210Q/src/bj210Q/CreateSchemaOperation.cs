@@ -9,9 +9,9 @@ namespace bj210Q {
     /// script, FileName or TableName.rsd in FileLocation.
     /// </summary>
     class CreateSchemaOperation : IOperationStep {
-        public string Ax() { return ""; }
+        public string GetResultName() { return ""; }
 
-        public void uZ(OperationContext context) {
+        public void RunStep(OperationContext context) {
             string table = context.GetSetting("TableName");
             if (StringUtil.IsNullOrEmpty(table)) {
                 throw ErrorFactory.s("500", "'{0}' is required for this operation.", new object[] { "TableName" });

@@ -9,12 +9,12 @@ namespace bj210Q
 	/// </summary>
 	class DownloadAttachmentOperation : IOperationStep
 	{
-		public string Ax ()
+		public string GetResultName ()
 		{
 			string result=null;
 			return result;
 		}
-		public void uZ (OperationContext op)
+		public void RunStep (OperationContext op)
 		{
 			JiraRequestStep request=new JiraRequestStep ();
 			ValueRow input=op.GetSettings ();

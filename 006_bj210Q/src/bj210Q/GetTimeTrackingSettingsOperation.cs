@@ -3,8 +3,8 @@ using System;
 namespace bj210Q {
     /// <summary>GetTimeTrackingSettings: the options of configuration/timetracking/options as one row.</summary>
     sealed class GetTimeTrackingSettingsOperation : IOperationStep {
-        public string Ax() { return ""; }
-        public void uZ(OperationContext context) {
+        public string GetResultName() { return ""; }
+        public void RunStep(OperationContext context) {
             var request = new JiraRequestStep(context);
             request.l(null, context.GetSetting("BaseApiUrl") + "configuration/timetracking/options");
             foreach (var row in request.n("get")) {

@@ -1,6 +1,6 @@
 using System;
 
 namespace bj210Q {
-    /// <summary>An operation step that the context runs: uZ runs it, Ax names its result.</summary>
-    interface IOperationStep { string Ax(); void uZ(OperationContext context); }
+    /// <summary>An operation step that the context runs: RunStep runs it, GetResultName names its result.</summary>
+    interface IOperationStep { string GetResultName(); void RunStep(OperationContext context); }
 }

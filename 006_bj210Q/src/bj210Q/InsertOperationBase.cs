@@ -14,7 +14,7 @@ namespace bj210Q {
         public string q() { return GetFileName(); }
 
         /// <summary>Inserts the VALUES row, or the rows of several VALUES rows or of the INSERT's SELECT source (BF).</summary>
-        public override void uZ(OperationContext context) {
+        public override void RunStep(OperationContext context) {
             Bm(context);
             Be();
             cgm = "post";

@@ -42,7 +42,7 @@ namespace bj210Q {
         public override void BJ(ValueRow row) { }
 
         /// <summary>A table with a script of its own (TableName.rsd) has its columns in the script's info.</summary>
-        public override void uZ(OperationContext context) {
+        public override void RunStep(OperationContext context) {
             Bm(context);
             if (RsdSchema.Exists(((RestOperation)this).E + ".rsd")) {
                 h();

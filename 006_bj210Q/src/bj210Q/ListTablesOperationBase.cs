@@ -8,7 +8,7 @@ namespace bj210Q {
         public virtual void Bm() { }
         public virtual void BL() { }
 
-        public override void uZ(OperationContext context) {
+        public override void RunStep(OperationContext context) {
             Bm(context);
             Bm();
             // The tables with a script of their own that the operation does not list by name.

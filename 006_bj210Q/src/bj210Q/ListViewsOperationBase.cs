@@ -6,7 +6,7 @@ namespace bj210Q {
     abstract class ListViewsOperationBase : TableOperation {
         public FMq<ListedTable> H = new FMq<ListedTable>();
 
-        public override void uZ(OperationContext context) {
+        public override void RunStep(OperationContext context) {
             Bm(context);
             BC();
             // The read-only tables with a script of their own that the operation does not list by name.

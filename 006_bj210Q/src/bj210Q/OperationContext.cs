@@ -26,7 +26,7 @@ namespace bj210Q {
         public ValueRow[] RunAndCollect(IOperationStep step, ValueRow stepSettings) {
             var sub = new OperationContext(stepSettings, input);
             foreach (var key in objects.Keys()) { sub.SetObject(key, objects.b(key)); }
-            step.uZ(sub);
+            step.RunStep(sub);
             return sub.Rows.ToArray();
         }
         /// <summary>Runs a step with other settings; the rows it pushes are this context's rows.</summary>

@@ -101,7 +101,7 @@ namespace bj210Q {
             if (query != null) {
                 context.SetObject("query", query);
             }
-            ((IOperationStep)Activator.CreateInstance(JiraDataAccessFactory.TypeRegistry.b(operation.Contains(".") ? operation : Operations + operation))).uZ(context);
+            ((IOperationStep)Activator.CreateInstance(JiraDataAccessFactory.TypeRegistry.b(operation.Contains(".") ? operation : Operations + operation))).RunStep(context);
             return context;
         }
 

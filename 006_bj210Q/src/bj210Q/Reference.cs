@@ -417,7 +417,7 @@ namespace bj210Q {
         
         public abstract void Bk();
         
-        public virtual void uZ(OperationContext context) {
+        public virtual void RunStep(OperationContext context) {
             this.BL(context);
             Bw();
         }
@@ -480,7 +480,7 @@ namespace bj210Q {
             cgi.PushRow();
         }
         
-        public string Ax() {
+        public string GetResultName() {
             return null;
         }
     }
@@ -490,7 +490,7 @@ namespace bj210Q {
         protected JiraActionOperation() {
         }
         
-        public virtual void uZ(OperationContext context) {
+        public virtual void RunStep(OperationContext context) {
             Bm(context);
             q();
             OperationHelpers.K(context, new LookupMap<string, koU>(), new object());
@@ -502,7 +502,7 @@ namespace bj210Q {
         public virtual void q() {
         }
         
-        public string Ax() {
+        public string GetResultName() {
             return "";
         }
     }

@@ -104,10 +104,10 @@ namespace bj210Q {
         }
         public virtual void AB(ValueRow row) { }
 
-        public virtual string Ax() { return null; }
+        public virtual string GetResultName() { return null; }
 
         /// <summary>Runs the operation: set up, then build and send the request.</summary>
-        public virtual void uZ(OperationContext context) {
+        public virtual void RunStep(OperationContext context) {
             Bm(context);
             Execute();
         }

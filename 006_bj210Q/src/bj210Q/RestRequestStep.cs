@@ -63,10 +63,10 @@ namespace bj210Q {
         public virtual void S(string name, string value) { }
         public virtual void C(int code, string message) { }
 
-        public string Ax() { return null; }
+        public string GetResultName() { return null; }
 
         /// <summary>Runs the request the context names: url and requesttype when given, else the OpSettings request.</summary>
-        public void uZ(OperationContext context) {
+        public void RunStep(OperationContext context) {
             F = context;
             var request = context.GetObject("OpSettings") as RestRequest;
             if (!StringUtil.IsNullOrEmpty(context.GetSetting("requesttype")) || request == null) {

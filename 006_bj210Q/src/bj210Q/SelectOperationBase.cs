@@ -34,7 +34,7 @@ namespace bj210Q {
         }
 
         /// <summary>Reads the first page, then each page its rows queued.</summary>
-        public override void uZ(OperationContext context) {
+        public override void RunStep(OperationContext context) {
             RunPage(context, null);
             while (chc.Tokens.Count > 0) {
                 string token = chc.Tokens[0];

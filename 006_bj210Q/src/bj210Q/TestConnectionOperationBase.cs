@@ -3,7 +3,7 @@ using System;
 namespace bj210Q {
     /// <summary>TestConnection.</summary>
     abstract class TestConnectionOperationBase : TableOperation {
-        public override void uZ(OperationContext context) {
+        public override void RunStep(OperationContext context) {
             Bm(context);
             BF();
             Execute();

@@ -5,7 +5,7 @@ namespace bj210Q {
     abstract class UpdateOperationBase : TableOperation {
         public new bool F;
 
-        public override void uZ(OperationContext context) {
+        public override void RunStep(OperationContext context) {
             Bm(context);
             Be();
             Bk();

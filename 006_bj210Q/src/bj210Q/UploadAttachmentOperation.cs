@@ -9,13 +9,13 @@ namespace bj210Q
 	/// </summary>
 	class UploadAttachmentOperation : IOperationStep
 	{
-		public string Ax ()
+		public string GetResultName ()
 		{
 			string result = null;
 			return result;
 		}
 
-		public void uZ (OperationContext op)
+		public void RunStep (OperationContext op)
 		{
 			string issue;
 			bool check=StringUtil.IsNullOrEmpty(op.GetSetting("IssueId"));

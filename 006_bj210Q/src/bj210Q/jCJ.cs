@@ -256,7 +256,7 @@ namespace bj210Q
     
     class StoredProcedureOperation : TableOperation, IOperationStep
     {
-        public void uZ(OperationContext context) {
+        public void RunStep(OperationContext context) {
         
             this.Bm(context);
             this.cgk.SetValue("IsStoredProcedure", "true");
@@ -324,7 +324,7 @@ namespace bj210Q
             }
         }
         
-        public string Ax() {
+        public string GetResultName() {
         
             string text = "";
             return text;

@@ -20,7 +20,7 @@ namespace BackEnd.Tests.bj210Q {
                 File.WriteAllText(local, "line one\nline two");
 
                 var upload = session.Context(null, "operationName", "UploadAttachment", "IssueKey", (string)issue["key"], "FileLocation", local);
-                new StoredProcedureOperation().uZ(upload);
+                new StoredProcedureOperation().RunStep(upload);
                 var uploaded = upload.Rows.Single();
                 Assert.Equal("true", uploaded.GetValue("Success"));
                 string id = uploaded.GetValue("AttachmentId");
@@ -30,7 +30,7 @@ namespace BackEnd.Tests.bj210Q {
                 string target = Path.Combine(folder, "out");
                 Directory.CreateDirectory(target);
                 var download = session.Context(null, "operationName", "DownloadAttachment", "AttachmentId", id, "FileLocation", target);
-                new StoredProcedureOperation().uZ(download);
+                new StoredProcedureOperation().RunStep(download);
                 Assert.Equal("line one\nline two", File.ReadAllText(Path.Combine(target, "notes.txt")));
             }
         }
@@ -45,18 +45,18 @@ namespace BackEnd.Tests.bj210Q {
                 foreach (var issue in new[] { first, third }) {
                     string local = Path.Combine(Path.GetTempPath(), "att-" + Guid.NewGuid().ToString("N") + ".txt");
                     File.WriteAllText(local, (string)issue["key"]);
-                    new StoredProcedureOperation().uZ(session.Context(null, "operationName", "UploadAttachment", "IssueId", (string)issue["id"], "FileLocation", local));
+                    new StoredProcedureOperation().RunStep(session.Context(null, "operationName", "UploadAttachment", "IssueId", (string)issue["id"], "FileLocation", local));
                 }
 
                 var select = session.Statement("Attachments", "SELECT * FROM Attachments");
-                new SelectOperation().uZ(select);
+                new SelectOperation().RunStep(select);
                 Assert.Equal(new[] { (string)first["key"], (string)third["key"] }, select.Rows.Select(r => r.GetValue("IssueKey")));
                 Assert.Equal((string)first["id"], select.Rows[0].GetValue("IssueId"));
                 Assert.Equal("5", select.Rows[0].GetValue("Size"));
                 string id = select.Rows[0].GetValue("Id");
 
                 var delete = session.Statement("Attachments", "DELETE FROM Attachments WHERE Id = @id", JiraSession.Values("id", id));
-                new DeleteOperation().uZ(delete);
+                new DeleteOperation().RunStep(delete);
                 Assert.False(site.AttachmentContent.ContainsKey(id));
                 Assert.Empty(first["fields"]["attachment"]);
                 Assert.Contains("DELETE /rest/api/2/attachment/" + id, site.Requests);
@@ -98,7 +98,7 @@ namespace BackEnd.Tests.bj210Q {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
                 var upload = session.Context(null, "operationName", "UploadAttachment", "FileLocation", "/tmp/x.txt");
-                var ex = Assert.ThrowsAny<EvdeFenException>(() => new StoredProcedureOperation().uZ(upload));
+                var ex = Assert.ThrowsAny<EvdeFenException>(() => new StoredProcedureOperation().RunStep(upload));
                 Assert.Contains("IssueId/IssueKey is required", ex.Message);
                 Assert.Empty(site.AttachmentContent);
             }
@@ -110,7 +110,7 @@ namespace BackEnd.Tests.bj210Q {
                 var session = new JiraSession(JiraSession.Basic(site));
                 string local = Path.GetTempFileName();
                 var upload = session.Context(null, "operationName", "UploadAttachment", "IssueKey", "NOPE-1", "FileLocation", local);
-                var ex = Assert.ThrowsAny<EvdeFenException>(() => new StoredProcedureOperation().uZ(upload));
+                var ex = Assert.ThrowsAny<EvdeFenException>(() => new StoredProcedureOperation().RunStep(upload));
                 Assert.Contains("Issue does not exist", ex.Message);
             }
         }

@@ -13,19 +13,19 @@ namespace BackEnd.Tests.bj210Q {
                 var session = new JiraSession(JiraSession.Basic(site));
 
                 var insert = session.Statement("Issues", "INSERT INTO Issues (ProjectKey, IssueTypeName, Summary, Labels) VALUES ('PRJ', 'Bug', 'Crash on save', 'ui,save')");
-                new InsertOperation().uZ(insert);
+                new InsertOperation().RunStep(insert);
                 var created = site.Issues.Single(i => (string)i["fields"]["summary"] == "Crash on save");
                 Assert.Equal("Bug", (string)created["fields"]["issuetype"]["name"]);
                 Assert.Equal(new[] { "ui", "save" }, created["fields"]["labels"].Select(l => (string)l));
                 Assert.Equal((string)created["key"], insert.Rows.Single().GetValue("key"));
 
                 var update = session.Statement("Issues", "UPDATE Issues SET Summary = 'Crash on save as' WHERE Key = @key", JiraSession.Values("key", (string)created["key"]));
-                new UpdateOperation().uZ(update);
+                new UpdateOperation().RunStep(update);
                 Assert.Equal("Crash on save as", (string)created["fields"]["summary"]);
                 Assert.Contains("PUT /rest/api/2/issue/" + created["key"], site.Requests);
 
                 var delete = session.Statement("Issues", "DELETE FROM Issues WHERE Id = @id", JiraSession.Values("id", (string)created["id"]));
-                new DeleteOperation().uZ(delete);
+                new DeleteOperation().RunStep(delete);
                 Assert.DoesNotContain(created, site.Issues);
                 Assert.Equal(1, delete.GetObject("RowsAffected"));
                 Assert.Single(site.Issues);
@@ -41,7 +41,7 @@ namespace BackEnd.Tests.bj210Q {
                 Assert.Empty(site.Issues);
 
                 var insert = session.Statement("Issues", "INSERT INTO Issues (ProjectKey, Summary) SELECT ProjectKey, Summary FROM [Issues#TEMP]");
-                new InsertOperation().uZ(insert);
+                new InsertOperation().RunStep(insert);
 
                 Assert.Equal(new[] { "one", "two", "three" }, site.Issues.Select(i => (string)i["fields"]["summary"]));
                 Assert.Equal("OTH", (string)site.Issues[2]["fields"]["project"]["key"]);
@@ -71,7 +71,7 @@ namespace BackEnd.Tests.bj210Q {
                 session.Query("INSERT INTO Comments#TEMP (IssueKey, Body) VALUES ('PRJ-1', 'a'), ('PRJ-1', 'b')");
 
                 var insert = session.Statement("Comments", "INSERT INTO Comments (IssueKey, Body) SELECT IssueKey, Body FROM [Comments#TEMP]");
-                new InsertOperation().uZ(insert);
+                new InsertOperation().RunStep(insert);
 
                 Assert.Equal(2, insert.GetObject("RowsAffected"));
             }
@@ -96,7 +96,7 @@ namespace BackEnd.Tests.bj210Q {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
                 var update = session.Statement("Issues", "UPDATE Issues SET Summary = 'x' WHERE Key = 'PRJ-99'");
-                Assert.Throws<NotFoundException>(() => new UpdateOperation().uZ(update));
+                Assert.Throws<NotFoundException>(() => new UpdateOperation().RunStep(update));
             }
         }
 
@@ -125,7 +125,7 @@ namespace BackEnd.Tests.bj210Q {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
                 var insert = session.Statement("Issues", "INSERT INTO Issues (ProjectKey, Summary, Created) VALUES ('PRJ', 's', '2024-01-01')");
-                new InsertOperation().uZ(insert);
+                new InsertOperation().RunStep(insert);
                 Assert.NotEqual("2024-01-01", (string)site.Issues.Single()["fields"]["created"]);
             }
         }

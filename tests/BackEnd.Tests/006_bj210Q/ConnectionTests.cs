@@ -15,7 +15,7 @@ namespace BackEnd.Tests.bj210Q {
                 Assert.Equal("false", session.Settings.Get("IsCloudInstance"));
 
                 var context = session.Context(null);
-                new TestConnectionOperation().uZ(context);
+                new TestConnectionOperation().RunStep(context);
 
                 var me = Assert.Single(JiraSession.Rows(context));
                 Assert.Equal("admin", me.GetValue("name"));
@@ -32,7 +32,7 @@ namespace BackEnd.Tests.bj210Q {
 
                 site.Password = "changed";
                 var context = session.Context(null);
-                new TestConnectionOperation().uZ(context);
+                new TestConnectionOperation().RunStep(context);
 
                 Assert.Equal("admin", Assert.Single(JiraSession.Rows(context)).GetValue("name"));
                 Assert.Single(site.Requests, r => r.StartsWith("POST /rest/gadget/1.0/login"));
@@ -82,7 +82,7 @@ namespace BackEnd.Tests.bj210Q {
         public void WrongPasswordFailsTheConnectionTestWithTheSitesRefusal() {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession("Url=" + site.Url + ";User=admin;Password=wrong");
-                var ex = Assert.ThrowsAny<EvdeFenException>(() => new TestConnectionOperation().uZ(session.Context(null)));
+                var ex = Assert.ThrowsAny<EvdeFenException>(() => new TestConnectionOperation().RunStep(session.Context(null)));
                 Assert.Equal("401", ex.GetCode());
             }
         }

@@ -18,17 +18,17 @@ namespace BackEnd.Tests.bj210Q {
                 var session = new JiraSession(JiraSession.Basic(site));
 
                 var set = session.Context(null, "operationName", "SetTimeTrackingSettings", "workingHoursPerDay", "7.5", "workingDaysPerWeek", "4", "timeFormat", "days", "defaultUnit", "hour");
-                new StoredProcedureOperation().uZ(set);
+                new StoredProcedureOperation().RunStep(set);
                 Assert.Equal("true", Assert.Single(set.Rows).GetValue("Success"));
 
                 var get = session.Context(null, "operationName", "GetTimeTrackingSettings");
-                new StoredProcedureOperation().uZ(get);
+                new StoredProcedureOperation().RunStep(get);
                 var options = Assert.Single(get.Rows);
                 Assert.Equal("7.5", options.GetValue("workingHoursPerDay"));
                 Assert.Equal("days", options.GetValue("timeFormat"));
 
                 var select = session.Context(null, "operationName", "SelectTimeTrackingProvider", "Key", "tempo");
-                new StoredProcedureOperation().uZ(select);
+                new StoredProcedureOperation().RunStep(select);
                 Assert.Equal("Tempo", (string)site.TimeTracking["name"]);
             }
         }
@@ -38,7 +38,7 @@ namespace BackEnd.Tests.bj210Q {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
                 var set = session.Context(null, "operationName", "SetTimeTrackingSettings", "workingHoursPerDay", "eight", "workingDaysPerWeek", "5");
-                Assert.Throws<EvdeFenException>(() => new StoredProcedureOperation().uZ(set));
+                Assert.Throws<EvdeFenException>(() => new StoredProcedureOperation().RunStep(set));
                 Assert.Equal(8, (int)site.TimeTrackingOptions["workingHoursPerDay"]);
             }
         }
@@ -48,7 +48,7 @@ namespace BackEnd.Tests.bj210Q {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
                 var select = session.Context(null, "operationName", "SelectTimeTrackingProvider", "Key", "nobody");
-                var ex = Assert.ThrowsAny<EvdeFenException>(() => new StoredProcedureOperation().uZ(select));
+                var ex = Assert.ThrowsAny<EvdeFenException>(() => new StoredProcedureOperation().RunStep(select));
                 Assert.Contains("nobody", ex.Message);
             }
         }
@@ -77,28 +77,28 @@ namespace BackEnd.Tests.bj210Q {
                 Assert.Equal(site.Url + "/plugins/servlet/oauth/request-token", session.Settings.Get("request_token_url"));
 
                 var url = session.Context(null, "operationName", "GetOAuthAuthorizationURL");
-                new StoredProcedureOperation().uZ(url);
+                new StoredProcedureOperation().RunStep(url);
                 string authorizationUrl = url.Rows.Single().GetValue("url");
                 Assert.StartsWith(site.Url + "/plugins/servlet/oauth/authorize?oauth_token=", authorizationUrl);
                 string requestToken = Uri.UnescapeDataString(authorizationUrl.Substring(authorizationUrl.IndexOf('=') + 1));
 
                 string verifier = site.Authorize(requestToken);
                 var token = session.Context(null, "operationName", "GetOAuthAccessToken", "AuthToken", requestToken, "OAuthVerifier", verifier);
-                new StoredProcedureOperation().uZ(token);
+                new StoredProcedureOperation().RunStep(token);
                 var granted = token.Rows.Single();
                 Assert.StartsWith("at-", granted.GetValue("OAuthAccessToken"));
                 Assert.StartsWith("sh-", granted.GetValue("OAuthRefreshToken"));
 
                 var refresh = session.Context(null, "operationName", "RefreshOAuthAccessToken", "OAuthAccessToken", granted.GetValue("OAuthAccessToken"), "OAuthRefreshToken", granted.GetValue("OAuthRefreshToken"));
-                new StoredProcedureOperation().uZ(refresh);
+                new StoredProcedureOperation().RunStep(refresh);
                 Assert.NotEqual(granted.GetValue("OAuthAccessToken"), refresh.Rows.Single().GetValue("OAuthAccessToken"));
 
                 var reused = session.Context(null, "operationName", "GetOAuthAccessToken", "AuthToken", requestToken, "OAuthVerifier", verifier);
-                var ex = Assert.ThrowsAny<EvdeFenException>(() => new StoredProcedureOperation().uZ(reused));
+                var ex = Assert.ThrowsAny<EvdeFenException>(() => new StoredProcedureOperation().RunStep(reused));
                 Assert.Contains("token_rejected", ex.Message);
 
                 var signed = new JiraSession(connection + ";AuthScheme=OAuth;OAuthAccessToken=" + refresh.Rows.Single().GetValue("OAuthAccessToken") + ";OAuthAccessTokenSecret=" + refresh.Rows.Single().GetValue("OAuthAccessTokenSecret")).Context(null);
-                new TestConnectionOperation().uZ(signed);
+                new TestConnectionOperation().RunStep(signed);
                 Assert.Equal("admin", signed.Rows.Single().GetValue("name"));
             }
         }
@@ -111,7 +111,7 @@ namespace BackEnd.Tests.bj210Q {
                 string other = SigningCertificate();
                 var session = new JiraSession("Url=" + site.Url + ";OAuthClientId=" + site.OAuthConsumerKey + ";OAuthVersion=1.0;CertificateStore=" + other + ";CertificateStoreType=PFXFILE;CertificateStorePassword=pw");
                 var url = session.Context(null, "operationName", "GetOAuthAuthorizationURL");
-                var ex = Assert.ThrowsAny<EvdeFenException>(() => new StoredProcedureOperation().uZ(url));
+                var ex = Assert.ThrowsAny<EvdeFenException>(() => new StoredProcedureOperation().RunStep(url));
                 Assert.Contains("signature_invalid", ex.Message);
             }
         }
@@ -123,7 +123,7 @@ namespace BackEnd.Tests.bj210Q {
                 Assert.Equal("https://auth.atlassian.com/authorize", session.Settings.Get("authorize_url"));
 
                 var context = session.Context(null, "operationName", "GetOAuthAuthorizationURL");
-                new StoredProcedureOperation().uZ(context);
+                new StoredProcedureOperation().RunStep(context);
                 string url = context.Rows.Single().GetValue("URL");
                 Assert.StartsWith("https://auth.atlassian.com/authorize?", url);
                 Assert.Contains("client_id=client-2", url);
@@ -142,19 +142,19 @@ namespace BackEnd.Tests.bj210Q {
                     Assert.Equal("https://auth.atlassian.com/oauth/token", session.Settings.Get("access_token_url"));
 
                     var get = session.Context(null, "operationName", "GetOAuthAccessToken", "OAuthVerifier", site.IssueCode());
-                    new StoredProcedureOperation().uZ(get);
+                    new StoredProcedureOperation().RunStep(get);
                     var granted = get.Rows.Single();
                     Assert.StartsWith("bearer-", granted.GetValue("OAuthAccessToken"));
                     Assert.Equal("cloud-1", granted.GetValue("cloudId"));
 
                     var refresh = session.Context(null, "operationName", "RefreshOAuthAccessToken", "OAuthRefreshToken", granted.GetValue("OAuthRefreshToken"));
-                    new StoredProcedureOperation().uZ(refresh);
+                    new StoredProcedureOperation().RunStep(refresh);
                     string token = refresh.Rows.Single().GetValue("OAuthAccessToken");
                     Assert.NotEqual(granted.GetValue("OAuthAccessToken"), token);
 
                     var cloud = new JiraSession("Url=" + site.Url + ";AuthScheme=OAuth;OAuthClientId=client-2;OAuthVersion=2.0;OAuthAccessToken=" + token + through);
                     var me = cloud.Context(null);
-                    new TestConnectionOperation().uZ(me);
+                    new TestConnectionOperation().RunStep(me);
                     Assert.Equal("admin", me.Rows.Single().GetValue("name"));
                     Assert.Equal(new[] { "auth.atlassian.com", "api.atlassian.com", "auth.atlassian.com", "api.atlassian.com", "api.atlassian.com" }, proxy.Connected.ToArray());
                 }
@@ -168,9 +168,9 @@ namespace BackEnd.Tests.bj210Q {
                 using (var proxy = new AtlassianProxy(site, new System.Security.Cryptography.X509Certificates.X509Certificate2(pfx, "pw"))) {
                     var session = new JiraSession("Url=" + site.Url + ";OAuthClientId=client-2;OAuthVersion=2.0;cloudId=cloud-1;ProxyServer=127.0.0.1;ProxyPort=" + proxy.Port + ";SSLServerCert=*");
                     string code = site.IssueCode();
-                    new StoredProcedureOperation().uZ(session.Context(null, "operationName", "GetOAuthAccessToken", "OAuthVerifier", code));
+                    new StoredProcedureOperation().RunStep(session.Context(null, "operationName", "GetOAuthAccessToken", "OAuthVerifier", code));
                     var again = session.Context(null, "operationName", "GetOAuthAccessToken", "OAuthVerifier", code);
-                    var ex = Assert.Throws<HttpStatusException>(() => new StoredProcedureOperation().uZ(again));
+                    var ex = Assert.Throws<HttpStatusException>(() => new StoredProcedureOperation().RunStep(again));
                     Assert.Equal(400, ex.GetStatusCode());
                 }
             }

@@ -32,7 +32,7 @@ namespace BackEnd.Tests.bj210Q {
                 site.Password = "token";
                 var cloud = new JiraSession("Url=" + site.Url + ";User=admin;ApiToken=token");
                 var cloudViews = cloud.Context(null);
-                new ListViewsOperation().uZ(cloudViews);
+                new ListViewsOperation().RunStep(cloudViews);
                 Assert.Contains("TimeTrackingProviders", cloudViews.Rows.Select(r => r.GetValue("TableName")));
             }
         }
@@ -42,16 +42,16 @@ namespace BackEnd.Tests.bj210Q {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
                 var users = session.Context("Users");
-                new ListColumnsOperation().uZ(users);
+                new ListColumnsOperation().RunStep(users);
                 Assert.Equal(new[] { "Key", "Name", "DisplayName", "EmailAddress", "Active", "TimeZone", "GroupName" }, users.Rows.Select(r => r.GetValue("ColumnName")));
 
                 var create = session.Context(null, "operationName", "CreateCustomField", "Name", "Story Points", "Type", "com.atlassian.jira.plugin.system.customfieldtypes:float", "SearcherKey", "com.atlassian.jira.plugin.system.customfieldtypes:exactnumber");
-                new StoredProcedureOperation().uZ(create);
+                new StoredProcedureOperation().RunStep(create);
                 var field = site.Collections["field"].Single(f => (bool)f["custom"]);
                 Assert.Equal("Story Points", (string)field["name"]);
 
                 var issues = session.Context("Issues");
-                new ListColumnsOperation().uZ(issues);
+                new ListColumnsOperation().RunStep(issues);
                 var names = issues.Rows.Select(r => r.GetValue("ColumnName")).ToList();
                 Assert.Contains("Summary", names);
                 var custom = issues.Rows.Single(r => r.GetValue("ColumnName") == "Story Points");
@@ -81,7 +81,7 @@ namespace BackEnd.Tests.bj210Q {
         public void CreateSchemaNeedsATable() {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
-                var ex = Assert.ThrowsAny<EvdeFenException>(() => new CreateSchemaOperation().uZ(session.Context(null, "FileLocation", "/tmp")));
+                var ex = Assert.ThrowsAny<EvdeFenException>(() => new CreateSchemaOperation().RunStep(session.Context(null, "FileLocation", "/tmp")));
                 Assert.Contains("TableName", ex.Message);
             }
         }

@@ -17,7 +17,7 @@ namespace BackEnd.Tests.bj210Q {
                 var session = new JiraSession(JiraSession.Basic(site, "PageSize=2"));
 
                 var context = session.Statement("Issues", "SELECT * FROM Issues WHERE ProjectKey = 'PRJ' AND Summary LIKE '%bug%'");
-                new SelectOperation().uZ(context);
+                new SelectOperation().RunStep(context);
 
                 Assert.Equal(new[] { "PRJ-1", "PRJ-2", "PRJ-3", "PRJ-4", "PRJ-5" }, context.Rows.Select(r => r.GetValue("Key")));
                 Assert.All(context.Rows, r => Assert.Equal("PRJ", r.GetValue("ProjectKey")));
@@ -40,7 +40,7 @@ namespace BackEnd.Tests.bj210Q {
                 var session = new JiraSession(JiraSession.Basic(site));
 
                 var context = session.Statement("Issues", "SELECT Key FROM Issues WHERE ProjectKey IN ('PRJ', 'OTH') AND Created > '2020-01-01'");
-                new SelectOperation().uZ(context);
+                new SelectOperation().RunStep(context);
 
                 Assert.Equal(new[] { "PRJ-2", "OTH-1" }, context.Rows.Select(r => r.GetValue("Key")));
                 string search = System.Uri.UnescapeDataString(site.Requests.Last(r => r.Contains("/search")));
@@ -60,7 +60,7 @@ namespace BackEnd.Tests.bj210Q {
                 var session = new JiraSession(JiraSession.Basic(site));
 
                 var context = session.Statement("Comments", "SELECT * FROM Comments");
-                new SelectOperation().uZ(context);
+                new SelectOperation().RunStep(context);
 
                 Assert.Equal(new[] { "first comment", "second comment" }, context.Rows.Select(r => r.GetValue("Body")));
                 Assert.Equal((string)second["key"], context.Rows[1].GetValue("IssueKey"));
@@ -74,7 +74,7 @@ namespace BackEnd.Tests.bj210Q {
                 site.Collections["user"].Add(new Newtonsoft.Json.Linq.JObject { ["key"] = "jdoe", ["name"] = "jdoe", ["displayName"] = "J. Doe", ["active"] = true });
                 var session = new JiraSession(JiraSession.Basic(site));
                 var context = session.Statement("Users", "SELECT * FROM Users");
-                new SelectOperation().uZ(context);
+                new SelectOperation().RunStep(context);
                 Assert.Equal(new[] { "admin", "jdoe" }, context.Rows.Select(r => r.GetValue("Name")));
                 Assert.Contains(site.Requests, r => r.StartsWith("GET /rest/api/2/user/search?") && r.Contains("username=."));
             }
@@ -87,7 +87,7 @@ namespace BackEnd.Tests.bj210Q {
                 site.AddIssue("XYZ", "two");
                 var session = new JiraSession(JiraSession.Basic(site));
                 var context = session.Statement("Projects", "SELECT * FROM Projects");
-                new SelectOperation().uZ(context);
+                new SelectOperation().RunStep(context);
                 Assert.Equal(new[] { "ABC", "XYZ" }, context.Rows.Select(r => r.GetValue("Key")));
                 Assert.Contains(site.Requests, r => r.StartsWith("GET /rest/api/2/project?expand="));
             }
