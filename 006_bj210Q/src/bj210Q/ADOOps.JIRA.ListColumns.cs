@@ -13,8 +13,8 @@ namespace bj210Q
 		{
 			// The tables below get their columns from the internal schema files returned by BY,
 			// not from the service's field list.
-			bool isInternalTable = StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).E, "Users") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).E, "Attachments") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).E, "Projects") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).E, "Comments") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).E, "Watchers") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).E, "Worklogs") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).E, "IssueChangeLogs") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).E, "Roles") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).E, "FavouriteFilters") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).E, "Filters") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).E, "TimeTrackingProviders") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).E, "IssueCustomFieldOptions");
-			bool isIssues= StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).E, "Issues");
+			bool isInternalTable = StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).TableName, "Users") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).TableName, "Attachments") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).TableName, "Projects") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).TableName, "Comments") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).TableName, "Watchers") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).TableName, "Worklogs") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).TableName, "IssueChangeLogs") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).TableName, "Roles") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).TableName, "FavouriteFilters") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).TableName, "Filters") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).TableName, "TimeTrackingProviders") || StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).TableName, "IssueCustomFieldOptions");
+			bool isIssues= StringUtil.EqualsIgnoreCase (((RestOperation)(object)this).TableName, "Issues");
 			bool check=!isInternalTable;
 			if (!check) {
 				this.h ();
@@ -33,8 +33,8 @@ namespace bj210Q
 		{
 			// The field endpoint returns both system and custom fields, so Issues columns follow
 			// the instance's configuration.
-			this.cgl=this.N + "field";
-			this.cgn.j (new xAE (this.o));
+			this.Url=this.BaseUrl + "field";
+			this.Handler.j (new xAE (this.o));
 		}
 
 		public override void AB (ValueRow row)

@@ -9,8 +9,8 @@ namespace bj210Q
 		{
 			// "myself" returns the signed-in user, so a successful call proves the credentials
 			// work. The flag stops a 404 from being reported as a missing row.
-			this.cgl = this.N + "myself";
-			this.cgk.SetValue ("IsTestConnection", "true");
+			this.Url = this.BaseUrl + "myself";
+			this.Settings.SetValue ("IsTestConnection", "true");
 		}
 	}
 }

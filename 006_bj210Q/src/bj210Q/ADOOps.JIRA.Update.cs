@@ -8,10 +8,10 @@ namespace bj210Q
 		public override void Bk ()
 		{
 			((RestOperation)(object)this).s.t ();
-			this.cgl = this.N + ((RestOperation)(object)this).s.n ();
+			this.Url = this.BaseUrl + ((RestOperation)(object)this).s.n ();
 			// Sprints are updated with POST; every other table uses PUT.
-			this.cgm = (StringUtil.EqualsIgnoreCase (this.E, "Sprints") ? "post" : "put");
-			this.cgk.SetValue ("postdata", this.I (((JqlQueryBuilder)(object)((RestOperation)(object)this).s).ckl, this.E, true, false, this.cgi));
+			this.Method = (StringUtil.EqualsIgnoreCase (this.TableName, "Sprints") ? "post" : "put");
+			this.Settings.SetValue ("postdata", this.I (((JqlQueryBuilder)(object)((RestOperation)(object)this).s).ckl, this.TableName, true, false, this.Context));
 			this.F = true;
 		}
 

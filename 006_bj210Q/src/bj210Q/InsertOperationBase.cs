@@ -17,27 +17,27 @@ namespace bj210Q {
         public override void RunStep(OperationContext context) {
             Bm(context);
             Be();
-            cgm = "post";
-            var insert = cgj == null ? null : cgj.GetInsert();
+            Method = "post";
+            var insert = Query == null ? null : Query.GetInsert();
             if (insert != null && insert.GetValues().Size() > 1) {
                 // Several VALUES rows are read as the rows of a query of the insert's own columns.
                 var select = new SqlSelectStatement();
                 select.SetColumns(insert.GetColumns());
                 insert.SetSelect(select);
                 BF(new SubQueryRows(SubConnection.Names(insert), SubConnection.Rows(insert)));
-                ChangeResult.v(cgi, insert.GetValues().Size());
+                ChangeResult.v(Context, insert.GetValues().Size());
                 return;
             }
             if (insert != null && insert.GetSelect() != null) {
-                var rows = W.uB().v(new SqlTable(insert.GetSelect().GetTableName()));
+                var rows = Connection.uB().v(new SqlTable(insert.GetSelect().GetTableName()));
                 BF(rows);
-                ChangeResult.v(cgi, rows.Count);
+                ChangeResult.v(Context, rows.Count);
                 return;
             }
             Bk();
             Execute();
-            ChangeResult.v(cgi, Math.Max(1, F.wT()));
-            ChangeResult.b(cgi, F);
+            ChangeResult.v(Context, Math.Max(1, F.wT()));
+            ChangeResult.b(Context, F);
         }
     }
 }

@@ -23,17 +23,17 @@ namespace bj210Q
 
 		public override void BC ()
 		{
-			this.cache = kDq.X (this.cgi);
+			this.cache = kDq.X (this.Context);
 			this.BS ();
-			this.cgi.SetObject ("OpSettings", this.Y);
-			this.cgi.VY ((IOperationStep)this.cgn, this.cgk, (nk)this, (ValueRow)null);
+			this.Context.SetObject ("OpSettings", this.Y);
+			this.Context.VY ((IOperationStep)this.Handler, this.Settings, (nk)this, (ValueRow)null);
 		}
 
 		protected internal override void BS ()
 		{
-			this.repeatElement = this.cgk.GetValue ("RepeatElement");
-			this.isWorklogs = StringUtil.EqualsIgnoreCase (base.E, "Worklogs");
-			this.isSearch = (StringUtil.ToBool (this.cgk.GetValue ("IsSearch"), false) || StringUtil.ToBool (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
+			this.repeatElement = this.Settings.GetValue ("RepeatElement");
+			this.isWorklogs = StringUtil.EqualsIgnoreCase (base.TableName, "Worklogs");
+			this.isSearch = (StringUtil.ToBool (this.Settings.GetValue ("IsSearch"), false) || StringUtil.ToBool (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
 			bool skip=StringUtil.IsNullOrEmpty (base.G);
 			string[] parts;
 			if (!skip) {
@@ -52,7 +52,7 @@ namespace bj210Q
 					QueryBuilder query = ((RestOperation)(object)this).s;
 					string[] sqlParts = new string[5];
 					sqlParts [0] = "SELECT * FROM ";
-					sqlParts [1] = base.E;
+					sqlParts [1] = base.TableName;
 					sqlParts [2] = " WHERE IssueId='";
 					// Single quotes are doubled so the issue id stays one SQL string literal.
 					sqlParts [3] = parts [2].Replace ("'", "''");
@@ -60,35 +60,35 @@ namespace bj210Q
 					query.t (EvdeFen.Sql.SqlParser.Parse (string.Concat (sqlParts)).GetStatement ());
 				}
 			}
-			((JqlQueryBuilder)(object)((RestOperation)(object)this).s).LW (StringUtil.ToBool (W.GetConnectionProperty ("IncludeCustomFields"), false));
+			((JqlQueryBuilder)(object)((RestOperation)(object)this).s).LW (StringUtil.ToBool (Connection.GetConnectionProperty ("IncludeCustomFields"), false));
 			((JqlQueryBuilder)(object)((RestOperation)(object)this).s).Lh (this.isSearch);
 			((JqlQueryBuilder)(object)((RestOperation)(object)this).s).LC (StringUtil.ToBool (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
-			skip=StringUtil.IsNullOrEmpty (this.cgk.GetValue ("JiraTableCode"));
+			skip=StringUtil.IsNullOrEmpty (this.Settings.GetValue ("JiraTableCode"));
 			if (!skip) {
-				((RestOperation)(object)this).s.ph (this.cgk.GetValue ("JiraTableCode"));
+				((RestOperation)(object)this).s.ph (this.Settings.GetValue ("JiraTableCode"));
 			}
 			base.BS ();
 		}
 
 		public override void BB ()
 		{
-			this.cgl = this.N + ((RestOperation)(object)this).s.n ();
+			this.Url = this.BaseUrl + ((RestOperation)(object)this).s.n ();
 			this.isSearch = ((JqlQueryBuilder)(object)((RestOperation)(object)this).s).W ();
 			this.alternatePaging = ((JqlQueryBuilder)(object)((RestOperation)(object)this).s).a ();
 			((RestOperation)(object)this).a = this.P (this.alternatePaging, this.isSearch, ((JqlQueryBuilder)(object)((RestOperation)(object)this).s).C);
 			bool skip=!((JqlQueryBuilder)(object)((RestOperation)(object)this).s).f ();
 			if (!skip) {
-				this.cgm = "post";
-				this.cgk.SetValue ("postdata", ((JqlQueryBuilder)(object)((RestOperation)(object)this).s).n ());
+				this.Method = "post";
+				this.Settings.SetValue ("postdata", ((JqlQueryBuilder)(object)((RestOperation)(object)this).s).n ());
 			}
 			this.Y.t ("/json/issues/changelog/histories/items");
 			this.Y.t ("/json/values/items");
 			// In search mode, custom field types are resolved under the sub-repeat path, because
 			// records sit inside each issue.
-			this.v (this.customFieldTypes, this.isSearch ? this.cgk.GetValue ("subrepeatelement") : ((RestOperation)(object)this).a);
-			skip=!StringUtil.EqualsIgnoreCase(base.E, "Issues");
+			this.v (this.customFieldTypes, this.isSearch ? this.Settings.GetValue ("subrepeatelement") : ((RestOperation)(object)this).a);
+			skip=!StringUtil.EqualsIgnoreCase(base.TableName, "Issues");
 			if (!skip) {
-				this.cgi.SetObject ("CustomFieldsType", this.customFieldTypes);
+				this.Context.SetObject ("CustomFieldsType", this.customFieldTypes);
 			}
 		}
 
@@ -116,10 +116,10 @@ namespace bj210Q
 				if (!skip) {
 					this.ApplyCarryOver (row);
 				}
-				this.cgi.GetOutput ().Cd (true);
-				this.cgi.GetOutput ().CZ (row.GetNames ());
-				this.cgi.GetOutput ().Bo (row.GetValues ());
-				this.cgi.PushRow ();
+				this.Context.GetOutput ().Cd (true);
+				this.Context.GetOutput ().CZ (row.GetNames ());
+				this.Context.GetOutput ().Bo (row.GetValues ());
+				this.Context.PushRow ();
 			}
 		}
 
@@ -159,7 +159,7 @@ namespace bj210Q
 					// Without totals, the next page is requested unless the response says it is
 					// the last. Users is the exception: it keeps asking until a page comes back
 					// empty.
-					skip=(isLast && (hasPaging || !StringUtil.EqualsIgnoreCase(base.E, "Users") || this.alternatePaging));
+					skip=(isLast && (hasPaging || !StringUtil.EqualsIgnoreCase(base.TableName, "Users") || this.alternatePaging));
 					if (!skip) {
 						this.chc.VL (StringUtil.FormatInt(offset+base.C));
 					}

@@ -9,9 +9,9 @@ namespace bj210Q {
 
         /// <summary>Reads the columns of the table's schema file (named by BY, else the table's own script TableName.rsd) into o.</summary>
         public void h() {
-            string file = (string)BY().O(((RestOperation)this).E.ToLowerInvariant());
-            if (file == null && RsdSchema.Exists(((RestOperation)this).E + ".rsd")) {
-                file = ((RestOperation)this).E + ".rsd";
+            string file = (string)BY().O(((RestOperation)this).TableName.ToLowerInvariant());
+            if (file == null && RsdSchema.Exists(((RestOperation)this).TableName + ".rsd")) {
+                file = ((RestOperation)this).TableName + ".rsd";
             }
             if (file != null) {
                 foreach (var column in RsdSchema.Columns(file)) {
@@ -23,13 +23,13 @@ namespace bj210Q {
         /// <summary>Pushes the columns in o as result rows.</summary>
         public void E() {
             foreach (var column in o) {
-                cgi.SetOutputValue("ColumnName", column.u);
-                cgi.SetOutputValue("DataType", column.A);
-                cgi.SetOutputValue("ReadOnly", column.cgs ? "true" : "false");
+                Context.SetOutputValue("ColumnName", column.u);
+                Context.SetOutputValue("DataType", column.A);
+                Context.SetOutputValue("ReadOnly", column.cgs ? "true" : "false");
                 foreach (var key in column.ExtraNames) {
-                    cgi.SetOutputValue(key, (string)column.MF().O(key));
+                    Context.SetOutputValue(key, (string)column.MF().O(key));
                 }
-                cgi.PushRow();
+                Context.PushRow();
             }
         }
 
@@ -44,7 +44,7 @@ namespace bj210Q {
         /// <summary>A table with a script of its own (TableName.rsd) has its columns in the script's info.</summary>
         public override void RunStep(OperationContext context) {
             Bm(context);
-            if (RsdSchema.Exists(((RestOperation)this).E + ".rsd")) {
+            if (RsdSchema.Exists(((RestOperation)this).TableName + ".rsd")) {
                 h();
                 E();
                 return;

@@ -17,7 +17,7 @@ namespace bj210Q {
                     j.Add(table);
                 }
             }
-            ListedTable.Push(cgi, j);
+            ListedTable.Push(Context, j);
         }
     }
 }

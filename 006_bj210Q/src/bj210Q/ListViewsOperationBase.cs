@@ -15,7 +15,7 @@ namespace bj210Q {
                     H.Add(view);
                 }
             }
-            ListedTable.Push(cgi, H);
+            ListedTable.Push(Context, H);
         }
     }
 }

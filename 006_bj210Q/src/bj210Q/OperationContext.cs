@@ -38,8 +38,8 @@ namespace bj210Q {
             var operation = owner as RestOperation;
             if (operation != null) {
                 requestSettings = requestSettings.Copy();
-                requestSettings.SetValue("url", operation.cgl);
-                requestSettings.SetValue("requesttype", operation.cgm);
+                requestSettings.SetValue("url", operation.Url);
+                requestSettings.SetValue("requesttype", operation.Method);
                 requestSettings.SetValue("repeatelementxpath", operation.a);
             }
             foreach (var result in RunAndCollect(handler, requestSettings)) {

@@ -20,64 +20,64 @@ namespace bj210Q {
             };
             RestOperation.cgg = new string[] { "/json/errors" };
             base.Bm(context);
-            if (!StringUtil.IsNullOrEmpty(cgk.GetValue("user")) && !StringUtil.IsNullOrEmpty(cgk.GetValue("password"))) {
-                cgk.SetValue("api_key", StringUtil.ToBase64(cgk.GetValue("user") + ":" + cgk.GetValue("password")));
+            if (!StringUtil.IsNullOrEmpty(Settings.GetValue("user")) && !StringUtil.IsNullOrEmpty(Settings.GetValue("password"))) {
+                Settings.SetValue("api_key", StringUtil.ToBase64(Settings.GetValue("user") + ":" + Settings.GetValue("password")));
             }
-            useOAuth2 = (StringUtil.EqualsIgnoreCase(cgk.GetValue("AuthScheme"), "OAUTH") || StringUtil.EqualsIgnoreCase(cgk.GetValue("AuthScheme"), "AUTO")) && StringUtil.EqualsIgnoreCase(cgk.GetValue("OAuthVersion"), "2.0");
+            useOAuth2 = (StringUtil.EqualsIgnoreCase(Settings.GetValue("AuthScheme"), "OAUTH") || StringUtil.EqualsIgnoreCase(Settings.GetValue("AuthScheme"), "AUTO")) && StringUtil.EqualsIgnoreCase(Settings.GetValue("OAuthVersion"), "2.0");
             string operationName = context.GetSetting("operationName");
             bool isOAuthOperation = StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAccessToken") || StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAuthorizationURL") || StringUtil.EqualsIgnoreCase(operationName, "RefreshOAuthAccessToken");
-            N = useOAuth2 && !isOAuthOperation ? "https://api.atlassian.com/ex/jira/" + GetOAuth2AccessTokenStep.P(context, cgk, cgk.GetValue("token")) : cgk.GetValue("url");
-            if (cgj != null && !cgj.IsStoredProcedure() && base.s != null) {
-                ((JqlQueryBuilder)base.s).LA(GetTimezone(cgi, cgk, N));
+            BaseUrl = useOAuth2 && !isOAuthOperation ? "https://api.atlassian.com/ex/jira/" + GetOAuth2AccessTokenStep.P(context, Settings, Settings.GetValue("token")) : Settings.GetValue("url");
+            if (Query != null && !Query.IsStoredProcedure() && base.s != null) {
+                ((JqlQueryBuilder)base.s).LA(GetTimezone(Context, Settings, BaseUrl));
             }
-            N += GetApiPath(E);
-            cgk.SetValue("TableName", E);
-            cgk.SetValue("BaseApiUrl", N);
-            T = StringUtil.ToBool(cgk.GetValue("IsCloudInstance"), false);
+            BaseUrl += GetApiPath(TableName);
+            Settings.SetValue("TableName", TableName);
+            Settings.SetValue("BaseApiUrl", BaseUrl);
+            T = StringUtil.ToBool(Settings.GetValue("IsCloudInstance"), false);
         }
         
         public override void BA() {
-            cgn = new JiraRequestStep();
+            Handler = new JiraRequestStep();
             this.U = new kZL();
             base.s = new JqlQueryBuilder();
         }
         
         public override void Be() {
             base.Be();
-            tableInfo = OperationHelpers.t(cgi, E, true);
-            if (StringUtil.IsNullOrEmpty(cgk.GetValue("RepeatElement")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("RepeatElement"))) {
-                cgk.SetValue("RepeatElement", tableInfo.GetExtraInfo("RepeatElement"));
+            tableInfo = OperationHelpers.t(Context, TableName, true);
+            if (StringUtil.IsNullOrEmpty(Settings.GetValue("RepeatElement")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("RepeatElement"))) {
+                Settings.SetValue("RepeatElement", tableInfo.GetExtraInfo("RepeatElement"));
             }
-            if (StringUtil.IsNullOrEmpty(cgk.GetValue("SubRepeatElement")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("SubRepeatElement"))) {
-                cgk.SetValue("SubRepeatElement", tableInfo.GetExtraInfo("SubRepeatElement"));
+            if (StringUtil.IsNullOrEmpty(Settings.GetValue("SubRepeatElement")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("SubRepeatElement"))) {
+                Settings.SetValue("SubRepeatElement", tableInfo.GetExtraInfo("SubRepeatElement"));
             }
-            if (StringUtil.IsNullOrEmpty(cgk.GetValue("IsSearch")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("IsSearch"))) {
-                cgk.SetValue("IsSearch", tableInfo.GetExtraInfo("IsSearch"));
+            if (StringUtil.IsNullOrEmpty(Settings.GetValue("IsSearch")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("IsSearch"))) {
+                Settings.SetValue("IsSearch", tableInfo.GetExtraInfo("IsSearch"));
             }
-            if (StringUtil.IsNullOrEmpty(cgk.GetValue("CloudXPath")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("CloudXPath"))) {
-                cgk.SetValue("CloudXPath", tableInfo.GetExtraInfo("CloudXPath"));
+            if (StringUtil.IsNullOrEmpty(Settings.GetValue("CloudXPath")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("CloudXPath"))) {
+                Settings.SetValue("CloudXPath", tableInfo.GetExtraInfo("CloudXPath"));
             }
-            if (StringUtil.IsNullOrEmpty(cgk.GetValue("XPath")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("XPath"))) {
-                cgk.SetValue("XPath", tableInfo.GetExtraInfo("XPath"));
+            if (StringUtil.IsNullOrEmpty(Settings.GetValue("XPath")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("XPath"))) {
+                Settings.SetValue("XPath", tableInfo.GetExtraInfo("XPath"));
             }
             if (base.s != null) {
-                N = cgk.GetValue("url") + GetApiPath(E);
-                T = StringUtil.ToBool(cgk.GetValue("IsCloudInstance"), false);
+                BaseUrl = Settings.GetValue("url") + GetApiPath(TableName);
+                T = StringUtil.ToBool(Settings.GetValue("IsCloudInstance"), false);
                 ((JqlQueryBuilder)base.s).ckm = T;
-                ((JqlQueryBuilder)base.s).LQ(StringUtil.ToBool(cgk.GetValue("notifyUsers"), true));
-                ((JqlQueryBuilder)base.s).Ls(StringUtil.ToBool(cgk.GetValue("UseDefaultOrderBy"), true));
+                ((JqlQueryBuilder)base.s).LQ(StringUtil.ToBool(Settings.GetValue("notifyUsers"), true));
+                ((JqlQueryBuilder)base.s).Ls(StringUtil.ToBool(Settings.GetValue("UseDefaultOrderBy"), true));
             }
         }
         
         protected internal override void BQ() {
             base.BQ();
-            if (cgn != null) {
-                if (StringUtil.EqualsIgnoreCase(E, "ProjectRoles")) {
-                    cgn.E(typeof(ProjectRolesHandler), RowHandlerKinds.sY.Custom);
-                } else if (StringUtil.EqualsIgnoreCase(E, "Issues")) {
-                    cgn.E(typeof(kZZ), RowHandlerKinds.sY.Custom);
-                } else if (StringUtil.EqualsIgnoreCase(E, "IssueCustomFields")) {
-                    cgn.E(typeof(xAx), RowHandlerKinds.sY.Custom);
+            if (Handler != null) {
+                if (StringUtil.EqualsIgnoreCase(TableName, "ProjectRoles")) {
+                    Handler.E(typeof(ProjectRolesHandler), RowHandlerKinds.sY.Custom);
+                } else if (StringUtil.EqualsIgnoreCase(TableName, "Issues")) {
+                    Handler.E(typeof(kZZ), RowHandlerKinds.sY.Custom);
+                } else if (StringUtil.EqualsIgnoreCase(TableName, "IssueCustomFields")) {
+                    Handler.E(typeof(xAx), RowHandlerKinds.sY.Custom);
                 }
             }
         }
@@ -94,7 +94,7 @@ namespace bj210Q {
                     relativePath = StringUtil.LowerFirst(field.s.GetColumnName());
                 }
                 string target = "/JSON/" + relativePath;
-                if (useDocumentFormat && T && StringUtil.EqualsIgnoreCase(E, "Issues")) {
+                if (useDocumentFormat && T && StringUtil.EqualsIgnoreCase(TableName, "Issues")) {
                     if (StringUtil.EqualsIgnoreCase(field.s.GetColumnName(), "Description") || StringUtil.EqualsIgnoreCase(field.s.GetColumnName(), "Environment")) {
                         AddDocumentField(json, field.s.GetColumnName().ToLower(), field.G);
                     } else if (StringUtil.EqualsIgnoreCase(field.s.GetExtraInfo("other:customFieldType"), "textarea")) {
@@ -232,7 +232,7 @@ namespace bj210Q {
         protected internal FMq<string> BuildBulkUpdates(SubQueryRows rows) {
             FMq<string> batches = new FMq<string>();
             JsonPathDocument batch = new JsonPathDocument();
-            InsertSelectColumns mapping = new InsertSelectColumns(rows, cgj.GetInsert().GetSelect().GetColumns(), cgj.GetInsert().GetColumns(), cgj.GetInsert().GetTable(), (EvdeFen.Sql.IDataConnection)W);
+            InsertSelectColumns mapping = new InsertSelectColumns(rows, Query.GetInsert().GetSelect().GetColumns(), Query.GetInsert().GetColumns(), Query.GetInsert().GetTable(), (EvdeFen.Sql.IDataConnection)Connection);
             string[] sourceNames = mapping.j;
             EvdeFen.Sql.ColumnInfo[] targetColumns = mapping.Y;
             int count = 0;
@@ -246,7 +246,7 @@ namespace bj210Q {
                         fields.Add(field);
                     }
                 }
-                string issueJson = I(fields, E, false, true, cgi);
+                string issueJson = I(fields, TableName, false, true, Context);
                 batch.v("/JSON/issueUpdates[" + count + "]", issueJson, JsonTypeCodes<kW>.agu);
                 count++;
                 if (count == 50) {
@@ -270,10 +270,10 @@ namespace bj210Q {
         }
         
         protected internal string GetFileName() {
-            if (!StringUtil.IsNullOrEmpty(cgk.GetValue("Name"))) {
-                return cgk.GetValue("name");
+            if (!StringUtil.IsNullOrEmpty(Settings.GetValue("Name"))) {
+                return Settings.GetValue("name");
             }
-            string filePath = cgk.GetValue("FilePath");
+            string filePath = Settings.GetValue("FilePath");
             if (StringUtil.IsNullOrEmpty(filePath)) {
                 throw ErrorFactory.s("500", "Column '{0}' or '{1}' is required.", new object[] { "FilePath", "Name" });
             }
@@ -295,38 +295,38 @@ namespace bj210Q {
             if (isSingleObject) {
                 return "/json";
             }
-            if (T && !StringUtil.IsNullOrEmpty(cgk.GetValue("CloudXPath"))) {
-                return cgk.GetValue("CloudXPath");
+            if (T && !StringUtil.IsNullOrEmpty(Settings.GetValue("CloudXPath"))) {
+                return Settings.GetValue("CloudXPath");
             }
-            if (!StringUtil.IsNullOrEmpty(cgk.GetValue("XPath"))) {
-                return cgk.GetValue("XPath");
+            if (!StringUtil.IsNullOrEmpty(Settings.GetValue("XPath"))) {
+                return Settings.GetValue("XPath");
             }
             return "/json";
         }
         
         protected internal void RegisterXPaths(LookupMap<string, KG> customFields, string repeatXPath) {
-            RestOperation.j(cgk, "__total", "/json/total");
-            RestOperation.j(cgk, "__isLast", "/json/isLast");
-            if (StringUtil.EqualsIgnoreCase(E, "Audit")) {
-                RestOperation.j(cgk, "__startat", "/json/offset");
-                RestOperation.j(cgk, "__maxresults", "/json/limit");
+            RestOperation.j(Settings, "__total", "/json/total");
+            RestOperation.j(Settings, "__isLast", "/json/isLast");
+            if (StringUtil.EqualsIgnoreCase(TableName, "Audit")) {
+                RestOperation.j(Settings, "__startat", "/json/offset");
+                RestOperation.j(Settings, "__maxresults", "/json/limit");
             } else {
-                RestOperation.j(cgk, "__startat", "/json/startAt");
-                RestOperation.j(cgk, "__maxresults", "/json/maxResults");
+                RestOperation.j(Settings, "__startat", "/json/startAt");
+                RestOperation.j(Settings, "__maxresults", "/json/maxResults");
             }
             string nestedPath = null;
-            if (StringUtil.EqualsIgnoreCase(E, "comments")) {
+            if (StringUtil.EqualsIgnoreCase(TableName, "comments")) {
                 nestedPath = "/json/issues/fields/comment/";
-            } else if (StringUtil.EqualsIgnoreCase(E, "issuechangelogs")) {
+            } else if (StringUtil.EqualsIgnoreCase(TableName, "issuechangelogs")) {
                 nestedPath = "/json/issues/changelog/";
-            } else if (StringUtil.EqualsIgnoreCase(E, "worklogs")) {
+            } else if (StringUtil.EqualsIgnoreCase(TableName, "worklogs")) {
                 nestedPath = "/json/issues/fields/worklog/";
-            } else if (StringUtil.EqualsIgnoreCase(E, "attachments")) {
+            } else if (StringUtil.EqualsIgnoreCase(TableName, "attachments")) {
                 nestedPath = "/json/issues/fields/attachment/";
             }
             if (nestedPath != null) {
-                RestOperation.j(cgk, "tableTotal", nestedPath + "total");
-                RestOperation.j(cgk, "tableMax", nestedPath + "maxResults");
+                RestOperation.j(Settings, "tableTotal", nestedPath + "total");
+                RestOperation.j(Settings, "tableMax", nestedPath + "maxResults");
             }
             EvdeFen.Sql.ColumnInfo[] columns = base.v.f();
             foreach (EvdeFen.Sql.ColumnInfo column in columns) {
@@ -338,9 +338,9 @@ namespace bj210Q {
                 } else {
                     string relativePath = column.GetExtraInfo("other:relativexpath");
                     if (!StringUtil.IsNullOrEmpty(relativePath)) {
-                        RestOperation.j(cgk, column.GetColumnName(), repeatXPath + "/" + relativePath);
+                        RestOperation.j(Settings, column.GetColumnName(), repeatXPath + "/" + relativePath);
                     } else if (!StringUtil.IsNullOrEmpty(column.GetExtraInfo("other:absolutexpath"))) {
-                        RestOperation.j(cgk, column.GetColumnName(), column.GetExtraInfo("other:absolutexpath"));
+                        RestOperation.j(Settings, column.GetColumnName(), column.GetExtraInfo("other:absolutexpath"));
                     }
                 }
             }
@@ -424,14 +424,14 @@ namespace bj210Q {
         
         public virtual void BL(OperationContext context) {
             Bm(context);
-            cgm = "delete";
+            Method = "delete";
             ((RestOperation)this).a = "/";
         }
         
         public virtual void Bw() {
-            if (cgj.GetDelete().GetSelect() != null) {
-                selectTableName = cgj.GetDelete().GetSelect().GetTableName();
-                subConnection = W.uB();
+            if (Query.GetDelete().GetSelect() != null) {
+                selectTableName = Query.GetDelete().GetSelect().GetTableName();
+                subConnection = Connection.uB();
                 SubQueryRows rows;
                 try {
                     rows = StringUtil.IsNullOrEmpty(selectTableName) ? null : subConnection.v(new EvdeFen.Sql.SqlTable(selectTableName));
@@ -444,19 +444,19 @@ namespace bj210Q {
             else {
                 this.Bk();
             }
-            if (cgn != null) {
-                Y.Iq(cgl);
+            if (Handler != null) {
+                Y.Iq(Url);
                 Y.t(((RestOperation)this).a);
-                Y.b(cgm);
-                y((IOperationStep)cgn, cgk, (nk)this, Y);
+                Y.b(Method);
+                y((IOperationStep)Handler, Settings, (nk)this, Y);
             }
             if (subConnection != null) {
                 OperationHelpers.Aj(resultColumns, subConnection, deletedRows);
             } else if (this.F.wT() > 0) {
-                ChangeResult.v(cgi, this.F.wT());
-                ChangeResult.b(cgi, this.F);
+                ChangeResult.v(Context, this.F.wT());
+                ChangeResult.b(Context, this.F);
             } else if (hasAffectedRow) {
-                ChangeResult.v(cgi, 1);
+                ChangeResult.v(Context, 1);
             }
         }
         
@@ -477,7 +477,7 @@ namespace bj210Q {
         }
         
         public virtual void BJ(ValueRow row) {
-            cgi.PushRow();
+            Context.PushRow();
         }
         
         public string GetResultName() {

@@ -3,49 +3,49 @@ using EvdeFen.Sql;
 
 namespace bj210Q {
     /// <summary>
-    /// The REST operation base. Bm takes the context's settings (cgk), table (E), query (cgj) and
-    /// connection (W) and lets the subclass create its handlers (BA); Execute sends cgm to cgl
-    /// through the result handler cgn and hands each row to BJ.
+    /// The REST operation base. Bm takes the context's Settings, TableName, Query and
+    /// Connection and lets the subclass create its handlers (BA); Execute sends Method to Url
+    /// through the result Handler and hands each row to BJ.
     /// </summary>
     abstract class RestOperation : IOperationStep {
         public static string[] B;
         public static string[] cgg;
-        public string N;
-        public string E;
-        public string cgl;
-        public string cgm = "get";
+        public string BaseUrl;
+        public string TableName;
+        public string Url;
+        public string Method = "get";
         public string a = "/json";
         public QueryBuilder s;
-        public ValueRow cgk;
-        public OperationContext cgi;
-        public SqlParser cgj;
-        public RestRequestStep cgn;
+        public ValueRow Settings;
+        public OperationContext Context;
+        public SqlParser Query;
+        public RestRequestStep Handler;
         public TableSettings U;
         public TableColumns v = new TableColumns();
         public RestRequest Y = new RestRequest();
         public FMq<ValueRow> F = new FMq<ValueRow>();
-        public JiraDataConnection W;
-        protected internal bool k;
+        public JiraDataConnection Connection;
+        protected internal bool UseOAuth2;
 
         public virtual void Bm(OperationContext context) {
-            cgi = context;
-            cgk = context.GetSettings();
-            E = StringUtil.ValueOrDefault(cgk.GetValue("TableName"), cgk.GetValue("table"));
-            cgj = context.GetObject("query") as SqlParser;
-            W = context.GetObject("connection") as JiraDataConnection;
-            k = StringUtil.EqualsIgnoreCase(cgk.GetValue("OAuthVersion"), "2.0");
+            Context = context;
+            Settings = context.GetSettings();
+            TableName = StringUtil.ValueOrDefault(Settings.GetValue("TableName"), Settings.GetValue("table"));
+            Query = context.GetObject("query") as SqlParser;
+            Connection = context.GetObject("connection") as JiraDataConnection;
+            UseOAuth2 = StringUtil.EqualsIgnoreCase(Settings.GetValue("OAuthVersion"), "2.0");
             BA();
             if (U != null) {
-                U.uQ(context, W, cgk);
+                U.uQ(context, Connection, Settings);
             }
-            if (s != null && cgj != null && !cgj.IsStoredProcedure()) {
-                v = OperationHelpers.E(context, E);
+            if (s != null && Query != null && !Query.IsStoredProcedure()) {
+                v = OperationHelpers.E(context, TableName);
                 s.K(v);
-                s.pp(cgj.GetStatementType());
-                s.ph(E);
-                s.t(Values(cgj.GetStatement()));
-                if (cgj.GetStatementType() == StatementType.SELECT) {
-                    Inputs(cgj.GetStatement().GetCriteria());
+                s.pp(Query.GetStatementType());
+                s.ph(TableName);
+                s.t(Values(Query.GetStatement()));
+                if (Query.GetStatementType() == StatementType.SELECT) {
+                    Inputs(Query.GetStatement().GetCriteria());
                 }
             }
         }
@@ -69,9 +69,9 @@ namespace bj210Q {
                 return;
             }
             ColumnInfo info = v.Find(column.GetColumnName());
-            if (info != null && !StringUtil.IsNullOrEmpty(info.GetExtraInfo("other:urlname")) && cgk.GetValue(info.GetColumnName()) == null) {
+            if (info != null && !StringUtil.IsNullOrEmpty(info.GetExtraInfo("other:urlname")) && Settings.GetValue(info.GetColumnName()) == null) {
                 var value = criteria.GetRight().Evaluate();
-                cgk.SetValue(info.GetColumnName(), value == null || value.IsNull() ? null : value.GetValueAsString());
+                Settings.SetValue(info.GetColumnName(), value == null || value.IsNull() ? null : value.GetValueAsString());
             }
         }
 
@@ -98,9 +98,9 @@ namespace bj210Q {
         public virtual void Bk() { }
         /// <summary>A row of the reply: pushed as a result row.</summary>
         public virtual void BJ(ValueRow row) {
-            cgi.GetOutput().CZ(row.GetNames());
-            cgi.GetOutput().Bo(row.GetValues());
-            cgi.PushRow();
+            Context.GetOutput().CZ(row.GetNames());
+            Context.GetOutput().Bo(row.GetValues());
+            Context.PushRow();
         }
         public virtual void AB(ValueRow row) { }
 
@@ -119,25 +119,25 @@ namespace bj210Q {
 
         /// <summary>Sends the request described by request through handler, with settings.</summary>
         public void y(IOperationStep handler, ValueRow settings, nk owner, RestRequest request) {
-            cgi.SetObject("OpSettings", request);
+            Context.SetObject("OpSettings", request);
             settings.SetValue("url", request.uV());
             settings.SetValue("requesttype", request.O());
-            foreach (var row in cgi.RunAndCollect(handler, settings)) {
+            foreach (var row in Context.RunAndCollect(handler, settings)) {
                 AB(row);
             }
         }
 
-        /// <summary>Sends cgm to cgl and gives each row of the reply to BJ.</summary>
+        /// <summary>Sends Method to Url and gives each row of the reply to BJ.</summary>
         protected internal void Execute() {
-            Y.Iq(cgl);
-            Y.b(cgm);
+            Y.Iq(Url);
+            Y.b(Method);
             Y.t(a);
-            cgi.SetObject("OpSettings", Y);
-            ValueRow settings = cgk.Copy();
-            settings.SetValue("url", cgl);
-            settings.SetValue("requesttype", cgm);
-            settings.SetValue("repeatelementxpath", StringUtil.ValueOrDefault(cgk.GetValue("repeatelementxpath"), a));
-            foreach (var row in cgi.RunAndCollect(cgn, settings)) {
+            Context.SetObject("OpSettings", Y);
+            ValueRow settings = Settings.Copy();
+            settings.SetValue("url", Url);
+            settings.SetValue("requesttype", Method);
+            settings.SetValue("repeatelementxpath", StringUtil.ValueOrDefault(Settings.GetValue("repeatelementxpath"), a));
+            foreach (var row in Context.RunAndCollect(Handler, settings)) {
                 BJ(row);
             }
         }

@@ -15,8 +15,8 @@ namespace bj210Q {
             s.cgr = C;
             s.cgq = StringUtil.IsNullOrEmpty(G) ? "0" : G;
             T = s.cgq;
-            if (s.C == null && cgj != null) {
-                s.t(cgj.GetStatement());
+            if (s.C == null && Query != null) {
+                s.t(Query.GetStatement());
             }
             s.t();
             BB();
@@ -51,7 +51,7 @@ namespace bj210Q {
             BQ();
             G = token;
             A = 0;
-            C = StringUtil.ToInt(cgk.GetValue("PageSize"), C);
+            C = StringUtil.ToInt(Settings.GetValue("PageSize"), C);
             BC();
         }
 

@@ -248,8 +248,8 @@ namespace bj210Q
             ((RestOperation)this).s.t();
             // The statement must be built by t() before n() is read, since the URL suffix comes
             // from the built statement.
-            this.cgl = this.N + ((RestOperation)this).s.n();
-            this.cgk.SetValue("postdata", this.I(((JqlQueryBuilder)((RestOperation)this).s).ckl, this.E, false, false, this.cgi));
+            this.Url = this.BaseUrl + ((RestOperation)this).s.n();
+            this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)((RestOperation)this).s).ckl, this.TableName, false, false, this.Context));
             this.I = true;
         }
     }
@@ -259,68 +259,68 @@ namespace bj210Q
         public void RunStep(OperationContext context) {
         
             this.Bm(context);
-            this.cgk.SetValue("IsStoredProcedure", "true");
+            this.Settings.SetValue("IsStoredProcedure", "true");
             // Routes a stored-procedure name to its handler; an unrecognised name falls through
             // every branch and no handler is queued.
             string operationName = context.GetSetting("operationName");
-            this.W.E(context.GetSetting("constraintType"), operationName);
+            this.Connection.E(context.GetSetting("constraintType"), operationName);
         
             if(StringUtil.EqualsIgnoreCase(operationName, "ChangeIssueStatus")) {
             
-                context.RunAndPush(new ChangeIssueStatusOperation(), this.cgk);
+                context.RunAndPush(new ChangeIssueStatusOperation(), this.Settings);
             } else if(StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAccessToken")) {
             
                 // Each OAuth operation picks between two handlers on this.k; the same flag also
                 // adds the audience and prompt parameters for the authorization URL.
-                if(this.k) {
+                if(this.UseOAuth2) {
                 
-                    context.RunAndPush(new GetOAuth2AccessTokenStep(), this.cgk);
+                    context.RunAndPush(new GetOAuth2AccessTokenStep(), this.Settings);
                 } else {
                 
-                    context.RunAndPush(new GetOAuth1AccessTokenStep(), this.cgk);
+                    context.RunAndPush(new GetOAuth1AccessTokenStep(), this.Settings);
                 }
             } else if(StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAuthorizationURL")) {
             
-                if(this.k) {
+                if(this.UseOAuth2) {
                 
-                    this.cgk.SetValue("param:audience", "api.atlassian.com");
-                    this.cgk.SetValue("param:prompt", "consent");
-                    context.RunAndPush(new GetOAuth2AuthorizationUrlStep(), this.cgk);
+                    this.Settings.SetValue("param:audience", "api.atlassian.com");
+                    this.Settings.SetValue("param:prompt", "consent");
+                    context.RunAndPush(new GetOAuth2AuthorizationUrlStep(), this.Settings);
                 } else {
                 
-                    context.RunAndPush(new GetOAuth1AuthorizationUrlStep(), this.cgk);
+                    context.RunAndPush(new GetOAuth1AuthorizationUrlStep(), this.Settings);
                 }
             } else if(StringUtil.EqualsIgnoreCase(operationName, "RefreshOAuthAccessToken")) {
             
-                if(this.k) {
+                if(this.UseOAuth2) {
                 
-                    context.RunAndPush(new RefreshOAuth2AccessTokenStep(), this.cgk);
+                    context.RunAndPush(new RefreshOAuth2AccessTokenStep(), this.Settings);
                 } else {
                 
-                    context.RunAndPush(new RefreshOAuth1AccessTokenStep(), this.cgk);
+                    context.RunAndPush(new RefreshOAuth1AccessTokenStep(), this.Settings);
                 }
             } else if(StringUtil.EqualsIgnoreCase(operationName, "DownloadAttachment")) {
             
                 // Attachment transfers clear the error-message encoding option before their
                 // handler is queued.
-                this.cgk.SetValue("errormessageencoding", null);
-                context.RunAndPush(new DownloadAttachmentOperation(), this.cgk);
+                this.Settings.SetValue("errormessageencoding", null);
+                context.RunAndPush(new DownloadAttachmentOperation(), this.Settings);
             } else if(StringUtil.EqualsIgnoreCase(operationName, "UploadAttachment")) {
             
-                this.cgk.SetValue("errormessageencoding", null);
-                context.RunAndPush(new UploadAttachmentOperation(), this.cgk);
+                this.Settings.SetValue("errormessageencoding", null);
+                context.RunAndPush(new UploadAttachmentOperation(), this.Settings);
             } else if(StringUtil.EqualsIgnoreCase(operationName, "CreateCustomField")) {
             
-                context.RunAndPush(new CreateCustomFieldOperation(), this.cgk);
+                context.RunAndPush(new CreateCustomFieldOperation(), this.Settings);
             } else if(StringUtil.EqualsIgnoreCase(operationName, "SelectTimeTrackingProvider")) {
             
-                context.RunAndPush(new SelectTimeTrackingProviderStep(), this.cgk);
+                context.RunAndPush(new SelectTimeTrackingProviderStep(), this.Settings);
             } else if(StringUtil.EqualsIgnoreCase(operationName, "SetTimeTrackingSettings")) {
             
-                context.RunAndPush(new SetTimeTrackingSettingsStep(), this.cgk);
+                context.RunAndPush(new SetTimeTrackingSettingsStep(), this.Settings);
             } else if(StringUtil.EqualsIgnoreCase(operationName, "GetTimeTrackingSettings")) {
             
-                context.RunAndPush(new GetTimeTrackingSettingsOperation(), this.cgk);
+                context.RunAndPush(new GetTimeTrackingSettingsOperation(), this.Settings);
             }
         }
         
@@ -337,16 +337,16 @@ namespace bj210Q
         
             // Uploads to Attachments switch to the UPLOAD method and carry the file columns as
             // options rather than as post body fields.
-            if(StringUtil.EqualsIgnoreCase(((RestOperation)this).E, "Attachments")) {
+            if(StringUtil.EqualsIgnoreCase(((RestOperation)this).TableName, "Attachments")) {
             
-                this.cgm = "UPLOAD";
-                this.CopyAttachmentColumns(this.cgj.GetStatement().GetColumns());
-                this.cgk.SetValue("filename", this.q());
+                this.Method = "UPLOAD";
+                this.CopyAttachmentColumns(this.Query.GetStatement().GetColumns());
+                this.Settings.SetValue("filename", this.q());
             }
         
             ((RestOperation)this).s.t();
-            this.cgl = ((RestOperation)this).N + ((RestOperation)this).s.n();
-            this.cgk.SetValue("postdata", this.I(((JqlQueryBuilder)((RestOperation)this).s).ckl, ((RestOperation)this).E, false, false, this.cgi));
+            this.Url = ((RestOperation)this).BaseUrl + ((RestOperation)this).s.n();
+            this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)((RestOperation)this).s).ckl, ((RestOperation)this).TableName, false, false, this.Context));
             this.N = true;
         }
         
@@ -356,21 +356,21 @@ namespace bj210Q
         /// </summary>
         public override void BF(SubQueryRows rows) {
         
-            if(StringUtil.EqualsIgnoreCase(((RestOperation)this).E, "Issues")) {
+            if(StringUtil.EqualsIgnoreCase(((RestOperation)this).TableName, "Issues")) {
             
                 // Cloud instances use the v3 REST path for bulk creation, e.g. ".../rest/api/2/"
                 // becomes ".../rest/api/3/issue/bulk".
-                if(StringUtil.ToBool(this.cgk.GetValue("IsCloudInstance"), false)) {
+                if(StringUtil.ToBool(this.Settings.GetValue("IsCloudInstance"), false)) {
                 
-                    this.cgl = StringUtil.Replace(((RestOperation)this).N, "rest/api/2", "rest/api/3") + "issue/bulk";
+                    this.Url = StringUtil.Replace(((RestOperation)this).BaseUrl, "rest/api/2", "rest/api/3") + "issue/bulk";
                 } else {
                 
-                    this.cgl = ((RestOperation)this).N + "issue/bulk";
+                    this.Url = ((RestOperation)this).BaseUrl + "issue/bulk";
                 }
             
-                this.cgk.SetValue("requesttype", "post");
-                this.cgk.SetValue("repeatelementxpath", "/json/issues");
-                this.cgk.SetValue("url", this.cgl);
+                this.Settings.SetValue("requesttype", "post");
+                this.Settings.SetValue("repeatelementxpath", "/json/issues");
+                this.Settings.SetValue("url", this.Url);
                 FMq<string> batches = this.K(rows);
             
                 // One request is sent per batch returned by K, each replacing the previous post
@@ -378,21 +378,21 @@ namespace bj210Q
                 foreach(var batch in batches) {
                 
                     string postData = batch;
-                    this.cgk.SetValue("postdata", postData);
-                    this.cgi.Hd(this.cgn, this.cgk, this);
+                    this.Settings.SetValue("postdata", postData);
+                    this.Context.Hd(this.Handler, this.Settings, this);
                 }
             
                 // Cleared after all requests so the next call does not reuse this state.
-                this.cgn = null;
+                this.Handler = null;
                 return;
             }
         
             // Source and target columns are paired by position; index i in one array must match
             // index i in the other.
-            InsertSelectColumns mapping = new InsertSelectColumns(rows, this.cgj.GetInsert().GetSelect().GetColumns(), this.cgj.GetInsert().GetColumns(), this.cgj.GetInsert().GetTable(), this.W);
+            InsertSelectColumns mapping = new InsertSelectColumns(rows, this.Query.GetInsert().GetSelect().GetColumns(), this.Query.GetInsert().GetColumns(), this.Query.GetInsert().GetTable(), this.Connection);
             string[] sourceColumns = mapping.j;
             EvdeFen.Sql.ColumnInfo[] targetColumns = mapping.Y;
-            this.cgk.SetValue("requesttype", "post");
+            this.Settings.SetValue("requesttype", "post");
         
             while(rows.Au()) {
             
@@ -411,22 +411,22 @@ namespace bj210Q
                 }
             
                 // Each Attachments row is uploaded as a single row is.
-                if(StringUtil.EqualsIgnoreCase(((RestOperation)this).E, "Attachments")) {
+                if(StringUtil.EqualsIgnoreCase(((RestOperation)this).TableName, "Attachments")) {
                 
-                    this.cgk.SetValue("requesttype", "UPLOAD");
+                    this.Settings.SetValue("requesttype", "UPLOAD");
                     this.CopyAttachmentColumns(columns);
-                    this.cgk.SetValue("filename", this.q());
+                    this.Settings.SetValue("filename", this.q());
                 }
             
                 ((JqlQueryBuilder)((RestOperation)this).s).Lk(columns);
                 ((RestOperation)this).s.t();
-                this.cgk.SetValue("repeatelementxpath", ((RestOperation)this).a);
-                this.cgk.SetValue("url", ((RestOperation)this).N + ((RestOperation)this).s.n());
-                this.cgk.SetValue("postdata", this.I(((JqlQueryBuilder)((RestOperation)this).s).ckl, ((RestOperation)this).E, false, false, this.cgi));
-                this.cgi.Hd(this.cgn, this.cgk, this);
+                this.Settings.SetValue("repeatelementxpath", ((RestOperation)this).a);
+                this.Settings.SetValue("url", ((RestOperation)this).BaseUrl + ((RestOperation)this).s.n());
+                this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)((RestOperation)this).s).ckl, ((RestOperation)this).TableName, false, false, this.Context));
+                this.Context.Hd(this.Handler, this.Settings, this);
             }
         
-            this.cgn = null;
+            this.Handler = null;
         }
         
         public override void BJ(ValueRow row) {
@@ -451,7 +451,7 @@ namespace bj210Q
                 // ignored for uploads.
                 if(StringUtil.EqualsIgnoreCase(columnName, "Name") || StringUtil.EqualsIgnoreCase(columnName, "FilePath") || StringUtil.EqualsIgnoreCase(columnName, "ContentEncoded")) {
                 
-                    this.cgk.SetValue(columnName, column.GetValueExpr().Evaluate().GetValueAsString(""));
+                    this.Settings.SetValue(columnName, column.GetValueExpr().Evaluate().GetValueAsString(""));
                 }
             }
         }
