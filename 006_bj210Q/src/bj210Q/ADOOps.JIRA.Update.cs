@@ -7,11 +7,11 @@ namespace bj210Q
 	{
 		public override void Bk ()
 		{
-			((RestOperation)(object)this).s.t ();
-			this.Url = this.BaseUrl + ((RestOperation)(object)this).s.n ();
+			this.s.t ();
+			this.Url = this.BaseUrl + this.s.n ();
 			// Sprints are updated with POST; every other table uses PUT.
 			this.Method = (StringUtil.EqualsIgnoreCase (this.TableName, "Sprints") ? "post" : "put");
-			this.Settings.SetValue ("postdata", this.I (((JqlQueryBuilder)(object)((RestOperation)(object)this).s).ckl, this.TableName, true, false, this.Context));
+			this.Settings.SetValue ("postdata", this.I (((JqlQueryBuilder)(object)this.s).ckl, this.TableName, true, false, this.Context));
 			this.F = true;
 		}
 

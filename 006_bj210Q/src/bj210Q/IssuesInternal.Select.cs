@@ -49,7 +49,7 @@ namespace bj210Q
 					this.isIssueSubQuery = true;
 					this.isSearch = false;
 					base.G = parts [0];
-					QueryBuilder query = ((RestOperation)(object)this).s;
+					QueryBuilder query = this.s;
 					string[] sqlParts = new string[5];
 					sqlParts [0] = "SELECT * FROM ";
 					sqlParts [1] = base.TableName;
@@ -60,26 +60,26 @@ namespace bj210Q
 					query.t (EvdeFen.Sql.SqlParser.Parse (string.Concat (sqlParts)).GetStatement ());
 				}
 			}
-			((JqlQueryBuilder)(object)((RestOperation)(object)this).s).LW (StringUtil.ToBool (Connection.GetConnectionProperty ("IncludeCustomFields"), false));
-			((JqlQueryBuilder)(object)((RestOperation)(object)this).s).Lh (this.isSearch);
-			((JqlQueryBuilder)(object)((RestOperation)(object)this).s).LC (StringUtil.ToBool (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
+			((JqlQueryBuilder)(object)this.s).LW (StringUtil.ToBool (Connection.GetConnectionProperty ("IncludeCustomFields"), false));
+			((JqlQueryBuilder)(object)this.s).Lh (this.isSearch);
+			((JqlQueryBuilder)(object)this.s).LC (StringUtil.ToBool (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
 			skip=StringUtil.IsNullOrEmpty (this.Settings.GetValue ("JiraTableCode"));
 			if (!skip) {
-				((RestOperation)(object)this).s.ph (this.Settings.GetValue ("JiraTableCode"));
+				this.s.ph (this.Settings.GetValue ("JiraTableCode"));
 			}
 			base.BS ();
 		}
 
 		public override void BB ()
 		{
-			this.Url = this.BaseUrl + ((RestOperation)(object)this).s.n ();
-			this.isSearch = ((JqlQueryBuilder)(object)((RestOperation)(object)this).s).W ();
-			this.alternatePaging = ((JqlQueryBuilder)(object)((RestOperation)(object)this).s).a ();
-			((RestOperation)(object)this).a = this.P (this.alternatePaging, this.isSearch, ((JqlQueryBuilder)(object)((RestOperation)(object)this).s).C);
-			bool skip=!((JqlQueryBuilder)(object)((RestOperation)(object)this).s).f ();
+			this.Url = this.BaseUrl + this.s.n ();
+			this.isSearch = ((JqlQueryBuilder)(object)this.s).W ();
+			this.alternatePaging = ((JqlQueryBuilder)(object)this.s).a ();
+			((RestOperation)(object)this).a = this.P (this.alternatePaging, this.isSearch, ((JqlQueryBuilder)(object)this.s).C);
+			bool skip=!((JqlQueryBuilder)(object)this.s).f ();
 			if (!skip) {
 				this.Method = "post";
-				this.Settings.SetValue ("postdata", ((JqlQueryBuilder)(object)((RestOperation)(object)this).s).n ());
+				this.Settings.SetValue ("postdata", ((JqlQueryBuilder)(object)this.s).n ());
 			}
 			this.Y.t ("/json/issues/changelog/histories/items");
 			this.Y.t ("/json/values/items");

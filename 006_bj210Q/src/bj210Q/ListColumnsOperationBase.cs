@@ -9,9 +9,9 @@ namespace bj210Q {
 
         /// <summary>Reads the columns of the table's schema file (named by BY, else the table's own script TableName.rsd) into o.</summary>
         public void h() {
-            string file = (string)BY().O(((RestOperation)this).TableName.ToLowerInvariant());
-            if (file == null && RsdSchema.Exists(((RestOperation)this).TableName + ".rsd")) {
-                file = ((RestOperation)this).TableName + ".rsd";
+            string file = (string)BY().O(this.TableName.ToLowerInvariant());
+            if (file == null && RsdSchema.Exists(this.TableName + ".rsd")) {
+                file = this.TableName + ".rsd";
             }
             if (file != null) {
                 foreach (var column in RsdSchema.Columns(file)) {
@@ -44,7 +44,7 @@ namespace bj210Q {
         /// <summary>A table with a script of its own (TableName.rsd) has its columns in the script's info.</summary>
         public override void RunStep(OperationContext context) {
             Bm(context);
-            if (RsdSchema.Exists(((RestOperation)this).TableName + ".rsd")) {
+            if (RsdSchema.Exists(this.TableName + ".rsd")) {
                 h();
                 E();
                 return;

@@ -245,11 +245,11 @@ namespace bj210Q
     {
         public override void Bk() {
         
-            ((RestOperation)this).s.t();
+            this.s.t();
             // The statement must be built by t() before n() is read, since the URL suffix comes
             // from the built statement.
-            this.Url = this.BaseUrl + ((RestOperation)this).s.n();
-            this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)((RestOperation)this).s).ckl, this.TableName, false, false, this.Context));
+            this.Url = this.BaseUrl + this.s.n();
+            this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)this.s).ckl, this.TableName, false, false, this.Context));
             this.I = true;
         }
     }
@@ -337,16 +337,16 @@ namespace bj210Q
         
             // Uploads to Attachments switch to the UPLOAD method and carry the file columns as
             // options rather than as post body fields.
-            if(StringUtil.EqualsIgnoreCase(((RestOperation)this).TableName, "Attachments")) {
+            if(StringUtil.EqualsIgnoreCase(this.TableName, "Attachments")) {
             
                 this.Method = "UPLOAD";
                 this.CopyAttachmentColumns(this.Query.GetStatement().GetColumns());
                 this.Settings.SetValue("filename", this.q());
             }
         
-            ((RestOperation)this).s.t();
-            this.Url = ((RestOperation)this).BaseUrl + ((RestOperation)this).s.n();
-            this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)((RestOperation)this).s).ckl, ((RestOperation)this).TableName, false, false, this.Context));
+            this.s.t();
+            this.Url = this.BaseUrl + this.s.n();
+            this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)this.s).ckl, this.TableName, false, false, this.Context));
             this.N = true;
         }
         
@@ -356,16 +356,16 @@ namespace bj210Q
         /// </summary>
         public override void BF(SubQueryRows rows) {
         
-            if(StringUtil.EqualsIgnoreCase(((RestOperation)this).TableName, "Issues")) {
+            if(StringUtil.EqualsIgnoreCase(this.TableName, "Issues")) {
             
                 // Cloud instances use the v3 REST path for bulk creation, e.g. ".../rest/api/2/"
                 // becomes ".../rest/api/3/issue/bulk".
                 if(StringUtil.ToBool(this.Settings.GetValue("IsCloudInstance"), false)) {
                 
-                    this.Url = StringUtil.Replace(((RestOperation)this).BaseUrl, "rest/api/2", "rest/api/3") + "issue/bulk";
+                    this.Url = StringUtil.Replace(this.BaseUrl, "rest/api/2", "rest/api/3") + "issue/bulk";
                 } else {
                 
-                    this.Url = ((RestOperation)this).BaseUrl + "issue/bulk";
+                    this.Url = this.BaseUrl + "issue/bulk";
                 }
             
                 this.Settings.SetValue("requesttype", "post");
@@ -411,18 +411,18 @@ namespace bj210Q
                 }
             
                 // Each Attachments row is uploaded as a single row is.
-                if(StringUtil.EqualsIgnoreCase(((RestOperation)this).TableName, "Attachments")) {
+                if(StringUtil.EqualsIgnoreCase(this.TableName, "Attachments")) {
                 
                     this.Settings.SetValue("requesttype", "UPLOAD");
                     this.CopyAttachmentColumns(columns);
                     this.Settings.SetValue("filename", this.q());
                 }
             
-                ((JqlQueryBuilder)((RestOperation)this).s).Lk(columns);
-                ((RestOperation)this).s.t();
+                ((JqlQueryBuilder)this.s).Lk(columns);
+                this.s.t();
                 this.Settings.SetValue("repeatelementxpath", ((RestOperation)this).a);
-                this.Settings.SetValue("url", ((RestOperation)this).BaseUrl + ((RestOperation)this).s.n());
-                this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)((RestOperation)this).s).ckl, ((RestOperation)this).TableName, false, false, this.Context));
+                this.Settings.SetValue("url", this.BaseUrl + this.s.n());
+                this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)this.s).ckl, this.TableName, false, false, this.Context));
                 this.Context.Hd(this.Handler, this.Settings, this);
             }
         
