@@ -7,17 +7,17 @@ namespace bj210Q
 	{
 		public override void Bk ()
 		{
-			this.s.t ();
-			this.Url = this.BaseUrl + this.s.n ();
+			this.Builder.t ();
+			this.Url = this.BaseUrl + this.Builder.n ();
 			// Sprints are updated with POST; every other table uses PUT.
 			this.Method = (StringUtil.EqualsIgnoreCase (this.TableName, "Sprints") ? "post" : "put");
-			this.Settings.SetValue ("postdata", this.I (((JqlQueryBuilder)(object)this.s).ckl, this.TableName, true, false, this.Context));
+			this.Settings.SetValue ("postdata", this.I (((JqlQueryBuilder)(object)this.Builder).ckl, this.TableName, true, false, this.Context));
 			this.F = true;
 		}
 
 		public override void BJ (ValueRow row)
 		{
-			((RestOperation)(object)this).F.Add (row);
+			((RestOperation)(object)this).Rows.Add (row);
 		}
 	}
 }

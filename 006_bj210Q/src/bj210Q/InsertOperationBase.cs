@@ -36,8 +36,8 @@ namespace bj210Q {
             }
             Bk();
             Execute();
-            ChangeResult.v(Context, Math.Max(1, F.wT()));
-            ChangeResult.b(Context, F);
+            ChangeResult.v(Context, Math.Max(1, Rows.wT()));
+            ChangeResult.b(Context, Rows);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace bj210Q
 		{
 			this.cache = kDq.X (this.Context);
 			this.BS ();
-			this.Context.SetObject ("OpSettings", this.Y);
+			this.Context.SetObject ("OpSettings", this.Request);
 			this.Context.VY ((IOperationStep)this.Handler, this.Settings, (nk)this, (ValueRow)null);
 		}
 
@@ -49,7 +49,7 @@ namespace bj210Q
 					this.isIssueSubQuery = true;
 					this.isSearch = false;
 					base.G = parts [0];
-					QueryBuilder query = this.s;
+					QueryBuilder query = this.Builder;
 					string[] sqlParts = new string[5];
 					sqlParts [0] = "SELECT * FROM ";
 					sqlParts [1] = base.TableName;
@@ -60,32 +60,32 @@ namespace bj210Q
 					query.t (EvdeFen.Sql.SqlParser.Parse (string.Concat (sqlParts)).GetStatement ());
 				}
 			}
-			((JqlQueryBuilder)(object)this.s).LW (StringUtil.ToBool (Connection.GetConnectionProperty ("IncludeCustomFields"), false));
-			((JqlQueryBuilder)(object)this.s).Lh (this.isSearch);
-			((JqlQueryBuilder)(object)this.s).LC (StringUtil.ToBool (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
+			((JqlQueryBuilder)(object)this.Builder).LW (StringUtil.ToBool (Connection.GetConnectionProperty ("IncludeCustomFields"), false));
+			((JqlQueryBuilder)(object)this.Builder).Lh (this.isSearch);
+			((JqlQueryBuilder)(object)this.Builder).LC (StringUtil.ToBool (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
 			skip=StringUtil.IsNullOrEmpty (this.Settings.GetValue ("JiraTableCode"));
 			if (!skip) {
-				this.s.ph (this.Settings.GetValue ("JiraTableCode"));
+				this.Builder.ph (this.Settings.GetValue ("JiraTableCode"));
 			}
 			base.BS ();
 		}
 
 		public override void BB ()
 		{
-			this.Url = this.BaseUrl + this.s.n ();
-			this.isSearch = ((JqlQueryBuilder)(object)this.s).W ();
-			this.alternatePaging = ((JqlQueryBuilder)(object)this.s).a ();
-			((RestOperation)(object)this).a = this.P (this.alternatePaging, this.isSearch, ((JqlQueryBuilder)(object)this.s).C);
-			bool skip=!((JqlQueryBuilder)(object)this.s).f ();
+			this.Url = this.BaseUrl + this.Builder.n ();
+			this.isSearch = ((JqlQueryBuilder)(object)this.Builder).W ();
+			this.alternatePaging = ((JqlQueryBuilder)(object)this.Builder).a ();
+			((RestOperation)(object)this).RepeatPath = this.P (this.alternatePaging, this.isSearch, ((JqlQueryBuilder)(object)this.Builder).C);
+			bool skip=!((JqlQueryBuilder)(object)this.Builder).f ();
 			if (!skip) {
 				this.Method = "post";
-				this.Settings.SetValue ("postdata", ((JqlQueryBuilder)(object)this.s).n ());
+				this.Settings.SetValue ("postdata", ((JqlQueryBuilder)(object)this.Builder).n ());
 			}
-			this.Y.t ("/json/issues/changelog/histories/items");
-			this.Y.t ("/json/values/items");
+			this.Request.t ("/json/issues/changelog/histories/items");
+			this.Request.t ("/json/values/items");
 			// In search mode, custom field types are resolved under the sub-repeat path, because
 			// records sit inside each issue.
-			this.v (this.customFieldTypes, this.isSearch ? this.Settings.GetValue ("subrepeatelement") : ((RestOperation)(object)this).a);
+			this.v (this.customFieldTypes, this.isSearch ? this.Settings.GetValue ("subrepeatelement") : ((RestOperation)(object)this).RepeatPath);
 			skip=!StringUtil.EqualsIgnoreCase(base.TableName, "Issues");
 			if (!skip) {
 				this.Context.SetObject ("CustomFieldsType", this.customFieldTypes);

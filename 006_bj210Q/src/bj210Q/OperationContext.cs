@@ -40,7 +40,7 @@ namespace bj210Q {
                 requestSettings = requestSettings.Copy();
                 requestSettings.SetValue("url", operation.Url);
                 requestSettings.SetValue("requesttype", operation.Method);
-                requestSettings.SetValue("repeatelementxpath", operation.a);
+                requestSettings.SetValue("repeatelementxpath", operation.RepeatPath);
             }
             foreach (var result in RunAndCollect(handler, requestSettings)) {
                 if (operation != null) { operation.BJ(result); } else { Rows.Add(result); }

@@ -27,8 +27,8 @@ namespace bj210Q {
             string operationName = context.GetSetting("operationName");
             bool isOAuthOperation = StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAccessToken") || StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAuthorizationURL") || StringUtil.EqualsIgnoreCase(operationName, "RefreshOAuthAccessToken");
             BaseUrl = useOAuth2 && !isOAuthOperation ? "https://api.atlassian.com/ex/jira/" + GetOAuth2AccessTokenStep.P(context, Settings, Settings.GetValue("token")) : Settings.GetValue("url");
-            if (Query != null && !Query.IsStoredProcedure() && base.s != null) {
-                ((JqlQueryBuilder)base.s).LA(GetTimezone(Context, Settings, BaseUrl));
+            if (Query != null && !Query.IsStoredProcedure() && base.Builder != null) {
+                ((JqlQueryBuilder)base.Builder).LA(GetTimezone(Context, Settings, BaseUrl));
             }
             BaseUrl += GetApiPath(TableName);
             Settings.SetValue("TableName", TableName);
@@ -38,8 +38,8 @@ namespace bj210Q {
         
         public override void BA() {
             Handler = new JiraRequestStep();
-            this.U = new kZL();
-            base.s = new JqlQueryBuilder();
+            this.TableSetup = new kZL();
+            base.Builder = new JqlQueryBuilder();
         }
         
         public override void Be() {
@@ -60,12 +60,12 @@ namespace bj210Q {
             if (StringUtil.IsNullOrEmpty(Settings.GetValue("XPath")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("XPath"))) {
                 Settings.SetValue("XPath", tableInfo.GetExtraInfo("XPath"));
             }
-            if (base.s != null) {
+            if (base.Builder != null) {
                 BaseUrl = Settings.GetValue("url") + GetApiPath(TableName);
                 T = StringUtil.ToBool(Settings.GetValue("IsCloudInstance"), false);
-                ((JqlQueryBuilder)base.s).ckm = T;
-                ((JqlQueryBuilder)base.s).LQ(StringUtil.ToBool(Settings.GetValue("notifyUsers"), true));
-                ((JqlQueryBuilder)base.s).Ls(StringUtil.ToBool(Settings.GetValue("UseDefaultOrderBy"), true));
+                ((JqlQueryBuilder)base.Builder).ckm = T;
+                ((JqlQueryBuilder)base.Builder).LQ(StringUtil.ToBool(Settings.GetValue("notifyUsers"), true));
+                ((JqlQueryBuilder)base.Builder).Ls(StringUtil.ToBool(Settings.GetValue("UseDefaultOrderBy"), true));
             }
         }
         
@@ -289,7 +289,7 @@ namespace bj210Q {
             if (!StringUtil.IsNullOrEmpty(xpath)) {
                 return xpath;
             }
-            if (((JqlQueryBuilder)base.s).g() || isSearch) {
+            if (((JqlQueryBuilder)base.Builder).g() || isSearch) {
                 return "/json/issues";
             }
             if (isSingleObject) {
@@ -328,7 +328,7 @@ namespace bj210Q {
                 RestOperation.j(Settings, "tableTotal", nestedPath + "total");
                 RestOperation.j(Settings, "tableMax", nestedPath + "maxResults");
             }
-            EvdeFen.Sql.ColumnInfo[] columns = base.v.f();
+            EvdeFen.Sql.ColumnInfo[] columns = base.Columns.f();
             foreach (EvdeFen.Sql.ColumnInfo column in columns) {
                 string customFieldType = column.GetExtraInfo("other:customFieldType");
                 if (!StringUtil.IsNullOrEmpty(customFieldType) && column.GetExtraInfo("other:aggregate") == null) {
@@ -425,7 +425,7 @@ namespace bj210Q {
         public virtual void BL(OperationContext context) {
             Bm(context);
             Method = "delete";
-            ((RestOperation)this).a = "/";
+            ((RestOperation)this).RepeatPath = "/";
         }
         
         public virtual void Bw() {
@@ -445,16 +445,16 @@ namespace bj210Q {
                 this.Bk();
             }
             if (Handler != null) {
-                Y.Iq(Url);
-                Y.t(((RestOperation)this).a);
-                Y.b(Method);
-                y((IOperationStep)Handler, Settings, (nk)this, Y);
+                Request.Iq(Url);
+                Request.t(((RestOperation)this).RepeatPath);
+                Request.b(Method);
+                y((IOperationStep)Handler, Settings, (nk)this, Request);
             }
             if (subConnection != null) {
                 OperationHelpers.Aj(resultColumns, subConnection, deletedRows);
-            } else if (this.F.wT() > 0) {
-                ChangeResult.v(Context, this.F.wT());
-                ChangeResult.b(Context, this.F);
+            } else if (this.Rows.wT() > 0) {
+                ChangeResult.v(Context, this.Rows.wT());
+                ChangeResult.b(Context, this.Rows);
             } else if (hasAffectedRow) {
                 ChangeResult.v(Context, 1);
             }

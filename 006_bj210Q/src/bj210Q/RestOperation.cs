@@ -14,16 +14,16 @@ namespace bj210Q {
         public string TableName;
         public string Url;
         public string Method = "get";
-        public string a = "/json";
-        public QueryBuilder s;
+        public string RepeatPath = "/json";
+        public QueryBuilder Builder;
         public ValueRow Settings;
         public OperationContext Context;
         public SqlParser Query;
         public RestRequestStep Handler;
-        public TableSettings U;
-        public TableColumns v = new TableColumns();
-        public RestRequest Y = new RestRequest();
-        public FMq<ValueRow> F = new FMq<ValueRow>();
+        public TableSettings TableSetup;
+        public TableColumns Columns = new TableColumns();
+        public RestRequest Request = new RestRequest();
+        public FMq<ValueRow> Rows = new FMq<ValueRow>();
         public JiraDataConnection Connection;
         protected internal bool UseOAuth2;
 
@@ -35,15 +35,15 @@ namespace bj210Q {
             Connection = context.GetObject("connection") as JiraDataConnection;
             UseOAuth2 = StringUtil.EqualsIgnoreCase(Settings.GetValue("OAuthVersion"), "2.0");
             BA();
-            if (U != null) {
-                U.uQ(context, Connection, Settings);
+            if (TableSetup != null) {
+                TableSetup.uQ(context, Connection, Settings);
             }
-            if (s != null && Query != null && !Query.IsStoredProcedure()) {
-                v = OperationHelpers.E(context, TableName);
-                s.K(v);
-                s.pp(Query.GetStatementType());
-                s.ph(TableName);
-                s.t(Values(Query.GetStatement()));
+            if (Builder != null && Query != null && !Query.IsStoredProcedure()) {
+                Columns = OperationHelpers.E(context, TableName);
+                Builder.K(Columns);
+                Builder.pp(Query.GetStatementType());
+                Builder.ph(TableName);
+                Builder.t(Values(Query.GetStatement()));
                 if (Query.GetStatementType() == StatementType.SELECT) {
                     Inputs(Query.GetStatement().GetCriteria());
                 }
@@ -68,7 +68,7 @@ namespace bj210Q {
             if (column == null || criteria.GetOperator() != ComparisonType.EQUAL || criteria.GetRight() == null || !criteria.GetRight().IsEvaluatable()) {
                 return;
             }
-            ColumnInfo info = v.Find(column.GetColumnName());
+            ColumnInfo info = Columns.Find(column.GetColumnName());
             if (info != null && !StringUtil.IsNullOrEmpty(info.GetExtraInfo("other:urlname")) && Settings.GetValue(info.GetColumnName()) == null) {
                 var value = criteria.GetRight().Evaluate();
                 Settings.SetValue(info.GetColumnName(), value == null || value.IsNull() ? null : value.GetValueAsString());
@@ -129,14 +129,14 @@ namespace bj210Q {
 
         /// <summary>Sends Method to Url and gives each row of the reply to BJ.</summary>
         protected internal void Execute() {
-            Y.Iq(Url);
-            Y.b(Method);
-            Y.t(a);
-            Context.SetObject("OpSettings", Y);
+            Request.Iq(Url);
+            Request.b(Method);
+            Request.t(RepeatPath);
+            Context.SetObject("OpSettings", Request);
             ValueRow settings = Settings.Copy();
             settings.SetValue("url", Url);
             settings.SetValue("requesttype", Method);
-            settings.SetValue("repeatelementxpath", StringUtil.ValueOrDefault(Settings.GetValue("repeatelementxpath"), a));
+            settings.SetValue("repeatelementxpath", StringUtil.ValueOrDefault(Settings.GetValue("repeatelementxpath"), RepeatPath));
             foreach (var row in Context.RunAndCollect(Handler, settings)) {
                 BJ(row);
             }

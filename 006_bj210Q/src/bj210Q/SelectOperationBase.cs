@@ -12,13 +12,13 @@ namespace bj210Q {
 
         /// <summary>Builds the request from the statement: the builder gets the table's columns, the page and the statement.</summary>
         protected internal virtual void BS() {
-            s.cgr = C;
-            s.cgq = StringUtil.IsNullOrEmpty(G) ? "0" : G;
-            T = s.cgq;
-            if (s.C == null && Query != null) {
-                s.t(Query.GetStatement());
+            Builder.cgr = C;
+            Builder.cgq = StringUtil.IsNullOrEmpty(G) ? "0" : G;
+            T = Builder.cgq;
+            if (Builder.C == null && Query != null) {
+                Builder.t(Query.GetStatement());
             }
-            s.t();
+            Builder.t();
             BB();
         }
         public virtual void SH(ValueRow row) { }

@@ -245,11 +245,11 @@ namespace bj210Q
     {
         public override void Bk() {
         
-            this.s.t();
+            this.Builder.t();
             // The statement must be built by t() before n() is read, since the URL suffix comes
             // from the built statement.
-            this.Url = this.BaseUrl + this.s.n();
-            this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)this.s).ckl, this.TableName, false, false, this.Context));
+            this.Url = this.BaseUrl + this.Builder.n();
+            this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)this.Builder).ckl, this.TableName, false, false, this.Context));
             this.I = true;
         }
     }
@@ -344,9 +344,9 @@ namespace bj210Q
                 this.Settings.SetValue("filename", this.q());
             }
         
-            this.s.t();
-            this.Url = this.BaseUrl + this.s.n();
-            this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)this.s).ckl, this.TableName, false, false, this.Context));
+            this.Builder.t();
+            this.Url = this.BaseUrl + this.Builder.n();
+            this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)this.Builder).ckl, this.TableName, false, false, this.Context));
             this.N = true;
         }
         
@@ -418,11 +418,11 @@ namespace bj210Q
                     this.Settings.SetValue("filename", this.q());
                 }
             
-                ((JqlQueryBuilder)this.s).Lk(columns);
-                this.s.t();
-                this.Settings.SetValue("repeatelementxpath", ((RestOperation)this).a);
-                this.Settings.SetValue("url", this.BaseUrl + this.s.n());
-                this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)this.s).ckl, this.TableName, false, false, this.Context));
+                ((JqlQueryBuilder)this.Builder).Lk(columns);
+                this.Builder.t();
+                this.Settings.SetValue("repeatelementxpath", ((RestOperation)this).RepeatPath);
+                this.Settings.SetValue("url", this.BaseUrl + this.Builder.n());
+                this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)this.Builder).ckl, this.TableName, false, false, this.Context));
                 this.Context.Hd(this.Handler, this.Settings, this);
             }
         
@@ -431,7 +431,7 @@ namespace bj210Q
         
         public override void BJ(ValueRow row) {
         
-            this.F.Add(row);
+            this.Rows.Add(row);
         }
         
         public override void Bx(ValueRow row) {
