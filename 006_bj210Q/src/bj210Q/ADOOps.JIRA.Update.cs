@@ -17,7 +17,7 @@ namespace bj210Q
 
 		public override void BJ (ValueRow row)
 		{
-			((RestOperation)(object)this).Rows.Add (row);
+			this.Rows.Add (row);
 		}
 	}
 }

@@ -75,7 +75,7 @@ namespace bj210Q
 			this.Url = this.BaseUrl + this.Builder.n ();
 			this.isSearch = ((JqlQueryBuilder)(object)this.Builder).W ();
 			this.alternatePaging = ((JqlQueryBuilder)(object)this.Builder).a ();
-			((RestOperation)(object)this).RepeatPath = this.P (this.alternatePaging, this.isSearch, ((JqlQueryBuilder)(object)this.Builder).C);
+			this.RepeatPath = this.P (this.alternatePaging, this.isSearch, ((JqlQueryBuilder)(object)this.Builder).C);
 			bool skip=!((JqlQueryBuilder)(object)this.Builder).f ();
 			if (!skip) {
 				this.Method = "post";
@@ -85,7 +85,7 @@ namespace bj210Q
 			this.Request.t ("/json/values/items");
 			// In search mode, custom field types are resolved under the sub-repeat path, because
 			// records sit inside each issue.
-			this.v (this.customFieldTypes, this.isSearch ? this.Settings.GetValue ("subrepeatelement") : ((RestOperation)(object)this).RepeatPath);
+			this.v (this.customFieldTypes, this.isSearch ? this.Settings.GetValue ("subrepeatelement") : this.RepeatPath);
 			skip=!StringUtil.EqualsIgnoreCase(base.TableName, "Issues");
 			if (!skip) {
 				this.Context.SetObject ("CustomFieldsType", this.customFieldTypes);

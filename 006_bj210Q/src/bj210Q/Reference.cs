@@ -425,7 +425,7 @@ namespace bj210Q {
         public virtual void BL(OperationContext context) {
             Bm(context);
             Method = "delete";
-            ((RestOperation)this).RepeatPath = "/";
+            this.RepeatPath = "/";
         }
         
         public virtual void Bw() {
@@ -446,7 +446,7 @@ namespace bj210Q {
             }
             if (Handler != null) {
                 Request.Iq(Url);
-                Request.t(((RestOperation)this).RepeatPath);
+                Request.t(this.RepeatPath);
                 Request.b(Method);
                 y((IOperationStep)Handler, Settings, (nk)this, Request);
             }

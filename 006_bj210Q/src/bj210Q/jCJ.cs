@@ -420,7 +420,7 @@ namespace bj210Q
             
                 ((JqlQueryBuilder)this.Builder).Lk(columns);
                 this.Builder.t();
-                this.Settings.SetValue("repeatelementxpath", ((RestOperation)this).RepeatPath);
+                this.Settings.SetValue("repeatelementxpath", this.RepeatPath);
                 this.Settings.SetValue("url", this.BaseUrl + this.Builder.n());
                 this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)this.Builder).ckl, this.TableName, false, false, this.Context));
                 this.Context.Hd(this.Handler, this.Settings, this);
