@@ -4,19 +4,19 @@ using EvdeFen.Sql;
 namespace Cluster.Failover {
   /// <summary>
   /// The base of the statements the part runs itself (stored procedure calls): the parsed
-  /// statement (Q), its parameters (L), the data source it runs on (avj) and the data access it
-  /// runs through; the statement prepared on the first run (avl) is reused by the next ones.
+  /// statement (Query), its parameters (Parameters), the data source it runs on (DataSource) and the data access it
+  /// runs through; the statement prepared on the first run (PreparedStatement) is reused by the next ones.
   /// </summary>
   internal abstract class CommandBase {
-    protected internal SqlParser Q;
-    protected internal QueryParameterCollection L;
-    protected internal IDataSource avj;
+    protected internal SqlParser Query;
+    protected internal QueryParameterCollection Parameters;
+    protected internal IDataSource DataSource;
     /// <summary>The statement prepared on the first run.</summary>
-    protected internal IDataStatement avl;
+    protected internal IDataStatement PreparedStatement;
     /// <summary>The prepared result of the first run.</summary>
-    protected internal PreparedResult avm;
+    protected internal PreparedResult Prepared;
     /// <summary>Whether the data source is asked if it allows the statement's operation.</summary>
-    protected internal bool avq;
+    protected internal bool CheckOperationAllowed;
     private IDataAccess dataAccess;
     private int resultType;
     private int behavior = -1;
@@ -24,10 +24,10 @@ namespace Cluster.Failover {
 
     /// <summary>Sets what the statement runs with: its data source and data access, its parsed text and parameters.</summary>
     internal void Initialize(IDataSource source, IDataAccess access, SqlParser query, QueryParameterCollection parameters) {
-      avj = source;
+      DataSource = source;
       dataAccess = access;
-      Q = query;
-      L = parameters;
+      Query = query;
+      Parameters = parameters;
     }
 
     /// <summary>Runs the statement: checks, names its parameters and runs it.</summary>
@@ -42,7 +42,7 @@ namespace Cluster.Failover {
     protected internal abstract IResultSet ExecuteResultSet();
 
     protected internal virtual void ValidateExecution() {
-      if (Q == null)
+      if (Query == null)
         throw new DataAccessException("Core", "There is no statement to execute.");
     }
 
@@ -77,7 +77,7 @@ namespace Cluster.Failover {
     /// <summary>Prepares a statement for the query through the data access.</summary>
     protected internal IDataStatement PrepareStatement(IDataAccess access, SQLQuery query) {
       IDataStatement statement = access.CreateStatement(query);
-      avm = access.PrepareQuery(statement);
+      Prepared = access.PrepareQuery(statement);
       return statement;
     }
   }

@@ -83,23 +83,23 @@ namespace Cluster.Failover
       {
         // Reuses the query prepared by an earlier execution. Otherwise one is prepared here, and
         // later calls take the first branch.
-        if (null != avl && null != avm)
+        if (null != PreparedStatement && null != Prepared)
         {
-          ret = o_DataAccess.ExecuteQuery(avl, base.L, GetBehavior());
+          ret = o_DataAccess.ExecuteQuery(PreparedStatement, base.Parameters, GetBehavior());
         }
         else
         {
-          SQLQuery statement = new SQLQuery(Q, base.GetResultType(), null, null);
-          avl = PrepareStatement(o_DataAccess, statement);
-          if (avl is ProcedureBinder)
-            ((ProcedureBinder)avl).F(this);
-          ret = o_DataAccess.ExecuteQuery(avl, base.L, GetBehavior());
+          SQLQuery statement = new SQLQuery(Query, base.GetResultType(), null, null);
+          PreparedStatement = PrepareStatement(o_DataAccess, statement);
+          if (PreparedStatement is ProcedureBinder)
+            ((ProcedureBinder)PreparedStatement).F(this);
+          ret = o_DataAccess.ExecuteQuery(PreparedStatement, base.Parameters, GetBehavior());
         }
 
         // A null result from the data source is reported as a missing procedure.
         if (ret == null)
         {
-          throw ErrorBuilder.Create("ExecuteException", "The \"{0}\" Stored Procedure is not found.", Q.GetOriginal());
+          throw ErrorBuilder.Create("ExecuteException", "The \"{0}\" Stored Procedure is not found.", Query.GetOriginal());
         }
       }
 
@@ -109,12 +109,12 @@ namespace Cluster.Failover
     protected internal override void ValidateExecution()
     {
       base.ValidateExecution();
-      if (avq && !avj.Allows(DataSourceOperation.Q))
+      if (CheckOperationAllowed && !DataSource.Allows(DataSourceOperation.Q))
       {
         throw ErrorBuilder.Create("SpStatement", "The provider does not allow the \"{0}\" operation.", "EXECUTE");
       }
       // With the readonly option set, execution is refused unless Fy() allows it.
-      if (avj.GetBoolProperty("readonly", false) && !avj.AllowsProceduresWhenReadOnly())
+      if (DataSource.GetBoolProperty("readonly", false) && !DataSource.AllowsProceduresWhenReadOnly())
       {
         throw ErrorBuilder.Create("ExecuteException", "The read-only data source supports only SELECT queries.");
       }
@@ -135,12 +135,12 @@ namespace Cluster.Failover
         // Anonymous parameters must be renamed to their actual names.
         //
 
-        SqlStatement o_Statement = Q.GetStatement();
+        SqlStatement o_Statement = Query.GetStatement();
         if (o_Statement is SqlCallSPStatement)
         {
           ProcedureInfo oColumns = GetParameterProcedure();
           ExpressionList<SqlValueExpression> oValues = GetParameterExpressions();
-          SqlCollection<SqlValueExpression> parameters = Q.GetStatement().GetParameterList();
+          SqlCollection<SqlValueExpression> parameters = Query.GetStatement().GetParameterList();
 
           int i = 0;
           for (; i < parameters.Size(); ++i)
@@ -182,7 +182,7 @@ namespace Cluster.Failover
       {
         try
         {
-          if (avj.GetBoolProperty("ValidateStoredProcedureParameters", false))
+          if (DataSource.GetBoolProperty("ValidateStoredProcedureParameters", false))
           {
             // A procedure already loaded with at least one parameter counts as existing, and the
             // metadata lookup is skipped.
@@ -194,7 +194,7 @@ namespace Cluster.Failover
               // "does not exist" error instead.
               try
               {
-                oRecordsetDef = avj.GetProcedureRecordset(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName(), true);
+                oRecordsetDef = DataSource.GetProcedureRecordset(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName(), true);
               }
               catch (Exception)
               {
@@ -217,9 +217,9 @@ namespace Cluster.Failover
 (
     )
     {
-      if (Q.GetCallable() != null)
+      if (Query.GetCallable() != null)
       {
-        SqlTable table = Q.GetStatement().GetTable();
+        SqlTable table = Query.GetStatement().GetTable();
         return table;
       }
       else
@@ -231,11 +231,11 @@ namespace Cluster.Failover
         try
         {
           // Let's try to resolve an exact table name.
-          a = ProcedureNameParser.Ks(new SqlTokenizer(Q.GetOriginal()));
+          a = ProcedureNameParser.Ks(new SqlTokenizer(Query.GetOriginal()));
         }
         catch (Exception)
         {
-          return new SqlTable(Q.GetOriginal());
+          return new SqlTable(Query.GetOriginal());
         }
         return new SqlTable(a[0], a[1], a[2]);
       }
@@ -243,20 +243,20 @@ namespace Cluster.Failover
 
     protected internal virtual void BindParameters()
     {
-      SqlStatement o_Statement = Q.GetStatement();
+      SqlStatement o_Statement = Query.GetStatement();
 
       // Check parameters
-      if (base.L != null)
+      if (base.Parameters != null)
       {
         // In strict mode every bound parameter must name a real procedure parameter, or execution
         // fails.
-        bool inParamsAreStrict = avj.GetBoolProperty("ValidateStoredProcedureParameters", false);
+        bool inParamsAreStrict = DataSource.GetBoolProperty("ValidateStoredProcedureParameters", false);
 
-        int count2 = base.L.Size();
+        int count2 = base.Parameters.Size();
         for (int i = 0; i < count2; ++i)
         {
           QueryParameter
-            p = base.L.Get(i);
+            p = base.Parameters.Get(i);
           if (p == null)
             throw ErrorBuilder.Create("ExecuteException", "Unable to bind the parameter: {0}.", i);
 
@@ -304,8 +304,8 @@ namespace Cluster.Failover
           }
         }
 
-        if (Q.GetStatement() != null)
-          BindParameters(Q, base.L, avj.GetParameterBinding());
+        if (Query.GetStatement() != null)
+          BindParameters(Query, base.Parameters, DataSource.GetParameterBinding());
       }
     }
 
@@ -417,7 +417,7 @@ namespace Cluster.Failover
     private IResultSet ExecuteLocalProcedure()
     {
       SqlTable oTable = GetProcedureTable();
-      ProcedureCatalog activeServices = new ProcedureCatalog(avj, null);
+      ProcedureCatalog activeServices = new ProcedureCatalog(DataSource, null);
       // Requires a ".rsb" binding resource named after the procedure. Without one, the procedure
       // is reported as missing.
       ResultSource recordsetBinding = activeServices.GetBinding(oTable.GetName() + ".rsb", ProcedureCatalog.S);
@@ -428,12 +428,12 @@ namespace Cluster.Failover
       else
       {
         ParameterDictionary map = new ParameterDictionary();
-        if (base.L != null)
+        if (base.Parameters != null)
         {
-          int count = base.L.Size();
+          int count = base.Parameters.Size();
           for (int i = 0; i < count; ++i)
           {
-            QueryParameter p = base.L.Get(i);
+            QueryParameter p = base.Parameters.Get(i);
             // Parameter names are lowercased, so the local lookup is case-insensitive. A parameter
             // with a null name would throw here.
             map.Set(p.GetName().ToLower(), p.GetValueAsString());
@@ -447,7 +447,7 @@ namespace Cluster.Failover
 
         // Whatever the local procedure produces, the caller always receives an empty result set
         // with no columns.
-        return new ResultSetBuilder(avj, null).I(new ColumnInfo[0
+        return new ResultSetBuilder(DataSource, null).I(new ColumnInfo[0
         ], new ColumnList<SystemTableRow>()).Y();
       }
     }
@@ -463,7 +463,7 @@ namespace Cluster.Failover
         SqlTable oTable = GetProcedureTable();
         try
         {
-          this.Procedure = avj.GetProcedureInfo(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName());
+          this.Procedure = DataSource.GetProcedureInfo(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName());
         }
         catch (Exception e)
         {
@@ -473,12 +473,12 @@ namespace Cluster.Failover
 
         // For a statement that is not an EXEC, the supplied parameters are mapped onto the
         // procedure. An EXEC binds the whole procedure list directly.
-        if (Q != null && Q.GetStatement() != null && Q.GetStatementType() != EvdeFen.Sql.StatementType.EXEC)
+        if (Query != null && Query.GetStatement() != null && Query.GetStatementType() != EvdeFen.Sql.StatementType.EXEC)
         {
           int count = this.Procedure.Count;
           SqlCollection<SqlValueExpression
 >
-            parameters = Q.GetStatement().GetParameterList();
+            parameters = Query.GetStatement().GetParameterList();
 
           // check if the statement has anonymous parameters
           this.ParameterProcedure = new ProcedureInfo();
