@@ -11,7 +11,7 @@ internal abstract class QueryResult {
   private readonly Dictionary<string, object> items = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 
   /// <summary>An object the query runs with, by name, or null.</summary>
-  public object OK(string name) {
+  public object GetItem(string name) {
     object value;
     return items.TryGetValue(name, out value) ? value : null;
   }
@@ -21,7 +21,7 @@ internal abstract class QueryResult {
   }
 
   /// <summary>Runs the query with the given parameters and returns its result set.</summary>
-  public virtual IResultSet CW(QueryParameterCollection parameters) {
+  public virtual IResultSet ExecuteQuery(QueryParameterCollection parameters) {
     ValidateState();
     ValidateExecution();
     PrepareQuery();

@@ -5,7 +5,7 @@ namespace Cluster.Failover {
   /// <summary>Runs SQL text through a connection's data access (an operation's own read-backs).</summary>
   internal sealed class StatementRunner {
     /// <summary>A query of the given SQL on the connection, run when its result set is asked for.</summary>
-    public global::QueryResult Hv(ConnectionContext connection, int resultType, string sql) {
+    public global::QueryResult CreateQuery(ConnectionContext connection, int resultType, string sql) {
       return new SqlQuery(connection, new SQLQuery(SqlParser.Parse(sql), resultType));
     }
 
@@ -21,7 +21,7 @@ namespace Cluster.Failover {
       }
 
       /// <summary>Runs the query through the chain the factory builds for this connection, so it reaches the server the connection names now.</summary>
-      public override IResultSet CW(QueryParameterCollection parameters) {
+      public override IResultSet ExecuteQuery(QueryParameterCollection parameters) {
         IDataAccess access = XeroDataAccessFactory.CreateDataAccess(connection, DataAccessOptions.Default);
         return access.ExecuteQuery(access.CreateStatement(query), parameters, -1);
       }
@@ -30,7 +30,7 @@ namespace Cluster.Failover {
 
   /// <summary>The statement runner of a connection.</summary>
   internal static class StatementRunnerExtensions {
-    public static StatementRunner Pz(this ConnectionContext connection) {
+    public static StatementRunner GetStatementRunner(this ConnectionContext connection) {
       return new StatementRunner();
     }
   }

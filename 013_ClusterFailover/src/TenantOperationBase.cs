@@ -17,11 +17,11 @@ namespace Cluster.Failover {
 
     /// <summary>Takes the connection, statement, parameters, request values and runner of the query.</summary>
     protected internal void Initialize(global::QueryResult query) {
-      Connection = (ConnectionContext)query.OK("connection");
-      Parser = (SqlParser)query.OK("query");
-      Parameters = (QueryParameterCollection)query.OK("parameters");
-      Properties = (IRequestContext)query.OK("request") ?? new XeroRequestContext();
-      Context = (RequestRunner)query.OK("context");
+      Connection = (ConnectionContext)query.GetItem("connection");
+      Parser = (SqlParser)query.GetItem("query");
+      Parameters = (QueryParameterCollection)query.GetItem("parameters");
+      Properties = (IRequestContext)query.GetItem("request") ?? new XeroRequestContext();
+      Context = (RequestRunner)query.GetItem("context");
       Schema = GetSchemaType(Connection.GetConnectionProperty("Schema"));
       QueryOptions = new XeroFilterBuilder();
       QueryOptions.SetSupportsEnhancedSql(StringHelper2.ParseBool(Connection.GetConnectionProperty("SupportEnhancedSQL"), true));

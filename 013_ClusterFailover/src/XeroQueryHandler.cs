@@ -83,10 +83,10 @@ namespace Cluster.Failover
       KeyColumn = FindKeyColumn();
       ClassifyColumns();
       base.Properties.SetValue("XeroKeyAttr", KeyColumn);
-      EvdeFen.Sql.IDataConnection connection = (EvdeFen.Sql.IDataConnection)query.OK("connection");
+      EvdeFen.Sql.IDataConnection connection = (EvdeFen.Sql.IDataConnection)query.GetItem("connection");
       if (statement is EvdeFen.Sql.SqlQueryStatement && SliceQueryHelper.HasSliceColumn(connection, table.GetName()))
       {
-        EvdeFen.Sql.SqlParser parser = (EvdeFen.Sql.SqlParser)query.OK("query");
+        EvdeFen.Sql.SqlParser parser = (EvdeFen.Sql.SqlParser)query.GetItem("query");
         ResourceId = SqlExpressionHelper.GetEqualValue((EvdeFen.Sql.SqlExpression)parser.GetStatement().GetCriteria(), SliceQueryHelper.GetSliceColumn(connection, table.GetName()));
       }
 
@@ -806,9 +806,9 @@ namespace Cluster.Failover
       String sql;
       sql = StringHelper2.FormatArgs(template, new String[] { EscapeLiteral(position), EscapeLiteral(groupId) });
       QueryResult result;
-      result = Connection.Pz().Hv(Connection, 1, sql);
+      result = Connection.GetStatementRunner().CreateQuery(Connection, 1, sql);
       EvdeFen.Sql.IResultSet rows;
-      rows = result.CW(Parameters);
+      rows = result.ExecuteQuery(Parameters);
       String contactId;
       try
       {
@@ -1354,9 +1354,9 @@ namespace Cluster.Failover
         }
 
         QueryResult result;
-        result = Connection.Pz().Hv(Connection, 1, sql);
+        result = Connection.GetStatementRunner().CreateQuery(Connection, 1, sql);
         EvdeFen.Sql.IResultSet rows;
-        rows = result.CW(Parameters);
+        rows = result.ExecuteQuery(Parameters);
         try
         {
           EvdeFen.Sql.ColumnInfo[] metadata;

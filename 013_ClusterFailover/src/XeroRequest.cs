@@ -40,8 +40,8 @@ namespace Cluster.Failover {
     };
 
     public void ProcessRequest(global::QueryResult query) {
-      Run((IDataConnection)query.OK("connection"), (IRequestContext)query.OK("request"),
-        (IRequestProcessor)query.OK("processor"), (RequestRunner)query.OK("context"));
+      Run((IDataConnection)query.GetItem("connection"), (IRequestContext)query.GetItem("request"),
+        (IRequestProcessor)query.GetItem("processor"), (RequestRunner)query.GetItem("context"));
     }
 
     protected abstract void Run(IDataConnection connection, IRequestContext request, IRequestProcessor processor, RequestRunner runner);
