@@ -447,8 +447,8 @@ namespace Cluster.Failover
 
         // Whatever the local procedure produces, the caller always receives an empty result set
         // with no columns.
-        return new ResultSetBuilder(DataSource, null).I(new ColumnInfo[0
-        ], new ColumnList<SystemTableRow>()).Y();
+        return new ResultSetBuilder(DataSource, null).WithColumns(new ColumnInfo[0
+        ], new ColumnList<SystemTableRow>()).Build();
       }
     }
 

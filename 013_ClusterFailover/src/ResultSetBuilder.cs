@@ -12,7 +12,7 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Sets the columns and the rows.</summary>
-    public ResultSetBuilder I(ColumnInfo[] columns, ColumnList<SystemTableRow> values) {
+    public ResultSetBuilder WithColumns(ColumnInfo[] columns, ColumnList<SystemTableRow> values) {
       this.columns = columns;
       foreach (SystemTableRow row in values) {
         object[] cells = new object[columns.Length];
@@ -24,7 +24,7 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The result set.</summary>
-    public IResultSet Y() {
+    public IResultSet Build() {
       return new RowResultSet(columns, rows, -1);
     }
   }
