@@ -92,7 +92,7 @@ namespace Cluster.Failover
           SQLQuery statement = new SQLQuery(Query, base.GetResultType(), null, null);
           PreparedStatement = PrepareStatement(o_DataAccess, statement);
           if (PreparedStatement is ProcedureBinder)
-            ((ProcedureBinder)PreparedStatement).F(this);
+            ((ProcedureBinder)PreparedStatement).Bind(this);
           ret = o_DataAccess.ExecuteQuery(PreparedStatement, base.Parameters, GetBehavior());
         }
 
