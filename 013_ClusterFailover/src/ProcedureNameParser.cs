@@ -6,7 +6,7 @@ namespace Cluster.Failover {
   /// <summary>Reads a procedure's three-part name (catalog.schema.name) from the start of statement text.</summary>
   internal static class ProcedureNameParser {
     /// <summary>The catalog, schema and name; missing leading parts are null.</summary>
-    public static string[] Ks(SqlTokenizer tokenizer) {
+    public static string[] Parse(SqlTokenizer tokenizer) {
       List<string> parts = new List<string>();
       while (!tokenizer.EOF()) {
         SqlToken token = tokenizer.NextToken();

@@ -231,7 +231,7 @@ namespace Cluster.Failover
         try
         {
           // Let's try to resolve an exact table name.
-          a = ProcedureNameParser.Ks(new SqlTokenizer(Query.GetOriginal()));
+          a = ProcedureNameParser.Parse(new SqlTokenizer(Query.GetOriginal()));
         }
         catch (Exception)
         {
