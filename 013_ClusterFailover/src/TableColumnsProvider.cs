@@ -184,7 +184,7 @@ namespace Cluster.Failover
 				if (length > -1)
 				{
 					rowData.Set(LengthIndex, "" + length);
-					string displaySize = "" + typeSizer.HW(dbType, length, isKey);
+					string displaySize = "" + typeSizer.GetDisplaySize(dbType, length, isKey);
 					rowData.Set(DisplaySizeIndex, displaySize);
 				}
 

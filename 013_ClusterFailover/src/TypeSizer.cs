@@ -3,7 +3,7 @@ using System;
 namespace Cluster.Failover {
   /// <summary>The display size of a column by its type and length.</summary>
   internal sealed class TypeSizer {
-    public int HW(int dbType, int length, bool isKey) {
+    public int GetDisplaySize(int dbType, int length, bool isKey) {
       switch ((System.Data.DbType)dbType) {
         case System.Data.DbType.Boolean: return 5;
         case System.Data.DbType.Int32: return 11;
