@@ -204,7 +204,7 @@ namespace Cluster.Failover
 					// Ordinals count from 0 per catalog/schema/table key, in the order rows
 					// arrive. For example, three columns of one table get 0, 1 and 2, whatever
 					// their source ordinals are.
-					string htKey = KeyBuilder.S(column.GetCatalogName(),column.GetSchemaName(), column.GetTableName());
+					string htKey = KeyBuilder.TableKey(column.GetCatalogName(),column.GetSchemaName(), column.GetTableName());
 					if (indexHt.ContainsKey(htKey))
 						ordinal = indexHt.GetExisting(htKey) + 1;
 					else
