@@ -11,7 +11,7 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The number of entries.</summary>
-    public int D() {
+    public int GetCount() {
       return parameters.Length;
     }
   }

@@ -199,7 +199,7 @@ namespace Cluster.Failover
               catch (Exception)
               {
               }
-              if (oRecordsetDef == null || oRecordsetDef.D() == 0)
+              if (oRecordsetDef == null || oRecordsetDef.GetCount() == 0)
               {
                 throw ErrorBuilder.Create("ExecuteException", "The procedure '{0}' does not exist.", oTable.GetName());
               }
