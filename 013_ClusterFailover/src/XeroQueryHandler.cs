@@ -1106,7 +1106,7 @@ namespace Cluster.Failover
     {
       XeroRequestContext context;
       context = (XeroRequestContext)row;
-      context.h().MarkTaken();
+      context.GetEnvelope().MarkTaken();
       // A write reports one affected row first. The response row is saved, the current row is
       // cleared to carry only @affectedrows, and that row is emitted. The saved values are then
       // restored so the remaining steps can use them.

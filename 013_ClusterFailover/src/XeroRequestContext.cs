@@ -23,7 +23,7 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The result this row came from.</summary>
-    public ResultEnvelope h() {
+    public ResultEnvelope GetEnvelope() {
       return envelope ?? new ResultEnvelope("", null);
     }
 
