@@ -9,7 +9,7 @@ namespace Cluster.Failover {
       Inputs = inputs;
     }
 
-    public static LocalProcedureCall I(string name, ParameterDictionary inputs) {
+    public static LocalProcedureCall Create(string name, ParameterDictionary inputs) {
       return new LocalProcedureCall(name, inputs);
     }
   }

@@ -442,7 +442,7 @@ namespace Cluster.Failover
 
         ColumnCollector collector = new ColumnCollector();
 
-        QueryResult result = activeServices.Execute(LocalProcedureCall.I(oTable.GetName(), map), collector);
+        QueryResult result = activeServices.Execute(LocalProcedureCall.Create(oTable.GetName(), map), collector);
         activeServices.Bind(result, recordsetBinding);
 
         // Whatever the local procedure produces, the caller always receives an empty result set
