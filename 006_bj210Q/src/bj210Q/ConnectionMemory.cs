@@ -5,6 +5,6 @@ namespace bj210Q {
     class ConnectionMemory {
         internal readonly LookupMap<string, object> Values = new LookupMap<string, object>();
         /// <summary>Forgets a value.</summary>
-        public void eS(string key) { Values.Ad(key, null); }
+        public void eS(string key) { Values.Put(key, null); }
     }
 }

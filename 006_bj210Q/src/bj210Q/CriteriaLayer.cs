@@ -63,7 +63,7 @@ namespace bj210Q {
                 this.conditions = conditions;
                 ColumnInfo[] metadata = inner.GetMetadata();
                 for (int i = 0; i < metadata.Length; i++) {
-                    columns.Ad(metadata[i].GetColumnName(), i + 1);
+                    columns.Put(metadata[i].GetColumnName(), i + 1);
                 }
             }
 
@@ -97,7 +97,7 @@ namespace bj210Q {
                 if (column == null) {
                     return node.IsEvaluatable() ? node.Evaluate().GetValueAsBool() : (bool?)null;
                 }
-                int index = columns.b(column.GetColumnName());
+                int index = columns.Get(column.GetColumnName());
                 if (index == 0) {
                     return null;
                 }

@@ -43,16 +43,16 @@ namespace bj210Q
 
 		static JiraDataAccessFactory ()
 		{
-			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.SELECT", typeof(SelectOperation));
-			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.INSERT", typeof(InsertOperation));
-			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.UPDATE", typeof(UpdateOperation));
-			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.DELETE", typeof(DeleteOperation));
-			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTTABLES", typeof(ListTablesOperation));
-			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTVIEWS", typeof(ListViewsOperation));
-			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.LISTCOLUMNS", typeof(ListColumnsOperation));
-			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.TESTCONNECTION", typeof(TestConnectionOperation));
-			JiraDataAccessFactory.TypeRegistry.Ad ("MELMETRO.JIRAADOOPS.EXECUTEOPERATION", typeof(StoredProcedureOperation));
-			JiraDataAccessFactory.TypeRegistry.Ad ("COREOPS.CREATESCHEMA", typeof(CreateSchemaOperation));
+			JiraDataAccessFactory.TypeRegistry.Put ("MELMETRO.JIRAADOOPS.SELECT", typeof(SelectOperation));
+			JiraDataAccessFactory.TypeRegistry.Put ("MELMETRO.JIRAADOOPS.INSERT", typeof(InsertOperation));
+			JiraDataAccessFactory.TypeRegistry.Put ("MELMETRO.JIRAADOOPS.UPDATE", typeof(UpdateOperation));
+			JiraDataAccessFactory.TypeRegistry.Put ("MELMETRO.JIRAADOOPS.DELETE", typeof(DeleteOperation));
+			JiraDataAccessFactory.TypeRegistry.Put ("MELMETRO.JIRAADOOPS.LISTTABLES", typeof(ListTablesOperation));
+			JiraDataAccessFactory.TypeRegistry.Put ("MELMETRO.JIRAADOOPS.LISTVIEWS", typeof(ListViewsOperation));
+			JiraDataAccessFactory.TypeRegistry.Put ("MELMETRO.JIRAADOOPS.LISTCOLUMNS", typeof(ListColumnsOperation));
+			JiraDataAccessFactory.TypeRegistry.Put ("MELMETRO.JIRAADOOPS.TESTCONNECTION", typeof(TestConnectionOperation));
+			JiraDataAccessFactory.TypeRegistry.Put ("MELMETRO.JIRAADOOPS.EXECUTEOPERATION", typeof(StoredProcedureOperation));
+			JiraDataAccessFactory.TypeRegistry.Put ("COREOPS.CREATESCHEMA", typeof(CreateSchemaOperation));
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.UseOAuth, "*");
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.ExpandAsteriskColumn, true);
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.ADOOpsTableAliasAsPrefix, false);

@@ -174,7 +174,7 @@ namespace bj210Q
 			bool isMirror = StringUtil.ToBool(left.x.GetExtraInfo("other:mirror"), false);
 			if (isMirror)
 			{
-				this.d.Ad(left.x.GetColumnName().ToLower(), new ClientComparison(left.F, right.F, operation, left.x));
+				this.d.Put(left.x.GetColumnName().ToLower(), new ClientComparison(left.F, right.F, operation, left.x));
 			}
 			return this.AddComparison(operation, left, right, allowCfc, subExpr);
 		}
@@ -422,10 +422,10 @@ namespace bj210Q
 				retMap.P("ProjectKey");
 				FMq<string> projectkeyList = new FMq<string>();
 				projectkeyList.Add("projectKey");
-				retMap.cku.Ad("projectid", projectkeyList);
+				retMap.cku.Put("projectid", projectkeyList);
 				FMq<string> projectidList = new FMq<string>();
 				projectidList.Add("projectId");
-				retMap.cku.Ad("projectkey", projectidList);
+				retMap.cku.Put("projectkey", projectidList);
 			}
 			else if (StringUtil.EqualsIgnoreCase(srcDB, "projectcomponents"))
 			{
@@ -604,10 +604,10 @@ namespace bj210Q
 
 		private string[] GetUrlTemplates(string srcDB)
 		{
-			bool isParam = this.parameters.wT() != 0 || this.d.h() != 0;
+			bool isParam = this.parameters.wT() != 0 || this.d.GetCount() != 0;
 			EndpointTemplates urlMap = new EndpointTemplates();
 			urlMap.W(this.ckm, isParam);
-			LookupMap<EvdeFen.Sql.StatementType, string[]> _urlMap8 = urlMap.v.b(srcDB.ToLower());
+			LookupMap<EvdeFen.Sql.StatementType, string[]> _urlMap8 = urlMap.v.Get(srcDB.ToLower());
 			string[] result;
 			if (_urlMap8 == null)
 			{
@@ -626,7 +626,7 @@ namespace bj210Q
 			}
 			else
 			{
-				result = _urlMap8.b(this.F);
+				result = _urlMap8.Get(this.F);
 			}
 			return result;
 		}

@@ -7,17 +7,17 @@ namespace bj210Q {
         internal readonly LookupMap<string, string> Extra = new LookupMap<string, string>();
         public ListedTable(string name) { Name = name; }
         public void SV(string description) { Description = description; }
-        public void h(string key, string value) { Extra.Ad(key, value); }
+        public void h(string key, string value) { Extra.Put(key, value); }
 
         /// <summary>Pushes the tables as result rows: name, description and extra info.</summary>
         internal static void Push(OperationContext context, FMq<ListedTable> tables) {
             foreach (var table in tables) {
                 context.SetOutputValue("TableName", table.Name);
                 context.SetOutputValue("Description", table.Description);
-                var keys = table.Extra.f();
+                var keys = table.Extra.GetKeys();
                 while (keys.BV()) {
                     string key = (string)keys.Bo();
-                    context.SetOutputValue(key, table.Extra.b(key));
+                    context.SetOutputValue(key, table.Extra.Get(key));
                 }
                 context.PushRow();
             }

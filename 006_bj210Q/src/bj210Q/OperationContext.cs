@@ -16,8 +16,8 @@ namespace bj210Q {
         public OperationContext(ValueRow settings, ValueRow input) { this.settings = settings; this.input = input ?? new ValueRow(); }
         public string GetSetting(string name) { return settings.GetValue(name); }
         public ValueRow GetSettings() { return settings.Copy(); }
-        public void SetObject(string name, object value) { objects.Ad(name, value); }
-        public object GetObject(string name) { return objects.b(name); }
+        public void SetObject(string name, object value) { objects.Put(name, value); }
+        public object GetObject(string name) { return objects.Get(name); }
         public ValueRow GetOutput() { return output; }
         public ValueRow GetInput() { return input; }
         public void SetOutputValue(string name, string value) { output.SetValue(name, value); }
@@ -25,7 +25,7 @@ namespace bj210Q {
         /// <summary>Runs a step with other settings and returns the rows it pushed.</summary>
         public ValueRow[] RunAndCollect(IOperationStep step, ValueRow stepSettings) {
             var sub = new OperationContext(stepSettings, input);
-            foreach (var key in objects.Keys()) { sub.SetObject(key, objects.b(key)); }
+            foreach (var key in objects.Keys()) { sub.SetObject(key, objects.Get(key)); }
             step.RunStep(sub);
             return sub.Rows.ToArray();
         }

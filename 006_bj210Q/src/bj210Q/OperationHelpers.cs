@@ -21,14 +21,14 @@ namespace bj210Q {
                                 extras.Add(names[i].Substring(6)); extras.Add(values[i]);
                             }
                         }
-                        tables.Ad(row.GetValue("TableName"), new TableInfo(null, null, row.GetValue("TableName"), "TABLE", null, row.GetValue("Description"), false, extras));
+                        tables.Put(row.GetValue("TableName"), new TableInfo(null, null, row.GetValue("TableName"), "TABLE", null, row.GetValue("Description"), false, extras));
                     }
                 }
                 context.SetObject("tables", tables);
                 var connection = context.GetObject("connection") as JiraDataConnection;
-                if (connection != null) { connection.CR().Values.Ad("tables", tables); }
+                if (connection != null) { connection.CR().Values.Put("tables", tables); }
             }
-            return tables.b(table) ?? new TableInfo(table);
+            return tables.Get(table) ?? new TableInfo(table);
         }
 
         /// <summary>A context for a metadata step: the same settings (the site's address) and connection, no statement.</summary>
@@ -54,13 +54,13 @@ namespace bj210Q {
         /// <summary>The table's metadata as the connection last listed it (OperationHelpers.t keeps it there).</summary>
         public static TableInfo j(IDataConnection connection, string catalog, string schema, string table, bool a, bool b) {
             var sq = connection as JiraDataConnection;
-            var tables = sq == null ? null : sq.CR().Values.b("tables") as LookupMap<string, TableInfo>;
-            return (tables == null ? null : tables.b(table)) ?? new TableInfo(table);
+            var tables = sq == null ? null : sq.CR().Values.Get("tables") as LookupMap<string, TableInfo>;
+            return (tables == null ? null : tables.Get(table)) ?? new TableInfo(table);
         }
         /// <summary>The table's columns as the connection last listed them.</summary>
         public static TableColumns D(IDataConnection connection, string table) {
             var sq = connection as JiraDataConnection;
-            return (sq == null ? null : sq.CR().Values.b("columns:" + table) as TableColumns) ?? new TableColumns();
+            return (sq == null ? null : sq.CR().Values.Get("columns:" + table) as TableColumns) ?? new TableColumns();
         }
         /// <summary>The table's columns, as ListColumns reports them (kept in the context).</summary>
         public static TableColumns E(OperationContext context, string table) {
@@ -81,7 +81,7 @@ namespace bj210Q {
             known = new TableColumns(columns.ToArray());
             context.SetObject("columns:" + table, known);
             var connection = context.GetObject("connection") as JiraDataConnection;
-            if (connection != null) { connection.CR().Values.Ad("columns:" + table, known); }
+            if (connection != null) { connection.CR().Values.Put("columns:" + table, known); }
             return known;
         }
         /// <summary>The JSON type code of a column type (3 boolean, 8/9 numbers, else string).</summary>

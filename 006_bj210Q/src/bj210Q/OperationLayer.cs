@@ -16,10 +16,10 @@ namespace bj210Q {
         private static readonly LookupMap<string, string> Methods = new LookupMap<string, string>();
 
         static OperationLayer() {
-            Methods.Ad("SELECT", "GET");
-            Methods.Ad("INSERT", "POST");
-            Methods.Ad("UPDATE", "MERGE");
-            Methods.Ad("DELETE", "DELETE");
+            Methods.Put("SELECT", "GET");
+            Methods.Put("INSERT", "POST");
+            Methods.Put("UPDATE", "MERGE");
+            Methods.Put("DELETE", "DELETE");
         }
 
         public OperationLayer(IDataConnection connection, IDataAccess inner) : base(connection, inner) { }
@@ -45,7 +45,7 @@ namespace bj210Q {
                     }
                     // The core procedures (CreateSchema) have operations of their own; the rest are the part's.
                     string core = "COREOPS." + parser.GetExec().GetProcedureName().ToUpperInvariant();
-                    return new OperationRows(null, Run(JiraDataAccessFactory.TypeRegistry.b(core) != null ? core : "EXECUTEOPERATION", null, null, arguments.ToArray()).Rows, -1);
+                    return new OperationRows(null, Run(JiraDataAccessFactory.TypeRegistry.Get(core) != null ? core : "EXECUTEOPERATION", null, null, arguments.ToArray()).Rows, -1);
                 case StatementType.INSERT:
                 case StatementType.UPDATE:
                 case StatementType.DELETE:
@@ -87,7 +87,7 @@ namespace bj210Q {
                 row.SetValue("TableName", table);
                 // A table with a script of its own: the inputs its block for the statement sets
                 // before it calls the operation (XPath...).
-                foreach (var input in RsdSchema.Inputs(table + ".rsd", Methods.b(operation.ToUpperInvariant()) ?? operation)) {
+                foreach (var input in RsdSchema.Inputs(table + ".rsd", Methods.Get(operation.ToUpperInvariant()) ?? operation)) {
                     if (row.GetValue(input.Key) == null) {
                         row.SetValue(input.Key, input.Value);
                     }
@@ -101,7 +101,7 @@ namespace bj210Q {
             if (query != null) {
                 context.SetObject("query", query);
             }
-            ((IOperationStep)Activator.CreateInstance(JiraDataAccessFactory.TypeRegistry.b(operation.Contains(".") ? operation : Operations + operation))).RunStep(context);
+            ((IOperationStep)Activator.CreateInstance(JiraDataAccessFactory.TypeRegistry.Get(operation.Contains(".") ? operation : Operations + operation))).RunStep(context);
             return context;
         }
 

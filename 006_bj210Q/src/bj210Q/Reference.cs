@@ -334,7 +334,7 @@ namespace bj210Q {
                 if (!StringUtil.IsNullOrEmpty(customFieldType) && column.GetExtraInfo("other:aggregate") == null) {
                     string key = StringUtil.Replace(column.GetExtraInfo("other:relativexpath"), "/", "_");
                     KG customField = new KG(column.GetColumnName(), customFieldType, key);
-                    customFields.Ad(key, customField);
+                    customFields.Put(key, customField);
                 } else {
                     string relativePath = column.GetExtraInfo("other:relativexpath");
                     if (!StringUtil.IsNullOrEmpty(relativePath)) {

@@ -64,7 +64,7 @@ namespace bj210Q {
                 }
                 return all.ToArray();
             }
-            ColumnInfo[] known = columns.b(table);
+            ColumnInfo[] known = columns.Get(table);
             if (known == null) {
                 var list = new List<ColumnInfo>();
                 foreach (var row in Operations.Run("LISTCOLUMNS", table, null).Rows) {
@@ -72,7 +72,7 @@ namespace bj210Q {
                         StringUtil.ToBool(row.GetValue("ReadOnly"), false), StringUtil.ToBool(row.GetValue("key"), false), false, row.GetValue("desc"), null, Extras(row)));
                 }
                 known = list.ToArray();
-                columns.Ad(table, known);
+                columns.Put(table, known);
             }
             return known;
         }

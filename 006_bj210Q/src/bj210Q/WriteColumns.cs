@@ -14,7 +14,7 @@ namespace bj210Q {
         public void K() {
             foreach (var column in required) {
                 if (given.Any(g => StringUtil.EqualsIgnoreCase(g, column))) { continue; }
-                var alternatives = cku.b(column.ToLowerInvariant());
+                var alternatives = cku.Get(column.ToLowerInvariant());
                 if (alternatives != null && alternatives.Any(a => given.Any(g => StringUtil.EqualsIgnoreCase(g, a)))) { continue; }
                 throw new Eq("500", "Column '" + column + "' is required.");
             }

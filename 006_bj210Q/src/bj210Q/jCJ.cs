@@ -140,13 +140,13 @@ namespace bj210Q
         /// </summary>
         public override void ST(ValueRow row) {
         
-            kqn keys = customFieldTypes.f();
+            kqn keys = customFieldTypes.GetKeys();
         
             while(keys.BV()) {
             
                 string key = (string)keys.Bo();
-                string columnName = customFieldTypes.b(key).F;
-                TableOperation.KG fieldType = customFieldTypes.b(key);
+                string columnName = customFieldTypes.Get(key).F;
+                TableOperation.KG fieldType = customFieldTypes.Get(key);
                 string value = this.ReadValue(fieldType, row);
             
                 // Empty values are not written, so any value the row already holds under that
@@ -550,8 +550,8 @@ namespace bj210Q
             string dataType = StringUtil.ValueOrDefault(row.GetValue("schema_type"), "string");
             string systemType = row.GetValue("schema_system");
             bool isCustom = StringUtil.ToBool(row.GetValue("custom"), false);
-            bool systemHandled = !StringUtil.IsNullOrEmpty(systemType) && !StringUtil.IsNullOrEmpty(this.handledSystems.b(systemType.ToLower()));
-            bool typeHandled = !StringUtil.IsNullOrEmpty(this.handledTypes.b(dataType.ToLower()));
+            bool systemHandled = !StringUtil.IsNullOrEmpty(systemType) && !StringUtil.IsNullOrEmpty(this.handledSystems.Get(systemType.ToLower()));
+            bool typeHandled = !StringUtil.IsNullOrEmpty(this.handledTypes.Get(dataType.ToLower()));
             bool known = this.IsKnownColumn(id) || this.IsKnownColumn(name);
             this.skip = !isCustom && (systemHandled || typeHandled ? true : known);
         }
@@ -864,25 +864,25 @@ namespace bj210Q
         
         private void AddHandledTypes() {
         
-            this.handledTypes.Ad("issuetype", "1");
-            this.handledTypes.Ad("project", "1");
-            this.handledTypes.Ad("resolution", "1");
-            this.handledTypes.Ad("watches", "1");
-            this.handledTypes.Ad("priority", "1");
-            this.handledTypes.Ad("assignee", "1");
-            this.handledTypes.Ad("status", "1");
-            this.handledTypes.Ad("timetracking", "1");
-            this.handledTypes.Ad("attachment", "1");
-            this.handledTypes.Ad("progress", "1");
-            this.handledTypes.Ad("votes", "1");
-            this.handledTypes.Ad("comments-page", "1");
-            this.handledTypes.Ad("user", "1");
-            this.handledTypes.Ad("securitylevel", "1");
+            this.handledTypes.Put("issuetype", "1");
+            this.handledTypes.Put("project", "1");
+            this.handledTypes.Put("resolution", "1");
+            this.handledTypes.Put("watches", "1");
+            this.handledTypes.Put("priority", "1");
+            this.handledTypes.Put("assignee", "1");
+            this.handledTypes.Put("status", "1");
+            this.handledTypes.Put("timetracking", "1");
+            this.handledTypes.Put("attachment", "1");
+            this.handledTypes.Put("progress", "1");
+            this.handledTypes.Put("votes", "1");
+            this.handledTypes.Put("comments-page", "1");
+            this.handledTypes.Put("user", "1");
+            this.handledTypes.Put("securitylevel", "1");
         }
         
         private void AddHandledSystems() {
         
-            this.handledSystems.Ad("worklog", "1");
+            this.handledSystems.Put("worklog", "1");
         }
         
         /// <summary>

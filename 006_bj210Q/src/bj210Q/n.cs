@@ -6,7 +6,7 @@ namespace bj210Q {
         internal static readonly LookupMap<string, string> Options = new LookupMap<string, string>();
         public void F(string option) {
             int eq = option.IndexOf('=');
-            Options.Ad(option.Substring(0, eq), option.Substring(eq + 1));
+            Options.Put(option.Substring(0, eq), option.Substring(eq + 1));
         }
     }
 }
