@@ -49,32 +49,32 @@ namespace bj210Q
 		public override StringMap BY ()
 		{
 			StringMap schemas = new StringMap ();
-			schemas.P ("issues", "IssuesInternal.rsd");
+			schemas.Put ("issues", "IssuesInternal.rsd");
 			StringMap result;
 			bool isServer=!this.T;
 			if (!isServer) {
-				schemas.P ("users", "UsersCloudInternal.rsd");
-				schemas.P ("projects", "ProjectsCloudInternal.rsd");
-				schemas.P ("attachments", "AttachmentsCloudInternal.rsd");
-				schemas.P ("comments", "CommentsCloudInternal.rsd");
-				schemas.P ("watchers", "WatchersCloudInternal.rsd");
-				schemas.P ("worklogs", "WorklogsCloudInternal.rsd");
-				schemas.P ("issuechangelogs", "IssueChangelogsCloudInternal.rsd");
-				schemas.P ("roles", "RolesCloudInternal.rsd");
-				schemas.P ("favouritefilters", "FavouriteFiltersCloudInternal.rsd");
-				schemas.P ("filters", "FiltersCloudInternal.rsd");
-				schemas.P ("timetrackingproviders", "TimeTrackingProvidersCloudInternal.rsd");
-				schemas.P ("issuecustomfieldoptions", "IssueCustomFieldOptionsCloudInternal.rsd");
+				schemas.Put ("users", "UsersCloudInternal.rsd");
+				schemas.Put ("projects", "ProjectsCloudInternal.rsd");
+				schemas.Put ("attachments", "AttachmentsCloudInternal.rsd");
+				schemas.Put ("comments", "CommentsCloudInternal.rsd");
+				schemas.Put ("watchers", "WatchersCloudInternal.rsd");
+				schemas.Put ("worklogs", "WorklogsCloudInternal.rsd");
+				schemas.Put ("issuechangelogs", "IssueChangelogsCloudInternal.rsd");
+				schemas.Put ("roles", "RolesCloudInternal.rsd");
+				schemas.Put ("favouritefilters", "FavouriteFiltersCloudInternal.rsd");
+				schemas.Put ("filters", "FiltersCloudInternal.rsd");
+				schemas.Put ("timetrackingproviders", "TimeTrackingProvidersCloudInternal.rsd");
+				schemas.Put ("issuecustomfieldoptions", "IssueCustomFieldOptionsCloudInternal.rsd");
 			} else {
-				schemas.P ("users", "UsersServerInternal.rsd");
-				schemas.P ("projects", "ProjectsServerInternal.rsd");
-				schemas.P ("attachments", "AttachmentsServerInternal.rsd");
-				schemas.P ("comments", "CommentsServerInternal.rsd");
-				schemas.P ("watchers", "WatchersServerInternal.rsd");
-				schemas.P ("worklogs", "WorklogsServerInternal.rsd");
-				schemas.P ("issuechangelogs", "IssueChangelogsServerInternal.rsd");
-				schemas.P ("roles", "RolesServerInternal.rsd");
-				schemas.P ("favouritefilters", "FavouriteFiltersServerInternal.rsd");
+				schemas.Put ("users", "UsersServerInternal.rsd");
+				schemas.Put ("projects", "ProjectsServerInternal.rsd");
+				schemas.Put ("attachments", "AttachmentsServerInternal.rsd");
+				schemas.Put ("comments", "CommentsServerInternal.rsd");
+				schemas.Put ("watchers", "WatchersServerInternal.rsd");
+				schemas.Put ("worklogs", "WorklogsServerInternal.rsd");
+				schemas.Put ("issuechangelogs", "IssueChangelogsServerInternal.rsd");
+				schemas.Put ("roles", "RolesServerInternal.rsd");
+				schemas.Put ("favouritefilters", "FavouriteFiltersServerInternal.rsd");
 			}
 			result = schemas;
 			return result;

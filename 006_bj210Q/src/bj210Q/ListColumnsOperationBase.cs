@@ -9,7 +9,7 @@ namespace bj210Q {
 
         /// <summary>Reads the columns of the table's schema file (named by BY, else the table's own script TableName.rsd) into o.</summary>
         public void h() {
-            string file = (string)BY().O(this.TableName.ToLowerInvariant());
+            string file = (string)BY().Get(this.TableName.ToLowerInvariant());
             if (file == null && RsdSchema.Exists(this.TableName + ".rsd")) {
                 file = this.TableName + ".rsd";
             }
@@ -27,7 +27,7 @@ namespace bj210Q {
                 Context.SetOutputValue("DataType", column.A);
                 Context.SetOutputValue("ReadOnly", column.cgs ? "true" : "false");
                 foreach (var key in column.ExtraNames) {
-                    Context.SetOutputValue(key, (string)column.MF().O(key));
+                    Context.SetOutputValue(key, (string)column.MF().Get(key));
                 }
                 Context.PushRow();
             }

@@ -8,7 +8,7 @@ namespace bj210Q {
         private readonly StringMap extra = new StringMap();
         internal readonly List<string> ExtraNames = new List<string>();
         public ListedColumn(string name) { u = name; }
-        public void t(string key, string value) { extra.P(key, value); ExtraNames.Add(key); }
+        public void t(string key, string value) { extra.Put(key, value); ExtraNames.Add(key); }
         public StringMap MF() { return extra; }
         public string j() { return u; }
         public void a(string name) { u = name; }

@@ -894,8 +894,8 @@ namespace bj210Q
             foreach(ListedColumn column in columns) {
             
                 StringMap info = column.MF();
-                string urlName = (string)info.O("other:urlname");
-                string columnId = (string)info.O("jiracolumnid");
+                string urlName = (string)info.Get("other:urlname");
+                string columnId = (string)info.Get("jiracolumnid");
             
                 if((StringUtil.EqualsIgnoreCase(key, urlName) || StringUtil.EqualsIgnoreCase(key, columnId)) && !column.Q) {
                 
