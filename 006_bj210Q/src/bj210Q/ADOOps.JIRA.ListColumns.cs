@@ -37,7 +37,7 @@ namespace bj210Q
 			this.Handler.j (new xAE (this.o));
 		}
 
-		public override void AB (ValueRow row)
+		public override void OnRequestRow (ValueRow row)
 		{
 		}
 

@@ -56,7 +56,7 @@ namespace bj210Q
 			j.Add (table);
 		}
 
-		public override void AB (ValueRow row)
+		public override void OnRequestRow (ValueRow row)
 		{
 		}
 	}

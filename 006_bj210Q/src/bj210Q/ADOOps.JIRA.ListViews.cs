@@ -50,7 +50,7 @@ namespace bj210Q
 			}
 		}
 
-		public override void AB (ValueRow row)
+		public override void OnRequestRow (ValueRow row)
 		{
 		}
 	}

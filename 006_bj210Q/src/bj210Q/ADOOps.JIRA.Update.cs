@@ -15,7 +15,7 @@ namespace bj210Q
 			this.F = true;
 		}
 
-		public override void BJ (ValueRow row)
+		public override void OnRow (ValueRow row)
 		{
 			this.Rows.Add (row);
 		}

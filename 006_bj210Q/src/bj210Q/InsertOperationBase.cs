@@ -15,7 +15,7 @@ namespace bj210Q {
 
         /// <summary>Inserts the VALUES row, or the rows of several VALUES rows or of the INSERT's SELECT source (BF).</summary>
         public override void RunStep(OperationContext context) {
-            Bm(context);
+            SetUp(context);
             Be();
             Method = "post";
             var insert = Query == null ? null : Query.GetInsert();

@@ -39,11 +39,11 @@ namespace bj210Q {
             E();
         }
 
-        public override void BJ(ValueRow row) { }
+        public override void OnRow(ValueRow row) { }
 
         /// <summary>A table with a script of its own (TableName.rsd) has its columns in the script's info.</summary>
         public override void RunStep(OperationContext context) {
-            Bm(context);
+            SetUp(context);
             if (RsdSchema.Exists(this.TableName + ".rsd")) {
                 h();
                 E();

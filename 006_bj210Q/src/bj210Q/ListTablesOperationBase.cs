@@ -9,7 +9,7 @@ namespace bj210Q {
         public virtual void BL() { }
 
         public override void RunStep(OperationContext context) {
-            Bm(context);
+            SetUp(context);
             Bm();
             // The tables with a script of their own that the operation does not list by name.
             foreach (var table in RsdSchema.Tables(false)) {

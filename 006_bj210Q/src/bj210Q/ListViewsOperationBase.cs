@@ -7,7 +7,7 @@ namespace bj210Q {
         public FMq<ListedTable> H = new FMq<ListedTable>();
 
         public override void RunStep(OperationContext context) {
-            Bm(context);
+            SetUp(context);
             BC();
             // The read-only tables with a script of their own that the operation does not list by name.
             foreach (var view in RsdSchema.Tables(true)) {

@@ -33,7 +33,7 @@ namespace bj210Q {
         public void RunAndPush(IOperationStep step, ValueRow stepSettings) {
             foreach (var row in RunAndCollect(step, stepSettings)) { Rows.Add(row); }
         }
-        /// <summary>Runs a request for an operation: each row of the reply goes to the operation's BJ.</summary>
+        /// <summary>Runs a request for an operation: each row of the reply goes to the operation's OnRow.</summary>
         public void VY(IOperationStep handler, ValueRow requestSettings, nk owner, ValueRow row) {
             var operation = owner as RestOperation;
             if (operation != null) {
@@ -43,7 +43,7 @@ namespace bj210Q {
                 requestSettings.SetValue("repeatelementxpath", operation.RepeatPath);
             }
             foreach (var result in RunAndCollect(handler, requestSettings)) {
-                if (operation != null) { operation.BJ(result); } else { Rows.Add(result); }
+                if (operation != null) { operation.OnRow(result); } else { Rows.Add(result); }
             }
         }
         public void Hd(RestRequestStep handler, ValueRow requestSettings, object owner) { RunAndPush(handler, requestSettings); }

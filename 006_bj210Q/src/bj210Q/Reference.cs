@@ -11,7 +11,7 @@ namespace bj210Q {
         public JiraOperation() {
         }
         
-        public override void Bm(OperationContext context) {
+        public override void SetUp(OperationContext context) {
             RestOperation.B = new string[] {
                 "/json/message",
                 "/json/errorMessages/*",
@@ -19,7 +19,7 @@ namespace bj210Q {
                 "/json/errors/elementErrors/*/errors/*"
             };
             RestOperation.cgg = new string[] { "/json/errors" };
-            base.Bm(context);
+            base.SetUp(context);
             if (!StringUtil.IsNullOrEmpty(Settings.GetValue("user")) && !StringUtil.IsNullOrEmpty(Settings.GetValue("password"))) {
                 Settings.SetValue("api_key", StringUtil.ToBase64(Settings.GetValue("user") + ":" + Settings.GetValue("password")));
             }
@@ -36,7 +36,7 @@ namespace bj210Q {
             T = StringUtil.ToBool(Settings.GetValue("IsCloudInstance"), false);
         }
         
-        public override void BA() {
+        public override void CreateHandlers() {
             Handler = new JiraRequestStep();
             this.TableSetup = new kZL();
             base.Builder = new JqlQueryBuilder();
@@ -423,7 +423,7 @@ namespace bj210Q {
         }
         
         public virtual void BL(OperationContext context) {
-            Bm(context);
+            SetUp(context);
             Method = "delete";
             this.RepeatPath = "/";
         }
@@ -468,15 +468,15 @@ namespace bj210Q {
             throw new Eq("Generic Delete", "You must override this method.");
         }
         
-        public virtual void AB(ValueRow row) {
+        public virtual void OnRequestRow(ValueRow row) {
             if (subConnection != null) {
                 this.Bx(row);
             } else {
-                this.BJ(row);
+                this.OnRow(row);
             }
         }
         
-        public virtual void BJ(ValueRow row) {
+        public virtual void OnRow(ValueRow row) {
             Context.PushRow();
         }
         
@@ -491,12 +491,12 @@ namespace bj210Q {
         }
         
         public virtual void RunStep(OperationContext context) {
-            Bm(context);
+            SetUp(context);
             q();
             OperationHelpers.K(context, new LookupMap<string, koU>(), new object());
         }
         
-        public override void BA() {
+        public override void CreateHandlers() {
         }
         
         public virtual void q() {

@@ -3,9 +3,9 @@ using EvdeFen.Sql;
 
 namespace bj210Q {
     /// <summary>
-    /// The REST operation base. Bm takes the context's Settings, TableName, Query and
-    /// Connection and lets the subclass create its handlers (BA); Execute sends Method to Url
-    /// through the result Handler and hands each row to BJ.
+    /// The REST operation base. SetUp takes the context's Settings, TableName, Query and
+    /// Connection and lets the subclass create its handlers (CreateHandlers); Execute sends Method to Url
+    /// through the result Handler and hands each row to OnRow.
     /// </summary>
     abstract class RestOperation : IOperationStep {
         public static string[] B;
@@ -27,14 +27,14 @@ namespace bj210Q {
         public JiraDataConnection Connection;
         protected internal bool UseOAuth2;
 
-        public virtual void Bm(OperationContext context) {
+        public virtual void SetUp(OperationContext context) {
             Context = context;
             Settings = context.GetSettings();
             TableName = StringUtil.ValueOrDefault(Settings.GetValue("TableName"), Settings.GetValue("table"));
             Query = context.GetObject("query") as SqlParser;
             Connection = context.GetObject("connection") as JiraDataConnection;
             UseOAuth2 = StringUtil.EqualsIgnoreCase(Settings.GetValue("OAuthVersion"), "2.0");
-            BA();
+            CreateHandlers();
             if (TableSetup != null) {
                 TableSetup.uQ(context, Connection, Settings);
             }
@@ -89,7 +89,7 @@ namespace bj210Q {
             return statement;
         }
 
-        public virtual void BA() { }
+        public virtual void CreateHandlers() { }
         public virtual void Be() { }
         protected internal virtual void BQ() { }
         public virtual void BB() { }
@@ -97,18 +97,18 @@ namespace bj210Q {
         public virtual void BF() { }
         public virtual void Bk() { }
         /// <summary>A row of the reply: pushed as a result row.</summary>
-        public virtual void BJ(ValueRow row) {
+        public virtual void OnRow(ValueRow row) {
             Context.GetOutput().CZ(row.GetNames());
             Context.GetOutput().Bo(row.GetValues());
             Context.PushRow();
         }
-        public virtual void AB(ValueRow row) { }
+        public virtual void OnRequestRow(ValueRow row) { }
 
         public virtual string GetResultName() { return null; }
 
         /// <summary>Runs the operation: set up, then build and send the request.</summary>
         public virtual void RunStep(OperationContext context) {
-            Bm(context);
+            SetUp(context);
             Execute();
         }
 
@@ -123,11 +123,11 @@ namespace bj210Q {
             settings.SetValue("url", request.uV());
             settings.SetValue("requesttype", request.O());
             foreach (var row in Context.RunAndCollect(handler, settings)) {
-                AB(row);
+                OnRequestRow(row);
             }
         }
 
-        /// <summary>Sends Method to Url and gives each row of the reply to BJ.</summary>
+        /// <summary>Sends Method to Url and gives each row of the reply to OnRow.</summary>
         protected internal void Execute() {
             Request.Iq(Url);
             Request.b(Method);
@@ -138,7 +138,7 @@ namespace bj210Q {
             settings.SetValue("requesttype", Method);
             settings.SetValue("repeatelementxpath", StringUtil.ValueOrDefault(Settings.GetValue("repeatelementxpath"), RepeatPath));
             foreach (var row in Context.RunAndCollect(Handler, settings)) {
-                BJ(row);
+                OnRow(row);
             }
         }
     }

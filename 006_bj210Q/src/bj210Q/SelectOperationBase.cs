@@ -46,7 +46,7 @@ namespace bj210Q {
         }
 
         private void RunPage(OperationContext context, string token) {
-            Bm(context);
+            SetUp(context);
             Be();
             BQ();
             G = token;
@@ -55,7 +55,7 @@ namespace bj210Q {
             BC();
         }
 
-        public override void BJ(ValueRow row) {
+        public override void OnRow(ValueRow row) {
             A++;
             SH(row);
             Su(row);

@@ -4,7 +4,7 @@ namespace bj210Q {
     /// <summary>TestConnection.</summary>
     abstract class TestConnectionOperationBase : TableOperation {
         public override void RunStep(OperationContext context) {
-            Bm(context);
+            SetUp(context);
             BF();
             Execute();
         }

@@ -6,7 +6,7 @@ namespace bj210Q {
         public new bool F;
 
         public override void RunStep(OperationContext context) {
-            Bm(context);
+            SetUp(context);
             Be();
             Bk();
             Execute();

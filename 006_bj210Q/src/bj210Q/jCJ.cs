@@ -258,7 +258,7 @@ namespace bj210Q
     {
         public void RunStep(OperationContext context) {
         
-            this.Bm(context);
+            this.SetUp(context);
             this.Settings.SetValue("IsStoredProcedure", "true");
             // Routes a stored-procedure name to its handler; an unrecognised name falls through
             // every branch and no handler is queued.
@@ -429,7 +429,7 @@ namespace bj210Q
             this.Handler = null;
         }
         
-        public override void BJ(ValueRow row) {
+        public override void OnRow(ValueRow row) {
         
             this.Rows.Add(row);
         }
