@@ -26,7 +26,7 @@ namespace bj210Q {
             evaluator.bdv = Connection;
             evaluator.bdw = query;
             evaluator.BG();
-            evaluator.v.K(OperationHelpers.D(Connection, table));
+            evaluator.v.K(OperationHelpers.GetListedColumns(Connection, table));
             evaluator.v.pp(parser.GetStatementType());
             evaluator.v.ph(table);
             evaluator.v.t(parser.GetStatement());

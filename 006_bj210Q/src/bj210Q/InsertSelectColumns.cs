@@ -12,8 +12,8 @@ namespace bj210Q {
             foreach (SqlColumn column in selectColumns) { names.Add(column.GetColumnName()); }
             j = names.ToArray();
             var targets = new List<ColumnInfo>();
-            TableColumns known = OperationHelpers.D(connection, table.GetName());
-            foreach (SqlColumn column in insertColumns) { targets.Add(OperationHelpers.t(column.GetColumnName(), known)); }
+            TableColumns known = OperationHelpers.GetListedColumns(connection, table.GetName());
+            foreach (SqlColumn column in insertColumns) { targets.Add(OperationHelpers.FindColumn(column.GetColumnName(), known)); }
             Y = targets.ToArray();
         }
     }

@@ -15,7 +15,7 @@ namespace bj210Q
         public override void BG()
         {
             v = new JqlQueryBuilder();
-            EvdeFen.Sql.TableInfo tableInfo = OperationHelpers.j(bdv, null, null, bdw.GetQuery().GetStatement().GetTableName(), true, false);
+            EvdeFen.Sql.TableInfo tableInfo = OperationHelpers.GetListedTable(bdv, null, null, bdw.GetQuery().GetStatement().GetTableName(), true, false);
             bool isSearch = EvdeFen.Sql.Tq.aw(tableInfo.GetExtraInfo("other:IsSearch"), false);
             ((JqlQueryBuilder)v).Lb(isSearch || EvdeFen.Sql.Tq.aw(tableInfo.GetExtraInfo("other:IsIssues"), false));
         }
@@ -46,9 +46,9 @@ namespace bj210Q
         {
             bdw = rv;
             EvdeFen.Sql.SqlStatement sqlStatementNode = bdw.GetQuery().GetStatement();
-            D = OperationHelpers.D(bdv, sqlStatementNode.GetTableName());
+            D = OperationHelpers.GetListedColumns(bdv, sqlStatementNode.GetTableName());
             BG();
-            v.K(OperationHelpers.D(bdv, sqlStatementNode.GetTableName()));
+            v.K(OperationHelpers.GetListedColumns(bdv, sqlStatementNode.GetTableName()));
             v.pp(bdw.GetQuery().GetStatementType());
             v.ph(sqlStatementNode.GetTableName());
             v.t(sqlStatementNode);

@@ -20,14 +20,14 @@ namespace bj210Q
 		{
 			string[] arr = GetUrlTemplates(this.Q);
 			this.BuildParameters();
-			string link = OperationHelpers.g(this.parameters, arr, true);
+			string link = OperationHelpers.FillTemplate(this.parameters, arr, true);
 			if (this.f())
 			{
 				this.jsonBody = this.BuildJsonBody(this.parameters);
 			}
 			else
 			{
-				string queryString = OperationHelpers.AQ(this.parameters);
+				string queryString = OperationHelpers.QueryString(this.parameters);
 				if (!StringUtil.IsNullOrEmpty(queryString) && link.Contains("?"))
 				{
 					queryString = "&" + kcV.K(queryString, 1);
@@ -72,7 +72,7 @@ namespace bj210Q
 			{
 				if (sqlColumn is SqlGeneralColumn && !(sqlColumn is SqlWildcardColumn))
 				{
-					EvdeFen.Sql.ColumnInfo columnInfo = OperationHelpers.t(sqlColumn.GetColumnName().ToLower(), this.U);
+					EvdeFen.Sql.ColumnInfo columnInfo = OperationHelpers.FindColumn(sqlColumn.GetColumnName().ToLower(), this.U);
 					string name = null;
 					if (!StringUtil.IsNullOrEmpty(columnInfo.GetExtraInfo("other:fieldName")))
 					{
@@ -98,7 +98,7 @@ namespace bj210Q
 
 		public override bool Bd(EvdeFen.Sql.SqlOrderSpec sqlOrderSpec)
 		{
-			EvdeFen.Sql.ColumnInfo c = OperationHelpers.t(sqlOrderSpec.GetResolvedColumnName(), this.U);
+			EvdeFen.Sql.ColumnInfo c = OperationHelpers.FindColumn(sqlOrderSpec.GetResolvedColumnName(), this.U);
 			bool serverSideOrderBy = StringUtil.ToBool(c.GetExtraInfo("other:serversideOrderBy"), false);
 			if (serverSideOrderBy)
 			{
@@ -215,13 +215,13 @@ namespace bj210Q
 			string valueString = left.Ad();
 			string op2 = new EvdeFen.Sql.SqlCriteria(null, operation, null).GetOperatorAsString();
 			bool forceExecModel;
-			ColumnInfo c = OperationHelpers.t(valueString, this.U);
+			ColumnInfo c = OperationHelpers.FindColumn(valueString, this.U);
 			bool passThroughQueryParam = StringUtil.ToBool(c.GetExtraInfo("other:isQueryParameter"), false);
 			bool isOpSupported = false;
 			if (left.x.GetExtraInfo("other:supportedoperators") != null)
 			{
 				string supportedOps = StringUtil.Replace(left.x.GetExtraInfo("other:supportedoperators"), " ", "_");
-				isOpSupported = OperationHelpers.Mc(supportedOps, operation);
+				isOpSupported = OperationHelpers.SupportsOperator(supportedOps, operation);
 			}
 			if (this.F != EvdeFen.Sql.StatementType.SELECT)
 			{
@@ -400,7 +400,7 @@ namespace bj210Q
 		{
 			if (StringUtil.EqualsIgnoreCase(this.Q, "Issues") || this.isApiException)
 			{
-				if (OperationHelpers.AQ(this.parameters).Length > 5000)
+				if (OperationHelpers.QueryString(this.parameters).Length > 5000)
 				{
 					return true;
 				}
@@ -811,7 +811,7 @@ namespace bj210Q
 			foreach (SqlColumn c in this.columnValues)
 			{
 				ComparisonSide expr = new ComparisonSide();
-				OperationHelpers.z((EvdeFen.Sql.SqlValueExpression)c.GetValueExpr(), expr);
+				OperationHelpers.SetComparedValue((EvdeFen.Sql.SqlValueExpression)c.GetValueExpr(), expr);
 				JqlQueryBuilder.sj cfi = new JqlQueryBuilder.sj();
 				ColumnInfo ci = this.U.U(c.GetColumnName());
 				cfi.s = ci;

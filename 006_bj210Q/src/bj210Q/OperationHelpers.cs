@@ -7,7 +7,7 @@ namespace bj210Q {
     /// <summary>Metadata lookups and the URL and type helpers of the operations.</summary>
     static class OperationHelpers {
         /// <summary>The table's metadata, as ListTables and ListViews report it (kept in the context).</summary>
-        public static TableInfo t(OperationContext context, string table, bool required) {
+        public static TableInfo GetTable(OperationContext context, string table, bool required) {
             var tables = context.GetObject("tables") as LookupMap<string, TableInfo>;
             if (tables == null) {
                 tables = new LookupMap<string, TableInfo>();
@@ -48,22 +48,22 @@ namespace bj210Q {
 
         /// <summary>A column type name as a type code: 16 string, 5 date, 6 datetime, 3 boolean, 8 integer, 9 decimal.</summary>
         internal static int TypeCode(string typeName) { return ColumnTypeCodes.r(typeName); }
-        public static ColumnInfo t(string column, TableColumns table) {
+        public static ColumnInfo FindColumn(string column, TableColumns table) {
             return table.Find(column) ?? new ColumnInfo(column, 16, 0);
         }
-        /// <summary>The table's metadata as the connection last listed it (OperationHelpers.t keeps it there).</summary>
-        public static TableInfo j(IDataConnection connection, string catalog, string schema, string table, bool a, bool b) {
+        /// <summary>The table's metadata as the connection last listed it (OperationHelpers.GetTable keeps it there).</summary>
+        public static TableInfo GetListedTable(IDataConnection connection, string catalog, string schema, string table, bool a, bool b) {
             var sq = connection as JiraDataConnection;
             var tables = sq == null ? null : sq.CR().Values.Get("tables") as LookupMap<string, TableInfo>;
             return (tables == null ? null : tables.Get(table)) ?? new TableInfo(table);
         }
         /// <summary>The table's columns as the connection last listed them.</summary>
-        public static TableColumns D(IDataConnection connection, string table) {
+        public static TableColumns GetListedColumns(IDataConnection connection, string table) {
             var sq = connection as JiraDataConnection;
             return (sq == null ? null : sq.CR().Values.Get("columns:" + table) as TableColumns) ?? new TableColumns();
         }
         /// <summary>The table's columns, as ListColumns reports them (kept in the context).</summary>
-        public static TableColumns E(OperationContext context, string table) {
+        public static TableColumns GetColumns(OperationContext context, string table) {
             var known = context.GetObject("columns:" + table) as TableColumns;
             if (known != null) { return known; }
             var sub = Sub(context, table);
@@ -85,23 +85,23 @@ namespace bj210Q {
             return known;
         }
         /// <summary>The JSON type code of a column type (3 boolean, 8/9 numbers, else string).</summary>
-        public static int MR(int dataType, int defaultType) {
+        public static int JsonTypeOf(int dataType, int defaultType) {
             switch (dataType) {
                 case 3: return JsonTypeCodes<kW>.ago;
                 case 8: case 9: case 11: return JsonTypeCodes<kW>.agw;
                 default: return defaultType;
             }
         }
-        public static int MF(string typeName, int defaultType) { return StringUtil.EqualsIgnoreCase(typeName, "aggregate") ? JsonTypeCodes<kW>.a : defaultType; }
+        public static int JsonTypeOfName(string typeName, int defaultType) { return StringUtil.EqualsIgnoreCase(typeName, "aggregate") ? JsonTypeCodes<kW>.a : defaultType; }
         public static void Aj(ColumnInfo[] columns, SubConnection connection, kqJ<ValueRow> rows) { }
         public static void K(OperationContext context, LookupMap<string, koU> outputs, object owner) { }
         /// <summary>Whether an operator is in a column's supported list ("=,!=,IS,IS_NOT").</summary>
-        public static bool Mc(string supportedOperators, ComparisonType operation) {
+        public static bool SupportsOperator(string supportedOperators, ComparisonType operation) {
             string op = new SqlCriteria(null, operation, null).GetOperatorAsString().Replace(' ', '_');
             return StringUtil.Split(supportedOperators, true, ",").Any(o => StringUtil.EqualsIgnoreCase(o, op));
         }
         /// <summary>The first template whose {placeholders} the parameters all fill, filled in (parameters used are removed); with none, a refusal naming what the templates need.</summary>
-        public static string g(FMq<RequestParameter> parameters, string[] templates, bool encode) {
+        public static string FillTemplate(FMq<RequestParameter> parameters, string[] templates, bool encode) {
             foreach (var template in templates.OrderByDescending(t => t.Count(c => c == '{'))) {
                 var names = Placeholders(template);
                 if (names.All(n => parameters.Any(p => StringUtil.EqualsIgnoreCase(p.v, n) && p.Op == "="))) {
@@ -121,10 +121,10 @@ namespace bj210Q {
             return System.Text.RegularExpressions.Regex.Matches(template, "\\{([^}]+)\\}").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value).ToList();
         }
         /// <summary>The query string of the parameters, "?a=1&amp;b=2", or "" when there are none.</summary>
-        public static string AQ(FMq<RequestParameter> parameters) {
+        public static string QueryString(FMq<RequestParameter> parameters) {
             return parameters.Count == 0 ? "" : "?" + string.Join("&", parameters.Select(p => p.v + "=" + Uri.EscapeDataString(p.S ?? "")));
         }
-        public static void z(SqlValueExpression expression, ComparisonSide target) {
+        public static void SetComparedValue(SqlValueExpression expression, ComparisonSide target) {
             var value = expression.Evaluate();
             target.F = value == null || value.IsNull() ? null : value.GetValueAsString();
         }

@@ -36,7 +36,7 @@ namespace bj210Q {
             var criteria = expression as SqlCriteria;
             if (criteria != null) {
                 var column = criteria.GetLeft() as SqlColumn;
-                var left = new ComparisonSide { x = OperationHelpers.t(column == null ? null : column.GetColumnName(), U) };
+                var left = new ComparisonSide { x = OperationHelpers.FindColumn(column == null ? null : column.GetColumnName(), U) };
                 var right = new ComparisonSide();
                 var list = criteria.GetRight() as SqlExpressionList;
                 if (list != null) {

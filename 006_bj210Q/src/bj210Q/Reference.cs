@@ -44,7 +44,7 @@ namespace bj210Q {
         
         public override void Be() {
             base.Be();
-            tableInfo = OperationHelpers.t(Context, TableName, true);
+            tableInfo = OperationHelpers.GetTable(Context, TableName, true);
             if (StringUtil.IsNullOrEmpty(Settings.GetValue("RepeatElement")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("RepeatElement"))) {
                 Settings.SetValue("RepeatElement", tableInfo.GetExtraInfo("RepeatElement"));
             }
@@ -117,7 +117,7 @@ namespace bj210Q {
                         if (!StringUtil.IsNullOrEmpty(field.G)) {
                             string[] values = StringUtil.Split(field.G, true, ",");
                             for (int i = 0; i < values.Length; i++) {
-                                json.v(target + "[" + i + "]/value", values[i], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
+                                json.v(target + "[" + i + "]/value", values[i], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.T));
                             }
                         } else {
                             json.v(target, null, JsonTypeCodes<kW>.T);
@@ -129,9 +129,9 @@ namespace bj210Q {
                             if (options.Length > 0 && StringUtil.IsNullOrEmpty(options[0])) {
                                 throw ErrorFactory.s("", "No parent option selected for column '{0}'", new object[] { field.s.GetColumnName() });
                             }
-                            json.v(target + "/value", options[0], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
+                            json.v(target + "/value", options[0], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.T));
                             if (options.Length > 1 && !StringUtil.IsNullOrEmpty(options[1])) {
-                                json.v(target + "/child/value", options[1], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
+                                json.v(target + "/child/value", options[1], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.T));
                             }
                         } else {
                             json.v(target, null, JsonTypeCodes<kW>.T);
@@ -141,7 +141,7 @@ namespace bj210Q {
                         if (!StringUtil.IsNullOrEmpty(field.G)) {
                             string[] labels = StringUtil.Split(field.G, true, ",");
                             for (int i = 0; i < labels.Length; i++) {
-                                json.v(target + "[" + i + "]", labels[i], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
+                                json.v(target + "[" + i + "]", labels[i], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.T));
                             }
                         } else {
                             json.v(target + "[0]", "", JsonTypeCodes<kW>.T);
@@ -158,14 +158,14 @@ namespace bj210Q {
                     if (!StringUtil.IsNullOrEmpty(field.s.GetExtraInfo("other:insertField")) && StringUtil.EqualsIgnoreCase("issues", tableName)) {
                         string insertField = field.s.GetExtraInfo("other:insertField");
                         target = "/JSON/update/" + insertField + "[0]";
-                        json.v(target, field.G, OperationHelpers.MF("aggregate", JsonTypeCodes<kW>.T));
+                        json.v(target, field.G, OperationHelpers.JsonTypeOfName("aggregate", JsonTypeCodes<kW>.T));
                         continue;
                     }
                     if (StringUtil.EqualsIgnoreCase("Issues", tableName) && StringUtil.EqualsIgnoreCase(field.s.GetColumnName(), "Labels")) {
                         string[] labels = StringUtil.Split(field.G, true, ",");
                         if (labels != null) {
                             for (int i = 0; i < labels.Length; i++) {
-                                json.v(target + "[" + i + "]", labels[i], OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T));
+                                json.v(target + "[" + i + "]", labels[i], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.T));
                             }
                         }
                         continue;
@@ -178,7 +178,7 @@ namespace bj210Q {
                         continue;
                     }
                 }
-                int valueType = OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T);
+                int valueType = OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.T);
                 if (!StringUtil.IsNullOrEmpty(field.s.GetExtraInfo("other:aggregate"))) {
                     valueType = JsonTypeCodes<kW>.a;
                     if (!StringUtil.IsNullOrEmpty(customFieldType)) {
@@ -186,7 +186,7 @@ namespace bj210Q {
                         try {
                             parser.q(field.G);
                         } catch (Eq) {
-                            valueType = OperationHelpers.MR(dataType, JsonTypeCodes<kW>.T);
+                            valueType = OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.T);
                         }
                     }
                 }

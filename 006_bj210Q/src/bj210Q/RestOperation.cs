@@ -39,7 +39,7 @@ namespace bj210Q {
                 TableSetup.uQ(context, Connection, Settings);
             }
             if (Builder != null && Query != null && !Query.IsStoredProcedure()) {
-                Columns = OperationHelpers.E(context, TableName);
+                Columns = OperationHelpers.GetColumns(context, TableName);
                 Builder.K(Columns);
                 Builder.pp(Query.GetStatementType());
                 Builder.ph(TableName);

@@ -464,7 +464,7 @@ namespace bj210Q
     
         public override void SN(OperationContext context) {
         
-            issuesTable = OperationHelpers.E(context, "Issues");
+            issuesTable = OperationHelpers.GetColumns(context, "Issues");
         }
         
         /// <summary>
