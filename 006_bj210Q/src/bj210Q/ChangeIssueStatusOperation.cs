@@ -29,7 +29,7 @@ namespace bj210Q
 				}
 			}
 			kL body=new kL ();
-			body.d ("/json/transition/id", transitionId, JsonTypeCodes<kW>.agw);
+			body.d ("/json/transition/id", transitionId, JsonTypeCodes<kW>.Number);
 			string url=StringUtil.Format(op.GetSetting ("BaseApiUrl")+"issue/{0}/transitions", new string[1]{issue});
 			JiraRequestStep request=new JiraRequestStep (op);
 			request.l (body.ToString (), url);

@@ -3,6 +3,6 @@ using System;
 namespace bj210Q {
     /// <summary>Lower-cases a clause key so that requirement keys compare alike.</summary>
     static class ClauseKeys {
-        public static string K(string s) { return s == null ? null : s.ToLowerInvariant(); }
+        public static string Normalize(string s) { return s == null ? null : s.ToLowerInvariant(); }
     }
 }

@@ -56,16 +56,16 @@ namespace bj210Q
 			string type=input.GetValue ("Type");
 			string searcherKey=input.GetValue ("SearcherKey");
 			JsonPathDocument json=new JsonPathDocument ();
-			json.v ("/json/name", name, JsonTypeCodes<kW>.T);
-			json.v ("/json/type", type, JsonTypeCodes<kW>.T);
+			json.v ("/json/name", name, JsonTypeCodes<kW>.String);
+			json.v ("/json/type", type, JsonTypeCodes<kW>.String);
 			// A description is sent only when it is given; name, type and searcherKey are always
 			// sent, even when null.
 			bool check=StringUtil.IsNullOrEmpty(input.GetValue ("Description"));
 			string result;
 			if (!check) {
-				json.v ("/json/description", input.GetValue ("Description"), JsonTypeCodes<kW>.T);
+				json.v ("/json/description", input.GetValue ("Description"), JsonTypeCodes<kW>.String);
 			}
-			json.v ("/json/searcherKey", searcherKey, JsonTypeCodes<kW>.T);
+			json.v ("/json/searcherKey", searcherKey, JsonTypeCodes<kW>.String);
 			result = json.ToString ();
 			return result;
 		}

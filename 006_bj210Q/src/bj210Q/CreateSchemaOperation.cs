@@ -14,13 +14,13 @@ namespace bj210Q {
         public void RunStep(OperationContext context) {
             string table = context.GetSetting("TableName");
             if (StringUtil.IsNullOrEmpty(table)) {
-                throw ErrorFactory.s("500", "'{0}' is required for this operation.", new object[] { "TableName" });
+                throw ErrorFactory.Create("500", "'{0}' is required for this operation.", new object[] { "TableName" });
             }
             string file = context.GetSetting("FileName");
             if (StringUtil.IsNullOrEmpty(file)) {
                 string folder = context.GetSetting("FileLocation");
                 if (StringUtil.IsNullOrEmpty(folder)) {
-                    throw ErrorFactory.s("500", "'{0}' or '{1}' is required for this operation.", new object[] { "FileName", "FileLocation" });
+                    throw ErrorFactory.Create("500", "'{0}' or '{1}' is required for this operation.", new object[] { "FileName", "FileLocation" });
                 }
                 file = Path.Combine(folder, table + ".rsd");
             }

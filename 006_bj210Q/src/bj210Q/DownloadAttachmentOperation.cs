@@ -26,7 +26,7 @@ namespace bj210Q
 				object[] args = new object[2];
 				args [0] = "AttachmentId";
 				args [1] = "FileLocation";
-				throw ErrorFactory.s (code, message, args);
+				throw ErrorFactory.Create (code, message, args);
 			}
 			string url=op.GetSetting ("BaseApiUrl")+"attachment/"+op.GetSetting("AttachmentId");
 			input.SetValue ("url", url);

@@ -1,9 +1,9 @@
 using System;
 
 namespace bj210Q {
-    /// <summary>Errors: s builds the engine's exception with a code and a formatted message.</summary>
+    /// <summary>Errors: Create builds the engine's exception with a code and a formatted message.</summary>
     static class ErrorFactory {
-        public static Exception s(string code, string message) { return new Eq(code, message); }
-        public static Exception s(string code, string message, object[] args) { return new Eq(code, args == null ? message : string.Format(message, args)); }
+        public static Exception Create(string code, string message) { return new Eq(code, message); }
+        public static Exception Create(string code, string message, object[] args) { return new Eq(code, args == null ? message : string.Format(message, args)); }
     }
 }

@@ -25,19 +25,19 @@ namespace bj210Q {
                 select.SetColumns(insert.GetColumns());
                 insert.SetSelect(select);
                 BF(new SubQueryRows(SubConnection.Names(insert), SubConnection.Rows(insert)));
-                ChangeResult.v(Context, insert.GetValues().Size());
+                ChangeResult.SetRowsAffected(Context, insert.GetValues().Size());
                 return;
             }
             if (insert != null && insert.GetSelect() != null) {
                 var rows = Connection.uB().v(new SqlTable(insert.GetSelect().GetTableName()));
                 BF(rows);
-                ChangeResult.v(Context, rows.Count);
+                ChangeResult.SetRowsAffected(Context, rows.Count);
                 return;
             }
             Bk();
             Execute();
-            ChangeResult.v(Context, Math.Max(1, Rows.wT()));
-            ChangeResult.b(Context, Rows);
+            ChangeResult.SetRowsAffected(Context, Math.Max(1, Rows.wT()));
+            ChangeResult.AddRows(Context, Rows);
         }
     }
 }

@@ -75,7 +75,7 @@ namespace bj210Q
 						object[] args = new object[2];
 						args [0] = "FilePath";
 						args [1] = "ContentEncoded";
-						throw ErrorFactory.s (code, message, args);
+						throw ErrorFactory.Create (code, message, args);
 					}
 				}
 				base.v.v ("file", this.F.GetSetting ("filename"), content);
@@ -113,7 +113,7 @@ namespace bj210Q
 						string text = "The [Epic Link] must specify the Key column of an issue of type 'Epic'";
 						object[] args = new object[1];
 						args [0] = "";
-						throw ErrorFactory.s (code, text, args);
+						throw ErrorFactory.Create (code, text, args);
 					}
 					// A 404 or a missing-key message becomes "row not found", except for stored
 					// procedures, connection tests and unsupported options on
@@ -136,7 +136,7 @@ namespace bj210Q
 						// and no criteria were given.
 						check=StringUtil.ToBool(this.F.GetSetting ("IgnorePermissionsErrors"), false) && StringUtil.ToBool(this.F.GetSetting ("_noCriteriaSpecified"), false);
 						if (!check) {
-							throw ErrorFactory.s ("401", "You are not authorized for this operation.");
+							throw ErrorFactory.Create ("401", "You are not authorized for this operation.");
 						}
 					} else {
 						check = !(ex is RateLimitException);
@@ -155,8 +155,8 @@ namespace bj210Q
 			bool check = !StringUtil.EqualsIgnoreCase(name, "X-Ratelimit-Reset");
 			if (!check) {
 				try {
-					long resetTime = JiraDate.d (value, false, true).Es ();
-					long delay = resetTime - JiraDate.J ().Es ();
+					long resetTime = JiraDate.Parse (value, false, true).Es ();
+					long delay = resetTime - JiraDate.Now ().Es ();
 					// Example: a reset 2000 ms from now gives a delay of 2100 ms. A date that
 					// fails to parse leaves the delay unchanged.
 					this.rateLimitDelay = (int)delay + 100;

@@ -46,7 +46,7 @@ namespace bj210Q
         {
             // The key is passed through ClauseKeys.K before lookup, so keys stored in OperatorRequires
             // must use the same form.
-            fulfills = ClauseKeys.K(fulfills);
+            fulfills = ClauseKeys.Normalize(fulfills);
             if (OperatorRequires.ContainsKey(fulfills))
             {
                 List<string> pendingFulfills = OperatorRequires[fulfills];

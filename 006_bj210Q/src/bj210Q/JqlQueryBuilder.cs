@@ -331,7 +331,7 @@ namespace bj210Q
 				int type = c.GetDataType();
 				if (!StringUtil.IsNullOrEmpty(c.GetExtraInfo("other:urltype")))
 				{
-					type = ColumnTypeCodes.r(c.GetExtraInfo("other:urltype"));
+					type = ColumnTypeCodes.FromTypeName(c.GetExtraInfo("other:urltype"));
 				}
 				if (type == 6 && operation != EvdeFen.Sql.ComparisonType.IS && operation != EvdeFen.Sql.ComparisonType.IS_NOT)
 				{
@@ -341,7 +341,7 @@ namespace bj210Q
 					}
 					else
 					{
-						JiraDate kz = JiraDate.q(value, this.dateTimeFormat);
+						JiraDate kz = JiraDate.ParseInZone(value, this.dateTimeFormat);
 						if ((operation == EvdeFen.Sql.ComparisonType.SMALLER || operation == EvdeFen.Sql.ComparisonType.SMALLER_EQUAL) && StringUtil.ToBool(c.GetExtraInfo("other:forceExecModel"), false))
 						{
 							kz.E(1);
@@ -372,7 +372,7 @@ namespace bj210Q
 					}
 					else
 					{
-						value = JiraDate.d(value, false, true).VY("yyyy-MM-dd");
+						value = JiraDate.Parse(value, false, true).VY("yyyy-MM-dd");
 					}
 				}
 				if (!setEntity && (type == 16 || type == 5 || type == 6))
@@ -830,7 +830,7 @@ namespace bj210Q
 						JiraDate datetime;
 						if ((StringUtil.EqualsIgnoreCase(this.Q, "worklogs") && StringUtil.EqualsIgnoreCase(ci.GetColumnName(), "Started")) || StringUtil.EqualsIgnoreCase(this.Q, "sprints") || StringUtil.EqualsIgnoreCase(ci.GetExtraInfo("other:customFieldType"), "datetime"))
 						{
-							datetime = JiraDate.d(expr.F, false, true);
+							datetime = JiraDate.Parse(expr.F, false, true);
 							string value = datetime.VY("");
 							if (kcV.K(value, value.Length - 4).Contains(":"))
 							{
@@ -840,7 +840,7 @@ namespace bj210Q
 						}
 						else
 						{
-							datetime = JiraDate.q(expr.F, this.dateTimeFormat);
+							datetime = JiraDate.ParseInZone(expr.F, this.dateTimeFormat);
 							expr.F = datetime.VY("yyyy-MM-dd HH:mm");
 						}
 					}
@@ -902,15 +902,15 @@ namespace bj210Q
 					if (StringUtil.EqualsIgnoreCase(key, "fields"))
 					{
 						value = ToJsonArray(value);
-						urlStr.v("/JSON/" + key, value, QueryBodyTypeCodes.h);
+						urlStr.v("/JSON/" + key, value, QueryBodyTypeCodes.Array);
 					}
 					else if (StringUtil.EqualsIgnoreCase(key, "maxResults") || StringUtil.EqualsIgnoreCase(key, "startAt"))
 					{
-						urlStr.v("/JSON/" + key, value, QueryBodyTypeCodes.C);
+						urlStr.v("/JSON/" + key, value, QueryBodyTypeCodes.Number);
 					}
 					else
 					{
-						urlStr.v("/JSON/" + key, value, QueryBodyTypeCodes.e);
+						urlStr.v("/JSON/" + key, value, QueryBodyTypeCodes.String);
 					}
 				}
 			}
@@ -986,11 +986,11 @@ namespace bj210Q
 					}
 					if (isDate)
 					{
-						date2 = JiraDate.d(date2, false, true).VY("yyyy-MM-dd");
+						date2 = JiraDate.Parse(date2, false, true).VY("yyyy-MM-dd");
 					}
 					else
 					{
-						date2 = JiraDate.q(date2, this.dateTimeFormat).VY("yyyy-MM-dd HH:mm");
+						date2 = JiraDate.ParseInZone(date2, this.dateTimeFormat).VY("yyyy-MM-dd HH:mm");
 					}
 					sbDates.BT(date2).BT('"');
 					first2 = false;

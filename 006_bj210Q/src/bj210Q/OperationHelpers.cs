@@ -47,7 +47,7 @@ namespace bj210Q {
         }
 
         /// <summary>A column type name as a type code: 16 string, 5 date, 6 datetime, 3 boolean, 8 integer, 9 decimal.</summary>
-        internal static int TypeCode(string typeName) { return ColumnTypeCodes.r(typeName); }
+        internal static int TypeCode(string typeName) { return ColumnTypeCodes.FromTypeName(typeName); }
         public static ColumnInfo FindColumn(string column, TableColumns table) {
             return table.Find(column) ?? new ColumnInfo(column, 16, 0);
         }
@@ -87,8 +87,8 @@ namespace bj210Q {
         /// <summary>The JSON type code of a column type (3 boolean, 8/9 numbers, else string).</summary>
         public static int JsonTypeOf(int dataType, int defaultType) {
             switch (dataType) {
-                case 3: return JsonTypeCodes<kW>.ago;
-                case 8: case 9: case 11: return JsonTypeCodes<kW>.agw;
+                case 3: return JsonTypeCodes<kW>.Boolean;
+                case 8: case 9: case 11: return JsonTypeCodes<kW>.Number;
                 default: return defaultType;
             }
         }

@@ -1,10 +1,10 @@
 using System;
 
 namespace bj210Q {
-    /// <summary>Type codes for query bodies: h a JSON array, C a number, e a string.</summary>
+    /// <summary>Type codes for query bodies: a JSON Array, a Number, a String.</summary>
     static class QueryBodyTypeCodes {
-        public const int h = JsonTypeCodes<kW>.a;
-        public const int C = JsonTypeCodes<kW>.agw;
-        public const int e = JsonTypeCodes<kW>.T;
+        public const int Array = JsonTypeCodes<kW>.a;
+        public const int Number = JsonTypeCodes<kW>.Number;
+        public const int String = JsonTypeCodes<kW>.String;
     }
 }

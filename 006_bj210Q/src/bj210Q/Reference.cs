@@ -87,7 +87,7 @@ namespace bj210Q {
             for (int index = 0; index < fields.wT(); index++) {
                 JqlQueryBuilder.sj field = fields.QG(index);
                 if (StringUtil.ToBool(field.s.GetExtraInfo("other:readonly"), false)) {
-                    throw ErrorFactory.s("", "Column {0} is readonly.", new object[] { field.s.GetColumnName() });
+                    throw ErrorFactory.Create("", "Column {0} is readonly.", new object[] { field.s.GetColumnName() });
                 }
                 string relativePath = StringUtil.IsNullOrEmpty(field.s.GetExtraInfo("other:insertXPath")) ? field.s.GetExtraInfo("other:relativexpath") : field.s.GetExtraInfo("other:insertXPath");
                 if (StringUtil.IsNullOrEmpty(relativePath)) {
@@ -107,7 +107,7 @@ namespace bj210Q {
                 if (fieldType != Kz.None) {
                     if (fieldType == Kz.MultiGroupPicker || fieldType == Kz.MultiUserPicker) {
                         if (StringUtil.IsNullOrEmpty(field.G)) {
-                            json.v(target, null, JsonTypeCodes<kW>.T);
+                            json.v(target, null, JsonTypeCodes<kW>.String);
                             continue;
                         }
                         target += "[0]/name";
@@ -117,39 +117,39 @@ namespace bj210Q {
                         if (!StringUtil.IsNullOrEmpty(field.G)) {
                             string[] values = StringUtil.Split(field.G, true, ",");
                             for (int i = 0; i < values.Length; i++) {
-                                json.v(target + "[" + i + "]/value", values[i], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.T));
+                                json.v(target + "[" + i + "]/value", values[i], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String));
                             }
                         } else {
-                            json.v(target, null, JsonTypeCodes<kW>.T);
+                            json.v(target, null, JsonTypeCodes<kW>.String);
                         }
                         continue;
                     } else if (fieldType == Kz.CascadingSelect) {
                         if (!StringUtil.IsNullOrEmpty(field.G)) {
                             string[] options = StringUtil.Split(field.G, false, "->");
                             if (options.Length > 0 && StringUtil.IsNullOrEmpty(options[0])) {
-                                throw ErrorFactory.s("", "No parent option selected for column '{0}'", new object[] { field.s.GetColumnName() });
+                                throw ErrorFactory.Create("", "No parent option selected for column '{0}'", new object[] { field.s.GetColumnName() });
                             }
-                            json.v(target + "/value", options[0], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.T));
+                            json.v(target + "/value", options[0], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String));
                             if (options.Length > 1 && !StringUtil.IsNullOrEmpty(options[1])) {
-                                json.v(target + "/child/value", options[1], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.T));
+                                json.v(target + "/child/value", options[1], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String));
                             }
                         } else {
-                            json.v(target, null, JsonTypeCodes<kW>.T);
+                            json.v(target, null, JsonTypeCodes<kW>.String);
                         }
                         continue;
                     } else if (fieldType == Kz.Labels) {
                         if (!StringUtil.IsNullOrEmpty(field.G)) {
                             string[] labels = StringUtil.Split(field.G, true, ",");
                             for (int i = 0; i < labels.Length; i++) {
-                                json.v(target + "[" + i + "]", labels[i], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.T));
+                                json.v(target + "[" + i + "]", labels[i], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String));
                             }
                         } else {
-                            json.v(target + "[0]", "", JsonTypeCodes<kW>.T);
+                            json.v(target + "[0]", "", JsonTypeCodes<kW>.String);
                         }
                         continue;
                     } else if (fieldType == Kz.RadioButtons || fieldType == Kz.Select) {
                         if (StringUtil.IsNullOrEmpty(field.G)) {
-                            json.v(target, null, JsonTypeCodes<kW>.T);
+                            json.v(target, null, JsonTypeCodes<kW>.String);
                             continue;
                         }
                         target += "/value";
@@ -158,14 +158,14 @@ namespace bj210Q {
                     if (!StringUtil.IsNullOrEmpty(field.s.GetExtraInfo("other:insertField")) && StringUtil.EqualsIgnoreCase("issues", tableName)) {
                         string insertField = field.s.GetExtraInfo("other:insertField");
                         target = "/JSON/update/" + insertField + "[0]";
-                        json.v(target, field.G, OperationHelpers.JsonTypeOfName("aggregate", JsonTypeCodes<kW>.T));
+                        json.v(target, field.G, OperationHelpers.JsonTypeOfName("aggregate", JsonTypeCodes<kW>.String));
                         continue;
                     }
                     if (StringUtil.EqualsIgnoreCase("Issues", tableName) && StringUtil.EqualsIgnoreCase(field.s.GetColumnName(), "Labels")) {
                         string[] labels = StringUtil.Split(field.G, true, ",");
                         if (labels != null) {
                             for (int i = 0; i < labels.Length; i++) {
-                                json.v(target + "[" + i + "]", labels[i], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.T));
+                                json.v(target + "[" + i + "]", labels[i], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String));
                             }
                         }
                         continue;
@@ -173,12 +173,12 @@ namespace bj210Q {
                     if (StringUtil.EqualsIgnoreCase("IssueTypes", tableName) && StringUtil.EqualsIgnoreCase(field.s.GetColumnName(), "SubTask")) {
                         if (!skipSubTask && StringUtil.ToBool(field.G, false)) {
                             field.G = "subtask";
-                            json.v(target, field.G, JsonTypeCodes<kW>.T);
+                            json.v(target, field.G, JsonTypeCodes<kW>.String);
                         }
                         continue;
                     }
                 }
-                int valueType = OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.T);
+                int valueType = OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String);
                 if (!StringUtil.IsNullOrEmpty(field.s.GetExtraInfo("other:aggregate"))) {
                     valueType = JsonTypeCodes<kW>.a;
                     if (!StringUtil.IsNullOrEmpty(customFieldType)) {
@@ -186,7 +186,7 @@ namespace bj210Q {
                         try {
                             parser.q(field.G);
                         } catch (Eq) {
-                            valueType = OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.T);
+                            valueType = OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String);
                         }
                     }
                 }
@@ -262,11 +262,11 @@ namespace bj210Q {
         }
         
         private void AddDocumentField(JsonPathDocument json, string fieldName, string text) {
-            json.v("/JSON/fields/" + fieldName + "/type", "doc", JsonTypeCodes<kW>.T);
-            json.v("/JSON/fields/" + fieldName + "/version", "1", JsonTypeCodes<kW>.agw);
-            json.v("/JSON/fields/" + fieldName + "/content[0]/type", "paragraph", JsonTypeCodes<kW>.T);
-            json.v("/JSON/fields/" + fieldName + "/content[0]/content[0]/type", "text", JsonTypeCodes<kW>.T);
-            json.v("/JSON/fields/" + fieldName + "/content[0]/content[0]/text", text, JsonTypeCodes<kW>.T);
+            json.v("/JSON/fields/" + fieldName + "/type", "doc", JsonTypeCodes<kW>.String);
+            json.v("/JSON/fields/" + fieldName + "/version", "1", JsonTypeCodes<kW>.Number);
+            json.v("/JSON/fields/" + fieldName + "/content[0]/type", "paragraph", JsonTypeCodes<kW>.String);
+            json.v("/JSON/fields/" + fieldName + "/content[0]/content[0]/type", "text", JsonTypeCodes<kW>.String);
+            json.v("/JSON/fields/" + fieldName + "/content[0]/content[0]/text", text, JsonTypeCodes<kW>.String);
         }
         
         protected internal string GetFileName() {
@@ -275,7 +275,7 @@ namespace bj210Q {
             }
             string filePath = Settings.GetValue("FilePath");
             if (StringUtil.IsNullOrEmpty(filePath)) {
-                throw ErrorFactory.s("500", "Column '{0}' or '{1}' is required.", new object[] { "FilePath", "Name" });
+                throw ErrorFactory.Create("500", "Column '{0}' or '{1}' is required.", new object[] { "FilePath", "Name" });
             }
             try {
                 return StringUtil.FileName(filePath);
@@ -453,10 +453,10 @@ namespace bj210Q {
             if (subConnection != null) {
                 OperationHelpers.Aj(resultColumns, subConnection, deletedRows);
             } else if (this.Rows.wT() > 0) {
-                ChangeResult.v(Context, this.Rows.wT());
-                ChangeResult.b(Context, this.Rows);
+                ChangeResult.SetRowsAffected(Context, this.Rows.wT());
+                ChangeResult.AddRows(Context, this.Rows);
             } else if (hasAffectedRow) {
-                ChangeResult.v(Context, 1);
+                ChangeResult.SetRowsAffected(Context, 1);
             }
         }
         

@@ -10,7 +10,7 @@ namespace bj210Q {
             Be();
             Bk();
             Execute();
-            ChangeResult.v(Context, Math.Max(1, base.Rows.wT()));
+            ChangeResult.SetRowsAffected(Context, Math.Max(1, base.Rows.wT()));
         }
     }
 }
