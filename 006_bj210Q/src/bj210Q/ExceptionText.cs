@@ -1,5 +1,5 @@
 using System;
 
 namespace bj210Q {
-    static class ExceptionText { public static string q(Exception ex) { return ex.Message; } }
+    static class ExceptionText { public static string GetMessage(Exception ex) { return ex.Message; } }
 }

@@ -4,11 +4,11 @@ using EvdeFen.Sql;
 using EvdeFen.JIRA;
 
 namespace bj210Q {
-    /// <summary>GetOAuthAccessToken with OAuth 2.0; P gives the site's cloud id for an access token.</summary>
+    /// <summary>GetOAuthAccessToken with OAuth 2.0; GetCloudId gives the site's cloud id for an access token.</summary>
     sealed class GetOAuth2AccessTokenStep : ActionStep {
         protected override void Run(ActionProperties props) { new JiraOAuth2ClientConfiguration().GetAccessToken(props); }
 
-        public static string P(OperationContext context, ValueRow settings, string accessToken) {
+        public static string GetCloudId(OperationContext context, ValueRow settings, string accessToken) {
             var metadata = new NameValueCollection();
             for (int i = 0; i < settings.GetNames().Count; i++) {
                 metadata.AddWithoutName(settings.GetNames()[i], settings.GetValues()[i]);

@@ -70,7 +70,7 @@ namespace bj210Q
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.ReplicationSupportDeleted, false);
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.FauxIdentityColumn, new String[] {"ProjectRoles", "Roles"});
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.NormalizationOptions, EvdeFen.Sql.NormalizationOption.DEFAULT_NORMALIZATIONS);
-			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.SQLCapabilityCriteria, SqlCapabilities.A);
+			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.SQLCapabilityCriteria, SqlCapabilities.Criteria);
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.QueryEvaluation, typeof(JiraQueryEvaluation));
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.QuerySlicer, typeof(JiraQuerySlicer));
 			JiraDataAccessFactory.OptionBuilder.Config (EvdeFen.Sql.DbOptions.UseExpandItemCriteria, new String[] {"User", "URL"});

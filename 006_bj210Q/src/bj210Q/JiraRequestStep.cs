@@ -29,7 +29,7 @@ namespace bj210Q
 			settings.Hq (op.GetSetting ("CertificatePassword"));
 			settings.Hf (op.GetSetting ("CertificateSubject"));
 			settings.t (op.GetSetting ("token"));
-			string result=OAuth1Header.v(settings, ((RestRequest)(object)this.chi).O(), this.chi.uV());
+			string result=OAuth1Header.Build(settings, ((RestRequest)(object)this.chi).O(), this.chi.uV());
 			return result;
 		}
 		public override void BZ()
@@ -68,7 +68,7 @@ namespace bj210Q
 				} else {
 					check = StringUtil.IsNullOrEmpty (this.F.GetSetting ("FilePath"));
 					if (!check) {
-						content = UploadFileReader.b (this.F, this.F.GetSetting ("FilePath"), 2);
+						content = UploadFileReader.ReadAll (this.F, this.F.GetSetting ("FilePath"), 2);
 					} else {
 						string code = "500";
 						string message = "Column '{0}' or '{1}' is required.";

@@ -288,7 +288,7 @@ namespace bj210Q
 			bool isall = forceExecModel || operation == EvdeFen.Sql.ComparisonType.LIKE;
 			if (isall)
 			{
-				this.N.Add(new ClientCondition(ClientFilterMarker.d, EvdeFen.Sql.OperationRank.Where));
+				this.N.Add(new ClientCondition(ClientFilterMarker.Condition, EvdeFen.Sql.OperationRank.Where));
 			}
 			return isall;
 		}

@@ -26,7 +26,7 @@ namespace bj210Q {
             useOAuth2 = (StringUtil.EqualsIgnoreCase(Settings.GetValue("AuthScheme"), "OAUTH") || StringUtil.EqualsIgnoreCase(Settings.GetValue("AuthScheme"), "AUTO")) && StringUtil.EqualsIgnoreCase(Settings.GetValue("OAuthVersion"), "2.0");
             string operationName = context.GetSetting("operationName");
             bool isOAuthOperation = StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAccessToken") || StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAuthorizationURL") || StringUtil.EqualsIgnoreCase(operationName, "RefreshOAuthAccessToken");
-            BaseUrl = useOAuth2 && !isOAuthOperation ? "https://api.atlassian.com/ex/jira/" + GetOAuth2AccessTokenStep.P(context, Settings, Settings.GetValue("token")) : Settings.GetValue("url");
+            BaseUrl = useOAuth2 && !isOAuthOperation ? "https://api.atlassian.com/ex/jira/" + GetOAuth2AccessTokenStep.GetCloudId(context, Settings, Settings.GetValue("token")) : Settings.GetValue("url");
             if (Query != null && !Query.IsStoredProcedure() && base.Builder != null) {
                 ((JqlQueryBuilder)base.Builder).LA(GetTimezone(Context, Settings, BaseUrl));
             }
@@ -305,14 +305,14 @@ namespace bj210Q {
         }
         
         protected internal void RegisterXPaths(LookupMap<string, KG> customFields, string repeatXPath) {
-            RestOperation.j(Settings, "__total", "/json/total");
-            RestOperation.j(Settings, "__isLast", "/json/isLast");
+            RestOperation.SetColumnPath(Settings, "__total", "/json/total");
+            RestOperation.SetColumnPath(Settings, "__isLast", "/json/isLast");
             if (StringUtil.EqualsIgnoreCase(TableName, "Audit")) {
-                RestOperation.j(Settings, "__startat", "/json/offset");
-                RestOperation.j(Settings, "__maxresults", "/json/limit");
+                RestOperation.SetColumnPath(Settings, "__startat", "/json/offset");
+                RestOperation.SetColumnPath(Settings, "__maxresults", "/json/limit");
             } else {
-                RestOperation.j(Settings, "__startat", "/json/startAt");
-                RestOperation.j(Settings, "__maxresults", "/json/maxResults");
+                RestOperation.SetColumnPath(Settings, "__startat", "/json/startAt");
+                RestOperation.SetColumnPath(Settings, "__maxresults", "/json/maxResults");
             }
             string nestedPath = null;
             if (StringUtil.EqualsIgnoreCase(TableName, "comments")) {
@@ -325,8 +325,8 @@ namespace bj210Q {
                 nestedPath = "/json/issues/fields/attachment/";
             }
             if (nestedPath != null) {
-                RestOperation.j(Settings, "tableTotal", nestedPath + "total");
-                RestOperation.j(Settings, "tableMax", nestedPath + "maxResults");
+                RestOperation.SetColumnPath(Settings, "tableTotal", nestedPath + "total");
+                RestOperation.SetColumnPath(Settings, "tableMax", nestedPath + "maxResults");
             }
             EvdeFen.Sql.ColumnInfo[] columns = base.Columns.f();
             foreach (EvdeFen.Sql.ColumnInfo column in columns) {
@@ -338,9 +338,9 @@ namespace bj210Q {
                 } else {
                     string relativePath = column.GetExtraInfo("other:relativexpath");
                     if (!StringUtil.IsNullOrEmpty(relativePath)) {
-                        RestOperation.j(Settings, column.GetColumnName(), repeatXPath + "/" + relativePath);
+                        RestOperation.SetColumnPath(Settings, column.GetColumnName(), repeatXPath + "/" + relativePath);
                     } else if (!StringUtil.IsNullOrEmpty(column.GetExtraInfo("other:absolutexpath"))) {
-                        RestOperation.j(Settings, column.GetColumnName(), column.GetExtraInfo("other:absolutexpath"));
+                        RestOperation.SetColumnPath(Settings, column.GetColumnName(), column.GetExtraInfo("other:absolutexpath"));
                     }
                 }
             }
@@ -437,7 +437,7 @@ namespace bj210Q {
                     rows = StringUtil.IsNullOrEmpty(selectTableName) ? null : subConnection.v(new EvdeFen.Sql.SqlTable(selectTableName));
                 }
                 catch (System.Exception ex) {
-                    throw new MJ(ExceptionText.q(ex));
+                    throw new MJ(ExceptionText.GetMessage(ex));
                 }
                 this.BF(rows);
             }

@@ -113,7 +113,7 @@ namespace bj210Q {
         }
 
         /// <summary>Registers where a column is read in the reply ("__total" at "/json/total").</summary>
-        public static void j(ValueRow settings, string column, string xpath) {
+        public static void SetColumnPath(ValueRow settings, string column, string xpath) {
             settings.SetValue("xpath:" + column, xpath);
         }
 

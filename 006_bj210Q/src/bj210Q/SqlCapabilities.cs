@@ -1,5 +1,5 @@
 using System;
 
 namespace bj210Q {
-    static class SqlCapabilities { public const string A = "select,insert,update,delete,orderby"; }
+    static class SqlCapabilities { public const string Criteria = "select,insert,update,delete,orderby"; }
 }

@@ -4,6 +4,6 @@ using System.IO;
 namespace bj210Q {
     /// <summary>Reads a local file for upload.</summary>
     static class UploadFileReader {
-        public static byte[] b(OperationContext context, string path, int mode) { return File.ReadAllBytes(path); }
+        public static byte[] ReadAll(OperationContext context, string path, int mode) { return File.ReadAllBytes(path); }
     }
 }
