@@ -21,7 +21,7 @@ namespace bj210Q {
             if (criteria == null) {
                 return result;
             }
-            var evaluator = (kpq)Activator.CreateInstance((Type)JiraDataAccessFactory.OptionBuilder.GetConfig(DbOptions.QueryEvaluation));
+            var evaluator = (QueryEvaluatorBase)Activator.CreateInstance((Type)JiraDataAccessFactory.OptionBuilder.GetConfig(DbOptions.QueryEvaluation));
             string table = parser.GetStatement().GetTableName();
             evaluator.bdv = Connection;
             evaluator.bdw = query;

@@ -5,7 +5,7 @@ using EvdeFen.Sql.VirtualTable;
 
 namespace bj210Q
 {
-    internal class JiraQueryEvaluator : EvdeFen.Sql.VirtualTable.kpq
+    internal class JiraQueryEvaluator : EvdeFen.Sql.VirtualTable.QueryEvaluatorBase
     {
 
         /// <summary>

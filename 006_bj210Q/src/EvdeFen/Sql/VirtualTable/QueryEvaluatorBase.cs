@@ -4,7 +4,7 @@ using bj210Q;
 
 namespace EvdeFen.Sql.VirtualTable {
     /// <summary>Decides what part of a query the server runs: bdv the connection, bdw the query, v its builder.</summary>
-    abstract class kpq {
+    abstract class QueryEvaluatorBase {
         protected internal IDataConnection bdv;
         protected internal SQLQuery bdw;
         protected internal QueryBuilder v;
