@@ -34,40 +34,40 @@ namespace bj210Q
         public override System.Collections.Generic.List<ColumnLink> So(string ru)
         {
             System.Collections.Generic.List<ColumnLink> result = new System.Collections.Generic.List<ColumnLink>();
-            if (Tq.a(ru, "ProjectVersions") || Tq.a(ru, "ProjectComponents") || Tq.a(ru, "ProjectRoles"))
+            if (SqlStrings.EqualsIgnoreCase(ru, "ProjectVersions") || SqlStrings.EqualsIgnoreCase(ru, "ProjectComponents") || SqlStrings.EqualsIgnoreCase(ru, "ProjectRoles"))
             {
                 result.Add(new ColumnLink("ProjectId", "Projects", "Id"));
                 result.Add(new ColumnLink("ProjectKey", "Projects", "Key"));
                 // ProjectRoles gets only the two project links, with no Id link to itself.
-                if (Tq.a(ru, "ProjectVersions"))
+                if (SqlStrings.EqualsIgnoreCase(ru, "ProjectVersions"))
                 {
                     result.Add(new ColumnLink("Id", "ProjectVersions", "Id"));
                 }
-                else if (Tq.a(ru, "ProjectComponents"))
+                else if (SqlStrings.EqualsIgnoreCase(ru, "ProjectComponents"))
                 {
                     result.Add(new ColumnLink("Id", "ProjectComponents", "Id"));
                 }
             }
-            else if (Tq.a(ru, "BoardSprints") || Tq.a(ru, "BoardIssues") || Tq.a(ru, "BoardConfiguration"))
+            else if (SqlStrings.EqualsIgnoreCase(ru, "BoardSprints") || SqlStrings.EqualsIgnoreCase(ru, "BoardIssues") || SqlStrings.EqualsIgnoreCase(ru, "BoardConfiguration"))
             {
                 result.Add(new ColumnLink("BoardId", "Boards", "Id"));
-            } else if (Tq.a(ru, "Sprints"))
+            } else if (SqlStrings.EqualsIgnoreCase(ru, "Sprints"))
             {
                 result.Add(new ColumnLink("Id", "BoardSprints", "Id"));
-            }else if(Tq.a(ru, "SprintIssues"))
+            }else if(SqlStrings.EqualsIgnoreCase(ru, "SprintIssues"))
             {
                 result.Add(new ColumnLink("SprintId", "Sprints", "Id"));
                 // SprintIssues maps SprintId both to Sprints.Id and to its own SprintId column.
                 result.Add(new ColumnLink("SprintId", "SprintIssues", "SprintId"));
             }
-            else if (Tq.a(ru, "Epics"))
+            else if (SqlStrings.EqualsIgnoreCase(ru, "Epics"))
             {
                 result.Add(new ColumnLink("BoardId", "Boards", "Id"));
                 result.Add(new ColumnLink("Id", "Epics", "Id"));
                 // Epics link to Boards by BoardId and to themselves by both Id and Key.
                 result.Add(new ColumnLink("Key", "Epics", "Key"));
             }
-            else if (Tq.a(ru, "SecurityLevels"))
+            else if (SqlStrings.EqualsIgnoreCase(ru, "SecurityLevels"))
             {
                 result.Add(new ColumnLink("SecuritySchemeId", "SecuritySchemes", "Id"));
                 result.Add(new ColumnLink("Id", "SecurityLevels", "Id"));

@@ -16,8 +16,8 @@ namespace bj210Q
         {
             v = new JqlQueryBuilder();
             EvdeFen.Sql.TableInfo tableInfo = OperationHelpers.GetListedTable(bdv, null, null, bdw.GetQuery().GetStatement().GetTableName(), true, false);
-            bool isSearch = EvdeFen.Sql.Tq.aw(tableInfo.GetExtraInfo("other:IsSearch"), false);
-            ((JqlQueryBuilder)v).Lb(isSearch || EvdeFen.Sql.Tq.aw(tableInfo.GetExtraInfo("other:IsIssues"), false));
+            bool isSearch = EvdeFen.Sql.SqlStrings.ToBool(tableInfo.GetExtraInfo("other:IsSearch"), false);
+            ((JqlQueryBuilder)v).Lb(isSearch || EvdeFen.Sql.SqlStrings.ToBool(tableInfo.GetExtraInfo("other:IsIssues"), false));
         }
 
 
@@ -28,7 +28,7 @@ namespace bj210Q
             // to the base decision.
             try
             {
-                bool handleCriteriaClientSide = Tq.aw(bdv.GetConnectionProperty("HandleCriteriaClientSide"), false);
+                bool handleCriteriaClientSide = SqlStrings.ToBool(bdv.GetConnectionProperty("HandleCriteriaClientSide"), false);
                 if (handleCriteriaClientSide == true)
                 {
                     return false;

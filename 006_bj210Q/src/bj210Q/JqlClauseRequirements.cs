@@ -14,7 +14,7 @@ namespace bj210Q
 
 
         /// <summary>
-        /// A clause already matched by a pending requirement (compared with Tq.a) is not added
+        /// A clause already matched by a pending requirement (compared with SqlStrings.EqualsIgnoreCase) is not added
         /// again, so Requires holds each requirement once.
         /// </summary>
         public void Add(string clause)
@@ -31,7 +31,7 @@ namespace bj210Q
             // Remove fulfilled no matter what
             for (int i=0; i < Requires.Count; i++)
             {
-                if (Tq.a(fulfills, Requires[i]))
+                if (SqlStrings.EqualsIgnoreCase(fulfills, Requires[i]))
                 {
                     Requires.RemoveAt(i);
                 }
@@ -65,7 +65,7 @@ namespace bj210Q
         {
             foreach (string field in Requires)
             {
-                if (Tq.a(clause, field))
+                if (SqlStrings.EqualsIgnoreCase(clause, field))
                 {
                     return true;
                 }
