@@ -23,16 +23,16 @@ namespace bj210Q {
             }
             var evaluator = (QueryEvaluatorBase)Activator.CreateInstance((Type)JiraDataAccessFactory.OptionBuilder.GetConfig(DbOptions.QueryEvaluation));
             string table = parser.GetStatement().GetTableName();
-            evaluator.bdv = Connection;
-            evaluator.bdw = query;
-            evaluator.BG();
-            evaluator.v.K(OperationHelpers.GetListedColumns(Connection, table));
-            evaluator.v.pp(parser.GetStatementType());
-            evaluator.v.ph(table);
-            evaluator.v.t(parser.GetStatement());
+            evaluator.Connection = Connection;
+            evaluator.Query = query;
+            evaluator.CreateBuilder();
+            evaluator.Builder.K(OperationHelpers.GetListedColumns(Connection, table));
+            evaluator.Builder.pp(parser.GetStatementType());
+            evaluator.Builder.ph(table);
+            evaluator.Builder.t(parser.GetStatement());
             var local = new List<SqlConditionNode>();
             foreach (var part in Conjuncts(criteria)) {
-                if (!evaluator.eH(part)) {
+                if (!evaluator.CanServerRun(part)) {
                     local.Add(part);
                 }
             }

@@ -9,26 +9,26 @@ namespace bj210Q
     {
 
         /// <summary>
-        /// Creates v, so it must run before anything uses v. The flag is set when the table's extra
+        /// Creates Builder, so it must run before anything uses Builder. The flag is set when the table's extra
         /// info marks it as search or issues, and missing values count as false.
         /// </summary>
-        public override void BG()
+        public override void CreateBuilder()
         {
-            v = new JqlQueryBuilder();
-            EvdeFen.Sql.TableInfo tableInfo = OperationHelpers.GetListedTable(bdv, null, null, bdw.GetQuery().GetStatement().GetTableName(), true, false);
+            Builder = new JqlQueryBuilder();
+            EvdeFen.Sql.TableInfo tableInfo = OperationHelpers.GetListedTable(Connection, null, null, Query.GetQuery().GetStatement().GetTableName(), true, false);
             bool isSearch = EvdeFen.Sql.SqlStrings.ToBool(tableInfo.GetExtraInfo("other:IsSearch"), false);
-            ((JqlQueryBuilder)v).Lb(isSearch || EvdeFen.Sql.SqlStrings.ToBool(tableInfo.GetExtraInfo("other:IsIssues"), false));
+            ((JqlQueryBuilder)Builder).Lb(isSearch || EvdeFen.Sql.SqlStrings.ToBool(tableInfo.GetExtraInfo("other:IsIssues"), false));
         }
 
 
-        protected internal override bool eH(EvdeFen.Sql.SqlExpression sqlExpressionNode)
+        protected internal override bool CanServerRun(EvdeFen.Sql.SqlExpression sqlExpressionNode)
         {
             // When HandleCriteriaClientSide is true, no condition is pushed to the server and all
             // filtering is done locally. A EvdeFenException while reading the property falls back
             // to the base decision.
             try
             {
-                bool handleCriteriaClientSide = SqlStrings.ToBool(bdv.GetConnectionProperty("HandleCriteriaClientSide"), false);
+                bool handleCriteriaClientSide = SqlStrings.ToBool(Connection.GetConnectionProperty("HandleCriteriaClientSide"), false);
                 if (handleCriteriaClientSide == true)
                 {
                     return false;
@@ -38,24 +38,24 @@ namespace bj210Q
             {
                 // Do nothing
             }
-            return base.eH(sqlExpressionNode);
+            return base.CanServerRun(sqlExpressionNode);
         }
 
 
         public override EvdeFen.Sql.IQueryEvaluationResult CanExecuteCUD(EvdeFen.Sql.SQLQuery rv)
         {
-            bdw = rv;
-            EvdeFen.Sql.SqlStatement sqlStatementNode = bdw.GetQuery().GetStatement();
-            D = OperationHelpers.GetListedColumns(bdv, sqlStatementNode.GetTableName());
-            BG();
-            v.K(OperationHelpers.GetListedColumns(bdv, sqlStatementNode.GetTableName()));
-            v.pp(bdw.GetQuery().GetStatementType());
-            v.ph(sqlStatementNode.GetTableName());
-            v.t(sqlStatementNode);
+            Query = rv;
+            EvdeFen.Sql.SqlStatement sqlStatementNode = Query.GetQuery().GetStatement();
+            Columns = OperationHelpers.GetListedColumns(Connection, sqlStatementNode.GetTableName());
+            CreateBuilder();
+            Builder.K(OperationHelpers.GetListedColumns(Connection, sqlStatementNode.GetTableName()));
+            Builder.pp(Query.GetQuery().GetStatementType());
+            Builder.ph(sqlStatementNode.GetTableName());
+            Builder.t(sqlStatementNode);
             EvdeFen.Sql.SqlConditionNode condition = sqlStatementNode.GetCriteria();
-            // Complete only when there is a WHERE condition that eH accepts. A missing or rejected
+            // Complete only when there is a WHERE condition that CanServerRun accepts. A missing or rejected
             // condition gives None.
-            return condition != null && eH(condition) ? (EvdeFen.Sql.IQueryEvaluationResult)(new QueryEvaluationResult(EvdeFen.Sql.ResultInfo.Complete)) : (EvdeFen.Sql.IQueryEvaluationResult)(new QueryEvaluationResult(EvdeFen.Sql.ResultInfo.None));
+            return condition != null && CanServerRun(condition) ? (EvdeFen.Sql.IQueryEvaluationResult)(new QueryEvaluationResult(EvdeFen.Sql.ResultInfo.Complete)) : (EvdeFen.Sql.IQueryEvaluationResult)(new QueryEvaluationResult(EvdeFen.Sql.ResultInfo.None));
         }
     }
 }
