@@ -7,8 +7,8 @@ namespace bj210Q
 	{
 		public override void Bk ()
 		{
-			this.Builder.t ();
-			this.Url = this.BaseUrl + this.Builder.n ();
+			this.Builder.Build ();
+			this.Url = this.BaseUrl + this.Builder.GetPath ();
 			// Sprints are updated with POST; every other table uses PUT.
 			this.Method = (StringUtil.EqualsIgnoreCase (this.TableName, "Sprints") ? "post" : "put");
 			this.Settings.SetValue ("postdata", this.I (((JqlQueryBuilder)(object)this.Builder).ckl, this.TableName, true, false, this.Context));

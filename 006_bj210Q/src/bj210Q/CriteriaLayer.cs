@@ -26,10 +26,10 @@ namespace bj210Q {
             evaluator.Connection = Connection;
             evaluator.Query = query;
             evaluator.CreateBuilder();
-            evaluator.Builder.K(OperationHelpers.GetListedColumns(Connection, table));
-            evaluator.Builder.pp(parser.GetStatementType());
-            evaluator.Builder.ph(table);
-            evaluator.Builder.t(parser.GetStatement());
+            evaluator.Builder.SetColumns(OperationHelpers.GetListedColumns(Connection, table));
+            evaluator.Builder.SetStatementType(parser.GetStatementType());
+            evaluator.Builder.SetTable(table);
+            evaluator.Builder.SetStatement(parser.GetStatement());
             var local = new List<SqlConditionNode>();
             foreach (var part in Conjuncts(criteria)) {
                 if (!evaluator.CanServerRun(part)) {

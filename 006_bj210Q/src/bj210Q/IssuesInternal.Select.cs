@@ -57,7 +57,7 @@ namespace bj210Q
 					// Single quotes are doubled so the issue id stays one SQL string literal.
 					sqlParts [3] = parts [2].Replace ("'", "''");
 					sqlParts [4] = "'";
-					query.t (EvdeFen.Sql.SqlParser.Parse (string.Concat (sqlParts)).GetStatement ());
+					query.SetStatement (EvdeFen.Sql.SqlParser.Parse (string.Concat (sqlParts)).GetStatement ());
 				}
 			}
 			((JqlQueryBuilder)(object)this.Builder).LW (StringUtil.ToBool (Connection.GetConnectionProperty ("IncludeCustomFields"), false));
@@ -65,14 +65,14 @@ namespace bj210Q
 			((JqlQueryBuilder)(object)this.Builder).LC (StringUtil.ToBool (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
 			skip=StringUtil.IsNullOrEmpty (this.Settings.GetValue ("JiraTableCode"));
 			if (!skip) {
-				this.Builder.ph (this.Settings.GetValue ("JiraTableCode"));
+				this.Builder.SetTable (this.Settings.GetValue ("JiraTableCode"));
 			}
 			base.BS ();
 		}
 
 		public override void BB ()
 		{
-			this.Url = this.BaseUrl + this.Builder.n ();
+			this.Url = this.BaseUrl + this.Builder.GetPath ();
 			this.isSearch = ((JqlQueryBuilder)(object)this.Builder).W ();
 			this.alternatePaging = ((JqlQueryBuilder)(object)this.Builder).a ();
 			this.RepeatPath = this.P (this.alternatePaging, this.isSearch, ((JqlQueryBuilder)(object)this.Builder).C);

@@ -48,10 +48,10 @@ namespace bj210Q
             EvdeFen.Sql.SqlStatement sqlStatementNode = Query.GetQuery().GetStatement();
             Columns = OperationHelpers.GetListedColumns(Connection, sqlStatementNode.GetTableName());
             CreateBuilder();
-            Builder.K(OperationHelpers.GetListedColumns(Connection, sqlStatementNode.GetTableName()));
-            Builder.pp(Query.GetQuery().GetStatementType());
-            Builder.ph(sqlStatementNode.GetTableName());
-            Builder.t(sqlStatementNode);
+            Builder.SetColumns(OperationHelpers.GetListedColumns(Connection, sqlStatementNode.GetTableName()));
+            Builder.SetStatementType(Query.GetQuery().GetStatementType());
+            Builder.SetTable(sqlStatementNode.GetTableName());
+            Builder.SetStatement(sqlStatementNode);
             EvdeFen.Sql.SqlConditionNode condition = sqlStatementNode.GetCriteria();
             // Complete only when there is a WHERE condition that CanServerRun accepts. A missing or rejected
             // condition gives None.

@@ -62,12 +62,12 @@ namespace bj210Q {
         public virtual void Bi(SqlCondition condition) { }
         public virtual bool L(ComparisonType operation, ComparisonSide left, ComparisonSide right, bool allowCfc, SqlExpression subExpr) { return false; }
 
-        public void t(SqlStatement statement) { C = statement; }
+        public void SetStatement(SqlStatement statement) { C = statement; }
         /// <summary>Builds the request from the statement.</summary>
-        public void t() { if (C != null) { BR(C); } }
-        public string n() { return BN(); }
-        public void K(TableColumns columns) { U = columns; }
-        public void pp(StatementType type) { F = type; }
-        public void ph(string table) { Q = table; }
+        public void Build() { if (C != null) { BR(C); } }
+        public string GetPath() { return BN(); }
+        public void SetColumns(TableColumns columns) { U = columns; }
+        public void SetStatementType(StatementType type) { F = type; }
+        public void SetTable(string table) { Q = table; }
     }
 }

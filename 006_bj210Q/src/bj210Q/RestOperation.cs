@@ -40,10 +40,10 @@ namespace bj210Q {
             }
             if (Builder != null && Query != null && !Query.IsStoredProcedure()) {
                 Columns = OperationHelpers.GetColumns(context, TableName);
-                Builder.K(Columns);
-                Builder.pp(Query.GetStatementType());
-                Builder.ph(TableName);
-                Builder.t(Values(Query.GetStatement()));
+                Builder.SetColumns(Columns);
+                Builder.SetStatementType(Query.GetStatementType());
+                Builder.SetTable(TableName);
+                Builder.SetStatement(Values(Query.GetStatement()));
                 if (Query.GetStatementType() == StatementType.SELECT) {
                     Inputs(Query.GetStatement().GetCriteria());
                 }

@@ -16,9 +16,9 @@ namespace bj210Q {
             Builder.cgq = StringUtil.IsNullOrEmpty(G) ? "0" : G;
             T = Builder.cgq;
             if (Builder.C == null && Query != null) {
-                Builder.t(Query.GetStatement());
+                Builder.SetStatement(Query.GetStatement());
             }
-            Builder.t();
+            Builder.Build();
             BB();
         }
         public virtual void SH(ValueRow row) { }

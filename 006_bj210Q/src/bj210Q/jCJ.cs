@@ -245,10 +245,10 @@ namespace bj210Q
     {
         public override void Bk() {
         
-            this.Builder.t();
-            // The statement must be built by t() before n() is read, since the URL suffix comes
+            this.Builder.Build();
+            // The statement must be built by Build() before GetPath() is read, since the URL suffix comes
             // from the built statement.
-            this.Url = this.BaseUrl + this.Builder.n();
+            this.Url = this.BaseUrl + this.Builder.GetPath();
             this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)this.Builder).ckl, this.TableName, false, false, this.Context));
             this.I = true;
         }
@@ -344,8 +344,8 @@ namespace bj210Q
                 this.Settings.SetValue("filename", this.q());
             }
         
-            this.Builder.t();
-            this.Url = this.BaseUrl + this.Builder.n();
+            this.Builder.Build();
+            this.Url = this.BaseUrl + this.Builder.GetPath();
             this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)this.Builder).ckl, this.TableName, false, false, this.Context));
             this.N = true;
         }
@@ -419,9 +419,9 @@ namespace bj210Q
                 }
             
                 ((JqlQueryBuilder)this.Builder).Lk(columns);
-                this.Builder.t();
+                this.Builder.Build();
                 this.Settings.SetValue("repeatelementxpath", this.RepeatPath);
-                this.Settings.SetValue("url", this.BaseUrl + this.Builder.n());
+                this.Settings.SetValue("url", this.BaseUrl + this.Builder.GetPath());
                 this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)this.Builder).ckl, this.TableName, false, false, this.Context));
                 this.Context.Hd(this.Handler, this.Settings, this);
             }
