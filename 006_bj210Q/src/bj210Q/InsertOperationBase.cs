@@ -29,7 +29,7 @@ namespace bj210Q {
                 return;
             }
             if (insert != null && insert.GetSelect() != null) {
-                var rows = Connection.uB().v(new SqlTable(insert.GetSelect().GetTableName()));
+                var rows = Connection.CreateSubConnection().ReadTempTable(new SqlTable(insert.GetSelect().GetTableName()));
                 BF(rows);
                 ChangeResult.SetRowsAffected(Context, rows.Count);
                 return;

@@ -5,8 +5,8 @@ using EvdeFen.JIRA;
 namespace bj210Q {
     /// <summary>
     /// The JIRA data connection the operations run on: its connection properties, its memory
-    /// (CR), a sub-connection for INSERT/DELETE ... SELECT (uB), and the stored-procedure
-    /// constraint it was asked for (E), and its settings: its properties, to which BaseDataConnection
+    /// (GetMemory), a sub-connection for INSERT/DELETE ... SELECT (CreateSubConnection), and the stored-procedure
+    /// constraint it was asked for (SetProcedure), and its settings: its properties, to which BaseDataConnection
     /// adds what opening it finds (authentication scheme, cookies, cloud or server).
     /// </summary>
     class JiraDataConnection : SqlConnectionBase {
@@ -22,8 +22,8 @@ namespace bj210Q {
             }
         }
 
-        public ConnectionMemory CR() { return cache; }
-        public SubConnection uB() { return new SubConnection(this); }
-        public void E(string constraintType, string operationName) { ConstraintType = constraintType; OperationName = operationName; }
+        public ConnectionMemory GetMemory() { return cache; }
+        public SubConnection CreateSubConnection() { return new SubConnection(this); }
+        public void SetProcedure(string constraintType, string operationName) { ConstraintType = constraintType; OperationName = operationName; }
     }
 }

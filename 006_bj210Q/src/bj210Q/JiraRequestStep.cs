@@ -126,7 +126,7 @@ namespace bj210Q
 					if (!check) {
 						check=!StringUtil.ToBool(this.F.GetSetting ("IsLDAP"), false);
 						if (!check) {
-							ConnectionMemory cache=((JiraDataConnection)(object)this.F.GetObject("connection")).CR();
+							ConnectionMemory cache=((JiraDataConnection)(object)this.F.GetObject("connection")).GetMemory();
 							// Under LDAP, cached cookies are cleared so the next request logs in
 							// again.
 							kDq.n(cache, "Cookies", (object)null);

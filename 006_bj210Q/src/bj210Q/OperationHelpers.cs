@@ -26,7 +26,7 @@ namespace bj210Q {
                 }
                 context.SetObject("tables", tables);
                 var connection = context.GetObject("connection") as JiraDataConnection;
-                if (connection != null) { connection.CR().Values.Put("tables", tables); }
+                if (connection != null) { connection.GetMemory().Values.Put("tables", tables); }
             }
             return tables.Get(table) ?? new TableInfo(table);
         }
@@ -54,13 +54,13 @@ namespace bj210Q {
         /// <summary>The table's metadata as the connection last listed it (OperationHelpers.GetTable keeps it there).</summary>
         public static TableInfo GetListedTable(IDataConnection connection, string catalog, string schema, string table, bool a, bool b) {
             var sq = connection as JiraDataConnection;
-            var tables = sq == null ? null : sq.CR().Values.Get("tables") as LookupMap<string, TableInfo>;
+            var tables = sq == null ? null : sq.GetMemory().Values.Get("tables") as LookupMap<string, TableInfo>;
             return (tables == null ? null : tables.Get(table)) ?? new TableInfo(table);
         }
         /// <summary>The table's columns as the connection last listed them.</summary>
         public static TableColumns GetListedColumns(IDataConnection connection, string table) {
             var sq = connection as JiraDataConnection;
-            return (sq == null ? null : sq.CR().Values.Get("columns:" + table) as TableColumns) ?? new TableColumns();
+            return (sq == null ? null : sq.GetMemory().Values.Get("columns:" + table) as TableColumns) ?? new TableColumns();
         }
         /// <summary>The table's columns, as ListColumns reports them (kept in the context).</summary>
         public static TableColumns GetColumns(OperationContext context, string table) {
@@ -81,7 +81,7 @@ namespace bj210Q {
             known = new TableColumns(columns.ToArray());
             context.SetObject("columns:" + table, known);
             var connection = context.GetObject("connection") as JiraDataConnection;
-            if (connection != null) { connection.CR().Values.Put("columns:" + table, known); }
+            if (connection != null) { connection.GetMemory().Values.Put("columns:" + table, known); }
             return known;
         }
         /// <summary>The JSON type code of a column type (3 boolean, 8/9 numbers, else string).</summary>

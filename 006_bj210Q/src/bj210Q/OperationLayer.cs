@@ -51,7 +51,7 @@ namespace bj210Q {
                 case StatementType.DELETE:
                     if (parser.GetStatementType() == StatementType.INSERT && sql.GetTableName().EndsWith("#TEMP", StringComparison.OrdinalIgnoreCase)) {
                         // The rows of a temporary table stay with the connection, for an INSERT ... SELECT from it.
-                        return new OperationRows(sql.GetTableName(), new List<ValueRow>(), ((JiraDataConnection)Connection).uB().Keep(parser.GetInsert()));
+                        return new OperationRows(sql.GetTableName(), new List<ValueRow>(), ((JiraDataConnection)Connection).CreateSubConnection().Keep(parser.GetInsert()));
                     }
                     OperationContext change = Run(parser.GetStatementType().ToString(), sql.GetTableName(), parser);
                     return new OperationRows(sql.GetTableName(), new List<ValueRow>(), change.GetObject("RowsAffected") as int? ?? change.Rows.Count);

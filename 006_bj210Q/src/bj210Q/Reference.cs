@@ -431,10 +431,10 @@ namespace bj210Q {
         public virtual void Bw() {
             if (Query.GetDelete().GetSelect() != null) {
                 selectTableName = Query.GetDelete().GetSelect().GetTableName();
-                subConnection = Connection.uB();
+                subConnection = Connection.CreateSubConnection();
                 SubQueryRows rows;
                 try {
-                    rows = StringUtil.IsNullOrEmpty(selectTableName) ? null : subConnection.v(new EvdeFen.Sql.SqlTable(selectTableName));
+                    rows = StringUtil.IsNullOrEmpty(selectTableName) ? null : subConnection.ReadTempTable(new EvdeFen.Sql.SqlTable(selectTableName));
                 }
                 catch (System.Exception ex) {
                     throw new MJ(ExceptionText.GetMessage(ex));

@@ -4,23 +4,23 @@ using System.Linq;
 using EvdeFen.Sql;
 
 namespace bj210Q {
-    /// <summary>A sub-connection that reads the rows of an INSERT's or DELETE's source table (v).</summary>
+    /// <summary>A sub-connection that reads the rows of an INSERT's or DELETE's source table (ReadTempTable).</summary>
     class SubConnection {
         private readonly JiraDataConnection connection;
         public SubConnection(JiraDataConnection connection) { this.connection = connection; }
         /// <summary>The rows of a temporary table ("Issues#TEMP") that the connection holds; once read, the table is cleared.</summary>
-        public SubQueryRows v(SqlTable table) {
-            var temp = connection.CR().Values.Get("temp:" + table.GetName()) as Tuple<string[], List<string[]>>;
+        public SubQueryRows ReadTempTable(SqlTable table) {
+            var temp = connection.GetMemory().Values.Get("temp:" + table.GetName()) as Tuple<string[], List<string[]>>;
             if (temp == null) {
                 throw new Eq("500", "The table '" + table.GetName() + "' does not exist.");
             }
-            connection.CR().Values.Put("temp:" + table.GetName(), null);
+            connection.GetMemory().Values.Put("temp:" + table.GetName(), null);
             return new SubQueryRows(temp.Item1, temp.Item2);
         }
 
         /// <summary>Adds the VALUES rows of an INSERT into a temporary table to the rows the connection holds for it; the count added.</summary>
         public int Keep(SqlXsertStatement insert) {
-            var temp = connection.CR().Values.Get("temp:" + insert.GetTableName()) as Tuple<string[], List<string[]>>;
+            var temp = connection.GetMemory().Values.Get("temp:" + insert.GetTableName()) as Tuple<string[], List<string[]>>;
             var names = temp == null ? new List<string>() : temp.Item1.ToList();
             var rows = temp == null ? new List<string[]>() : temp.Item2;
             foreach (var name in Names(insert).Where(n => !names.Exists(k => StringUtil.EqualsIgnoreCase(k, n)))) {
@@ -37,7 +37,7 @@ namespace bj210Q {
                 for (int i = 0; i < at.Length; i++) { row[at[i]] = values[i]; }
                 rows.Add(row);
             }
-            connection.CR().Values.Put("temp:" + insert.GetTableName(), Tuple.Create(names.ToArray(), rows));
+            connection.GetMemory().Values.Put("temp:" + insert.GetTableName(), Tuple.Create(names.ToArray(), rows));
             return insert.GetValues().Size();
         }
 

@@ -263,7 +263,7 @@ namespace bj210Q
             // Routes a stored-procedure name to its handler; an unrecognised name falls through
             // every branch and no handler is queued.
             string operationName = context.GetSetting("operationName");
-            this.Connection.E(context.GetSetting("constraintType"), operationName);
+            this.Connection.SetProcedure(context.GetSetting("constraintType"), operationName);
         
             if(StringUtil.EqualsIgnoreCase(operationName, "ChangeIssueStatus")) {
             
