@@ -61,7 +61,7 @@ namespace Cluster.Failover {
     /// <summary>With InitiateOAuth set, the OAUTH operation gets or refreshes the access token first.</summary>
     private void InitiateOAuth() {
       string initiate = connection.GetConnectionProperty("InitiateOAuth");
-      if (StringHelper2.wa(initiate) || StringHelper2.pO(initiate, "OFF"))
+      if (StringHelper2.IsNullOrEmpty(initiate) || StringHelper2.EqualsIgnoreCase(initiate, "OFF"))
         return;
       IRequestCommand operation = (IRequestCommand)Activator.CreateInstance(XeroDataAccessFactory.TypeRegistry.Get("MELMETRO.XEROADOOPS.OAUTH"));
       operation.ProcessRequest(new OperationQuery(connection, null, null, new XeroRequestContext(), null, new RequestRunner(connection, null, null)));
@@ -101,11 +101,11 @@ namespace Cluster.Failover {
     /// <summary>The tables of the connection's schema whose names match the pattern (% and _), from the table definitions.</summary>
     public TableInfo[] GetTables(string catalog, string schema, string table, string[] types) {
       List<TableInfo> tables = new List<TableInfo>();
-      foreach (string name in TableDefinitions.GetTableNames(GetLocation(), StringHelper2.pH(schema, connection.GetSchemaName()))) {
-        if (!StringHelper2.wa(table) && !StringHelper2.Hj(table, name))
+      foreach (string name in TableDefinitions.GetTableNames(GetLocation(), StringHelper2.ValueOrDefault(schema, connection.GetSchemaName()))) {
+        if (!StringHelper2.IsNullOrEmpty(table) && !StringHelper2.MatchesPattern(table, name))
           continue;
         TableInfo info = TableDefinitions.GetTable(GetLocation(), connection.GetCatalogName(), name);
-        if (types == null || types.Length == 0 || Array.Exists(types, t => StringHelper2.pO(t, info.GetTableType())))
+        if (types == null || types.Length == 0 || Array.Exists(types, t => StringHelper2.EqualsIgnoreCase(t, info.GetTableType())))
           tables.Add(info);
       }
       return tables.ToArray();
@@ -153,7 +153,7 @@ namespace Cluster.Failover {
         new IndexesProvider(), new KeyColumnsProvider(), new ProcedureParametersProvider()
       };
       foreach (SystemTableProvider candidate in tables) {
-        if (StringHelper2.pO(candidate.GetName(), table)) {
+        if (StringHelper2.EqualsIgnoreCase(candidate.GetName(), table)) {
           candidate.InitializeColumns();
           return candidate;
         }
@@ -168,7 +168,7 @@ namespace Cluster.Failover {
       foreach (IRequestContext row in system.ReadRows(new DataAccessAdapter(connection, this), select, parameters)) {
         object[] values = new object[columns.Length];
         for (int i = 0; i < columns.Length; i++)
-          values[i] = row.Og(columns[i].GetColumnName());
+          values[i] = row.GetValue(columns[i].GetColumnName());
         rows.Add(values);
       }
       return new RowResultSet(columns, rows, -1);
@@ -231,7 +231,7 @@ namespace Cluster.Failover {
       int affected = 0;
       foreach (SqlParser run in runs) {
         foreach (StringIndexMap<string, string> row in Run(run, type, table, commandParameters))
-          affected += StringHelper2.u(row.Get("@affectedrows"), 0);
+          affected += StringHelper2.ToInt(row.Get("@affectedrows"), 0);
       }
       return new RowResultSet(new ColumnInfo[0], new List<object[]>(), affected);
     }
@@ -260,10 +260,10 @@ namespace Cluster.Failover {
       ColumnInfo[] columns = GetColumns(null, null, table);
       RowResultSet rows = ClientQuery.Apply(read.GetSelect(), ToResultSet(columns, Run(read, StatementType.SELECT, table, parameters)));
       List<string> keys = new List<string>();
-      int at = Array.FindIndex(rows.GetMetadata(), c => StringHelper2.pO(c.GetColumnName(), key));
+      int at = Array.FindIndex(rows.GetMetadata(), c => StringHelper2.EqualsIgnoreCase(c.GetColumnName(), key));
       while (rows.Next()) {
         string value = Convert.ToString(rows.GetValue(at));
-        if (!StringHelper2.wa(value) && !keys.Contains(value))
+        if (!StringHelper2.IsNullOrEmpty(value) && !keys.Contains(value))
           keys.Add(value);
       }
       return keys;
@@ -272,13 +272,13 @@ namespace Cluster.Failover {
     /// <summary>The table's key column: the first marked other:xeroId, else the first key.</summary>
     private string GetKeyColumn(string table) {
       ColumnMetadataCollection columns = new ColumnMetadataCollection(GetColumns(null, null, table));
-      for (int i = 0; i < columns.D(); i++) {
-        if (StringHelper2.pp(columns.Pg(i, "other:xeroId"), false))
-          return columns.n(i);
+      for (int i = 0; i < columns.Count(); i++) {
+        if (StringHelper2.ParseBool(columns.GetAttribute(i, "other:xeroId"), false))
+          return columns.GetName(i);
       }
-      for (int i = 0; i < columns.D(); i++) {
-        if (columns.rU(i))
-          return columns.n(i);
+      for (int i = 0; i < columns.Count(); i++) {
+        if (columns.IsKey(i))
+          return columns.GetName(i);
       }
       return null;
     }

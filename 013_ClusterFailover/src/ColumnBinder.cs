@@ -16,27 +16,23 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The statement the columns belong to.</summary>
-    public SqlStatement h() {
+    public SqlStatement GetStatement() {
       return statement;
     }
 
     /// <summary>Hands the table columns a statement column resolves to to the sink, or the error when it resolves to none.</summary>
-    public void h(SqlColumn column, IColumnSink sink) {
+    public void Bind(SqlColumn column, IColumnSink sink) {
       SqlTable table = statement.GetTable();
       ColumnInfo[] columns = connection.GetColumns(table.GetCatalog(), table.GetSchema(), table.GetName()) ?? new ColumnInfo[0];
       bool found = false;
       foreach (ColumnInfo info in columns) {
-        if (column is SqlWildcardColumn || StringHelper2.pO(info.GetColumnName(), column.GetColumnName())) {
+        if (column is SqlWildcardColumn || StringHelper2.EqualsIgnoreCase(info.GetColumnName(), column.GetColumnName())) {
           sink.CollectColumn(null, table, column, info);
           found = true;
         }
       }
       if (!found && !(column is SqlWildcardColumn))
         sink.CollectError(null, table, column, new DataAccessException("Core", "The column [" + column.GetColumnName() + "] does not exist."), new bool[1]);
-    }
-
-    public void Bind(SqlColumn column, IColumnSink sink) {
-      h(column, sink);
     }
   }
 }

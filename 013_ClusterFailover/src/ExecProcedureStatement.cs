@@ -14,7 +14,7 @@ namespace Cluster.Failover
       (
       )
     {
-      SqlTable table = Q.GetExec().GetTable();
+      SqlTable table = Query.GetExec().GetTable();
       return table;
     }
     /// <summary>
@@ -27,8 +27,8 @@ namespace Cluster.Failover
       // NOTE: Pay attention we are binding to the Q.GetExec().GetParameterList() which is the parameter list from the EXEC clause.
       //
 
-      r(Q, base.L
-      , avj.CH());
+      BindParameters(Query, base.Parameters
+      , DataSource.GetParameterBinding());
     }
     /// <summary>
     /// Loads only the procedure metadata, so ParameterProcedure and ParameterExpressions are left
@@ -47,11 +47,11 @@ namespace Cluster.Failover
           oTable = GetProcedureTable();
         try
         {
-          this.Procedure = avj.F(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName());
+          this.Procedure = DataSource.GetProcedureInfo(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName());
         }
         catch (Exception _e_)
         {
-          throw new DataAccessException("StoredProcedureStatement", ErrorMessages.l(_e_), _e_);
+          throw new DataAccessException("StoredProcedureStatement", ErrorMessages.GetMessage(_e_), _e_);
         }
       }
     }

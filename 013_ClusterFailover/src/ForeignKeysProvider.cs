@@ -19,21 +19,21 @@ namespace Cluster.Failover
 		/// </summary>
 		public override void InitializeColumns()
 		{
-			this.Q = 12;
-			bdj = new ColumnDefinition[0];
-			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
-			this.R[CatalogNameIndex] = b(CatalogNameIndex, "CatalogName", 255);
-			this.R[SchemaNameIndex] = b(SchemaNameIndex, "SchemaName", 255);
-			this.R[TableNameIndex] = b(TableNameIndex, "TableName", 512);
-			this.R[ColumnNameIndex] = b(ColumnNameIndex, "ColumnName", 512);
-			this.R[PrimaryKeyNameIndex] = b(PrimaryKeyNameIndex, "PrimaryKeyName", 255);
-			this.R[ForeignKeyNameIndex] = b(ForeignKeyNameIndex, "ForeignKeyName", 255);
-			this.R[ReferencedCatalogNameIndex] = b(ReferencedCatalogNameIndex, "ReferencedCatalogName", 512);
-			this.R[ReferencedSchemaNameIndex] = b(ReferencedSchemaNameIndex, "ReferencedSchemaName", 512);
-			this.R[ReferencedTableNameIndex] = b(ReferencedTableNameIndex, "ReferencedTableName", 512);
-			this.R[ReferencedColumnNameIndex] = b(ReferencedColumnNameIndex, "ReferencedColumnName", 512);
-			this.R[ForeignKeyTypeIndex] = b(ForeignKeyTypeIndex, "ForeignKeyType", 20);
-			this.R[KeySeqIndex] = x(KeySeqIndex, "KeySeq");
+			this.FixedColumnCount = 12;
+			CustomColumns = new ColumnDefinition[0];
+			this.Columns = new EvdeFen.Sql.ColumnInfo[FixedColumnCount + CustomColumns.Length];
+			this.Columns[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
+			this.Columns[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
+			this.Columns[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
+			this.Columns[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
+			this.Columns[PrimaryKeyNameIndex] = TextColumn(PrimaryKeyNameIndex, "PrimaryKeyName", 255);
+			this.Columns[ForeignKeyNameIndex] = TextColumn(ForeignKeyNameIndex, "ForeignKeyName", 255);
+			this.Columns[ReferencedCatalogNameIndex] = TextColumn(ReferencedCatalogNameIndex, "ReferencedCatalogName", 512);
+			this.Columns[ReferencedSchemaNameIndex] = TextColumn(ReferencedSchemaNameIndex, "ReferencedSchemaName", 512);
+			this.Columns[ReferencedTableNameIndex] = TextColumn(ReferencedTableNameIndex, "ReferencedTableName", 512);
+			this.Columns[ReferencedColumnNameIndex] = TextColumn(ReferencedColumnNameIndex, "ReferencedColumnName", 512);
+			this.Columns[ForeignKeyTypeIndex] = TextColumn(ForeignKeyTypeIndex, "ForeignKeyType", 20);
+			this.Columns[KeySeqIndex] = IntColumn(KeySeqIndex, "KeySeq");
 			base.InitializeColumns();
 		}
 
@@ -47,11 +47,11 @@ namespace Cluster.Failover
 		{
 			IDataSource connection = (IDataSource)((DataAccessAdapter)dataAccess).GetConnection();
 			
-			string fkType = q(statement, "ForeignKeyType", parameters);
+			string fkType = GetFilterValue(statement, "ForeignKeyType", parameters);
 			SegmentBuilder sb = new SegmentBuilder();
 			// The requested type is normalized by Hp before comparison. Anything other than
 			// FOREIGNKEY_TYPE_EXPORT, including no value at all, is treated as import.
-			StringHelper2.Hp(fkType, sb);
+			StringHelper2.AppendUpper(fkType, sb);
 			fkType = sb.ToString();
 
 			SystemTableProvider.ColumnFilter catalogName;
@@ -59,21 +59,21 @@ namespace Cluster.Failover
 			SystemTableProvider.ColumnFilter tableName;
 			int ent;
 
-			if (StringHelper2.pO("FOREIGNKEY_TYPE_EXPORT", fkType))
+			if (StringHelper2.EqualsIgnoreCase("FOREIGNKEY_TYPE_EXPORT", fkType))
 			{
 				// Export looks up keys that reference the given table, so the filters come from
 				// the Referenced* columns and ent is 2.
 				ent = 2;
-				catalogName = j(statement, "ReferencedCatalogName", parameters);
-				schemaName = j(statement, "ReferencedSchemaName", parameters);
-				tableName = j(statement, "ReferencedTableName", parameters);
+				catalogName = GetFilter(statement, "ReferencedCatalogName", parameters);
+				schemaName = GetFilter(statement, "ReferencedSchemaName", parameters);
+				tableName = GetFilter(statement, "ReferencedTableName", parameters);
 			}
 			else
 			{
 				ent = 1;
-				catalogName = j(statement, "CatalogName", parameters);
-				schemaName = j(statement, "SchemaName", parameters);
-				tableName = j(statement, "TableName", parameters);
+				catalogName = GetFilter(statement, "CatalogName", parameters);
+				schemaName = GetFilter(statement, "SchemaName", parameters);
+				tableName = GetFilter(statement, "TableName", parameters);
 			}
 						
 			ForeignKeyInfo[] fkis = null;
@@ -81,17 +81,17 @@ namespace Cluster.Failover
 			{
 				// Only the exact parts (O) go to the lookup. Wildcard patterns are applied
 				// afterwards, and only to catalog and schema.
-				fkis = connection.y(catalogName.O, schemaName.O, tableName.O, ent);
+				fkis = connection.ReadForeignKeys(catalogName.Value, schemaName.Value, tableName.Value, ent);
 			}
 			catch (Exception ex)
 			{
-				// There is no separate TO branch here, so every exception goes through the
+				// There is no separate MetadataTimeoutException branch here, so every exception goes through the
 				// ReportMetadataExceptions setting.
-				if (connection.HX("ReportMetadataExceptions", false))
+				if (connection.GetBoolProperty("ReportMetadataExceptions", false))
 					throw;
 				else
 				{
-					connection.v(ExceptionMessageHelper.l(ex), 1, "SQL ", "Transc");
+					connection.WriteLog(ExceptionMessageHelper.GetMessage(ex), 1, "SQL ", "Transc");
 				}
 			}
 			
@@ -105,42 +105,42 @@ namespace Cluster.Failover
 				ForeignKeyInfo fki = fkis[j];
 
 				//Wildcard check;
-				if (catalogName.l != null)
+				if (catalogName.Pattern != null)
 				{
 					string ctgName = (ent == 2 ? fki.GetPkCatalogName() : fki.GetFkCatalogName());
 					// A null name from the source passes the wildcard check instead of being
 					// dropped.
-					if(ctgName != null && StringHelper2.Hj(catalogName.l, ctgName) == false)
+					if(ctgName != null && StringHelper2.MatchesPattern(catalogName.Pattern, ctgName) == false)
 						continue;
 				}
-				if (schemaName.l != null)
+				if (schemaName.Pattern != null)
 				{
 					string schName = (ent == 2 ? fki.GetPkSchemaName() : fki.GetFkSchemaName());
-					if (schName != null && StringHelper2.Hj(schemaName.l, schName) == false)
+					if (schName != null && StringHelper2.MatchesPattern(schemaName.Pattern, schName) == false)
 						continue;
 				}
 
-				global::ColumnFilter rowData = new global::ColumnFilter(R.Length);
-				rowData.p(R.Length);
-				rowData.x(CatalogNameIndex, fki.GetFkCatalogName());
-				rowData.x(SchemaNameIndex, fki.GetFkSchemaName());
-				rowData.x(TableNameIndex, fki.GetFkTableName());
-				rowData.x(ColumnNameIndex, fki.GetFkColumnName());
-				rowData.x(PrimaryKeyNameIndex, fki.GetPkName());
-				rowData.x(ForeignKeyNameIndex, fki.GetFkName());
+				SystemTableRow rowData = new SystemTableRow(Columns.Length);
+				rowData.EnsureSize(Columns.Length);
+				rowData.Set(CatalogNameIndex, fki.GetFkCatalogName());
+				rowData.Set(SchemaNameIndex, fki.GetFkSchemaName());
+				rowData.Set(TableNameIndex, fki.GetFkTableName());
+				rowData.Set(ColumnNameIndex, fki.GetFkColumnName());
+				rowData.Set(PrimaryKeyNameIndex, fki.GetPkName());
+				rowData.Set(ForeignKeyNameIndex, fki.GetFkName());
 				string pkCatalogName = fki.GetPkCatalogName();
-				rowData.x(ReferencedCatalogNameIndex, (pkCatalogName != null ? pkCatalogName : connection.GetCatalogName()));
+				rowData.Set(ReferencedCatalogNameIndex, (pkCatalogName != null ? pkCatalogName : connection.GetCatalogName()));
 				string pkSchemaName = fki.GetPkSchemaName();
-				rowData.x(ReferencedSchemaNameIndex, (pkSchemaName != null ? pkSchemaName : connection.GetSchemaName()));
-				rowData.x(ReferencedTableNameIndex, fki.GetPkTableName());
-				rowData.x(ReferencedColumnNameIndex, fki.GetPkColumnName());
+				rowData.Set(ReferencedSchemaNameIndex, (pkSchemaName != null ? pkSchemaName : connection.GetSchemaName()));
+				rowData.Set(ReferencedTableNameIndex, fki.GetPkTableName());
+				rowData.Set(ReferencedColumnNameIndex, fki.GetPkColumnName());
 				// The type cell reflects the direction that was queried, not the value the caller
 				// supplied.
-				rowData.x(ForeignKeyTypeIndex, (ent == 2 ? "FOREIGNKEY_TYPE_EXPORT" : "FOREIGNKEY_TYPE_IMPORT"));
-				rowData.x(KeySeqIndex, "" + fki.GetKeySeq());
-				this.l(rowData, fki);
+				rowData.Set(ForeignKeyTypeIndex, (ent == 2 ? "FOREIGNKEY_TYPE_EXPORT" : "FOREIGNKEY_TYPE_IMPORT"));
+				rowData.Set(KeySeqIndex, "" + fki.GetKeySeq());
+				this.FillCustomColumns(rowData, fki);
 
-				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)), true);
+				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, RowColumns, rowData, null)), true);
 				resultList.Add(row);
 			}
 			return resultList;			

@@ -19,21 +19,21 @@ namespace Cluster.Failover
 		/// </summary>
 		public override void InitializeColumns()
 		{
-			this.Q = 10;
-			bdj = new ColumnDefinition[0];
-			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
-			this.R[CatalogNameIndex] = b(CatalogNameIndex, "CatalogName", 255);
-			this.R[SchemaNameIndex] = b(SchemaNameIndex, "SchemaName", 255);
-			this.R[TableNameIndex] = b(TableNameIndex, "TableName", 512);
-			this.R[IndexNameIndex] = b(IndexNameIndex, "IndexName", 255);
-			this.R[ColumnNameIndex] = b(ColumnNameIndex, "ColumnName", 255);
-			this.R[IsUniqueIndex] = q(IsUniqueIndex, "IsUnique");
-			this.R[IsPrimaryIndex] = q(IsPrimaryIndex, "IsPrimary");
-			this.R[TypeIndex] = x(TypeIndex, "Type");
-			this.R[SortOrderIndex] = b(SortOrderIndex, "SortOrder", 255);
+			this.FixedColumnCount = 10;
+			CustomColumns = new ColumnDefinition[0];
+			this.Columns = new EvdeFen.Sql.ColumnInfo[FixedColumnCount + CustomColumns.Length];
+			this.Columns[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
+			this.Columns[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
+			this.Columns[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
+			this.Columns[IndexNameIndex] = TextColumn(IndexNameIndex, "IndexName", 255);
+			this.Columns[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 255);
+			this.Columns[IsUniqueIndex] = BoolColumn(IsUniqueIndex, "IsUnique");
+			this.Columns[IsPrimaryIndex] = BoolColumn(IsPrimaryIndex, "IsPrimary");
+			this.Columns[TypeIndex] = IntColumn(TypeIndex, "Type");
+			this.Columns[SortOrderIndex] = TextColumn(SortOrderIndex, "SortOrder", 255);
 			// The visible column name is "Ordinal_Position", with an underscore, unlike the other
 			// providers' "Ordinal".
-			this.R[OrdinalPositionIndex] = x(OrdinalPositionIndex, "Ordinal_Position");
+			this.Columns[OrdinalPositionIndex] = IntColumn(OrdinalPositionIndex, "Ordinal_Position");
 			base.InitializeColumns();
 		}
 
@@ -47,9 +47,9 @@ namespace Cluster.Failover
 		{
 			IDataSource connection = (IDataSource)((DataAccessAdapter)dataAccess).GetConnection();
 
-			string catalogName = q(statement, "CatalogName", parameters);
-			string schemaName = q(statement, "SchemaName", parameters);
-			string tableName = q(statement, "TableName", parameters);
+			string catalogName = GetFilterValue(statement, "CatalogName", parameters);
+			string schemaName = GetFilterValue(statement, "SchemaName", parameters);
+			string tableName = GetFilterValue(statement, "TableName", parameters);
 
 			IndexQueryOptions options = new IndexQueryOptions();
 			options.S = false;
@@ -60,13 +60,13 @@ namespace Cluster.Failover
 			IndexInfo[] iis;
 			try
 			{
-				iis = connection.V(catalogName, schemaName, tableName, options);
+				iis = connection.ReadIndexes(catalogName, schemaName, tableName, options);
 			}
 			catch(Exception ex)
 			{
 				// Any lookup failure is wrapped in a XeroException and thrown. It is never logged
 				// and swallowed.
-				throw new XeroException("", StringHelper2.lK(ex), ex);
+				throw new XeroException("", StringHelper2.GetMessage(ex), ex);
 			}
 
 			if (null == iis)
@@ -78,20 +78,20 @@ namespace Cluster.Failover
 			for (int i = 0; i < iis.Length; i++)
 			{
 				IndexInfo ii = iis[i];
-				global::ColumnFilter rowData = new global::ColumnFilter(this.R.Length);
-				rowData.p(this.R.Length);
-				rowData.x(CatalogNameIndex, ii.GetCatalogName());
-				rowData.x(SchemaNameIndex, ii.GetSchemaName());
-				rowData.x(TableNameIndex, ii.GetTableName());
-				rowData.x(IndexNameIndex, ii.GetIndexName());
-				rowData.x(ColumnNameIndex, ii.GetColumnName());
-				rowData.x(IsUniqueIndex, "" + ii.GetIsUnique());
-				rowData.x(IsPrimaryIndex, "" + ii.GetIsprimary());
-				rowData.x(TypeIndex, "" + ii.GetType());
-				rowData.x(SortOrderIndex, ii.GetSortOrder());
-				rowData.x(OrdinalPositionIndex, "" + ii.GetOrdinal());
+				SystemTableRow rowData = new SystemTableRow(this.Columns.Length);
+				rowData.EnsureSize(this.Columns.Length);
+				rowData.Set(CatalogNameIndex, ii.GetCatalogName());
+				rowData.Set(SchemaNameIndex, ii.GetSchemaName());
+				rowData.Set(TableNameIndex, ii.GetTableName());
+				rowData.Set(IndexNameIndex, ii.GetIndexName());
+				rowData.Set(ColumnNameIndex, ii.GetColumnName());
+				rowData.Set(IsUniqueIndex, "" + ii.GetIsUnique());
+				rowData.Set(IsPrimaryIndex, "" + ii.GetIsprimary());
+				rowData.Set(TypeIndex, "" + ii.GetType());
+				rowData.Set(SortOrderIndex, ii.GetSortOrder());
+				rowData.Set(OrdinalPositionIndex, "" + ii.GetOrdinal());
 
-				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)), true);
+				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, RowColumns, rowData, null)), true);
 				resultList.Add(row);
 			}
 			return resultList;			

@@ -19,21 +19,21 @@ namespace Cluster.Failover
 		/// </summary>
 		public override void InitializeColumns()
 		{
-			this.Q = 12;
-			bdj = new ColumnDefinition[0];
-			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
-			this.R[CatalogNameIndex] = b(CatalogNameIndex, "CatalogName", 255);
-			this.R[SchemaNameIndex] = b(SchemaNameIndex, "SchemaName", 255);
-			this.R[TableNameIndex] = b(TableNameIndex, "TableName", 512);
-			this.R[ColumnNameIndex] = b(ColumnNameIndex, "ColumnName", 512);
-			this.R[IsKeyIndex] = q(IsKeyIndex, "IsKey");
-			this.R[IsForeignKeyIndex] = q(IsForeignKeyIndex, "IsForeignKey");
-			this.R[PrimaryKeyNameIndex] = b(PrimaryKeyNameIndex, "PrimaryKeyName", 255);
-			this.R[ForeignKeyNameIndex] = b(ForeignKeyNameIndex, "ForeignKeyName", 255);
-			this.R[ReferencedCatalogNameIndex] = b(ReferencedCatalogNameIndex, "ReferencedCatalogName", 512);
-			this.R[ReferencedSchemaNameIndex] = b(ReferencedSchemaNameIndex, "ReferencedSchemaName", 512);
-			this.R[ReferencedTableNameIndex] = b(ReferencedTableNameIndex, "ReferencedTableName", 512);
-			this.R[ReferencedColumnNameIndex] = b(ReferencedColumnNameIndex, "ReferencedColumnName", 512);
+			this.FixedColumnCount = 12;
+			CustomColumns = new ColumnDefinition[0];
+			this.Columns = new EvdeFen.Sql.ColumnInfo[FixedColumnCount + CustomColumns.Length];
+			this.Columns[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
+			this.Columns[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
+			this.Columns[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
+			this.Columns[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
+			this.Columns[IsKeyIndex] = BoolColumn(IsKeyIndex, "IsKey");
+			this.Columns[IsForeignKeyIndex] = BoolColumn(IsForeignKeyIndex, "IsForeignKey");
+			this.Columns[PrimaryKeyNameIndex] = TextColumn(PrimaryKeyNameIndex, "PrimaryKeyName", 255);
+			this.Columns[ForeignKeyNameIndex] = TextColumn(ForeignKeyNameIndex, "ForeignKeyName", 255);
+			this.Columns[ReferencedCatalogNameIndex] = TextColumn(ReferencedCatalogNameIndex, "ReferencedCatalogName", 512);
+			this.Columns[ReferencedSchemaNameIndex] = TextColumn(ReferencedSchemaNameIndex, "ReferencedSchemaName", 512);
+			this.Columns[ReferencedTableNameIndex] = TextColumn(ReferencedTableNameIndex, "ReferencedTableName", 512);
+			this.Columns[ReferencedColumnNameIndex] = TextColumn(ReferencedColumnNameIndex, "ReferencedColumnName", 512);
 			base.InitializeColumns();
 		}
 		
@@ -47,18 +47,18 @@ namespace Cluster.Failover
 		{
 			IDataSource connection = (IDataSource)((DataAccessAdapter)dataAccess).GetConnection();
 
-			string catalogName = q(statement, "CatalogName", parameters);
-			string schemaName = q(statement, "SchemaName", parameters);
-			string tableName = q(statement, "TableName", parameters);
+			string catalogName = GetFilterValue(statement, "CatalogName", parameters);
+			string schemaName = GetFilterValue(statement, "SchemaName", parameters);
+			string tableName = GetFilterValue(statement, "TableName", parameters);
 			
 			ChannelList<IRequestContext> resultList = new ChannelList<IRequestContext>();
 			// An explicitly named temp table yields no rows, and no metadata call is made.
-			if (StringHelper2.wa(tableName) == false && EvdeFen.Sql.SqlUtilities.IsTempTable(tableName) == true)
+			if (StringHelper2.IsNullOrEmpty(tableName) == false && EvdeFen.Sql.SqlUtilities.IsTempTable(tableName) == true)
 				return resultList;
 
-			SystemTableProvider.ColumnFilter columnName = j(statement, "ColumnName", parameters);
-			string isForeignKeyS = q(statement, "IsForeignKey", parameters);
-			string isKeyS = q(statement, "IsKey", parameters);
+			SystemTableProvider.ColumnFilter columnName = GetFilter(statement, "ColumnName", parameters);
+			string isForeignKeyS = GetFilterValue(statement, "IsForeignKey", parameters);
+			string isKeyS = GetFilterValue(statement, "IsKey", parameters);
 
 			bool isForeignKey;
 			bool isKey;
@@ -69,18 +69,18 @@ namespace Cluster.Failover
 			// cannot be parsed.
 			if (isForeignKeyS != null && isKeyS != null)
 			{
-				isForeignKey = StringHelper2.pp(isForeignKeyS, false);
-				isKey = StringHelper2.pp(isKeyS, false);
+				isForeignKey = StringHelper2.ParseBool(isForeignKeyS, false);
+				isKey = StringHelper2.ParseBool(isKeyS, false);
 			}
 			else if (isForeignKeyS != null && isKeyS == null)
 			{
-				isForeignKey = StringHelper2.pp(isForeignKeyS, false);
+				isForeignKey = StringHelper2.ParseBool(isForeignKeyS, false);
 				isKey = false;
 			}
 			else if (isForeignKeyS == null && isKeyS != null)
 			{
 				isForeignKey = false;
-				isKey = StringHelper2.pp(isKeyS, true);
+				isKey = StringHelper2.ParseBool(isKeyS, true);
 			}
 			else
 			{
@@ -99,7 +99,7 @@ namespace Cluster.Failover
 					options.E = false;
 					options.k = true;
 					options.Q = true;
-					ColumnInfo[] columns = connection.S(catalogName, schemaName, tableName, options);
+					ColumnInfo[] columns = connection.ReadColumns(catalogName, schemaName, tableName, options);
 					// A null result is treated as empty.
 					for (int i = 0; columns != null && i < columns.Length; i++)
 					{
@@ -108,47 +108,47 @@ namespace Cluster.Failover
 							continue;
 						
 						//Wildcard check;
-						if (columnName.l != null)
+						if (columnName.Pattern != null)
 						{
-							if (StringHelper2.Hj(columnName.l, column.GetColumnName()) == false)
+							if (StringHelper2.MatchesPattern(columnName.Pattern, column.GetColumnName()) == false)
 								continue;
 						}
-						else if (columnName.O != null)
+						else if (columnName.Value != null)
 						{
-							if (StringHelper2.pO(columnName.O, column.GetColumnName()) == false)
+							if (StringHelper2.EqualsIgnoreCase(columnName.Value, column.GetColumnName()) == false)
 								continue;
 						}
 						
-						global::ColumnFilter rowData = new global::ColumnFilter(R.Length);
-						rowData.p(R.Length);
-						rowData.x(CatalogNameIndex, column.GetCatalogName());
-						rowData.x(SchemaNameIndex, column.GetSchemaName());
-						rowData.x(TableNameIndex, column.GetTableName());
-						rowData.x(ColumnNameIndex, column.GetColumnName());
-						rowData.x(IsKeyIndex, "true");
-						rowData.x(IsForeignKeyIndex, "false");
+						SystemTableRow rowData = new SystemTableRow(Columns.Length);
+						rowData.EnsureSize(Columns.Length);
+						rowData.Set(CatalogNameIndex, column.GetCatalogName());
+						rowData.Set(SchemaNameIndex, column.GetSchemaName());
+						rowData.Set(TableNameIndex, column.GetTableName());
+						rowData.Set(ColumnNameIndex, column.GetColumnName());
+						rowData.Set(IsKeyIndex, "true");
+						rowData.Set(IsForeignKeyIndex, "false");
 
 						string pkName = column.GetExtraInfo("PrimaryKeyName");
 						// An empty primary key name leaves that cell unset.
-						if (!StringHelper2.wa(pkName))
+						if (!StringHelper2.IsNullOrEmpty(pkName))
 						{
-							rowData.x(PrimaryKeyNameIndex, pkName);
+							rowData.Set(PrimaryKeyNameIndex, pkName);
 						}
 						
-						rowData.x(ForeignKeyNameIndex, null);
-						rowData.x(ReferencedCatalogNameIndex, null);
-						rowData.x(ReferencedSchemaNameIndex, null);
-						rowData.x(ReferencedTableNameIndex, null);
-						rowData.x(ReferencedColumnNameIndex, null);
-						this.l(rowData, column);
+						rowData.Set(ForeignKeyNameIndex, null);
+						rowData.Set(ReferencedCatalogNameIndex, null);
+						rowData.Set(ReferencedSchemaNameIndex, null);
+						rowData.Set(ReferencedTableNameIndex, null);
+						rowData.Set(ReferencedColumnNameIndex, null);
+						this.FillCustomColumns(rowData, column);
 
-						IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)), true);
+						IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, RowColumns, rowData, null)), true);
 						resultList.Add(row);
 					}
 				}
 				catch (Exception e)
 				{
-					connection.v(ExceptionMessageHelper.l(e), 1, "SQL ", "Transc");
+					connection.WriteLog(ExceptionMessageHelper.GetMessage(e), 1, "SQL ", "Transc");
 				}
 			}
 
@@ -157,38 +157,38 @@ namespace Cluster.Failover
 				try
 				{
 					// Passes 1, the value ForeignKeysProvider uses for the import direction.
-					ForeignKeyInfo[] fkis = connection.y(catalogName, schemaName, tableName, 1);
+					ForeignKeyInfo[] fkis = connection.ReadForeignKeys(catalogName, schemaName, tableName, 1);
 					// The ColumnName filter is not applied to foreign-key rows.
 					for (int i = 0; fkis != null && i < fkis.Length; i++)
 					{
 						ForeignKeyInfo fki = fkis[i];
 
-						global::ColumnFilter rowData = new global::ColumnFilter(R.Length);
-						rowData.p(R.Length);
-						rowData.x(CatalogNameIndex, fki.GetFkCatalogName());
-						rowData.x(SchemaNameIndex, fki.GetFkSchemaName());
-						rowData.x(TableNameIndex, fki.GetFkTableName());
-						rowData.x(ColumnNameIndex, fki.GetFkColumnName());
-						rowData.x(IsKeyIndex, "false");
-						rowData.x(IsForeignKeyIndex, "true");
-						rowData.x(PrimaryKeyNameIndex, fki.GetPkName());
-						rowData.x(ForeignKeyNameIndex, fki.GetFkName());
+						SystemTableRow rowData = new SystemTableRow(Columns.Length);
+						rowData.EnsureSize(Columns.Length);
+						rowData.Set(CatalogNameIndex, fki.GetFkCatalogName());
+						rowData.Set(SchemaNameIndex, fki.GetFkSchemaName());
+						rowData.Set(TableNameIndex, fki.GetFkTableName());
+						rowData.Set(ColumnNameIndex, fki.GetFkColumnName());
+						rowData.Set(IsKeyIndex, "false");
+						rowData.Set(IsForeignKeyIndex, "true");
+						rowData.Set(PrimaryKeyNameIndex, fki.GetPkName());
+						rowData.Set(ForeignKeyNameIndex, fki.GetFkName());
 						string pkCatalogName = fki.GetPkCatalogName();
 						// When the referenced catalog or schema is null, the connection's current
 						// catalog or schema is used instead.
-						rowData.x(ReferencedCatalogNameIndex, (pkCatalogName != null ? pkCatalogName : connection.GetCatalogName()));
+						rowData.Set(ReferencedCatalogNameIndex, (pkCatalogName != null ? pkCatalogName : connection.GetCatalogName()));
 						string pkSchemaName = fki.GetPkSchemaName();
-						rowData.x(ReferencedSchemaNameIndex, (pkSchemaName != null ? pkSchemaName : connection.GetSchemaName()));
-						rowData.x(ReferencedTableNameIndex, fki.GetPkTableName());
-						rowData.x(ReferencedColumnNameIndex, fki.GetPkColumnName());
-						this.l(rowData, fki);
-						IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)), true);
+						rowData.Set(ReferencedSchemaNameIndex, (pkSchemaName != null ? pkSchemaName : connection.GetSchemaName()));
+						rowData.Set(ReferencedTableNameIndex, fki.GetPkTableName());
+						rowData.Set(ReferencedColumnNameIndex, fki.GetPkColumnName());
+						this.FillCustomColumns(rowData, fki);
+						IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, RowColumns, rowData, null)), true);
 						resultList.Add(row);
 					}
 				}
 				catch (Exception e)
 				{
-					connection.v(ExceptionMessageHelper.l(e), 1, "SQL ", "Transc");
+					connection.WriteLog(ExceptionMessageHelper.GetMessage(e), 1, "SQL ", "Transc");
 				}
 			}
 			

@@ -22,14 +22,14 @@ namespace Cluster.Failover {
     public void ProcessRequest(global::QueryResult query) {
       Initialize(query);
       string initiate = Connection.GetConnectionProperty("InitiateOAuth");
-      bool get = StringHelper2.pO(initiate, "GETANDREFRESH");
-      if (!get && !StringHelper2.pO(initiate, "REFRESH"))
+      bool get = StringHelper2.EqualsIgnoreCase(initiate, "GETANDREFRESH");
+      if (!get && !StringHelper2.EqualsIgnoreCase(initiate, "REFRESH"))
         return;
-      if (!StringHelper2.wa(Connection.GetConnectionProperty("OAuthAccessToken")) && !HasExpired())
+      if (!StringHelper2.IsNullOrEmpty(Connection.GetConnectionProperty("OAuthAccessToken")) && !HasExpired())
         return;
       string refreshToken = Connection.GetConnectionProperty("OAuthRefreshToken");
       string form;
-      if (!StringHelper2.wa(refreshToken))
+      if (!StringHelper2.IsNullOrEmpty(refreshToken))
         form = "grant_type=refresh_token&refresh_token=" + Uri.EscapeDataString(refreshToken);
       else if (get)
         form = "grant_type=client_credentials";
@@ -44,8 +44,8 @@ namespace Cluster.Failover {
       Save("OAuthExpiresIn", reply["expires_in"]);
       Save("OAuthTokenTimestamp", (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).Ticks / TimeSpan.TicksPerMillisecond);
       foreach (string name in new[] { "OAuthAccessToken", "OAuthRefreshToken", "OAuthExpiresIn", "OAuthTokenTimestamp" })
-        Context.KU(name, Connection.GetConnectionProperty(name));
-      Context.OL();
+        Context.SetValue(name, Connection.GetConnectionProperty(name));
+      Context.EmitRow();
     }
 
     /// <summary>Whether OAuthExpiresIn seconds have passed since OAuthTokenTimestamp (milliseconds since 1970); a token without both never expires here.</summary>
@@ -60,7 +60,7 @@ namespace Cluster.Failover {
     }
 
     private string GetTokenAddress() {
-      return StringHelper2.wa(Connection.GetConnectionProperty("Server")) ? DefaultTokenAddress : XeroApi.GetHostRoot(Connection) + "connect/token";
+      return StringHelper2.IsNullOrEmpty(Connection.GetConnectionProperty("Server")) ? DefaultTokenAddress : XeroApi.GetHostRoot(Connection) + "connect/token";
     }
 
     private void Save(string name, object value) {

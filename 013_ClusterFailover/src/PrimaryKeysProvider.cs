@@ -19,15 +19,15 @@ namespace Cluster.Failover
 		/// </summary>
 		public override void InitializeColumns()
 		{
-			this.Q = 6;
-			bdj = new ColumnDefinition[0];
-			base.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
-			base.R[CatalogNameIndex] = b(CatalogNameIndex, "CatalogName", 255);
-			base.R[SchemaNameIndex] = b(SchemaNameIndex, "SchemaName", 255);
-			base.R[TableNameIndex] = b(TableNameIndex, "TableName", 512);
-			base.R[ColumnNameIndex] = b(ColumnNameIndex, "ColumnName", 512);
-			base.R[KeySeqIndex] = x(KeySeqIndex, "KeySeq");
-			base.R[KeyNameIndex] = b(KeyNameIndex, "KeyName", 255);
+			this.FixedColumnCount = 6;
+			CustomColumns = new ColumnDefinition[0];
+			base.Columns = new EvdeFen.Sql.ColumnInfo[FixedColumnCount + CustomColumns.Length];
+			base.Columns[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
+			base.Columns[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
+			base.Columns[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
+			base.Columns[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
+			base.Columns[KeySeqIndex] = IntColumn(KeySeqIndex, "KeySeq");
+			base.Columns[KeyNameIndex] = TextColumn(KeyNameIndex, "KeyName", 255);
 			base.InitializeColumns();
 		}
 
@@ -41,29 +41,29 @@ namespace Cluster.Failover
 		{
 			IDataSource connection = (IDataSource)((DataAccessAdapter)dataAccess).GetConnection();
 
-			string catalogName = q(statement, "CatalogName", parameters);
-			string schemaName = q(statement, "SchemaName", parameters);
-			string tableName = q(statement, "TableName", parameters);
-			SystemTableProvider.ColumnFilter columnName = j(statement, "ColumnName", parameters);
+			string catalogName = GetFilterValue(statement, "CatalogName", parameters);
+			string schemaName = GetFilterValue(statement, "SchemaName", parameters);
+			string tableName = GetFilterValue(statement, "TableName", parameters);
+			SystemTableProvider.ColumnFilter columnName = GetFilter(statement, "ColumnName", parameters);
 
 			PrimaryKeyInfo[] pkis = null;
 			try
 			{
-				// TO is rethrown. Other errors follow ReportMetadataExceptions and are logged
+				// MetadataTimeoutException is rethrown. Other errors follow ReportMetadataExceptions and are logged
 				// under "META"/"Schema" rather than the "SQL " category used elsewhere.
-				pkis = connection.r(catalogName, schemaName, tableName, null);
+				pkis = connection.ReadPrimaryKeys(catalogName, schemaName, tableName, null);
 			}
-			catch (TO)
+			catch (MetadataTimeoutException)
 			{
 				throw;
 			}
 			catch (Exception ex)
 			{
-				if (connection.HX("ReportMetadataExceptions", false))
+				if (connection.GetBoolProperty("ReportMetadataExceptions", false))
 					throw;
 				else
 				{
-					connection.v(ExceptionMessageHelper.l(ex), 1, "META", "Schema");
+					connection.WriteLog(ExceptionMessageHelper.GetMessage(ex), 1, "META", "Schema");
 				}
 			}
 
@@ -79,27 +79,27 @@ namespace Cluster.Failover
 				PrimaryKeyInfo pki = pkis[j];
 
 				//Wildcard check;
-				if (columnName.l != null)
+				if (columnName.Pattern != null)
 				{
-					if (StringHelper2.Hj(columnName.l, pki.GetColumnName()) == false)
+					if (StringHelper2.MatchesPattern(columnName.Pattern, pki.GetColumnName()) == false)
 						continue;
 				}
-				else if (columnName.O != null)
+				else if (columnName.Value != null)
 				{
-					if (StringHelper2.pO(columnName.O, pki.GetColumnName()) == false)
+					if (StringHelper2.EqualsIgnoreCase(columnName.Value, pki.GetColumnName()) == false)
 						continue;
 				}
-				global::ColumnFilter rowData = new global::ColumnFilter(base.R.Length);
-				rowData.p(base.R.Length);
-				rowData.x(CatalogNameIndex, pki.GetCatalogName());
-				rowData.x(SchemaNameIndex, pki.GetSchemaName());
-				rowData.x(TableNameIndex, pki.GetTableName());
-				rowData.x(ColumnNameIndex, pki.GetColumnName());
-				rowData.x(KeySeqIndex, "" + pki.GetKeySeq());
-				rowData.x(KeyNameIndex, pki.GetKeyName());
-				this.l(rowData, pki);
+				SystemTableRow rowData = new SystemTableRow(base.Columns.Length);
+				rowData.EnsureSize(base.Columns.Length);
+				rowData.Set(CatalogNameIndex, pki.GetCatalogName());
+				rowData.Set(SchemaNameIndex, pki.GetSchemaName());
+				rowData.Set(TableNameIndex, pki.GetTableName());
+				rowData.Set(ColumnNameIndex, pki.GetColumnName());
+				rowData.Set(KeySeqIndex, "" + pki.GetKeySeq());
+				rowData.Set(KeyNameIndex, pki.GetKeyName());
+				this.FillCustomColumns(rowData, pki);
 
-				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)), true);
+				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, RowColumns, rowData, null)), true);
 				resultList.Add(row);
 			}
 			return resultList;

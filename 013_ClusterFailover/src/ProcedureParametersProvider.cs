@@ -19,26 +19,26 @@ namespace Cluster.Failover
 		/// </summary>
 		public override void InitializeColumns()
 		{
-			this.Q = 17;
-			bdj = new ColumnDefinition[0];
-			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
-			this.R[CatalogNameIndex] = b(CatalogNameIndex, "CatalogName", 255);
-			this.R[SchemaNameIndex] = b(SchemaNameIndex, "SchemaName", 255);
-			this.R[ProcedureNameIndex] = b(ProcedureNameIndex, "ProcedureName", 512);
-			this.R[ColumnNameIndex] = b(ColumnNameIndex, "ColumnName", 512);
-			this.R[DirectionIndex] = b(DirectionIndex, "Direction");
-			this.R[DataTypeIndex] = b(DataTypeIndex, "DataType");
-			this.R[DataTypeNameIndex] = b(DataTypeNameIndex, "DataTypeName", 32);
-			this.R[NumericPrecisionIndex] = b(NumericPrecisionIndex, "NumericPrecision");
-			this.R[LengthIndex] = b(LengthIndex, "Length");
-			this.R[NumericScaleIndex] = b(NumericScaleIndex, "NumericScale");
-			this.R[IsNullableIndex] = q(IsNullableIndex, "IsNullable");
-			this.R[IsRequiredIndex] = q(IsRequiredIndex, "IsRequired");
-			this.R[IsArrayIndex] = q(IsArrayIndex, "IsArray");
-			this.R[DescriptionIndex] = b(DescriptionIndex, "Description", 512);
-			this.R[OrdinalIndex] = b(OrdinalIndex, "Ordinal");
-			this.R[ValuesIndex] = b(ValuesIndex, "Values", 2000);
-			this.R[IsOdbcTypeCodeIndex] = x(IsOdbcTypeCodeIndex, "IsOdbcTypeCode", true);
+			this.FixedColumnCount = 17;
+			CustomColumns = new ColumnDefinition[0];
+			this.Columns = new EvdeFen.Sql.ColumnInfo[FixedColumnCount + CustomColumns.Length];
+			this.Columns[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
+			this.Columns[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
+			this.Columns[ProcedureNameIndex] = TextColumn(ProcedureNameIndex, "ProcedureName", 512);
+			this.Columns[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
+			this.Columns[DirectionIndex] = IntColumn(DirectionIndex, "Direction");
+			this.Columns[DataTypeIndex] = IntColumn(DataTypeIndex, "DataType");
+			this.Columns[DataTypeNameIndex] = TextColumn(DataTypeNameIndex, "DataTypeName", 32);
+			this.Columns[NumericPrecisionIndex] = IntColumn(NumericPrecisionIndex, "NumericPrecision");
+			this.Columns[LengthIndex] = IntColumn(LengthIndex, "Length");
+			this.Columns[NumericScaleIndex] = IntColumn(NumericScaleIndex, "NumericScale");
+			this.Columns[IsNullableIndex] = BoolColumn(IsNullableIndex, "IsNullable");
+			this.Columns[IsRequiredIndex] = BoolColumn(IsRequiredIndex, "IsRequired");
+			this.Columns[IsArrayIndex] = BoolColumn(IsArrayIndex, "IsArray");
+			this.Columns[DescriptionIndex] = TextColumn(DescriptionIndex, "Description", 512);
+			this.Columns[OrdinalIndex] = IntColumn(OrdinalIndex, "Ordinal");
+			this.Columns[ValuesIndex] = TextColumn(ValuesIndex, "Values", 2000);
+			this.Columns[IsOdbcTypeCodeIndex] = BoolColumn(IsOdbcTypeCodeIndex, "IsOdbcTypeCode", true);
 			base.InitializeColumns();
 		}
 
@@ -52,11 +52,11 @@ namespace Cluster.Failover
 		{
 			IDataSource connection = (IDataSource)((DataAccessAdapter)dataAccess).GetConnection();
 
-			string catalogName = q(statement, "CatalogName", parameters);
-			string schemaName = q(statement, "SchemaName", parameters);
-			string procedureName = q(statement, "ProcedureName", parameters);
-			SystemTableProvider.ColumnFilter columnName = j(statement, "ColumnName", parameters);
-			bool isOdbcTypeCode = StringHelper2.pp(q(statement, "IsOdbcTypeCode", parameters), false);
+			string catalogName = GetFilterValue(statement, "CatalogName", parameters);
+			string schemaName = GetFilterValue(statement, "SchemaName", parameters);
+			string procedureName = GetFilterValue(statement, "ProcedureName", parameters);
+			SystemTableProvider.ColumnFilter columnName = GetFilter(statement, "ColumnName", parameters);
+			bool isOdbcTypeCode = StringHelper2.ParseBool(GetFilterValue(statement, "IsOdbcTypeCode", parameters), false);
 
 			ProcedureQueryOptions options = new ProcedureQueryOptions();
 			options.R = true;
@@ -67,13 +67,13 @@ namespace Cluster.Failover
 			SpParameterInfo[] pis;
 			try
 			{
-				pis = connection.t(catalogName, schemaName, procedureName, options);				
+				pis = connection.ReadProcedureParameters(catalogName, schemaName, procedureName, options);				
 			}
 			catch(Exception ex)
 			{
 				// Any lookup failure is wrapped in a XeroException and thrown. Unlike the table
 				// metadata providers, it is never logged and swallowed.
-				throw new XeroException("", StringHelper2.lK(ex), ex);
+				throw new XeroException("", StringHelper2.GetMessage(ex), ex);
 			}
 
 
@@ -87,45 +87,45 @@ namespace Cluster.Failover
 				SpParameterInfo pi = pis[i];
 				// The row is allocated before the filter runs. Skipped parameters simply discard
 				// it.
-				global::ColumnFilter rowData = new global::ColumnFilter(this.R.Length);
-				rowData.p(this.R.Length);
+				SystemTableRow rowData = new SystemTableRow(this.Columns.Length);
+				rowData.EnsureSize(this.Columns.Length);
 
 				//Wildcard check;
-				if (columnName.l != null)
+				if (columnName.Pattern != null)
 				{
-					if (StringHelper2.Hj(columnName.l, pi.GetParameterName()) == false)
+					if (StringHelper2.MatchesPattern(columnName.Pattern, pi.GetParameterName()) == false)
 						continue;
 				}
-				else if (columnName.O != null)
+				else if (columnName.Value != null)
 				{
-					if (StringHelper2.pO(columnName.O, pi.GetParameterName()) == false)
+					if (StringHelper2.EqualsIgnoreCase(columnName.Value, pi.GetParameterName()) == false)
 						continue;
 				}
 
-				rowData.x(CatalogNameIndex, pi.GetCatalogName());
-				rowData.x(SchemaNameIndex, pi.GetSchemaName());
-				rowData.x(ProcedureNameIndex, pi.GetProcedureName());
-				rowData.x(ColumnNameIndex, pi.GetParameterName());
-				rowData.x(DirectionIndex, "" + pi.GetParamType());
-				rowData.x(DataTypeIndex, "" + (isOdbcTypeCode ? j(pi.GetDataType()) : pi.GetDataType()));
-				rowData.x(DataTypeNameIndex, pi.GetDataTypeName());
+				rowData.Set(CatalogNameIndex, pi.GetCatalogName());
+				rowData.Set(SchemaNameIndex, pi.GetSchemaName());
+				rowData.Set(ProcedureNameIndex, pi.GetProcedureName());
+				rowData.Set(ColumnNameIndex, pi.GetParameterName());
+				rowData.Set(DirectionIndex, "" + pi.GetParamType());
+				rowData.Set(DataTypeIndex, "" + (isOdbcTypeCode ? GetOdbcType(pi.GetDataType()) : pi.GetDataType()));
+				rowData.Set(DataTypeNameIndex, pi.GetDataTypeName());
 				// Precision, length and scale are written as-is even when negative, unlike
 				// sys_tablecolumns, which leaves those cells unset.
-				rowData.x(NumericPrecisionIndex, "" + pi.GetPrecision());
-				rowData.x(LengthIndex, "" + pi.GetColumnSize());
-				rowData.x(NumericScaleIndex, "" + pi.GetScale());
-				rowData.x(IsNullableIndex, "" + pi.GetIsNullable());
-				rowData.x(IsRequiredIndex, "" + pi.GetIsRequired());
-				bool isArray = StringHelper2.pp(pi.GetExtraInfo("IsArray"), false);
-				rowData.x(IsArrayIndex, (isArray ? "true" : "false"));
-				rowData.x(DescriptionIndex, pi.GetDescription());
-				rowData.x(OrdinalIndex, "" + pi.GetOrdinal());
+				rowData.Set(NumericPrecisionIndex, "" + pi.GetPrecision());
+				rowData.Set(LengthIndex, "" + pi.GetColumnSize());
+				rowData.Set(NumericScaleIndex, "" + pi.GetScale());
+				rowData.Set(IsNullableIndex, "" + pi.GetIsNullable());
+				rowData.Set(IsRequiredIndex, "" + pi.GetIsRequired());
+				bool isArray = StringHelper2.ParseBool(pi.GetExtraInfo("IsArray"), false);
+				rowData.Set(IsArrayIndex, (isArray ? "true" : "false"));
+				rowData.Set(DescriptionIndex, pi.GetDescription());
+				rowData.Set(OrdinalIndex, "" + pi.GetOrdinal());
 				// The extra info key here is lowercase "values".
-				rowData.x(ValuesIndex, pi.GetExtraInfo("values"));
+				rowData.Set(ValuesIndex, pi.GetExtraInfo("values"));
 
-				this.l(rowData, pi);
+				this.FillCustomColumns(rowData, pi);
 
-				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)),true);
+				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, RowColumns, rowData, null)),true);
 				resultList.Add(row);
 			}
 			return resultList;			

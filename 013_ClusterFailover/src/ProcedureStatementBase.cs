@@ -72,7 +72,7 @@ namespace Cluster.Failover
       // handled procedure.
       BindParameters();
 
-      IDataAccess o_DataAccess = base.k();
+      IDataAccess o_DataAccess = base.GetDataAccess();
 
       IResultSet ret;
       if (0 == GetExecutionMode())
@@ -83,23 +83,23 @@ namespace Cluster.Failover
       {
         // Reuses the query prepared by an earlier execution. Otherwise one is prepared here, and
         // later calls take the first branch.
-        if (null != avl && null != avm)
+        if (null != PreparedStatement && null != Prepared)
         {
-          ret = o_DataAccess.ExecuteQuery(avl, base.L, h());
+          ret = o_DataAccess.ExecuteQuery(PreparedStatement, base.Parameters, GetBehavior());
         }
         else
         {
-          SQLQuery statement = new SQLQuery(Q, base.b(), null, null);
-          avl = PT(o_DataAccess, statement);
-          if (avl is ProcedureBinder)
-            ((ProcedureBinder)avl).F(this);
-          ret = o_DataAccess.ExecuteQuery(avl, base.L, h());
+          SQLQuery statement = new SQLQuery(Query, base.GetResultType(), null, null);
+          PreparedStatement = PrepareStatement(o_DataAccess, statement);
+          if (PreparedStatement is ProcedureBinder)
+            ((ProcedureBinder)PreparedStatement).Bind(this);
+          ret = o_DataAccess.ExecuteQuery(PreparedStatement, base.Parameters, GetBehavior());
         }
 
         // A null result from the data source is reported as a missing procedure.
         if (ret == null)
         {
-          throw ErrorBuilder.D("ExecuteException", "The \"{0}\" Stored Procedure is not found.", Q.GetOriginal());
+          throw ErrorBuilder.Create("ExecuteException", "The \"{0}\" Stored Procedure is not found.", Query.GetOriginal());
         }
       }
 
@@ -109,14 +109,14 @@ namespace Cluster.Failover
     protected internal override void ValidateExecution()
     {
       base.ValidateExecution();
-      if (avq && !avj.FI(TG.Q))
+      if (CheckOperationAllowed && !DataSource.Allows(DataSourceOperation.Q))
       {
-        throw ErrorBuilder.D("SpStatement", "The provider does not allow the \"{0}\" operation.", "EXECUTE");
+        throw ErrorBuilder.Create("SpStatement", "The provider does not allow the \"{0}\" operation.", "EXECUTE");
       }
       // With the readonly option set, execution is refused unless Fy() allows it.
-      if (avj.HX("readonly", false) && !avj.Fy())
+      if (DataSource.GetBoolProperty("readonly", false) && !DataSource.AllowsProceduresWhenReadOnly())
       {
-        throw ErrorBuilder.D("ExecuteException", "The read-only data source supports only SELECT queries.");
+        throw ErrorBuilder.Create("ExecuteException", "The read-only data source supports only SELECT queries.");
       }
     }
 
@@ -135,12 +135,12 @@ namespace Cluster.Failover
         // Anonymous parameters must be renamed to their actual names.
         //
 
-        SqlStatement o_Statement = Q.GetStatement();
+        SqlStatement o_Statement = Query.GetStatement();
         if (o_Statement is SqlCallSPStatement)
         {
           ProcedureInfo oColumns = GetParameterProcedure();
           ExpressionList<SqlValueExpression> oValues = GetParameterExpressions();
-          SqlCollection<SqlValueExpression> parameters = Q.GetStatement().GetParameterList();
+          SqlCollection<SqlValueExpression> parameters = Query.GetStatement().GetParameterList();
 
           int i = 0;
           for (; i < parameters.Size(); ++i)
@@ -151,7 +151,7 @@ namespace Cluster.Failover
             int index = oValues.IndexOf(oValue);
             if (0 <= index)
             {
-              String paramName = oColumns.r(index);
+              String paramName = oColumns.GetName(index);
               // SP parameter names do not always start with "@"
               if (paramName.StartsWith("@"))
                 parameters.Set(i, oValue.Clone(paramName));
@@ -182,26 +182,26 @@ namespace Cluster.Failover
       {
         try
         {
-          if (avj.HX("ValidateStoredProcedureParameters", false))
+          if (DataSource.GetBoolProperty("ValidateStoredProcedureParameters", false))
           {
             // A procedure already loaded with at least one parameter counts as existing, and the
             // metadata lookup is skipped.
-            if (!(Procedure != null && Procedure.D() > 0))
+            if (!(Procedure != null && Procedure.Count > 0))
             {
               SqlTable oTable = GetProcedureTable();
-              XWQ oRecordsetDef = null;
+              ProcedureRecordset oRecordsetDef = null;
               // A lookup failure is treated the same as finding nothing, so the caller gets the
               // "does not exist" error instead.
               try
               {
-                oRecordsetDef = avj.a(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName(), true);
+                oRecordsetDef = DataSource.GetProcedureRecordset(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName(), true);
               }
               catch (Exception)
               {
               }
-              if (oRecordsetDef == null || oRecordsetDef.D() == 0)
+              if (oRecordsetDef == null || oRecordsetDef.GetCount() == 0)
               {
-                throw ErrorBuilder.D("ExecuteException", "The procedure '{0}' does not exist.", oTable.GetName());
+                throw ErrorBuilder.Create("ExecuteException", "The procedure '{0}' does not exist.", oTable.GetName());
               }
             }
           }
@@ -217,9 +217,9 @@ namespace Cluster.Failover
 (
     )
     {
-      if (Q.GetCallable() != null)
+      if (Query.GetCallable() != null)
       {
-        SqlTable table = Q.GetStatement().GetTable();
+        SqlTable table = Query.GetStatement().GetTable();
         return table;
       }
       else
@@ -231,11 +231,11 @@ namespace Cluster.Failover
         try
         {
           // Let's try to resolve an exact table name.
-          a = ProcedureNameParser.Ks(new SqlTokenizer(Q.GetOriginal()));
+          a = ProcedureNameParser.Parse(new SqlTokenizer(Query.GetOriginal()));
         }
         catch (Exception)
         {
-          return new SqlTable(Q.GetOriginal());
+          return new SqlTable(Query.GetOriginal());
         }
         return new SqlTable(a[0], a[1], a[2]);
       }
@@ -243,22 +243,22 @@ namespace Cluster.Failover
 
     protected internal virtual void BindParameters()
     {
-      SqlStatement o_Statement = Q.GetStatement();
+      SqlStatement o_Statement = Query.GetStatement();
 
       // Check parameters
-      if (base.L != null)
+      if (base.Parameters != null)
       {
         // In strict mode every bound parameter must name a real procedure parameter, or execution
         // fails.
-        bool inParamsAreStrict = avj.HX("ValidateStoredProcedureParameters", false);
+        bool inParamsAreStrict = DataSource.GetBoolProperty("ValidateStoredProcedureParameters", false);
 
-        int count2 = base.L.Size();
+        int count2 = base.Parameters.Size();
         for (int i = 0; i < count2; ++i)
         {
           QueryParameter
-            p = base.L.Get(i);
+            p = base.Parameters.Get(i);
           if (p == null)
-            throw ErrorBuilder.D("ExecuteException", "Unable to bind the parameter: {0}.", i);
+            throw ErrorBuilder.Create("ExecuteException", "Unable to bind the parameter: {0}.", i);
 
           string pname = p.GetName();
           SpParameterInfo
@@ -298,14 +298,14 @@ namespace Cluster.Failover
               // Strict check for parameter name (e.g. @paramName#3 or paramNamehereis#2)
               if (null == FindProcedureParameter(pname, paramType))
               {
-                throw ErrorBuilder.D("ExecuteException", "The parameter '{0}' does not exist.", pname);
+                throw ErrorBuilder.Create("ExecuteException", "The parameter '{0}' does not exist.", pname);
               }
             }
           }
         }
 
-        if (Q.GetStatement() != null)
-          r(Q, base.L, avj.CH());
+        if (Query.GetStatement() != null)
+          BindParameters(Query, base.Parameters, DataSource.GetParameterBinding());
       }
     }
 
@@ -315,10 +315,10 @@ namespace Cluster.Failover
     )
     {
       ProcedureInfo parameters = GetProcedure();
-      for (int i = 0; i < parameters.D(); ++i)
+      for (int i = 0; i < parameters.Count; ++i)
       {
-        SpParameterInfo p = ((ListAccessor<SpParameterInfo>)parameters).n(i);
-        if (ExceptionFilter.Q(p.GetParameterName(), 0, parameterName, nameStyle))
+        SpParameterInfo p = ((ListAccessor<SpParameterInfo>)parameters).Get(i);
+        if (ExceptionFilter.ParameterNamesMatch(p.GetParameterName(), 0, parameterName, nameStyle))
           return p;
       }
       return null;
@@ -335,13 +335,13 @@ namespace Cluster.Failover
       {
         SqlValueExpression value = oValues.KR(i);
 
-        if (ExceptionFilter.Q(value.GetParameterName(), 1, parameterName, nameStyle))
+        if (ExceptionFilter.ParameterNamesMatch(value.GetParameterName(), 1, parameterName, nameStyle))
         {
           ProcedureInfo oColumns = GetParameterProcedure();
           // The expression list may hold more entries than the parameter procedure. An index
           // beyond the procedure yields no match.
-          if (i < oColumns.D())
-            return ((ListAccessor<SpParameterInfo>)oColumns).n(i);
+          if (i < oColumns.Count)
+            return ((ListAccessor<SpParameterInfo>)oColumns).Get(i);
         }
       }
 
@@ -356,10 +356,10 @@ namespace Cluster.Failover
       ExpressionList<SqlValueExpression> oValues = GetParameterExpressions();
       ProcedureInfo oColumns = GetParameterProcedure();
 
-      for (int i = 0; i < oValues.LJ() && i < oColumns.D(); ++i)
+      for (int i = 0; i < oValues.LJ() && i < oColumns.Count; ++i)
       {
         if (oValues.KR(i).IsAnonymousParameter() && position-- == 0)
-          return ((ListAccessor<SpParameterInfo>)oColumns).n(i);
+          return ((ListAccessor<SpParameterInfo>)oColumns).Get(i);
       }
 
       return null;
@@ -371,10 +371,10 @@ namespace Cluster.Failover
     )
     {
       ProcedureInfo parameters = GetParameterProcedure();
-      for (int i = 0; i < parameters.D(); ++i)
+      for (int i = 0; i < parameters.Count; ++i)
       {
-        SpParameterInfo p = ((ListAccessor<SpParameterInfo>)parameters).n(i);
-        if (ExceptionFilter.Q(p.GetParameterName(), 0, parameterName, nameStyle))
+        SpParameterInfo p = ((ListAccessor<SpParameterInfo>)parameters).Get(i);
+        if (ExceptionFilter.ParameterNamesMatch(p.GetParameterName(), 0, parameterName, nameStyle))
           return p;
       }
       return null;
@@ -417,38 +417,38 @@ namespace Cluster.Failover
     private IResultSet ExecuteLocalProcedure()
     {
       SqlTable oTable = GetProcedureTable();
-      ProcedureCatalog activeServices = new ProcedureCatalog(avj, null);
+      ProcedureCatalog activeServices = new ProcedureCatalog(DataSource, null);
       // Requires a ".rsb" binding resource named after the procedure. Without one, the procedure
       // is reported as missing.
-      ResultSource recordsetBinding = activeServices.I(oTable.GetName() + ".rsb", ProcedureCatalog.S);
+      ResultSource recordsetBinding = activeServices.GetBinding(oTable.GetName() + ".rsb", ProcedureCatalog.S);
       if (recordsetBinding == null)
       {
-        throw ErrorBuilder.D("ExecuteException", "The procedure '{0}' does not exist.", oTable.GetName());
+        throw ErrorBuilder.Create("ExecuteException", "The procedure '{0}' does not exist.", oTable.GetName());
       }
       else
       {
         ParameterDictionary map = new ParameterDictionary();
-        if (base.L != null)
+        if (base.Parameters != null)
         {
-          int count = base.L.Size();
+          int count = base.Parameters.Size();
           for (int i = 0; i < count; ++i)
           {
-            QueryParameter p = base.L.Get(i);
+            QueryParameter p = base.Parameters.Get(i);
             // Parameter names are lowercased, so the local lookup is case-insensitive. A parameter
             // with a null name would throw here.
-            map.k(p.GetName().ToLower(), p.GetValueAsString());
+            map.Set(p.GetName().ToLower(), p.GetValueAsString());
           }
         }
 
         ColumnCollector collector = new ColumnCollector();
 
-        QueryResult result = activeServices.o(TI.I(oTable.GetName(), map), collector);
-        activeServices.l(result, recordsetBinding);
+        QueryResult result = activeServices.Execute(LocalProcedureCall.Create(oTable.GetName(), map), collector);
+        activeServices.Bind(result, recordsetBinding);
 
         // Whatever the local procedure produces, the caller always receives an empty result set
         // with no columns.
-        return new ResultSetBuilder(avj, null).I(new ColumnInfo[0
-        ], new ColumnList<ColumnFilter>()).Y();
+        return new ResultSetBuilder(DataSource, null).WithColumns(new ColumnInfo[0
+        ], new ColumnList<SystemTableRow>()).Build();
       }
     }
 
@@ -463,22 +463,22 @@ namespace Cluster.Failover
         SqlTable oTable = GetProcedureTable();
         try
         {
-          this.Procedure = avj.F(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName());
+          this.Procedure = DataSource.GetProcedureInfo(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName());
         }
         catch (Exception e)
         {
-          throw new DataAccessException("StoredProcedureStatement", ErrorMessages.l(e), e);
+          throw new DataAccessException("StoredProcedureStatement", ErrorMessages.GetMessage(e), e);
         }
 
 
         // For a statement that is not an EXEC, the supplied parameters are mapped onto the
         // procedure. An EXEC binds the whole procedure list directly.
-        if (Q != null && Q.GetStatement() != null && Q.GetStatementType() != EvdeFen.Sql.StatementType.EXEC)
+        if (Query != null && Query.GetStatement() != null && Query.GetStatementType() != EvdeFen.Sql.StatementType.EXEC)
         {
-          int count = this.Procedure.D();
+          int count = this.Procedure.Count;
           SqlCollection<SqlValueExpression
 >
-            parameters = Q.GetStatement().GetParameterList();
+            parameters = Query.GetStatement().GetParameterList();
 
           // check if the statement has anonymous parameters
           this.ParameterProcedure = new ProcedureInfo();
@@ -505,10 +505,10 @@ namespace Cluster.Failover
               if (i >= parameters.Size())
               {
                 SpParameterInfo
-                  o = ((ListAccessor<SpParameterInfo>)this.Procedure).n(i);
+                  o = ((ListAccessor<SpParameterInfo>)this.Procedure).Get(i);
                 if (o.GetIsRequired() && o.GetExtraInfo("default") == null)
                 {
-                  throw ErrorBuilder.D("ExecuteException", "The number of parameters does not match.");
+                  throw ErrorBuilder.Create("ExecuteException", "The number of parameters does not match.");
                 }
                 continue;
               }
@@ -517,7 +517,7 @@ namespace Cluster.Failover
               if (value != null && value.IsParameter())
               {
                 SpParameterInfo
-                  o = ((ListAccessor<SpParameterInfo>)this.Procedure).n(i);
+                  o = ((ListAccessor<SpParameterInfo>)this.Procedure).Get(i);
                 switch (o.GetParamType())
                 {
                 // Only parameter types 1, 2 and 4 are recorded. A parameter of any other type is
@@ -525,7 +525,7 @@ namespace Cluster.Failover
                 case 1:
                 case 2:
                 case 4:
-                  this.ParameterProcedure.j(o);
+                  this.ParameterProcedure.Add(o);
                   ParameterExpressions.Add(value);
                   break;
                 }
@@ -545,7 +545,7 @@ namespace Cluster.Failover
                   o = FindProcedureParameter(value.GetParameterName(), 1);
                 if (o == null)
                 {
-                  throw ErrorBuilder.D("ExecuteException", "Unable to bind the parameter: {0}.", value.GetParameterName());
+                  throw ErrorBuilder.Create("ExecuteException", "Unable to bind the parameter: {0}.", value.GetParameterName());
                 }
 
                 switch (o.GetParamType())
@@ -553,7 +553,7 @@ namespace Cluster.Failover
                 case 1:
                 case 2:
                 case 4:
-                  this.ParameterProcedure.j(o);
+                  this.ParameterProcedure.Add(o);
                   ParameterExpressions.Add(value);
                   break;
                 }

@@ -7,22 +7,22 @@ namespace Cluster.Failover {
   /// comma separated, "*" for any table or column.
   /// </summary>
   internal static class PseudoColumnSet {
-    public static List<string> l(string setting, string table) {
+    public static List<string> Parse(string setting, string table) {
       List<string> columns = new List<string>();
-      foreach (string entry in StringHelper2.hf(setting, true, ",")) {
+      foreach (string entry in StringHelper2.SplitNonEmpty(setting, true, ",")) {
         int dot = entry.IndexOf('.');
         if (dot <= 0)
           continue;
         string entryTable = entry.Substring(0, dot);
-        if (entryTable == "*" || StringHelper2.pO(entryTable, table))
+        if (entryTable == "*" || StringHelper2.EqualsIgnoreCase(entryTable, table))
           columns.Add(entry.Substring(dot + 1));
       }
       return columns;
     }
 
-    public static bool p(List<string> columns, string column) {
+    public static bool Contains(List<string> columns, string column) {
       foreach (string name in columns) {
-        if (name == "*" || StringHelper2.pO(name, column))
+        if (name == "*" || StringHelper2.EqualsIgnoreCase(name, column))
           return true;
       }
       return false;

@@ -10,19 +10,11 @@ namespace Cluster.Failover {
   /// </summary>
   internal static class StringHelper2 {
     /// <summary>True when the text is null or empty.</summary>
-    public static bool wa(string value) {
-      return string.IsNullOrEmpty(value);
-    }
-
     public static bool IsNullOrEmpty(string value) {
       return string.IsNullOrEmpty(value);
     }
 
     /// <summary>Compares two texts without regard to case; two nulls are equal.</summary>
-    public static bool pO(string a, string b) {
-      return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
-    }
-
     public static bool EqualsIgnoreCase(string a, string b) {
       return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
     }
@@ -31,7 +23,7 @@ namespace Cluster.Failover {
     /// Matches a name against a pattern where % stands for any run of characters and _ for one
     /// character, without regard to case.
     /// </summary>
-    public static bool Hj(string pattern, string value) {
+    public static bool MatchesPattern(string pattern, string value) {
       if (pattern == null || value == null)
         return pattern == value;
       return Like(pattern.ToLowerInvariant(), 0, value.ToLowerInvariant(), 0);
@@ -56,7 +48,7 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Reads "true"/"false" (also yes/no, on/off, 1/0); anything else gives the default.</summary>
-    public static bool pp(string value, bool defaultValue) {
+    public static bool ParseBool(string value, bool defaultValue) {
       if (string.IsNullOrEmpty(value))
         return defaultValue;
       switch (value.Trim().ToLowerInvariant()) {
@@ -69,23 +61,19 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The text, or the default when it is null or empty.</summary>
-    public static string pH(string value, string defaultValue) {
+    public static string ValueOrDefault(string value, string defaultValue) {
       return string.IsNullOrEmpty(value) ? defaultValue : value;
     }
 
     /// <summary>Reads an integer; a null, empty or unreadable text gives the default.</summary>
-    public static int u(string value, int defaultValue) {
+    public static int ToInt(string value, int defaultValue) {
       int result;
       if (value != null && int.TryParse(value.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out result))
         return result;
       return defaultValue;
     }
 
-    public static int ToInt(string value, int defaultValue) {
-      return u(value, defaultValue);
-    }
-
-    public static string wj(int value) {
+    public static string FormatInt(int value) {
       return value.ToString(CultureInfo.InvariantCulture);
     }
 
@@ -94,18 +82,10 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The message of an error, or of its innermost cause when it has none.</summary>
-    public static string lK(Exception error) {
+    public static string GetMessage(Exception error) {
       if (error == null)
         return "";
-      return string.IsNullOrEmpty(error.Message) && error.InnerException != null ? lK(error.InnerException) : error.Message;
-    }
-
-    public static string GetMessage(Exception error) {
-      return lK(error);
-    }
-
-    public static string xe(string format, params object[] args) {
-      return string.Format(CultureInfo.InvariantCulture, format, args);
+      return string.IsNullOrEmpty(error.Message) && error.InnerException != null ? GetMessage(error.InnerException) : error.Message;
     }
 
     public static string Format(string format, params object[] args) {
@@ -116,12 +96,8 @@ namespace Cluster.Failover {
       return string.Format(CultureInfo.InvariantCulture, format, (object[])args);
     }
 
-    public static string xt(string format, string[] args) {
-      return string.Format(CultureInfo.InvariantCulture, format, (object[])args);
-    }
-
     /// <summary>Splits on the separator and trims each part when asked; empty parts are dropped.</summary>
-    public static string[] hf(string value, bool trim, string separator) {
+    public static string[] SplitNonEmpty(string value, bool trim, string separator) {
       if (value == null)
         return new string[0];
       List<string> parts = new List<string>();
@@ -144,22 +120,22 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Splits on the separator, keeping every part as it is.</summary>
-    public static string[] pf(string value, string separator) {
+    public static string[] SplitAsIs(string value, string separator) {
       if (value == null)
         return new string[0];
       return value.Split(new string[] { separator }, StringSplitOptions.None);
     }
 
-    public static string hv(string value, string find, string replacement) {
+    public static string Replace(string value, string find, string replacement) {
       return value == null ? null : value.Replace(find, replacement);
     }
 
     /// <summary>The position of a text in the array, ignoring case, or -1.</summary>
-    public static int pn(string[] values, string value) {
+    public static int IndexOfIgnoreCase(string[] values, string value) {
       if (values == null)
         return -1;
       for (int i = 0; i < values.Length; i++) {
-        if (pO(values[i], value))
+        if (EqualsIgnoreCase(values[i], value))
           return i;
       }
       return -1;
@@ -171,12 +147,12 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Escapes the characters that XML text cannot hold.</summary>
-    public static string uM(string value) {
+    public static string EscapeXml(string value) {
       return value == null ? null : System.Security.SecurityElement.Escape(value);
     }
 
     /// <summary>Writes a date/time text in the given format; a text that is no date stays as it is.</summary>
-    public static string xu(string value, string format) {
+    public static string FormatDate(string value, string format) {
       DateTime date;
       if (DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out date))
         return date.ToString(format, CultureInfo.InvariantCulture);
@@ -187,15 +163,15 @@ namespace Cluster.Failover {
     /// Copies the named values of one context into another; with replace set, a value the target
     /// holds already is overwritten.
     /// </summary>
-    public static void hj(IRequestContext from, IRequestContext to, bool replace) {
-      foreach (string name in new List<string>(from.OO())) {
-        if (replace || to.Og(name) == null)
-          to.LO(name, from.Og(name));
+    public static void CopyValues(IRequestContext from, IRequestContext to, bool replace) {
+      foreach (string name in new List<string>(from.GetNames())) {
+        if (replace || to.GetValue(name) == null)
+          to.SetValue(name, from.GetValue(name));
       }
     }
 
     /// <summary>Appends the upper-case form of a text to the builder.</summary>
-    public static void Hp(string value, SegmentBuilder builder) {
+    public static void AppendUpper(string value, SegmentBuilder builder) {
       if (value != null)
         builder.Append(value.ToUpperInvariant());
     }

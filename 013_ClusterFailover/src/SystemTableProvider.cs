@@ -6,19 +6,19 @@ using EvdeFen.Sql;
 namespace Cluster.Failover {
   /// <summary>
   /// The base of the system tables that GetSchema reads (sys_tablecolumns, sys_primarykeys...):
-  /// their columns (R; the first Q fixed, then the customised ones of bdj), the filters a
+  /// their columns (Columns; the first FixedColumnCount fixed, then the CustomColumns), the filters a
   /// statement puts on them, and their rows read through the data access.
   /// </summary>
   internal abstract class SystemTableProvider {
     private readonly string name;
     /// <summary>The columns of the table.</summary>
-    protected internal ColumnInfo[] R = new ColumnInfo[0];
+    protected internal ColumnInfo[] Columns = new ColumnInfo[0];
     /// <summary>The number of fixed columns.</summary>
-    protected internal int Q;
+    protected internal int FixedColumnCount;
     /// <summary>The customised columns, after the fixed ones.</summary>
-    protected internal ColumnDefinition[] bdj = new ColumnDefinition[0];
+    protected internal ColumnDefinition[] CustomColumns = new ColumnDefinition[0];
     /// <summary>The columns that rows are read with, once InitializeColumns has run.</summary>
-    protected internal ColumnInfo[] bdk = new ColumnInfo[0];
+    protected internal ColumnInfo[] RowColumns = new ColumnInfo[0];
 
     protected SystemTableProvider(string name) {
       this.name = name;
@@ -29,40 +29,35 @@ namespace Cluster.Failover {
     }
 
     public ColumnInfo[] GetColumns() {
-      return bdk;
+      return RowColumns;
     }
 
     /// <summary>Adds the customised columns after the fixed ones; derived tables set the fixed ones first.</summary>
     public virtual void InitializeColumns() {
-      for (int i = 0; i < bdj.Length && Q + i < R.Length; i++)
-        R[Q + i] = b(Q + i, bdj[i].Name, 2000);
-      bdk = R;
+      for (int i = 0; i < CustomColumns.Length && FixedColumnCount + i < Columns.Length; i++)
+        Columns[FixedColumnCount + i] = TextColumn(FixedColumnCount + i, CustomColumns[i].Name, 2000);
+      RowColumns = Columns;
     }
 
     public abstract ChannelList<IRequestContext> ReadRows(IDataAccess dataAccess, SqlQueryStatement statement, QueryParameterCollection parameters);
 
     /// <summary>A text column.</summary>
-    protected internal ColumnInfo b(int ordinal, string columnName, int size) {
+    protected internal ColumnInfo TextColumn(int ordinal, string columnName, int size) {
       return Column(ordinal, columnName, System.Data.DbType.String, size, false);
     }
 
     /// <summary>A whole-number column.</summary>
-    protected internal ColumnInfo b(int ordinal, string columnName) {
-      return Column(ordinal, columnName, System.Data.DbType.Int32, 4, false);
-    }
-
-    /// <summary>A whole-number column.</summary>
-    protected internal ColumnInfo x(int ordinal, string columnName) {
+    protected internal ColumnInfo IntColumn(int ordinal, string columnName) {
       return Column(ordinal, columnName, System.Data.DbType.Int32, 4, false);
     }
 
     /// <summary>A true/false column, hidden from SELECT * when asked.</summary>
-    protected internal ColumnInfo x(int ordinal, string columnName, bool hidden) {
+    protected internal ColumnInfo BoolColumn(int ordinal, string columnName, bool hidden) {
       return Column(ordinal, columnName, System.Data.DbType.Boolean, 1, hidden);
     }
 
     /// <summary>A true/false column.</summary>
-    protected internal ColumnInfo q(int ordinal, string columnName) {
+    protected internal ColumnInfo BoolColumn(int ordinal, string columnName) {
       return Column(ordinal, columnName, System.Data.DbType.Boolean, 1, false);
     }
 
@@ -71,17 +66,17 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The customised columns an option names ("Name" or "Name:type" entries); none when unset.</summary>
-    protected internal ColumnDefinition[] n(DbOptions option) {
+    protected internal ColumnDefinition[] GetCustomColumns(DbOptions option) {
       return new ColumnDefinition[0];
     }
 
     /// <summary>The value a statement's WHERE sets a column to with "=" (a parameter's value for "@p"), or null.</summary>
-    protected internal string q(SqlQueryStatement statement, string columnName, QueryParameterCollection parameters) {
-      return j(statement, columnName, parameters).O;
+    protected internal string GetFilterValue(SqlQueryStatement statement, string columnName, QueryParameterCollection parameters) {
+      return GetFilter(statement, columnName, parameters).Value;
     }
 
-    /// <summary>What a statement's WHERE asks of a column: an exact value (O) or a LIKE pattern (l).</summary>
-    protected internal ColumnFilter j(SqlQueryStatement statement, string columnName, QueryParameterCollection parameters) {
+    /// <summary>What a statement's WHERE asks of a column: an exact value (Value) or a LIKE pattern (Pattern).</summary>
+    protected internal ColumnFilter GetFilter(SqlQueryStatement statement, string columnName, QueryParameterCollection parameters) {
       ColumnFilter filter = new ColumnFilter();
       Find(statement == null ? null : statement.GetCriteria(), columnName, parameters, filter);
       return filter;
@@ -100,13 +95,13 @@ namespace Cluster.Failover {
       if (test == null || (test.GetOperator() != ComparisonType.EQUAL && test.GetOperator() != ComparisonType.LIKE))
         return;
       SqlColumn column = test.GetLeft() as SqlColumn;
-      if (column == null || !StringHelper2.pO(column.GetColumnName(), columnName))
+      if (column == null || !StringHelper2.EqualsIgnoreCase(column.GetColumnName(), columnName))
         return;
       string value = ValueOf(test.GetRight(), parameters);
       if (test.GetOperator() == ComparisonType.EQUAL)
-        filter.O = value;
+        filter.Value = value;
       else
-        filter.l = value;
+        filter.Pattern = value;
     }
 
     private static string ValueOf(SqlExpression expression, QueryParameterCollection parameters) {
@@ -122,14 +117,14 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Fills the customised columns of a row from the record's extra information.</summary>
-    protected internal void l(global::ColumnFilter row, object record) {
+    protected internal void FillCustomColumns(SystemTableRow row, object record) {
       IExtraInfo extra = record as IExtraInfo;
-      for (int i = 0; i < bdj.Length; i++)
-        row.x(Q + i, extra == null ? null : extra.GetExtraInfo(bdj[i].Name));
+      for (int i = 0; i < CustomColumns.Length; i++)
+        row.Set(FixedColumnCount + i, extra == null ? null : extra.GetExtraInfo(CustomColumns[i].Name));
     }
 
     /// <summary>The ODBC type code of a DbType.</summary>
-    protected internal int j(int dbType) {
+    protected internal int GetOdbcType(int dbType) {
       switch ((System.Data.DbType)dbType) {
         case System.Data.DbType.Boolean: return -7;
         case System.Data.DbType.Byte: return -6;
@@ -150,8 +145,8 @@ namespace Cluster.Failover {
 
     /// <summary>What a WHERE asks of a name column: an exact value (O) or a LIKE pattern (l).</summary>
     internal sealed class ColumnFilter {
-      public string O;
-      public string l;
+      public string Value;
+      public string Pattern;
     }
   }
 }

@@ -19,32 +19,32 @@ namespace Cluster.Failover
 		/// </summary>
 		public override void InitializeColumns()
 		{
-			this.Q = 21;
-			bdj = n(EvdeFen.Sql.DbOptions.CustomizedSysTableColumns);
-			// The array holds the fixed columns plus the customized ones from bdj. Every fixed
-			// index below must stay under Q (21) so it never overlaps an appended entry.
-			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
-			this.R[CatalogNameIndex] = b(CatalogNameIndex, "CatalogName", 255);
-			this.R[SchemaNameIndex] = b(SchemaNameIndex, "SchemaName", 255);
-			this.R[TableNameIndex] = b(TableNameIndex, "TableName", 512);
-			this.R[ColumnNameIndex] = b(ColumnNameIndex, "ColumnName", 512);
-			this.R[DataTypeIndex] = b(DataTypeIndex, "DataType");
-			this.R[DataTypeNameIndex] = b(DataTypeNameIndex, "DataTypeName", 32);
-			this.R[LengthIndex] = b(LengthIndex, "Length");
-			this.R[DisplaySizeIndex] = b(DisplaySizeIndex, "DisplaySize");
-			this.R[NumericScaleIndex] = b(NumericScaleIndex, "NumericScale");
-			this.R[IsNullableIndex] = q(IsNullableIndex, "IsNullable");
-			this.R[DescriptionIndex] = b(DescriptionIndex, "Description", 1024);
-			this.R[OrdinalIndex] = b(OrdinalIndex, "Ordinal");
-			this.R[IsAutoIncrementIndex] = q(IsAutoIncrementIndex, "IsAutoIncrement");
-			this.R[IsGeneratedColumnIndex] = q(IsGeneratedColumnIndex, "IsGeneratedColumn");
-			this.R[IsReadOnlyIndex] = q(IsReadOnlyIndex, "IsReadOnly");
-			this.R[IsKeyIndex] = q(IsKeyIndex, "IsKey");
-			this.R[NumericPrecisionIndex] = b(NumericPrecisionIndex, "NumericPrecision");
-			this.R[IsHiddenIndex] = q(IsHiddenIndex, "IsHidden");
-			this.R[IsArrayIndex] = q(IsArrayIndex, "IsArray");
-			this.R[IsPseudoColumnIndex] = x(IsPseudoColumnIndex, "IsPseudoColumn", true);
-			this.R[IsOdbcTypeCodeIndex] = x(IsOdbcTypeCodeIndex, "IsOdbcTypeCode", true);
+			this.FixedColumnCount = 21;
+			CustomColumns = GetCustomColumns(EvdeFen.Sql.DbOptions.CustomizedSysTableColumns);
+			// The array holds the fixed columns plus the customized ones from CustomColumns. Every fixed
+			// index below must stay under FixedColumnCount (21) so it never overlaps an appended entry.
+			this.Columns = new EvdeFen.Sql.ColumnInfo[FixedColumnCount + CustomColumns.Length];
+			this.Columns[CatalogNameIndex] = TextColumn(CatalogNameIndex, "CatalogName", 255);
+			this.Columns[SchemaNameIndex] = TextColumn(SchemaNameIndex, "SchemaName", 255);
+			this.Columns[TableNameIndex] = TextColumn(TableNameIndex, "TableName", 512);
+			this.Columns[ColumnNameIndex] = TextColumn(ColumnNameIndex, "ColumnName", 512);
+			this.Columns[DataTypeIndex] = IntColumn(DataTypeIndex, "DataType");
+			this.Columns[DataTypeNameIndex] = TextColumn(DataTypeNameIndex, "DataTypeName", 32);
+			this.Columns[LengthIndex] = IntColumn(LengthIndex, "Length");
+			this.Columns[DisplaySizeIndex] = IntColumn(DisplaySizeIndex, "DisplaySize");
+			this.Columns[NumericScaleIndex] = IntColumn(NumericScaleIndex, "NumericScale");
+			this.Columns[IsNullableIndex] = BoolColumn(IsNullableIndex, "IsNullable");
+			this.Columns[DescriptionIndex] = TextColumn(DescriptionIndex, "Description", 1024);
+			this.Columns[OrdinalIndex] = IntColumn(OrdinalIndex, "Ordinal");
+			this.Columns[IsAutoIncrementIndex] = BoolColumn(IsAutoIncrementIndex, "IsAutoIncrement");
+			this.Columns[IsGeneratedColumnIndex] = BoolColumn(IsGeneratedColumnIndex, "IsGeneratedColumn");
+			this.Columns[IsReadOnlyIndex] = BoolColumn(IsReadOnlyIndex, "IsReadOnly");
+			this.Columns[IsKeyIndex] = BoolColumn(IsKeyIndex, "IsKey");
+			this.Columns[NumericPrecisionIndex] = IntColumn(NumericPrecisionIndex, "NumericPrecision");
+			this.Columns[IsHiddenIndex] = BoolColumn(IsHiddenIndex, "IsHidden");
+			this.Columns[IsArrayIndex] = BoolColumn(IsArrayIndex, "IsArray");
+			this.Columns[IsPseudoColumnIndex] = BoolColumn(IsPseudoColumnIndex, "IsPseudoColumn", true);
+			this.Columns[IsOdbcTypeCodeIndex] = BoolColumn(IsOdbcTypeCodeIndex, "IsOdbcTypeCode", true);
 			base.InitializeColumns();
 		}
 		
@@ -58,36 +58,36 @@ namespace Cluster.Failover
 		{
 			IDataSource connection = (IDataSource)((DataAccessAdapter)dataAccess).GetConnection();
 
-			string catalogName = q(statement, "CatalogName", parameters);
-			string schemaName = q(statement, "SchemaName", parameters);
-			string tableName = q(statement, "TableName", parameters); 
+			string catalogName = GetFilterValue(statement, "CatalogName", parameters);
+			string schemaName = GetFilterValue(statement, "SchemaName", parameters);
+			string tableName = GetFilterValue(statement, "TableName", parameters); 
 			// ColumnName is read as a filter rather than a plain string so that it can carry
 			// either a wildcard pattern (l) or an exact name (O).
-			SystemTableProvider.ColumnFilter columnName = j(statement, "ColumnName", parameters);
-			bool isPseudoColumn = StringHelper2.pp(q(statement, "IsPseudoColumn", parameters), false);
-			bool isKeyOnly = StringHelper2.pp(q(statement, "IsKey", parameters), false);
-			bool isOdbcTypeCode = StringHelper2.pp(q(statement, "IsOdbcTypeCode", parameters), false);
+			SystemTableProvider.ColumnFilter columnName = GetFilter(statement, "ColumnName", parameters);
+			bool isPseudoColumn = StringHelper2.ParseBool(GetFilterValue(statement, "IsPseudoColumn", parameters), false);
+			bool isKeyOnly = StringHelper2.ParseBool(GetFilterValue(statement, "IsKey", parameters), false);
+			bool isOdbcTypeCode = StringHelper2.ParseBool(GetFilterValue(statement, "IsOdbcTypeCode", parameters), false);
 			
 			ColumnQueryOptions options = new ColumnQueryOptions();
 			options.U = true;
 			options.E = false;
 			options.k = true;
 			options.Q = true;
-			if(connection.HX("ShowAPICallColumn", false))
+			if(connection.GetBoolProperty("ShowAPICallColumn", false))
 				options.x = true;
 
 			// Defaults to true. When false, ordinals are renumbered per table further down instead
 			// of being taken from the source column.
-			bool naturalColumnOrdinal = connection.HX("NaturalColumnOrdinal", true);
+			bool naturalColumnOrdinal = connection.GetBoolProperty("NaturalColumnOrdinal", true);
 
 			ColumnInfo[] columns = null;
 			try
 			{
-				columns = connection.S(catalogName, schemaName, tableName, options);
+				columns = connection.ReadColumns(catalogName, schemaName, tableName, options);
 			}
-			catch (TO)
+			catch (MetadataTimeoutException)
 			{
-				// TO exceptions are always rethrown, whatever the ReportMetadataExceptions setting
+				// MetadataTimeoutException exceptions are always rethrown, whatever the ReportMetadataExceptions setting
 				// says.
 				throw;
 			}
@@ -95,11 +95,11 @@ namespace Cluster.Failover
 			{
 				// With ReportMetadataExceptions off (the default), the error is logged and columns
 				// stays null. The query then returns an empty list instead of failing.
-				if (connection.HX("ReportMetadataExceptions", false))
+				if (connection.GetBoolProperty("ReportMetadataExceptions", false))
 					throw;
 				else
 				{
-					connection.v(ExceptionMessageHelper.l(ex), 1, "SQL ", "Transc");
+					connection.WriteLog(ExceptionMessageHelper.GetMessage(ex), 1, "SQL ", "Transc");
 				}
 			}
 			
@@ -109,7 +109,7 @@ namespace Cluster.Failover
 			string ps = connection.GetConnectionProperty("PseudoColumns");
 			// The pseudo column names configured on the connection are resolved for the requested
 			// table only.
-			var pseudoColumns = PseudoColumnSet.l(ps, tableName);
+			var pseudoColumns = PseudoColumnSet.Parse(ps, tableName);
 
 			StringIndexMap<string, int> indexHt = null;
 			if(!naturalColumnOrdinal)
@@ -117,12 +117,12 @@ namespace Cluster.Failover
 				
 			ChannelList<IRequestContext> resultList = new ChannelList<IRequestContext>();
 
-			TypeSizer typeSizer = connection.FC();
+			TypeSizer typeSizer = connection.GetTypeSizer();
 
 			for (int i = 0; i < columns.Length; i++)
 			{
 				ColumnInfo column = columns[i];
-				bool isPseudoColumnSelected = StringHelper2.pp(column.GetExtraInfo("IsPseudoColumn"), false);
+				bool isPseudoColumnSelected = StringHelper2.ParseBool(column.GetExtraInfo("IsPseudoColumn"), false);
 
 				// With IsPseudoColumn=true, only pseudo columns are returned. Otherwise a pseudo
 				// column is kept only when the PseudoColumns connection property names it for this
@@ -137,7 +137,7 @@ namespace Cluster.Failover
 					if (isPseudoColumnSelected)
 					{
 						//Normal column set, but select PseudoColumns;
-						if (!PseudoColumnSet.p(pseudoColumns, column.GetColumnName()))
+						if (!PseudoColumnSet.Contains(pseudoColumns, column.GetColumnName()))
 							continue;
 					}
 				}
@@ -145,54 +145,54 @@ namespace Cluster.Failover
 				// A column counts as a key here if it is flagged as a key or has a non-empty
 				// reference. This wider test drives the IsKey filter and the display size, while
 				// the IsKey output cell below uses GetIsKey alone.
-				Boolean isKey = column.GetIsKey() || !StringHelper2.wa(column.GetReference());
+				Boolean isKey = column.GetIsKey() || !StringHelper2.IsNullOrEmpty(column.GetReference());
 
 				if (isKeyOnly && !isKey)
 					continue;
 			
 				//Wildcard check;
-				if (columnName.l != null)
+				if (columnName.Pattern != null)
 				{
-					if (StringHelper2.Hj(columnName.l, column.GetColumnName()) == false)
+					if (StringHelper2.MatchesPattern(columnName.Pattern, column.GetColumnName()) == false)
 						continue;
 				}
-				else if (columnName.O != null)
+				else if (columnName.Value != null)
 				{
-					if (StringHelper2.pO(columnName.O, column.GetColumnName()) == false)
+					if (StringHelper2.EqualsIgnoreCase(columnName.Value, column.GetColumnName()) == false)
 						continue;
 				}
 				
 				int dbType = column.GetDataType();
-				string dbTypeName = TypeMapper.j(column, connection.FV());
+				string dbTypeName = TypeMapper.GetTypeName(column, connection.GetTypeMapping());
 				int length = column.GetColumnSize();
 				int scale = column.GetScale();
-				bool isArray = StringHelper2.pp(column.GetExtraInfo("IsArray"), false);
+				bool isArray = StringHelper2.ParseBool(column.GetExtraInfo("IsArray"), false);
 
-				global::ColumnFilter rowData = new global::ColumnFilter(R.Length);
-				rowData.p(R.Length);
-				rowData.x(CatalogNameIndex, column.GetCatalogName());
-				rowData.x(SchemaNameIndex, column.GetSchemaName());
-				rowData.x(TableNameIndex, column.GetTableName());
-				rowData.x(ColumnNameIndex, column.GetColumnName());
+				SystemTableRow rowData = new SystemTableRow(Columns.Length);
+				rowData.EnsureSize(Columns.Length);
+				rowData.Set(CatalogNameIndex, column.GetCatalogName());
+				rowData.Set(SchemaNameIndex, column.GetSchemaName());
+				rowData.Set(TableNameIndex, column.GetTableName());
+				rowData.Set(ColumnNameIndex, column.GetColumnName());
 				// When IsOdbcTypeCode is requested, the type code is passed through j before it is
 				// written.
-				rowData.x(DataTypeIndex, "" + (isOdbcTypeCode ? j(dbType): dbType));
-				rowData.x(DataTypeNameIndex, dbTypeName);
+				rowData.Set(DataTypeIndex, "" + (isOdbcTypeCode ? GetOdbcType(dbType): dbType));
+				rowData.Set(DataTypeNameIndex, dbTypeName);
 
 				// A negative length or scale is left as an unset cell. Display size is only
 				// computed when the length is known.
 				if (length > -1)
 				{
-					rowData.x(LengthIndex, "" + length);
-					string displaySize = "" + typeSizer.HW(dbType, length, isKey);
-					rowData.x(DisplaySizeIndex, displaySize);
+					rowData.Set(LengthIndex, "" + length);
+					string displaySize = "" + typeSizer.GetDisplaySize(dbType, length, isKey);
+					rowData.Set(DisplaySizeIndex, displaySize);
 				}
 
 				if (scale > -1)
-					rowData.x(NumericScaleIndex, "" + scale);
+					rowData.Set(NumericScaleIndex, "" + scale);
 
-				rowData.x(IsNullableIndex, "" + column.GetIsNullable());
-				rowData.x(DescriptionIndex, column.GetDescription());
+				rowData.Set(IsNullableIndex, "" + column.GetIsNullable());
+				rowData.Set(DescriptionIndex, column.GetDescription());
 				
 				int ordinal = 0; 
 				if (naturalColumnOrdinal)
@@ -204,30 +204,30 @@ namespace Cluster.Failover
 					// Ordinals count from 0 per catalog/schema/table key, in the order rows
 					// arrive. For example, three columns of one table get 0, 1 and 2, whatever
 					// their source ordinals are.
-					string htKey = KeyBuilder.S(column.GetCatalogName(),column.GetSchemaName(), column.GetTableName());
+					string htKey = KeyBuilder.TableKey(column.GetCatalogName(),column.GetSchemaName(), column.GetTableName());
 					if (indexHt.ContainsKey(htKey))
-						ordinal = indexHt.h(htKey) + 1;
+						ordinal = indexHt.GetExisting(htKey) + 1;
 					else
 						ordinal = 0;
-					indexHt.l(htKey, ordinal);
+					indexHt.Put(htKey, ordinal);
 				}	
-				rowData.x(OrdinalIndex, "" + ordinal);
+				rowData.Set(OrdinalIndex, "" + ordinal);
 
-				rowData.x(IsAutoIncrementIndex, "" + column.GetIsAutoIncrement());
-				rowData.x(IsGeneratedColumnIndex, "" + column.GetIsDbGenerated());
-				rowData.x(IsReadOnlyIndex, "" + column.GetIsReadonly());
-				rowData.x(IsKeyIndex, "" + column.GetIsKey());
+				rowData.Set(IsAutoIncrementIndex, "" + column.GetIsAutoIncrement());
+				rowData.Set(IsGeneratedColumnIndex, "" + column.GetIsDbGenerated());
+				rowData.Set(IsReadOnlyIndex, "" + column.GetIsReadonly());
+				rowData.Set(IsKeyIndex, "" + column.GetIsKey());
 
 				if (column.GetPrecision() > -1)
-					rowData.x(NumericPrecisionIndex, "" + column.GetPrecision());
+					rowData.Set(NumericPrecisionIndex, "" + column.GetPrecision());
 
-				rowData.x(IsHiddenIndex, "" + column.GetIsHidden());
-				rowData.x(IsArrayIndex, (isArray ? "true" : "false"));
-				rowData.x(IsPseudoColumnIndex, (isPseudoColumnSelected ? "true" : "false"));
+				rowData.Set(IsHiddenIndex, "" + column.GetIsHidden());
+				rowData.Set(IsArrayIndex, (isArray ? "true" : "false"));
+				rowData.Set(IsPseudoColumnIndex, (isPseudoColumnSelected ? "true" : "false"));
 				
-				this.l(rowData, column);
+				this.FillCustomColumns(rowData, column);
 
-				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)),true);
+				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, RowColumns, rowData, null)),true);
 				resultList.Add(row);
 			}
 			return resultList;			

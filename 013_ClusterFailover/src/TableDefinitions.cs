@@ -24,7 +24,7 @@ namespace Cluster.Failover {
       SortedSet<string> names = new SortedSet<string>(StringComparer.OrdinalIgnoreCase);
       foreach (string name in ListDefinitions(location)) {
         XElement info = Load(location, name).Element(Rsb + "info");
-        if (schema == null || StringHelper2.pO((string)info.Attribute(Other + "schema"), schema))
+        if (schema == null || StringHelper2.EqualsIgnoreCase((string)info.Attribute(Other + "schema"), schema))
           names.Add(name);
       }
       return new List<string>(names);
@@ -77,14 +77,14 @@ namespace Cluster.Failover {
         return null;
       XElement methodScript = null;
       foreach (XElement candidate in script.Elements(Rsb + "script")) {
-        if (StringHelper2.pO((string)candidate.Attribute("method"), method))
+        if (StringHelper2.EqualsIgnoreCase((string)candidate.Attribute("method"), method))
           methodScript = candidate;
       }
       if (methodScript == null)
         return null;
       XeroRequestContext request = new XeroRequestContext();
       foreach (XElement set in script.Elements(Rsb + "set").Concat(methodScript.Elements(Rsb + "set")))
-        request.LO((string)set.Attribute("attr"), (string)set.Attribute("value"));
+        request.SetValue((string)set.Attribute("attr"), (string)set.Attribute("value"));
       XElement call = methodScript.Element(Rsb + "call");
       operation = call == null ? null : (string)call.Attribute("op");
       return request;
@@ -104,7 +104,7 @@ namespace Cluster.Failover {
     }
 
     private static bool Flag(XElement element, string name) {
-      return StringHelper2.pp((string)element.Attribute(name), false);
+      return StringHelper2.ParseBool((string)element.Attribute(name), false);
     }
 
     /// <summary>The other:* settings of an element, as name/value pairs ("other:xPath", "Name"...).</summary>
@@ -121,7 +121,7 @@ namespace Cluster.Failover {
 
     private static IEnumerable<string> ListDefinitions(string location) {
       List<string> names = new List<string>();
-      if (!StringHelper2.wa(location) && Directory.Exists(location)) {
+      if (!StringHelper2.IsNullOrEmpty(location) && Directory.Exists(location)) {
         foreach (string file in Directory.GetFiles(location, "*.rsd"))
           names.Add(Path.GetFileNameWithoutExtension(file));
       }
@@ -135,12 +135,12 @@ namespace Cluster.Failover {
     }
 
     private static XElement Load(string location, string table) {
-      if (StringHelper2.wa(table))
+      if (StringHelper2.IsNullOrEmpty(table))
         return null;
       foreach (string name in ListDefinitions(location)) {
-        if (!StringHelper2.pO(name, table))
+        if (!StringHelper2.EqualsIgnoreCase(name, table))
           continue;
-        string file = StringHelper2.wa(location) ? null : Path.Combine(location, name + ".rsd");
+        string file = StringHelper2.IsNullOrEmpty(location) ? null : Path.Combine(location, name + ".rsd");
         if (file != null && File.Exists(file))
           return XDocument.Load(file).Root;
         using (Stream stream = typeof(TableDefinitions).Assembly.GetManifestResourceStream(ResourcePrefix + name + ".rsd"))

@@ -17,25 +17,25 @@ namespace Cluster.Failover {
 
     /// <summary>Takes the connection, statement, parameters, request values and runner of the query.</summary>
     protected internal void Initialize(global::QueryResult query) {
-      Connection = (ConnectionContext)query.OK("connection");
-      Parser = (SqlParser)query.OK("query");
-      Parameters = (QueryParameterCollection)query.OK("parameters");
-      Properties = (IRequestContext)query.OK("request") ?? new XeroRequestContext();
-      Context = (RequestRunner)query.OK("context");
+      Connection = (ConnectionContext)query.GetItem("connection");
+      Parser = (SqlParser)query.GetItem("query");
+      Parameters = (QueryParameterCollection)query.GetItem("parameters");
+      Properties = (IRequestContext)query.GetItem("request") ?? new XeroRequestContext();
+      Context = (RequestRunner)query.GetItem("context");
       Schema = GetSchemaType(Connection.GetConnectionProperty("Schema"));
       QueryOptions = new XeroFilterBuilder();
-      QueryOptions.SetSupportsEnhancedSql(StringHelper2.pp(Connection.GetConnectionProperty("SupportEnhancedSQL"), true));
+      QueryOptions.SetSupportsEnhancedSql(StringHelper2.ParseBool(Connection.GetConnectionProperty("SupportEnhancedSQL"), true));
     }
 
     /// <summary>The API a Schema setting names; Accounting when unset.</summary>
     internal static SchemaType GetSchemaType(string schema) {
-      if (StringHelper2.pO(schema, "ASSETS"))
+      if (StringHelper2.EqualsIgnoreCase(schema, "ASSETS"))
         return SchemaType.Assets;
-      if (StringHelper2.pO(schema, "FILES"))
+      if (StringHelper2.EqualsIgnoreCase(schema, "FILES"))
         return SchemaType.Files;
-      if (StringHelper2.pO(schema, "PAYROLLAUS"))
+      if (StringHelper2.EqualsIgnoreCase(schema, "PAYROLLAUS"))
         return SchemaType.Payroll;
-      if (StringHelper2.pO(schema, "PROJECTS"))
+      if (StringHelper2.EqualsIgnoreCase(schema, "PROJECTS"))
         return SchemaType.Projects;
       return SchemaType.Accounting;
     }

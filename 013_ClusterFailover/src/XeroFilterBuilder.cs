@@ -73,7 +73,7 @@ namespace Cluster.Failover
         {
             foreach (SqlColumn col in stmt.GetColumns())
             {
-                if (StringHelper2.pO(col.GetColumnName(), columnName))
+                if (StringHelper2.EqualsIgnoreCase(col.GetColumnName(), columnName))
                 {
                     SqlValue val2 = col.GetValueExpr().Evaluate();
                     val = (val2.GetValueType() == SqlValueType.NULL ? null : val2.GetValueAsString(""));
@@ -151,7 +151,7 @@ namespace Cluster.Failover
             }
           }
           string columnStr = gen.GetColumnName();
-          bool columnMatch = StringHelper2.pO(columnStr, columnName);
+          bool columnMatch = StringHelper2.EqualsIgnoreCase(columnStr, columnName);
           bool evaluate = otherEval.IsEvaluatable();
 
           // Only column = constant yields a value; other operators on the column, such as > or IN,
@@ -209,20 +209,20 @@ namespace Cluster.Failover
     private bool ParseUpdateDate(SqlGeneralColumn gen, SqlExpression eval, ComparisonType opType, string table, IRequestContext request)
     {
       string colName = gen.GetColumnName();
-      bool isModifiedColumn = StringHelper2.pO(colName, "UpdatedDateUTC") || StringHelper2.pO(colName, "ModifiedAfter") || StringHelper2.pO(colName, "CreatedDateUTC");
+      bool isModifiedColumn = StringHelper2.EqualsIgnoreCase(colName, "UpdatedDateUTC") || StringHelper2.EqualsIgnoreCase(colName, "ModifiedAfter") || StringHelper2.EqualsIgnoreCase(colName, "CreatedDateUTC");
       // && binds tighter than ||, so this is true for ModifiedAfter = x, or for any of the three
       // columns with > or >=.
-      bool nonInclusiveFilter = StringHelper2.pO(colName, "ModifiedAfter") && opType == ComparisonType.EQUAL || opType == ComparisonType.BIGGER || opType == ComparisonType.BIGGER_EQUAL;
+      bool nonInclusiveFilter = StringHelper2.EqualsIgnoreCase(colName, "ModifiedAfter") && opType == ComparisonType.EQUAL || opType == ComparisonType.BIGGER || opType == ComparisonType.BIGGER_EQUAL;
       SqlValue val = eval.Evaluate();
       string strVal = (val.GetValueType() == SqlValueType.NULL ? null : val.GetValueAsString(""));
       // A single modified-since parameter cannot express an OR, so under OR the criterion falls
       // through to the normal filter.
       if (isModifiedColumn && !inCriteria && nonInclusiveFilter)
       {
-        if (StringHelper2.pO(table, "Journals"))
-          request.LO("modifiedafter", strVal);
+        if (StringHelper2.EqualsIgnoreCase(table, "Journals"))
+          request.SetValue("modifiedafter", strVal);
         else
-          request.LO("updateddateutc", strVal);
+          request.SetValue("updateddateutc", strVal);
         return true;
       }
       return false;
@@ -231,7 +231,7 @@ namespace Cluster.Failover
     private bool ParsePaymentsOnly(SqlGeneralColumn gen, SqlExpression eval, ComparisonType opType, string table, IRequestContext request)
     {
       string colName = gen.GetColumnName();
-      bool IsPaymentFilter = StringHelper2.pO(table, "Journals") && StringHelper2.pO(colName, "PaymentsOnly");
+      bool IsPaymentFilter = StringHelper2.EqualsIgnoreCase(table, "Journals") && StringHelper2.EqualsIgnoreCase(colName, "PaymentsOnly");
       if (IsPaymentFilter)
       {
         bool IsFilter = opType == ComparisonType.EQUAL;
@@ -246,7 +246,7 @@ namespace Cluster.Failover
         }
         catch (Exception ex)
         {
-          throw new XeroException("Xero", "Could not convert PaymentsOnly filter to boolean: " + StringHelper2.lK(ex), ex);
+          throw new XeroException("Xero", "Could not convert PaymentsOnly filter to boolean: " + StringHelper2.GetMessage(ex), ex);
         }
         // The parameter is only set for equality outside OR; any other case is handled as an
         // ordinary criterion.
@@ -254,7 +254,7 @@ namespace Cluster.Failover
         {
           if (IsFilter)
           {
-            request.LO("PaymentsOnly", value);
+            request.SetValue("PaymentsOnly", value);
             return true;
           }
         }
@@ -264,7 +264,7 @@ namespace Cluster.Failover
     private bool ParseOffset(SqlGeneralColumn gen, SqlExpression eval, ComparisonType opType, string table, IRequestContext request)
     {
       string colName = gen.GetColumnName();
-      bool IsPaymentFilter = StringHelper2.pO(table, "Journals") && StringHelper2.pO(colName, "offset");
+      bool IsPaymentFilter = StringHelper2.EqualsIgnoreCase(table, "Journals") && StringHelper2.EqualsIgnoreCase(colName, "offset");
 
       bool IsFilter = opType == ComparisonType.EQUAL || opType == ComparisonType.BIGGER || opType == ComparisonType.BIGGER_EQUAL;
       SqlValue isPayment = eval.Evaluate();
@@ -273,8 +273,8 @@ namespace Cluster.Failover
       {
         // Only the first offset criterion is used; later ones are still treated as handled and
         // give no filter.
-        if (StringHelper2.wa(request.Og("offset")))
-          request.LO("offset", value);
+        if (StringHelper2.IsNullOrEmpty(request.GetValue("offset")))
+          request.SetValue("offset", value);
         return true;
       }
       return false;
@@ -303,22 +303,22 @@ namespace Cluster.Failover
         
         // Sides that produced no text are skipped, so a dropped criterion never leaves a dangling
         // AND or OR.
-        if (left.k() > 0)
-          builder.gE(left.ToString());
-        if (left.k() > 0 && right.k() > 0)
+        if (left.GetLength() > 0)
+          builder.AppendValue(left.ToString());
+        if (left.GetLength() > 0 && right.GetLength() > 0)
         {
           switch (c.GetLogicOp())
           {
             case SqlLogicalOperator.And:
-              builder.gE(" AND ");
+              builder.AppendValue(" AND ");
               break;
             case SqlLogicalOperator.Or:
-              builder.gE(" OR ");
+              builder.AppendValue(" OR ");
               break;
           }
         }
-        if (right.k() > 0)
-          builder.gE(right.ToString());
+        if (right.GetLength() > 0)
+          builder.AppendValue(right.ToString());
       }
       else if (expr is SqlCriteria)
       {
@@ -353,20 +353,20 @@ namespace Cluster.Failover
         bool isAmbigruousFilter = false;
 
         /* metadata determines optimal filter */
-        int col = columns.e(columnStr);
-        int colType = columns.c(col);
+        int col = columns.IndexOf(columnStr);
+        int colType = columns.GetDataType(col);
 
-        bool required = StringHelper2.pp(columns.Pg(col, "info:Required"), false);
-        bool xeroId = StringHelper2.pp(columns.Pg(col, "other:xeroId"), false);
-        string xPath = StringHelper2.pH(columns.Pg(col, "other:xPath"), columnStr).Replace(@"/", ".");
+        bool required = StringHelper2.ParseBool(columns.GetAttribute(col, "info:Required"), false);
+        bool xeroId = StringHelper2.ParseBool(columns.GetAttribute(col, "other:xeroId"), false);
+        string xPath = StringHelper2.ValueOrDefault(columns.GetAttribute(col, "other:xPath"), columnStr).Replace(@"/", ".");
 
         // TenantId picks the tenant and is applied elsewhere, so it adds nothing to the filter and
         // does not mark the query qualified.
-        if (StringHelper2.pO(columnStr, "TenantId"))
+        if (StringHelper2.EqualsIgnoreCase(columnStr, "TenantId"))
           return;
 
         // Id and Xero id columns are marked qualified and get no filter text here.
-        if (StringHelper2.pO(columnStr, "Id"))
+        if (StringHelper2.EqualsIgnoreCase(columnStr, "Id"))
         {
           qualified = true;
           return;
@@ -378,7 +378,7 @@ namespace Cluster.Failover
           return;
         }
         
-        if (StringHelper2.pn(amibiousCols, table + ":" + columnStr) >= 0)
+        if (StringHelper2.IndexOfIgnoreCase(amibiousCols, table + ":" + columnStr) >= 0)
         {
           qualified = true;
           isAmbigruousFilter = true;
@@ -411,8 +411,8 @@ namespace Cluster.Failover
         SegmentBuilder sb = new SegmentBuilder();
         // Optional fields are null-guarded, for example (Reference!=null) AND (Reference=="abc").
         if(!required)
-            sb.gE("(").gE(xPath).gE("!=null) AND (");
-        sb.gE(xPath);
+            sb.AppendValue("(").AppendValue(xPath).AppendValue("!=null) AND (");
+        sb.AppendValue(xPath);
         bool unsupInteger = false;
         switch(opType)
         {
@@ -428,23 +428,23 @@ namespace Cluster.Failover
               break;
           case ComparisonType.EQUAL:
           case ComparisonType.IS:
-              sb.gE("==");
+              sb.AppendValue("==");
               break;
           case ComparisonType.NOT_EQUAL:
           case ComparisonType.IS_NOT:
-              sb.gE("!=");
+              sb.AppendValue("!=");
               break;
           case ComparisonType.BIGGER:
-              sb.gE(">");
+              sb.AppendValue(">");
               break;
           case ComparisonType.SMALLER:
-              sb.gE("<");
+              sb.AppendValue("<");
               break;
           case ComparisonType.BIGGER_EQUAL:
-              sb.gE(">=");
+              sb.AppendValue(">=");
               break;
           case ComparisonType.SMALLER_EQUAL:
-              sb.gE("<=");
+              sb.AppendValue("<=");
               break;
           default:
               qualified = true;
@@ -469,9 +469,9 @@ namespace Cluster.Failover
             // Equality on an ambiguous column becomes a request parameter named after the column
             // plus "Value"; types other than string and date are dropped here.
             if (colType == StringColumnType)
-              request.LO(xPath + "Value", strVal);
+              request.SetValue(xPath + "Value", strVal);
             else if (colType == DateColumnType)
-              request.LO(xPath + "Value", StringHelper2.xu(strVal, "yyyy-MM-dd"));
+              request.SetValue(xPath + "Value", StringHelper2.FormatDate(strVal, "yyyy-MM-dd"));
             return;
           }
         }
@@ -502,28 +502,28 @@ namespace Cluster.Failover
               else
                 throw new XeroException("XeroQueryItemImpl", "The Xero API does not this filter. To perform client side filtering, enable the SupportEnhancedSQL property");
             }
-            sb.gE(trimmedVal);
+            sb.AppendValue(trimmedVal);
           }
           else if (colType == DateColumnType || colType == DateTimeColumnType)
           {
             // we have a column that is of type datetime.
             // extract the clause value into a format string.
-            sb.gE(DateToISO8601String(strVal));
+            sb.AppendValue(DateToISO8601String(strVal));
           }
           else if (colType == BoolColumnType)
           {
-            bool val2 = StringHelper2.pp(strVal, false);
-            sb.gE(val2 ? "true" : "false");
+            bool val2 = StringHelper2.ParseBool(strVal, false);
+            sb.AppendValue(val2 ? "true" : "false");
           }
           else
           {
-            sb.gE(val.GetOriginalValue());
+            sb.AppendValue(val.GetOriginalValue());
           }
 
           // Closes the null-guard group opened above for columns that are not required.
           if (!required)
-            sb.gE(")");
-          builder.gE("(").gE(sb.ToString()).gE(")");
+            sb.AppendValue(")");
+          builder.AppendValue("(").AppendValue(sb.ToString()).AppendValue(")");
         }
       }
       else
@@ -553,7 +553,7 @@ namespace Cluster.Failover
         int innerIndex = value.IndexOf("%", 1);
         bool innerWildcard = innerIndex >= 1 && innerIndex < value.Length - 1;
         bool otherWildcards = value.Contains("_") || value.Contains("[");
-        value = StringHelper2.hv(value, "%", "");
+        value = StringHelper2.Replace(value, "%", "");
         if (innerWildcard || otherWildcards)
           value = null;
         else if (leadingWildcard && trailingWildcard)
@@ -582,7 +582,7 @@ namespace Cluster.Failover
       DateParser date_Obj = null;
       try
       {
-        date_Obj = DateParser.D(date, assumeUtc, true);
+        date_Obj = DateParser.Parse(date, assumeUtc, true);
       }
       catch (XeroException)
       {
@@ -590,7 +590,7 @@ namespace Cluster.Failover
       }
       // The date is written in UTC with milliseconds, for example
       // DateTime.Parse("2020-01-02T03:04:05.000Z").
-      string val = "DateTime.Parse(\"" + date_Obj.HB("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", true) + "\")";
+      string val = "DateTime.Parse(\"" + date_Obj.Format("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", true) + "\")";
       return val;
     }
 

@@ -44,9 +44,9 @@ namespace Cluster.Failover
     public void ProcessRequest(global::QueryResult query)
     {
       Initialize(query);
-      Action = base.Properties.Og("Action");
-      RepeatElement = StringHelper2.pH(base.Properties.Og("RepeatElement"), "");
-      SubRepeatElement = StringHelper2.pH(base.Properties.Og("SubRepeatElement"), "");
+      Action = base.Properties.GetValue("Action");
+      RepeatElement = StringHelper2.ValueOrDefault(base.Properties.GetValue("RepeatElement"), "");
+      SubRepeatElement = StringHelper2.ValueOrDefault(base.Properties.GetValue("SubRepeatElement"), "");
       IsCollectionEndpoint = Schema == SchemaType.Files || Schema == SchemaType.Assets || Schema == SchemaType.Projects;
       String resource;
       if (IsCollectionEndpoint)
@@ -58,50 +58,50 @@ namespace Cluster.Failover
         RootPath = "/Response";
       }
 
-      resource = base.Properties.Og("Resource");
-      if (!StringHelper2.wa(base.Properties.Og("rows@next")))
+      resource = base.Properties.GetValue("Resource");
+      if (!StringHelper2.IsNullOrEmpty(base.Properties.GetValue("rows@next")))
       {
         String[] nextParts;
-        nextParts = StringHelper2.pf(base.Properties.Og("rows@next"), "|");
-        if (StringHelper2.pO(resource, "Journals"))
+        nextParts = StringHelper2.SplitAsIs(base.Properties.GetValue("rows@next"), "|");
+        if (StringHelper2.EqualsIgnoreCase(resource, "Journals"))
         {
-          PageNumber = StringHelper2.u(nextParts[0], 0);
-          base.Properties.LO("offset", nextParts[1]);
+          PageNumber = StringHelper2.ToInt(nextParts[0], 0);
+          base.Properties.SetValue("offset", nextParts[1]);
         }
         else
         {
-          PageNumber = StringHelper2.u(nextParts[0], 0);
-          base.Properties.LO("page", nextParts[1]);
+          PageNumber = StringHelper2.ToInt(nextParts[0], 0);
+          base.Properties.SetValue("page", nextParts[1]);
         }
       }
 
       EvdeFen.Sql.SqlStatement statement = Parser.GetStatement();
       EvdeFen.Sql.SqlTable table = statement.GetTable();
       EvdeFen.Sql.ColumnInfo[] columnInfos;
-      columnInfos = SqlExpressionHelper.Q(Connection, table.GetCatalog(), table.GetSchema(), table.GetName());
+      columnInfos = SqlExpressionHelper.GetColumns(Connection, table.GetCatalog(), table.GetSchema(), table.GetName());
       ColumnMetadata = new ColumnMetadataCollection(columnInfos);
       KeyColumn = FindKeyColumn();
       ClassifyColumns();
-      base.Properties.LO("XeroKeyAttr", KeyColumn);
-      EvdeFen.Sql.IDataConnection connection = (EvdeFen.Sql.IDataConnection)query.OK("connection");
+      base.Properties.SetValue("XeroKeyAttr", KeyColumn);
+      EvdeFen.Sql.IDataConnection connection = (EvdeFen.Sql.IDataConnection)query.GetItem("connection");
       if (statement is EvdeFen.Sql.SqlQueryStatement && SliceQueryHelper.HasSliceColumn(connection, table.GetName()))
       {
-        EvdeFen.Sql.SqlParser parser = (EvdeFen.Sql.SqlParser)query.OK("query");
-        ResourceId = SqlExpressionHelper.Z((EvdeFen.Sql.SqlExpression)parser.GetStatement().GetCriteria(), SliceQueryHelper.GetSliceColumn(connection, table.GetName()));
+        EvdeFen.Sql.SqlParser parser = (EvdeFen.Sql.SqlParser)query.GetItem("query");
+        ResourceId = SqlExpressionHelper.GetEqualValue((EvdeFen.Sql.SqlExpression)parser.GetStatement().GetCriteria(), SliceQueryHelper.GetSliceColumn(connection, table.GetName()));
       }
 
       if (statement is EvdeFen.Sql.SqlQueryStatement || statement is EvdeFen.Sql.SqlUpdateStatement || statement is EvdeFen.Sql.SqlDeleteStatement)
       {
-        TenantIdValue = SqlExpressionHelper.Z((EvdeFen.Sql.SqlExpression)statement.GetCriteria(), "TenantId");
+        TenantIdValue = SqlExpressionHelper.GetEqualValue((EvdeFen.Sql.SqlExpression)statement.GetCriteria(), "TenantId");
       }
       else if (statement is EvdeFen.Sql.SqlXsertStatement)
       {
         foreach (EvdeFen.Sql.SqlColumn column in statement.GetColumns())
         {
-          if (StringHelper2.pO(column.GetColumnName(), "tenantid") && column.GetValueExpr() != null)
+          if (StringHelper2.EqualsIgnoreCase(column.GetColumnName(), "tenantid") && column.GetValueExpr() != null)
           {
             String tenantValue = column.GetValueExpr().Evaluate().GetValueAsString("");
-            if (!StringHelper2.wa(tenantValue))
+            if (!StringHelper2.IsNullOrEmpty(tenantValue))
             {
               TenantIdValue = tenantValue;
               break;
@@ -110,39 +110,39 @@ namespace Cluster.Failover
         }
       }
 
-      if (!StringHelper2.wa(TenantIdValue))
+      if (!StringHelper2.IsNullOrEmpty(TenantIdValue))
       {
         if (!XeroConnectionHelper.IsValidGuid(TenantIdValue))
         {
           throw new XeroException("Xero", "Provided TenantId value '" + TenantIdValue + "' is not valid, check the Tenants view.");
         }
 
-        base.Properties.LO("TenantId", TenantIdValue);
+        base.Properties.SetValue("TenantId", TenantIdValue);
       }
 
       bool isHistory = false;
-      if (Schema == SchemaType.Accounting && StringHelper2.pO(resource, "History"))
+      if (Schema == SchemaType.Accounting && StringHelper2.EqualsIgnoreCase(resource, "History"))
       {
         isHistory = true;
-        resource = base.Properties.Og("History");
-        base.Properties.LO("Resource", "History" + resource);
+        resource = base.Properties.GetValue("History");
+        base.Properties.SetValue("Resource", "History" + resource);
       }
 
-      if (StringHelper2.wa(ResourceId))
+      if (StringHelper2.IsNullOrEmpty(ResourceId))
       {
         ResourceId = XeroFilterBuilder.GetColumnValueFromStatement(statement, "Id");
       }
 
-      if (StringHelper2.wa(ResourceId))
+      if (StringHelper2.IsNullOrEmpty(ResourceId))
       {
         ResourceId = XeroFilterBuilder.GetColumnValueFromStatement(statement, KeyColumn);
       }
 
-      HasResourceId = !StringHelper2.wa(ResourceId);
-      if (StringHelper2.wa(ResourceId) && Schema == SchemaType.Files && resource.Equals("Associations"))
+      HasResourceId = !StringHelper2.IsNullOrEmpty(ResourceId);
+      if (StringHelper2.IsNullOrEmpty(ResourceId) && Schema == SchemaType.Files && resource.Equals("Associations"))
       {
         ResourceId = XeroFilterBuilder.GetColumnValueFromStatement(statement, "ObjectId");
-        if (!StringHelper2.wa(ResourceId))
+        if (!StringHelper2.IsNullOrEmpty(ResourceId))
         {
           // An ObjectId filter on file associations is sent as a path segment, so it gets a
           // leading '/'.
@@ -180,13 +180,13 @@ namespace Cluster.Failover
         {
           String childId;
           childId = XeroFilterBuilder.GetColumnValueFromStatement(statement, childColumn);
-          if (!StringHelper2.wa(projectId) && !StringHelper2.wa(childId))
+          if (!StringHelper2.IsNullOrEmpty(projectId) && !StringHelper2.IsNullOrEmpty(childId))
           {
             // Project tasks and time entries are addressed as "projectId/childId". With only a
             // ProjectId, the project itself is the resource.
             ResourceId = projectId + "/" + childId;
           }
-          else if (!StringHelper2.wa(projectId) && StringHelper2.wa(ResourceId))
+          else if (!StringHelper2.IsNullOrEmpty(projectId) && StringHelper2.IsNullOrEmpty(ResourceId))
           {
             ResourceId = projectId;
           }
@@ -205,7 +205,7 @@ namespace Cluster.Failover
 
       // A history table cannot be listed without a key, so a Get without ResourceId fails here
       // before any request is sent.
-      if (StringHelper2.wa(ResourceId) && Action.Equals("Get") && isHistory)
+      if (StringHelper2.IsNullOrEmpty(ResourceId) && Action.Equals("Get") && isHistory)
       {
         throw new XeroException("Xero", "A " + KeyColumn + " is required when using this history table");
       }
@@ -214,11 +214,11 @@ namespace Cluster.Failover
       // element names are configured they replace the list ones, and otherwise the list ones stay.
       if (HasResourceId)
       {
-        RepeatElement = StringHelper2.pH(base.Properties.Og("SingularRepeatElement"), RepeatElement);
-        SubRepeatElement = StringHelper2.pH(base.Properties.Og("SingularSubRepeatElement"), SubRepeatElement);
+        RepeatElement = StringHelper2.ValueOrDefault(base.Properties.GetValue("SingularRepeatElement"), RepeatElement);
+        SubRepeatElement = StringHelper2.ValueOrDefault(base.Properties.GetValue("SingularSubRepeatElement"), SubRepeatElement);
       }
 
-      if (!StringHelper2.wa(SubRepeatElement) && !StringHelper2.wa(ResourceId))
+      if (!StringHelper2.IsNullOrEmpty(SubRepeatElement) && !StringHelper2.IsNullOrEmpty(ResourceId))
       {
         // A composite line-item Id "3|ABC" is split here: PageToken becomes "3" and ResourceId
         // becomes "ABC". Later steps use PageToken as the line number.
@@ -229,7 +229,7 @@ namespace Cluster.Failover
           ResourceId = ResourceId.Substring(separator + 1);
         }
       }
-      else if (isHistory && !StringHelper2.wa(ResourceId))
+      else if (isHistory && !StringHelper2.IsNullOrEmpty(ResourceId))
       {
         // History ids may carry a "prefix/" part, and only the text after the first '/' is kept.
         // For example, "x/123" becomes "123".
@@ -258,11 +258,11 @@ namespace Cluster.Failover
         // The filter source depends on the endpoint. With an id, only special filters are built.
         // With where support, a where clause is built. For other accounting or payroll tables, the
         // date properties are reset before the filter is built. Asset lists get their own filter.
-        bool supportsWhere = (Schema == SchemaType.Accounting || Schema == SchemaType.Payroll) && StringHelper2.pp(base.Properties.Og("SupportsWhere"), false);
-        bool hasSpecialFilter = StringHelper2.pp(base.Properties.Og("HasSpecialFilter"), false);
-        if (!StringHelper2.wa(ResourceId))
+        bool supportsWhere = (Schema == SchemaType.Accounting || Schema == SchemaType.Payroll) && StringHelper2.ParseBool(base.Properties.GetValue("SupportsWhere"), false);
+        bool hasSpecialFilter = StringHelper2.ParseBool(base.Properties.GetValue("HasSpecialFilter"), false);
+        if (!StringHelper2.IsNullOrEmpty(ResourceId))
         {
-          base.Properties.LO("ResourceId", ResourceId);
+          base.Properties.SetValue("ResourceId", ResourceId);
           if (hasSpecialFilter)
           {
             try
@@ -271,7 +271,7 @@ namespace Cluster.Failover
             }
             catch (Exception ex)
             {
-              throw new XeroArgumentException(ExceptionMessageHelper.l(ex));
+              throw new XeroArgumentException(ExceptionMessageHelper.GetMessage(ex));
             }
           }
         }
@@ -279,35 +279,35 @@ namespace Cluster.Failover
         {
           // This property is blanked before the filter is built, so a value left from an earlier
           // statement on the shared properties is not sent.
-          base.Properties.LO("updateddateutc", "");
+          base.Properties.SetValue("updateddateutc", "");
           String whereClause;
           whereClause = "";
           try
           {
             whereClause = QueryOptions.BuildRequestFilter(Parser.GetSelect(), ColumnMetadata, base.Properties);
-            base.Properties.LO("isOrClause", QueryOptions.HasOrCondition() + "");
+            base.Properties.SetValue("isOrClause", QueryOptions.HasOrCondition() + "");
           }
           catch (Exception ex)
           {
-            throw new XeroArgumentException(ExceptionMessageHelper.l(ex));
+            throw new XeroArgumentException(ExceptionMessageHelper.GetMessage(ex));
           }
 
-          if (!StringHelper2.wa(whereClause))
+          if (!StringHelper2.IsNullOrEmpty(whereClause))
           {
-            base.Properties.LO("where", whereClause);
+            base.Properties.SetValue("where", whereClause);
           }
         }
         else if (Schema == SchemaType.Accounting || Schema == SchemaType.Payroll)
         {
-          base.Properties.LO("modifiedafter", "");
-          base.Properties.LO("createddateutc", "");
+          base.Properties.SetValue("modifiedafter", "");
+          base.Properties.SetValue("createddateutc", "");
           try
           {
             QueryOptions.BuildRequestFilter(Parser.GetSelect(), ColumnMetadata, base.Properties);
           }
           catch (Exception ex)
           {
-            throw new XeroArgumentException(ExceptionMessageHelper.l(ex));
+            throw new XeroArgumentException(ExceptionMessageHelper.GetMessage(ex));
           }
         }
         else if (Schema == SchemaType.Assets && resource.Equals("Assets"))
@@ -318,15 +318,15 @@ namespace Cluster.Failover
           }
           catch (Exception ex)
           {
-            throw new XeroArgumentException(ExceptionMessageHelper.l(ex));
+            throw new XeroArgumentException(ExceptionMessageHelper.GetMessage(ex));
           }
         }
 
-        if (!StringHelper2.wa(base.Properties.Og("OutputOffset")))
+        if (!StringHelper2.IsNullOrEmpty(base.Properties.GetValue("OutputOffset")))
         {
           // If OutputOffset is present but not numeric, it becomes -1, and then every counted row
           // passes the check in HandleResponse.
-          PageOffset = StringHelper2.u(base.Properties.Og("OutputOffset"), -1);
+          PageOffset = StringHelper2.ToInt(base.Properties.GetValue("OutputOffset"), -1);
         }
 
         // LIMIT is enforced in HandleResponse only when the filter can be applied remotely.
@@ -340,15 +340,15 @@ namespace Cluster.Failover
         // The asset list is fetched once per status, Registered, Draft and Disposed, only when
         // neither an id nor a status was given. Request is then cleared so the generic send below
         // does not issue a fourth call.
-        if (Schema == SchemaType.Assets && resource.Equals("Assets") && StringHelper2.wa(ResourceId) && StringHelper2.wa(base.Properties.Og("AssetStatusValue")))
+        if (Schema == SchemaType.Assets && resource.Equals("Assets") && StringHelper2.IsNullOrEmpty(ResourceId) && StringHelper2.IsNullOrEmpty(base.Properties.GetValue("AssetStatusValue")))
         {
           HasAssetStatusVariants = true;
-          base.Properties.LO("AssetStatusValue", "Registered");
-          Context.PQ(Request, base.Properties, this);
-          base.Properties.LO("AssetStatusValue", "Draft");
-          Context.PQ(Request, base.Properties, this);
-          base.Properties.LO("AssetStatusValue", "Disposed");
-          Context.PQ(Request, base.Properties, this);
+          base.Properties.SetValue("AssetStatusValue", "Registered");
+          Context.RunRequest(Request, base.Properties, this);
+          base.Properties.SetValue("AssetStatusValue", "Draft");
+          Context.RunRequest(Request, base.Properties, this);
+          base.Properties.SetValue("AssetStatusValue", "Disposed");
+          Context.RunRequest(Request, base.Properties, this);
           Request = null;
         }
       }
@@ -357,24 +357,24 @@ namespace Cluster.Failover
         // A Post that names an id becomes an update, and Action switches to Merge so
         // BuildRequestPaths treats nulls as Merge does. File associations are the exception and
         // stay inserts.
-        if (!StringHelper2.wa(ResourceId))
+        if (!StringHelper2.IsNullOrEmpty(ResourceId))
         {
-          base.Properties.LO(KeyColumn, ResourceId);
+          base.Properties.SetValue(KeyColumn, ResourceId);
           if (Schema == SchemaType.Files && resource.Equals("Associations"))
           {
-            base.Properties.LO("ResourceId", ResourceId);
-            base.Properties.LO("Operation", "INSERT");
+            base.Properties.SetValue("ResourceId", ResourceId);
+            base.Properties.SetValue("Operation", "INSERT");
           }
           else
           {
-            base.Properties.LO("ResourceId", ResourceId);
-            base.Properties.LO("Operation", "UPDATE");
+            base.Properties.SetValue("ResourceId", ResourceId);
+            base.Properties.SetValue("Operation", "UPDATE");
             Action = "Merge";
           }
         }
         else
         {
-          base.Properties.LO("Operation", "INSERT");
+          base.Properties.SetValue("Operation", "INSERT");
         }
 
         IRequestCommand command;
@@ -397,7 +397,7 @@ namespace Cluster.Failover
         }
         catch (Exception ex)
         {
-          throw new XeroException("", ExceptionMessageHelper.l(ex));
+          throw new XeroException("", ExceptionMessageHelper.GetMessage(ex));
         }
 
         if (Schema == SchemaType.Accounting)
@@ -416,10 +416,10 @@ namespace Cluster.Failover
 
         // Only the first response's XML is kept. It is exposed on the properties before the
         // response paths are set and the follow-up read is issued.
-        IRequestContext[] responses = Context.Ki(command, base.Properties);
-        if (!StringHelper2.wa(responses[0].Og("responseXML")))
+        IRequestContext[] responses = Context.GetReplies(command, base.Properties);
+        if (!StringHelper2.IsNullOrEmpty(responses[0].GetValue("responseXML")))
         {
-          base.Properties.LO("responseXML", responses[0].Og("responseXML"));
+          base.Properties.SetValue("responseXML", responses[0].GetValue("responseXML"));
         }
 
         AddResponsePaths(base.Properties);
@@ -439,11 +439,11 @@ namespace Cluster.Failover
       }
       else if (Action.Equals("Merge"))
       {
-        base.Properties.LO("Operation", "UPDATE");
-        if (!StringHelper2.wa(ResourceId))
+        base.Properties.SetValue("Operation", "UPDATE");
+        if (!StringHelper2.IsNullOrEmpty(ResourceId))
         {
-          base.Properties.LO(KeyColumn, ResourceId);
-          base.Properties.LO("ResourceId", ResourceId);
+          base.Properties.SetValue(KeyColumn, ResourceId);
+          base.Properties.SetValue("ResourceId", ResourceId);
         }
 
         IRequestCommand command;
@@ -462,7 +462,7 @@ namespace Cluster.Failover
         }
         catch (Exception ex)
         {
-          throw new XeroException("Xero", ExceptionMessageHelper.l(ex));
+          throw new XeroException("Xero", ExceptionMessageHelper.GetMessage(ex));
         }
 
         if (Schema == SchemaType.Accounting)
@@ -496,10 +496,10 @@ namespace Cluster.Failover
           }
         }
 
-        IRequestContext[] responses = Context.Ki(command, base.Properties);
-        if (!StringHelper2.wa(responses[0].Og("responseXML")))
+        IRequestContext[] responses = Context.GetReplies(command, base.Properties);
+        if (!StringHelper2.IsNullOrEmpty(responses[0].GetValue("responseXML")))
         {
-          base.Properties.LO("responseXML", responses[0].Og("responseXML"));
+          base.Properties.SetValue("responseXML", responses[0].GetValue("responseXML"));
         }
 
         IsWriteOperation = true;
@@ -515,11 +515,11 @@ namespace Cluster.Failover
       }
       else if (Action.Equals("Delete"))
       {
-        base.Properties.LO("Operation", "DELETE");
-        if (!StringHelper2.wa(ResourceId))
+        base.Properties.SetValue("Operation", "DELETE");
+        if (!StringHelper2.IsNullOrEmpty(ResourceId))
         {
-          base.Properties.LO(KeyColumn, ResourceId);
-          base.Properties.LO("ResourceId", ResourceId);
+          base.Properties.SetValue(KeyColumn, ResourceId);
+          base.Properties.SetValue("ResourceId", ResourceId);
         }
 
         try
@@ -528,7 +528,7 @@ namespace Cluster.Failover
         }
         catch (Exception ex)
         {
-          throw new XeroException("Xero", ExceptionMessageHelper.l(ex));
+          throw new XeroException("Xero", ExceptionMessageHelper.GetMessage(ex));
         }
 
         if (Schema == SchemaType.Accounting && resource.Equals("ContactGroups"))
@@ -539,7 +539,7 @@ namespace Cluster.Failover
           }
           catch (Exception ex)
           {
-            throw new XeroException("Xero", "Could not get contact ID for ContactGroup ID: " + StringHelper2.lK(ex));
+            throw new XeroException("Xero", "Could not get contact ID for ContactGroup ID: " + StringHelper2.GetMessage(ex));
           }
         }
 
@@ -562,7 +562,7 @@ namespace Cluster.Failover
 
       if (Request != null)
       {
-        Context.PQ(Request, base.Properties, this);
+        Context.RunRequest(Request, base.Properties, this);
       }
     }
 
@@ -575,31 +575,31 @@ namespace Cluster.Failover
     {
       String lineItemPath = "";
       int index = 0;
-      while (index < ColumnMetadata.D())
+      while (index < ColumnMetadata.Count())
       {
         String lineItemFlag;
-        lineItemFlag = ColumnMetadata.Pg(index, "other:xeroLineItemId");
-        if (!StringHelper2.pp(lineItemFlag, false))
+        lineItemFlag = ColumnMetadata.GetAttribute(index, "other:xeroLineItemId");
+        if (!StringHelper2.ParseBool(lineItemFlag, false))
         {
           index++;
           continue;
         }
 
-        lineItemPath = ColumnMetadata.Pg(index, "other:xpath");
-        LineItemIdPath = ColumnMetadata.n(index);
+        lineItemPath = ColumnMetadata.GetAttribute(index, "other:xpath");
+        LineItemIdPath = ColumnMetadata.GetName(index);
         break;
       }
 
-      if (StringHelper2.wa(lineItemPath))
+      if (StringHelper2.IsNullOrEmpty(lineItemPath))
       {
         return;
       }
 
       index = 0;
-      while (index < request.OM("xmlRequestPath"))
+      while (index < request.GetCount("xmlRequestPath"))
       {
         String path;
-        path = request.LJ("xmlRequestPath", index);
+        path = request.GetIndexedValue("xmlRequestPath", index);
         int open;
         open = path.IndexOf('[');
         if (open == -1)
@@ -615,10 +615,10 @@ namespace Cluster.Failover
         // "LineItems/LineItem[2]/LineItemID" is compared as "LineItems/LineItem/LineItemID".
         plainPath = (path.Substring(0, +open) + path.Substring(close + 1));
         String value;
-        value = request.LJ("xmlRequestPathValue", index);
+        value = request.GetIndexedValue("xmlRequestPathValue", index);
         if (plainPath.EndsWith(lineItemPath))
         {
-          NodeValues.l(value, value);
+          NodeValues.Put(value, value);
         }
 
         index++;
@@ -678,12 +678,12 @@ namespace Cluster.Failover
       groupId = null;
       ChannelList<String> contactIds = new ChannelList<String>();
       int index = 0;
-      while (index < request.OM("xmlRequestPath"))
+      while (index < request.GetCount("xmlRequestPath"))
       {
         String path;
-        path = request.LJ("xmlRequestPath", index);
+        path = request.GetIndexedValue("xmlRequestPath", index);
         String value;
-        value = request.LJ("xmlRequestPathValue", index);
+        value = request.GetIndexedValue("xmlRequestPathValue", index);
         if (path.EndsWith("ContactGroupID"))
         {
           groupId = value;
@@ -696,7 +696,7 @@ namespace Cluster.Failover
         index++;
       }
 
-      if (StringHelper2.wa(groupId))
+      if (StringHelper2.IsNullOrEmpty(groupId))
       {
         throw new XeroException("Xero", "ContactGroupID cannot be NULL or empty when inserting contacts.");
       }
@@ -704,31 +704,31 @@ namespace Cluster.Failover
       // The collected paths are cleared, because the whole request body is now carried by the
       // aggregate value. Any aggregate value already supplied is appended after the built
       // contacts.
-      request.ON("xmlRequestPath");
-      request.ON("xmlRequestPathValue");
+      request.RemoveValue("xmlRequestPath");
+      request.RemoveValue("xmlRequestPathValue");
       SegmentBuilder builder;
       builder = new SegmentBuilder();
       index = 0;
-      while (index < contactIds.LJ())
+      while (index < contactIds.GetCount())
       {
-        builder.gE("<Contact><ContactID>");
-        builder.gE(StringHelper2.uM(contactIds.KR(index)));
-        builder.gE("</ContactID></Contact>");
+        builder.AppendValue("<Contact><ContactID>");
+        builder.AppendValue(StringHelper2.EscapeXml(contactIds.GetItem(index)));
+        builder.AppendValue("</ContactID></Contact>");
         index++;
       }
 
       String aggregateValue;
-      aggregateValue = request.Og("xmlRequestAggregateValue");
-      if (!StringHelper2.wa(aggregateValue))
+      aggregateValue = request.GetValue("xmlRequestAggregateValue");
+      if (!StringHelper2.IsNullOrEmpty(aggregateValue))
       {
-        builder.gE(aggregateValue);
+        builder.AppendValue(aggregateValue);
       }
 
-      request.LO("xmlRequestAggregateValue", builder.ToString());
-      request.LO("xmlRequestAggregatePath", "/Contacts");
-      request.LO("Operation", "INSERT");
-      request.LO("Resource", "ContactGroup#Contacts");
-      request.LO("ResourceId", groupId);
+      request.SetValue("xmlRequestAggregateValue", builder.ToString());
+      request.SetValue("xmlRequestAggregatePath", "/Contacts");
+      request.SetValue("Operation", "INSERT");
+      request.SetValue("Resource", "ContactGroup#Contacts");
+      request.SetValue("ResourceId", groupId);
     }
 
     /// <summary>
@@ -752,12 +752,12 @@ namespace Cluster.Failover
       String status;
       status = null;
       int index = 0;
-      while (index < request.OM("xmlRequestPath"))
+      while (index < request.GetCount("xmlRequestPath"))
       {
         String path;
-        path = request.LJ("xmlRequestPath", index);
+        path = request.GetIndexedValue("xmlRequestPath", index);
         String value;
-        value = request.LJ("xmlRequestPathValue", index);
+        value = request.GetIndexedValue("xmlRequestPathValue", index);
         if (path.EndsWith("ContactGroupID"))
         {
           groupId = value;
@@ -774,28 +774,28 @@ namespace Cluster.Failover
         index++;
       }
 
-      request.ON("xmlRequestPath");
-      request.ON("xmlRequestPathValue");
+      request.RemoveValue("xmlRequestPath");
+      request.RemoveValue("xmlRequestPathValue");
       index = 0;
-      if (!StringHelper2.wa(groupId))
+      if (!StringHelper2.IsNullOrEmpty(groupId))
       {
-        request.CC("xmlRequestPath", "/ContactGroups/ContactGroup/ContactGroupID", index);
-        request.CC("xmlRequestPathValue", groupId, index++);
+        request.SetIndexedValue("xmlRequestPath", "/ContactGroups/ContactGroup/ContactGroupID", index);
+        request.SetIndexedValue("xmlRequestPathValue", groupId, index++);
       }
 
-      if (!StringHelper2.wa(name))
+      if (!StringHelper2.IsNullOrEmpty(name))
       {
-        request.CC("xmlRequestPath", "/ContactGroups/ContactGroup/Name", index);
-        request.CC("xmlRequestPathValue", name, index++);
+        request.SetIndexedValue("xmlRequestPath", "/ContactGroups/ContactGroup/Name", index);
+        request.SetIndexedValue("xmlRequestPathValue", name, index++);
       }
 
-      if (!StringHelper2.wa(status))
+      if (!StringHelper2.IsNullOrEmpty(status))
       {
-        request.CC("xmlRequestPath", "/ContactGroups/ContactGroup/Status", index);
-        request.CC("xmlRequestPathValue", status, index++);
+        request.SetIndexedValue("xmlRequestPath", "/ContactGroups/ContactGroup/Status", index);
+        request.SetIndexedValue("xmlRequestPathValue", status, index++);
       }
 
-      request.LO("ResourceId", ResourceId);
+      request.SetValue("ResourceId", ResourceId);
     }
 
     private void LoadContactGroupContact(IRequestContext request, String groupId, String position)
@@ -804,11 +804,11 @@ namespace Cluster.Failover
       // so the delete can name it. Both parts are escaped by doubling quotes.
       String template = "SELECT Contact_ContactId FROM ContactGroups WHERE Id = '{0}|{1}'";
       String sql;
-      sql = StringHelper2.xt(template, new String[] { EscapeLiteral(position), EscapeLiteral(groupId) });
+      sql = StringHelper2.FormatArgs(template, new String[] { EscapeLiteral(position), EscapeLiteral(groupId) });
       QueryResult result;
-      result = Connection.Pz().Hv(Connection, 1, sql);
+      result = Connection.GetStatementRunner().CreateQuery(Connection, 1, sql);
       EvdeFen.Sql.IResultSet rows;
-      rows = result.CW(Parameters);
+      rows = result.ExecuteQuery(Parameters);
       String contactId;
       try
       {
@@ -819,14 +819,14 @@ namespace Cluster.Failover
         }
 
         contactId = (String)rows.GetValue(0);
-        if (StringHelper2.wa(contactId))
+        if (StringHelper2.IsNullOrEmpty(contactId))
         {
           throw new XeroException("Xero", "ContactGroup ID '" + position + "|" + groupId + "' does not refer to a contact");
         }
 
-        request.LO("Resource", "ContactGroups#Contacts");
-        request.LO("ResourceId", groupId);
-        request.LO("DeleteContactId", contactId);
+        request.SetValue("Resource", "ContactGroups#Contacts");
+        request.SetValue("ResourceId", groupId);
+        request.SetValue("DeleteContactId", contactId);
       }
       finally
       {
@@ -849,7 +849,7 @@ namespace Cluster.Failover
       bool hasStatus = false;
       foreach (EvdeFen.Sql.SqlColumn column in columns)
       {
-        if (StringHelper2.pO(column.GetColumnName(), "Status"))
+        if (StringHelper2.EqualsIgnoreCase(column.GetColumnName(), "Status"))
         {
           hasStatus = true;
           break;
@@ -859,13 +859,13 @@ namespace Cluster.Failover
       if (!hasStatus)
       {
         int index = 0;
-        while (index < request.OM("xmlRequestPath"))
+        while (index < request.GetCount("xmlRequestPath"))
         {
           String path;
-          path = request.LJ("xmlRequestPath", index);
+          path = request.GetIndexedValue("xmlRequestPath", index);
           if (path.EndsWith("/Status"))
           {
-            request.CC("xmlRequestPath", "", index);
+            request.SetIndexedValue("xmlRequestPath", "", index);
           }
 
           index++;
@@ -879,13 +879,13 @@ namespace Cluster.Failover
         }
 
         int index = 0;
-        while (index < request.OM("xmlRequestPath"))
+        while (index < request.GetCount("xmlRequestPath"))
         {
           String path;
-          path = request.LJ("xmlRequestPath", index);
+          path = request.GetIndexedValue("xmlRequestPath", index);
           if (!path.EndsWith("/AccountID") && !path.EndsWith("/Status"))
           {
-            request.CC("xmlRequestPath", "", index);
+            request.SetIndexedValue("xmlRequestPath", "", index);
           }
 
           index++;
@@ -902,7 +902,7 @@ namespace Cluster.Failover
       bool hasStatus = false;
       foreach (EvdeFen.Sql.SqlColumn column in columns)
       {
-        if (StringHelper2.pO(column.GetColumnName(), "Status"))
+        if (StringHelper2.EqualsIgnoreCase(column.GetColumnName(), "Status"))
         {
           hasStatus = true;
           break;
@@ -912,13 +912,13 @@ namespace Cluster.Failover
       if (!hasStatus)
       {
         int index = 0;
-        while (index < request.OM("xmlRequestPath"))
+        while (index < request.GetCount("xmlRequestPath"))
         {
           String path;
-          path = request.LJ("xmlRequestPath", index);
+          path = request.GetIndexedValue("xmlRequestPath", index);
           if (path.EndsWith("/status"))
           {
-            request.CC("xmlRequestPath", "", index);
+            request.SetIndexedValue("xmlRequestPath", "", index);
           }
 
           index++;
@@ -932,13 +932,13 @@ namespace Cluster.Failover
         }
 
         int index = 0;
-        while (index < request.OM("xmlRequestPath"))
+        while (index < request.GetCount("xmlRequestPath"))
         {
           String path;
-          path = request.LJ("xmlRequestPath", index);
+          path = request.GetIndexedValue("xmlRequestPath", index);
           if (!path.EndsWith("/projectId") && !path.EndsWith("/status"))
           {
-            request.CC("xmlRequestPath", "", index);
+            request.SetIndexedValue("xmlRequestPath", "", index);
           }
 
           index++;
@@ -954,7 +954,7 @@ namespace Cluster.Failover
     /// </summary>
     private void ApplyLineItemAmountRules(IRequestContext request, EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns, String position)
     {
-      int targetLine = StringHelper2.u(position, -1);
+      int targetLine = StringHelper2.ToInt(position, -1);
       int amountColumnCount = 0;
       bool hasDiscountRate = false;
       bool hasDiscountAmount = false;
@@ -968,17 +968,17 @@ namespace Cluster.Failover
           continue;
         }
 
-        if (StringHelper2.pO(column.GetColumnName(), "LineItem_DiscountRate"))
+        if (StringHelper2.EqualsIgnoreCase(column.GetColumnName(), "LineItem_DiscountRate"))
         {
           hasDiscountRate = true;
           amountColumnCount++;
         }
-        else if (StringHelper2.pO(column.GetColumnName(), "LineItem_DiscountAmount"))
+        else if (StringHelper2.EqualsIgnoreCase(column.GetColumnName(), "LineItem_DiscountAmount"))
         {
           hasDiscountAmount = true;
           amountColumnCount++;
         }
-        else if (StringHelper2.pO(column.GetColumnName(), "LineItem_LineAmount"))
+        else if (StringHelper2.EqualsIgnoreCase(column.GetColumnName(), "LineItem_LineAmount"))
         {
           hasLineAmount = true;
           amountColumnCount++;
@@ -994,12 +994,12 @@ namespace Cluster.Failover
       StringIndexMap<String, int> pathIndexes;
       pathIndexes = new StringIndexMap<String, int>();
       String lineItemPrefix;
-      lineItemPrefix = StringHelper.n(SubRepeatElement, 9);
+      lineItemPrefix = StringHelper.Substring(SubRepeatElement, 9);
       int index = 0;
-      while (index < request.OM("xmlRequestPath"))
+      while (index < request.GetCount("xmlRequestPath"))
       {
         String path;
-        path = request.LJ("xmlRequestPath", index);
+        path = request.GetIndexedValue("xmlRequestPath", index);
         if (!path.StartsWith(lineItemPrefix))
         {
           index++;
@@ -1012,13 +1012,13 @@ namespace Cluster.Failover
         int lineIndex;
         // The number between the first '[' and ']' is the zero-based line index. The highest index
         // found plus 1 gives the number of lines to check.
-        lineIndex = StringHelper2.u(StringHelper.j(path, open + 1, close), -1);
+        lineIndex = StringHelper2.ToInt(StringHelper.Substring(path, open + 1, close), -1);
         if (lineIndex + 1 > lineCount)
         {
           lineCount = lineIndex + 1;
         }
 
-        pathIndexes.l(path, index);
+        pathIndexes.Put(path, index);
         index++;
       }
 
@@ -1032,11 +1032,11 @@ namespace Cluster.Failover
         String discountAmountPath;
         discountAmountPath = (lineItemPrefix + "[" + index + "]/DiscountAmount");
         int lineAmountIndex;
-        lineAmountIndex = pathIndexes.ContainsKey(lineAmountPath) ? pathIndexes.h(lineAmountPath) : -1;
+        lineAmountIndex = pathIndexes.ContainsKey(lineAmountPath) ? pathIndexes.GetExisting(lineAmountPath) : -1;
         int discountRateIndex;
-        discountRateIndex = pathIndexes.ContainsKey(discountRatePath) ? pathIndexes.h(discountRatePath) : -1;
+        discountRateIndex = pathIndexes.ContainsKey(discountRatePath) ? pathIndexes.GetExisting(discountRatePath) : -1;
         int discountAmountIndex;
-        discountAmountIndex = pathIndexes.ContainsKey(discountAmountPath) ? pathIndexes.h(discountAmountPath) : -1;
+        discountAmountIndex = pathIndexes.ContainsKey(discountAmountPath) ? pathIndexes.GetExisting(discountAmountPath) : -1;
         // Paths use zero-based indexes, while the target from PageToken counts from 1. So "[1]" is
         // line 2.
         if (index + 1 == targetLine)
@@ -1045,36 +1045,36 @@ namespace Cluster.Failover
           {
             if (discountAmountIndex > -1)
             {
-              request.CC("xmlRequestPath", "", discountAmountIndex);
+              request.SetIndexedValue("xmlRequestPath", "", discountAmountIndex);
             }
 
             if (discountRateIndex > -1)
             {
-              request.CC("xmlRequestPath", "", discountRateIndex);
+              request.SetIndexedValue("xmlRequestPath", "", discountRateIndex);
             }
           }
           else if (hasDiscountAmount)
           {
             if (lineAmountIndex > -1)
             {
-              request.CC("xmlRequestPath", "", lineAmountIndex);
+              request.SetIndexedValue("xmlRequestPath", "", lineAmountIndex);
             }
 
             if (discountRateIndex > -1)
             {
-              request.CC("xmlRequestPath", "", discountRateIndex);
+              request.SetIndexedValue("xmlRequestPath", "", discountRateIndex);
             }
           }
           else if (hasDiscountRate)
           {
             if (lineAmountIndex > -1)
             {
-              request.CC("xmlRequestPath", "", lineAmountIndex);
+              request.SetIndexedValue("xmlRequestPath", "", lineAmountIndex);
             }
 
             if (discountAmountIndex > -1)
             {
-              request.CC("xmlRequestPath", "", discountAmountIndex);
+              request.SetIndexedValue("xmlRequestPath", "", discountAmountIndex);
             }
           }
         }
@@ -1084,17 +1084,17 @@ namespace Cluster.Failover
           {
             if (lineAmountIndex > -1)
             {
-              request.CC("xmlRequestPath", "", lineAmountIndex);
+              request.SetIndexedValue("xmlRequestPath", "", lineAmountIndex);
             }
 
             if (discountRateIndex > -1)
             {
-              request.CC("xmlRequestPath", "", discountRateIndex);
+              request.SetIndexedValue("xmlRequestPath", "", discountRateIndex);
             }
           }
           else if (discountRateIndex > -1 && lineAmountIndex > -1)
           {
-            request.CC("xmlRequestPath", "", lineAmountIndex);
+            request.SetIndexedValue("xmlRequestPath", "", lineAmountIndex);
           }
         }
 
@@ -1106,40 +1106,40 @@ namespace Cluster.Failover
     {
       XeroRequestContext context;
       context = (XeroRequestContext)row;
-      context.h().Of();
+      context.GetEnvelope().MarkTaken();
       // A write reports one affected row first. The response row is saved, the current row is
       // cleared to carry only @affectedrows, and that row is emitted. The saved values are then
       // restored so the remaining steps can use them.
       if (IsWriteOperation)
       {
         IRequestContext saved;
-        saved = Context.OK();
-        saved.Ov(row.Og());
-        StringHelper2.hj(row, saved, true);
-        Context.OR().ON("*");
-        Context.KU("@affectedrows", "1");
-        Context.OL();
+        saved = Context.NewContext();
+        saved.ReplaceValues(row.GetValues());
+        StringHelper2.CopyValues(row, saved, true);
+        Context.CurrentRow().RemoveValue("*");
+        Context.SetValue("@affectedrows", "1");
+        Context.EmitRow();
         IsWriteOperation = false;
-        row = Context.OR();
-        row.Ov(saved.Og());
-        StringHelper2.hj(saved, row, true);
+        row = Context.CurrentRow();
+        row.ReplaceValues(saved.GetValues());
+        StringHelper2.CopyValues(saved, row, true);
       }
 
       // Asset rows come from three separate requests, one per status. Each row is copied into a
       // fresh current row before the common handling runs.
       if (HasAssetStatusVariants)
       {
-        Context.OR().Ov(false);
-        foreach (String key in row.OO())
+        Context.CurrentRow().StartRow(false);
+        foreach (String key in row.GetNames())
         {
-          Context.KU(key, row.Og(key));
+          Context.SetValue(key, row.GetValue(key));
         }
 
-        row = Context.OR();
+        row = Context.CurrentRow();
       }
 
       // Rows that have no key value are dropped without counting toward paging.
-      if (!StringHelper2.wa(KeyColumn) && StringHelper2.wa(row.Og(KeyColumn)))
+      if (!StringHelper2.IsNullOrEmpty(KeyColumn) && StringHelper2.IsNullOrEmpty(row.GetValue(KeyColumn)))
       {
         return;
       }
@@ -1151,24 +1151,24 @@ namespace Cluster.Failover
       {
         PageNumber++;
         String nextPage;
-        nextPage = row.Og("nextPage");
+        nextPage = row.GetValue("nextPage");
         // A continuation token is handed out only while the limit is not yet reached and no single
         // resource was addressed. It has the form "pageNumber|nextPage", which ProcessRequest
         // splits back apart when it reads rows@next.
-        if (!StringHelper2.wa(nextPage) && !((PageNumber >= PageLimit + PageOffset && PageLimit >= 0) || HasResourceId))
+        if (!StringHelper2.IsNullOrEmpty(nextPage) && !((PageNumber >= PageLimit + PageOffset && PageLimit >= 0) || HasResourceId))
         {
-          row.LO("rows@next", PageNumber + "|" + nextPage);
+          row.SetValue("rows@next", PageNumber + "|" + nextPage);
         }
 
-        if (!StringHelper2.wa(TenantIdValue))
+        if (!StringHelper2.IsNullOrEmpty(TenantIdValue))
         {
-          row.LO("TenantId", TenantIdValue);
+          row.SetValue("TenantId", TenantIdValue);
         }
 
-        if (!StringHelper2.wa(SubRepeatElement))
+        if (!StringHelper2.IsNullOrEmpty(SubRepeatElement))
         {
           String keyValue;
-          keyValue = StringHelper2.pH(row.Og(KeyColumn), "");
+          keyValue = StringHelper2.ValueOrDefault(row.GetValue(KeyColumn), "");
           if (keyValue.Equals(LastKeyValue))
           {
             IdCounter++;
@@ -1182,13 +1182,13 @@ namespace Cluster.Failover
           // Line-item rows get a synthetic Id of the form "lineNumber|parentKey". The counter
           // restarts at 1 whenever the parent key changes, so the third line of parent ABC becomes
           // "3|ABC". ProcessRequest splits this form back into PageToken and ResourceId.
-          row.LO("Id", IdCounter + "|" + LastKeyValue);
+          row.SetValue("Id", IdCounter + "|" + LastKeyValue);
         }
 
-        if (!StringHelper2.wa(LineItemIdPath))
+        if (!StringHelper2.IsNullOrEmpty(LineItemIdPath))
         {
           String lineItemId;
-          lineItemId = row.Og(LineItemIdPath);
+          lineItemId = row.GetValue(LineItemIdPath);
           // Rows whose line item id was sent in the write request are skipped, so the result holds
           // only lines the request did not name.
           if (NodeValues.ContainsKey(lineItemId))
@@ -1199,7 +1199,7 @@ namespace Cluster.Failover
 
         // A Get with an Id such as "3|ABC" fetches the whole parent. This drops every line except
         // the third, the one whose counter matches PageToken.
-        if (StringHelper.j(Action, "Get") && !StringHelper2.wa(PageToken) && StringHelper2.u(PageToken, 1) != IdCounter)
+        if (StringHelper.AreEqual(Action, "Get") && !StringHelper2.IsNullOrEmpty(PageToken) && StringHelper2.ToInt(PageToken, 1) != IdCounter)
         {
           return;
         }
@@ -1208,7 +1208,7 @@ namespace Cluster.Failover
         // offset is applied on the client side.
         if (PageNumber > PageOffset)
         {
-          Context.OL();
+          Context.EmitRow();
         }
       }
     }
@@ -1221,17 +1221,17 @@ namespace Cluster.Failover
     private void AddResponsePaths(IRequestContext request)
     {
       int index = 0;
-      while (index < ColumnMetadata.D())
+      while (index < ColumnMetadata.Count())
       {
         String columnName;
-        columnName = StringHelper2.pH(ColumnMetadata.n(index), "");
+        columnName = StringHelper2.ValueOrDefault(ColumnMetadata.GetName(index), "");
         String xpath;
-        xpath = StringHelper2.pH(ColumnMetadata.Pg(index, "other:xPath"), "");
+        xpath = StringHelper2.ValueOrDefault(ColumnMetadata.GetAttribute(index, "other:xPath"), "");
         String valueFormat;
-        valueFormat = StringHelper2.pH(ColumnMetadata.Pg(index, "other:valueformat"), "");
-        if (!StringHelper2.wa(xpath))
+        valueFormat = StringHelper2.ValueOrDefault(ColumnMetadata.GetAttribute(index, "other:valueformat"), "");
+        if (!StringHelper2.IsNullOrEmpty(xpath))
         {
-          request.LO("valueFormat#", valueFormat);
+          request.SetValue("valueFormat#", valueFormat);
           if (!xpath.StartsWith("/"))
           {
             xpath = RepeatElement + "/" + xpath;
@@ -1239,20 +1239,20 @@ namespace Cluster.Failover
 
           if (!ArrayPaths.Contains(columnName.ToLower()))
           {
-            request.LO("xmlResponsePath#", xpath);
-            request.LO("xmlResponseAttrName#", columnName);
+            request.SetValue("xmlResponsePath#", xpath);
+            request.SetValue("xmlResponseAttrName#", columnName);
           }
           else
           {
-            request.LO("xmlArrayResponsePath#", xpath);
-            request.LO("xmlArrayResponseAttrName#", columnName);
+            request.SetValue("xmlArrayResponsePath#", xpath);
+            request.SetValue("xmlArrayResponseAttrName#", columnName);
           }
         }
-        else if (!StringHelper2.pO(columnName, "Id"))
+        else if (!StringHelper2.EqualsIgnoreCase(columnName, "Id"))
         {
-          request.LO("valueFormat#", valueFormat);
-          request.LO("xmlResponsePath#", RepeatElement + "/" + columnName);
-          request.LO("xmlResponseAttrName#", columnName);
+          request.SetValue("valueFormat#", valueFormat);
+          request.SetValue("xmlResponsePath#", RepeatElement + "/" + columnName);
+          request.SetValue("xmlResponseAttrName#", columnName);
         }
 
         index++;
@@ -1266,22 +1266,22 @@ namespace Cluster.Failover
     private String FindKeyColumn()
     {
       int index = 0;
-      while (index < ColumnMetadata.D())
+      while (index < ColumnMetadata.Count())
       {
-        if (StringHelper2.pp(ColumnMetadata.Pg(index, "other:xeroId"), false))
+        if (StringHelper2.ParseBool(ColumnMetadata.GetAttribute(index, "other:xeroId"), false))
         {
-          return ColumnMetadata.n(index);
+          return ColumnMetadata.GetName(index);
         }
 
         index++;
       }
 
       index = 0;
-      while (index < ColumnMetadata.D())
+      while (index < ColumnMetadata.Count())
       {
-        if (ColumnMetadata.rU(index))
+        if (ColumnMetadata.IsKey(index))
         {
-          return ColumnMetadata.n(index);
+          return ColumnMetadata.GetName(index);
         }
 
         index++;
@@ -1309,16 +1309,16 @@ namespace Cluster.Failover
       bool renumber;
       // Renumbering applies to inserts that give no line number. New lines are then placed after
       // the line found on the existing row.
-      renumber = StringHelper2.wa(PageToken) && (StringHelper.j(Action, "Post") || (StringHelper.j(Action, "Merge") && Parser.GetStatementType() == EvdeFen.Sql.StatementType.INSERT));
+      renumber = StringHelper2.IsNullOrEmpty(PageToken) && (StringHelper.AreEqual(Action, "Post") || (StringHelper.AreEqual(Action, "Merge") && Parser.GetStatementType() == EvdeFen.Sql.StatementType.INSERT));
       StringIndexMap<String, int> columnIndexes;
       columnIndexes = new StringIndexMap<String, int>();
       int index = 0;
-      while (index < ColumnMetadata.D())
+      while (index < ColumnMetadata.Count())
       {
-        columnIndexes.l(ColumnMetadata.n(index).ToLower(), index);
-        if (StringHelper2.pp(ColumnMetadata.Pg(index, "other:xeroId"), false))
+        columnIndexes.Put(ColumnMetadata.GetName(index).ToLower(), index);
+        if (StringHelper2.ParseBool(ColumnMetadata.GetAttribute(index, "other:xeroId"), false))
         {
-          idColumn = ColumnMetadata.n(index);
+          idColumn = ColumnMetadata.GetName(index);
         }
 
         index++;
@@ -1332,9 +1332,9 @@ namespace Cluster.Failover
       String aggregatePath = null;
       String existingPosition = "1";
       int positionOffset = 0;
-      if (!StringHelper2.wa(ResourceId))
+      if (!StringHelper2.IsNullOrEmpty(ResourceId))
       {
-        if (StringHelper2.wa(SubRepeatElement))
+        if (StringHelper2.IsNullOrEmpty(SubRepeatElement))
         {
           nestedPrefix = "";
         }
@@ -1345,8 +1345,8 @@ namespace Cluster.Failover
 
         String sql;
         sql = "SELECT * FROM {0} WHERE {1}='{2}'";
-        sql = StringHelper2.xt(sql, new String[] { request.Og("resource"), idColumn, EscapeLiteral(ResourceId) });
-        if (!StringHelper2.wa(TenantIdValue))
+        sql = StringHelper2.FormatArgs(sql, new String[] { request.GetValue("resource"), idColumn, EscapeLiteral(ResourceId) });
+        if (!StringHelper2.IsNullOrEmpty(TenantIdValue))
         {
           // The tenant filter is added only when a tenant was named. Without it, the read-back is
           // not limited to one tenant.
@@ -1354,9 +1354,9 @@ namespace Cluster.Failover
         }
 
         QueryResult result;
-        result = Connection.Pz().Hv(Connection, 1, sql);
+        result = Connection.GetStatementRunner().CreateQuery(Connection, 1, sql);
         EvdeFen.Sql.IResultSet rows;
-        rows = result.CW(Parameters);
+        rows = result.ExecuteQuery(Parameters);
         try
         {
           EvdeFen.Sql.ColumnInfo[] metadata;
@@ -1366,7 +1366,7 @@ namespace Cluster.Failover
             index = 0;
             while (index < rows.GetColumnCount())
             {
-              if (StringHelper2.pO(metadata[index].GetColumnName(), "Id"))
+              if (StringHelper2.EqualsIgnoreCase(metadata[index].GetColumnName(), "Id"))
               {
                 String idValue;
                 idValue = rows.GetValue(index).ToString();
@@ -1390,11 +1390,11 @@ namespace Cluster.Failover
               Object value;
               value = rows.GetValue(index);
               bool hasValue;
-              hasValue = (value != null && !StringHelper2.wa(value + ""));
+              hasValue = (value != null && !StringHelper2.IsNullOrEmpty(value + ""));
               if (hasValue && columnIndexes.ContainsKey(columnName.ToLower()))
               {
                 int columnIndex;
-                columnIndex = columnIndexes.h(columnName.ToLower());
+                columnIndex = columnIndexes.GetExisting(columnName.ToLower());
                 String path;
                 path = GetColumnPath(columnIndex, rootPath);
                 // Nested line-item values from the existing row are keyed by that row's line
@@ -1409,7 +1409,7 @@ namespace Cluster.Failover
                 }
 
                 int dataType;
-                dataType = ColumnMetadata.V(columnName);
+                dataType = ColumnMetadata.GetDataType(columnName);
                 // Type 3 values are lower-cased, and types 5 and 6 are reformatted as
                 // yyyy-MM-ddTHH:mm:ss before they are sent back.
                 if (dataType == 3)
@@ -1419,8 +1419,8 @@ namespace Cluster.Failover
                 else if (dataType == 5 || dataType == 6)
                 {
                   DateParser date;
-                  date = DateParser.D(rows.GetValue(index).ToString(), false, true);
-                  values.Add(date.HU("yyyy-MM-dd'T'HH:mm:ss"));
+                  date = DateParser.Parse(rows.GetValue(index).ToString(), false, true);
+                  values.Add(date.Format("yyyy-MM-dd'T'HH:mm:ss"));
                 }
                 else
                 {
@@ -1442,8 +1442,8 @@ namespace Cluster.Failover
           // Suppose the existing row ends on line 3. PageToken then becomes "4", and incoming "#1"
           // columns are shifted to "#4", so the new line is appended and does not overwrite line
           // 1.
-          PageToken = StringHelper2.wj(StringHelper2.u(existingPosition, 1) + 1);
-          positionOffset = StringHelper2.u(existingPosition, 0);
+          PageToken = StringHelper2.FormatInt(StringHelper2.ToInt(existingPosition, 1) + 1);
+          positionOffset = StringHelper2.ToInt(existingPosition, 0);
         }
       }
 
@@ -1456,7 +1456,7 @@ namespace Cluster.Failover
         columnName = column.GetColumnName();
         String key;
         key = columnName;
-        if (StringHelper2.pO(columnName, "tenantid"))
+        if (StringHelper2.EqualsIgnoreCase(columnName, "tenantid"))
         {
           index++;
           continue;
@@ -1465,15 +1465,15 @@ namespace Cluster.Failover
         if (columnIndexes.ContainsKey(key.ToLower()))
         {
           int columnIndex;
-          columnIndex = columnIndexes.h(key.ToLower());
+          columnIndex = columnIndexes.GetExisting(key.ToLower());
           bool isAggregate;
-          isAggregate = StringHelper2.pp(ColumnMetadata.Pg(columnIndex, "other:insertAggregate"), false);
+          isAggregate = StringHelper2.ParseBool(ColumnMetadata.GetAttribute(columnIndex, "other:insertAggregate"), false);
           if (isAggregate)
           {
             // Insert-aggregate columns carry a raw body fragment instead of a field value. They
             // are set aside here and never added to names.
             aggregateValue = column.EvaluateValue().GetValueAsString(null);
-            aggregatePath = ColumnMetadata.Pg(columnIndex, "other:xpath");
+            aggregatePath = ColumnMetadata.GetAttribute(columnIndex, "other:xpath");
             index++;
             continue;
           }
@@ -1482,7 +1482,7 @@ namespace Cluster.Failover
           path = GetColumnPath(columnIndex, rootPath);
           if (NestedColumnNames.Contains(key.ToLower()) && path.StartsWith(nestedPrefix))
           {
-            key += "#" + StringHelper2.pH(PageToken, "1");
+            key += "#" + StringHelper2.ValueOrDefault(PageToken, "1");
           }
         }
 
@@ -1499,17 +1499,17 @@ namespace Cluster.Failover
             if (renumber)
             {
               int position;
-              position = StringHelper2.u(columnName.Substring(hashIndex + 1), 0);
+              position = StringHelper2.ToInt(columnName.Substring(hashIndex + 1), 0);
               key = baseName + "#" + (position + positionOffset);
             }
           }
 
           bool isDate;
-          isDate = ColumnMetadata.V(baseName) == 5;
+          isDate = ColumnMetadata.GetDataType(baseName) == 5;
           bool dateAsDateTime;
-          dateAsDateTime = StringHelper2.pp(ColumnMetadata.Pg(baseName, "other:dateasdatetime"), false);
+          dateAsDateTime = StringHelper2.ParseBool(ColumnMetadata.GetAttribute(baseName, "other:dateasdatetime"), false);
           bool isArray;
-          isArray = StringHelper2.pp(ColumnMetadata.Pg(baseName, "other:isarray"), false);
+          isArray = StringHelper2.ParseBool(ColumnMetadata.GetAttribute(baseName, "other:isarray"), false);
           EvdeFen.Sql.SqlValue sqlValue;
           sqlValue = column.EvaluateValue();
           if (sqlValue.GetValueType() == EvdeFen.Sql.SqlValueType.NULL)
@@ -1518,12 +1518,12 @@ namespace Cluster.Failover
           }
           else if (isDate && dateAsDateTime)
           {
-            value = sqlValue.GetValueAsDate(null, System.Globalization.CultureInfo.CurrentCulture).HU("yyyy-MM-dd");
+            value = sqlValue.GetValueAsDate(null, System.Globalization.CultureInfo.CurrentCulture).Format("yyyy-MM-dd");
             value += "T00:00:00";
           }
           else if (!isArray && isDate)
           {
-            value = sqlValue.GetValueAsDate(null, System.Globalization.CultureInfo.CurrentCulture).HU("yyyy-MM-dd");
+            value = sqlValue.GetValueAsDate(null, System.Globalization.CultureInfo.CurrentCulture).Format("yyyy-MM-dd");
           }
           else
           {
@@ -1532,7 +1532,7 @@ namespace Cluster.Failover
         }
         catch (Exception ex)
         {
-          throw new XeroException("", ExceptionMessageHelper.l(ex));
+          throw new XeroException("", ExceptionMessageHelper.GetMessage(ex));
         }
 
         // For Post, a NULL column is simply left out.
@@ -1550,11 +1550,11 @@ namespace Cluster.Failover
           if (!IsCollectionEndpoint)
           {
             int metadataIndex = 0;
-            while (metadataIndex < ColumnMetadata.D())
+            while (metadataIndex < ColumnMetadata.Count())
             {
-              if (ColumnMetadata.n(metadataIndex).ToLower().Equals(columnName.ToLower()))
+              if (ColumnMetadata.GetName(metadataIndex).ToLower().Equals(columnName.ToLower()))
               {
-                if (ColumnMetadata.c(metadataIndex) == 16)
+                if (ColumnMetadata.GetDataType(metadataIndex) == 16)
                 {
                   value = "";
                 }
@@ -1581,7 +1581,7 @@ namespace Cluster.Failover
         existingIndex = names.IndexOf(key.ToLower());
         if (existingIndex >= 0)
         {
-          values.r(existingIndex, value);
+          values.ReplaceAt(existingIndex, value);
         }
         else
         {
@@ -1594,7 +1594,7 @@ namespace Cluster.Failover
 
       // Required columns may be given plainly or as line 1 ("name#1"). The check is skipped when
       // an insert aggregate supplies the body.
-      if (StringHelper.j(Action, "Post") && aggregateValue == null)
+      if (StringHelper.AreEqual(Action, "Post") && aggregateValue == null)
       {
         foreach (String requiredColumn in RequiredColumns)
         {
@@ -1606,10 +1606,10 @@ namespace Cluster.Failover
       }
 
       bool hasAggregate;
-      hasAggregate = !StringHelper2.wa(aggregateValue);
+      hasAggregate = !StringHelper2.IsNullOrEmpty(aggregateValue);
       if (hasAggregate)
       {
-        if (StringHelper2.wa(aggregatePath))
+        if (StringHelper2.IsNullOrEmpty(aggregatePath))
         {
           // With no explicit xpath, the aggregate path is taken from SubRepeatElement after
           // rootPath, up to its last '/', with any trailing '/' removed first.
@@ -1618,11 +1618,11 @@ namespace Cluster.Failover
             SubRepeatElement = SubRepeatElement.Substring(0, +(SubRepeatElement.Length - 1));
           }
 
-          aggregatePath = StringHelper.j(SubRepeatElement, rootPath.Length, SubRepeatElement.LastIndexOf('/'));
+          aggregatePath = StringHelper.Substring(SubRepeatElement, rootPath.Length, SubRepeatElement.LastIndexOf('/'));
         }
       }
 
-      if (!StringHelper2.wa(ResourceId) && hasAggregate)
+      if (!StringHelper2.IsNullOrEmpty(ResourceId) && hasAggregate)
       {
         // When renumbering, every line-numbered value is moved into one XML node per line. The
         // nodes come before the supplied aggregate, so the existing lines and the new fragment go
@@ -1635,12 +1635,12 @@ namespace Cluster.Failover
           builder = new SegmentBuilder();
           int removed = 0;
           int count;
-          count = names.LJ();
+          count = names.GetCount();
           index = 0;
           while (index < count)
           {
             String name;
-            name = names.KR(index + removed);
+            name = names.GetItem(index + removed);
             int hashIndex;
             hashIndex = name.IndexOf("#");
             if (hashIndex != -1)
@@ -1648,16 +1648,16 @@ namespace Cluster.Failover
               int position;
               // Line numbers count from 1 and list slots from 0, so "#2" goes into slot 1. Missing
               // slots are padded with null and skipped when building.
-              position = StringHelper2.u(name.Substring(hashIndex + 1), 1) - 1;
-              while (nodes.LJ() <= position)
+              position = StringHelper2.ToInt(name.Substring(hashIndex + 1), 1) - 1;
+              while (nodes.GetCount() <= position)
               {
                 nodes.Add(null);
               }
 
-              if (nodes.KR(position) == null)
+              if (nodes.GetItem(position) == null)
               {
-                nodes.r(position, new XmlNodeBuffer());
-                nodes.KR(position).x(false);
+                nodes.ReplaceAt(position, new XmlNodeBuffer());
+                nodes.GetItem(position).SetKeepEmptyValues(false);
               }
 
               String baseName;
@@ -1665,7 +1665,7 @@ namespace Cluster.Failover
               if (columnIndexes.ContainsKey(baseName))
               {
                 int columnIndex;
-                columnIndex = columnIndexes.h(baseName);
+                columnIndex = columnIndexes.GetExisting(baseName);
                 String path;
                 path = GetColumnPath(columnIndex, rootPath).Replace(aggregatePath, "");
                 if (!path.StartsWith("/"))
@@ -1673,7 +1673,7 @@ namespace Cluster.Failover
                   path = "/" + path;
                 }
 
-                nodes.KR(position).l(path, values.KR(index + removed));
+                nodes.GetItem(position).Add(path, values.GetItem(index + removed));
                 names.RemoveAt(index + removed);
                 values.RemoveAt(index + removed);
                 // After a removal the next entry moves into the same slot. Decrementing removed
@@ -1690,23 +1690,23 @@ namespace Cluster.Failover
           {
             if (node != null)
             {
-              builder.gE(node.ToString());
+              builder.AppendValue(node.ToString());
             }
           }
 
-          builder.gE(aggregateValue);
+          builder.AppendValue(aggregateValue);
           aggregateValue = builder.ToString();
         }
         else
         {
           int removed = 0;
           int count;
-          count = names.LJ();
+          count = names.GetCount();
           index = 0;
           while (index < count)
           {
             String name;
-            name = names.KR(index + removed);
+            name = names.GetItem(index + removed);
             if (name.Contains("#"))
             {
               // Without renumbering, the aggregate replaces the line-numbered values, so they are
@@ -1721,59 +1721,59 @@ namespace Cluster.Failover
         }
       }
 
-      if (!StringHelper2.wa(ResourceId))
+      if (!StringHelper2.IsNullOrEmpty(ResourceId))
       {
         if (columnIndexes.ContainsKey(KeyColumn.ToLower()))
         {
           int columnIndex;
-          columnIndex = columnIndexes.h(KeyColumn.ToLower());
+          columnIndex = columnIndexes.GetExisting(KeyColumn.ToLower());
           String path;
           path = GetColumnPath(columnIndex, rootPath);
           // The resource's own key path is always sent with ResourceId, whether or not the
           // statement set it.
-          request.LO("xmlRequestPath#", path);
-          request.LO("xmlRequestPathValue#", ResourceId);
+          request.SetValue("xmlRequestPath#", path);
+          request.SetValue("xmlRequestPathValue#", ResourceId);
         }
       }
 
       if (hasAggregate)
       {
-        if (StringHelper2.wa(aggregatePath))
+        if (StringHelper2.IsNullOrEmpty(aggregatePath))
         {
           if (SubRepeatElement.EndsWith("/"))
           {
             SubRepeatElement = SubRepeatElement.Substring(0, +(SubRepeatElement.Length - 1));
           }
 
-          aggregatePath = StringHelper.j(SubRepeatElement, rootPath.Length, SubRepeatElement.LastIndexOf('/'));
+          aggregatePath = StringHelper.Substring(SubRepeatElement, rootPath.Length, SubRepeatElement.LastIndexOf('/'));
         }
 
-        request.LO("xmlRequestAggregatePath", aggregatePath);
-        request.LO("xmlRequestAggregateValue", aggregateValue);
+        request.SetValue("xmlRequestAggregatePath", aggregatePath);
+        request.SetValue("xmlRequestAggregateValue", aggregateValue);
       }
 
       foreach (String name in names)
       {
         String baseName = name;
         // A NULL kept for Merge is sent as an empty value.
-        String value = values.KR(names.IndexOf(name)) == null ? "" : values.KR(names.IndexOf(name));
+        String value = values.GetItem(names.IndexOf(name)) == null ? "" : values.GetItem(names.IndexOf(name));
         int position = 0;
         int hashIndex;
         hashIndex = baseName.IndexOf("#");
         if (hashIndex >= 0)
         {
-          position = StringHelper2.u(baseName.Substring(hashIndex + 1), 0);
+          position = StringHelper2.ToInt(baseName.Substring(hashIndex + 1), 0);
           baseName = baseName.Substring(0, +hashIndex);
         }
 
         if (columnIndexes.ContainsKey(baseName.ToLower()))
         {
           int columnIndex;
-          columnIndex = columnIndexes.h(baseName.ToLower());
+          columnIndex = columnIndexes.GetExisting(baseName.ToLower());
           int dataType;
-          dataType = ColumnMetadata.r(columnIndex).GetDataType();
+          dataType = ColumnMetadata.Get(columnIndex).GetDataType();
           bool isReadonly;
-          isReadonly = ColumnMetadata.r(columnIndex).GetIsReadonly();
+          isReadonly = ColumnMetadata.Get(columnIndex).GetIsReadonly();
           if (isReadonly)
           {
             continue;
@@ -1782,8 +1782,8 @@ namespace Cluster.Failover
           String path;
           path = GetColumnPath(columnIndex, rootPath);
           String category;
-          category = StringHelper2.pH(ColumnMetadata.Pg(columnIndex, "other:Category"), "");
-          if (!StringHelper2.wa(category))
+          category = StringHelper2.ValueOrDefault(ColumnMetadata.GetAttribute(columnIndex, "other:Category"), "");
+          if (!StringHelper2.IsNullOrEmpty(category))
           {
             String categoryPath;
             // An other:Category entry "Name=Value" adds a sibling path. For example, with path
@@ -1796,8 +1796,8 @@ namespace Cluster.Failover
             categoryValue = category.Substring(equalsIndex + 1);
             category = category.Substring(0, +equalsIndex);
             categoryPath = categoryPath + "/" + category;
-            request.LO("xmlRequestPath#", categoryPath);
-            request.LO("xmlRequestPathValue#", categoryValue);
+            request.SetValue("xmlRequestPath#", categoryPath);
+            request.SetValue("xmlRequestPathValue#", categoryValue);
           }
 
           if (position > 0)
@@ -1817,20 +1817,20 @@ namespace Cluster.Failover
               // Line-numbered values are placed under the line element with a zero-based index.
               // For example, "#2" becomes "LineItems/LineItem[1]/child".
               String linePath = linePrefix + "[" + (position - 1) + "]/" + childPath;
-              request.LO("xmlRequestPath#", linePath);
+              request.SetValue("xmlRequestPath#", linePath);
               if (dataType == 3)
               {
-                request.LO("xmlRequestPathValue#", value.ToLower());
+                request.SetValue("xmlRequestPathValue#", value.ToLower());
               }
               else if (dataType == 6)
               {
                 String dateValue;
-                dateValue = DateParser.D(value, false, true).HU("yyyy-MM-dd'T'HH:mm:ss");
-                request.LO("xmlRequestPathValue#", dateValue);
+                dateValue = DateParser.Parse(value, false, true).Format("yyyy-MM-dd'T'HH:mm:ss");
+                request.SetValue("xmlRequestPathValue#", dateValue);
               }
               else
               {
-                request.LO("xmlRequestPathValue#", value);
+                request.SetValue("xmlRequestPathValue#", value);
               }
             }
           }
@@ -1845,32 +1845,32 @@ namespace Cluster.Failover
             String[] parts;
             // Array values are comma-separated. "a,b" becomes parent[0]/leaf = a and
             // parent[1]/leaf = b.
-            parts = StringHelper2.hf(value, true, ",");
+            parts = StringHelper2.SplitNonEmpty(value, true, ",");
             int partIndex = 0;
             while (partIndex < parts.Length)
             {
               String itemPath = parentPath + "[" + partIndex + "]/" + leafName;
-              request.LO("xmlRequestPath#", itemPath);
-              request.LO("xmlRequestPathValue#", parts[partIndex]);
+              request.SetValue("xmlRequestPath#", itemPath);
+              request.SetValue("xmlRequestPathValue#", parts[partIndex]);
               partIndex++;
             }
           }
           else
           {
-            request.LO("xmlRequestPath#", path);
+            request.SetValue("xmlRequestPath#", path);
             if (dataType == 3)
             {
-              request.LO("xmlRequestPathValue#", value.ToLower());
+              request.SetValue("xmlRequestPathValue#", value.ToLower());
             }
             else if (dataType == 6)
             {
               String dateValue;
-              dateValue = DateParser.D(value, false, true).HU("yyyy-MM-dd'T'HH:mm:ss");
-              request.LO("xmlRequestPathValue#", dateValue);
+              dateValue = DateParser.Parse(value, false, true).Format("yyyy-MM-dd'T'HH:mm:ss");
+              request.SetValue("xmlRequestPathValue#", dateValue);
             }
             else
             {
-              request.LO("xmlRequestPathValue#", value);
+              request.SetValue("xmlRequestPathValue#", value);
             }
           }
         }
@@ -1884,9 +1884,9 @@ namespace Cluster.Failover
     /// </summary>
     private String GetColumnPath(int columnIndex, String rootPath)
     {
-      String path = StringHelper2.pH(ColumnMetadata.Pg(columnIndex, "other:xPath"), "");
-      String columnName = StringHelper2.pH(ColumnMetadata.n(columnIndex), "");
-      if (StringHelper2.wa(path))
+      String path = StringHelper2.ValueOrDefault(ColumnMetadata.GetAttribute(columnIndex, "other:xPath"), "");
+      String columnName = StringHelper2.ValueOrDefault(ColumnMetadata.GetName(columnIndex), "");
+      if (StringHelper2.IsNullOrEmpty(path))
       {
         path = RepeatElement.Substring(rootPath.Length) + "/" + columnName;
       }
@@ -1915,14 +1915,14 @@ namespace Cluster.Failover
     private void ClassifyColumns()
     {
       int index = 0;
-      while (index < ColumnMetadata.D())
+      while (index < ColumnMetadata.Count())
       {
         bool isArray;
-        isArray = StringHelper2.pp(ColumnMetadata.Pg(index, "other:isarray"), false);
+        isArray = StringHelper2.ParseBool(ColumnMetadata.GetAttribute(index, "other:isarray"), false);
         bool isRequired;
-        isRequired = StringHelper2.pp(ColumnMetadata.Pg(index, "Required"), false);
+        isRequired = StringHelper2.ParseBool(ColumnMetadata.GetAttribute(index, "Required"), false);
         String columnName;
-        columnName = ColumnMetadata.n(index);
+        columnName = ColumnMetadata.GetName(index);
         if (isRequired)
         {
           RequiredColumns.Add(columnName);
@@ -1930,16 +1930,16 @@ namespace Cluster.Failover
 
         if (isArray)
         {
-          if (!StringHelper2.wa(ColumnMetadata.Pg(index, "other:xPath")))
+          if (!StringHelper2.IsNullOrEmpty(ColumnMetadata.GetAttribute(index, "other:xPath")))
           {
             String path;
-            path = StringHelper2.pH(ColumnMetadata.Pg(index, "other:xPath"), "");
+            path = StringHelper2.ValueOrDefault(ColumnMetadata.GetAttribute(index, "other:xPath"), "");
             if (!path.StartsWith("/"))
             {
               path = RepeatElement + "/" + path;
             }
 
-            if (!StringHelper2.wa(path) && !StringHelper2.wa(SubRepeatElement))
+            if (!StringHelper2.IsNullOrEmpty(path) && !StringHelper2.IsNullOrEmpty(SubRepeatElement))
             {
               if (path.StartsWith(SubRepeatElement))
               {

@@ -23,47 +23,47 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The result this row came from.</summary>
-    public ResultEnvelope h() {
+    public ResultEnvelope GetEnvelope() {
       return envelope ?? new ResultEnvelope("", null);
     }
 
     /// <summary>The value of a name; for an indexed name without a plain value, its first value.</summary>
-    public string Og(string name) {
+    public string GetValue(string name) {
       if (values.ContainsKey(name))
         return values.Get(name);
       List<string> list = lists.Get(name);
       return list != null && list.Count > 0 ? list[0] : null;
     }
 
-    public StringIndexMap<string, string> Og() {
+    public StringIndexMap<string, string> GetValues() {
       return values;
     }
 
-    public void LO(string name, string value) {
+    public void SetValue(string name, string value) {
       if (name.EndsWith("#", StringComparison.Ordinal))
         List(name.Substring(0, name.Length - 1)).Add(value);
       else
         values.Put(name, value);
     }
 
-    public string LJ(string name, int index) {
+    public string GetIndexedValue(string name, int index) {
       List<string> list = lists.Get(name);
       return list != null && index >= 0 && index < list.Count ? list[index] : null;
     }
 
-    public void CC(string name, string value, int index) {
+    public void SetIndexedValue(string name, string value, int index) {
       List<string> list = List(name);
       while (list.Count <= index)
         list.Add(null);
       list[index] = value;
     }
 
-    public int OM(string name) {
+    public int GetCount(string name) {
       List<string> list = lists.Get(name);
       return list == null ? 0 : list.Count;
     }
 
-    public void ON(string name) {
+    public void RemoveValue(string name) {
       if (name == "*") {
         values.Clear();
         lists.Clear();
@@ -73,18 +73,18 @@ namespace Cluster.Failover {
       lists.Remove(name);
     }
 
-    public IEnumerable<string> OO() {
+    public IEnumerable<string> GetNames() {
       return values.Keys;
     }
 
-    public void Ov(StringIndexMap<string, string> source) {
+    public void ReplaceValues(StringIndexMap<string, string> source) {
       StringIndexMap<string, string> copy = new StringIndexMap<string, string>();
       foreach (string key in source.Keys)
         copy.Put(key, source.Get(key));
       values = copy;
     }
 
-    public void Ov(bool keepValues) {
+    public void StartRow(bool keepValues) {
       if (!keepValues) {
         values = new StringIndexMap<string, string>();
         lists.Clear();

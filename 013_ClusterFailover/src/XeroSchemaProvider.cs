@@ -22,7 +22,7 @@ namespace Cluster.Failover
       {
         // If the property cannot be read, auto slicing for joins stays off instead of failing the
         // query.
-        this.autoExpand = StringHelper2.pp(conn.GetConnectionProperty("AutoExpandDetails"), false);
+        this.autoExpand = StringHelper2.ParseBool(conn.GetConnectionProperty("AutoExpandDetails"), false);
       }
       catch (XeroException)
       {
@@ -67,8 +67,8 @@ namespace Cluster.Failover
     {
       try
       {
-        TableInfo info = SqlExpressionHelper.A(conn, null, null, table, true, true);
-        return !StringHelper2.wa(info.GetExtraInfo(SliceColumnKey));
+        TableInfo info = SqlExpressionHelper.GetTable(conn, null, null, table, true, true);
+        return !StringHelper2.IsNullOrEmpty(info.GetExtraInfo(SliceColumnKey));
       }
       catch (XeroException)
       {
@@ -80,7 +80,7 @@ namespace Cluster.Failover
     {
       try
       {
-        TableInfo info = SqlExpressionHelper.A(conn, null, null, table, true, true);
+        TableInfo info = SqlExpressionHelper.GetTable(conn, null, null, table, true, true);
         return info.GetExtraInfo(SliceColumnKey);
       }
       catch (XeroException)
@@ -93,7 +93,7 @@ namespace Cluster.Failover
     {
       try
       {
-        TableInfo info = SqlExpressionHelper.A(conn, null, null, table, true, true);
+        TableInfo info = SqlExpressionHelper.GetTable(conn, null, null, table, true, true);
         return info.GetExtraInfo(SliceTemplateKey);
       }
       catch (XeroException)
@@ -106,8 +106,8 @@ namespace Cluster.Failover
     {
       try
       {
-        TableInfo info = SqlExpressionHelper.A(conn, null, null, table, true, true);
-        return StringHelper2.pp(info.GetExtraInfo(AlwaysSliceKey), false);
+        TableInfo info = SqlExpressionHelper.GetTable(conn, null, null, table, true, true);
+        return StringHelper2.ParseBool(info.GetExtraInfo(AlwaysSliceKey), false);
       }
       catch (XeroException)
       {
@@ -119,8 +119,8 @@ namespace Cluster.Failover
     {
       try
       {
-        TableInfo info = SqlExpressionHelper.A(conn, null, null, table, true, true);
-        return StringHelper2.pp(info.GetExtraInfo(AutoSliceKey), false);
+        TableInfo info = SqlExpressionHelper.GetTable(conn, null, null, table, true, true);
+        return StringHelper2.ParseBool(info.GetExtraInfo(AutoSliceKey), false);
       }
       catch (XeroException)
       {
@@ -150,7 +150,7 @@ namespace Cluster.Failover
       for (int i = 0; i < tables.Length; i++)
       {
         String table = tables[i].GetName();
-        bool isFiles = StringHelper2.pO(conn.GetConnectionProperty("Schema"), "Files") && StringHelper2.pO(table, "Associations");
+        bool isFiles = StringHelper2.EqualsIgnoreCase(conn.GetConnectionProperty("Schema"), "Files") && StringHelper2.EqualsIgnoreCase(table, "Associations");
 
         if(!(HasSliceColumn(conn, table)))
           continue;
@@ -176,26 +176,26 @@ namespace Cluster.Failover
         }
 
         // restrict the slice column to the values of the slice template, optionally for one tenant
-        String tenantId = SqlExpressionHelper.Z(query.GetCriteria(), "TenantId");
+        String tenantId = SqlExpressionHelper.GetEqualValue(query.GetCriteria(), "TenantId");
         String queryString = GetSliceTemplate(conn, table);
         SegmentBuilder sb = new SegmentBuilder();
-        sb.gE("SELECT * FROM [").gE(table).gE("]");
-        sb.gE(" WHERE [").gE(tables[i].GetAlias()).gE("]");
-        sb.gE(".[").gE(sliceKey).gE("]");
-        sb.gE(" IN (").gE(queryString);
-        if (!StringHelper2.wa(tenantId))
+        sb.AppendValue("SELECT * FROM [").AppendValue(table).AppendValue("]");
+        sb.AppendValue(" WHERE [").AppendValue(tables[i].GetAlias()).AppendValue("]");
+        sb.AppendValue(".[").AppendValue(sliceKey).AppendValue("]");
+        sb.AppendValue(" IN (").AppendValue(queryString);
+        if (!StringHelper2.IsNullOrEmpty(tenantId))
         {
             // The tenant id is put into SQL text, so anything that is not a GUID is rejected
             // before it is inserted.
             if (!XeroConnectionHelper.IsValidGuid(tenantId))
               throw new XeroException("Xero", "Provided TenantId value '" + tenantId + "' is not valid, check the Tenants view.");
             if (queryString.Contains("WHERE"))
-                sb.gE(" AND ");
+                sb.AppendValue(" AND ");
             else
-                sb.gE(" WHERE ");
-            sb.gE(" TenantId = '").gE(tenantId).gE("'");
+                sb.AppendValue(" WHERE ");
+            sb.AppendValue(" TenantId = '").AppendValue(tenantId).AppendValue("'");
         }
-        sb.gE(")");
+        sb.AppendValue(")");
         // now merge in criteria here.
         SqlParser key = SqlParser.Parse(sb.ToString());
         query.AddCondition(key.GetSelect().GetCriteria());
@@ -252,7 +252,7 @@ namespace Cluster.Failover
           column_table = sqlGen.GetTable().GetAlias();
 
         bool IsFilter = op == ComparisonType.IN || op == ComparisonType.EQUAL;
-        if (StringHelper2.pO(column_table, table) && StringHelper2.pO(colName, column) && IsFilter)
+        if (StringHelper2.EqualsIgnoreCase(column_table, table) && StringHelper2.EqualsIgnoreCase(colName, column) && IsFilter)
           return true;
       }
       return false;
@@ -276,14 +276,14 @@ namespace Cluster.Failover
       string sliceColumn = GetSliceColumn(source, table);
       ChannelList<string> values = new ChannelList<string>();
       // Collects the slice values from the criteria; without any, the query stays one query.
-      SqlExpressionHelper.q(select.GetCriteria(), values, sliceColumn);
-      if (values.LJ() == 0)
+      SqlExpressionHelper.CollectValues(select.GetCriteria(), values, sliceColumn);
+      if (values.GetCount() == 0)
         return null;
 
-      SQLQuery[] queries = new SQLQuery[values.LJ()];
-      for (int i = 0; i < values.LJ(); i++)
+      SQLQuery[] queries = new SQLQuery[values.GetCount()];
+      for (int i = 0; i < values.GetCount(); i++)
       {
-        ColumnEqualityModifier modifier = new ColumnEqualityModifier(sliceColumn, values.KR(i));
+        ColumnEqualityModifier modifier = new ColumnEqualityModifier(sliceColumn, values.GetItem(i));
         // Each split query works on its own clone, so changing one does not affect the others.
         SqlParser sliced = new SqlParser((SqlSelectStatement)select.Clone());
         try
@@ -297,7 +297,7 @@ namespace Cluster.Failover
         }
         catch (Exception ex)
         {
-          throw new XeroException("Xero", StringHelper2.lK(ex), ex);
+          throw new XeroException("Xero", StringHelper2.GetMessage(ex), ex);
         }
       }
       return queries;
@@ -334,7 +334,7 @@ namespace Cluster.Failover
             if (val != null && val.GetValueType() != SqlValueType.NULL)
             {
               string name = ((SqlGeneralColumn)crit.GetLeft()).GetColumnName();
-              remove = StringHelper2.pO(name, columnName);
+              remove = StringHelper2.EqualsIgnoreCase(name, columnName);
             }
           }
           else if (crit.GetRight() is SqlGeneralColumn)
@@ -343,7 +343,7 @@ namespace Cluster.Failover
             if (val != null && val.GetValueType() != SqlValueType.NULL)
             {
               string name = ((SqlGeneralColumn)crit.GetRight()).GetColumnName();
-              remove = StringHelper2.pO(name, columnName);
+              remove = StringHelper2.EqualsIgnoreCase(name, columnName);
             }
           }
         }
@@ -367,7 +367,7 @@ namespace Cluster.Failover
             if (anyNull)
             {
               string name = ((SqlGeneralColumn)crit.GetLeft()).GetColumnName();
-              remove = StringHelper2.pO(name, columnName);
+              remove = StringHelper2.EqualsIgnoreCase(name, columnName);
             }
           }
         }

@@ -7,14 +7,14 @@ namespace bj210Q
 	/// Column listing for the service's tables; which schema files back each table depends on the
 	/// deployment type.
 	/// </summary>
-	class xAc : kpD
+	class ListColumnsOperation : ListColumnsOperationBase
 	{
 		public override void BC ()
 		{
 			// The tables below get their columns from the internal schema files returned by BY,
 			// not from the service's field list.
-			bool isInternalTable = Vo.ao (((kpA)(object)this).E, "Users") || Vo.ao (((kpA)(object)this).E, "Attachments") || Vo.ao (((kpA)(object)this).E, "Projects") || Vo.ao (((kpA)(object)this).E, "Comments") || Vo.ao (((kpA)(object)this).E, "Watchers") || Vo.ao (((kpA)(object)this).E, "Worklogs") || Vo.ao (((kpA)(object)this).E, "IssueChangeLogs") || Vo.ao (((kpA)(object)this).E, "Roles") || Vo.ao (((kpA)(object)this).E, "FavouriteFilters") || Vo.ao (((kpA)(object)this).E, "Filters") || Vo.ao (((kpA)(object)this).E, "TimeTrackingProviders") || Vo.ao (((kpA)(object)this).E, "IssueCustomFieldOptions");
-			bool isIssues= Vo.ao (((kpA)(object)this).E, "Issues");
+			bool isInternalTable = StringUtil.EqualsIgnoreCase (this.TableName, "Users") || StringUtil.EqualsIgnoreCase (this.TableName, "Attachments") || StringUtil.EqualsIgnoreCase (this.TableName, "Projects") || StringUtil.EqualsIgnoreCase (this.TableName, "Comments") || StringUtil.EqualsIgnoreCase (this.TableName, "Watchers") || StringUtil.EqualsIgnoreCase (this.TableName, "Worklogs") || StringUtil.EqualsIgnoreCase (this.TableName, "IssueChangeLogs") || StringUtil.EqualsIgnoreCase (this.TableName, "Roles") || StringUtil.EqualsIgnoreCase (this.TableName, "FavouriteFilters") || StringUtil.EqualsIgnoreCase (this.TableName, "Filters") || StringUtil.EqualsIgnoreCase (this.TableName, "TimeTrackingProviders") || StringUtil.EqualsIgnoreCase (this.TableName, "IssueCustomFieldOptions");
+			bool isIssues= StringUtil.EqualsIgnoreCase (this.TableName, "Issues");
 			bool check=!isInternalTable;
 			if (!check) {
 				this.h ();
@@ -33,11 +33,11 @@ namespace bj210Q
 		{
 			// The field endpoint returns both system and custom fields, so Issues columns follow
 			// the instance's configuration.
-			this.cgl=this.N + "field";
-			this.cgn.j (new xAE (this.o));
+			this.Url=this.BaseUrl + "field";
+			this.Handler.j (new xAE (this.o));
 		}
 
-		public override void AB (koi row)
+		public override void OnRequestRow (ValueRow row)
 		{
 		}
 
@@ -46,35 +46,35 @@ namespace bj210Q
 		/// three extra tables (filters, time tracking providers, custom field options) get a
 		/// schema.
 		/// </summary>
-		public override kqG BY ()
+		public override StringMap BY ()
 		{
-			kqG schemas = new kqG ();
-			schemas.P ("issues", "IssuesInternal.rsd");
-			kqG result;
+			StringMap schemas = new StringMap ();
+			schemas.Put ("issues", "IssuesInternal.rsd");
+			StringMap result;
 			bool isServer=!this.T;
 			if (!isServer) {
-				schemas.P ("users", "UsersCloudInternal.rsd");
-				schemas.P ("projects", "ProjectsCloudInternal.rsd");
-				schemas.P ("attachments", "AttachmentsCloudInternal.rsd");
-				schemas.P ("comments", "CommentsCloudInternal.rsd");
-				schemas.P ("watchers", "WatchersCloudInternal.rsd");
-				schemas.P ("worklogs", "WorklogsCloudInternal.rsd");
-				schemas.P ("issuechangelogs", "IssueChangelogsCloudInternal.rsd");
-				schemas.P ("roles", "RolesCloudInternal.rsd");
-				schemas.P ("favouritefilters", "FavouriteFiltersCloudInternal.rsd");
-				schemas.P ("filters", "FiltersCloudInternal.rsd");
-				schemas.P ("timetrackingproviders", "TimeTrackingProvidersCloudInternal.rsd");
-				schemas.P ("issuecustomfieldoptions", "IssueCustomFieldOptionsCloudInternal.rsd");
+				schemas.Put ("users", "UsersCloudInternal.rsd");
+				schemas.Put ("projects", "ProjectsCloudInternal.rsd");
+				schemas.Put ("attachments", "AttachmentsCloudInternal.rsd");
+				schemas.Put ("comments", "CommentsCloudInternal.rsd");
+				schemas.Put ("watchers", "WatchersCloudInternal.rsd");
+				schemas.Put ("worklogs", "WorklogsCloudInternal.rsd");
+				schemas.Put ("issuechangelogs", "IssueChangelogsCloudInternal.rsd");
+				schemas.Put ("roles", "RolesCloudInternal.rsd");
+				schemas.Put ("favouritefilters", "FavouriteFiltersCloudInternal.rsd");
+				schemas.Put ("filters", "FiltersCloudInternal.rsd");
+				schemas.Put ("timetrackingproviders", "TimeTrackingProvidersCloudInternal.rsd");
+				schemas.Put ("issuecustomfieldoptions", "IssueCustomFieldOptionsCloudInternal.rsd");
 			} else {
-				schemas.P ("users", "UsersServerInternal.rsd");
-				schemas.P ("projects", "ProjectsServerInternal.rsd");
-				schemas.P ("attachments", "AttachmentsServerInternal.rsd");
-				schemas.P ("comments", "CommentsServerInternal.rsd");
-				schemas.P ("watchers", "WatchersServerInternal.rsd");
-				schemas.P ("worklogs", "WorklogsServerInternal.rsd");
-				schemas.P ("issuechangelogs", "IssueChangelogsServerInternal.rsd");
-				schemas.P ("roles", "RolesServerInternal.rsd");
-				schemas.P ("favouritefilters", "FavouriteFiltersServerInternal.rsd");
+				schemas.Put ("users", "UsersServerInternal.rsd");
+				schemas.Put ("projects", "ProjectsServerInternal.rsd");
+				schemas.Put ("attachments", "AttachmentsServerInternal.rsd");
+				schemas.Put ("comments", "CommentsServerInternal.rsd");
+				schemas.Put ("watchers", "WatchersServerInternal.rsd");
+				schemas.Put ("worklogs", "WorklogsServerInternal.rsd");
+				schemas.Put ("issuechangelogs", "IssueChangelogsServerInternal.rsd");
+				schemas.Put ("roles", "RolesServerInternal.rsd");
+				schemas.Put ("favouritefilters", "FavouriteFiltersServerInternal.rsd");
 			}
 			result = schemas;
 			return result;

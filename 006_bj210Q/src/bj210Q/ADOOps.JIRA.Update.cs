@@ -3,21 +3,21 @@ using System.Data.SqlTypes;
 
 namespace bj210Q
 {
-	class xAT : kDA
+	class UpdateOperation : UpdateOperationBase
 	{
 		public override void Bk ()
 		{
-			((kpA)(object)this).s.t ();
-			this.cgl = this.N + ((kpA)(object)this).s.n ();
+			this.Builder.Build ();
+			this.Url = this.BaseUrl + this.Builder.GetPath ();
 			// Sprints are updated with POST; every other table uses PUT.
-			this.cgm = (Vo.ao (this.E, "Sprints") ? "post" : "put");
-			this.cgk.wB ("postdata", this.I (((xAM)(object)((kpA)(object)this).s).ckl, this.E, true, false, this.cgi));
+			this.Method = (StringUtil.EqualsIgnoreCase (this.TableName, "Sprints") ? "post" : "put");
+			this.Settings.SetValue ("postdata", this.I (((JqlQueryBuilder)(object)this.Builder).ckl, this.TableName, true, false, this.Context));
 			this.F = true;
 		}
 
-		public override void BJ (koi row)
+		public override void OnRow (ValueRow row)
 		{
-			((kpA)(object)this).F.Add (row);
+			this.Rows.Add (row);
 		}
 	}
 }

@@ -8,14 +8,14 @@ namespace bj210Q
 	/// Select operation. Paging tokens are "offset" for plain pages or "offset:IssueId:id" for
 	/// child pages of one issue. The cache keeps issue data and paging state between pages.
 	/// </summary>
-	class xAU : kpW
+	class SelectOperation : SelectOperationBase
 	{
 		private bool isSearch=false;
 		private bool isWorklogs=false;
 		private string repeatElement = null;
-		private xAJ carryOver;
-		private GE cache;
-		private FDT<string, kpF.KG> customFieldTypes= new FDT<string, kpF.KG> ();
+		private ParentIssueFields carryOver;
+		private ConnectionMemory cache;
+		private LookupMap<string, TableOperation.KG> customFieldTypes= new LookupMap<string, TableOperation.KG> ();
 		private bool alternatePaging=false;
 		private string lastIssueId="";
 		private string lastId="";
@@ -23,76 +23,76 @@ namespace bj210Q
 
 		public override void BC ()
 		{
-			this.cache = kDq.X (this.cgi);
+			this.cache = kDq.X (this.Context);
 			this.BS ();
-			this.cgi.QR ("OpSettings", this.Y);
-			this.cgi.VY ((JE)this.cgn, this.cgk, (nk)this, (koi)null);
+			this.Context.SetObject ("OpSettings", this.Request);
+			this.Context.VY ((IOperationStep)this.Handler, this.Settings, (nk)this, (ValueRow)null);
 		}
 
 		protected internal override void BS ()
 		{
-			this.repeatElement = this.cgk.Cx ("RepeatElement");
-			this.isWorklogs = Vo.ao (base.E, "Worklogs");
-			this.isSearch = (Vo.aw (this.cgk.Cx ("IsSearch"), false) || Vo.aw (((kpF)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
-			bool skip=Vo.Sz (base.G);
+			this.repeatElement = this.Settings.GetValue ("RepeatElement");
+			this.isWorklogs = StringUtil.EqualsIgnoreCase (base.TableName, "Worklogs");
+			this.isSearch = (StringUtil.ToBool (this.Settings.GetValue ("IsSearch"), false) || StringUtil.ToBool (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
+			bool skip=StringUtil.IsNullOrEmpty (base.G);
 			string[] parts;
 			if (!skip) {
 				// The cached carry-over is read and then removed, so each page token is consumed
 				// once.
-				this.carryOver = (xAJ)kDq.P (this.cache, base.G);
+				this.carryOver = (ParentIssueFields)kDq.P (this.cache, base.G);
 				this.cache.eS (base.G);
-				parts = Vo.GF (base.G, ":");
+				parts = StringUtil.SplitExact (base.G, ":");
 				// A token such as "50:IssueId:10001" splits into three parts. The query is
 				// rewritten to fetch that issue's children directly instead of searching.
-				skip=(parts.Length != 3 || !Vo.ao (parts [1], "IssueId"));
+				skip=(parts.Length != 3 || !StringUtil.EqualsIgnoreCase (parts [1], "IssueId"));
 				if (!skip) {
 					this.isIssueSubQuery = true;
 					this.isSearch = false;
 					base.G = parts [0];
-					kpM query = ((kpA)(object)this).s;
+					QueryBuilder query = this.Builder;
 					string[] sqlParts = new string[5];
 					sqlParts [0] = "SELECT * FROM ";
-					sqlParts [1] = base.E;
+					sqlParts [1] = base.TableName;
 					sqlParts [2] = " WHERE IssueId='";
 					// Single quotes are doubled so the issue id stays one SQL string literal.
 					sqlParts [3] = parts [2].Replace ("'", "''");
 					sqlParts [4] = "'";
-					query.t (EvdeFen.Sql.SqlParser.Parse (string.Concat (sqlParts)).GetStatement ());
+					query.SetStatement (EvdeFen.Sql.SqlParser.Parse (string.Concat (sqlParts)).GetStatement ());
 				}
 			}
-			((xAM)(object)((kpA)(object)this).s).LW (Vo.aw (W.GetConnectionProperty ("IncludeCustomFields"), false));
-			((xAM)(object)((kpA)(object)this).s).Lh (this.isSearch);
-			((xAM)(object)((kpA)(object)this).s).LC (Vo.aw (((kpF)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
-			skip=Vo.Sz (this.cgk.Cx ("JiraTableCode"));
+			((JqlQueryBuilder)(object)this.Builder).LW (StringUtil.ToBool (Connection.GetConnectionProperty ("IncludeCustomFields"), false));
+			((JqlQueryBuilder)(object)this.Builder).Lh (this.isSearch);
+			((JqlQueryBuilder)(object)this.Builder).LC (StringUtil.ToBool (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
+			skip=StringUtil.IsNullOrEmpty (this.Settings.GetValue ("JiraTableCode"));
 			if (!skip) {
-				((kpA)(object)this).s.ph (this.cgk.Cx ("JiraTableCode"));
+				this.Builder.SetTable (this.Settings.GetValue ("JiraTableCode"));
 			}
 			base.BS ();
 		}
 
 		public override void BB ()
 		{
-			this.cgl = this.N + ((kpA)(object)this).s.n ();
-			this.isSearch = ((xAM)(object)((kpA)(object)this).s).W ();
-			this.alternatePaging = ((xAM)(object)((kpA)(object)this).s).a ();
-			((kpA)(object)this).a = this.P (this.alternatePaging, this.isSearch, ((xAM)(object)((kpA)(object)this).s).C);
-			bool skip=!((xAM)(object)((kpA)(object)this).s).f ();
+			this.Url = this.BaseUrl + this.Builder.GetPath ();
+			this.isSearch = ((JqlQueryBuilder)(object)this.Builder).W ();
+			this.alternatePaging = ((JqlQueryBuilder)(object)this.Builder).a ();
+			this.RepeatPath = this.P (this.alternatePaging, this.isSearch, ((JqlQueryBuilder)(object)this.Builder).C);
+			bool skip=!((JqlQueryBuilder)(object)this.Builder).f ();
 			if (!skip) {
-				this.cgm = "post";
-				this.cgk.wB ("postdata", ((xAM)(object)((kpA)(object)this).s).n ());
+				this.Method = "post";
+				this.Settings.SetValue ("postdata", ((JqlQueryBuilder)(object)this.Builder).n ());
 			}
-			this.Y.t ("/json/issues/changelog/histories/items");
-			this.Y.t ("/json/values/items");
+			this.Request.t ("/json/issues/changelog/histories/items");
+			this.Request.t ("/json/values/items");
 			// In search mode, custom field types are resolved under the sub-repeat path, because
 			// records sit inside each issue.
-			this.v (this.customFieldTypes, this.isSearch ? this.cgk.Cx ("subrepeatelement") : ((kpA)(object)this).a);
-			skip=!Vo.ao(base.E, "Issues");
+			this.v (this.customFieldTypes, this.isSearch ? this.Settings.GetValue ("subrepeatelement") : this.RepeatPath);
+			skip=!StringUtil.EqualsIgnoreCase(base.TableName, "Issues");
 			if (!skip) {
-				this.cgi.QR ("CustomFieldsType", this.customFieldTypes);
+				this.Context.SetObject ("CustomFieldsType", this.customFieldTypes);
 			}
 		}
 
-		public override void SH (koi row)
+		public override void SH (ValueRow row)
 		{
 			// Page tokens are queued only while processing the first row of a page.
 			bool skip=!(this.A == 1);
@@ -105,36 +105,36 @@ namespace bj210Q
 			}
 		}
 
-		public override void Su (koi row)
+		public override void Su (ValueRow row)
 		{
 			bool skip;
 			skip = this.ShouldSkip (row);
 			if (!skip) {
 				// Carry-over fields are applied only when the row lacks issue data, which happens
 				// on child-query rows.
-				skip = (this.carryOver == null || !Vo.Sz (row.Cx ("IssueCreatedDate")));
+				skip = (this.carryOver == null || !StringUtil.IsNullOrEmpty (row.GetValue ("IssueCreatedDate")));
 				if (!skip) {
 					this.ApplyCarryOver (row);
 				}
-				this.cgi.CA ().Cd (true);
-				this.cgi.CA ().CZ (row.CS ());
-				this.cgi.CA ().Bo (row.CY ());
-				this.cgi.Cw ();
+				this.Context.GetOutput ().Cd (true);
+				this.Context.GetOutput ().CZ (row.GetNames ());
+				this.Context.GetOutput ().Bo (row.GetValues ());
+				this.Context.PushRow ();
 			}
 		}
 
-		private void HandlePaging (koi row)
+		private void HandlePaging (ValueRow row)
 		{
 			// The service's maxResults overrides the requested page size, because the server may
 			// cap it lower.
-			base.C = Vo.aj (row.Cx ("__maxresults"), base.C);
-			int total = Vo.aj (row.Cx ("__total"), base.C);
-			bool isLast=Vo.aw(row.wC("__isLast", 0), true);
-			bool hasPaging = (row.Cx ("__startat") != null && row.Cx ("__maxresults") != null && row.Cx ("__total") != null);
+			base.C = StringUtil.ToInt (row.GetValue ("__maxresults"), base.C);
+			int total = StringUtil.ToInt (row.GetValue ("__total"), base.C);
+			bool isLast=StringUtil.ToBool(row.GetValueAt("__isLast", 0), true);
+			bool hasPaging = (row.GetValue ("__startat") != null && row.GetValue ("__maxresults") != null && row.GetValue ("__total") != null);
 			int offset=int.Parse (this.T);
 			// The first response queues every remaining page at once. This flag stops later pages
 			// from queuing duplicates.
-			bool consumed=this.isIssueSubQuery ? this.carryOver.Consumed : Vo.aw ((string)kDq.P (this.cache, "FirstLayerPaginationConsumed"), false);
+			bool consumed=this.isIssueSubQuery ? this.carryOver.Consumed : StringUtil.ToBool ((string)kDq.P (this.cache, "FirstLayerPaginationConsumed"), false);
 			string pageToken;
 			bool skip=consumed;
 			if (!skip) {
@@ -143,7 +143,7 @@ namespace bj210Q
 					// Example: startAt 0, max 50, total 120 queues offsets 50 and 100.
 					while (offset+base.C < total) {
 						offset += base.C;
-						pageToken = Vo.Sb (offset);
+						pageToken = StringUtil.FormatInt (offset);
 						skip = !this.isIssueSubQuery;
 						if (!skip) {
 							pageToken = pageToken + ":IssueId:" + this.carryOver.IssueId;
@@ -159,59 +159,59 @@ namespace bj210Q
 					// Without totals, the next page is requested unless the response says it is
 					// the last. Users is the exception: it keeps asking until a page comes back
 					// empty.
-					skip=(isLast && (hasPaging || !Vo.ao(base.E, "Users") || this.alternatePaging));
+					skip=(isLast && (hasPaging || !StringUtil.EqualsIgnoreCase(base.TableName, "Users") || this.alternatePaging));
 					if (!skip) {
-						this.chc.VL (Vo.Sb(offset+base.C));
+						this.chc.VL (StringUtil.FormatInt(offset+base.C));
 					}
 				}
 			}
 		}
 
-		private void QueueIssuePages (koi row)
+		private void QueueIssuePages (ValueRow row)
 		{
-			string issueId = row.Cx ("IssueId");
-			int tableTotal=Vo.aj(row.Cx("tableTotal"), 0);
-			int tableMax=Vo.aj(row.Cx("tableMax"), 0);
+			string issueId = row.GetValue ("IssueId");
+			int tableTotal=StringUtil.ToInt(row.GetValue("tableTotal"), 0);
+			int tableMax=StringUtil.ToInt(row.GetValue("tableMax"), 0);
 			string pageToken;
 			// Queues a child page only when the issue's embedded list is truncated (total above
 			// max), and only once per issue across consecutive rows.
-			bool skip=(tableTotal<=tableMax || Vo.ao(issueId, this.lastIssueId));
+			bool skip=(tableTotal<=tableMax || StringUtil.EqualsIgnoreCase(issueId, this.lastIssueId));
 			if (!skip) {
 				pageToken = "0:IssueId:" + issueId;
-				kDq.n (this.cache, pageToken, (object)new xAJ (row));
+				kDq.n (this.cache, pageToken, (object)new ParentIssueFields (row));
 				this.chc.VL (pageToken);
 			}
 			this.lastIssueId = issueId;
 		}
 
-		private bool ShouldSkip (koi row)
+		private bool ShouldSkip (ValueRow row)
 		{
 			bool skip=false;
 			bool noRepeatElement=this.repeatElement == null;
 			if (!noRepeatElement) {
-				skip = (row.Cx (this.repeatElement) == null);
+				skip = (row.GetValue (this.repeatElement) == null);
 			}
-			int tableTotal = Vo.aj (row.Cx ("tableTotal"), 0);
-			int tableMax=Vo.aj(row.Cx("tableMax"), 0);
+			int tableTotal = StringUtil.ToInt (row.GetValue ("tableTotal"), 0);
+			int tableMax=StringUtil.ToInt(row.GetValue("tableMax"), 0);
 			// Rows from a truncated embedded list are skipped here; the complete list comes from
 			// the queued child query instead.
 			skip = (skip || tableTotal > tableMax);
-			string id = row.Cx ("Id");
+			string id = row.GetValue ("Id");
 			// Consecutive worklog rows with the same Id are treated as duplicates and dropped.
-			skip = (skip || (isWorklogs && Vo.ao (this.lastId, id)));
+			skip = (skip || (isWorklogs && StringUtil.EqualsIgnoreCase (this.lastId, id)));
 			this.lastId = id;
 			bool result = skip;
 			return result;
 		}
 
-		private void ApplyCarryOver (koi row)
+		private void ApplyCarryOver (ValueRow row)
 		{
-			row.wB ("IssueId", this.carryOver.IssueId);
-			row.wB ("IssueKey", this.carryOver.IssueKey);
-			row.wB ("IssueCreatedDate", this.carryOver.IssueCreatedDate);
-			row.wB ("IssueUpdatedDate", this.carryOver.IssueUpdatedDate);
-			row.wB ("ProjectId", this.carryOver.ProjectId);
-			row.wB ("ProjectName", this.carryOver.ProjectName);
+			row.SetValue ("IssueId", this.carryOver.IssueId);
+			row.SetValue ("IssueKey", this.carryOver.IssueKey);
+			row.SetValue ("IssueCreatedDate", this.carryOver.IssueCreatedDate);
+			row.SetValue ("IssueUpdatedDate", this.carryOver.IssueUpdatedDate);
+			row.SetValue ("ProjectId", this.carryOver.ProjectId);
+			row.SetValue ("ProjectName", this.carryOver.ProjectName);
 		}
 	}
 }

@@ -4,7 +4,7 @@ using EvdeFen.Sql.Json;
 
 namespace bj210Q
 {
-    internal class JiraDataProvider : kpo
+    internal class JiraDataProvider : DataProviderBase
     {
         public JiraDataProvider(EvdeFen.Sql.IDataConnection ctl, EvdeFen.Sql.IDataAccess va) : base(ctl, va)
         { }
@@ -31,46 +31,46 @@ namespace bj210Q
         /// Returns the parent links for table ru. Each entry names a column of this table, then the
         /// parent table and its column. Unknown tables get an empty list.
         /// </summary>
-        public override System.Collections.Generic.List<sH> So(string ru)
+        public override System.Collections.Generic.List<ColumnLink> So(string ru)
         {
-            System.Collections.Generic.List<sH> result = new System.Collections.Generic.List<sH>();
-            if (Tq.a(ru, "ProjectVersions") || Tq.a(ru, "ProjectComponents") || Tq.a(ru, "ProjectRoles"))
+            System.Collections.Generic.List<ColumnLink> result = new System.Collections.Generic.List<ColumnLink>();
+            if (SqlStrings.EqualsIgnoreCase(ru, "ProjectVersions") || SqlStrings.EqualsIgnoreCase(ru, "ProjectComponents") || SqlStrings.EqualsIgnoreCase(ru, "ProjectRoles"))
             {
-                result.Add(new sH("ProjectId", "Projects", "Id"));
-                result.Add(new sH("ProjectKey", "Projects", "Key"));
+                result.Add(new ColumnLink("ProjectId", "Projects", "Id"));
+                result.Add(new ColumnLink("ProjectKey", "Projects", "Key"));
                 // ProjectRoles gets only the two project links, with no Id link to itself.
-                if (Tq.a(ru, "ProjectVersions"))
+                if (SqlStrings.EqualsIgnoreCase(ru, "ProjectVersions"))
                 {
-                    result.Add(new sH("Id", "ProjectVersions", "Id"));
+                    result.Add(new ColumnLink("Id", "ProjectVersions", "Id"));
                 }
-                else if (Tq.a(ru, "ProjectComponents"))
+                else if (SqlStrings.EqualsIgnoreCase(ru, "ProjectComponents"))
                 {
-                    result.Add(new sH("Id", "ProjectComponents", "Id"));
+                    result.Add(new ColumnLink("Id", "ProjectComponents", "Id"));
                 }
             }
-            else if (Tq.a(ru, "BoardSprints") || Tq.a(ru, "BoardIssues") || Tq.a(ru, "BoardConfiguration"))
+            else if (SqlStrings.EqualsIgnoreCase(ru, "BoardSprints") || SqlStrings.EqualsIgnoreCase(ru, "BoardIssues") || SqlStrings.EqualsIgnoreCase(ru, "BoardConfiguration"))
             {
-                result.Add(new sH("BoardId", "Boards", "Id"));
-            } else if (Tq.a(ru, "Sprints"))
+                result.Add(new ColumnLink("BoardId", "Boards", "Id"));
+            } else if (SqlStrings.EqualsIgnoreCase(ru, "Sprints"))
             {
-                result.Add(new sH("Id", "BoardSprints", "Id"));
-            }else if(Tq.a(ru, "SprintIssues"))
+                result.Add(new ColumnLink("Id", "BoardSprints", "Id"));
+            }else if(SqlStrings.EqualsIgnoreCase(ru, "SprintIssues"))
             {
-                result.Add(new sH("SprintId", "Sprints", "Id"));
+                result.Add(new ColumnLink("SprintId", "Sprints", "Id"));
                 // SprintIssues maps SprintId both to Sprints.Id and to its own SprintId column.
-                result.Add(new sH("SprintId", "SprintIssues", "SprintId"));
+                result.Add(new ColumnLink("SprintId", "SprintIssues", "SprintId"));
             }
-            else if (Tq.a(ru, "Epics"))
+            else if (SqlStrings.EqualsIgnoreCase(ru, "Epics"))
             {
-                result.Add(new sH("BoardId", "Boards", "Id"));
-                result.Add(new sH("Id", "Epics", "Id"));
+                result.Add(new ColumnLink("BoardId", "Boards", "Id"));
+                result.Add(new ColumnLink("Id", "Epics", "Id"));
                 // Epics link to Boards by BoardId and to themselves by both Id and Key.
-                result.Add(new sH("Key", "Epics", "Key"));
+                result.Add(new ColumnLink("Key", "Epics", "Key"));
             }
-            else if (Tq.a(ru, "SecurityLevels"))
+            else if (SqlStrings.EqualsIgnoreCase(ru, "SecurityLevels"))
             {
-                result.Add(new sH("SecuritySchemeId", "SecuritySchemes", "Id"));
-                result.Add(new sH("Id", "SecurityLevels", "Id"));
+                result.Add(new ColumnLink("SecuritySchemeId", "SecuritySchemes", "Id"));
+                result.Add(new ColumnLink("Id", "SecurityLevels", "Id"));
             }
             return result;
         }

@@ -14,7 +14,7 @@ namespace bj210Q
 
 
         /// <summary>
-        /// A clause already matched by a pending requirement (compared with Tq.a) is not added
+        /// A clause already matched by a pending requirement (compared with SqlStrings.EqualsIgnoreCase) is not added
         /// again, so Requires holds each requirement once.
         /// </summary>
         public void Add(string clause)
@@ -31,7 +31,7 @@ namespace bj210Q
             // Remove fulfilled no matter what
             for (int i=0; i < Requires.Count; i++)
             {
-                if (Tq.a(fulfills, Requires[i]))
+                if (SqlStrings.EqualsIgnoreCase(fulfills, Requires[i]))
                 {
                     Requires.RemoveAt(i);
                 }
@@ -44,9 +44,9 @@ namespace bj210Q
 
         public void RecurseFulfill(string fulfills)
         {
-            // The key is passed through xak.K before lookup, so keys stored in OperatorRequires
+            // The key is passed through ClauseKeys.K before lookup, so keys stored in OperatorRequires
             // must use the same form.
-            fulfills = xak.K(fulfills);
+            fulfills = ClauseKeys.Normalize(fulfills);
             if (OperatorRequires.ContainsKey(fulfills))
             {
                 List<string> pendingFulfills = OperatorRequires[fulfills];
@@ -65,7 +65,7 @@ namespace bj210Q
         {
             foreach (string field in Requires)
             {
-                if (Tq.a(clause, field))
+                if (SqlStrings.EqualsIgnoreCase(clause, field))
                 {
                     return true;
                 }

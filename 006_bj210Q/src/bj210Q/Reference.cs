@@ -1,6 +1,6 @@
 namespace bj210Q {
     
-    internal partial class JiraOperation : kpA {
+    internal partial class JiraOperation : RestOperation {
         
         public bool T;
         
@@ -11,93 +11,93 @@ namespace bj210Q {
         public JiraOperation() {
         }
         
-        public override void Bm(kMG context) {
-            kpA.B = new string[] {
+        public override void SetUp(OperationContext context) {
+            RestOperation.B = new string[] {
                 "/json/message",
                 "/json/errorMessages/*",
                 "/json/errors/*",
                 "/json/errors/elementErrors/*/errors/*"
             };
-            kpA.cgg = new string[] { "/json/errors" };
-            base.Bm(context);
-            if (!Vo.Sz(cgk.Cx("user")) && !Vo.Sz(cgk.Cx("password"))) {
-                cgk.wB("api_key", Vo.id(cgk.Cx("user") + ":" + cgk.Cx("password")));
+            RestOperation.cgg = new string[] { "/json/errors" };
+            base.SetUp(context);
+            if (!StringUtil.IsNullOrEmpty(Settings.GetValue("user")) && !StringUtil.IsNullOrEmpty(Settings.GetValue("password"))) {
+                Settings.SetValue("api_key", StringUtil.ToBase64(Settings.GetValue("user") + ":" + Settings.GetValue("password")));
             }
-            useOAuth2 = (Vo.ao(cgk.Cx("AuthScheme"), "OAUTH") || Vo.ao(cgk.Cx("AuthScheme"), "AUTO")) && Vo.ao(cgk.Cx("OAuthVersion"), "2.0");
-            string operationName = context.CQ("operationName");
-            bool isOAuthOperation = Vo.ao(operationName, "GetOAuthAccessToken") || Vo.ao(operationName, "GetOAuthAuthorizationURL") || Vo.ao(operationName, "RefreshOAuthAccessToken");
-            N = useOAuth2 && !isOAuthOperation ? "https://api.atlassian.com/ex/jira/" + xFV.P(context, cgk, cgk.Cx("token")) : cgk.Cx("url");
-            if (cgj != null && !cgj.IsStoredProcedure() && base.s != null) {
-                ((xAM)base.s).LA(GetTimezone(cgi, cgk, N));
+            useOAuth2 = (StringUtil.EqualsIgnoreCase(Settings.GetValue("AuthScheme"), "OAUTH") || StringUtil.EqualsIgnoreCase(Settings.GetValue("AuthScheme"), "AUTO")) && StringUtil.EqualsIgnoreCase(Settings.GetValue("OAuthVersion"), "2.0");
+            string operationName = context.GetSetting("operationName");
+            bool isOAuthOperation = StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAccessToken") || StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAuthorizationURL") || StringUtil.EqualsIgnoreCase(operationName, "RefreshOAuthAccessToken");
+            BaseUrl = useOAuth2 && !isOAuthOperation ? "https://api.atlassian.com/ex/jira/" + GetOAuth2AccessTokenStep.GetCloudId(context, Settings, Settings.GetValue("token")) : Settings.GetValue("url");
+            if (Query != null && !Query.IsStoredProcedure() && base.Builder != null) {
+                ((JqlQueryBuilder)base.Builder).LA(GetTimezone(Context, Settings, BaseUrl));
             }
-            N += GetApiPath(E);
-            cgk.wB("TableName", E);
-            cgk.wB("BaseApiUrl", N);
-            T = Vo.aw(cgk.Cx("IsCloudInstance"), false);
+            BaseUrl += GetApiPath(TableName);
+            Settings.SetValue("TableName", TableName);
+            Settings.SetValue("BaseApiUrl", BaseUrl);
+            T = StringUtil.ToBool(Settings.GetValue("IsCloudInstance"), false);
         }
         
-        public override void BA() {
-            cgn = new xAL();
-            this.U = new kZL();
-            base.s = new xAM();
+        public override void CreateHandlers() {
+            Handler = new JiraRequestStep();
+            this.TableSetup = new kZL();
+            base.Builder = new JqlQueryBuilder();
         }
         
         public override void Be() {
             base.Be();
-            tableInfo = ic.t(cgi, E, true);
-            if (Vo.Sz(cgk.Cx("RepeatElement")) && !Vo.Sz(tableInfo.GetExtraInfo("RepeatElement"))) {
-                cgk.wB("RepeatElement", tableInfo.GetExtraInfo("RepeatElement"));
+            tableInfo = OperationHelpers.GetTable(Context, TableName, true);
+            if (StringUtil.IsNullOrEmpty(Settings.GetValue("RepeatElement")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("RepeatElement"))) {
+                Settings.SetValue("RepeatElement", tableInfo.GetExtraInfo("RepeatElement"));
             }
-            if (Vo.Sz(cgk.Cx("SubRepeatElement")) && !Vo.Sz(tableInfo.GetExtraInfo("SubRepeatElement"))) {
-                cgk.wB("SubRepeatElement", tableInfo.GetExtraInfo("SubRepeatElement"));
+            if (StringUtil.IsNullOrEmpty(Settings.GetValue("SubRepeatElement")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("SubRepeatElement"))) {
+                Settings.SetValue("SubRepeatElement", tableInfo.GetExtraInfo("SubRepeatElement"));
             }
-            if (Vo.Sz(cgk.Cx("IsSearch")) && !Vo.Sz(tableInfo.GetExtraInfo("IsSearch"))) {
-                cgk.wB("IsSearch", tableInfo.GetExtraInfo("IsSearch"));
+            if (StringUtil.IsNullOrEmpty(Settings.GetValue("IsSearch")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("IsSearch"))) {
+                Settings.SetValue("IsSearch", tableInfo.GetExtraInfo("IsSearch"));
             }
-            if (Vo.Sz(cgk.Cx("CloudXPath")) && !Vo.Sz(tableInfo.GetExtraInfo("CloudXPath"))) {
-                cgk.wB("CloudXPath", tableInfo.GetExtraInfo("CloudXPath"));
+            if (StringUtil.IsNullOrEmpty(Settings.GetValue("CloudXPath")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("CloudXPath"))) {
+                Settings.SetValue("CloudXPath", tableInfo.GetExtraInfo("CloudXPath"));
             }
-            if (Vo.Sz(cgk.Cx("XPath")) && !Vo.Sz(tableInfo.GetExtraInfo("XPath"))) {
-                cgk.wB("XPath", tableInfo.GetExtraInfo("XPath"));
+            if (StringUtil.IsNullOrEmpty(Settings.GetValue("XPath")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("XPath"))) {
+                Settings.SetValue("XPath", tableInfo.GetExtraInfo("XPath"));
             }
-            if (base.s != null) {
-                N = cgk.Cx("url") + GetApiPath(E);
-                T = Vo.aw(cgk.Cx("IsCloudInstance"), false);
-                ((xAM)base.s).ckm = T;
-                ((xAM)base.s).LQ(Vo.aw(cgk.Cx("notifyUsers"), true));
-                ((xAM)base.s).Ls(Vo.aw(cgk.Cx("UseDefaultOrderBy"), true));
+            if (base.Builder != null) {
+                BaseUrl = Settings.GetValue("url") + GetApiPath(TableName);
+                T = StringUtil.ToBool(Settings.GetValue("IsCloudInstance"), false);
+                ((JqlQueryBuilder)base.Builder).ckm = T;
+                ((JqlQueryBuilder)base.Builder).LQ(StringUtil.ToBool(Settings.GetValue("notifyUsers"), true));
+                ((JqlQueryBuilder)base.Builder).Ls(StringUtil.ToBool(Settings.GetValue("UseDefaultOrderBy"), true));
             }
         }
         
         protected internal override void BQ() {
             base.BQ();
-            if (cgn != null) {
-                if (Vo.ao(E, "ProjectRoles")) {
-                    cgn.E(typeof(xAr), kDM.sY.Custom);
-                } else if (Vo.ao(E, "Issues")) {
-                    cgn.E(typeof(kZZ), kDM.sY.Custom);
-                } else if (Vo.ao(E, "IssueCustomFields")) {
-                    cgn.E(typeof(xAx), kDM.sY.Custom);
+            if (Handler != null) {
+                if (StringUtil.EqualsIgnoreCase(TableName, "ProjectRoles")) {
+                    Handler.E(typeof(ProjectRolesHandler), RowHandlerKinds.sY.Custom);
+                } else if (StringUtil.EqualsIgnoreCase(TableName, "Issues")) {
+                    Handler.E(typeof(kZZ), RowHandlerKinds.sY.Custom);
+                } else if (StringUtil.EqualsIgnoreCase(TableName, "IssueCustomFields")) {
+                    Handler.E(typeof(xAx), RowHandlerKinds.sY.Custom);
                 }
             }
         }
         
-        public string I(FMq<xAM.sj> fields, string tableName, bool skipSubTask, bool useDocumentFormat, kMG context) {
-            kZ json = new kZ();
+        public string I(FMq<JqlQueryBuilder.sj> fields, string tableName, bool skipSubTask, bool useDocumentFormat, OperationContext context) {
+            JsonPathDocument json = new JsonPathDocument();
             for (int index = 0; index < fields.wT(); index++) {
-                xAM.sj field = fields.QG(index);
-                if (Vo.aw(field.s.GetExtraInfo("other:readonly"), false)) {
-                    throw xFA.s("", "Column {0} is readonly.", new object[] { field.s.GetColumnName() });
+                JqlQueryBuilder.sj field = fields.QG(index);
+                if (StringUtil.ToBool(field.s.GetExtraInfo("other:readonly"), false)) {
+                    throw ErrorFactory.Create("", "Column {0} is readonly.", new object[] { field.s.GetColumnName() });
                 }
-                string relativePath = Vo.Sz(field.s.GetExtraInfo("other:insertXPath")) ? field.s.GetExtraInfo("other:relativexpath") : field.s.GetExtraInfo("other:insertXPath");
-                if (Vo.Sz(relativePath)) {
-                    relativePath = Vo.SP(field.s.GetColumnName());
+                string relativePath = StringUtil.IsNullOrEmpty(field.s.GetExtraInfo("other:insertXPath")) ? field.s.GetExtraInfo("other:relativexpath") : field.s.GetExtraInfo("other:insertXPath");
+                if (StringUtil.IsNullOrEmpty(relativePath)) {
+                    relativePath = StringUtil.LowerFirst(field.s.GetColumnName());
                 }
                 string target = "/JSON/" + relativePath;
-                if (useDocumentFormat && T && Vo.ao(E, "Issues")) {
-                    if (Vo.ao(field.s.GetColumnName(), "Description") || Vo.ao(field.s.GetColumnName(), "Environment")) {
+                if (useDocumentFormat && T && StringUtil.EqualsIgnoreCase(TableName, "Issues")) {
+                    if (StringUtil.EqualsIgnoreCase(field.s.GetColumnName(), "Description") || StringUtil.EqualsIgnoreCase(field.s.GetColumnName(), "Environment")) {
                         AddDocumentField(json, field.s.GetColumnName().ToLower(), field.G);
-                    } else if (Vo.ao(field.s.GetExtraInfo("other:customFieldType"), "textarea")) {
+                    } else if (StringUtil.EqualsIgnoreCase(field.s.GetExtraInfo("other:customFieldType"), "textarea")) {
                         AddDocumentField(json, field.s.GetExtraInfo("other:urlname"), field.G);
                     }
                 }
@@ -106,87 +106,87 @@ namespace bj210Q {
                 Kz fieldType = a(customFieldType);
                 if (fieldType != Kz.None) {
                     if (fieldType == Kz.MultiGroupPicker || fieldType == Kz.MultiUserPicker) {
-                        if (Vo.Sz(field.G)) {
-                            json.v(target, null, kU<kW>.T);
+                        if (StringUtil.IsNullOrEmpty(field.G)) {
+                            json.v(target, null, JsonTypeCodes<kW>.String);
                             continue;
                         }
                         target += "[0]/name";
                     } else if (fieldType == Kz.Sprint) {
                         dataType = 11;
                     } else if (fieldType == Kz.MultiSelect || fieldType == Kz.MultiCheckboxes) {
-                        if (!Vo.Sz(field.G)) {
-                            string[] values = Vo.bs(field.G, true, ",");
+                        if (!StringUtil.IsNullOrEmpty(field.G)) {
+                            string[] values = StringUtil.Split(field.G, true, ",");
                             for (int i = 0; i < values.Length; i++) {
-                                json.v(target + "[" + i + "]/value", values[i], ic.MR(dataType, kU<kW>.T));
+                                json.v(target + "[" + i + "]/value", values[i], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String));
                             }
                         } else {
-                            json.v(target, null, kU<kW>.T);
+                            json.v(target, null, JsonTypeCodes<kW>.String);
                         }
                         continue;
                     } else if (fieldType == Kz.CascadingSelect) {
-                        if (!Vo.Sz(field.G)) {
-                            string[] options = Vo.bs(field.G, false, "->");
-                            if (options.Length > 0 && Vo.Sz(options[0])) {
-                                throw xFA.s("", "No parent option selected for column '{0}'", new object[] { field.s.GetColumnName() });
+                        if (!StringUtil.IsNullOrEmpty(field.G)) {
+                            string[] options = StringUtil.Split(field.G, false, "->");
+                            if (options.Length > 0 && StringUtil.IsNullOrEmpty(options[0])) {
+                                throw ErrorFactory.Create("", "No parent option selected for column '{0}'", new object[] { field.s.GetColumnName() });
                             }
-                            json.v(target + "/value", options[0], ic.MR(dataType, kU<kW>.T));
-                            if (options.Length > 1 && !Vo.Sz(options[1])) {
-                                json.v(target + "/child/value", options[1], ic.MR(dataType, kU<kW>.T));
+                            json.v(target + "/value", options[0], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String));
+                            if (options.Length > 1 && !StringUtil.IsNullOrEmpty(options[1])) {
+                                json.v(target + "/child/value", options[1], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String));
                             }
                         } else {
-                            json.v(target, null, kU<kW>.T);
+                            json.v(target, null, JsonTypeCodes<kW>.String);
                         }
                         continue;
                     } else if (fieldType == Kz.Labels) {
-                        if (!Vo.Sz(field.G)) {
-                            string[] labels = Vo.bs(field.G, true, ",");
+                        if (!StringUtil.IsNullOrEmpty(field.G)) {
+                            string[] labels = StringUtil.Split(field.G, true, ",");
                             for (int i = 0; i < labels.Length; i++) {
-                                json.v(target + "[" + i + "]", labels[i], ic.MR(dataType, kU<kW>.T));
+                                json.v(target + "[" + i + "]", labels[i], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String));
                             }
                         } else {
-                            json.v(target + "[0]", "", kU<kW>.T);
+                            json.v(target + "[0]", "", JsonTypeCodes<kW>.String);
                         }
                         continue;
                     } else if (fieldType == Kz.RadioButtons || fieldType == Kz.Select) {
-                        if (Vo.Sz(field.G)) {
-                            json.v(target, null, kU<kW>.T);
+                        if (StringUtil.IsNullOrEmpty(field.G)) {
+                            json.v(target, null, JsonTypeCodes<kW>.String);
                             continue;
                         }
                         target += "/value";
                     }
                 } else {
-                    if (!Vo.Sz(field.s.GetExtraInfo("other:insertField")) && Vo.ao("issues", tableName)) {
+                    if (!StringUtil.IsNullOrEmpty(field.s.GetExtraInfo("other:insertField")) && StringUtil.EqualsIgnoreCase("issues", tableName)) {
                         string insertField = field.s.GetExtraInfo("other:insertField");
                         target = "/JSON/update/" + insertField + "[0]";
-                        json.v(target, field.G, ic.MF("aggregate", kU<kW>.T));
+                        json.v(target, field.G, OperationHelpers.JsonTypeOfName("aggregate", JsonTypeCodes<kW>.String));
                         continue;
                     }
-                    if (Vo.ao("Issues", tableName) && Vo.ao(field.s.GetColumnName(), "Labels")) {
-                        string[] labels = Vo.bs(field.G, true, ",");
+                    if (StringUtil.EqualsIgnoreCase("Issues", tableName) && StringUtil.EqualsIgnoreCase(field.s.GetColumnName(), "Labels")) {
+                        string[] labels = StringUtil.Split(field.G, true, ",");
                         if (labels != null) {
                             for (int i = 0; i < labels.Length; i++) {
-                                json.v(target + "[" + i + "]", labels[i], ic.MR(dataType, kU<kW>.T));
+                                json.v(target + "[" + i + "]", labels[i], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String));
                             }
                         }
                         continue;
                     }
-                    if (Vo.ao("IssueTypes", tableName) && Vo.ao(field.s.GetColumnName(), "SubTask")) {
-                        if (!skipSubTask && Vo.aw(field.G, false)) {
+                    if (StringUtil.EqualsIgnoreCase("IssueTypes", tableName) && StringUtil.EqualsIgnoreCase(field.s.GetColumnName(), "SubTask")) {
+                        if (!skipSubTask && StringUtil.ToBool(field.G, false)) {
                             field.G = "subtask";
-                            json.v(target, field.G, kU<kW>.T);
+                            json.v(target, field.G, JsonTypeCodes<kW>.String);
                         }
                         continue;
                     }
                 }
-                int valueType = ic.MR(dataType, kU<kW>.T);
-                if (!Vo.Sz(field.s.GetExtraInfo("other:aggregate"))) {
-                    valueType = kU<kW>.a;
-                    if (!Vo.Sz(customFieldType)) {
-                        kS parser = new kS(context);
+                int valueType = OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String);
+                if (!StringUtil.IsNullOrEmpty(field.s.GetExtraInfo("other:aggregate"))) {
+                    valueType = JsonTypeCodes<kW>.a;
+                    if (!StringUtil.IsNullOrEmpty(customFieldType)) {
+                        JsonParser parser = new JsonParser(context);
                         try {
                             parser.q(field.G);
                         } catch (Eq) {
-                            valueType = ic.MR(dataType, kU<kW>.T);
+                            valueType = OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String);
                         }
                     }
                 }
@@ -195,19 +195,19 @@ namespace bj210Q {
             return json.ToString();
         }
         
-        private static string GetTimezone(kMG context, koi settings, string baseUrl) {
-            string timezone = Vo.aK((string)kDq.f(context, "Timezone"), settings.Cx("Timezone"));
-            if (Vo.Sz(timezone)) {
-                koi requestSettings = context.CQ();
-                Vo.bD(settings, requestSettings, false);
-                kDT request = new kDT();
+        private static string GetTimezone(OperationContext context, ValueRow settings, string baseUrl) {
+            string timezone = StringUtil.ValueOrDefault((string)kDq.f(context, "Timezone"), settings.GetValue("Timezone"));
+            if (StringUtil.IsNullOrEmpty(timezone)) {
+                ValueRow requestSettings = context.GetSettings();
+                StringUtil.CopyValues(settings, requestSettings, false);
+                RestRequest request = new RestRequest();
                 request.Iq(baseUrl + "/rest/api/2/myself");
                 request.b("get");
                 request.t("/json");
-                context.QR("OpSettings", request);
-                koi[] rows = context.QJ(new xAL(), requestSettings);
+                context.SetObject("OpSettings", request);
+                ValueRow[] rows = context.RunAndCollect(new JiraRequestStep(), requestSettings);
                 if (rows.Length == 1) {
-                    timezone = rows[0].Cx("Timezone");
+                    timezone = rows[0].GetValue("Timezone");
                 }
                 else {
                     timezone = "America/New_York";
@@ -218,7 +218,7 @@ namespace bj210Q {
         }
         
         private string GetApiPath(string tableName) {
-            bool isAgileTable = Vo.ao(tableName, "Boards") || Vo.ao(tableName, "Sprints") || Vo.ao(tableName, "SprintIssues") || Vo.ao(tableName, "BoardIssues") || Vo.ao(tableName, "BoardSprints") || Vo.ao(tableName, "BoardConfiguration") || Vo.ao(tableName, "Epics");
+            bool isAgileTable = StringUtil.EqualsIgnoreCase(tableName, "Boards") || StringUtil.EqualsIgnoreCase(tableName, "Sprints") || StringUtil.EqualsIgnoreCase(tableName, "SprintIssues") || StringUtil.EqualsIgnoreCase(tableName, "BoardIssues") || StringUtil.EqualsIgnoreCase(tableName, "BoardSprints") || StringUtil.EqualsIgnoreCase(tableName, "BoardConfiguration") || StringUtil.EqualsIgnoreCase(tableName, "Epics");
             string path = "/rest/";
             if (isAgileTable) {
                 path += "agile/1.0/";
@@ -229,30 +229,30 @@ namespace bj210Q {
             return path;
         }
         
-        protected internal FMq<string> BuildBulkUpdates(iG rows) {
+        protected internal FMq<string> BuildBulkUpdates(SubQueryRows rows) {
             FMq<string> batches = new FMq<string>();
-            kZ batch = new kZ();
-            iD mapping = new iD(rows, cgj.GetInsert().GetSelect().GetColumns(), cgj.GetInsert().GetColumns(), cgj.GetInsert().GetTable(), (EvdeFen.Sql.IDataConnection)W);
+            JsonPathDocument batch = new JsonPathDocument();
+            InsertSelectColumns mapping = new InsertSelectColumns(rows, Query.GetInsert().GetSelect().GetColumns(), Query.GetInsert().GetColumns(), Query.GetInsert().GetTable(), (EvdeFen.Sql.IDataConnection)Connection);
             string[] sourceNames = mapping.j;
             EvdeFen.Sql.ColumnInfo[] targetColumns = mapping.Y;
             int count = 0;
             while (rows.Au()) {
-                FMq<xAM.sj> fields = new FMq<xAM.sj>();
+                FMq<JqlQueryBuilder.sj> fields = new FMq<JqlQueryBuilder.sj>();
                 for (int i = 0; i < sourceNames.Length; i++) {
                     if (rows.uY(rows.uS(sourceNames[i])) && rows.um(rows.uS(sourceNames[i])) != null) {
-                        xAM.sj field = new xAM.sj();
+                        JqlQueryBuilder.sj field = new JqlQueryBuilder.sj();
                         field.G = rows.um(rows.uS(sourceNames[i]));
                         field.s = targetColumns[i];
                         fields.Add(field);
                     }
                 }
-                string issueJson = I(fields, E, false, true, cgi);
-                batch.v("/JSON/issueUpdates[" + count + "]", issueJson, kU<kW>.agu);
+                string issueJson = I(fields, TableName, false, true, Context);
+                batch.v("/JSON/issueUpdates[" + count + "]", issueJson, JsonTypeCodes<kW>.agu);
                 count++;
                 if (count == 50) {
                     count = 0;
                     batches.Add(batch.ToString());
-                    batch = new kZ();
+                    batch = new JsonPathDocument();
                 }
             }
             if (count != 0) {
@@ -261,24 +261,24 @@ namespace bj210Q {
             return batches;
         }
         
-        private void AddDocumentField(kZ json, string fieldName, string text) {
-            json.v("/JSON/fields/" + fieldName + "/type", "doc", kU<kW>.T);
-            json.v("/JSON/fields/" + fieldName + "/version", "1", kU<kW>.agw);
-            json.v("/JSON/fields/" + fieldName + "/content[0]/type", "paragraph", kU<kW>.T);
-            json.v("/JSON/fields/" + fieldName + "/content[0]/content[0]/type", "text", kU<kW>.T);
-            json.v("/JSON/fields/" + fieldName + "/content[0]/content[0]/text", text, kU<kW>.T);
+        private void AddDocumentField(JsonPathDocument json, string fieldName, string text) {
+            json.v("/JSON/fields/" + fieldName + "/type", "doc", JsonTypeCodes<kW>.String);
+            json.v("/JSON/fields/" + fieldName + "/version", "1", JsonTypeCodes<kW>.Number);
+            json.v("/JSON/fields/" + fieldName + "/content[0]/type", "paragraph", JsonTypeCodes<kW>.String);
+            json.v("/JSON/fields/" + fieldName + "/content[0]/content[0]/type", "text", JsonTypeCodes<kW>.String);
+            json.v("/JSON/fields/" + fieldName + "/content[0]/content[0]/text", text, JsonTypeCodes<kW>.String);
         }
         
         protected internal string GetFileName() {
-            if (!Vo.Sz(cgk.Cx("Name"))) {
-                return cgk.Cx("name");
+            if (!StringUtil.IsNullOrEmpty(Settings.GetValue("Name"))) {
+                return Settings.GetValue("name");
             }
-            string filePath = cgk.Cx("FilePath");
-            if (Vo.Sz(filePath)) {
-                throw xFA.s("500", "Column '{0}' or '{1}' is required.", new object[] { "FilePath", "Name" });
+            string filePath = Settings.GetValue("FilePath");
+            if (StringUtil.IsNullOrEmpty(filePath)) {
+                throw ErrorFactory.Create("500", "Column '{0}' or '{1}' is required.", new object[] { "FilePath", "Name" });
             }
             try {
-                return Vo.v(filePath);
+                return StringUtil.FileName(filePath);
             }
             catch (System.Exception) {
                 return filePath;
@@ -286,61 +286,61 @@ namespace bj210Q {
         }
         
         protected internal string GetRepeatXPath(bool isSingleObject, bool isSearch, string xpath) {
-            if (!Vo.Sz(xpath)) {
+            if (!StringUtil.IsNullOrEmpty(xpath)) {
                 return xpath;
             }
-            if (((xAM)base.s).g() || isSearch) {
+            if (((JqlQueryBuilder)base.Builder).g() || isSearch) {
                 return "/json/issues";
             }
             if (isSingleObject) {
                 return "/json";
             }
-            if (T && !Vo.Sz(cgk.Cx("CloudXPath"))) {
-                return cgk.Cx("CloudXPath");
+            if (T && !StringUtil.IsNullOrEmpty(Settings.GetValue("CloudXPath"))) {
+                return Settings.GetValue("CloudXPath");
             }
-            if (!Vo.Sz(cgk.Cx("XPath"))) {
-                return cgk.Cx("XPath");
+            if (!StringUtil.IsNullOrEmpty(Settings.GetValue("XPath"))) {
+                return Settings.GetValue("XPath");
             }
             return "/json";
         }
         
-        protected internal void RegisterXPaths(FDT<string, KG> customFields, string repeatXPath) {
-            kpA.j(cgk, "__total", "/json/total");
-            kpA.j(cgk, "__isLast", "/json/isLast");
-            if (Vo.ao(E, "Audit")) {
-                kpA.j(cgk, "__startat", "/json/offset");
-                kpA.j(cgk, "__maxresults", "/json/limit");
+        protected internal void RegisterXPaths(LookupMap<string, KG> customFields, string repeatXPath) {
+            RestOperation.SetColumnPath(Settings, "__total", "/json/total");
+            RestOperation.SetColumnPath(Settings, "__isLast", "/json/isLast");
+            if (StringUtil.EqualsIgnoreCase(TableName, "Audit")) {
+                RestOperation.SetColumnPath(Settings, "__startat", "/json/offset");
+                RestOperation.SetColumnPath(Settings, "__maxresults", "/json/limit");
             } else {
-                kpA.j(cgk, "__startat", "/json/startAt");
-                kpA.j(cgk, "__maxresults", "/json/maxResults");
+                RestOperation.SetColumnPath(Settings, "__startat", "/json/startAt");
+                RestOperation.SetColumnPath(Settings, "__maxresults", "/json/maxResults");
             }
             string nestedPath = null;
-            if (Vo.ao(E, "comments")) {
+            if (StringUtil.EqualsIgnoreCase(TableName, "comments")) {
                 nestedPath = "/json/issues/fields/comment/";
-            } else if (Vo.ao(E, "issuechangelogs")) {
+            } else if (StringUtil.EqualsIgnoreCase(TableName, "issuechangelogs")) {
                 nestedPath = "/json/issues/changelog/";
-            } else if (Vo.ao(E, "worklogs")) {
+            } else if (StringUtil.EqualsIgnoreCase(TableName, "worklogs")) {
                 nestedPath = "/json/issues/fields/worklog/";
-            } else if (Vo.ao(E, "attachments")) {
+            } else if (StringUtil.EqualsIgnoreCase(TableName, "attachments")) {
                 nestedPath = "/json/issues/fields/attachment/";
             }
             if (nestedPath != null) {
-                kpA.j(cgk, "tableTotal", nestedPath + "total");
-                kpA.j(cgk, "tableMax", nestedPath + "maxResults");
+                RestOperation.SetColumnPath(Settings, "tableTotal", nestedPath + "total");
+                RestOperation.SetColumnPath(Settings, "tableMax", nestedPath + "maxResults");
             }
-            EvdeFen.Sql.ColumnInfo[] columns = base.v.f();
+            EvdeFen.Sql.ColumnInfo[] columns = base.Columns.f();
             foreach (EvdeFen.Sql.ColumnInfo column in columns) {
                 string customFieldType = column.GetExtraInfo("other:customFieldType");
-                if (!Vo.Sz(customFieldType) && column.GetExtraInfo("other:aggregate") == null) {
-                    string key = Vo.bm(column.GetExtraInfo("other:relativexpath"), "/", "_");
+                if (!StringUtil.IsNullOrEmpty(customFieldType) && column.GetExtraInfo("other:aggregate") == null) {
+                    string key = StringUtil.Replace(column.GetExtraInfo("other:relativexpath"), "/", "_");
                     KG customField = new KG(column.GetColumnName(), customFieldType, key);
-                    customFields.Ad(key, customField);
+                    customFields.Put(key, customField);
                 } else {
                     string relativePath = column.GetExtraInfo("other:relativexpath");
-                    if (!Vo.Sz(relativePath)) {
-                        kpA.j(cgk, column.GetColumnName(), repeatXPath + "/" + relativePath);
-                    } else if (!Vo.Sz(column.GetExtraInfo("other:absolutexpath"))) {
-                        kpA.j(cgk, column.GetColumnName(), column.GetExtraInfo("other:absolutexpath"));
+                    if (!StringUtil.IsNullOrEmpty(relativePath)) {
+                        RestOperation.SetColumnPath(Settings, column.GetColumnName(), repeatXPath + "/" + relativePath);
+                    } else if (!StringUtil.IsNullOrEmpty(column.GetExtraInfo("other:absolutexpath"))) {
+                        RestOperation.SetColumnPath(Settings, column.GetColumnName(), column.GetExtraInfo("other:absolutexpath"));
                     }
                 }
             }
@@ -400,13 +400,13 @@ namespace bj210Q {
         }
     }
     
-    internal abstract class JiraDeleteOperation : JiraOperation, kpk, nk, JE {
+    internal abstract class JiraDeleteOperation : JiraOperation, kpk, nk, IOperationStep {
         
-        protected internal rA subConnection;
+        protected internal SubConnection subConnection;
         
         protected internal string selectTableName;
         
-        protected internal kqJ<koi> deletedRows = new kqJ<koi>();
+        protected internal kqJ<ValueRow> deletedRows = new kqJ<ValueRow>();
         
         protected internal EvdeFen.Sql.ColumnInfo[] resultColumns = null;
         
@@ -417,92 +417,92 @@ namespace bj210Q {
         
         public abstract void Bk();
         
-        public virtual void uZ(kMG context) {
+        public virtual void RunStep(OperationContext context) {
             this.BL(context);
             Bw();
         }
         
-        public virtual void BL(kMG context) {
-            Bm(context);
-            cgm = "delete";
-            ((kpA)this).a = "/";
+        public virtual void BL(OperationContext context) {
+            SetUp(context);
+            Method = "delete";
+            this.RepeatPath = "/";
         }
         
         public virtual void Bw() {
-            if (cgj.GetDelete().GetSelect() != null) {
-                selectTableName = cgj.GetDelete().GetSelect().GetTableName();
-                subConnection = W.uB();
-                iG rows;
+            if (Query.GetDelete().GetSelect() != null) {
+                selectTableName = Query.GetDelete().GetSelect().GetTableName();
+                subConnection = Connection.CreateSubConnection();
+                SubQueryRows rows;
                 try {
-                    rows = Vo.Sz(selectTableName) ? null : subConnection.v(new EvdeFen.Sql.SqlTable(selectTableName));
+                    rows = StringUtil.IsNullOrEmpty(selectTableName) ? null : subConnection.ReadTempTable(new EvdeFen.Sql.SqlTable(selectTableName));
                 }
                 catch (System.Exception ex) {
-                    throw new MJ(kSM.q(ex));
+                    throw new MJ(ExceptionText.GetMessage(ex));
                 }
                 this.BF(rows);
             }
             else {
                 this.Bk();
             }
-            if (cgn != null) {
-                Y.Iq(cgl);
-                Y.t(((kpA)this).a);
-                Y.b(cgm);
-                y((JE)cgn, cgk, (nk)this, Y);
+            if (Handler != null) {
+                Request.Iq(Url);
+                Request.t(this.RepeatPath);
+                Request.b(Method);
+                y((IOperationStep)Handler, Settings, (nk)this, Request);
             }
             if (subConnection != null) {
-                ic.Aj(resultColumns, subConnection, deletedRows);
-            } else if (this.F.wT() > 0) {
-                kDp.v(cgi, this.F.wT());
-                kDp.b(cgi, this.F);
+                OperationHelpers.Aj(resultColumns, subConnection, deletedRows);
+            } else if (this.Rows.wT() > 0) {
+                ChangeResult.SetRowsAffected(Context, this.Rows.wT());
+                ChangeResult.AddRows(Context, this.Rows);
             } else if (hasAffectedRow) {
-                kDp.v(cgi, 1);
+                ChangeResult.SetRowsAffected(Context, 1);
             }
         }
         
-        public virtual void BF(iG rows) {
+        public virtual void BF(SubQueryRows rows) {
             throw new Eq("Generic Delete", "You must override this method.");
         }
         
-        public virtual void Bx(koi row) {
+        public virtual void Bx(ValueRow row) {
             throw new Eq("Generic Delete", "You must override this method.");
         }
         
-        public virtual void AB(koi row) {
+        public virtual void OnRequestRow(ValueRow row) {
             if (subConnection != null) {
                 this.Bx(row);
             } else {
-                this.BJ(row);
+                this.OnRow(row);
             }
         }
         
-        public virtual void BJ(koi row) {
-            cgi.Cw();
+        public virtual void OnRow(ValueRow row) {
+            Context.PushRow();
         }
         
-        public string Ax() {
+        public string GetResultName() {
             return null;
         }
     }
     
-    internal abstract class JiraActionOperation : JiraOperation, JE {
+    internal abstract class JiraActionOperation : JiraOperation, IOperationStep {
         
         protected JiraActionOperation() {
         }
         
-        public virtual void uZ(kMG context) {
-            Bm(context);
+        public virtual void RunStep(OperationContext context) {
+            SetUp(context);
             q();
-            ic.K(context, new FDT<string, koU>(), new object());
+            OperationHelpers.K(context, new LookupMap<string, koU>(), new object());
         }
         
-        public override void BA() {
+        public override void CreateHandlers() {
         }
         
         public virtual void q() {
         }
         
-        public string Ax() {
+        public string GetResultName() {
             return "";
         }
     }

@@ -30,7 +30,7 @@ namespace bj210Q {
         /// The tables with a script of their own (TableName.rsd; the *Internal.rsd files hold the
         /// columns of tables listed by name): views when the script only reads (a GET block alone).
         /// </summary>
-        public static IEnumerable<kpi> Tables(bool views) {
+        public static IEnumerable<ListedTable> Tables(bool views) {
             if (!Directory.Exists(Folder())) {
                 yield break;
             }
@@ -39,11 +39,11 @@ namespace bj210Q {
                     continue;
                 }
                 var doc = XDocument.Load(path);
-                bool readOnly = doc.Root.Elements().Where(e => e.Name.LocalName == "script").All(e => Vo.ao((string)e.Attribute("method"), "GET"));
+                bool readOnly = doc.Root.Elements().Where(e => e.Name.LocalName == "script").All(e => StringUtil.EqualsIgnoreCase((string)e.Attribute("method"), "GET"));
                 if (readOnly != views) {
                     continue;
                 }
-                var table = new kpi(Path.GetFileNameWithoutExtension(path));
+                var table = new ListedTable(Path.GetFileNameWithoutExtension(path));
                 var info = doc.Root.Elements().FirstOrDefault(e => e.Name.LocalName == "info");
                 table.SV(info == null ? null : (string)info.Attribute("desc"));
                 yield return table;
@@ -64,14 +64,14 @@ namespace bj210Q {
                 yield break;
             }
             var doc = XDocument.Load(PathOf(fileName));
-            foreach (var block in doc.Root.Elements().Where(e => e.Name.LocalName == "script" && Vo.ao((string)e.Attribute("method"), method))) {
+            foreach (var block in doc.Root.Elements().Where(e => e.Name.LocalName == "script" && StringUtil.EqualsIgnoreCase((string)e.Attribute("method"), method))) {
                 foreach (var set in block.Elements().Where(e => e.Name.LocalName == "set")) {
                     yield return new KeyValuePair<string, string>((string)set.Attribute("attr"), (string)set.Attribute("value"));
                 }
             }
         }
 
-        public static IEnumerable<kpV> Columns(string fileName) {
+        public static IEnumerable<ListedColumn> Columns(string fileName) {
             string path = PathOf(fileName);
             if (!File.Exists(path)) {
                 throw new Eq("500", "The table script '" + fileName + "' was not found.");
@@ -79,9 +79,9 @@ namespace bj210Q {
             XNamespace other = "http://apiscript.com/other?v1";
             var doc = XDocument.Load(path);
             foreach (var attr in doc.Descendants().Where(e => e.Name.LocalName == "attr")) {
-                var column = new kpV((string)attr.Attribute("name"));
+                var column = new ListedColumn((string)attr.Attribute("name"));
                 column.A = (string)attr.Attributes().FirstOrDefault(a => a.Name.LocalName == "type" && a.Name.Namespace != XNamespace.None) ?? "string";
-                column.cgs = Vo.aw((string)attr.Attribute("readonly"), false);
+                column.cgs = StringUtil.ToBool((string)attr.Attribute("readonly"), false);
                 foreach (var a in attr.Attributes()) {
                     if (a.Name.Namespace == other) {
                         column.t("other:" + a.Name.LocalName, a.Value);

@@ -38,7 +38,7 @@ namespace bj210Q
             // order.
             string leftName = left.j().ToLower();
             string rightName = right.j().ToLower();
-            return Vo.Gj(leftName, rightName);
+            return StringUtil.CompareOrdinal(leftName, rightName);
         }
         
         public string j() {
@@ -91,18 +91,18 @@ namespace bj210Q
     {
     }
     
-    class kZL : kBL
+    class kZL : TableSettings
     {
-        private xFE helper;
+        private PagingSetup helper;
     
         /// <summary>
         /// Base setup runs before the helper is created, and the helper's two setup calls run
         /// before the options below are registered.
         /// </summary>
-        public override void uQ(kMG context, IDataConnection connection, koi settings) {
+        public override void uQ(OperationContext context, IDataConnection connection, ValueRow settings) {
         
             this.P(context, connection, settings);
-            helper = new xFE(context, connection, settings);
+            helper = new PagingSetup(context, connection, settings);
             helper.U();
             helper.r();
             this.b("notifyUsers", false);
@@ -114,74 +114,74 @@ namespace bj210Q
         
             // Appends JSESSIONID to the existing lists instead of replacing them; with an empty
             // list the value starts with a leading comma.
-            string responseAttributes = Vo.aK(settings.Cx("sensitiveresponseattributes"), "");
-            settings.wB("sensitiveresponseattributes", responseAttributes + ",JSESSIONID");
+            string responseAttributes = StringUtil.ValueOrDefault(settings.GetValue("sensitiveresponseattributes"), "");
+            settings.SetValue("sensitiveresponseattributes", responseAttributes + ",JSESSIONID");
         
-            string urlParams = Vo.aK(settings.Cx("sensitiveurlparams"), "");
-            settings.wB("sensitiveurlparams", urlParams + ",JSESSIONID");
+            string urlParams = StringUtil.ValueOrDefault(settings.GetValue("sensitiveurlparams"), "");
+            settings.SetValue("sensitiveurlparams", urlParams + ",JSESSIONID");
         }
     }
     
-    class kZZ : kGH
+    class kZZ : ReplyRowHandler
     {
-        private FDT<string, kpF.KG> customFieldTypes;
+        private LookupMap<string, TableOperation.KG> customFieldTypes;
     
         /// <summary>
         /// SN must run before ST; ST dereferences this map without a null check.
         /// </summary>
-        public override void SN(kMG context) {
+        public override void SN(OperationContext context) {
         
-            customFieldTypes = (FDT<string, kpF.KG>)context.CC("CustomFieldsType");
+            customFieldTypes = (LookupMap<string, TableOperation.KG>)context.GetObject("CustomFieldsType");
         }
         
         /// <summary>
         /// Fills each custom-field column of the row from the raw keys the row already holds, as
         /// described by the "CustomFieldsType" map loaded in SN.
         /// </summary>
-        public override void ST(koi row) {
+        public override void ST(ValueRow row) {
         
-            kqn keys = customFieldTypes.f();
+            kqn keys = customFieldTypes.GetKeys();
         
             while(keys.BV()) {
             
                 string key = (string)keys.Bo();
-                string columnName = customFieldTypes.b(key).F;
-                kpF.KG fieldType = customFieldTypes.b(key);
+                string columnName = customFieldTypes.Get(key).F;
+                TableOperation.KG fieldType = customFieldTypes.Get(key);
                 string value = this.ReadValue(fieldType, row);
             
                 // Empty values are not written, so any value the row already holds under that
                 // column name is kept.
-                if(!Vo.Sz(value)) {
+                if(!StringUtil.IsNullOrEmpty(value)) {
                 
-                    row.wB(columnName, value);
+                    row.SetValue(columnName, value);
                 }
             }
         }
         
-        private string ReadValue(kpF.KG field, koi row) {
+        private string ReadValue(TableOperation.KG field, ValueRow row) {
         
-            kcq result = new kcq();
+            TextBuilder result = new TextBuilder();
         
-            if(field.Q == kpF.Kz.CASCADING_SELECT) {
+            if(field.Q == TableOperation.Kz.CASCADING_SELECT) {
             
                 string key = field.A + "_value";
             
                 // The child value is only looked up when a parent value key exists; a child
                 // without a parent is never read.
-                if(row.CJ(key) != 0) {
+                if(row.CountOf(key) != 0) {
                 
-                    if(row.Cx(key) != null) {
+                    if(row.GetValue(key) != null) {
                     
-                        result.BT(row.Cx(key));
+                        result.BT(row.GetValue(key));
                     }
                 
                     key = field.A + "_child_value";
                 
-                    if(row.CJ(key) != 0) {
+                    if(row.CountOf(key) != 0) {
                     
-                        string child = row.Cx(key);
+                        string child = row.GetValue(key);
                     
-                        if(!Vo.Sz(child)) {
+                        if(!StringUtil.IsNullOrEmpty(child)) {
                         
                             // Parent and child are joined as "parent->child"; when only the child
                             // is present the result starts with "->".
@@ -194,7 +194,7 @@ namespace bj210Q
                 // With no underscore LastIndexOf returns -1, so the insertion point becomes 0 and
                 // the placeholder lands at the start of the name.
                 int lastUnderscore = field.A.LastIndexOf("_");
-                kcq indexedName = new kcq(field.A);
+                TextBuilder indexedName = new TextBuilder(field.A);
                 indexedName.wx(lastUnderscore + 1, "{0}_");
                 // The "{0}" placeholders are filled with a running index below, so candidates
                 // cover both plain keys and indexed keys; e.g. "customfield_10_x" with the index
@@ -208,9 +208,9 @@ namespace bj210Q
                 for(int i = 0; i < candidates.Length; i++) {
                     string candidate = candidates[i];
                 
-                    if(row.Cx(candidate) != null) {
+                    if(row.GetValue(candidate) != null) {
                     
-                        result.BT(row.Cx(candidate));
+                        result.BT(row.GetValue(candidate));
                     
                         break;
                     }
@@ -219,10 +219,10 @@ namespace bj210Q
                     // a gap (0, 1, 3) drops every item after the gap.
                     int index = 0;
                 
-                    while(row.CJ(Vo.GE(candidate, new string[] { index + "" })) != 0) {
+                    while(row.CountOf(StringUtil.Format(candidate, new string[] { index + "" })) != 0) {
                     
-                        string itemKey = Vo.GE(candidate, new string[] { index + "" });
-                        string item = row.Cx(itemKey);
+                        string itemKey = StringUtil.Format(candidate, new string[] { index + "" });
+                        string item = row.GetValue(itemKey);
                         // Multiple indexed items are joined with commas and no trailing separator,
                         // e.g. items "a", "b", "c" become "a,b,c".
                         result.BT((index == 0 ? item : "," + item));
@@ -241,112 +241,112 @@ namespace bj210Q
         }
     }
     
-    class xAA : kpx
+    class DeleteOperation : DeleteOperationBase
     {
         public override void Bk() {
         
-            ((kpA)this).s.t();
-            // The statement must be built by t() before n() is read, since the URL suffix comes
+            this.Builder.Build();
+            // The statement must be built by Build() before GetPath() is read, since the URL suffix comes
             // from the built statement.
-            this.cgl = this.N + ((kpA)this).s.n();
-            this.cgk.wB("postdata", this.I(((xAM)((kpA)this).s).ckl, this.E, false, false, this.cgi));
+            this.Url = this.BaseUrl + this.Builder.GetPath();
+            this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)this.Builder).ckl, this.TableName, false, false, this.Context));
             this.I = true;
         }
     }
     
-    class xAF : kpF, JE
+    class StoredProcedureOperation : TableOperation, IOperationStep
     {
-        public void uZ(kMG context) {
+        public void RunStep(OperationContext context) {
         
-            this.Bm(context);
-            this.cgk.wB("IsStoredProcedure", "true");
+            this.SetUp(context);
+            this.Settings.SetValue("IsStoredProcedure", "true");
             // Routes a stored-procedure name to its handler; an unrecognised name falls through
             // every branch and no handler is queued.
-            string operationName = context.CQ("operationName");
-            this.W.E(context.CQ("constraintType"), operationName);
+            string operationName = context.GetSetting("operationName");
+            this.Connection.SetProcedure(context.GetSetting("constraintType"), operationName);
         
-            if(Vo.ao(operationName, "ChangeIssueStatus")) {
+            if(StringUtil.EqualsIgnoreCase(operationName, "ChangeIssueStatus")) {
             
-                context.QF(new xAp(), this.cgk);
-            } else if(Vo.ao(operationName, "GetOAuthAccessToken")) {
+                context.RunAndPush(new ChangeIssueStatusOperation(), this.Settings);
+            } else if(StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAccessToken")) {
             
                 // Each OAuth operation picks between two handlers on this.k; the same flag also
                 // adds the audience and prompt parameters for the authorization URL.
-                if(this.k) {
+                if(this.UseOAuth2) {
                 
-                    context.QF(new xFV(), this.cgk);
+                    context.RunAndPush(new GetOAuth2AccessTokenStep(), this.Settings);
                 } else {
                 
-                    context.QF(new xFM(), this.cgk);
+                    context.RunAndPush(new GetOAuth1AccessTokenStep(), this.Settings);
                 }
-            } else if(Vo.ao(operationName, "GetOAuthAuthorizationURL")) {
+            } else if(StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAuthorizationURL")) {
             
-                if(this.k) {
+                if(this.UseOAuth2) {
                 
-                    this.cgk.wB("param:audience", "api.atlassian.com");
-                    this.cgk.wB("param:prompt", "consent");
-                    context.QF(new kDS(), this.cgk);
+                    this.Settings.SetValue("param:audience", "api.atlassian.com");
+                    this.Settings.SetValue("param:prompt", "consent");
+                    context.RunAndPush(new GetOAuth2AuthorizationUrlStep(), this.Settings);
                 } else {
                 
-                    context.QF(new xFH(), this.cgk);
+                    context.RunAndPush(new GetOAuth1AuthorizationUrlStep(), this.Settings);
                 }
-            } else if(Vo.ao(operationName, "RefreshOAuthAccessToken")) {
+            } else if(StringUtil.EqualsIgnoreCase(operationName, "RefreshOAuthAccessToken")) {
             
-                if(this.k) {
+                if(this.UseOAuth2) {
                 
-                    context.QF(new kDD(), this.cgk);
+                    context.RunAndPush(new RefreshOAuth2AccessTokenStep(), this.Settings);
                 } else {
                 
-                    context.QF(new xFo(), this.cgk);
+                    context.RunAndPush(new RefreshOAuth1AccessTokenStep(), this.Settings);
                 }
-            } else if(Vo.ao(operationName, "DownloadAttachment")) {
+            } else if(StringUtil.EqualsIgnoreCase(operationName, "DownloadAttachment")) {
             
                 // Attachment transfers clear the error-message encoding option before their
                 // handler is queued.
-                this.cgk.wB("errormessageencoding", null);
-                context.QF(new xAG(), this.cgk);
-            } else if(Vo.ao(operationName, "UploadAttachment")) {
+                this.Settings.SetValue("errormessageencoding", null);
+                context.RunAndPush(new DownloadAttachmentOperation(), this.Settings);
+            } else if(StringUtil.EqualsIgnoreCase(operationName, "UploadAttachment")) {
             
-                this.cgk.wB("errormessageencoding", null);
-                context.QF(new xAn(), this.cgk);
-            } else if(Vo.ao(operationName, "CreateCustomField")) {
+                this.Settings.SetValue("errormessageencoding", null);
+                context.RunAndPush(new UploadAttachmentOperation(), this.Settings);
+            } else if(StringUtil.EqualsIgnoreCase(operationName, "CreateCustomField")) {
             
-                context.QF(new xAD(), this.cgk);
-            } else if(Vo.ao(operationName, "SelectTimeTrackingProvider")) {
+                context.RunAndPush(new CreateCustomFieldOperation(), this.Settings);
+            } else if(StringUtil.EqualsIgnoreCase(operationName, "SelectTimeTrackingProvider")) {
             
-                context.QF(new xFF(), this.cgk);
-            } else if(Vo.ao(operationName, "SetTimeTrackingSettings")) {
+                context.RunAndPush(new SelectTimeTrackingProviderStep(), this.Settings);
+            } else if(StringUtil.EqualsIgnoreCase(operationName, "SetTimeTrackingSettings")) {
             
-                context.QF(new xFk(), this.cgk);
-            } else if(Vo.ao(operationName, "GetTimeTrackingSettings")) {
+                context.RunAndPush(new SetTimeTrackingSettingsStep(), this.Settings);
+            } else if(StringUtil.EqualsIgnoreCase(operationName, "GetTimeTrackingSettings")) {
             
-                context.QF(new xAZ(), this.cgk);
+                context.RunAndPush(new GetTimeTrackingSettingsOperation(), this.Settings);
             }
         }
         
-        public string Ax() {
+        public string GetResultName() {
         
             string text = "";
             return text;
         }
     }
     
-    class xAk : kpJ
+    class InsertOperation : InsertOperationBase
     {
         public override void Bk() {
         
             // Uploads to Attachments switch to the UPLOAD method and carry the file columns as
             // options rather than as post body fields.
-            if(Vo.ao(((kpA)this).E, "Attachments")) {
+            if(StringUtil.EqualsIgnoreCase(this.TableName, "Attachments")) {
             
-                this.cgm = "UPLOAD";
-                this.CopyAttachmentColumns(this.cgj.GetStatement().GetColumns());
-                this.cgk.wB("filename", this.q());
+                this.Method = "UPLOAD";
+                this.CopyAttachmentColumns(this.Query.GetStatement().GetColumns());
+                this.Settings.SetValue("filename", this.q());
             }
         
-            ((kpA)this).s.t();
-            this.cgl = ((kpA)this).N + ((kpA)this).s.n();
-            this.cgk.wB("postdata", this.I(((xAM)((kpA)this).s).ckl, ((kpA)this).E, false, false, this.cgi));
+            this.Builder.Build();
+            this.Url = this.BaseUrl + this.Builder.GetPath();
+            this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)this.Builder).ckl, this.TableName, false, false, this.Context));
             this.N = true;
         }
         
@@ -354,23 +354,23 @@ namespace bj210Q
         /// Issues are created in batches through the bulk endpoint; every other table is posted one
         /// row at a time.
         /// </summary>
-        public override void BF(iG rows) {
+        public override void BF(SubQueryRows rows) {
         
-            if(Vo.ao(((kpA)this).E, "Issues")) {
+            if(StringUtil.EqualsIgnoreCase(this.TableName, "Issues")) {
             
                 // Cloud instances use the v3 REST path for bulk creation, e.g. ".../rest/api/2/"
                 // becomes ".../rest/api/3/issue/bulk".
-                if(Vo.aw(this.cgk.Cx("IsCloudInstance"), false)) {
+                if(StringUtil.ToBool(this.Settings.GetValue("IsCloudInstance"), false)) {
                 
-                    this.cgl = Vo.bm(((kpA)this).N, "rest/api/2", "rest/api/3") + "issue/bulk";
+                    this.Url = StringUtil.Replace(this.BaseUrl, "rest/api/2", "rest/api/3") + "issue/bulk";
                 } else {
                 
-                    this.cgl = ((kpA)this).N + "issue/bulk";
+                    this.Url = this.BaseUrl + "issue/bulk";
                 }
             
-                this.cgk.wB("requesttype", "post");
-                this.cgk.wB("repeatelementxpath", "/json/issues");
-                this.cgk.wB("url", this.cgl);
+                this.Settings.SetValue("requesttype", "post");
+                this.Settings.SetValue("repeatelementxpath", "/json/issues");
+                this.Settings.SetValue("url", this.Url);
                 FMq<string> batches = this.K(rows);
             
                 // One request is sent per batch returned by K, each replacing the previous post
@@ -378,21 +378,21 @@ namespace bj210Q
                 foreach(var batch in batches) {
                 
                     string postData = batch;
-                    this.cgk.wB("postdata", postData);
-                    this.cgi.Hd(this.cgn, this.cgk, this);
+                    this.Settings.SetValue("postdata", postData);
+                    this.Context.Hd(this.Handler, this.Settings, this);
                 }
             
                 // Cleared after all requests so the next call does not reuse this state.
-                this.cgn = null;
+                this.Handler = null;
                 return;
             }
         
             // Source and target columns are paired by position; index i in one array must match
             // index i in the other.
-            iD mapping = new iD(rows, this.cgj.GetInsert().GetSelect().GetColumns(), this.cgj.GetInsert().GetColumns(), this.cgj.GetInsert().GetTable(), this.W);
+            InsertSelectColumns mapping = new InsertSelectColumns(rows, this.Query.GetInsert().GetSelect().GetColumns(), this.Query.GetInsert().GetColumns(), this.Query.GetInsert().GetTable(), this.Connection);
             string[] sourceColumns = mapping.j;
             EvdeFen.Sql.ColumnInfo[] targetColumns = mapping.Y;
-            this.cgk.wB("requesttype", "post");
+            this.Settings.SetValue("requesttype", "post");
         
             while(rows.Au()) {
             
@@ -411,33 +411,33 @@ namespace bj210Q
                 }
             
                 // Each Attachments row is uploaded as a single row is.
-                if(Vo.ao(((kpA)this).E, "Attachments")) {
+                if(StringUtil.EqualsIgnoreCase(this.TableName, "Attachments")) {
                 
-                    this.cgk.wB("requesttype", "UPLOAD");
+                    this.Settings.SetValue("requesttype", "UPLOAD");
                     this.CopyAttachmentColumns(columns);
-                    this.cgk.wB("filename", this.q());
+                    this.Settings.SetValue("filename", this.q());
                 }
             
-                ((xAM)((kpA)this).s).Lk(columns);
-                ((kpA)this).s.t();
-                this.cgk.wB("repeatelementxpath", ((kpA)this).a);
-                this.cgk.wB("url", ((kpA)this).N + ((kpA)this).s.n());
-                this.cgk.wB("postdata", this.I(((xAM)((kpA)this).s).ckl, ((kpA)this).E, false, false, this.cgi));
-                this.cgi.Hd(this.cgn, this.cgk, this);
+                ((JqlQueryBuilder)this.Builder).Lk(columns);
+                this.Builder.Build();
+                this.Settings.SetValue("repeatelementxpath", this.RepeatPath);
+                this.Settings.SetValue("url", this.BaseUrl + this.Builder.GetPath());
+                this.Settings.SetValue("postdata", this.I(((JqlQueryBuilder)this.Builder).ckl, this.TableName, false, false, this.Context));
+                this.Context.Hd(this.Handler, this.Settings, this);
             }
         
-            this.cgn = null;
+            this.Handler = null;
         }
         
-        public override void BJ(koi row) {
+        public override void OnRow(ValueRow row) {
         
-            this.F.Add(row);
+            this.Rows.Add(row);
         }
         
-        public override void Bx(koi row) {
+        public override void Bx(ValueRow row) {
         
             // Each row reported through here is marked successful before it is collected.
-            row.wB("Success", "true");
+            row.SetValue("Success", "true");
             E.Add((object) row);
         }
         
@@ -449,30 +449,30 @@ namespace bj210Q
             
                 // Only these three columns are copied; any other column in the statement is
                 // ignored for uploads.
-                if(Vo.ao(columnName, "Name") || Vo.ao(columnName, "FilePath") || Vo.ao(columnName, "ContentEncoded")) {
+                if(StringUtil.EqualsIgnoreCase(columnName, "Name") || StringUtil.EqualsIgnoreCase(columnName, "FilePath") || StringUtil.EqualsIgnoreCase(columnName, "ContentEncoded")) {
                 
-                    this.cgk.wB(columnName, column.GetValueExpr().Evaluate().GetValueAsString(""));
+                    this.Settings.SetValue(columnName, column.GetValueExpr().Evaluate().GetValueAsString(""));
                 }
             }
         }
     }
     
-    class xAx : kGH
+    class xAx : ReplyRowHandler
     {
-        Jn issuesTable = new Jn();
+        TableColumns issuesTable = new TableColumns();
         private bool isCustom;
     
-        public override void SN(kMG context) {
+        public override void SN(OperationContext context) {
         
-            issuesTable = ic.E(context, "Issues");
+            issuesTable = OperationHelpers.GetColumns(context, "Issues");
         }
         
         /// <summary>
         /// Remembers whether the current row is a custom field so SH and ST act on the same row.
         /// </summary>
-        public override void SG(koi row) {
+        public override void SG(ValueRow row) {
         
-            this.isCustom = Vo.aw(row.Cx("Custom"), false);
+            this.isCustom = StringUtil.ToBool(row.GetValue("Custom"), false);
         }
         
         public override bool SH() {
@@ -480,11 +480,11 @@ namespace bj210Q
             return !this.isCustom;
         }
         
-        public override void ST(koi row) {
+        public override void ST(ValueRow row) {
         
             if(this.isCustom) {
             
-                row.wB("EvdeFenName", this.FindColumnName(row));
+                row.SetValue("EvdeFenName", this.FindColumnName(row));
             }
         }
         
@@ -492,14 +492,14 @@ namespace bj210Q
         /// Finds the Issues column whose url name matches the field id; returns null when none
         /// matches.
         /// </summary>
-        private string FindColumnName(koi row) {
+        private string FindColumnName(ValueRow row) {
         
             EvdeFen.Sql.ColumnInfo[] columns = issuesTable.f();
-            string id = row.Cx("Id");
+            string id = row.GetValue("Id");
         
             foreach(EvdeFen.Sql.ColumnInfo column in columns) {
             
-                if(Vo.ao(id, column.GetExtraInfo("other:urlname"))) {
+                if(StringUtil.EqualsIgnoreCase(id, column.GetExtraInfo("other:urlname"))) {
                 
                     string columnName = column.GetColumnName();
                     return columnName;
@@ -510,17 +510,17 @@ namespace bj210Q
         }
     }
     
-    class xAE : kGH
+    class xAE : ReplyRowHandler
     {
-        private FMq<kpV> columns;
-        private FDT<string, string> handledTypes = new FDT<string, string>();
-        private FDT<string, string> handledSystems = new FDT<string, string>();
+        private FMq<ListedColumn> columns;
+        private LookupMap<string, string> handledTypes = new LookupMap<string, string>();
+        private LookupMap<string, string> handledSystems = new LookupMap<string, string>();
         private bool useSimpleNames = false;
         private bool skip;
         private FMq<string> usedNames = new FMq<string>();
         private bool isCloud;
     
-        public xAE(FMq<kpV> columns)
+        public xAE(FMq<ListedColumn> columns)
             : base(true, true) {
         
             this.columns = columns;
@@ -530,11 +530,11 @@ namespace bj210Q
         /// Existing columns are renamed first so their names are registered as used before any new
         /// field column is named.
         /// </summary>
-        public override void SN(kMG context) {
+        public override void SN(OperationContext context) {
         
             this.RenameExistingColumns();
-            useSimpleNames = Vo.aw(context.CQ("UseSimpleNames"), false);
-            isCloud = Vo.aw(context.CQ("IsCloudInstance"), false);
+            useSimpleNames = StringUtil.ToBool(context.GetSetting("UseSimpleNames"), false);
+            isCloud = StringUtil.ToBool(context.GetSetting("IsCloudInstance"), false);
             this.AddHandledTypes();
             this.AddHandledSystems();
         }
@@ -543,15 +543,15 @@ namespace bj210Q
         /// Decides per metadata row whether to skip it: non-custom fields are skipped when their
         /// system or type is already handled, or when a column with that id or name already exists.
         /// </summary>
-        public override void SG(koi row) {
+        public override void SG(ValueRow row) {
         
-            string id = row.Cx("id");
-            string name = row.Cx("name");
-            string dataType = Vo.aK(row.Cx("schema_type"), "string");
-            string systemType = row.Cx("schema_system");
-            bool isCustom = Vo.aw(row.Cx("custom"), false);
-            bool systemHandled = !Vo.Sz(systemType) && !Vo.Sz(this.handledSystems.b(systemType.ToLower()));
-            bool typeHandled = !Vo.Sz(this.handledTypes.b(dataType.ToLower()));
+            string id = row.GetValue("id");
+            string name = row.GetValue("name");
+            string dataType = StringUtil.ValueOrDefault(row.GetValue("schema_type"), "string");
+            string systemType = row.GetValue("schema_system");
+            bool isCustom = StringUtil.ToBool(row.GetValue("custom"), false);
+            bool systemHandled = !StringUtil.IsNullOrEmpty(systemType) && !StringUtil.IsNullOrEmpty(this.handledSystems.Get(systemType.ToLower()));
+            bool typeHandled = !StringUtil.IsNullOrEmpty(this.handledTypes.Get(dataType.ToLower()));
             bool known = this.IsKnownColumn(id) || this.IsKnownColumn(name);
             this.skip = !isCustom && (systemHandled || typeHandled ? true : known);
         }
@@ -561,13 +561,13 @@ namespace bj210Q
             return !this.skip;
         }
         
-        public override void ST(koi row) {
+        public override void ST(ValueRow row) {
         
             string separator = "/";
-            string id = row.Cx("id");
-            string name = row.Cx("name");
-            string dataType = Vo.aK(row.Cx("schema_type"), "string");
-            string customId = row.Cx("schema_customId");
+            string id = row.GetValue("id");
+            string name = row.GetValue("name");
+            string dataType = StringUtil.ValueOrDefault(row.GetValue("schema_type"), "string");
+            string customId = row.GetValue("schema_customId");
             string operators = "";
             string customType = "";
             string insertXPath = "";
@@ -577,68 +577,68 @@ namespace bj210Q
             // the single generic column below.
             if(id.StartsWith("customfield_")) {
             
-                string schemaCustom = row.Cx("schema_custom");
+                string schemaCustom = row.GetValue("schema_custom");
                 customType = this.GetLastSegment(schemaCustom);
-                kpF.Kz fieldKind = kpF.a(customType);
+                TableOperation.Kz fieldKind = TableOperation.a(customType);
                 bool isTempo = schemaCustom.Contains("tempo");
                 bool isEpic = customType.Contains("epic");
             
-                if(Vo.ao(customType, "datetime")) {
+                if(StringUtil.EqualsIgnoreCase(customType, "datetime")) {
                 
                     dataType = "datetime";
-                } else if(Vo.ao(customType, "datepicker")) {
+                } else if(StringUtil.EqualsIgnoreCase(customType, "datepicker")) {
                 
                     dataType = "date";
                 }
             
                 // For these multi-value kinds the insert path uses "/" but later read paths switch
                 // to "_", e.g. "fields_customfield_10" instead of "fields/customfield_10".
-                if(fieldKind == kpF.Kz.CASCADING_SELECT || fieldKind == kpF.Kz.FIXVERSIONS || fieldKind == kpF.Kz.VERSIONS || fieldKind == kpF.Kz.RADIO_BUTTONS || fieldKind == kpF.Kz.MULTICHECKBOXES || fieldKind == kpF.Kz.MULTISELECT || fieldKind == kpF.Kz.MULTIUSERPICKER) {
+                if(fieldKind == TableOperation.Kz.CASCADING_SELECT || fieldKind == TableOperation.Kz.FIXVERSIONS || fieldKind == TableOperation.Kz.VERSIONS || fieldKind == TableOperation.Kz.RADIO_BUTTONS || fieldKind == TableOperation.Kz.MULTICHECKBOXES || fieldKind == TableOperation.Kz.MULTISELECT || fieldKind == TableOperation.Kz.MULTIUSERPICKER) {
                 
                     insertXPath = "fields" + separator + id;
                     separator = "_";
                 }
             
-                FMq<kpV> extraColumns = new FMq<kpV>();
+                FMq<ListedColumn> extraColumns = new FMq<ListedColumn>();
                 string fieldPath = "fields" + separator + id;
             
-                if(fieldKind == kpF.Kz.PROJECT) {
+                if(fieldKind == TableOperation.Kz.PROJECT) {
                 
-                    kpV keyColumn = new kpV(name + "Key");
+                    ListedColumn keyColumn = new ListedColumn(name + "Key");
                     keyColumn.t("other:relativexpath", fieldPath + "/key");
                     extraColumns.Add(keyColumn);
-                    kpV nameColumn = new kpV(name + "Name");
+                    ListedColumn nameColumn = new ListedColumn(name + "Name");
                     nameColumn.cgs = true;
                     nameColumn.t("other:relativexpath", fieldPath + "/name");
                     extraColumns.Add(nameColumn);
-                } else if(fieldKind == kpF.Kz.RESOLUTION) {
+                } else if(fieldKind == TableOperation.Kz.RESOLUTION) {
                 
-                    kpV nameColumn = new kpV(name + "_Name");
+                    ListedColumn nameColumn = new ListedColumn(name + "_Name");
                     nameColumn.t("other:relativexpath", fieldPath + "/name");
                     extraColumns.Add(nameColumn);
-                    kpV displayNameColumn = new kpV(name + "_DisplayName");
+                    ListedColumn displayNameColumn = new ListedColumn(name + "_DisplayName");
                     displayNameColumn.cgs = true;
                     displayNameColumn.t("other:relativexpath", fieldPath + "/displayName");
                     extraColumns.Add(displayNameColumn);
-                } else if(fieldKind == kpF.Kz.MULTISELECT) {
+                } else if(fieldKind == TableOperation.Kz.MULTISELECT) {
                 
-                    kpV nameColumn = new kpV(name + "_Names");
+                    ListedColumn nameColumn = new ListedColumn(name + "_Names");
                     nameColumn.t("other:relativexpath", fieldPath + "_name");
                     extraColumns.Add(nameColumn);
-                    kpV displayNameColumn = new kpV(name + "_DisplayNames");
+                    ListedColumn displayNameColumn = new ListedColumn(name + "_DisplayNames");
                     displayNameColumn.cgs = true;
                     displayNameColumn.t("other:relativexpath", fieldPath + "_displayname");
                     extraColumns.Add(displayNameColumn);
-                } else if(fieldKind == kpF.Kz.PRIORITY) {
+                } else if(fieldKind == TableOperation.Kz.PRIORITY) {
                 
-                    kpV priorityColumn = new kpV(name);
+                    ListedColumn priorityColumn = new ListedColumn(name);
                     priorityColumn.t("other:relativexpath", fieldPath + "/name");
                     extraColumns.Add(priorityColumn);
                 } else if(isTempo) {
                 
-                    kpV tempoColumn = new kpV(name);
+                    ListedColumn tempoColumn = new ListedColumn(name);
                 
-                    if(Vo.ao(name, "Iteration Field")) {
+                    if(StringUtil.EqualsIgnoreCase(name, "Iteration Field")) {
                     
                         name = "Iteration";
                         tempoColumn.u = "Iteration";
@@ -656,7 +656,7 @@ namespace bj210Q
                             tempoColumn.cgs = true;
                             tempoColumn.t("other:relativexpath", fieldPath + "/value");
                             extraColumns.Add(tempoColumn);
-                            kpV idColumn = new kpV(name + "Id");
+                            ListedColumn idColumn = new ListedColumn(name + "Id");
                             idColumn.t("other:relativexpath", fieldPath + "/id");
                             idColumn.t("other:insertXPath", "fields/" + id);
                             extraColumns.Add(idColumn);
@@ -667,13 +667,13 @@ namespace bj210Q
                         
                             tempoColumn.u = "AccountName";
                             tempoColumn.cgs = true;
-                            tempoColumn.t("other:relativexpath", fieldPath + (Vo.ao(dataType, "option2") ? "/value" : "/name"));
+                            tempoColumn.t("other:relativexpath", fieldPath + (StringUtil.EqualsIgnoreCase(dataType, "option2") ? "/value" : "/name"));
                             extraColumns.Add(tempoColumn);
-                            kpV idColumn = new kpV("AccountId");
+                            ListedColumn idColumn = new ListedColumn("AccountId");
                             idColumn.t("other:relativexpath", fieldPath + "/id");
                             idColumn.t("other:insertXPath", "fields/" + id);
                             extraColumns.Add(idColumn);
-                        } else if(Vo.ao(name, "Team")) {
+                        } else if(StringUtil.EqualsIgnoreCase(name, "Team")) {
                         
                             tempoColumn.u = "TeamId";
                             tempoColumn.t("other:relativexpath", fieldPath);
@@ -682,9 +682,9 @@ namespace bj210Q
                     }
                 } else if(isEpic) {
                 
-                    kpV epicColumn = new kpV(name);
+                    ListedColumn epicColumn = new ListedColumn(name);
                 
-                    if(Vo.ao(name, "Epic Status")) {
+                    if(StringUtil.EqualsIgnoreCase(name, "Epic Status")) {
                     
                         epicColumn.t("other:relativexpath", fieldPath + "/value");
                     } else {
@@ -693,7 +693,7 @@ namespace bj210Q
                     }
                 
                     extraColumns.Add(epicColumn);
-                } else if((fieldKind == kpF.Kz.INT || fieldKind == kpF.Kz.FLOAT) && !this.IsSimpleType(dataType)) {
+                } else if((fieldKind == TableOperation.Kz.INT || fieldKind == TableOperation.Kz.FLOAT) && !this.IsSimpleType(dataType)) {
                 
                     aggregate = "/" + fieldPath;
                 }
@@ -707,18 +707,18 @@ namespace bj210Q
                     string mappedType = this.MapDataType(dataType);
                     string cfClause = "cf[" + customId + "]";
                 
-                    foreach(kpV column in extraColumns) {
+                    foreach(ListedColumn column in extraColumns) {
                     
                         column.A = mappedType;
                         column.u = this.MakeColumnName(column.u);
                     
                         // Columns with any supported operator are marked filterable; datetime ones
                         // also force the exec model option.
-                        if(!Vo.Sz(operators)) {
+                        if(!StringUtil.IsNullOrEmpty(operators)) {
                         
                             column.p = true;
                         
-                            if(Vo.ao(column.A, "datetime")) {
+                            if(StringUtil.EqualsIgnoreCase(column.A, "datetime")) {
                             
                                 column.t("other:forceExecModel", "true");
                             }
@@ -728,7 +728,7 @@ namespace bj210Q
                         column.t("other:cfclause", cfClause);
                         column.t("other:urlname", id);
                     
-                        if(!Vo.Sz(insertXPath)) {
+                        if(!StringUtil.IsNullOrEmpty(insertXPath)) {
                         
                             column.t("other:insertXPath", insertXPath);
                         }
@@ -741,14 +741,14 @@ namespace bj210Q
                 }
             }
         
-            kpV fieldColumn = new kpV(this.MakeColumnName(name));
+            ListedColumn fieldColumn = new ListedColumn(this.MakeColumnName(name));
             fieldColumn.A = this.MapDataType(dataType);
         
-            if(!Vo.Sz(operators)) {
+            if(!StringUtil.IsNullOrEmpty(operators)) {
             
                 fieldColumn.p = true;
             
-                if(Vo.ao(fieldColumn.A, "datetime")) {
+                if(StringUtil.EqualsIgnoreCase(fieldColumn.A, "datetime")) {
                 
                     fieldColumn.t("other:forceExecModel", "true");
                 }
@@ -761,7 +761,7 @@ namespace bj210Q
             fieldColumn.t("other:aggregate", aggregate);
             fieldColumn.t("other:customFieldType", customType);
         
-            if(!Vo.Sz(customId)) {
+            if(!StringUtil.IsNullOrEmpty(customId)) {
             
                 fieldColumn.t("other:cfclause", "cf[" + customId + "]");
             }
@@ -773,7 +773,7 @@ namespace bj210Q
         
             // Returns the text after the last ':', e.g. "com.x:select" gives "select"; a value
             // without ':' is returned whole.
-            string[] parts = Vo.bX(value, true, ':');
+            string[] parts = StringUtil.Split(value, true, ':');
             string last = parts[parts.Length - 1];
             return last;
         }
@@ -784,7 +784,7 @@ namespace bj210Q
         
             foreach(string simpleType in simpleTypes) {
             
-                if(Vo.ao(dataType, simpleType)) {
+                if(StringUtil.EqualsIgnoreCase(dataType, simpleType)) {
                 
                     return true;
                 }
@@ -799,22 +799,22 @@ namespace bj210Q
         /// </summary>
         private string MapDataType(string dataType) {
         
-            if(Vo.ao(dataType, "integer") || Vo.ao(dataType, "int")) {
+            if(StringUtil.EqualsIgnoreCase(dataType, "integer") || StringUtil.EqualsIgnoreCase(dataType, "int")) {
             
                 return "integer";
             }
         
-            if(Vo.ao(dataType, "decimal") || Vo.ao(dataType, "double") || Vo.ao(dataType, "float") || Vo.ao(dataType, "number")) {
+            if(StringUtil.EqualsIgnoreCase(dataType, "decimal") || StringUtil.EqualsIgnoreCase(dataType, "double") || StringUtil.EqualsIgnoreCase(dataType, "float") || StringUtil.EqualsIgnoreCase(dataType, "number")) {
             
                 return "decimal";
             }
         
-            if(Vo.ao(dataType, "date")) {
+            if(StringUtil.EqualsIgnoreCase(dataType, "date")) {
             
                 return "date";
             }
         
-            if(Vo.ao(dataType, "datetime")) {
+            if(StringUtil.EqualsIgnoreCase(dataType, "datetime")) {
             
                 return "datetime";
             }
@@ -828,27 +828,27 @@ namespace bj210Q
         /// </summary>
         private string GetSupportedOperators(string customType) {
         
-            if(Vo.ao(customType, "datetime") || Vo.ao(customType, "datepicker") || Vo.ao(customType, "number")) {
+            if(StringUtil.EqualsIgnoreCase(customType, "datetime") || StringUtil.EqualsIgnoreCase(customType, "datepicker") || StringUtil.EqualsIgnoreCase(customType, "number")) {
             
                 return "=,!=,>,>=,<,<=,IS,IS NOT,IN,NOT IN";
             }
         
-            if(customType.Contains("picker") || customType.Contains("select") || Vo.ao(customType, "radiobuttons") || Vo.ao(customType, "multicheckboxes") || Vo.ao(customType, "labels") || Vo.ao(customType, "float")) {
+            if(customType.Contains("picker") || customType.Contains("select") || StringUtil.EqualsIgnoreCase(customType, "radiobuttons") || StringUtil.EqualsIgnoreCase(customType, "multicheckboxes") || StringUtil.EqualsIgnoreCase(customType, "labels") || StringUtil.EqualsIgnoreCase(customType, "float")) {
             
                 return "=,!=,IS,IS NOT,IN,NOT IN";
             }
         
-            if(Vo.ao(customType, "textfield") || Vo.ao(customType, "textarea")) {
+            if(StringUtil.EqualsIgnoreCase(customType, "textfield") || StringUtil.EqualsIgnoreCase(customType, "textarea")) {
             
                 return "LIKE,NOT LIKE,IS,IS NOT";
             }
         
-            if(Vo.ao(customType, "project")) {
+            if(StringUtil.EqualsIgnoreCase(customType, "project")) {
             
                 return "=,!=,IS,IS NOT,IN,NOT IN";
             }
         
-            if(Vo.ao(customType, "gh-sprint")) {
+            if(StringUtil.EqualsIgnoreCase(customType, "gh-sprint")) {
             
                 return "IS,IS NOT";
             }
@@ -864,25 +864,25 @@ namespace bj210Q
         
         private void AddHandledTypes() {
         
-            this.handledTypes.Ad("issuetype", "1");
-            this.handledTypes.Ad("project", "1");
-            this.handledTypes.Ad("resolution", "1");
-            this.handledTypes.Ad("watches", "1");
-            this.handledTypes.Ad("priority", "1");
-            this.handledTypes.Ad("assignee", "1");
-            this.handledTypes.Ad("status", "1");
-            this.handledTypes.Ad("timetracking", "1");
-            this.handledTypes.Ad("attachment", "1");
-            this.handledTypes.Ad("progress", "1");
-            this.handledTypes.Ad("votes", "1");
-            this.handledTypes.Ad("comments-page", "1");
-            this.handledTypes.Ad("user", "1");
-            this.handledTypes.Ad("securitylevel", "1");
+            this.handledTypes.Put("issuetype", "1");
+            this.handledTypes.Put("project", "1");
+            this.handledTypes.Put("resolution", "1");
+            this.handledTypes.Put("watches", "1");
+            this.handledTypes.Put("priority", "1");
+            this.handledTypes.Put("assignee", "1");
+            this.handledTypes.Put("status", "1");
+            this.handledTypes.Put("timetracking", "1");
+            this.handledTypes.Put("attachment", "1");
+            this.handledTypes.Put("progress", "1");
+            this.handledTypes.Put("votes", "1");
+            this.handledTypes.Put("comments-page", "1");
+            this.handledTypes.Put("user", "1");
+            this.handledTypes.Put("securitylevel", "1");
         }
         
         private void AddHandledSystems() {
         
-            this.handledSystems.Ad("worklog", "1");
+            this.handledSystems.Put("worklog", "1");
         }
         
         /// <summary>
@@ -891,13 +891,13 @@ namespace bj210Q
         /// </summary>
         private bool IsKnownColumn(string key) {
         
-            foreach(kpV column in columns) {
+            foreach(ListedColumn column in columns) {
             
-                kqG info = column.MF();
-                string urlName = (string)info.O("other:urlname");
-                string columnId = (string)info.O("jiracolumnid");
+                StringMap info = column.MF();
+                string urlName = (string)info.Get("other:urlname");
+                string columnId = (string)info.Get("jiracolumnid");
             
-                if((Vo.ao(key, urlName) || Vo.ao(key, columnId)) && !column.Q) {
+                if((StringUtil.EqualsIgnoreCase(key, urlName) || StringUtil.EqualsIgnoreCase(key, columnId)) && !column.Q) {
                 
                     return true;
                 }
@@ -914,16 +914,16 @@ namespace bj210Q
         
             if(this.useSimpleNames) {
             
-                name = Vo.iw(name);
+                name = StringUtil.SimpleName(name);
             }
         
-            string uniqueName = Vo.s(this.usedNames, name, true);
+            string uniqueName = StringUtil.UniqueName(this.usedNames, name, true);
             return uniqueName;
         }
         
         private void RenameExistingColumns() {
         
-            foreach(kpV column in columns) {
+            foreach(ListedColumn column in columns) {
             
                 string current = column.j();
                 column.a(this.MakeColumnName(current));

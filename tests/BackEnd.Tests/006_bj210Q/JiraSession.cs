@@ -7,16 +7,16 @@ using Stubs.Jira;
 
 namespace BackEnd.Tests.bj210Q {
     /// <summary>
-    /// Opens the part the way its code opens itself: the data connection (Sq) from a connection
+    /// Opens the part the way its code opens itself: the data connection (JiraDataConnection) from a connection
     /// string, BaseDataConnection's two steps, and an operation context over the resulting settings.
     /// </summary>
     internal sealed class JiraSession {
-        public readonly Sq Connection;
+        public readonly JiraDataConnection Connection;
         public readonly NameValueCollection Settings;
         public readonly ActionProperties Properties;
 
         public JiraSession(string connectionString) {
-            Connection = new Sq(connectionString);
+            Connection = new JiraDataConnection(connectionString);
             // BaseDataConnection opens the connection over its settings: its properties to begin with.
             Settings = Connection.Settings;
             Properties = new ActionProperties(Connection, Settings);
@@ -25,9 +25,9 @@ namespace BackEnd.Tests.bj210Q {
             opener.PostEngineInitialize();
         }
 
-        /// <summary>Runs a statement through xAB's chain, as the start does: each row of the result set, its values by column name.</summary>
+        /// <summary>Runs a statement through JiraDataAccessFactory's chain, as the start does: each row of the result set, its values by column name.</summary>
         public List<Dictionary<string, object>> Query(string sql, EvdeFen.Sql.QueryParameterCollection parameters = null) {
-            var access = xAB.b(Connection, EvdeFen.Sql.DataAccessOptions.EnhancedQuery);
+            var access = JiraDataAccessFactory.CreateDataAccess(Connection, EvdeFen.Sql.DataAccessOptions.EnhancedQuery);
             var result = access.ExecuteQuery(access.CreateStatement(new EvdeFen.Sql.SQLQuery(EvdeFen.Sql.SqlParser.Parse(sql))), parameters, 0);
             var rows = new List<Dictionary<string, object>>();
             var columns = result.GetMetadata();
@@ -46,37 +46,37 @@ namespace BackEnd.Tests.bj210Q {
         }
 
         /// <summary>A context for one operation on a table, with the connection and extra settings.</summary>
-        public kMG Context(string table, params string[] extra) {
-            var settings = new koi();
+        public OperationContext Context(string table, params string[] extra) {
+            var settings = new ValueRow();
             settings.Cd(false);
             foreach (var pair in Settings.Pairs) {
-                settings.wB(pair.Key, pair.Value);
+                settings.SetValue(pair.Key, pair.Value);
             }
             settings.Cd(true);
             if (table != null) {
-                settings.wB("TableName", table);
+                settings.SetValue("TableName", table);
             }
             for (int i = 0; i + 1 < extra.Length; i += 2) {
-                settings.wB(extra[i], extra[i + 1]);
+                settings.SetValue(extra[i], extra[i + 1]);
             }
-            var context = new kMG(settings, settings);
-            context.QR("connection", Connection);
+            var context = new OperationContext(settings, settings);
+            context.SetObject("connection", Connection);
             return context;
         }
 
         /// <summary>A context for a statement: its table, parsed as the engine parses it.</summary>
-        public kMG Statement(string table, string sql, params string[] extra) {
+        public OperationContext Statement(string table, string sql, params string[] extra) {
             return Statement(table, sql, null, extra);
         }
 
-        /// <summary>A context for a statement whose @name markers take the values given, bound as FEp binds a statement's parameters.</summary>
-        public kMG Statement(string table, string sql, EvdeFen.Sql.QueryParameterCollection parameters, params string[] extra) {
+        /// <summary>A context for a statement whose @name markers take the values given, bound as OperationLayer binds a statement's parameters.</summary>
+        public OperationContext Statement(string table, string sql, EvdeFen.Sql.QueryParameterCollection parameters, params string[] extra) {
             var context = Context(table, extra);
             var parser = EvdeFen.Sql.SqlParser.Parse(sql);
             if (parameters != null) {
                 parser.BindParameters(parameters);
             }
-            context.QR("query", parser);
+            context.SetObject("query", parser);
             return context;
         }
 
@@ -89,7 +89,7 @@ namespace BackEnd.Tests.bj210Q {
             return parameters;
         }
 
-        public static List<koi> Rows(kMG context) {
+        public static List<ValueRow> Rows(OperationContext context) {
             return context.Rows;
         }
     }

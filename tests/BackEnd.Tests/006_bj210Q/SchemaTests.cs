@@ -13,7 +13,7 @@ namespace BackEnd.Tests.bj210Q {
         public void TablesAndViewsAreListedForTheDeployment() {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
-                var access = xAB.b(session.Connection, DataAccessOptions.EnhancedQuery);
+                var access = JiraDataAccessFactory.CreateDataAccess(session.Connection, DataAccessOptions.EnhancedQuery);
                 var tables = access.GetTables(null, null, null, new[] { "TABLE" }).Select(t => t.GetTableName()).ToList();
                 Assert.Equal(new[] { "Issues", "Users", "Attachments", "Projects", "Comments", "Worklogs" }, tables.Take(6));
                 // Then the tables with a script of their own; the *Internal scripts only hold the columns of the tables above.
@@ -32,8 +32,8 @@ namespace BackEnd.Tests.bj210Q {
                 site.Password = "token";
                 var cloud = new JiraSession("Url=" + site.Url + ";User=admin;ApiToken=token");
                 var cloudViews = cloud.Context(null);
-                new xAi().uZ(cloudViews);
-                Assert.Contains("TimeTrackingProviders", cloudViews.Rows.Select(r => r.Cx("TableName")));
+                new ListViewsOperation().RunStep(cloudViews);
+                Assert.Contains("TimeTrackingProviders", cloudViews.Rows.Select(r => r.GetValue("TableName")));
             }
         }
 
@@ -42,21 +42,21 @@ namespace BackEnd.Tests.bj210Q {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
                 var users = session.Context("Users");
-                new xAc().uZ(users);
-                Assert.Equal(new[] { "Key", "Name", "DisplayName", "EmailAddress", "Active", "TimeZone", "GroupName" }, users.Rows.Select(r => r.Cx("ColumnName")));
+                new ListColumnsOperation().RunStep(users);
+                Assert.Equal(new[] { "Key", "Name", "DisplayName", "EmailAddress", "Active", "TimeZone", "GroupName" }, users.Rows.Select(r => r.GetValue("ColumnName")));
 
                 var create = session.Context(null, "operationName", "CreateCustomField", "Name", "Story Points", "Type", "com.atlassian.jira.plugin.system.customfieldtypes:float", "SearcherKey", "com.atlassian.jira.plugin.system.customfieldtypes:exactnumber");
-                new xAF().uZ(create);
+                new StoredProcedureOperation().RunStep(create);
                 var field = site.Collections["field"].Single(f => (bool)f["custom"]);
                 Assert.Equal("Story Points", (string)field["name"]);
 
                 var issues = session.Context("Issues");
-                new xAc().uZ(issues);
-                var names = issues.Rows.Select(r => r.Cx("ColumnName")).ToList();
+                new ListColumnsOperation().RunStep(issues);
+                var names = issues.Rows.Select(r => r.GetValue("ColumnName")).ToList();
                 Assert.Contains("Summary", names);
-                var custom = issues.Rows.Single(r => r.Cx("ColumnName") == "Story Points");
-                Assert.Equal("fields/" + (string)field["id"], custom.Cx("other:relativexpath"));
-                Assert.Equal("float", custom.Cx("other:customFieldType"));
+                var custom = issues.Rows.Single(r => r.GetValue("ColumnName") == "Story Points");
+                Assert.Equal("fields/" + (string)field["id"], custom.GetValue("other:relativexpath"));
+                Assert.Equal("float", custom.GetValue("other:customFieldType"));
             }
         }
 
@@ -81,7 +81,7 @@ namespace BackEnd.Tests.bj210Q {
         public void CreateSchemaNeedsATable() {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
-                var ex = Assert.ThrowsAny<EvdeFenException>(() => new WD().uZ(session.Context(null, "FileLocation", "/tmp")));
+                var ex = Assert.ThrowsAny<EvdeFenException>(() => new CreateSchemaOperation().RunStep(session.Context(null, "FileLocation", "/tmp")));
                 Assert.Contains("TableName", ex.Message);
             }
         }

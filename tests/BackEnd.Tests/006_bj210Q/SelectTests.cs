@@ -17,11 +17,11 @@ namespace BackEnd.Tests.bj210Q {
                 var session = new JiraSession(JiraSession.Basic(site, "PageSize=2"));
 
                 var context = session.Statement("Issues", "SELECT * FROM Issues WHERE ProjectKey = 'PRJ' AND Summary LIKE '%bug%'");
-                new xAU().uZ(context);
+                new SelectOperation().RunStep(context);
 
-                Assert.Equal(new[] { "PRJ-1", "PRJ-2", "PRJ-3", "PRJ-4", "PRJ-5" }, context.Rows.Select(r => r.Cx("Key")));
-                Assert.All(context.Rows, r => Assert.Equal("PRJ", r.Cx("ProjectKey")));
-                Assert.Equal("bug number 3", context.Rows[2].Cx("Summary"));
+                Assert.Equal(new[] { "PRJ-1", "PRJ-2", "PRJ-3", "PRJ-4", "PRJ-5" }, context.Rows.Select(r => r.GetValue("Key")));
+                Assert.All(context.Rows, r => Assert.Equal("PRJ", r.GetValue("ProjectKey")));
+                Assert.Equal("bug number 3", context.Rows[2].GetValue("Summary"));
                 var searches = site.Requests.Where(r => r.Contains("/rest/api/2/search")).ToList();
                 Assert.Equal(3, searches.Count);
                 Assert.Contains("project", System.Uri.UnescapeDataString(searches[0]));
@@ -40,9 +40,9 @@ namespace BackEnd.Tests.bj210Q {
                 var session = new JiraSession(JiraSession.Basic(site));
 
                 var context = session.Statement("Issues", "SELECT Key FROM Issues WHERE ProjectKey IN ('PRJ', 'OTH') AND Created > '2020-01-01'");
-                new xAU().uZ(context);
+                new SelectOperation().RunStep(context);
 
-                Assert.Equal(new[] { "PRJ-2", "OTH-1" }, context.Rows.Select(r => r.Cx("Key")));
+                Assert.Equal(new[] { "PRJ-2", "OTH-1" }, context.Rows.Select(r => r.GetValue("Key")));
                 string search = System.Uri.UnescapeDataString(site.Requests.Last(r => r.Contains("/search")));
                 Assert.Contains("project IN (\"PRJ\",\"OTH\")", search.Replace('+', ' '));
                 Assert.Contains("created > \"2020-01-01 00:00\"", search.Replace('+', ' '));
@@ -60,11 +60,11 @@ namespace BackEnd.Tests.bj210Q {
                 var session = new JiraSession(JiraSession.Basic(site));
 
                 var context = session.Statement("Comments", "SELECT * FROM Comments");
-                new xAU().uZ(context);
+                new SelectOperation().RunStep(context);
 
-                Assert.Equal(new[] { "first comment", "second comment" }, context.Rows.Select(r => r.Cx("Body")));
-                Assert.Equal((string)second["key"], context.Rows[1].Cx("IssueKey"));
-                Assert.Equal("admin", context.Rows[0].Cx("AuthorName"));
+                Assert.Equal(new[] { "first comment", "second comment" }, context.Rows.Select(r => r.GetValue("Body")));
+                Assert.Equal((string)second["key"], context.Rows[1].GetValue("IssueKey"));
+                Assert.Equal("admin", context.Rows[0].GetValue("AuthorName"));
             }
         }
 
@@ -74,8 +74,8 @@ namespace BackEnd.Tests.bj210Q {
                 site.Collections["user"].Add(new Newtonsoft.Json.Linq.JObject { ["key"] = "jdoe", ["name"] = "jdoe", ["displayName"] = "J. Doe", ["active"] = true });
                 var session = new JiraSession(JiraSession.Basic(site));
                 var context = session.Statement("Users", "SELECT * FROM Users");
-                new xAU().uZ(context);
-                Assert.Equal(new[] { "admin", "jdoe" }, context.Rows.Select(r => r.Cx("Name")));
+                new SelectOperation().RunStep(context);
+                Assert.Equal(new[] { "admin", "jdoe" }, context.Rows.Select(r => r.GetValue("Name")));
                 Assert.Contains(site.Requests, r => r.StartsWith("GET /rest/api/2/user/search?") && r.Contains("username=."));
             }
         }
@@ -87,8 +87,8 @@ namespace BackEnd.Tests.bj210Q {
                 site.AddIssue("XYZ", "two");
                 var session = new JiraSession(JiraSession.Basic(site));
                 var context = session.Statement("Projects", "SELECT * FROM Projects");
-                new xAU().uZ(context);
-                Assert.Equal(new[] { "ABC", "XYZ" }, context.Rows.Select(r => r.Cx("Key")));
+                new SelectOperation().RunStep(context);
+                Assert.Equal(new[] { "ABC", "XYZ" }, context.Rows.Select(r => r.GetValue("Key")));
                 Assert.Contains(site.Requests, r => r.StartsWith("GET /rest/api/2/project?expand="));
             }
         }

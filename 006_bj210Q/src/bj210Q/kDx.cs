@@ -1,6 +1,0 @@
-using System;
-
-namespace bj210Q {
-    /// <summary>Reads a reply's rows.</summary>
-    class kDx { }
-}
