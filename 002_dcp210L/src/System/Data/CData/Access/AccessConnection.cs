@@ -603,7 +603,8 @@ namespace System.Data.CData.Access {
         public object Clone() {
             // The copy gets the connection string and runtime key, and its constructor runs the
             // license checks again.
-            return new AccessConnection(this.ConnectionString, this.rtk);
+            object copy = new AccessConnection(this.ConnectionString, this.rtk);
+            return copy;
         }
 
         /// <summary>
