@@ -283,7 +283,8 @@ internal class StoredProcedureCommand:StatementBase {
 		RowCollection rows = new RowCollection();
 		IRequestContext context = session.k(global::ConnectionSettings2.X(table.GetName(), inputs), rows);
 		session.E(context, entry);
-		return new ResultSetBuilder(requestContext, null).E(new EvdeFen.Sql.ColumnInfo[0], new ValueList<ChangeList>()).n();
+		IResultSet resultSet = new ResultSetBuilder(requestContext, null).E(new EvdeFen.Sql.ColumnInfo[0], new ValueList<ChangeList>()).n();
+		return resultSet;
 	}
 
 	protected internal virtual void LoadProcedureParameters() {
