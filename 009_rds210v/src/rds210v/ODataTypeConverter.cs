@@ -9,7 +9,7 @@ internal class ODataTypeConverter
 {
   /// <summary>
   /// A null value gives 0, not an error. Surrounding whitespace is ignored, so " 42 " gives 42. Any
-  /// parse failure, including overflow, becomes a ODataScriptException error that quotes the input.
+  /// parse failure, including overflow, becomes a Pq error that quotes the input.
   /// </summary>
   public static int ParseInt(string value) {
     int ret;
@@ -22,7 +22,7 @@ internal class ODataTypeConverter
         ret = int.Parse(value.Trim());
       }
       catch (Exception) {
-        throw new ODataScriptException("rsb:StrFormat", "Error parsing integer value [" + value + "]");
+        throw new Pq("rsb:StrFormat", "Error parsing integer value [" + value + "]");
       }
     }
   
@@ -43,7 +43,7 @@ internal class ODataTypeConverter
         ret = long.Parse(value.Trim());
       }
       catch (Exception) {
-        throw new ODataScriptException("rsb:StrFormat", "Error parsing long value [" + value + "]");
+        throw new Pq("rsb:StrFormat", "Error parsing long value [" + value + "]");
       }
     }
   
@@ -70,7 +70,7 @@ internal class ODataTypeConverter
         ret = false;
       }
       else {
-        throw new ODataScriptException("rsb:StrFormat", "Error parsing boolean value [" + value + "]");
+        throw new Pq("rsb:StrFormat", "Error parsing boolean value [" + value + "]");
       }  
     }
     

@@ -39,12 +39,12 @@ internal class ScriptDefinitions
     ValueMap < string, string > odataScripts = new ValueMap < string, string > ();
     // The provider key is upper-cased here to match the upper-casing in ForProvider; "OData"
     // becomes "ODATA".
-    providerScripts.Put("OData".ToUpper (), odataScripts);
+    providerScripts.o("OData".ToUpper (), odataScripts);
 
     // Names ending in .RSD are registered as table scripts and names ending in .RSB as procedure
     // scripts. The text is kept as one string, so the XML must stay well formed when the pieces
     // are joined.
-    odataScripts.Put("SYS_CALL.RSD","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("SYS_CALL.RSD","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "  <rsb:info title=\"sys_call\" description=\"This is a system table which allows you call a stored procedure. Normally you do not use this table directly.\">" +
 "  <input name=* description=\"The query we want to execute.\"/>" +
 "  <output name=* desc='The query result.'/>" +
@@ -52,7 +52,7 @@ internal class ScriptDefinitions
 "  <rsb:push op=\"odataadoExecProcedure\"/></rsb:script>" +
 "  ");
 
-    odataScripts.Put("SYS_CONNECT.RSD","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("SYS_CONNECT.RSD","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "  <rsb:info title=\"Sys_Connect\" description=\"This is a system table that you can use to test a connection.\">" +
 "  </rsb:info>" +
 "  " +
@@ -62,7 +62,7 @@ internal class ScriptDefinitions
 
     // The outer script has one inner script per method: GET runs a search, MERGE an update, POST
     // an insert and DELETE a delete. The Table input is marked required.
-    odataScripts.Put("SYS_DATA.RSD","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("SYS_DATA.RSD","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "  <rsb:info title=\"sys_data\" description=\"This is a system table that provides data from the specified OData service. Normally you do not use this table directly. It is used when you access data from custom lists.\">" +
 "    <input name=\"*\" desc=\"Input varies depending on the table.\" />" +
 "    <input name=\"Table\" desc=\"The name of the table.\" required=\"true\" />" +
@@ -90,7 +90,7 @@ internal class ScriptDefinitions
 "    </rsb:script>" +
 "</rsb:script>");
 
-    odataScripts.Put("SYS_INDEXES.RSD","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("SYS_INDEXES.RSD","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "  <rsb:info title=\"Sys_Indexes\" description=\"This is a system table that lists the indexes of the table.\">" +
 "    <attr name=\"IndexName\"                    desc=\"The name of the index.\" />" +
 "    <attr name=\"ColumnName\"                   desc=\"The name of the column.\" />" +
@@ -104,7 +104,7 @@ internal class ScriptDefinitions
 "        <input name=\"TableName\" desc=\"The name of the table to list indexes for.\" />  </rsb:info>" +
 "  <rsb:push op=\"coreListIndexes\" /></rsb:script>");
 
-    odataScripts.Put("SYS_SPPARAMS.RSD","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("SYS_SPPARAMS.RSD","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "  <rsb:info title=\"Sys_ProcedureParameters\" description=\"This is a system table that provides a list of available parameters for a specified procedure.\">" +
 "  </rsb:info>" +
 "  " +
@@ -112,7 +112,7 @@ internal class ScriptDefinitions
 "    <rsb:push/>" +
 "   </rsb:call></rsb:script>");
 
-    odataScripts.Put("SYS_SPS.RSD","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("SYS_SPS.RSD","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "  <rsb:info title=\"sys_sps\" description=\"This lists the available procedures.\">" +
 "  <input name=\"procedureName\" description=\"The name of procedures\"/>" +
 "  <output name=* desc='The parameter of procedures.'/>" +
@@ -122,7 +122,7 @@ internal class ScriptDefinitions
 
     // The requested table name is copied into global before the call because the call takes its
     // input from global, not from _input.
-    odataScripts.Put("SYS_TABLECOLUMNS.RSD","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("SYS_TABLECOLUMNS.RSD","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "  <rsb:info title=\"sys_tablecolumns\" description=\"This script lists the table columns.\">" +
 "      <attr name=\"ColumnName\" desc=\"The name of the column.\" />" +
 "    <attr name=\"IsKey\" desc=\"Whether or not the column is a key.\" xs:type=\"boolean\" />" +
@@ -137,7 +137,7 @@ internal class ScriptDefinitions
 "  </rsb:call></rsb:script>");
 
     // Lists tables and then views in the same output, so one listing covers both kinds.
-    odataScripts.Put("SYS_TABLES.RSD","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("SYS_TABLES.RSD","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "  <rsb:info title=\"sys_tables\" description=\"This lists the available tables.\">" +
 "  <attr name=\"Id\" />" +
 "  <attr name=\"SchemaName\" />" +
@@ -154,7 +154,7 @@ internal class ScriptDefinitions
 "     <rsb:push/>" +
 "   </rsb:call></rsb:script>");
 
-    odataScripts.Put("CREATEASSOCIATION.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("CREATEASSOCIATION.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "  <rsb:info title=\"CreateAssociation\" description=\"Creates an association between two entities based on a navigation property.\">" +
 "    <input name=\"FromId\" description=\"The Id of the entity you are creating an associations for.\"/>" +
 "    <input name=\"UrlId\" description=\"An alternative to specifying the FromId. This is the complete url to the resource for which the association is being created. It is required to be specified in the case that the navigation property is an abstract, or to specify more specific child types where the navigation property entity type is used as a basetype.\" />" +
@@ -168,7 +168,7 @@ internal class ScriptDefinitions
 "    <rsb:push />" +
 "  </rsb:call></rsb:script>");
 
-    odataScripts.Put("GETOAUTHACCESSTOKEN.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("GETOAUTHACCESSTOKEN.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "\t<rsb:info title=\"GetOAuthAccessToken\" description=\"Gets the auth token used to authenticate to the service.\">" +
 "\t\t<input name=\"AuthMode\"           description=\"The type of authentication you are attempting. Use App for a Windows application, or Web for Web-based applications.\" default=\"APP\" />" +
 "     <input name=\"Verifier\"           description=\"A verifier returned by the service that must be input to return the access token. Needed only when using the Web auth mode. Obtained by navigating to the URL returned in GetOAuthAuthorizationUrl.\" />" +
@@ -195,7 +195,7 @@ internal class ScriptDefinitions
 "\t</rsb:call>" +
 "\t</rsb:script>");
 
-    odataScripts.Put("GETOAUTHAUTHORIZATIONURL.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("GETOAUTHAUTHORIZATIONURL.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "\t<rsb:info title=\"GetOAuthAuthorizationUrl\" description=\"Gets an authorization URL from the data source. The authorization URL can be used to generate a verifier required to obtain the OAuth token.\">" +
 "    <input name=\"CallbackURL\"        description=\"The URL the user will be redirected to after authorizing your application.\" />" +
 "     <input name=\"Other_Options\"      description=\"Other options to control the behavior of OAuth.\" />" +
@@ -217,7 +217,7 @@ internal class ScriptDefinitions
 "\t</rsb:call>" +
 "\t</rsb:script>");
 
-    odataScripts.Put("GETSAPCSRFTOKEN.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("GETSAPCSRFTOKEN.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "  <rsb:info title=\"GetSAPCSRFToken\"  description=\"Returns a CSRF token and cookie for authentication to SAP.\">" +
 "    <input name=\"URL\"          description=\"The base URL of the SAP OData service.\" />" +
 "     <input name=\"TokenHeader\"  description=\"The name of the HTTP header for the SAP CSRF token.\" default=\"x-csrf-token\" />" +
@@ -230,7 +230,7 @@ internal class ScriptDefinitions
 "  </rsb:call>" +
 "  </rsb:script>");
 
-    odataScripts.Put("LISTASSOCIATIONS.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("LISTASSOCIATIONS.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "  <rsb:info title=\"ListAssociations\" description=\"Lists associations for a given table and navigation property.\">" +
 "    <input name=\"FromId\" description=\"The Id of the entity you are listing associations for.\"/>" +
 "    <input name=\"UrlId\" description=\"An alternative to specifying the FromId. This is the complete url to the resource you are listing the associations for. It is required to be specified in the case that the navigation property is an abstract, or to specify more specific child types where the navigation property entity type is used as a basetype.\" />" +
@@ -242,7 +242,7 @@ internal class ScriptDefinitions
 "    <rsb:push />" +
 "  </rsb:call></rsb:script>");
 
-    odataScripts.Put("LISTNAVIGATIONPROPERTIES.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("LISTNAVIGATIONPROPERTIES.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "  <rsb:info title=\"ListNavigationProperties\" description=\"Lists navigation properties for a given table and the tables they are associated with. Navigation properties are used by the Association stored procedures.\">" +
 "    <input name=\"TableName\" description=\"The name of the table to list navigation properties for.\" required=\"true\"/>" +
 "\t\t    <output name=\"Name\" description=\"The name of the navigation property.\"/>" +
@@ -254,7 +254,7 @@ internal class ScriptDefinitions
 
     // Reuses the access-token operation with GrantType forced to REFRESH and the auth mode set to
     // WEB, so a caller only has to pass the refresh token.
-    odataScripts.Put("REFRESHOAUTHACCESSTOKEN.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("REFRESHOAUTHACCESSTOKEN.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "  <rsb:info title=\"RefreshOAuthAccessToken\" description=\"Obtains an updated OAuthAccessToken if passed a token to refresh.\">" +
 "    <input name=\"OAuthRefreshToken\"  desc=\"The refresh token returned from the original authorization code exchange.\" required=true />" +
 "    <output name=\"OAuthAccessToken\"          desc='The new OAuthAccessToken returned from the service.'/>" +
@@ -269,7 +269,7 @@ internal class ScriptDefinitions
 "  </rsb:call>" +
 "\t</rsb:script>");
 
-    odataScripts.Put("REMOVEASSOCIATION.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("REMOVEASSOCIATION.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "  <rsb:info title=\"RemoveAssociation\" description=\"Removes an association between two entities based on a navigation property.\">" +
 "    <input name=\"FromId\" description=\"The Id of the entity you are removing an associations for.\"/>" +
 "    <input name=\"UrlId\" description=\"An alternative to specifying the FromId. This is the complete url to the resource you are removing an associations for. It is required to be specified in the case that the navigation property is an abstract, or to specify more specific child types where the navigation property entity type is used as a basetype.\" />" +
@@ -284,7 +284,7 @@ internal class ScriptDefinitions
 
     // The URL is passed as given, with urltype set to direct, and each result's properties are
     // mapped into the pushed item.
-    odataScripts.Put("SEARCH.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("SEARCH.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "  <rsb:info title=\"Search\" description=\"Searches OData using the given URL.\">" +
 "    <input name=\"Url\" description=\"Full URL to use while searching OData.\" required=\"true\"/>" +
 "\t\t    <output name=\"*\" description=\"Output will vary for each entity.\"/>" +
@@ -297,7 +297,7 @@ internal class ScriptDefinitions
 "    <rsb:push item=data />" +
 "  </rsb:call></rsb:script>");
 
-    odataScripts.Put("SYS_ACTIVATELICENSE.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("SYS_ACTIVATELICENSE.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "  <rsb:info title=\"SYS_ACTIVATELICENSE\" description=\"\" other:ishidden=\"true\">" +
 "    <input name=\"ProductKey\"   required =\"true\"     desc=\"The product key to be activated.\"/>" +
 "    <input name=\"FileLocation\" required =\"true\"     desc=\"The location to store the license file.\"/>" +
@@ -306,14 +306,14 @@ internal class ScriptDefinitions
 
     // CacheType limits which metadata cache is cleared; the allowed values are listed in the
     // script itself.
-    odataScripts.Put("SYS_CLEARMETADATACACHE.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("SYS_CLEARMETADATACACHE.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "  <rsb:info title=\"SYS_CLEARMETADATACACHE\" description=\"\" other:ishidden=\"true\">" +
 "    <input name=\"CacheType\" desc=\"The cache type.\" values=\"All,Tables,Views,TableColumns,Procedures,ProcedureParameters\" />" +
 "    <input name=\"Name\" desc=\"The table or procedure name.\"/>" +
 "  </rsb:info>" +
 "  <rsb:push op=\"coreClearMetadataCache\"/></rsb:script>");
 
-    odataScripts.Put("SYS_INSTALLTRIALLICENSE.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("SYS_INSTALLTRIALLICENSE.RSB","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "  <rsb:info title=\"SYS_INSTALLTRIALLICENSE\" description=\"\" other:ishidden=\"true\">" +
 "    <input name=\"Name\"         required =\"true\"     desc=\"The user name.\"/>" +
 "    <input name=\"Email\"        required =\"true\"     desc=\"The user email address.\"/>" +
@@ -322,7 +322,7 @@ internal class ScriptDefinitions
 "  <rsb:push op=\"coreInstallLicense\"/></rsb:script>");
 
     // Marked internal. It declares extension columns only and calls no operation.
-    odataScripts.Put("SYS_EXTENSIONCOLUMNS.RSD","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
+    odataScripts.o("SYS_EXTENSIONCOLUMNS.RSD","<rsb:script xmlns:rsb=\"http://www.melmetro.com/ns/rsbscript/2\">" +
 "  <rsb:info title=\"sys_extensionColumns\" description=\"A list of extension columns\" other:isinternal=\"true\">" +
 "    <attr name=\"NextPageToken\" xs:type=\"string\" columnsize=\"255\" description=\"The token of the next page data.\" other:extension=\"api_call\" />" +
 "  </rsb:info></rsb:script>");

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace rds210v {
   /// <summary>
-  /// The dictionary the scripts table and the operation inputs are kept in: Put adds or replaces, Get
+  /// The dictionary the scripts table and the operation inputs are kept in: o adds or replaces, Get
   /// reads, Size counts and GetKeyEnumerator enumerates the keys.
   /// </summary>
   internal class ValueMap<K, V> : Dictionary<K, V> {
@@ -12,7 +12,7 @@ namespace rds210v {
     public ValueMap(IEqualityComparer<K> comparer) : base(comparer) {
     }
 
-    public void Put(K key, V value) {
+    public void o(K key, V value) {
       this[key] = value;
     }
 

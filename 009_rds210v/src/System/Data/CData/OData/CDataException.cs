@@ -13,7 +13,7 @@ namespace System.Data.CData.OData {
     internal static Exception createException(Exception e) {
       if (e is DbException)
         return e;
-      rds210v.ODataScriptException scriptError = e as rds210v.ODataScriptException;
+      rds210v.Pq scriptError = e as rds210v.Pq;
       if (scriptError != null)
         return new CDataException(500, "[" + scriptError.Code + "] " + e.Message, e);
       return new CDataException(500, e.Message, e);

@@ -145,20 +145,20 @@ namespace System.Data.CData.OData {
         Statement st = c.Parse();
         ODataModel.EntitySet set = engine.Model.FindSet(st.Table);
         if (set == null)
-          throw new ODataScriptException("rsb:NoTable", "No table named " + st.Table + ".");
+          throw new Pq("rsb:NoTable", "No table named " + st.Table + ".");
         ValueMap<string, object> input = new ValueMap<string, object>(StringComparer.OrdinalIgnoreCase);
-        input.Put("Table", set.Name);
+        input.o("Table", set.Name);
         if (st.Kind == "INSERT") {
-          input.Put("Values", st.Values);
+          input.o("Values", st.Values);
           changes.Add(new KeyValuePair<string, ValueMap<string, object>>("POST", input));
           continue;
         }
         Dictionary<string, object> keys = KeysOf(set, st.Where);
         if (keys == null)
-          throw new ODataScriptException("rsb:Batch", "Batched " + st.Kind + " statements must select one row by its key.");
-        input.Put("Keys", keys);
+          throw new Pq("rsb:Batch", "Batched " + st.Kind + " statements must select one row by its key.");
+        input.o("Keys", keys);
         if (st.Kind == "UPDATE") {
-          input.Put("Values", st.Values);
+          input.o("Values", st.Values);
           changes.Add(new KeyValuePair<string, ValueMap<string, object>>("MERGE", input));
         }
         else
@@ -172,41 +172,41 @@ namespace System.Data.CData.OData {
     private ODataResultSet Run(ODataConnectionImplementation engine, Statement st) {
       if (st.Kind == "EXEC") {
         ValueMap<string, object> call = new ValueMap<string, object>(StringComparer.OrdinalIgnoreCase);
-        call.Put("Procedure", st.Table);
-        call.Put("Parameters", st.Values);
+        call.o("Procedure", st.Table);
+        call.o("Parameters", st.Values);
         return engine.executeScript("SYS_CALL.RSD", null, call);
       }
       ODataModel.EntitySet set = engine.Model.FindSet(st.Table);
       if (set == null)
-        throw new ODataScriptException("rsb:NoTable", "No table named " + st.Table + ".");
+        throw new Pq("rsb:NoTable", "No table named " + st.Table + ".");
       ValueMap<string, object> input = new ValueMap<string, object>(StringComparer.OrdinalIgnoreCase);
-      input.Put("Table", set.Name);
+      input.o("Table", set.Name);
       switch (st.Kind) {
         case "SELECT":
           if (st.Count)
-            input.Put("Count", true);
+            input.o("Count", true);
           if (st.Columns != null)
-            input.Put("Select", st.Columns.ToArray());
+            input.o("Select", st.Columns.ToArray());
           if (st.Where != null)
-            input.Put("Filter", Filter(set, st.Where));
+            input.o("Filter", Filter(set, st.Where));
           if (st.OrderBy.Count > 0)
-            input.Put("OrderBy", string.Join(",", st.OrderBy.Select(o => Column(set, o.Key) + (o.Value ? " desc" : ""))));
+            input.o("OrderBy", string.Join(",", st.OrderBy.Select(o => Column(set, o.Key) + (o.Value ? " desc" : ""))));
           if (st.Top >= 0)
-            input.Put("Top", st.Top);
+            input.o("Top", st.Top);
           if (st.Skip > 0)
-            input.Put("Skip", st.Skip);
+            input.o("Skip", st.Skip);
           return engine.executeScript("SYS_DATA.RSD", "GET", input);
         case "INSERT":
-          input.Put("Values", st.Values);
+          input.o("Values", st.Values);
           return engine.executeScript("SYS_DATA.RSD", "POST", input);
         default:
           List<Dictionary<string, object>> targets = Targets(engine, set, st.Where);
           foreach (Dictionary<string, object> keys in targets) {
             ValueMap<string, object> change = new ValueMap<string, object>(StringComparer.OrdinalIgnoreCase);
-            change.Put("Table", set.Name);
-            change.Put("Keys", keys);
+            change.o("Table", set.Name);
+            change.o("Keys", keys);
             if (st.Kind == "UPDATE")
-              change.Put("Values", st.Values);
+              change.o("Values", st.Values);
             engine.executeScript("SYS_DATA.RSD", st.Kind == "UPDATE" ? "MERGE" : "DELETE", change);
           }
           return ODataResultSet.Affected(targets.Count);
@@ -223,10 +223,10 @@ namespace System.Data.CData.OData {
         return new List<Dictionary<string, object>> { direct };
       List<string> keyNames = set.Keys.Select(k => k.Name).ToList();
       ValueMap<string, object> input = new ValueMap<string, object>(StringComparer.OrdinalIgnoreCase);
-      input.Put("Table", set.Name);
-      input.Put("Select", keyNames.ToArray());
+      input.o("Table", set.Name);
+      input.o("Select", keyNames.ToArray());
       if (where != null)
-        input.Put("Filter", Filter(set, where));
+        input.o("Filter", Filter(set, where));
       ODataResultSet rs = engine.executeScript("SYS_DATA.RSD", "GET", input);
       List<Dictionary<string, object>> targets = new List<Dictionary<string, object>>();
       while (rs.Next()) {
@@ -265,7 +265,7 @@ namespace System.Data.CData.OData {
     private static string Column(ODataModel.EntitySet set, string name) {
       ODataModel.Property p = set.Find(name);
       if (p == null)
-        throw new ODataScriptException("rsb:NoColumn", "No column named " + name + " in " + set.Name + ".");
+        throw new Pq("rsb:NoColumn", "No column named " + name + " in " + set.Name + ".");
       return p.Name;
     }
 
@@ -297,7 +297,7 @@ namespace System.Data.CData.OData {
           bool starts = pattern.EndsWith("%"), ends = pattern.StartsWith("%");
           string core = pattern.Trim('%');
           if (core.Contains("%") || core.Contains("_"))
-            throw new ODataScriptException("rsb:Like", "Only LIKE patterns with % at the start or end are supported.");
+            throw new Pq("rsb:Like", "Only LIKE patterns with % at the start or end are supported.");
           string lit = ODataConnectionImplementation.Literal(core, "Edm.String");
           if (starts && ends)
             return "contains(" + col + "," + lit + ")";
@@ -308,7 +308,7 @@ namespace System.Data.CData.OData {
           return col + " eq " + lit;
         }
       }
-      throw new ODataScriptException("rsb:Operator", "Unsupported operator " + n.Op + ".");
+      throw new Pq("rsb:Operator", "Unsupported operator " + n.Op + ".");
     }
 
     // ---- parsing -----------------------------------------------------------------------------
@@ -352,13 +352,13 @@ namespace System.Data.CData.OData {
         stmt = new SqlParser(commandText).GetStatement();
       }
       catch (Exception e) {
-        throw new ODataScriptException("rsb:Syntax", e.Message);
+        throw new Pq("rsb:Syntax", e.Message);
       }
       SqlQueryStatement query = stmt as SqlQueryStatement;
       if (query != null) {
         st.Kind = "SELECT";
         if (query.GetTables().Size() != 1 || query.IsJoinQuery())
-          throw new ODataScriptException("rsb:Syntax", "Queries must read one table.");
+          throw new Pq("rsb:Syntax", "Queries must read one table.");
         st.Table = query.GetTables().Get(0).GetName();
         foreach (SqlColumn c in query.GetColumns()) {
           SqlFormulaColumn formula = c as SqlFormulaColumn;
@@ -372,13 +372,13 @@ namespace System.Data.CData.OData {
             st.Columns.Add(c.GetColumnName());
           }
           else
-            throw new ODataScriptException("rsb:Syntax", "Only plain columns, * and COUNT(*) can be selected.");
+            throw new Pq("rsb:Syntax", "Only plain columns, * and COUNT(*) can be selected.");
         }
         st.Where = Condition(query.GetCriteria());
         foreach (SqlOrderSpec o in query.GetOrderBy()) {
           SqlColumn col = o.GetExpr() as SqlColumn;
           if (col == null)
-            throw new ODataScriptException("rsb:Syntax", "ORDER BY takes column names.");
+            throw new Pq("rsb:Syntax", "ORDER BY takes column names.");
           st.OrderBy.Add(new KeyValuePair<string, bool>(col.GetColumnName(), o.GetOrder() == SortOrder.Desc));
         }
         if (query.GetLimitExpr() != null)
@@ -392,10 +392,10 @@ namespace System.Data.CData.OData {
         SqlInsertStatement insert = (SqlInsertStatement)stmt;
         st.Kind = "INSERT";
         if (insert.GetValues() == null || insert.GetValues().Size() != 1)
-          throw new ODataScriptException("rsb:Syntax", "INSERT takes one row of VALUES.");
+          throw new Pq("rsb:Syntax", "INSERT takes one row of VALUES.");
         SqlExpression[] row = insert.GetValues().Get(0);
         if (row.Length != insert.GetColumns().Size())
-          throw new ODataScriptException("rsb:Syntax", "INSERT has " + insert.GetColumns().Size() + " columns and " + row.Length + " values.");
+          throw new Pq("rsb:Syntax", "INSERT has " + insert.GetColumns().Size() + " columns and " + row.Length + " values.");
         for (int i = 0; i < row.Length; i++)
           st.Values[insert.GetColumns().Get(i).GetColumnName()] = Value(row[i]);
       }
@@ -417,7 +417,7 @@ namespace System.Data.CData.OData {
           st.Values[c.GetColumnName().TrimStart('@')] = Value(c.GetValueExpr());
       }
       else
-        throw new ODataScriptException("rsb:Syntax", "Unsupported statement: " + commandText);
+        throw new Pq("rsb:Syntax", "Unsupported statement: " + commandText);
       return st;
     }
 
@@ -425,11 +425,11 @@ namespace System.Data.CData.OData {
     private object Value(SqlExpression e) {
       SqlValueExpression v = e as SqlValueExpression;
       if (v == null)
-        throw new ODataScriptException("rsb:Syntax", "Only literal values and parameters are supported here.");
+        throw new Pq("rsb:Syntax", "Only literal values and parameters are supported here.");
       if (v.IsParameter()) {
         int i = parameters.IndexOf(v.GetParameterName());
         if (i < 0)
-          throw new ODataScriptException("rsb:Parameter", "No value given for parameter " + v.GetParameterName() + ".");
+          throw new Pq("rsb:Parameter", "No value given for parameter " + v.GetParameterName() + ".");
         object p = parameters[i].Value;
         return p is DBNull ? null : p;
       }
@@ -454,7 +454,7 @@ namespace System.Data.CData.OData {
       }
       SqlColumn column = c == null ? null : c.GetLeft() as SqlColumn;
       if (column == null || column.GetValueExpr() != null)
-        throw new ODataScriptException("rsb:Syntax", "Conditions compare a column with values.");
+        throw new Pq("rsb:Syntax", "Conditions compare a column with values.");
       Node node = new Node { Column = column.GetColumnName() };
       switch (c.GetOperator()) {
         case ComparisonType.EQUAL: node.Op = "="; break;
@@ -470,7 +470,7 @@ namespace System.Data.CData.OData {
         case ComparisonType.NOT_IN: {
           SqlExpressionList list = c.GetRight() as SqlExpressionList;
           if (list == null)
-            throw new ODataScriptException("rsb:Syntax", "IN takes a list of values.");
+            throw new Pq("rsb:Syntax", "IN takes a list of values.");
           node.Op = "IN";
           node.Values = list.GetExprList().Select(Value).ToList();
           return c.GetOperator() == ComparisonType.NOT_IN ? new Node { Op = "NOT", Left = node } : node;
@@ -486,11 +486,11 @@ namespace System.Data.CData.OData {
           else if (op.EndsWith("LIKE"))
             inner = new Node { Op = "LIKE", Column = node.Column, Value = Value(c.GetRight()) };
           else
-            throw new ODataScriptException("rsb:Operator", "Unsupported operator " + c.GetCustomOp() + ".");
+            throw new Pq("rsb:Operator", "Unsupported operator " + c.GetCustomOp() + ".");
           return negated ? new Node { Op = "NOT", Left = inner } : inner;
         }
         default:
-          throw new ODataScriptException("rsb:Operator", "Unsupported operator " + c.GetOperator() + ".");
+          throw new Pq("rsb:Operator", "Unsupported operator " + c.GetOperator() + ".");
       }
       node.Value = Value(c.GetRight());
       if (node.Value == null && (node.Op == "=" || node.Op == "<>"))

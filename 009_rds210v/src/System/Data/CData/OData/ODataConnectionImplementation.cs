@@ -78,7 +78,7 @@ namespace System.Data.CData.OData {
       get {
         string url = GetConnectionProperty("URL");
         if (string.IsNullOrEmpty(url))
-          throw new ODataScriptException("rsb:Connection", "The URL connection property is not set.");
+          throw new Pq("rsb:Connection", "The URL connection property is not set.");
         return url.EndsWith("/") ? url : url + "/";
       }
     }
@@ -97,7 +97,7 @@ namespace System.Data.CData.OData {
     private static ScriptDocument Parse(string scriptName) {
       string text = ScriptDefinitions.GetDefault().GetScript(scriptName);
       if (text == null)
-        throw new ODataScriptException("rsb:NoScript", "No script named " + scriptName + ".");
+        throw new Pq("rsb:NoScript", "No script named " + scriptName + ".");
       return ScriptDocument.Parse(scriptName.ToUpperInvariant(), text);
     }
 
@@ -105,7 +105,7 @@ namespace System.Data.CData.OData {
     /// Runs a provider script in the script runtime: the statement's input is its _input item,
     /// the method picks its method blocks, and the rows it pushes make the result set (for a
     /// change, the rows pushed are the rows affected). A fault of the script, or an operation it
-    /// names that is not registered, is a ODataScriptException with the script's name. A GET runs as its rows are
+    /// names that is not registered, is a Pq with the script's name. A GET runs as its rows are
     /// read (the runtime's ScriptRowStream), so a search asks for a further page only when the rows before it
     /// have been read, and closing the reader ends it.
     /// </summary>
@@ -146,8 +146,8 @@ namespace System.Data.CData.OData {
       try {
         Parse(scriptName).Run(context);
       }
-      catch (ScriptException e) when (!(e is ODataScriptException)) {
-        throw new ODataScriptException(e.ScriptName ?? scriptName, e.Code ?? "rsb:Script", e.Description);
+      catch (ScriptException e) when (!(e is Pq)) {
+        throw new Pq(e.ScriptName ?? scriptName, e.Code ?? "rsb:Script", e.Description);
       }
     }
 
@@ -317,7 +317,7 @@ namespace System.Data.CData.OData {
       catch (WebException e) {
         resp = e.Response as HttpWebResponse;
         if (resp == null)
-          throw new ODataScriptException("rsb:Http", e.Message);
+          throw new Pq("rsb:Http", e.Message);
       }
       using (resp) {
         Response r = new Response();
@@ -326,7 +326,7 @@ namespace System.Data.CData.OData {
         using (StreamReader reader = new StreamReader(resp.GetResponseStream(), Encoding.UTF8))
           r.Body = reader.ReadToEnd();
         if (r.Status >= 400)
-          throw new ODataScriptException("rsb:Http" + r.Status, ErrorMessage(r));
+          throw new Pq("rsb:Http" + r.Status, ErrorMessage(r));
         return r;
       }
     }
@@ -371,10 +371,10 @@ namespace System.Data.CData.OData {
     private string KeyPath(ODataModel.EntitySet set, IDictionary<string, object> keys) {
       List<ODataModel.Property> keyProps = set.Keys.ToList();
       if (keyProps.Count == 0)
-        throw new ODataScriptException("rsb:NoKey", "Table " + set.Name + " has no key.");
+        throw new Pq("rsb:NoKey", "Table " + set.Name + " has no key.");
       foreach (ODataModel.Property k in keyProps)
         if (!keys.ContainsKey(k.Name))
-          throw new ODataScriptException("rsb:NoKey", "The key " + k.Name + " of " + set.Name + " is required.");
+          throw new Pq("rsb:NoKey", "The key " + k.Name + " of " + set.Name + " is required.");
       if (keyProps.Count == 1)
         return set.Name + "(" + Uri.EscapeDataString(Literal(keys[keyProps[0].Name], keyProps[0].EdmType)) + ")";
       return set.Name + "(" + string.Join(",", keyProps.Select(k => k.Name + "=" + Uri.EscapeDataString(Literal(keys[k.Name], k.EdmType)))) + ")";
@@ -419,7 +419,7 @@ namespace System.Data.CData.OData {
     private ODataModel.EntitySet Set(string table) {
       ODataModel.EntitySet set = string.IsNullOrEmpty(table) ? null : Model.FindSet(table);
       if (set == null)
-        throw new ODataScriptException("rsb:NoTable", "No table named " + table + ".");
+        throw new Pq("rsb:NoTable", "No table named " + table + ".");
       return set;
     }
 
@@ -454,7 +454,7 @@ namespace System.Data.CData.OData {
           string c = context.GetInput("Select", i);
           ODataModel.Property p = set.Find(c);
           if (p == null)
-            throw new ODataScriptException("rsb:NoColumn", "No column named " + c + " in " + set.Name + ".");
+            throw new Pq("rsb:NoColumn", "No column named " + c + " in " + set.Name + ".");
           props.Add(p);
         }
       }
@@ -530,7 +530,7 @@ namespace System.Data.CData.OData {
       foreach (KeyValuePair<string, object> kv in values) {
         ODataModel.Property p = set.Find(kv.Key);
         if (p == null)
-          throw new ODataScriptException("rsb:NoColumn", "No column named " + kv.Key + " in " + set.Name + ".");
+          throw new Pq("rsb:NoColumn", "No column named " + kv.Key + " in " + set.Name + ".");
         body[p.Name] = ToJsonValue(kv.Value, p);
       }
       return body;
@@ -621,7 +621,7 @@ namespace System.Data.CData.OData {
         int i = int.Parse(resp["id"].ToString(), CultureInfo.InvariantCulture) - 1;
         status[i] = System.Convert.ToInt32(resp["status"], CultureInfo.InvariantCulture);
         if (status[i] >= 400)
-          throw new ODataScriptException("rsb:Batch", "Batch request " + (i + 1) + " failed with status " + status[i] + ".");
+          throw new Pq("rsb:Batch", "Batch request " + (i + 1) + " failed with status " + status[i] + ".");
       }
       return status;
     }
@@ -704,12 +704,12 @@ namespace System.Data.CData.OData {
       ValueMap<string, object> input = new ValueMap<string, object>(StringComparer.OrdinalIgnoreCase);
       string r2 = restrictions != null && restrictions.Length > 2 ? restrictions[2] : null;
       switch ((collection ?? "").ToUpperInvariant()) {
-        case "TABLES": script = "SYS_TABLES.RSD"; input.Put("TableName", r2); tableType = "TABLE"; break;
-        case "VIEWS": script = "SYS_TABLES.RSD"; input.Put("TableName", r2); tableType = "VIEW"; break;
-        case "COLUMNS": script = "SYS_TABLECOLUMNS.RSD"; input.Put("TableName", r2); break;
-        case "PROCEDURES": script = "SYS_SPS.RSD"; input.Put("ProcedureName", r2); break;
-        case "PROCEDUREPARAMETERS": script = "SYS_SPPARAMS.RSD"; input.Put("ProcedureName", r2); break;
-        case "INDEXES": script = "SYS_INDEXES.RSD"; input.Put("TableName", r2); break;
+        case "TABLES": script = "SYS_TABLES.RSD"; input.o("TableName", r2); tableType = "TABLE"; break;
+        case "VIEWS": script = "SYS_TABLES.RSD"; input.o("TableName", r2); tableType = "VIEW"; break;
+        case "COLUMNS": script = "SYS_TABLECOLUMNS.RSD"; input.o("TableName", r2); break;
+        case "PROCEDURES": script = "SYS_SPS.RSD"; input.o("ProcedureName", r2); break;
+        case "PROCEDUREPARAMETERS": script = "SYS_SPPARAMS.RSD"; input.o("ProcedureName", r2); break;
+        case "INDEXES": script = "SYS_INDEXES.RSD"; input.o("TableName", r2); break;
         case "METADATACOLLECTIONS": {
           DataTable t = new DataTable(SchemaCollections.MetaDataCollections);
           t.Columns.Add("CollectionName", typeof(string));
@@ -758,7 +758,7 @@ namespace System.Data.CData.OData {
       }
       ODataModel.Operation op = Model.FindOperation(name);
       if (op == null)
-        throw new ODataScriptException("rsb:NoProcedure", "No procedure named " + name + ".");
+        throw new Pq("rsb:NoProcedure", "No procedure named " + name + ".");
       Response r;
       if (op.IsAction) {
         Dictionary<string, object> body = new Dictionary<string, object>();
@@ -805,7 +805,7 @@ namespace System.Data.CData.OData {
         return url;
       ODataModel.EntitySet set = Model.FindSet(Input(context, tableKey));
       if (set == null)
-        throw new ODataScriptException("rsb:NoTable", "No table named " + Input(context, tableKey) + ".");
+        throw new Pq("rsb:NoTable", "No table named " + Input(context, tableKey) + ".");
       ODataModel.Property key = set.Keys.First();
       return set.Name + "(" + Uri.EscapeDataString(Literal(Input(context, idKey), key.EdmType)) + ")";
     }
@@ -815,7 +815,7 @@ namespace System.Data.CData.OData {
       string name = Input(context, navKey);
       ODataModel.Navigation nav = set == null ? null : set.Navigations.FirstOrDefault(n => StringExtensions.equalsIgnoreCase(n.Name, name));
       if (nav == null)
-        throw new ODataScriptException("rsb:NoNavigation", "No navigation property " + name + " on " + Input(context, "FromTable") + ".");
+        throw new Pq("rsb:NoNavigation", "No navigation property " + name + " on " + Input(context, "FromTable") + ".");
       return nav;
     }
 
@@ -887,7 +887,7 @@ namespace System.Data.CData.OData {
     private void GetOAuthAccessToken(ScriptContext context) {
       string tokenUrl = GetConnectionProperty("OAuthAccessTokenURL");
       if (string.IsNullOrEmpty(tokenUrl))
-        throw new ODataScriptException("rsb:OAuth", "The OAuthAccessTokenURL connection property is not set.");
+        throw new Pq("rsb:OAuth", "The OAuthAccessTokenURL connection property is not set.");
       Dictionary<string, string> form = new Dictionary<string, string>();
       string refresh = Input(context, "OAuthRefreshToken") ?? null;
       if (!string.IsNullOrEmpty(refresh)) {
@@ -920,7 +920,7 @@ namespace System.Data.CData.OData {
     private void GetOAuthAuthorizationURL(ScriptContext context) {
       string authUrl = GetConnectionProperty("OAuthAuthorizationURL");
       if (string.IsNullOrEmpty(authUrl))
-        throw new ODataScriptException("rsb:OAuth", "The OAuthAuthorizationURL connection property is not set.");
+        throw new Pq("rsb:OAuth", "The OAuthAuthorizationURL connection property is not set.");
       string url = authUrl + (authUrl.Contains("?") ? "&" : "?") + "response_type=code&client_id=" + Uri.EscapeDataString(GetConnectionProperty("OAuthClientId") ?? "");
       string callback = Input(context, "CallbackURL") ?? GetConnectionProperty("CallbackURL");
       if (!string.IsNullOrEmpty(callback))
@@ -932,7 +932,7 @@ namespace System.Data.CData.OData {
     private void ExecuteOperation(ScriptContext context) {
       string url = Input(context, "Url");
       if (string.IsNullOrEmpty(url))
-        throw new ODataScriptException("rsb:Input", "Url is required.");
+        throw new Pq("rsb:Input", "Url is required.");
       PushResult(context, Send("GET", url, null, null).Body, "properties:");
     }
 
@@ -943,7 +943,7 @@ namespace System.Data.CData.OData {
 
     /// <summary>No licence can be installed or activated.</summary>
     private void InstallLicense(ScriptContext context) {
-      throw new ODataScriptException("rsb:License", "Licenses cannot be installed.");
+      throw new Pq("rsb:License", "Licenses cannot be installed.");
     }
   }
 }
