@@ -13,8 +13,8 @@ namespace bj210Q
 		{
 			// The tables below get their columns from the internal schema files returned by BY,
 			// not from the service's field list.
-			bool isInternalTable = StringUtil.EqualsIgnoreCase (this.TableName, "Users") || StringUtil.EqualsIgnoreCase (this.TableName, "Attachments") || StringUtil.EqualsIgnoreCase (this.TableName, "Projects") || StringUtil.EqualsIgnoreCase (this.TableName, "Comments") || StringUtil.EqualsIgnoreCase (this.TableName, "Watchers") || StringUtil.EqualsIgnoreCase (this.TableName, "Worklogs") || StringUtil.EqualsIgnoreCase (this.TableName, "IssueChangeLogs") || StringUtil.EqualsIgnoreCase (this.TableName, "Roles") || StringUtil.EqualsIgnoreCase (this.TableName, "FavouriteFilters") || StringUtil.EqualsIgnoreCase (this.TableName, "Filters") || StringUtil.EqualsIgnoreCase (this.TableName, "TimeTrackingProviders") || StringUtil.EqualsIgnoreCase (this.TableName, "IssueCustomFieldOptions");
-			bool isIssues= StringUtil.EqualsIgnoreCase (this.TableName, "Issues");
+			bool isInternalTable = Vo.ao (this.TableName, "Users") || Vo.ao (this.TableName, "Attachments") || Vo.ao (this.TableName, "Projects") || Vo.ao (this.TableName, "Comments") || Vo.ao (this.TableName, "Watchers") || Vo.ao (this.TableName, "Worklogs") || Vo.ao (this.TableName, "IssueChangeLogs") || Vo.ao (this.TableName, "Roles") || Vo.ao (this.TableName, "FavouriteFilters") || Vo.ao (this.TableName, "Filters") || Vo.ao (this.TableName, "TimeTrackingProviders") || Vo.ao (this.TableName, "IssueCustomFieldOptions");
+			bool isIssues= Vo.ao (this.TableName, "Issues");
 			bool check=!isInternalTable;
 			if (!check) {
 				this.h ();

@@ -10,7 +10,7 @@ namespace bj210Q
 			this.Builder.Build ();
 			this.Url = this.BaseUrl + this.Builder.GetPath ();
 			// Sprints are updated with POST; every other table uses PUT.
-			this.Method = (StringUtil.EqualsIgnoreCase (this.TableName, "Sprints") ? "post" : "put");
+			this.Method = (Vo.ao (this.TableName, "Sprints") ? "post" : "put");
 			this.Settings.SetValue ("postdata", this.I (((JqlQueryBuilder)(object)this.Builder).ckl, this.TableName, true, false, this.Context));
 			this.F = true;
 		}

@@ -154,78 +154,78 @@ namespace bj210Q
 		/// </summary>
 		public static string GetProperty(string name)
 		{
-			if (StringUtil.EqualsIgnoreCase("Product", name))
+			if (Vo.ao("Product", name))
 			{
 				return ProductName;
 			}
-			if (StringUtil.EqualsIgnoreCase("Edition", name))
+			if (Vo.ao("Edition", name))
 			{
 				return Edition;
 			}
-			if (StringUtil.EqualsIgnoreCase("Version", name))
+			if (Vo.ao("Version", name))
 			{
 				// This literal duplicates the Version constant, so both must change together.
 				return "21.0.8091.0";
 			}
-			if (StringUtil.EqualsIgnoreCase("Datasource", name))
+			if (Vo.ao("Datasource", name))
 			{
 				return DataSource;
 			}
-			if (StringUtil.EqualsIgnoreCase("NodeId", name))
+			if (Vo.ao("NodeId", name))
 			{
 				return kBD.M();
 			}
-			if (StringUtil.EqualsIgnoreCase("HelpURL", name))
+			if (Vo.ao("HelpURL", name))
 			{
 				return "https://docs.provider.example/help/BJG/ado/default.htm";
 			}
-			if (StringUtil.EqualsIgnoreCase("SKU", name))
+			if (Vo.ao("SKU", name))
 			{
 				return "BJG";
 			}
-			if (StringUtil.EqualsIgnoreCase("Lang", name))
+			if (Vo.ao("Lang", name))
 			{
 				return "en";
 			}
-			if (StringUtil.EqualsIgnoreCase("License", name))
+			if (Vo.ao("License", name))
 			{
 				return ExT.v();
 			}
-			if (StringUtil.EqualsIgnoreCase("Location", name))
+			if (Vo.ao("Location", name))
 			{
 				return Assembly.GetExecutingAssembly().Location;
 			}
-			if (StringUtil.EqualsIgnoreCase("Environment", name))
+			if (Vo.ao("Environment", name))
 			{
 				return Environment.Version.ToString();
 			}
-			if (StringUtil.EqualsIgnoreCase("DataSyncVersion", name))
+			if (Vo.ao("DataSyncVersion", name))
 			{
 				return "Standard";
 			}
-			if (StringUtil.EqualsIgnoreCase("DataSyncCategory", name))
+			if (Vo.ao("DataSyncCategory", name))
 			{
 				return "Source";
 			}
-			if (StringUtil.EqualsIgnoreCase("AppCfg", name))
+			if (Vo.ao("AppCfg", name))
 			{
 				return "";
 			}
-			if (StringUtil.EqualsIgnoreCase("DefaultLocation", name))
+			if (Vo.ao("DefaultLocation", name))
 			{
 				return GetDefaultLocation();
 			}
-			if (StringUtil.EqualsIgnoreCase("RealDB", name))
+			if (Vo.ao("RealDB", name))
 			{
 				return "false";
 			}
-			if (StringUtil.EqualsIgnoreCase("MarketingCategory", name))
+			if (Vo.ao("MarketingCategory", name))
 			{
 				return "popular,crm";
 			}
 			// Any exception while building this value is swallowed, and the caller gets null, the
 			// same result as for an unknown property name.
-			if (StringUtil.EqualsIgnoreCase("SNO", name))
+			if (Vo.ao("SNO", name))
 			{
 				try
 				{

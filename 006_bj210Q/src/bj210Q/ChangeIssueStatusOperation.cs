@@ -17,11 +17,11 @@ namespace bj210Q
 		{
 			string transitionId=op.GetSetting ("TransitionId");
 			string issue;
-			bool check=StringUtil.IsNullOrEmpty(op.GetSetting("IssueId"));
+			bool check=Vo.IsNullOrEmpty(op.GetSetting("IssueId"));
 			if (!check) {
 				issue = op.GetSetting ("IssueId");
 			} else {
-				check = StringUtil.IsNullOrEmpty (op.GetSetting ("IssueKey"));
+				check = Vo.IsNullOrEmpty (op.GetSetting ("IssueKey"));
 				if (!check) {
 					issue = op.GetSetting ("IssueKey");
 				} else {
@@ -30,7 +30,7 @@ namespace bj210Q
 			}
 			kL body=new kL ();
 			body.d ("/json/transition/id", transitionId, JsonTypeCodes<kW>.Number);
-			string url=StringUtil.Format(op.GetSetting ("BaseApiUrl")+"issue/{0}/transitions", new string[1]{issue});
+			string url=Vo.Format(op.GetSetting ("BaseApiUrl")+"issue/{0}/transitions", new string[1]{issue});
 			JiraRequestStep request=new JiraRequestStep (op);
 			request.l (body.ToString (), url);
 			request.n ("post");

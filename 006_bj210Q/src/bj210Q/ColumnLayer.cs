@@ -25,7 +25,7 @@ namespace bj210Q {
                     columns.AddRange(JiraDataAccessFactory.OptionBuilder.GetConfigAsBoolean(DbOptions.ExpandAsteriskColumn) && known.Length > 0 ? known : result.GetMetadata());
                     continue;
                 }
-                ColumnInfo info = Array.Find(known, c => StringUtil.EqualsIgnoreCase(c.GetColumnName(), column.GetColumnName()));
+                ColumnInfo info = Array.Find(known, c => Vo.ao(c.GetColumnName(), column.GetColumnName()));
                 columns.Add(new ColumnInfo(table, null, column.GetColumnName(), column.HasAlias() ? column.GetAlias() : null, info == null ? 16 : info.GetDataType(), info == null ? 0 : info.GetColumnSize()));
             }
             return new Projection(result, columns.ToArray());
@@ -39,7 +39,7 @@ namespace bj210Q {
             public Projection(IResultSet inner, ColumnInfo[] columns) : base(inner) {
                 this.columns = columns;
                 ColumnInfo[] metadata = inner.GetMetadata();
-                source = Array.ConvertAll(columns, c => Array.FindIndex(metadata, m => StringUtil.EqualsIgnoreCase(m.GetColumnName(), c.GetColumnName())));
+                source = Array.ConvertAll(columns, c => Array.FindIndex(metadata, m => Vo.ao(m.GetColumnName(), c.GetColumnName())));
             }
 
             public override ColumnInfo[] GetMetadata() {

@@ -18,11 +18,11 @@ namespace bj210Q
 		public void RunStep (OperationContext op)
 		{
 			string url=op.GetSetting ("BaseApiUrl");
-			bool check=!StringUtil.ToBool(op.GetSetting ("IsCloudInstance"), false);
+			bool check=!Vo.ToBool(op.GetSetting ("IsCloudInstance"), false);
 			if (!check) {
 				// Cloud instances call the field endpoint on API version 3 by replacing "api/2" in
 				// the base URL.
-				url = StringUtil.Replace (url, "api/2", "api/3") + "field/";
+				url = Vo.Replace (url, "api/2", "api/3") + "field/";
 			} else {
 				url += "field/";
 			}
@@ -60,7 +60,7 @@ namespace bj210Q
 			json.v ("/json/type", type, JsonTypeCodes<kW>.String);
 			// A description is sent only when it is given; name, type and searcherKey are always
 			// sent, even when null.
-			bool check=StringUtil.IsNullOrEmpty(input.GetValue ("Description"));
+			bool check=Vo.IsNullOrEmpty(input.GetValue ("Description"));
 			string result;
 			if (!check) {
 				json.v ("/json/description", input.GetValue ("Description"), JsonTypeCodes<kW>.String);

@@ -13,13 +13,13 @@ namespace bj210Q {
 
         public void RunStep(OperationContext context) {
             string table = context.GetSetting("TableName");
-            if (StringUtil.IsNullOrEmpty(table)) {
+            if (Vo.IsNullOrEmpty(table)) {
                 throw ErrorFactory.Create("500", "'{0}' is required for this operation.", new object[] { "TableName" });
             }
             string file = context.GetSetting("FileName");
-            if (StringUtil.IsNullOrEmpty(file)) {
+            if (Vo.IsNullOrEmpty(file)) {
                 string folder = context.GetSetting("FileLocation");
-                if (StringUtil.IsNullOrEmpty(folder)) {
+                if (Vo.IsNullOrEmpty(folder)) {
                     throw ErrorFactory.Create("500", "'{0}' or '{1}' is required for this operation.", new object[] { "FileName", "FileLocation" });
                 }
                 file = Path.Combine(folder, table + ".rsd");
@@ -32,15 +32,15 @@ namespace bj210Q {
             var info = new XElement(api + "info", new XAttribute("title", table), new XAttribute("desc", ""));
             foreach (var column in columns) {
                 var attr = new XElement("attr", new XAttribute("name", column.GetValue("ColumnName")));
-                if (!StringUtil.EqualsIgnoreCase(column.GetValue("DataType"), "string")) {
+                if (!Vo.ao(column.GetValue("DataType"), "string")) {
                     attr.Add(new XAttribute(xs + "type", column.GetValue("DataType")));
                 }
-                if (StringUtil.ToBool(column.GetValue("ReadOnly"), false)) {
+                if (Vo.ToBool(column.GetValue("ReadOnly"), false)) {
                     attr.Add(new XAttribute("readonly", "true"));
                 }
                 var names = column.GetNames();
                 for (int i = 0; i < names.Count; i++) {
-                    if (names[i].StartsWith("other:") && !StringUtil.IsNullOrEmpty(column.GetValues()[i])) {
+                    if (names[i].StartsWith("other:") && !Vo.IsNullOrEmpty(column.GetValues()[i])) {
                         attr.Add(new XAttribute(other + names[i].Substring(6), column.GetValues()[i]));
                     }
                 }

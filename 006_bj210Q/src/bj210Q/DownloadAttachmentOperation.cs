@@ -18,8 +18,8 @@ namespace bj210Q
 		{
 			JiraRequestStep request=new JiraRequestStep ();
 			ValueRow input=op.GetSettings ();
-			StringUtil.CopyValues (op.GetInput (), input,false);
-			bool check=!StringUtil.IsNullOrEmpty(op.GetSetting ("AttachmentId")) && !StringUtil.IsNullOrEmpty(op.GetSetting ("FileLocation"));
+			Vo.CopyValues (op.GetInput (), input,false);
+			bool check=!Vo.IsNullOrEmpty(op.GetSetting ("AttachmentId")) && !Vo.IsNullOrEmpty(op.GetSetting ("FileLocation"));
 			if (!check) {
 				string code = "500";
 				string message = "'{0}' and '{1}' are required for this operation.";
@@ -55,7 +55,7 @@ namespace bj210Q
 			}
 			check = isFile;
 			if (!check) {
-				check = !StringUtil.IsNullOrEmpty(op.GetSetting ("FileName"));
+				check = !Vo.IsNullOrEmpty(op.GetSetting ("FileName"));
 				if (!check) {
 					// Only the leaf of the server-supplied name is used, so the file stays inside
 					// the chosen directory.

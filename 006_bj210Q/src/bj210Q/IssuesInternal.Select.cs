@@ -32,19 +32,19 @@ namespace bj210Q
 		protected internal override void BS ()
 		{
 			this.repeatElement = this.Settings.GetValue ("RepeatElement");
-			this.isWorklogs = StringUtil.EqualsIgnoreCase (base.TableName, "Worklogs");
-			this.isSearch = (StringUtil.ToBool (this.Settings.GetValue ("IsSearch"), false) || StringUtil.ToBool (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
-			bool skip=StringUtil.IsNullOrEmpty (base.G);
+			this.isWorklogs = Vo.ao (base.TableName, "Worklogs");
+			this.isSearch = (Vo.ToBool (this.Settings.GetValue ("IsSearch"), false) || Vo.ToBool (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
+			bool skip=Vo.IsNullOrEmpty (base.G);
 			string[] parts;
 			if (!skip) {
 				// The cached carry-over is read and then removed, so each page token is consumed
 				// once.
 				this.carryOver = (ParentIssueFields)kDq.P (this.cache, base.G);
 				this.cache.eS (base.G);
-				parts = StringUtil.SplitExact (base.G, ":");
+				parts = Vo.SplitExact (base.G, ":");
 				// A token such as "50:IssueId:10001" splits into three parts. The query is
 				// rewritten to fetch that issue's children directly instead of searching.
-				skip=(parts.Length != 3 || !StringUtil.EqualsIgnoreCase (parts [1], "IssueId"));
+				skip=(parts.Length != 3 || !Vo.ao (parts [1], "IssueId"));
 				if (!skip) {
 					this.isIssueSubQuery = true;
 					this.isSearch = false;
@@ -60,10 +60,10 @@ namespace bj210Q
 					query.SetStatement (EvdeFen.Sql.SqlParser.Parse (string.Concat (sqlParts)).GetStatement ());
 				}
 			}
-			((JqlQueryBuilder)(object)this.Builder).LW (StringUtil.ToBool (Connection.GetConnectionProperty ("IncludeCustomFields"), false));
+			((JqlQueryBuilder)(object)this.Builder).LW (Vo.ToBool (Connection.GetConnectionProperty ("IncludeCustomFields"), false));
 			((JqlQueryBuilder)(object)this.Builder).Lh (this.isSearch);
-			((JqlQueryBuilder)(object)this.Builder).LC (StringUtil.ToBool (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
-			skip=StringUtil.IsNullOrEmpty (this.Settings.GetValue ("JiraTableCode"));
+			((JqlQueryBuilder)(object)this.Builder).LC (Vo.ToBool (((TableOperation)(object)this).A.GetExtraInfo ("other:IsIssues"), false));
+			skip=Vo.IsNullOrEmpty (this.Settings.GetValue ("JiraTableCode"));
 			if (!skip) {
 				this.Builder.SetTable (this.Settings.GetValue ("JiraTableCode"));
 			}
@@ -86,7 +86,7 @@ namespace bj210Q
 			// In search mode, custom field types are resolved under the sub-repeat path, because
 			// records sit inside each issue.
 			this.v (this.customFieldTypes, this.isSearch ? this.Settings.GetValue ("subrepeatelement") : this.RepeatPath);
-			skip=!StringUtil.EqualsIgnoreCase(base.TableName, "Issues");
+			skip=!Vo.ao(base.TableName, "Issues");
 			if (!skip) {
 				this.Context.SetObject ("CustomFieldsType", this.customFieldTypes);
 			}
@@ -112,7 +112,7 @@ namespace bj210Q
 			if (!skip) {
 				// Carry-over fields are applied only when the row lacks issue data, which happens
 				// on child-query rows.
-				skip = (this.carryOver == null || !StringUtil.IsNullOrEmpty (row.GetValue ("IssueCreatedDate")));
+				skip = (this.carryOver == null || !Vo.IsNullOrEmpty (row.GetValue ("IssueCreatedDate")));
 				if (!skip) {
 					this.ApplyCarryOver (row);
 				}
@@ -127,14 +127,14 @@ namespace bj210Q
 		{
 			// The service's maxResults overrides the requested page size, because the server may
 			// cap it lower.
-			base.C = StringUtil.ToInt (row.GetValue ("__maxresults"), base.C);
-			int total = StringUtil.ToInt (row.GetValue ("__total"), base.C);
-			bool isLast=StringUtil.ToBool(row.GetValueAt("__isLast", 0), true);
+			base.C = Vo.ToInt (row.GetValue ("__maxresults"), base.C);
+			int total = Vo.ToInt (row.GetValue ("__total"), base.C);
+			bool isLast=Vo.ToBool(row.GetValueAt("__isLast", 0), true);
 			bool hasPaging = (row.GetValue ("__startat") != null && row.GetValue ("__maxresults") != null && row.GetValue ("__total") != null);
 			int offset=int.Parse (this.T);
 			// The first response queues every remaining page at once. This flag stops later pages
 			// from queuing duplicates.
-			bool consumed=this.isIssueSubQuery ? this.carryOver.Consumed : StringUtil.ToBool ((string)kDq.P (this.cache, "FirstLayerPaginationConsumed"), false);
+			bool consumed=this.isIssueSubQuery ? this.carryOver.Consumed : Vo.ToBool ((string)kDq.P (this.cache, "FirstLayerPaginationConsumed"), false);
 			string pageToken;
 			bool skip=consumed;
 			if (!skip) {
@@ -143,7 +143,7 @@ namespace bj210Q
 					// Example: startAt 0, max 50, total 120 queues offsets 50 and 100.
 					while (offset+base.C < total) {
 						offset += base.C;
-						pageToken = StringUtil.FormatInt (offset);
+						pageToken = Vo.FormatInt (offset);
 						skip = !this.isIssueSubQuery;
 						if (!skip) {
 							pageToken = pageToken + ":IssueId:" + this.carryOver.IssueId;
@@ -159,9 +159,9 @@ namespace bj210Q
 					// Without totals, the next page is requested unless the response says it is
 					// the last. Users is the exception: it keeps asking until a page comes back
 					// empty.
-					skip=(isLast && (hasPaging || !StringUtil.EqualsIgnoreCase(base.TableName, "Users") || this.alternatePaging));
+					skip=(isLast && (hasPaging || !Vo.ao(base.TableName, "Users") || this.alternatePaging));
 					if (!skip) {
-						this.chc.VL (StringUtil.FormatInt(offset+base.C));
+						this.chc.VL (Vo.FormatInt(offset+base.C));
 					}
 				}
 			}
@@ -170,12 +170,12 @@ namespace bj210Q
 		private void QueueIssuePages (ValueRow row)
 		{
 			string issueId = row.GetValue ("IssueId");
-			int tableTotal=StringUtil.ToInt(row.GetValue("tableTotal"), 0);
-			int tableMax=StringUtil.ToInt(row.GetValue("tableMax"), 0);
+			int tableTotal=Vo.ToInt(row.GetValue("tableTotal"), 0);
+			int tableMax=Vo.ToInt(row.GetValue("tableMax"), 0);
 			string pageToken;
 			// Queues a child page only when the issue's embedded list is truncated (total above
 			// max), and only once per issue across consecutive rows.
-			bool skip=(tableTotal<=tableMax || StringUtil.EqualsIgnoreCase(issueId, this.lastIssueId));
+			bool skip=(tableTotal<=tableMax || Vo.ao(issueId, this.lastIssueId));
 			if (!skip) {
 				pageToken = "0:IssueId:" + issueId;
 				kDq.n (this.cache, pageToken, (object)new ParentIssueFields (row));
@@ -191,14 +191,14 @@ namespace bj210Q
 			if (!noRepeatElement) {
 				skip = (row.GetValue (this.repeatElement) == null);
 			}
-			int tableTotal = StringUtil.ToInt (row.GetValue ("tableTotal"), 0);
-			int tableMax=StringUtil.ToInt(row.GetValue("tableMax"), 0);
+			int tableTotal = Vo.ToInt (row.GetValue ("tableTotal"), 0);
+			int tableMax=Vo.ToInt(row.GetValue("tableMax"), 0);
 			// Rows from a truncated embedded list are skipped here; the complete list comes from
 			// the queued child query instead.
 			skip = (skip || tableTotal > tableMax);
 			string id = row.GetValue ("Id");
 			// Consecutive worklog rows with the same Id are treated as duplicates and dropped.
-			skip = (skip || (isWorklogs && StringUtil.EqualsIgnoreCase (this.lastId, id)));
+			skip = (skip || (isWorklogs && Vo.ao (this.lastId, id)));
 			this.lastId = id;
 			bool result = skip;
 			return result;

@@ -17,6 +17,6 @@ namespace bj210Q {
         public static JiraDate Now() { return new JiraDate(DateTime.UtcNow); }
         public long Es() { return (long)(value - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds; }
         public void E(int days) { value = value.AddDays(days); }
-        public string VY(string format) { return value.ToString(StringUtil.IsNullOrEmpty(format) ? "yyyy-MM-dd'T'HH:mm:ss.fffzzz" : format, CultureInfo.InvariantCulture); }
+        public string VY(string format) { return value.ToString(Vo.IsNullOrEmpty(format) ? "yyyy-MM-dd'T'HH:mm:ss.fffzzz" : format, CultureInfo.InvariantCulture); }
     }
 }

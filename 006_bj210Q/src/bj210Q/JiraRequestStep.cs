@@ -34,7 +34,7 @@ namespace bj210Q
 		}
 		public override void BZ()
 		{
-			bool useSso = StringUtil.ToBool(this.F.GetSetting("usesso"), false);
+			bool useSso = Vo.ToBool(this.F.GetSetting("usesso"), false);
 			bool check=useSso;
 			string token;
 			bool isOAuth1;
@@ -42,10 +42,10 @@ namespace bj210Q
 			// a token is present.
 			if (!check) {
 				token = this.F.GetSetting ("token");
-				isOAuth1 = StringUtil.EqualsIgnoreCase (this.F.GetSetting ("OAuthVersion"), "1.0");
+				isOAuth1 = Vo.ao (this.F.GetSetting ("OAuthVersion"), "1.0");
 				check=!isOAuth1;
 				if (!check) {
-					check = StringUtil.IsNullOrEmpty (token);
+					check = Vo.IsNullOrEmpty (token);
 					if (!check) {
 						this.chi.l (this.CreateSsoToken (this.F));
 					}
@@ -58,15 +58,15 @@ namespace bj210Q
 		{
 			base.Sw (value);
 			byte[] content;
-			bool check=!StringUtil.EqualsIgnoreCase(((RestRequest)(object)this.chi).O(), "UPLOAD");
+			bool check=!Vo.ao(((RestRequest)(object)this.chi).O(), "UPLOAD");
 			if (!check) {
 				// Uploads need the no-check header. ContentEncoded takes precedence over FilePath.
 				this.chi.K ("X-Atlassian-Token", "nocheck");
-				check=StringUtil.IsNullOrEmpty(this.F.GetSetting ("ContentEncoded"));
+				check=Vo.IsNullOrEmpty(this.F.GetSetting ("ContentEncoded"));
 				if (!check) {
-					content = StringUtil.FromBase64(this.F.GetSetting ("ContentEncoded"));
+					content = Vo.FromBase64(this.F.GetSetting ("ContentEncoded"));
 				} else {
-					check = StringUtil.IsNullOrEmpty (this.F.GetSetting ("FilePath"));
+					check = Vo.IsNullOrEmpty (this.F.GetSetting ("FilePath"));
 					if (!check) {
 						content = UploadFileReader.ReadAll (this.F, this.F.GetSetting ("FilePath"), 2);
 					} else {
@@ -101,13 +101,13 @@ namespace bj210Q
 		{
 			bool check=ex == null;
 			if (!check) {
-				string message=StringUtil.OrEmpty(StringUtil.GetMessage (ex));
+				string message=Vo.OrEmpty(Vo.GetMessage (ex));
 				bool isBoardError=message.Contains("The board does not support sprints") || message.Contains("This board has no columns with a mapped status") || message.Contains("The board must be ordered by Rank in order to add a sprint");
 				string table=this.F.GetSetting ("tablename");
-				bool isOptionsError=StringUtil.EqualsIgnoreCase(table, "IssueCustomFieldOptions") && base.v.I() == 400 && (StringUtil.Contains(message, "does not support options.", true) || StringUtil.Contains(message, "Global context does not exist for the field", true));
+				bool isOptionsError=Vo.ao(table, "IssueCustomFieldOptions") && base.v.I() == 400 && (Vo.Contains(message, "does not support options.", true) || Vo.Contains(message, "Global context does not exist for the field", true));
 				check=isBoardError;
 				if (!check) {
-					check = !StringUtil.EqualsIgnoreCase (message, "gh.epic.error.not.found.");
+					check = !Vo.ao (message, "gh.epic.error.not.found.");
 					if (!check) {
 						string code = "404";
 						string text = "The [Epic Link] must specify the Key column of an issue of type 'Epic'";
@@ -118,13 +118,13 @@ namespace bj210Q
 					// A 404 or a missing-key message becomes "row not found", except for stored
 					// procedures, connection tests and unsupported options on
 					// IssueCustomFieldOptions.
-					check=((base.v.I() != 404 && !this.IsMissingRowError(message)) || (StringUtil.ToBool(this.F.GetSetting ("IsStoredProcedure"), false) || StringUtil.ToBool(this.F.GetSetting ("IsTestConnection"), false))) && !isOptionsError;
+					check=((base.v.I() != 404 && !this.IsMissingRowError(message)) || (Vo.ToBool(this.F.GetSetting ("IsStoredProcedure"), false) || Vo.ToBool(this.F.GetSetting ("IsTestConnection"), false))) && !isOptionsError;
 					if (!check) {
 						throw new NotFoundException ("A row with that key was not found");
 					}
 					check = (!message.Contains ("You cannot edit") && !message.Contains ("Unauthorized") && !message.Contains ("401"));
 					if (!check) {
-						check=!StringUtil.ToBool(this.F.GetSetting ("IsLDAP"), false);
+						check=!Vo.ToBool(this.F.GetSetting ("IsLDAP"), false);
 						if (!check) {
 							ConnectionMemory cache=((JiraDataConnection)(object)this.F.GetObject("connection")).GetMemory();
 							// Under LDAP, cached cookies are cleared so the next request logs in
@@ -134,7 +134,7 @@ namespace bj210Q
 						}
 						// Permission errors are ignored only when IgnorePermissionsErrors is set
 						// and no criteria were given.
-						check=StringUtil.ToBool(this.F.GetSetting ("IgnorePermissionsErrors"), false) && StringUtil.ToBool(this.F.GetSetting ("_noCriteriaSpecified"), false);
+						check=Vo.ToBool(this.F.GetSetting ("IgnorePermissionsErrors"), false) && Vo.ToBool(this.F.GetSetting ("_noCriteriaSpecified"), false);
 						if (!check) {
 							throw ErrorFactory.Create ("401", "You are not authorized for this operation.");
 						}
@@ -144,7 +144,7 @@ namespace bj210Q
 							((RateLimitException)ex).j(this.rateLimitDelay);
 							throw (RateLimitException)ex;
 						}
-						throw new Eq ("JIRA Exception", StringUtil.GetMessage (ex));
+						throw new Eq ("JIRA Exception", Vo.GetMessage (ex));
 					}
 				}
 			}
@@ -152,7 +152,7 @@ namespace bj210Q
 
 		public override void S(string name, string value)
 		{
-			bool check = !StringUtil.EqualsIgnoreCase(name, "X-Ratelimit-Reset");
+			bool check = !Vo.ao(name, "X-Ratelimit-Reset");
 			if (!check) {
 				try {
 					long resetTime = JiraDate.Parse (value, false, true).Es ();

@@ -28,19 +28,19 @@ namespace bj210Q
 			else
 			{
 				string queryString = OperationHelpers.QueryString(this.parameters);
-				if (!StringUtil.IsNullOrEmpty(queryString) && link.Contains("?"))
+				if (!Vo.IsNullOrEmpty(queryString) && link.Contains("?"))
 				{
 					queryString = "&" + kcV.K(queryString, 1);
 				}
 				link = link + queryString;
 			}
-			string[] tbl = StringUtil.SplitExact(link, "?");
-			link = StringUtil.Replace(tbl[0], "+", "%20");
+			string[] tbl = Vo.SplitExact(link, "?");
+			link = Vo.Replace(tbl[0], "+", "%20");
 			if (tbl.Length == 2)
 			{
-				string querystring = StringUtil.Replace(tbl[1], "%20", "+");
-				querystring = StringUtil.Replace(querystring, "%2c", "%2C");
-				querystring = StringUtil.Replace(querystring, ",", "%2C");
+				string querystring = Vo.Replace(tbl[1], "%20", "+");
+				querystring = Vo.Replace(querystring, "%2c", "%2C");
+				querystring = Vo.Replace(querystring, ",", "%2C");
 				link = link + "?" + querystring;
 			}
 			string result = link;
@@ -74,19 +74,19 @@ namespace bj210Q
 				{
 					EvdeFen.Sql.ColumnInfo columnInfo = OperationHelpers.FindColumn(sqlColumn.GetColumnName().ToLower(), this.U);
 					string name = null;
-					if (!StringUtil.IsNullOrEmpty(columnInfo.GetExtraInfo("other:fieldName")))
+					if (!Vo.IsNullOrEmpty(columnInfo.GetExtraInfo("other:fieldName")))
 					{
 						name = columnInfo.GetExtraInfo("other:fieldName");
 					}
-					else if (!StringUtil.IsNullOrEmpty(columnInfo.GetExtraInfo("other:urlname")))
+					else if (!Vo.IsNullOrEmpty(columnInfo.GetExtraInfo("other:urlname")))
 					{
 						name = columnInfo.GetExtraInfo("other:urlname");
 					}
-					else if (StringUtil.ToBool(columnInfo.GetExtraInfo("IsPseudoColumn"), false))
+					else if (Vo.ToBool(columnInfo.GetExtraInfo("IsPseudoColumn"), false))
 					{
 						name = columnInfo.GetColumnName();
 					}
-					if (!StringUtil.IsNullOrEmpty(name) && !names2.ContainsKey(name))
+					if (!Vo.IsNullOrEmpty(name) && !names2.ContainsKey(name))
 					{
 						clause.BT(((names2.Count == 0) ? name : ("," + name)));
 						names2.Add(name, true);
@@ -99,7 +99,7 @@ namespace bj210Q
 		public override bool Bd(EvdeFen.Sql.SqlOrderSpec sqlOrderSpec)
 		{
 			EvdeFen.Sql.ColumnInfo c = OperationHelpers.FindColumn(sqlOrderSpec.GetResolvedColumnName(), this.U);
-			bool serverSideOrderBy = StringUtil.ToBool(c.GetExtraInfo("other:serversideOrderBy"), false);
+			bool serverSideOrderBy = Vo.ToBool(c.GetExtraInfo("other:serversideOrderBy"), false);
 			if (serverSideOrderBy)
 			{
 				bool isFirst = this.orderBy.v() == 0;
@@ -108,11 +108,11 @@ namespace bj210Q
 					this.orderBy.BT(", ");
 				}
 				string order = ((int)sqlOrderSpec.GetOrder() == 0) ? "ASC" : "DESC";
-				if (!StringUtil.IsNullOrEmpty(c.GetExtraInfo("other:customFieldType")))
+				if (!Vo.IsNullOrEmpty(c.GetExtraInfo("other:customFieldType")))
 				{
 					this.orderBy.BT(c.GetExtraInfo("other:cfclause")).BT(" ").BT(order);
 				}
-				else if (!StringUtil.IsNullOrEmpty(c.GetExtraInfo("other:urlname")))
+				else if (!Vo.IsNullOrEmpty(c.GetExtraInfo("other:urlname")))
 				{
 					this.orderBy.BT(c.GetExtraInfo("other:urlname")).BT(" ").BT(order);
 				}
@@ -171,7 +171,7 @@ namespace bj210Q
 
 		public override bool L(EvdeFen.Sql.ComparisonType operation, ComparisonSide left, ComparisonSide right, bool allowCfc, EvdeFen.Sql.SqlExpression subExpr)
 		{
-			bool isMirror = StringUtil.ToBool(left.x.GetExtraInfo("other:mirror"), false);
+			bool isMirror = Vo.ToBool(left.x.GetExtraInfo("other:mirror"), false);
 			if (isMirror)
 			{
 				this.d.Put(left.x.GetColumnName().ToLower(), new ClientComparison(left.F, right.F, operation, left.x));
@@ -191,7 +191,7 @@ namespace bj210Q
 				while (i < right.eV().wT())
 				{
 					string stringValue = right.eV().QG(i);
-					if (this.isSpecifiedFields && (StringUtil.EqualsIgnoreCase("key", left.x.GetColumnName()) || StringUtil.EqualsIgnoreCase("id", left.x.GetColumnName())))
+					if (this.isSpecifiedFields && (Vo.ao("key", left.x.GetColumnName()) || Vo.ao("id", left.x.GetColumnName())))
 					{
 						stringValue = stringValue.ToLower();
 					}
@@ -216,19 +216,19 @@ namespace bj210Q
 			string op2 = new EvdeFen.Sql.SqlCriteria(null, operation, null).GetOperatorAsString();
 			bool forceExecModel;
 			ColumnInfo c = OperationHelpers.FindColumn(valueString, this.U);
-			bool passThroughQueryParam = StringUtil.ToBool(c.GetExtraInfo("other:isQueryParameter"), false);
+			bool passThroughQueryParam = Vo.ToBool(c.GetExtraInfo("other:isQueryParameter"), false);
 			bool isOpSupported = false;
 			if (left.x.GetExtraInfo("other:supportedoperators") != null)
 			{
-				string supportedOps = StringUtil.Replace(left.x.GetExtraInfo("other:supportedoperators"), " ", "_");
+				string supportedOps = Vo.Replace(left.x.GetExtraInfo("other:supportedoperators"), " ", "_");
 				isOpSupported = OperationHelpers.SupportsOperator(supportedOps, operation);
 			}
 			if (this.F != EvdeFen.Sql.StatementType.SELECT)
 			{
-				bool isall = operation == EvdeFen.Sql.ComparisonType.EQUAL && (c.GetIsKey() || StringUtil.ToBool(left.eo().GetExtraInfo("other:isCUDFilter"), false));
+				bool isall = operation == EvdeFen.Sql.ComparisonType.EQUAL && (c.GetIsKey() || Vo.ToBool(left.eo().GetExtraInfo("other:isCUDFilter"), false));
 				if (isall)
 				{
-					string valueName = StringUtil.ValueOrDefault(c.GetExtraInfo("other:cudParameterName"), valueString);
+					string valueName = Vo.ValueOrDefault(c.GetExtraInfo("other:cudParameterName"), valueString);
 					this.parameters.Add(new RequestParameter(valueName, value, op2));
 				}
 				forceExecModel = isall;
@@ -246,9 +246,9 @@ namespace bj210Q
 				}
 				else
 				{
-					this.isSingleEntity |= (c.GetIsKey() || StringUtil.ToBool(left.eo().GetExtraInfo("other:isSingleEntityFilter"), false)) && !this.IsMultiEntityFilter(valueString);
+					this.isSingleEntity |= (c.GetIsKey() || Vo.ToBool(left.eo().GetExtraInfo("other:isSingleEntityFilter"), false)) && !this.IsMultiEntityFilter(valueString);
 					string vn = this.GetUrlParameterName(c);
-					if (StringUtil.EqualsIgnoreCase(this.Q, "Groups"))
+					if (Vo.ao(this.Q, "Groups"))
 					{
 						if (operation == EvdeFen.Sql.ComparisonType.NOT_EQUAL)
 						{
@@ -259,11 +259,11 @@ namespace bj210Q
 							return false;
 						}
 					}
-					if (StringUtil.EqualsIgnoreCase(this.Q, "Users") && StringUtil.EqualsIgnoreCase(valueString, "GroupName"))
+					if (Vo.ao(this.Q, "Users") && Vo.ao(valueString, "GroupName"))
 					{
 						this.C = "/json/values";
 					}
-					if ((StringUtil.EqualsIgnoreCase(valueString, "IssueId") || StringUtil.EqualsIgnoreCase(valueString, "IssueKey")) && operation == EvdeFen.Sql.ComparisonType.EQUAL)
+					if ((Vo.ao(valueString, "IssueId") || Vo.ao(valueString, "IssueKey")) && operation == EvdeFen.Sql.ComparisonType.EQUAL)
 					{
 						this.parameters.Add(new RequestParameter(valueString, value, op2));
 					}
@@ -284,7 +284,7 @@ namespace bj210Q
 
 		private bool AddClientFilter(EvdeFen.Sql.ColumnInfo c, EvdeFen.Sql.ComparisonType operation)
 		{
-			bool forceExecModel = StringUtil.ToBool(c.GetExtraInfo("other:forceExecModel"), false);
+			bool forceExecModel = Vo.ToBool(c.GetExtraInfo("other:forceExecModel"), false);
 			bool isall = forceExecModel || operation == EvdeFen.Sql.ComparisonType.LIKE;
 			if (isall)
 			{
@@ -295,18 +295,18 @@ namespace bj210Q
 
 		private bool AppendJqlCondition(EvdeFen.Sql.ComparisonType operation, bool allowCfc, string value, bool setEntity, string originalValue, string op, EvdeFen.Sql.ColumnInfo c)
 		{
-			if (allowCfc && StringUtil.EqualsIgnoreCase(op, "LIKE"))
+			if (allowCfc && Vo.ao(op, "LIKE"))
 			{
 				op = "NOT LIKE";
 			}
-			bool jqlExpr = StringUtil.EqualsIgnoreCase(originalValue, "jql") && operation == EvdeFen.Sql.ComparisonType.EQUAL;
+			bool jqlExpr = Vo.ao(originalValue, "jql") && operation == EvdeFen.Sql.ComparisonType.EQUAL;
 			if (jqlExpr)
 			{
 				this.jqlBuilder.BT(" ").BT(value).BT(" ");
 			}
-			else if (StringUtil.ToBool(c.GetExtraInfo("other:mirror"), false))
+			else if (Vo.ToBool(c.GetExtraInfo("other:mirror"), false))
 			{
-				this.parameters.Add(new RequestParameter(StringUtil.LowerFirst(originalValue), value));
+				this.parameters.Add(new RequestParameter(Vo.LowerFirst(originalValue), value));
 			}
 			else
 			{
@@ -317,19 +317,19 @@ namespace bj210Q
 						value = kcV.K(value, 1);
 					}
 					value = this.EscapeJql(value);
-					value = StringUtil.Replace(StringUtil.Replace(value, "_", "?"), "%", "*");
+					value = Vo.Replace(Vo.Replace(value, "_", "?"), "%", "*");
 					if (!value.EndsWith("*"))
 					{
 						value += "*";
 					}
 					if (this.HasNonAscii(value))
 					{
-						value = StringUtil.Replace(value, "*", "\"*");
+						value = Vo.Replace(value, "*", "\"*");
 						value = this.EscapeJql(value);
 					}
 				}
 				int type = c.GetDataType();
-				if (!StringUtil.IsNullOrEmpty(c.GetExtraInfo("other:urltype")))
+				if (!Vo.IsNullOrEmpty(c.GetExtraInfo("other:urltype")))
 				{
 					type = ColumnTypeCodes.FromTypeName(c.GetExtraInfo("other:urltype"));
 				}
@@ -342,11 +342,11 @@ namespace bj210Q
 					else
 					{
 						JiraDate kz = JiraDate.ParseInZone(value, this.dateTimeFormat);
-						if ((operation == EvdeFen.Sql.ComparisonType.SMALLER || operation == EvdeFen.Sql.ComparisonType.SMALLER_EQUAL) && StringUtil.ToBool(c.GetExtraInfo("other:forceExecModel"), false))
+						if ((operation == EvdeFen.Sql.ComparisonType.SMALLER || operation == EvdeFen.Sql.ComparisonType.SMALLER_EQUAL) && Vo.ToBool(c.GetExtraInfo("other:forceExecModel"), false))
 						{
 							kz.E(1);
 						}
-						else if ((operation == EvdeFen.Sql.ComparisonType.BIGGER || operation == EvdeFen.Sql.ComparisonType.BIGGER_EQUAL) && StringUtil.ToBool(c.GetExtraInfo("other:forceExecModel"), false))
+						else if ((operation == EvdeFen.Sql.ComparisonType.BIGGER || operation == EvdeFen.Sql.ComparisonType.BIGGER_EQUAL) && Vo.ToBool(c.GetExtraInfo("other:forceExecModel"), false))
 						{
 							kz.E(-1);
 						}
@@ -390,7 +390,7 @@ namespace bj210Q
 						value = "\"" + value + "\"";
 					}
 				}
-				this.jqlBuilder.BT(this.GetJqlField(c)).BT(" ").BT(this.ToJqlOperator(op)).BT(" ").BT(StringUtil.IsNullOrEmpty(value) ? "NULL" : value).BT(" ");
+				this.jqlBuilder.BT(this.GetJqlField(c)).BT(" ").BT(this.ToJqlOperator(op)).BT(" ").BT(Vo.IsNullOrEmpty(value) ? "NULL" : value).BT(" ");
 				return true;
 			}
 			return false;
@@ -398,7 +398,7 @@ namespace bj210Q
 
 		public bool f()
 		{
-			if (StringUtil.EqualsIgnoreCase(this.Q, "Issues") || this.isApiException)
+			if (Vo.ao(this.Q, "Issues") || this.isApiException)
 			{
 				if (OperationHelpers.QueryString(this.parameters).Length > 5000)
 				{
@@ -416,7 +416,7 @@ namespace bj210Q
 		private static WriteColumns GetServiceParams(string srcDB, bool isJIRAServer)
 		{
 			WriteColumns retMap = new WriteColumns();
-			if (StringUtil.EqualsIgnoreCase(srcDB, "ProjectVersions"))
+			if (Vo.ao(srcDB, "ProjectVersions"))
 			{
 				retMap.P("ProjectId");
 				retMap.P("ProjectKey");
@@ -427,15 +427,15 @@ namespace bj210Q
 				projectidList.Add("projectId");
 				retMap.cku.Put("projectkey", projectidList);
 			}
-			else if (StringUtil.EqualsIgnoreCase(srcDB, "projectcomponents"))
+			else if (Vo.ao(srcDB, "projectcomponents"))
 			{
 				retMap.P("ProjectKey");
 			}
-			else if (StringUtil.EqualsIgnoreCase(srcDB, "sprints"))
+			else if (Vo.ao(srcDB, "sprints"))
 			{
 				retMap.P("OriginBoardId");
 			}
-			else if (StringUtil.EqualsIgnoreCase(srcDB, "projects"))
+			else if (Vo.ao(srcDB, "projects"))
 			{
 				retMap.P("Key");
 				retMap.P("Name");
@@ -454,11 +454,11 @@ namespace bj210Q
 
 		private string ToJqlOperator(string operator3)
 		{
-			if (StringUtil.EqualsIgnoreCase(operator3, "LIKE"))
+			if (Vo.ao(operator3, "LIKE"))
 			{
 				return "~";
 			}
-			if (StringUtil.EqualsIgnoreCase(operator3, "NOT LIKE"))
+			if (Vo.ao(operator3, "NOT LIKE"))
 			{
 				return "!~";
 			}
@@ -467,15 +467,15 @@ namespace bj210Q
 
 		private bool IsMultiEntityFilter(string valueString)
 		{
-			return StringUtil.EqualsIgnoreCase("roles", this.Q) || StringUtil.EqualsIgnoreCase("projectroles", this.Q) ||
-				(StringUtil.EqualsIgnoreCase("projectcomponents", this.Q) && !StringUtil.EqualsIgnoreCase(valueString, "id")) ||
-				(StringUtil.EqualsIgnoreCase("projectversions", this.Q) && !StringUtil.EqualsIgnoreCase(valueString, "id")) ||
-				(StringUtil.EqualsIgnoreCase("boardsprints", this.Q) && !StringUtil.EqualsIgnoreCase(valueString, "id")) ||
-				(StringUtil.EqualsIgnoreCase("sprintissues", this.Q) && !StringUtil.EqualsIgnoreCase(valueString, "id")) ||
-				(StringUtil.EqualsIgnoreCase("boardissues", this.Q) && !StringUtil.EqualsIgnoreCase(valueString, "id")) ||
-				(StringUtil.EqualsIgnoreCase("comments", this.Q) && StringUtil.EqualsIgnoreCase(valueString, "issueid")) ||
-				(StringUtil.EqualsIgnoreCase("worklogs", this.Q) && StringUtil.EqualsIgnoreCase(valueString, "issueid")) ||
-				(StringUtil.EqualsIgnoreCase("epics", this.Q) && StringUtil.EqualsIgnoreCase(valueString, "boardid"));
+			return Vo.ao("roles", this.Q) || Vo.ao("projectroles", this.Q) ||
+				(Vo.ao("projectcomponents", this.Q) && !Vo.ao(valueString, "id")) ||
+				(Vo.ao("projectversions", this.Q) && !Vo.ao(valueString, "id")) ||
+				(Vo.ao("boardsprints", this.Q) && !Vo.ao(valueString, "id")) ||
+				(Vo.ao("sprintissues", this.Q) && !Vo.ao(valueString, "id")) ||
+				(Vo.ao("boardissues", this.Q) && !Vo.ao(valueString, "id")) ||
+				(Vo.ao("comments", this.Q) && Vo.ao(valueString, "issueid")) ||
+				(Vo.ao("worklogs", this.Q) && Vo.ao(valueString, "issueid")) ||
+				(Vo.ao("epics", this.Q) && Vo.ao(valueString, "boardid"));
 		}
 
 		public bool W()
@@ -501,11 +501,11 @@ namespace bj210Q
 					if (!jql.Contains(" ORDER BY"))
 					{
 						string order = this.orderBy.ToString();
-						if (this.defaultOrder && StringUtil.IsNullOrEmpty(order))
+						if (this.defaultOrder && Vo.IsNullOrEmpty(order))
 						{
 							this.jqlBuilder.BT(" ").BT("ORDER BY id ASC");
 						}
-						else if (!StringUtil.IsNullOrEmpty(order))
+						else if (!Vo.IsNullOrEmpty(order))
 						{
 							this.jqlBuilder.BT(" ").BT(order);
 						}
@@ -514,13 +514,13 @@ namespace bj210Q
 					{
 						this.parameters.Add(new RequestParameter("jql", this.jqlBuilder.ToString()));
 					}
-					if (StringUtil.EqualsIgnoreCase(this.Q, "issues") || this.isApiException || StringUtil.EqualsIgnoreCase(this.Q, "SprintIssues") || StringUtil.EqualsIgnoreCase(this.Q, "BoardIssues"))
+					if (Vo.ao(this.Q, "issues") || this.isApiException || Vo.ao(this.Q, "SprintIssues") || Vo.ao(this.Q, "BoardIssues"))
 					{
 						this.isSpecifiedFields = false;
 						this.parameters.Add(new RequestParameter("fields", this.fields));
 					}
 				}
-				if (StringUtil.EqualsIgnoreCase(this.Q, "Groups"))
+				if (Vo.ao(this.Q, "Groups"))
 				{
 					this.parameters.Add(new RequestParameter("maxResults", "1000"));
 				}
@@ -528,7 +528,7 @@ namespace bj210Q
 				{
 					string sizeParam = "maxResults";
 					string startParam = "startAt";
-					if (StringUtil.EqualsIgnoreCase(this.Q, "Audit"))
+					if (Vo.ao(this.Q, "Audit"))
 					{
 						sizeParam = "limit";
 						startParam = "offset";
@@ -541,7 +541,7 @@ namespace bj210Q
 			{
 				this.AddColumnValues(this.F == EvdeFen.Sql.StatementType.INSERT);
 			}
-			if (this.F == EvdeFen.Sql.StatementType.SELECT && StringUtil.EqualsIgnoreCase(this.Q, "users"))
+			if (this.F == EvdeFen.Sql.StatementType.SELECT && Vo.ao(this.Q, "users"))
 			{
 				if (!this.HasParameter("groupname"))
 				{
@@ -555,7 +555,7 @@ namespace bj210Q
 					this.RemoveParameter("username");
 				}
 			}
-			if (!this.notifyUsers && ((StringUtil.EqualsIgnoreCase(this.Q, "Issues") && this.F == EvdeFen.Sql.StatementType.UPDATE) || (StringUtil.EqualsIgnoreCase(this.Q, "Worklogs") && this.F != EvdeFen.Sql.StatementType.SELECT)))
+			if (!this.notifyUsers && ((Vo.ao(this.Q, "Issues") && this.F == EvdeFen.Sql.StatementType.UPDATE) || (Vo.ao(this.Q, "Worklogs") && this.F != EvdeFen.Sql.StatementType.SELECT)))
 			{
 				this.parameters.Add(new RequestParameter("notifyUsers", "false"));
 			}
@@ -564,27 +564,27 @@ namespace bj210Q
 		private void AppendTableFilter(TextBuilder buf)
 		{
 			string extrasql;
-			if (StringUtil.EqualsIgnoreCase(this.Q, "Attachments"))
+			if (Vo.ao(this.Q, "Attachments"))
 			{
 				extrasql = "attachments IS NOT EMPTY";
 			}
-			else if (StringUtil.EqualsIgnoreCase(this.Q, "Worklogs"))
+			else if (Vo.ao(this.Q, "Worklogs"))
 			{
 				extrasql = "timespent IS NOT EMPTY";
 			}
-			else if (StringUtil.EqualsIgnoreCase(this.Q, "IssueAffectedVersions"))
+			else if (Vo.ao(this.Q, "IssueAffectedVersions"))
 			{
 				extrasql = "affectedVersion IS NOT EMPTY";
 			}
-			else if (StringUtil.EqualsIgnoreCase(this.Q, "IssueComponents"))
+			else if (Vo.ao(this.Q, "IssueComponents"))
 			{
 				extrasql = "component IS NOT EMPTY";
 			}
-			else if (StringUtil.EqualsIgnoreCase(this.Q, "IssueSubtasks"))
+			else if (Vo.ao(this.Q, "IssueSubtasks"))
 			{
 				extrasql = "issuetype NOT IN subtaskIssueTypes()";
 			}
-			else if (StringUtil.EqualsIgnoreCase(this.Q, "IssueFixVersions"))
+			else if (Vo.ao(this.Q, "IssueFixVersions"))
 			{
 				extrasql = "fixVersion is not EMPTY";
 			}
@@ -777,7 +777,7 @@ namespace bj210Q
 					while (itor.MoveNext())
 					{
 						RequestParameter clause = itor.get_Current();
-						if (StringUtil.EqualsIgnoreCase(clause.v, fieldName))
+						if (Vo.ao(clause.v, fieldName))
 						{
 							return true;
 						}
@@ -793,7 +793,7 @@ namespace bj210Q
 			{
 				for (int i = 0; i < this.parameters.wT(); i++)
 				{
-					if (StringUtil.EqualsIgnoreCase(((RequestParameter)this.parameters.QG(i)).v, fieldName))
+					if (Vo.ao(((RequestParameter)this.parameters.QG(i)).v, fieldName))
 					{
 						this.parameters.RemoveAt(i);
 					}
@@ -815,20 +815,20 @@ namespace bj210Q
 				JqlQueryBuilder.sj cfi = new JqlQueryBuilder.sj();
 				ColumnInfo ci = this.U.U(c.GetColumnName());
 				cfi.s = ci;
-				if (this.IsUrlParameterColumn(base.C.GetTableName(), ci.GetColumnName()) && !StringUtil.IsNullOrEmpty(expr.F))
+				if (this.IsUrlParameterColumn(base.C.GetTableName(), ci.GetColumnName()) && !Vo.IsNullOrEmpty(expr.F))
 				{
 					this.parameters.Add(new RequestParameter(ci.GetColumnName(), expr.F));
 				}
 				else if (!ci.GetIsReadonly())
 				{
-					if (StringUtil.EqualsIgnoreCase(this.Q, "sprints") && this.F == EvdeFen.Sql.StatementType.INSERT && StringUtil.EqualsIgnoreCase("State", ci.GetColumnName()))
+					if (Vo.ao(this.Q, "sprints") && this.F == EvdeFen.Sql.StatementType.INSERT && Vo.ao("State", ci.GetColumnName()))
 					{
 						continue;
 					}
-					if (ci.GetDataType() == 6 && !StringUtil.IsNullOrEmpty(expr.F))
+					if (ci.GetDataType() == 6 && !Vo.IsNullOrEmpty(expr.F))
 					{
 						JiraDate datetime;
-						if ((StringUtil.EqualsIgnoreCase(this.Q, "worklogs") && StringUtil.EqualsIgnoreCase(ci.GetColumnName(), "Started")) || StringUtil.EqualsIgnoreCase(this.Q, "sprints") || StringUtil.EqualsIgnoreCase(ci.GetExtraInfo("other:customFieldType"), "datetime"))
+						if ((Vo.ao(this.Q, "worklogs") && Vo.ao(ci.GetColumnName(), "Started")) || Vo.ao(this.Q, "sprints") || Vo.ao(ci.GetExtraInfo("other:customFieldType"), "datetime"))
 						{
 							datetime = JiraDate.Parse(expr.F, false, true);
 							string value = datetime.VY("");
@@ -845,7 +845,7 @@ namespace bj210Q
 						}
 					}
 					serviceParams.a(ci.GetColumnName());
-					if (!StringUtil.IsNullOrEmpty(expr.F) || !doChkInsert)
+					if (!Vo.IsNullOrEmpty(expr.F) || !doChkInsert)
 					{
 						cfi.E(expr.F);
 						this.ckl.Add(cfi);
@@ -860,9 +860,9 @@ namespace bj210Q
 
 		private bool IsUrlParameterColumn(string tablename, string columnName)
 		{
-			if (StringUtil.EqualsIgnoreCase(tablename, "comments") || StringUtil.EqualsIgnoreCase(tablename, "worklogs") || StringUtil.EqualsIgnoreCase(tablename, "issuefixversions") || StringUtil.EqualsIgnoreCase(tablename, "attachments"))
+			if (Vo.ao(tablename, "comments") || Vo.ao(tablename, "worklogs") || Vo.ao(tablename, "issuefixversions") || Vo.ao(tablename, "attachments"))
 			{
-				return StringUtil.EqualsIgnoreCase(columnName, "issueId") || StringUtil.EqualsIgnoreCase(columnName, "issuekey");
+				return Vo.ao(columnName, "issueId") || Vo.ao(columnName, "issuekey");
 			}
 			return false;
 		}
@@ -876,7 +876,7 @@ namespace bj210Q
 			{
 				if (this.s != null && this.s.GetDataType() == 3)
 				{
-					val = StringUtil.LowerFirst(val);
+					val = Vo.LowerFirst(val);
 				}
 				this.G = val;
 			}
@@ -884,7 +884,7 @@ namespace bj210Q
 
 		private string GetUrlParameterName(EvdeFen.Sql.ColumnInfo c)
 		{
-			string paramName = StringUtil.IsNullOrEmpty(c.GetExtraInfo("other:urlname")) ? c.GetColumnName() : c.GetExtraInfo("other:urlname");
+			string paramName = Vo.IsNullOrEmpty(c.GetExtraInfo("other:urlname")) ? c.GetColumnName() : c.GetExtraInfo("other:urlname");
 			return paramName;
 		}
 
@@ -899,12 +899,12 @@ namespace bj210Q
 					obj = enumerator.get_Current();
 					string key = obj.v;
 					string value = obj.S;
-					if (StringUtil.EqualsIgnoreCase(key, "fields"))
+					if (Vo.ao(key, "fields"))
 					{
 						value = ToJsonArray(value);
 						urlStr.v("/JSON/" + key, value, QueryBodyTypeCodes.Array);
 					}
-					else if (StringUtil.EqualsIgnoreCase(key, "maxResults") || StringUtil.EqualsIgnoreCase(key, "startAt"))
+					else if (Vo.ao(key, "maxResults") || Vo.ao(key, "startAt"))
 					{
 						urlStr.v("/JSON/" + key, value, QueryBodyTypeCodes.Number);
 					}
@@ -951,12 +951,12 @@ namespace bj210Q
 
 		private string GetJqlField(EvdeFen.Sql.ColumnInfo c)
 		{
-			string sql = StringUtil.IsNullOrEmpty(c.GetExtraInfo("other:cfclause")) ? null : c.GetExtraInfo("other:cfclause");
-			if (!StringUtil.IsNullOrEmpty(sql))
+			string sql = Vo.IsNullOrEmpty(c.GetExtraInfo("other:cfclause")) ? null : c.GetExtraInfo("other:cfclause");
+			if (!Vo.IsNullOrEmpty(sql))
 			{
 				return sql;
 			}
-			return StringUtil.IsNullOrEmpty(c.GetExtraInfo("other:urlname")) ? c.GetColumnName() : c.GetExtraInfo("other:urlname");
+			return Vo.IsNullOrEmpty(c.GetExtraInfo("other:urlname")) ? c.GetColumnName() : c.GetExtraInfo("other:urlname");
 		}
 
 		public void Ls(bool supportSelect)

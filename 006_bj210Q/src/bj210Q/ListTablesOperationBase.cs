@@ -13,7 +13,7 @@ namespace bj210Q {
             Bm();
             // The tables with a script of their own that the operation does not list by name.
             foreach (var table in RsdSchema.Tables(false)) {
-                if (!j.Any(t => StringUtil.EqualsIgnoreCase(t.Name, table.Name))) {
+                if (!j.Any(t => Vo.ao(t.Name, table.Name))) {
                     j.Add(table);
                 }
             }

@@ -11,7 +11,7 @@ namespace bj210Q {
             BC();
             // The read-only tables with a script of their own that the operation does not list by name.
             foreach (var view in RsdSchema.Tables(true)) {
-                if (!H.Any(t => StringUtil.EqualsIgnoreCase(t.Name, view.Name))) {
+                if (!H.Any(t => Vo.ao(t.Name, view.Name))) {
                     H.Add(view);
                 }
             }

@@ -76,7 +76,7 @@ namespace bj210Q {
                     if (names[i].StartsWith("other:") || names[i] == "IsPseudoColumn") { extras.Add(names[i]); extras.Add(values[i]); }
                 }
                 columns.Add(new ColumnInfo(ordinal++, null, null, table, row.GetValue("ColumnName"), TypeCode(row.GetValue("DataType")), 0, 0, 0, 0, false, false, false, true,
-                    StringUtil.ToBool(row.GetValue("ReadOnly"), false), StringUtil.ToBool(row.GetValue("key"), false), false, row.GetValue("desc"), null, extras));
+                    Vo.ToBool(row.GetValue("ReadOnly"), false), Vo.ToBool(row.GetValue("key"), false), false, row.GetValue("desc"), null, extras));
             }
             known = new TableColumns(columns.ToArray());
             context.SetObject("columns:" + table, known);
@@ -92,22 +92,22 @@ namespace bj210Q {
                 default: return defaultType;
             }
         }
-        public static int JsonTypeOfName(string typeName, int defaultType) { return StringUtil.EqualsIgnoreCase(typeName, "aggregate") ? JsonTypeCodes<kW>.a : defaultType; }
+        public static int JsonTypeOfName(string typeName, int defaultType) { return Vo.ao(typeName, "aggregate") ? JsonTypeCodes<kW>.a : defaultType; }
         public static void Aj(ColumnInfo[] columns, SubConnection connection, kqJ<ValueRow> rows) { }
         public static void K(OperationContext context, LookupMap<string, koU> outputs, object owner) { }
         /// <summary>Whether an operator is in a column's supported list ("=,!=,IS,IS_NOT").</summary>
         public static bool SupportsOperator(string supportedOperators, ComparisonType operation) {
             string op = new SqlCriteria(null, operation, null).GetOperatorAsString().Replace(' ', '_');
-            return StringUtil.Split(supportedOperators, true, ",").Any(o => StringUtil.EqualsIgnoreCase(o, op));
+            return Vo.Split(supportedOperators, true, ",").Any(o => Vo.ao(o, op));
         }
         /// <summary>The first template whose {placeholders} the parameters all fill, filled in (parameters used are removed); with none, a refusal naming what the templates need.</summary>
         public static string FillTemplate(FMq<RequestParameter> parameters, string[] templates, bool encode) {
             foreach (var template in templates.OrderByDescending(t => t.Count(c => c == '{'))) {
                 var names = Placeholders(template);
-                if (names.All(n => parameters.Any(p => StringUtil.EqualsIgnoreCase(p.v, n) && p.Op == "="))) {
+                if (names.All(n => parameters.Any(p => Vo.ao(p.v, n) && p.Op == "="))) {
                     string link = template;
                     foreach (var name in names) {
-                        var parameter = parameters.First(p => StringUtil.EqualsIgnoreCase(p.v, name));
+                        var parameter = parameters.First(p => Vo.ao(p.v, name));
                         link = link.Replace("{" + name + "}", encode ? Uri.EscapeDataString(parameter.S ?? "") : parameter.S);
                         parameters.Remove(parameter);
                     }

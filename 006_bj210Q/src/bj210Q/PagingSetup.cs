@@ -7,6 +7,6 @@ namespace bj210Q {
         private readonly ValueRow settings; private readonly IDataConnection connection;
         public PagingSetup(OperationContext context, IDataConnection connection, ValueRow settings) { this.settings = settings; this.connection = connection; }
         public void U() { if (settings.GetValue("PageSize") == null && connection != null) { settings.SetValue("PageSize", connection.GetConnectionProperty("PageSize")); } }
-        public void r() { if (StringUtil.IsNullOrEmpty(settings.GetValue("PageSize"))) { settings.SetValue("PageSize", "50"); } }
+        public void r() { if (Vo.IsNullOrEmpty(settings.GetValue("PageSize"))) { settings.SetValue("PageSize", "50"); } }
     }
 }

@@ -60,7 +60,7 @@ namespace bj210Q
 				name = columns [i];
 				// Drops the input columns that were echoed into the role map so they are not read
 				// as role names.
-				skip=StringUtil.EqualsIgnoreCase(name, "ProjectId") || StringUtil.EqualsIgnoreCase(name, "ProjectKey");
+				skip=Vo.ao(name, "ProjectId") || Vo.ao(name, "ProjectKey");
 				if (!skip) {
 					names.Add (name);
 				}

@@ -20,12 +20,12 @@ namespace bj210Q {
             };
             RestOperation.cgg = new string[] { "/json/errors" };
             base.SetUp(context);
-            if (!StringUtil.IsNullOrEmpty(Settings.GetValue("user")) && !StringUtil.IsNullOrEmpty(Settings.GetValue("password"))) {
-                Settings.SetValue("api_key", StringUtil.ToBase64(Settings.GetValue("user") + ":" + Settings.GetValue("password")));
+            if (!Vo.IsNullOrEmpty(Settings.GetValue("user")) && !Vo.IsNullOrEmpty(Settings.GetValue("password"))) {
+                Settings.SetValue("api_key", Vo.ToBase64(Settings.GetValue("user") + ":" + Settings.GetValue("password")));
             }
-            useOAuth2 = (StringUtil.EqualsIgnoreCase(Settings.GetValue("AuthScheme"), "OAUTH") || StringUtil.EqualsIgnoreCase(Settings.GetValue("AuthScheme"), "AUTO")) && StringUtil.EqualsIgnoreCase(Settings.GetValue("OAuthVersion"), "2.0");
+            useOAuth2 = (Vo.ao(Settings.GetValue("AuthScheme"), "OAUTH") || Vo.ao(Settings.GetValue("AuthScheme"), "AUTO")) && Vo.ao(Settings.GetValue("OAuthVersion"), "2.0");
             string operationName = context.GetSetting("operationName");
-            bool isOAuthOperation = StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAccessToken") || StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAuthorizationURL") || StringUtil.EqualsIgnoreCase(operationName, "RefreshOAuthAccessToken");
+            bool isOAuthOperation = Vo.ao(operationName, "GetOAuthAccessToken") || Vo.ao(operationName, "GetOAuthAuthorizationURL") || Vo.ao(operationName, "RefreshOAuthAccessToken");
             BaseUrl = useOAuth2 && !isOAuthOperation ? "https://api.atlassian.com/ex/jira/" + GetOAuth2AccessTokenStep.GetCloudId(context, Settings, Settings.GetValue("token")) : Settings.GetValue("url");
             if (Query != null && !Query.IsStoredProcedure() && base.Builder != null) {
                 ((JqlQueryBuilder)base.Builder).LA(GetTimezone(Context, Settings, BaseUrl));
@@ -33,7 +33,7 @@ namespace bj210Q {
             BaseUrl += GetApiPath(TableName);
             Settings.SetValue("TableName", TableName);
             Settings.SetValue("BaseApiUrl", BaseUrl);
-            T = StringUtil.ToBool(Settings.GetValue("IsCloudInstance"), false);
+            T = Vo.ToBool(Settings.GetValue("IsCloudInstance"), false);
         }
         
         public override void CreateHandlers() {
@@ -45,38 +45,38 @@ namespace bj210Q {
         public override void Be() {
             base.Be();
             tableInfo = OperationHelpers.GetTable(Context, TableName, true);
-            if (StringUtil.IsNullOrEmpty(Settings.GetValue("RepeatElement")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("RepeatElement"))) {
+            if (Vo.IsNullOrEmpty(Settings.GetValue("RepeatElement")) && !Vo.IsNullOrEmpty(tableInfo.GetExtraInfo("RepeatElement"))) {
                 Settings.SetValue("RepeatElement", tableInfo.GetExtraInfo("RepeatElement"));
             }
-            if (StringUtil.IsNullOrEmpty(Settings.GetValue("SubRepeatElement")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("SubRepeatElement"))) {
+            if (Vo.IsNullOrEmpty(Settings.GetValue("SubRepeatElement")) && !Vo.IsNullOrEmpty(tableInfo.GetExtraInfo("SubRepeatElement"))) {
                 Settings.SetValue("SubRepeatElement", tableInfo.GetExtraInfo("SubRepeatElement"));
             }
-            if (StringUtil.IsNullOrEmpty(Settings.GetValue("IsSearch")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("IsSearch"))) {
+            if (Vo.IsNullOrEmpty(Settings.GetValue("IsSearch")) && !Vo.IsNullOrEmpty(tableInfo.GetExtraInfo("IsSearch"))) {
                 Settings.SetValue("IsSearch", tableInfo.GetExtraInfo("IsSearch"));
             }
-            if (StringUtil.IsNullOrEmpty(Settings.GetValue("CloudXPath")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("CloudXPath"))) {
+            if (Vo.IsNullOrEmpty(Settings.GetValue("CloudXPath")) && !Vo.IsNullOrEmpty(tableInfo.GetExtraInfo("CloudXPath"))) {
                 Settings.SetValue("CloudXPath", tableInfo.GetExtraInfo("CloudXPath"));
             }
-            if (StringUtil.IsNullOrEmpty(Settings.GetValue("XPath")) && !StringUtil.IsNullOrEmpty(tableInfo.GetExtraInfo("XPath"))) {
+            if (Vo.IsNullOrEmpty(Settings.GetValue("XPath")) && !Vo.IsNullOrEmpty(tableInfo.GetExtraInfo("XPath"))) {
                 Settings.SetValue("XPath", tableInfo.GetExtraInfo("XPath"));
             }
             if (base.Builder != null) {
                 BaseUrl = Settings.GetValue("url") + GetApiPath(TableName);
-                T = StringUtil.ToBool(Settings.GetValue("IsCloudInstance"), false);
+                T = Vo.ToBool(Settings.GetValue("IsCloudInstance"), false);
                 ((JqlQueryBuilder)base.Builder).ckm = T;
-                ((JqlQueryBuilder)base.Builder).LQ(StringUtil.ToBool(Settings.GetValue("notifyUsers"), true));
-                ((JqlQueryBuilder)base.Builder).Ls(StringUtil.ToBool(Settings.GetValue("UseDefaultOrderBy"), true));
+                ((JqlQueryBuilder)base.Builder).LQ(Vo.ToBool(Settings.GetValue("notifyUsers"), true));
+                ((JqlQueryBuilder)base.Builder).Ls(Vo.ToBool(Settings.GetValue("UseDefaultOrderBy"), true));
             }
         }
         
         protected internal override void BQ() {
             base.BQ();
             if (Handler != null) {
-                if (StringUtil.EqualsIgnoreCase(TableName, "ProjectRoles")) {
+                if (Vo.ao(TableName, "ProjectRoles")) {
                     Handler.E(typeof(ProjectRolesHandler), RowHandlerKinds.sY.Custom);
-                } else if (StringUtil.EqualsIgnoreCase(TableName, "Issues")) {
+                } else if (Vo.ao(TableName, "Issues")) {
                     Handler.E(typeof(kZZ), RowHandlerKinds.sY.Custom);
-                } else if (StringUtil.EqualsIgnoreCase(TableName, "IssueCustomFields")) {
+                } else if (Vo.ao(TableName, "IssueCustomFields")) {
                     Handler.E(typeof(xAx), RowHandlerKinds.sY.Custom);
                 }
             }
@@ -86,18 +86,18 @@ namespace bj210Q {
             JsonPathDocument json = new JsonPathDocument();
             for (int index = 0; index < fields.wT(); index++) {
                 JqlQueryBuilder.sj field = fields.QG(index);
-                if (StringUtil.ToBool(field.s.GetExtraInfo("other:readonly"), false)) {
+                if (Vo.ToBool(field.s.GetExtraInfo("other:readonly"), false)) {
                     throw ErrorFactory.Create("", "Column {0} is readonly.", new object[] { field.s.GetColumnName() });
                 }
-                string relativePath = StringUtil.IsNullOrEmpty(field.s.GetExtraInfo("other:insertXPath")) ? field.s.GetExtraInfo("other:relativexpath") : field.s.GetExtraInfo("other:insertXPath");
-                if (StringUtil.IsNullOrEmpty(relativePath)) {
-                    relativePath = StringUtil.LowerFirst(field.s.GetColumnName());
+                string relativePath = Vo.IsNullOrEmpty(field.s.GetExtraInfo("other:insertXPath")) ? field.s.GetExtraInfo("other:relativexpath") : field.s.GetExtraInfo("other:insertXPath");
+                if (Vo.IsNullOrEmpty(relativePath)) {
+                    relativePath = Vo.LowerFirst(field.s.GetColumnName());
                 }
                 string target = "/JSON/" + relativePath;
-                if (useDocumentFormat && T && StringUtil.EqualsIgnoreCase(TableName, "Issues")) {
-                    if (StringUtil.EqualsIgnoreCase(field.s.GetColumnName(), "Description") || StringUtil.EqualsIgnoreCase(field.s.GetColumnName(), "Environment")) {
+                if (useDocumentFormat && T && Vo.ao(TableName, "Issues")) {
+                    if (Vo.ao(field.s.GetColumnName(), "Description") || Vo.ao(field.s.GetColumnName(), "Environment")) {
                         AddDocumentField(json, field.s.GetColumnName().ToLower(), field.G);
-                    } else if (StringUtil.EqualsIgnoreCase(field.s.GetExtraInfo("other:customFieldType"), "textarea")) {
+                    } else if (Vo.ao(field.s.GetExtraInfo("other:customFieldType"), "textarea")) {
                         AddDocumentField(json, field.s.GetExtraInfo("other:urlname"), field.G);
                     }
                 }
@@ -106,7 +106,7 @@ namespace bj210Q {
                 Kz fieldType = a(customFieldType);
                 if (fieldType != Kz.None) {
                     if (fieldType == Kz.MultiGroupPicker || fieldType == Kz.MultiUserPicker) {
-                        if (StringUtil.IsNullOrEmpty(field.G)) {
+                        if (Vo.IsNullOrEmpty(field.G)) {
                             json.v(target, null, JsonTypeCodes<kW>.String);
                             continue;
                         }
@@ -114,8 +114,8 @@ namespace bj210Q {
                     } else if (fieldType == Kz.Sprint) {
                         dataType = 11;
                     } else if (fieldType == Kz.MultiSelect || fieldType == Kz.MultiCheckboxes) {
-                        if (!StringUtil.IsNullOrEmpty(field.G)) {
-                            string[] values = StringUtil.Split(field.G, true, ",");
+                        if (!Vo.IsNullOrEmpty(field.G)) {
+                            string[] values = Vo.Split(field.G, true, ",");
                             for (int i = 0; i < values.Length; i++) {
                                 json.v(target + "[" + i + "]/value", values[i], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String));
                             }
@@ -124,13 +124,13 @@ namespace bj210Q {
                         }
                         continue;
                     } else if (fieldType == Kz.CascadingSelect) {
-                        if (!StringUtil.IsNullOrEmpty(field.G)) {
-                            string[] options = StringUtil.Split(field.G, false, "->");
-                            if (options.Length > 0 && StringUtil.IsNullOrEmpty(options[0])) {
+                        if (!Vo.IsNullOrEmpty(field.G)) {
+                            string[] options = Vo.Split(field.G, false, "->");
+                            if (options.Length > 0 && Vo.IsNullOrEmpty(options[0])) {
                                 throw ErrorFactory.Create("", "No parent option selected for column '{0}'", new object[] { field.s.GetColumnName() });
                             }
                             json.v(target + "/value", options[0], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String));
-                            if (options.Length > 1 && !StringUtil.IsNullOrEmpty(options[1])) {
+                            if (options.Length > 1 && !Vo.IsNullOrEmpty(options[1])) {
                                 json.v(target + "/child/value", options[1], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String));
                             }
                         } else {
@@ -138,8 +138,8 @@ namespace bj210Q {
                         }
                         continue;
                     } else if (fieldType == Kz.Labels) {
-                        if (!StringUtil.IsNullOrEmpty(field.G)) {
-                            string[] labels = StringUtil.Split(field.G, true, ",");
+                        if (!Vo.IsNullOrEmpty(field.G)) {
+                            string[] labels = Vo.Split(field.G, true, ",");
                             for (int i = 0; i < labels.Length; i++) {
                                 json.v(target + "[" + i + "]", labels[i], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String));
                             }
@@ -148,21 +148,21 @@ namespace bj210Q {
                         }
                         continue;
                     } else if (fieldType == Kz.RadioButtons || fieldType == Kz.Select) {
-                        if (StringUtil.IsNullOrEmpty(field.G)) {
+                        if (Vo.IsNullOrEmpty(field.G)) {
                             json.v(target, null, JsonTypeCodes<kW>.String);
                             continue;
                         }
                         target += "/value";
                     }
                 } else {
-                    if (!StringUtil.IsNullOrEmpty(field.s.GetExtraInfo("other:insertField")) && StringUtil.EqualsIgnoreCase("issues", tableName)) {
+                    if (!Vo.IsNullOrEmpty(field.s.GetExtraInfo("other:insertField")) && Vo.ao("issues", tableName)) {
                         string insertField = field.s.GetExtraInfo("other:insertField");
                         target = "/JSON/update/" + insertField + "[0]";
                         json.v(target, field.G, OperationHelpers.JsonTypeOfName("aggregate", JsonTypeCodes<kW>.String));
                         continue;
                     }
-                    if (StringUtil.EqualsIgnoreCase("Issues", tableName) && StringUtil.EqualsIgnoreCase(field.s.GetColumnName(), "Labels")) {
-                        string[] labels = StringUtil.Split(field.G, true, ",");
+                    if (Vo.ao("Issues", tableName) && Vo.ao(field.s.GetColumnName(), "Labels")) {
+                        string[] labels = Vo.Split(field.G, true, ",");
                         if (labels != null) {
                             for (int i = 0; i < labels.Length; i++) {
                                 json.v(target + "[" + i + "]", labels[i], OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String));
@@ -170,8 +170,8 @@ namespace bj210Q {
                         }
                         continue;
                     }
-                    if (StringUtil.EqualsIgnoreCase("IssueTypes", tableName) && StringUtil.EqualsIgnoreCase(field.s.GetColumnName(), "SubTask")) {
-                        if (!skipSubTask && StringUtil.ToBool(field.G, false)) {
+                    if (Vo.ao("IssueTypes", tableName) && Vo.ao(field.s.GetColumnName(), "SubTask")) {
+                        if (!skipSubTask && Vo.ToBool(field.G, false)) {
                             field.G = "subtask";
                             json.v(target, field.G, JsonTypeCodes<kW>.String);
                         }
@@ -179,9 +179,9 @@ namespace bj210Q {
                     }
                 }
                 int valueType = OperationHelpers.JsonTypeOf(dataType, JsonTypeCodes<kW>.String);
-                if (!StringUtil.IsNullOrEmpty(field.s.GetExtraInfo("other:aggregate"))) {
+                if (!Vo.IsNullOrEmpty(field.s.GetExtraInfo("other:aggregate"))) {
                     valueType = JsonTypeCodes<kW>.a;
-                    if (!StringUtil.IsNullOrEmpty(customFieldType)) {
+                    if (!Vo.IsNullOrEmpty(customFieldType)) {
                         JsonParser parser = new JsonParser(context);
                         try {
                             parser.q(field.G);
@@ -196,10 +196,10 @@ namespace bj210Q {
         }
         
         private static string GetTimezone(OperationContext context, ValueRow settings, string baseUrl) {
-            string timezone = StringUtil.ValueOrDefault((string)kDq.f(context, "Timezone"), settings.GetValue("Timezone"));
-            if (StringUtil.IsNullOrEmpty(timezone)) {
+            string timezone = Vo.ValueOrDefault((string)kDq.f(context, "Timezone"), settings.GetValue("Timezone"));
+            if (Vo.IsNullOrEmpty(timezone)) {
                 ValueRow requestSettings = context.GetSettings();
-                StringUtil.CopyValues(settings, requestSettings, false);
+                Vo.CopyValues(settings, requestSettings, false);
                 RestRequest request = new RestRequest();
                 request.Iq(baseUrl + "/rest/api/2/myself");
                 request.b("get");
@@ -218,7 +218,7 @@ namespace bj210Q {
         }
         
         private string GetApiPath(string tableName) {
-            bool isAgileTable = StringUtil.EqualsIgnoreCase(tableName, "Boards") || StringUtil.EqualsIgnoreCase(tableName, "Sprints") || StringUtil.EqualsIgnoreCase(tableName, "SprintIssues") || StringUtil.EqualsIgnoreCase(tableName, "BoardIssues") || StringUtil.EqualsIgnoreCase(tableName, "BoardSprints") || StringUtil.EqualsIgnoreCase(tableName, "BoardConfiguration") || StringUtil.EqualsIgnoreCase(tableName, "Epics");
+            bool isAgileTable = Vo.ao(tableName, "Boards") || Vo.ao(tableName, "Sprints") || Vo.ao(tableName, "SprintIssues") || Vo.ao(tableName, "BoardIssues") || Vo.ao(tableName, "BoardSprints") || Vo.ao(tableName, "BoardConfiguration") || Vo.ao(tableName, "Epics");
             string path = "/rest/";
             if (isAgileTable) {
                 path += "agile/1.0/";
@@ -270,15 +270,15 @@ namespace bj210Q {
         }
         
         protected internal string GetFileName() {
-            if (!StringUtil.IsNullOrEmpty(Settings.GetValue("Name"))) {
+            if (!Vo.IsNullOrEmpty(Settings.GetValue("Name"))) {
                 return Settings.GetValue("name");
             }
             string filePath = Settings.GetValue("FilePath");
-            if (StringUtil.IsNullOrEmpty(filePath)) {
+            if (Vo.IsNullOrEmpty(filePath)) {
                 throw ErrorFactory.Create("500", "Column '{0}' or '{1}' is required.", new object[] { "FilePath", "Name" });
             }
             try {
-                return StringUtil.FileName(filePath);
+                return Vo.FileName(filePath);
             }
             catch (System.Exception) {
                 return filePath;
@@ -286,7 +286,7 @@ namespace bj210Q {
         }
         
         protected internal string GetRepeatXPath(bool isSingleObject, bool isSearch, string xpath) {
-            if (!StringUtil.IsNullOrEmpty(xpath)) {
+            if (!Vo.IsNullOrEmpty(xpath)) {
                 return xpath;
             }
             if (((JqlQueryBuilder)base.Builder).g() || isSearch) {
@@ -295,10 +295,10 @@ namespace bj210Q {
             if (isSingleObject) {
                 return "/json";
             }
-            if (T && !StringUtil.IsNullOrEmpty(Settings.GetValue("CloudXPath"))) {
+            if (T && !Vo.IsNullOrEmpty(Settings.GetValue("CloudXPath"))) {
                 return Settings.GetValue("CloudXPath");
             }
-            if (!StringUtil.IsNullOrEmpty(Settings.GetValue("XPath"))) {
+            if (!Vo.IsNullOrEmpty(Settings.GetValue("XPath"))) {
                 return Settings.GetValue("XPath");
             }
             return "/json";
@@ -307,7 +307,7 @@ namespace bj210Q {
         protected internal void RegisterXPaths(LookupMap<string, KG> customFields, string repeatXPath) {
             RestOperation.SetColumnPath(Settings, "__total", "/json/total");
             RestOperation.SetColumnPath(Settings, "__isLast", "/json/isLast");
-            if (StringUtil.EqualsIgnoreCase(TableName, "Audit")) {
+            if (Vo.ao(TableName, "Audit")) {
                 RestOperation.SetColumnPath(Settings, "__startat", "/json/offset");
                 RestOperation.SetColumnPath(Settings, "__maxresults", "/json/limit");
             } else {
@@ -315,13 +315,13 @@ namespace bj210Q {
                 RestOperation.SetColumnPath(Settings, "__maxresults", "/json/maxResults");
             }
             string nestedPath = null;
-            if (StringUtil.EqualsIgnoreCase(TableName, "comments")) {
+            if (Vo.ao(TableName, "comments")) {
                 nestedPath = "/json/issues/fields/comment/";
-            } else if (StringUtil.EqualsIgnoreCase(TableName, "issuechangelogs")) {
+            } else if (Vo.ao(TableName, "issuechangelogs")) {
                 nestedPath = "/json/issues/changelog/";
-            } else if (StringUtil.EqualsIgnoreCase(TableName, "worklogs")) {
+            } else if (Vo.ao(TableName, "worklogs")) {
                 nestedPath = "/json/issues/fields/worklog/";
-            } else if (StringUtil.EqualsIgnoreCase(TableName, "attachments")) {
+            } else if (Vo.ao(TableName, "attachments")) {
                 nestedPath = "/json/issues/fields/attachment/";
             }
             if (nestedPath != null) {
@@ -331,15 +331,15 @@ namespace bj210Q {
             EvdeFen.Sql.ColumnInfo[] columns = base.Columns.f();
             foreach (EvdeFen.Sql.ColumnInfo column in columns) {
                 string customFieldType = column.GetExtraInfo("other:customFieldType");
-                if (!StringUtil.IsNullOrEmpty(customFieldType) && column.GetExtraInfo("other:aggregate") == null) {
-                    string key = StringUtil.Replace(column.GetExtraInfo("other:relativexpath"), "/", "_");
+                if (!Vo.IsNullOrEmpty(customFieldType) && column.GetExtraInfo("other:aggregate") == null) {
+                    string key = Vo.Replace(column.GetExtraInfo("other:relativexpath"), "/", "_");
                     KG customField = new KG(column.GetColumnName(), customFieldType, key);
                     customFields.Put(key, customField);
                 } else {
                     string relativePath = column.GetExtraInfo("other:relativexpath");
-                    if (!StringUtil.IsNullOrEmpty(relativePath)) {
+                    if (!Vo.IsNullOrEmpty(relativePath)) {
                         RestOperation.SetColumnPath(Settings, column.GetColumnName(), repeatXPath + "/" + relativePath);
-                    } else if (!StringUtil.IsNullOrEmpty(column.GetExtraInfo("other:absolutexpath"))) {
+                    } else if (!Vo.IsNullOrEmpty(column.GetExtraInfo("other:absolutexpath"))) {
                         RestOperation.SetColumnPath(Settings, column.GetColumnName(), column.GetExtraInfo("other:absolutexpath"));
                     }
                 }
@@ -434,7 +434,7 @@ namespace bj210Q {
                 subConnection = Connection.CreateSubConnection();
                 SubQueryRows rows;
                 try {
-                    rows = StringUtil.IsNullOrEmpty(selectTableName) ? null : subConnection.ReadTempTable(new EvdeFen.Sql.SqlTable(selectTableName));
+                    rows = Vo.IsNullOrEmpty(selectTableName) ? null : subConnection.ReadTempTable(new EvdeFen.Sql.SqlTable(selectTableName));
                 }
                 catch (System.Exception ex) {
                     throw new MJ(ExceptionText.GetMessage(ex));

@@ -30,10 +30,10 @@ namespace bj210Q {
             }
             var named = new List<string>();
             Columns(parser.GetStatement().GetCriteria(), named);
-            if (Array.Exists(inputs, input => named.Exists(n => StringUtil.EqualsIgnoreCase(n, input)))) {
+            if (Array.Exists(inputs, input => named.Exists(n => Vo.ao(n, input)))) {
                 return Inner.ExecuteQuery(statement, parameters, behavior);
             }
-            ColumnLink link = new JiraDataProvider(Connection, this).So(table).Find(l => !StringUtil.EqualsIgnoreCase(l.ParentTable, table) && Array.Exists(inputs, input => StringUtil.EqualsIgnoreCase(input, l.Column)));
+            ColumnLink link = new JiraDataProvider(Connection, this).So(table).Find(l => !Vo.ao(l.ParentTable, table) && Array.Exists(inputs, input => Vo.ao(input, l.Column)));
             if (link == null) {
                 return Inner.ExecuteQuery(statement, parameters, behavior);
             }

@@ -30,10 +30,10 @@ namespace bj210Q {
         public virtual void SetUp(OperationContext context) {
             Context = context;
             Settings = context.GetSettings();
-            TableName = StringUtil.ValueOrDefault(Settings.GetValue("TableName"), Settings.GetValue("table"));
+            TableName = Vo.ValueOrDefault(Settings.GetValue("TableName"), Settings.GetValue("table"));
             Query = context.GetObject("query") as SqlParser;
             Connection = context.GetObject("connection") as JiraDataConnection;
-            UseOAuth2 = StringUtil.EqualsIgnoreCase(Settings.GetValue("OAuthVersion"), "2.0");
+            UseOAuth2 = Vo.ao(Settings.GetValue("OAuthVersion"), "2.0");
             CreateHandlers();
             if (TableSetup != null) {
                 TableSetup.uQ(context, Connection, Settings);
@@ -69,7 +69,7 @@ namespace bj210Q {
                 return;
             }
             ColumnInfo info = Columns.Find(column.GetColumnName());
-            if (info != null && !StringUtil.IsNullOrEmpty(info.GetExtraInfo("other:urlname")) && Settings.GetValue(info.GetColumnName()) == null) {
+            if (info != null && !Vo.IsNullOrEmpty(info.GetExtraInfo("other:urlname")) && Settings.GetValue(info.GetColumnName()) == null) {
                 var value = criteria.GetRight().Evaluate();
                 Settings.SetValue(info.GetColumnName(), value == null || value.IsNull() ? null : value.GetValueAsString());
             }
@@ -136,7 +136,7 @@ namespace bj210Q {
             ValueRow settings = Settings.Copy();
             settings.SetValue("url", Url);
             settings.SetValue("requesttype", Method);
-            settings.SetValue("repeatelementxpath", StringUtil.ValueOrDefault(Settings.GetValue("repeatelementxpath"), RepeatPath));
+            settings.SetValue("repeatelementxpath", Vo.ValueOrDefault(Settings.GetValue("repeatelementxpath"), RepeatPath));
             foreach (var row in Context.RunAndCollect(Handler, settings)) {
                 OnRow(row);
             }

@@ -48,12 +48,12 @@ namespace bj210Q {
         /// <summary>Adds the credentials: a token header, or Basic from the api_key setting.</summary>
         public virtual void BZ() {
             string token = F.GetSetting("token");
-            if (!StringUtil.IsNullOrEmpty(token) && StringUtil.EqualsIgnoreCase(F.GetSetting("OAuthVersion"), "2.0")) {
+            if (!Vo.IsNullOrEmpty(token) && Vo.ao(F.GetSetting("OAuthVersion"), "2.0")) {
                 chi.K("Authorization", "Bearer " + token);
-            } else if (!StringUtil.IsNullOrEmpty(F.GetSetting("api_key"))) {
+            } else if (!Vo.IsNullOrEmpty(F.GetSetting("api_key"))) {
                 chi.K("Authorization", "Basic " + F.GetSetting("api_key"));
-            } else if (!StringUtil.IsNullOrEmpty(F.GetSetting("user"))) {
-                chi.K("Authorization", "Basic " + StringUtil.ToBase64(F.GetSetting("user") + ":" + F.GetSetting("password")));
+            } else if (!Vo.IsNullOrEmpty(F.GetSetting("user"))) {
+                chi.K("Authorization", "Basic " + Vo.ToBase64(F.GetSetting("user") + ":" + F.GetSetting("password")));
             }
         }
 
@@ -69,9 +69,9 @@ namespace bj210Q {
         public void RunStep(OperationContext context) {
             F = context;
             var request = context.GetObject("OpSettings") as RestRequest;
-            if (!StringUtil.IsNullOrEmpty(context.GetSetting("requesttype")) || request == null) {
+            if (!Vo.IsNullOrEmpty(context.GetSetting("requesttype")) || request == null) {
                 chi.Iq(context.GetSetting("url"));
-                chi.b(StringUtil.ValueOrDefault(context.GetSetting("requesttype"), "get"));
+                chi.b(Vo.ValueOrDefault(context.GetSetting("requesttype"), "get"));
             } else {
                 chi.Iq(request.uV());
                 chi.b(request.O());
@@ -89,11 +89,11 @@ namespace bj210Q {
 
         private ValueRow[] Execute(OperationContext context) {
             F = context;
-            foreach (var header in context.GetSettings().GetNames().Select((name, i) => new { name, i }).Where(h => StringUtil.EqualsIgnoreCase(h.name, "header:name")).ToList()) {
+            foreach (var header in context.GetSettings().GetNames().Select((name, i) => new { name, i }).Where(h => Vo.ao(h.name, "header:name")).ToList()) {
                 chi.K(context.GetSettings().GetValueAt("header:name", 0), context.GetSettings().GetValueAt("header:value", 0));
             }
             BZ();
-            bool upload = StringUtil.EqualsIgnoreCase(chi.O(), "UPLOAD");
+            bool upload = Vo.ao(chi.O(), "UPLOAD");
             // A request sends the files that its own Sw adds, not those of an earlier request of this handler.
             v.Files.Clear();
             Sw(postData);
@@ -102,8 +102,8 @@ namespace bj210Q {
             web.Accept = "application/json";
             HttpRequestSettings.ApplyProxy(web, context.GetSetting("ProxyServer"), context.GetSetting("ProxyPort"), context.GetSetting("SSLServerCert"));
             foreach (var header in chi.Headers) { web.Headers[header.Key] = header.Value; }
-            string[] cookieNames = context.GetSettings().GetNames().Select((n, i) => StringUtil.EqualsIgnoreCase(n, "cookiename") ? context.GetSettings().GetValues()[i] : null).Where(n => n != null).ToArray();
-            string[] cookieValues = context.GetSettings().GetNames().Select((n, i) => StringUtil.EqualsIgnoreCase(n, "cookievalue") ? context.GetSettings().GetValues()[i] : null).Where(n => n != null).ToArray();
+            string[] cookieNames = context.GetSettings().GetNames().Select((n, i) => Vo.ao(n, "cookiename") ? context.GetSettings().GetValues()[i] : null).Where(n => n != null).ToArray();
+            string[] cookieValues = context.GetSettings().GetNames().Select((n, i) => Vo.ao(n, "cookievalue") ? context.GetSettings().GetValues()[i] : null).Where(n => n != null).ToArray();
             if (cookieNames.Length > 0) {
                 web.Headers[HttpRequestHeader.Cookie] = string.Join("; ", cookieNames.Select((n, i) => n + "=" + (i < cookieValues.Length ? cookieValues[i] : "")));
             }
@@ -174,11 +174,11 @@ namespace bj210Q {
         }
 
         private ValueRow[] Rows(OperationContext context, string text) {
-            if (StringUtil.IsNullOrEmpty(text.Trim())) { return new ValueRow[0]; }
+            if (Vo.IsNullOrEmpty(text.Trim())) { return new ValueRow[0]; }
             JToken root = JToken.Parse(text);
-            string xpath = StringUtil.ValueOrDefault(context.GetSetting("repeatelementxpath"), chi.XPaths.Count > 0 ? chi.XPaths[0] : "/json");
+            string xpath = Vo.ValueOrDefault(context.GetSetting("repeatelementxpath"), chi.XPaths.Count > 0 ? chi.XPaths[0] : "/json");
             string subRepeat = context.GetSetting("SubRepeatElement");
-            if (!StringUtil.IsNullOrEmpty(subRepeat) && subRepeat.StartsWith(xpath + "/", StringComparison.OrdinalIgnoreCase)) {
+            if (!Vo.IsNullOrEmpty(subRepeat) && subRepeat.StartsWith(xpath + "/", StringComparison.OrdinalIgnoreCase)) {
                 // Child records (an issue's attachments, comments...) repeat inside each element.
                 xpath = subRepeat;
             }

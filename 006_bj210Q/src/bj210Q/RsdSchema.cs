@@ -39,7 +39,7 @@ namespace bj210Q {
                     continue;
                 }
                 var doc = XDocument.Load(path);
-                bool readOnly = doc.Root.Elements().Where(e => e.Name.LocalName == "script").All(e => StringUtil.EqualsIgnoreCase((string)e.Attribute("method"), "GET"));
+                bool readOnly = doc.Root.Elements().Where(e => e.Name.LocalName == "script").All(e => Vo.ao((string)e.Attribute("method"), "GET"));
                 if (readOnly != views) {
                     continue;
                 }
@@ -64,7 +64,7 @@ namespace bj210Q {
                 yield break;
             }
             var doc = XDocument.Load(PathOf(fileName));
-            foreach (var block in doc.Root.Elements().Where(e => e.Name.LocalName == "script" && StringUtil.EqualsIgnoreCase((string)e.Attribute("method"), method))) {
+            foreach (var block in doc.Root.Elements().Where(e => e.Name.LocalName == "script" && Vo.ao((string)e.Attribute("method"), method))) {
                 foreach (var set in block.Elements().Where(e => e.Name.LocalName == "set")) {
                     yield return new KeyValuePair<string, string>((string)set.Attribute("attr"), (string)set.Attribute("value"));
                 }
@@ -81,7 +81,7 @@ namespace bj210Q {
             foreach (var attr in doc.Descendants().Where(e => e.Name.LocalName == "attr")) {
                 var column = new ListedColumn((string)attr.Attribute("name"));
                 column.A = (string)attr.Attributes().FirstOrDefault(a => a.Name.LocalName == "type" && a.Name.Namespace != XNamespace.None) ?? "string";
-                column.cgs = StringUtil.ToBool((string)attr.Attribute("readonly"), false);
+                column.cgs = Vo.ToBool((string)attr.Attribute("readonly"), false);
                 foreach (var a in attr.Attributes()) {
                     if (a.Name.Namespace == other) {
                         column.t("other:" + a.Name.LocalName, a.Value);

@@ -38,13 +38,13 @@ namespace bj210Q {
         /// <summary>The tables and views of the types asked for (TABLE, VIEW; every one without types), or the one named.</summary>
         public override TableInfo[] GetTables(string catalog, string schema, string table, string[] types) {
             var result = new List<TableInfo>();
-            if (types == null || Array.Exists(types, t => StringUtil.EqualsIgnoreCase(t, "TABLE"))) {
+            if (types == null || Array.Exists(types, t => Vo.ao(t, "TABLE"))) {
                 result.AddRange(tables ?? (tables = List("LISTTABLES", "TABLE")));
             }
-            if (types == null || Array.Exists(types, t => StringUtil.EqualsIgnoreCase(t, "VIEW"))) {
+            if (types == null || Array.Exists(types, t => Vo.ao(t, "VIEW"))) {
                 result.AddRange(views ?? (views = List("LISTVIEWS", "VIEW")));
             }
-            return table == null ? result.ToArray() : result.FindAll(t => StringUtil.EqualsIgnoreCase(t.GetTableName(), table)).ToArray();
+            return table == null ? result.ToArray() : result.FindAll(t => Vo.ao(t.GetTableName(), table)).ToArray();
         }
 
         private TableInfo[] List(string operation, string type) {
@@ -69,7 +69,7 @@ namespace bj210Q {
                 var list = new List<ColumnInfo>();
                 foreach (var row in Operations.Run("LISTCOLUMNS", table, null).Rows) {
                     list.Add(new ColumnInfo(list.Count, Connection.GetCatalogName(), Connection.GetSchemaName(), table, row.GetValue("ColumnName"), OperationHelpers.TypeCode(row.GetValue("DataType")), 0, 0, 0, 0, false, false, false, true,
-                        StringUtil.ToBool(row.GetValue("ReadOnly"), false), StringUtil.ToBool(row.GetValue("key"), false), false, row.GetValue("desc"), null, Extras(row)));
+                        Vo.ToBool(row.GetValue("ReadOnly"), false), Vo.ToBool(row.GetValue("key"), false), false, row.GetValue("desc"), null, Extras(row)));
                 }
                 known = list.ToArray();
                 columns.Put(table, known);

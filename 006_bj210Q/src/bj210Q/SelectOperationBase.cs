@@ -13,7 +13,7 @@ namespace bj210Q {
         /// <summary>Builds the request from the statement: the builder gets the table's columns, the page and the statement.</summary>
         protected internal virtual void BS() {
             Builder.cgr = C;
-            Builder.cgq = StringUtil.IsNullOrEmpty(G) ? "0" : G;
+            Builder.cgq = Vo.IsNullOrEmpty(G) ? "0" : G;
             T = Builder.cgq;
             if (Builder.C == null && Query != null) {
                 Builder.SetStatement(Query.GetStatement());
@@ -51,7 +51,7 @@ namespace bj210Q {
             BQ();
             G = token;
             A = 0;
-            C = StringUtil.ToInt(Settings.GetValue("PageSize"), C);
+            C = Vo.ToInt(Settings.GetValue("PageSize"), C);
             BC();
         }
 

@@ -23,10 +23,10 @@ namespace bj210Q {
             var temp = connection.GetMemory().Values.Get("temp:" + insert.GetTableName()) as Tuple<string[], List<string[]>>;
             var names = temp == null ? new List<string>() : temp.Item1.ToList();
             var rows = temp == null ? new List<string[]>() : temp.Item2;
-            foreach (var name in Names(insert).Where(n => !names.Exists(k => StringUtil.EqualsIgnoreCase(k, n)))) {
+            foreach (var name in Names(insert).Where(n => !names.Exists(k => Vo.ao(k, n)))) {
                 names.Add(name);
             }
-            var at = Names(insert).Select(n => names.FindIndex(k => StringUtil.EqualsIgnoreCase(k, n))).ToArray();
+            var at = Names(insert).Select(n => names.FindIndex(k => Vo.ao(k, n))).ToArray();
             for (int r = 0; r < rows.Count; r++) {
                 var row = rows[r];
                 Array.Resize(ref row, names.Count);

@@ -18,11 +18,11 @@ namespace bj210Q
 		public void RunStep (OperationContext op)
 		{
 			string issue;
-			bool check=StringUtil.IsNullOrEmpty(op.GetSetting("IssueId"));
+			bool check=Vo.IsNullOrEmpty(op.GetSetting("IssueId"));
 			if (!check) {
 				issue = op.GetSetting ("IssueId");
 			} else {
-				check = StringUtil.IsNullOrEmpty (op.GetSetting ("IssueKey"));
+				check = Vo.IsNullOrEmpty (op.GetSetting ("IssueKey"));
 				if (!check) {
 					issue = op.GetSetting ("IssueKey");
 				} else {
@@ -31,24 +31,24 @@ namespace bj210Q
 			}
 			string fileLocation=op.GetSetting ("FileLocation");
 			string fileName;
-			check=!StringUtil.IsNullOrEmpty(fileLocation);
+			check=!Vo.IsNullOrEmpty(fileLocation);
 			if (!check) {
 				throw new Eq ("500", "You must provide a value for the FilePath property.");
 			}
 			fileName=op.GetSetting("FileName");
-			check=!StringUtil.IsNullOrEmpty(fileName);
+			check=!Vo.IsNullOrEmpty(fileName);
 			if (!check) {
 				try {
 					// A failure to derive the name from the path is ignored, leaving the file name
 					// null.
-					fileName = StringUtil.FileName (fileLocation);
+					fileName = Vo.FileName (fileLocation);
 				} catch (System.Exception) {
 				}
 			}
-			string url=StringUtil.Format(op.GetSetting ("BaseApiUrl")+"issue/{0}/attachments", new string[1]{issue});
+			string url=Vo.Format(op.GetSetting ("BaseApiUrl")+"issue/{0}/attachments", new string[1]{issue});
 			JiraRequestStep request=new JiraRequestStep (op);
 			ValueRow input=op.GetSettings ();
-			StringUtil.CopyValues (op.GetInput (), input, false);
+			Vo.CopyValues (op.GetInput (), input, false);
 			input.SetValue ("url", url);
 			input.SetValue ("requesttype", "upload");
 			input.SetValue ("repeatelementxpath", "/json");

@@ -13,9 +13,9 @@ namespace bj210Q {
         /// <summary>Throws when a required column is missing, unless a column that stands for it was given.</summary>
         public void K() {
             foreach (var column in required) {
-                if (given.Any(g => StringUtil.EqualsIgnoreCase(g, column))) { continue; }
+                if (given.Any(g => Vo.ao(g, column))) { continue; }
                 var alternatives = cku.Get(column.ToLowerInvariant());
-                if (alternatives != null && alternatives.Any(a => given.Any(g => StringUtil.EqualsIgnoreCase(g, a)))) { continue; }
+                if (alternatives != null && alternatives.Any(a => given.Any(g => Vo.ao(g, a)))) { continue; }
                 throw new Eq("500", "Column '" + column + "' is required.");
             }
         }

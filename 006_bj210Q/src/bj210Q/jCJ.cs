@@ -38,7 +38,7 @@ namespace bj210Q
             // order.
             string leftName = left.j().ToLower();
             string rightName = right.j().ToLower();
-            return StringUtil.CompareOrdinal(leftName, rightName);
+            return Vo.CompareOrdinal(leftName, rightName);
         }
         
         public string j() {
@@ -114,10 +114,10 @@ namespace bj210Q
         
             // Appends JSESSIONID to the existing lists instead of replacing them; with an empty
             // list the value starts with a leading comma.
-            string responseAttributes = StringUtil.ValueOrDefault(settings.GetValue("sensitiveresponseattributes"), "");
+            string responseAttributes = Vo.ValueOrDefault(settings.GetValue("sensitiveresponseattributes"), "");
             settings.SetValue("sensitiveresponseattributes", responseAttributes + ",JSESSIONID");
         
-            string urlParams = StringUtil.ValueOrDefault(settings.GetValue("sensitiveurlparams"), "");
+            string urlParams = Vo.ValueOrDefault(settings.GetValue("sensitiveurlparams"), "");
             settings.SetValue("sensitiveurlparams", urlParams + ",JSESSIONID");
         }
     }
@@ -151,7 +151,7 @@ namespace bj210Q
             
                 // Empty values are not written, so any value the row already holds under that
                 // column name is kept.
-                if(!StringUtil.IsNullOrEmpty(value)) {
+                if(!Vo.IsNullOrEmpty(value)) {
                 
                     row.SetValue(columnName, value);
                 }
@@ -181,7 +181,7 @@ namespace bj210Q
                     
                         string child = row.GetValue(key);
                     
-                        if(!StringUtil.IsNullOrEmpty(child)) {
+                        if(!Vo.IsNullOrEmpty(child)) {
                         
                             // Parent and child are joined as "parent->child"; when only the child
                             // is present the result starts with "->".
@@ -219,9 +219,9 @@ namespace bj210Q
                     // a gap (0, 1, 3) drops every item after the gap.
                     int index = 0;
                 
-                    while(row.CountOf(StringUtil.Format(candidate, new string[] { index + "" })) != 0) {
+                    while(row.CountOf(Vo.Format(candidate, new string[] { index + "" })) != 0) {
                     
-                        string itemKey = StringUtil.Format(candidate, new string[] { index + "" });
+                        string itemKey = Vo.Format(candidate, new string[] { index + "" });
                         string item = row.GetValue(itemKey);
                         // Multiple indexed items are joined with commas and no trailing separator,
                         // e.g. items "a", "b", "c" become "a,b,c".
@@ -265,10 +265,10 @@ namespace bj210Q
             string operationName = context.GetSetting("operationName");
             this.Connection.SetProcedure(context.GetSetting("constraintType"), operationName);
         
-            if(StringUtil.EqualsIgnoreCase(operationName, "ChangeIssueStatus")) {
+            if(Vo.ao(operationName, "ChangeIssueStatus")) {
             
                 context.RunAndPush(new ChangeIssueStatusOperation(), this.Settings);
-            } else if(StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAccessToken")) {
+            } else if(Vo.ao(operationName, "GetOAuthAccessToken")) {
             
                 // Each OAuth operation picks between two handlers on this.k; the same flag also
                 // adds the audience and prompt parameters for the authorization URL.
@@ -279,7 +279,7 @@ namespace bj210Q
                 
                     context.RunAndPush(new GetOAuth1AccessTokenStep(), this.Settings);
                 }
-            } else if(StringUtil.EqualsIgnoreCase(operationName, "GetOAuthAuthorizationURL")) {
+            } else if(Vo.ao(operationName, "GetOAuthAuthorizationURL")) {
             
                 if(this.UseOAuth2) {
                 
@@ -290,7 +290,7 @@ namespace bj210Q
                 
                     context.RunAndPush(new GetOAuth1AuthorizationUrlStep(), this.Settings);
                 }
-            } else if(StringUtil.EqualsIgnoreCase(operationName, "RefreshOAuthAccessToken")) {
+            } else if(Vo.ao(operationName, "RefreshOAuthAccessToken")) {
             
                 if(this.UseOAuth2) {
                 
@@ -299,26 +299,26 @@ namespace bj210Q
                 
                     context.RunAndPush(new RefreshOAuth1AccessTokenStep(), this.Settings);
                 }
-            } else if(StringUtil.EqualsIgnoreCase(operationName, "DownloadAttachment")) {
+            } else if(Vo.ao(operationName, "DownloadAttachment")) {
             
                 // Attachment transfers clear the error-message encoding option before their
                 // handler is queued.
                 this.Settings.SetValue("errormessageencoding", null);
                 context.RunAndPush(new DownloadAttachmentOperation(), this.Settings);
-            } else if(StringUtil.EqualsIgnoreCase(operationName, "UploadAttachment")) {
+            } else if(Vo.ao(operationName, "UploadAttachment")) {
             
                 this.Settings.SetValue("errormessageencoding", null);
                 context.RunAndPush(new UploadAttachmentOperation(), this.Settings);
-            } else if(StringUtil.EqualsIgnoreCase(operationName, "CreateCustomField")) {
+            } else if(Vo.ao(operationName, "CreateCustomField")) {
             
                 context.RunAndPush(new CreateCustomFieldOperation(), this.Settings);
-            } else if(StringUtil.EqualsIgnoreCase(operationName, "SelectTimeTrackingProvider")) {
+            } else if(Vo.ao(operationName, "SelectTimeTrackingProvider")) {
             
                 context.RunAndPush(new SelectTimeTrackingProviderStep(), this.Settings);
-            } else if(StringUtil.EqualsIgnoreCase(operationName, "SetTimeTrackingSettings")) {
+            } else if(Vo.ao(operationName, "SetTimeTrackingSettings")) {
             
                 context.RunAndPush(new SetTimeTrackingSettingsStep(), this.Settings);
-            } else if(StringUtil.EqualsIgnoreCase(operationName, "GetTimeTrackingSettings")) {
+            } else if(Vo.ao(operationName, "GetTimeTrackingSettings")) {
             
                 context.RunAndPush(new GetTimeTrackingSettingsOperation(), this.Settings);
             }
@@ -337,7 +337,7 @@ namespace bj210Q
         
             // Uploads to Attachments switch to the UPLOAD method and carry the file columns as
             // options rather than as post body fields.
-            if(StringUtil.EqualsIgnoreCase(this.TableName, "Attachments")) {
+            if(Vo.ao(this.TableName, "Attachments")) {
             
                 this.Method = "UPLOAD";
                 this.CopyAttachmentColumns(this.Query.GetStatement().GetColumns());
@@ -356,13 +356,13 @@ namespace bj210Q
         /// </summary>
         public override void BF(SubQueryRows rows) {
         
-            if(StringUtil.EqualsIgnoreCase(this.TableName, "Issues")) {
+            if(Vo.ao(this.TableName, "Issues")) {
             
                 // Cloud instances use the v3 REST path for bulk creation, e.g. ".../rest/api/2/"
                 // becomes ".../rest/api/3/issue/bulk".
-                if(StringUtil.ToBool(this.Settings.GetValue("IsCloudInstance"), false)) {
+                if(Vo.ToBool(this.Settings.GetValue("IsCloudInstance"), false)) {
                 
-                    this.Url = StringUtil.Replace(this.BaseUrl, "rest/api/2", "rest/api/3") + "issue/bulk";
+                    this.Url = Vo.Replace(this.BaseUrl, "rest/api/2", "rest/api/3") + "issue/bulk";
                 } else {
                 
                     this.Url = this.BaseUrl + "issue/bulk";
@@ -411,7 +411,7 @@ namespace bj210Q
                 }
             
                 // Each Attachments row is uploaded as a single row is.
-                if(StringUtil.EqualsIgnoreCase(this.TableName, "Attachments")) {
+                if(Vo.ao(this.TableName, "Attachments")) {
                 
                     this.Settings.SetValue("requesttype", "UPLOAD");
                     this.CopyAttachmentColumns(columns);
@@ -449,7 +449,7 @@ namespace bj210Q
             
                 // Only these three columns are copied; any other column in the statement is
                 // ignored for uploads.
-                if(StringUtil.EqualsIgnoreCase(columnName, "Name") || StringUtil.EqualsIgnoreCase(columnName, "FilePath") || StringUtil.EqualsIgnoreCase(columnName, "ContentEncoded")) {
+                if(Vo.ao(columnName, "Name") || Vo.ao(columnName, "FilePath") || Vo.ao(columnName, "ContentEncoded")) {
                 
                     this.Settings.SetValue(columnName, column.GetValueExpr().Evaluate().GetValueAsString(""));
                 }
@@ -472,7 +472,7 @@ namespace bj210Q
         /// </summary>
         public override void SG(ValueRow row) {
         
-            this.isCustom = StringUtil.ToBool(row.GetValue("Custom"), false);
+            this.isCustom = Vo.ToBool(row.GetValue("Custom"), false);
         }
         
         public override bool SH() {
@@ -499,7 +499,7 @@ namespace bj210Q
         
             foreach(EvdeFen.Sql.ColumnInfo column in columns) {
             
-                if(StringUtil.EqualsIgnoreCase(id, column.GetExtraInfo("other:urlname"))) {
+                if(Vo.ao(id, column.GetExtraInfo("other:urlname"))) {
                 
                     string columnName = column.GetColumnName();
                     return columnName;
@@ -533,8 +533,8 @@ namespace bj210Q
         public override void SN(OperationContext context) {
         
             this.RenameExistingColumns();
-            useSimpleNames = StringUtil.ToBool(context.GetSetting("UseSimpleNames"), false);
-            isCloud = StringUtil.ToBool(context.GetSetting("IsCloudInstance"), false);
+            useSimpleNames = Vo.ToBool(context.GetSetting("UseSimpleNames"), false);
+            isCloud = Vo.ToBool(context.GetSetting("IsCloudInstance"), false);
             this.AddHandledTypes();
             this.AddHandledSystems();
         }
@@ -547,11 +547,11 @@ namespace bj210Q
         
             string id = row.GetValue("id");
             string name = row.GetValue("name");
-            string dataType = StringUtil.ValueOrDefault(row.GetValue("schema_type"), "string");
+            string dataType = Vo.ValueOrDefault(row.GetValue("schema_type"), "string");
             string systemType = row.GetValue("schema_system");
-            bool isCustom = StringUtil.ToBool(row.GetValue("custom"), false);
-            bool systemHandled = !StringUtil.IsNullOrEmpty(systemType) && !StringUtil.IsNullOrEmpty(this.handledSystems.Get(systemType.ToLower()));
-            bool typeHandled = !StringUtil.IsNullOrEmpty(this.handledTypes.Get(dataType.ToLower()));
+            bool isCustom = Vo.ToBool(row.GetValue("custom"), false);
+            bool systemHandled = !Vo.IsNullOrEmpty(systemType) && !Vo.IsNullOrEmpty(this.handledSystems.Get(systemType.ToLower()));
+            bool typeHandled = !Vo.IsNullOrEmpty(this.handledTypes.Get(dataType.ToLower()));
             bool known = this.IsKnownColumn(id) || this.IsKnownColumn(name);
             this.skip = !isCustom && (systemHandled || typeHandled ? true : known);
         }
@@ -566,7 +566,7 @@ namespace bj210Q
             string separator = "/";
             string id = row.GetValue("id");
             string name = row.GetValue("name");
-            string dataType = StringUtil.ValueOrDefault(row.GetValue("schema_type"), "string");
+            string dataType = Vo.ValueOrDefault(row.GetValue("schema_type"), "string");
             string customId = row.GetValue("schema_customId");
             string operators = "";
             string customType = "";
@@ -583,10 +583,10 @@ namespace bj210Q
                 bool isTempo = schemaCustom.Contains("tempo");
                 bool isEpic = customType.Contains("epic");
             
-                if(StringUtil.EqualsIgnoreCase(customType, "datetime")) {
+                if(Vo.ao(customType, "datetime")) {
                 
                     dataType = "datetime";
-                } else if(StringUtil.EqualsIgnoreCase(customType, "datepicker")) {
+                } else if(Vo.ao(customType, "datepicker")) {
                 
                     dataType = "date";
                 }
@@ -638,7 +638,7 @@ namespace bj210Q
                 
                     ListedColumn tempoColumn = new ListedColumn(name);
                 
-                    if(StringUtil.EqualsIgnoreCase(name, "Iteration Field")) {
+                    if(Vo.ao(name, "Iteration Field")) {
                     
                         name = "Iteration";
                         tempoColumn.u = "Iteration";
@@ -667,13 +667,13 @@ namespace bj210Q
                         
                             tempoColumn.u = "AccountName";
                             tempoColumn.cgs = true;
-                            tempoColumn.t("other:relativexpath", fieldPath + (StringUtil.EqualsIgnoreCase(dataType, "option2") ? "/value" : "/name"));
+                            tempoColumn.t("other:relativexpath", fieldPath + (Vo.ao(dataType, "option2") ? "/value" : "/name"));
                             extraColumns.Add(tempoColumn);
                             ListedColumn idColumn = new ListedColumn("AccountId");
                             idColumn.t("other:relativexpath", fieldPath + "/id");
                             idColumn.t("other:insertXPath", "fields/" + id);
                             extraColumns.Add(idColumn);
-                        } else if(StringUtil.EqualsIgnoreCase(name, "Team")) {
+                        } else if(Vo.ao(name, "Team")) {
                         
                             tempoColumn.u = "TeamId";
                             tempoColumn.t("other:relativexpath", fieldPath);
@@ -684,7 +684,7 @@ namespace bj210Q
                 
                     ListedColumn epicColumn = new ListedColumn(name);
                 
-                    if(StringUtil.EqualsIgnoreCase(name, "Epic Status")) {
+                    if(Vo.ao(name, "Epic Status")) {
                     
                         epicColumn.t("other:relativexpath", fieldPath + "/value");
                     } else {
@@ -714,11 +714,11 @@ namespace bj210Q
                     
                         // Columns with any supported operator are marked filterable; datetime ones
                         // also force the exec model option.
-                        if(!StringUtil.IsNullOrEmpty(operators)) {
+                        if(!Vo.IsNullOrEmpty(operators)) {
                         
                             column.p = true;
                         
-                            if(StringUtil.EqualsIgnoreCase(column.A, "datetime")) {
+                            if(Vo.ao(column.A, "datetime")) {
                             
                                 column.t("other:forceExecModel", "true");
                             }
@@ -728,7 +728,7 @@ namespace bj210Q
                         column.t("other:cfclause", cfClause);
                         column.t("other:urlname", id);
                     
-                        if(!StringUtil.IsNullOrEmpty(insertXPath)) {
+                        if(!Vo.IsNullOrEmpty(insertXPath)) {
                         
                             column.t("other:insertXPath", insertXPath);
                         }
@@ -744,11 +744,11 @@ namespace bj210Q
             ListedColumn fieldColumn = new ListedColumn(this.MakeColumnName(name));
             fieldColumn.A = this.MapDataType(dataType);
         
-            if(!StringUtil.IsNullOrEmpty(operators)) {
+            if(!Vo.IsNullOrEmpty(operators)) {
             
                 fieldColumn.p = true;
             
-                if(StringUtil.EqualsIgnoreCase(fieldColumn.A, "datetime")) {
+                if(Vo.ao(fieldColumn.A, "datetime")) {
                 
                     fieldColumn.t("other:forceExecModel", "true");
                 }
@@ -761,7 +761,7 @@ namespace bj210Q
             fieldColumn.t("other:aggregate", aggregate);
             fieldColumn.t("other:customFieldType", customType);
         
-            if(!StringUtil.IsNullOrEmpty(customId)) {
+            if(!Vo.IsNullOrEmpty(customId)) {
             
                 fieldColumn.t("other:cfclause", "cf[" + customId + "]");
             }
@@ -773,7 +773,7 @@ namespace bj210Q
         
             // Returns the text after the last ':', e.g. "com.x:select" gives "select"; a value
             // without ':' is returned whole.
-            string[] parts = StringUtil.Split(value, true, ':');
+            string[] parts = Vo.Split(value, true, ':');
             string last = parts[parts.Length - 1];
             return last;
         }
@@ -784,7 +784,7 @@ namespace bj210Q
         
             foreach(string simpleType in simpleTypes) {
             
-                if(StringUtil.EqualsIgnoreCase(dataType, simpleType)) {
+                if(Vo.ao(dataType, simpleType)) {
                 
                     return true;
                 }
@@ -799,22 +799,22 @@ namespace bj210Q
         /// </summary>
         private string MapDataType(string dataType) {
         
-            if(StringUtil.EqualsIgnoreCase(dataType, "integer") || StringUtil.EqualsIgnoreCase(dataType, "int")) {
+            if(Vo.ao(dataType, "integer") || Vo.ao(dataType, "int")) {
             
                 return "integer";
             }
         
-            if(StringUtil.EqualsIgnoreCase(dataType, "decimal") || StringUtil.EqualsIgnoreCase(dataType, "double") || StringUtil.EqualsIgnoreCase(dataType, "float") || StringUtil.EqualsIgnoreCase(dataType, "number")) {
+            if(Vo.ao(dataType, "decimal") || Vo.ao(dataType, "double") || Vo.ao(dataType, "float") || Vo.ao(dataType, "number")) {
             
                 return "decimal";
             }
         
-            if(StringUtil.EqualsIgnoreCase(dataType, "date")) {
+            if(Vo.ao(dataType, "date")) {
             
                 return "date";
             }
         
-            if(StringUtil.EqualsIgnoreCase(dataType, "datetime")) {
+            if(Vo.ao(dataType, "datetime")) {
             
                 return "datetime";
             }
@@ -828,27 +828,27 @@ namespace bj210Q
         /// </summary>
         private string GetSupportedOperators(string customType) {
         
-            if(StringUtil.EqualsIgnoreCase(customType, "datetime") || StringUtil.EqualsIgnoreCase(customType, "datepicker") || StringUtil.EqualsIgnoreCase(customType, "number")) {
+            if(Vo.ao(customType, "datetime") || Vo.ao(customType, "datepicker") || Vo.ao(customType, "number")) {
             
                 return "=,!=,>,>=,<,<=,IS,IS NOT,IN,NOT IN";
             }
         
-            if(customType.Contains("picker") || customType.Contains("select") || StringUtil.EqualsIgnoreCase(customType, "radiobuttons") || StringUtil.EqualsIgnoreCase(customType, "multicheckboxes") || StringUtil.EqualsIgnoreCase(customType, "labels") || StringUtil.EqualsIgnoreCase(customType, "float")) {
+            if(customType.Contains("picker") || customType.Contains("select") || Vo.ao(customType, "radiobuttons") || Vo.ao(customType, "multicheckboxes") || Vo.ao(customType, "labels") || Vo.ao(customType, "float")) {
             
                 return "=,!=,IS,IS NOT,IN,NOT IN";
             }
         
-            if(StringUtil.EqualsIgnoreCase(customType, "textfield") || StringUtil.EqualsIgnoreCase(customType, "textarea")) {
+            if(Vo.ao(customType, "textfield") || Vo.ao(customType, "textarea")) {
             
                 return "LIKE,NOT LIKE,IS,IS NOT";
             }
         
-            if(StringUtil.EqualsIgnoreCase(customType, "project")) {
+            if(Vo.ao(customType, "project")) {
             
                 return "=,!=,IS,IS NOT,IN,NOT IN";
             }
         
-            if(StringUtil.EqualsIgnoreCase(customType, "gh-sprint")) {
+            if(Vo.ao(customType, "gh-sprint")) {
             
                 return "IS,IS NOT";
             }
@@ -897,7 +897,7 @@ namespace bj210Q
                 string urlName = (string)info.Get("other:urlname");
                 string columnId = (string)info.Get("jiracolumnid");
             
-                if((StringUtil.EqualsIgnoreCase(key, urlName) || StringUtil.EqualsIgnoreCase(key, columnId)) && !column.Q) {
+                if((Vo.ao(key, urlName) || Vo.ao(key, columnId)) && !column.Q) {
                 
                     return true;
                 }
@@ -914,10 +914,10 @@ namespace bj210Q
         
             if(this.useSimpleNames) {
             
-                name = StringUtil.SimpleName(name);
+                name = Vo.SimpleName(name);
             }
         
-            string uniqueName = StringUtil.UniqueName(this.usedNames, name, true);
+            string uniqueName = Vo.UniqueName(this.usedNames, name, true);
             return uniqueName;
         }
         

@@ -6,8 +6,8 @@ using EvdeFen.JIRA;
 
 namespace bj210Q {
     /// <summary>String helpers.</summary>
-    static class StringUtil {
-        public static bool EqualsIgnoreCase(string a, string b) { return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
+    static class Vo {
+        public static bool ao(string a, string b) { return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
         public static bool IsNullOrEmpty(string s) { return string.IsNullOrEmpty(s); }
         public static bool ToBool(string s, bool defaultValue) { return StringHelper.ConvertToBoolean(s, defaultValue); }
         public static string ValueOrDefault(string a, string b) { return IsNullOrEmpty(a) ? b : a; }
