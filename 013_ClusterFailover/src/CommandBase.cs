@@ -4,13 +4,13 @@ using EvdeFen.Sql;
 namespace Cluster.Failover {
   /// <summary>
   /// The base of the statements the part runs itself (stored procedure calls): the parsed
-  /// statement (Query), its parameters (Parameters), the data source it runs on (DataSource) and the data access it
+  /// statement (Query), its parameters (L), the data source it runs on (avj) and the data access it
   /// runs through; the statement prepared on the first run (PreparedStatement) is reused by the next ones.
   /// </summary>
   internal abstract class CommandBase {
     protected internal SqlParser Query;
-    protected internal QueryParameterCollection Parameters;
-    protected internal IDataSource DataSource;
+    protected internal QueryParameterCollection L;
+    protected internal IDataSource avj;
     /// <summary>The statement prepared on the first run.</summary>
     protected internal IDataStatement PreparedStatement;
     /// <summary>The prepared result of the first run.</summary>
@@ -24,10 +24,10 @@ namespace Cluster.Failover {
 
     /// <summary>Sets what the statement runs with: its data source and data access, its parsed text and parameters.</summary>
     internal void Initialize(IDataSource source, IDataAccess access, SqlParser query, QueryParameterCollection parameters) {
-      DataSource = source;
+      avj = source;
       dataAccess = access;
       Query = query;
-      Parameters = parameters;
+      L = parameters;
     }
 
     /// <summary>Runs the statement: checks, names its parameters and runs it.</summary>

@@ -4,6 +4,10 @@ using EvdeFen.Sql;
 namespace Cluster.Failover {
   /// <summary>Makes the engine's errors from a code and a message pattern with its arguments.</summary>
   internal static class ErrorBuilder {
+    public static DataAccessException D(string code, string format, params object[] args) {
+      return new DataAccessException(code, Format(format, args));
+    }
+
     public static DataAccessException Create(string code, string format, params object[] args) {
       return new DataAccessException(code, Format(format, args));
     }

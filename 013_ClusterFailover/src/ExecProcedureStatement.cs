@@ -27,8 +27,8 @@ namespace Cluster.Failover
       // NOTE: Pay attention we are binding to the Q.GetExec().GetParameterList() which is the parameter list from the EXEC clause.
       //
 
-      BindParameters(Query, base.Parameters
-      , DataSource.GetParameterBinding());
+      BindParameters(Query, base.L
+      , avj.GetParameterBinding());
     }
     /// <summary>
     /// Loads only the procedure metadata, so ParameterProcedure and ParameterExpressions are left
@@ -47,7 +47,7 @@ namespace Cluster.Failover
           oTable = GetProcedureTable();
         try
         {
-          this.Procedure = DataSource.GetProcedureInfo(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName());
+          this.Procedure = avj.GetProcedureInfo(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName());
         }
         catch (Exception _e_)
         {

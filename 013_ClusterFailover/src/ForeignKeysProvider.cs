@@ -120,7 +120,7 @@ namespace Cluster.Failover
 						continue;
 				}
 
-				SystemTableRow rowData = new SystemTableRow(Columns.Length);
+				global::ColumnFilter rowData = new global::ColumnFilter(Columns.Length);
 				rowData.EnsureSize(Columns.Length);
 				rowData.Set(CatalogNameIndex, fki.GetFkCatalogName());
 				rowData.Set(SchemaNameIndex, fki.GetFkSchemaName());

@@ -78,7 +78,7 @@ namespace Cluster.Failover
 			for (int i = 0; i < iis.Length; i++)
 			{
 				IndexInfo ii = iis[i];
-				SystemTableRow rowData = new SystemTableRow(this.Columns.Length);
+				global::ColumnFilter rowData = new global::ColumnFilter(this.Columns.Length);
 				rowData.EnsureSize(this.Columns.Length);
 				rowData.Set(CatalogNameIndex, ii.GetCatalogName());
 				rowData.Set(SchemaNameIndex, ii.GetSchemaName());

@@ -119,7 +119,7 @@ namespace Cluster.Failover
 								continue;
 						}
 						
-						SystemTableRow rowData = new SystemTableRow(Columns.Length);
+						global::ColumnFilter rowData = new global::ColumnFilter(Columns.Length);
 						rowData.EnsureSize(Columns.Length);
 						rowData.Set(CatalogNameIndex, column.GetCatalogName());
 						rowData.Set(SchemaNameIndex, column.GetSchemaName());
@@ -163,7 +163,7 @@ namespace Cluster.Failover
 					{
 						ForeignKeyInfo fki = fkis[i];
 
-						SystemTableRow rowData = new SystemTableRow(Columns.Length);
+						global::ColumnFilter rowData = new global::ColumnFilter(Columns.Length);
 						rowData.EnsureSize(Columns.Length);
 						rowData.Set(CatalogNameIndex, fki.GetFkCatalogName());
 						rowData.Set(SchemaNameIndex, fki.GetFkSchemaName());

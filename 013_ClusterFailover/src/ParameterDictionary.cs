@@ -6,7 +6,7 @@ namespace Cluster.Failover {
   internal sealed class ParameterDictionary {
     private readonly Dictionary<string, string> values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
-    public void Set(string name, string value) {
+    public void k(string name, string value) {
       values[name] = value;
     }
   }

@@ -89,7 +89,7 @@ namespace Cluster.Failover
 					if (StringHelper2.EqualsIgnoreCase(columnName.Value, pki.GetColumnName()) == false)
 						continue;
 				}
-				SystemTableRow rowData = new SystemTableRow(base.Columns.Length);
+				global::ColumnFilter rowData = new global::ColumnFilter(base.Columns.Length);
 				rowData.EnsureSize(base.Columns.Length);
 				rowData.Set(CatalogNameIndex, pki.GetCatalogName());
 				rowData.Set(SchemaNameIndex, pki.GetSchemaName());

@@ -17,15 +17,15 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The binding resource of a name; none is shipped.</summary>
-    public ResultSource GetBinding(string resourceName, int kind) {
+    public ResultSource I(string resourceName, int kind) {
       return null;
     }
 
-    public global::QueryResult Execute(LocalProcedureCall call, ColumnCollector collector) {
+    public global::QueryResult o(TI call, ColumnCollector collector) {
       throw new DataAccessException("ExecuteException", "The procedure '" + call.Name + "' does not exist.");
     }
 
-    public void Bind(global::QueryResult result, ResultSource binding) {
+    public void l(global::QueryResult result, ResultSource binding) {
     }
   }
 }

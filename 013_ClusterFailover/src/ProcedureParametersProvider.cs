@@ -87,7 +87,7 @@ namespace Cluster.Failover
 				SpParameterInfo pi = pis[i];
 				// The row is allocated before the filter runs. Skipped parameters simply discard
 				// it.
-				SystemTableRow rowData = new SystemTableRow(this.Columns.Length);
+				global::ColumnFilter rowData = new global::ColumnFilter(this.Columns.Length);
 				rowData.EnsureSize(this.Columns.Length);
 
 				//Wildcard check;

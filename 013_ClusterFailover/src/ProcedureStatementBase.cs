@@ -85,7 +85,7 @@ namespace Cluster.Failover
         // later calls take the first branch.
         if (null != PreparedStatement && null != Prepared)
         {
-          ret = o_DataAccess.ExecuteQuery(PreparedStatement, base.Parameters, GetBehavior());
+          ret = o_DataAccess.ExecuteQuery(PreparedStatement, base.L, GetBehavior());
         }
         else
         {
@@ -93,7 +93,7 @@ namespace Cluster.Failover
           PreparedStatement = PrepareStatement(o_DataAccess, statement);
           if (PreparedStatement is ProcedureBinder)
             ((ProcedureBinder)PreparedStatement).Bind(this);
-          ret = o_DataAccess.ExecuteQuery(PreparedStatement, base.Parameters, GetBehavior());
+          ret = o_DataAccess.ExecuteQuery(PreparedStatement, base.L, GetBehavior());
         }
 
         // A null result from the data source is reported as a missing procedure.
@@ -109,12 +109,12 @@ namespace Cluster.Failover
     protected internal override void ValidateExecution()
     {
       base.ValidateExecution();
-      if (CheckOperationAllowed && !DataSource.Allows(DataSourceOperation.Q))
+      if (CheckOperationAllowed && !avj.Allows(DataSourceOperation.Q))
       {
         throw ErrorBuilder.Create("SpStatement", "The provider does not allow the \"{0}\" operation.", "EXECUTE");
       }
       // With the readonly option set, execution is refused unless Fy() allows it.
-      if (DataSource.GetBoolProperty("readonly", false) && !DataSource.AllowsProceduresWhenReadOnly())
+      if (avj.GetBoolProperty("readonly", false) && !avj.AllowsProceduresWhenReadOnly())
       {
         throw ErrorBuilder.Create("ExecuteException", "The read-only data source supports only SELECT queries.");
       }
@@ -182,7 +182,7 @@ namespace Cluster.Failover
       {
         try
         {
-          if (DataSource.GetBoolProperty("ValidateStoredProcedureParameters", false))
+          if (avj.GetBoolProperty("ValidateStoredProcedureParameters", false))
           {
             // A procedure already loaded with at least one parameter counts as existing, and the
             // metadata lookup is skipped.
@@ -194,7 +194,7 @@ namespace Cluster.Failover
               // "does not exist" error instead.
               try
               {
-                oRecordsetDef = DataSource.GetProcedureRecordset(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName(), true);
+                oRecordsetDef = avj.GetProcedureRecordset(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName(), true);
               }
               catch (Exception)
               {
@@ -246,17 +246,17 @@ namespace Cluster.Failover
       SqlStatement o_Statement = Query.GetStatement();
 
       // Check parameters
-      if (base.Parameters != null)
+      if (base.L != null)
       {
         // In strict mode every bound parameter must name a real procedure parameter, or execution
         // fails.
-        bool inParamsAreStrict = DataSource.GetBoolProperty("ValidateStoredProcedureParameters", false);
+        bool inParamsAreStrict = avj.GetBoolProperty("ValidateStoredProcedureParameters", false);
 
-        int count2 = base.Parameters.Size();
+        int count2 = base.L.Size();
         for (int i = 0; i < count2; ++i)
         {
           QueryParameter
-            p = base.Parameters.Get(i);
+            p = base.L.Get(i);
           if (p == null)
             throw ErrorBuilder.Create("ExecuteException", "Unable to bind the parameter: {0}.", i);
 
@@ -305,7 +305,7 @@ namespace Cluster.Failover
         }
 
         if (Query.GetStatement() != null)
-          BindParameters(Query, base.Parameters, DataSource.GetParameterBinding());
+          BindParameters(Query, base.L, avj.GetParameterBinding());
       }
     }
 
@@ -417,38 +417,38 @@ namespace Cluster.Failover
     private IResultSet ExecuteLocalProcedure()
     {
       SqlTable oTable = GetProcedureTable();
-      ProcedureCatalog activeServices = new ProcedureCatalog(DataSource, null);
+      ProcedureCatalog activeServices = new ProcedureCatalog(avj, null);
       // Requires a ".rsb" binding resource named after the procedure. Without one, the procedure
       // is reported as missing.
-      ResultSource recordsetBinding = activeServices.GetBinding(oTable.GetName() + ".rsb", ProcedureCatalog.S);
+      ResultSource recordsetBinding = activeServices.I(oTable.GetName() + ".rsb", ProcedureCatalog.S);
       if (recordsetBinding == null)
       {
-        throw ErrorBuilder.Create("ExecuteException", "The procedure '{0}' does not exist.", oTable.GetName());
+        throw ErrorBuilder.D("ExecuteException", "The procedure '{0}' does not exist.", oTable.GetName());
       }
       else
       {
         ParameterDictionary map = new ParameterDictionary();
-        if (base.Parameters != null)
+        if (base.L != null)
         {
-          int count = base.Parameters.Size();
+          int count = base.L.Size();
           for (int i = 0; i < count; ++i)
           {
-            QueryParameter p = base.Parameters.Get(i);
+            QueryParameter p = base.L.Get(i);
             // Parameter names are lowercased, so the local lookup is case-insensitive. A parameter
             // with a null name would throw here.
-            map.Set(p.GetName().ToLower(), p.GetValueAsString());
+            map.k(p.GetName().ToLower(), p.GetValueAsString());
           }
         }
 
         ColumnCollector collector = new ColumnCollector();
 
-        QueryResult result = activeServices.Execute(LocalProcedureCall.Create(oTable.GetName(), map), collector);
-        activeServices.Bind(result, recordsetBinding);
+        QueryResult result = activeServices.o(TI.I(oTable.GetName(), map), collector);
+        activeServices.l(result, recordsetBinding);
 
         // Whatever the local procedure produces, the caller always receives an empty result set
         // with no columns.
-        return new ResultSetBuilder(DataSource, null).WithColumns(new ColumnInfo[0
-        ], new ColumnList<SystemTableRow>()).Build();
+        return new ResultSetBuilder(avj, null).I(new ColumnInfo[0
+        ], new ColumnList<ColumnFilter>()).Y();
       }
     }
 
@@ -463,7 +463,7 @@ namespace Cluster.Failover
         SqlTable oTable = GetProcedureTable();
         try
         {
-          this.Procedure = DataSource.GetProcedureInfo(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName());
+          this.Procedure = avj.GetProcedureInfo(oTable.GetCatalog(), oTable.GetSchema(), oTable.GetName());
         }
         catch (Exception e)
         {

@@ -99,15 +99,15 @@ namespace Cluster.Failover {
         return "21.0.8091.0";
       } else if (StringHelper2.EqualsIgnoreCase("Datasource", name)) {
         return DataSourceName;
-      } else if (StringHelper2.EqualsIgnoreCase("NodeId", name)) {
-        return NodeIdProvider.GetNodeId();
+      } else if (StringHelper2.pO("NodeId", name)) {
+        return NodeIdProvider.p();
       } else if (StringHelper2.EqualsIgnoreCase("HelpURL", name)) {
         return "https://help.example/DXG/ado/default.htm";
       } else if (StringHelper2.EqualsIgnoreCase("SKU", name)) {
         return "DXG";
       } else if (StringHelper2.EqualsIgnoreCase("Lang", name)) {
         return "en";
-      } else if (StringHelper2.EqualsIgnoreCase("License", name)) {
+      } else if (StringHelper2.pO("License", name)) {
         return LicenseProvider.x();
       } else if (StringHelper2.EqualsIgnoreCase("Location", name)) {
         return Assembly.GetExecutingAssembly().Location;
@@ -127,7 +127,7 @@ namespace Cluster.Failover {
         return "false";
       } else if (StringHelper2.EqualsIgnoreCase("MarketingCategory", name)) {
         return "accounting";
-      } else if (StringHelper2.EqualsIgnoreCase("SNO", name)) {
+      } else if (StringHelper2.pO("SNO", name)) {
         // Any exception from the license lookup becomes null, so an absent serial number and a
         // failed lookup look the same to callers.
         try {

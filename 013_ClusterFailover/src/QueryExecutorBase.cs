@@ -149,7 +149,7 @@ namespace Cluster.Failover
 
                         // Builds a result with no columns, so the caller gets metadata without
                         // anything being executed.
-                        IResultSet metadataResultSet = new ResultSetBuilder(Connection, null).WithColumns(new ColumnInfo[] { }, new ColumnList<SystemTableRow>()).Build();
+                        IResultSet metadataResultSet = new ResultSetBuilder(Connection, null).WithColumns(new ColumnInfo[] { }, new ColumnList<ColumnFilter>()).Build();
                         ConnectionOptions2 metadataOptions = new ConnectionOptions2(Connection, null, new ColumnInfo[] { });
                         // Function resolution is turned off so that no source call is made just to
                         // describe the result.

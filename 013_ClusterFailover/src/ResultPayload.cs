@@ -9,11 +9,11 @@ namespace Cluster.Failover {
   internal sealed class ResultPayload {
     private readonly bool partial;
     private readonly ColumnInfo[] columns;
-    private readonly SystemTableRow row;
+    private readonly global::ColumnFilter row;
     private readonly object state;
     internal bool Taken;
 
-    public ResultPayload(bool partial, ColumnInfo[] columns, SystemTableRow row, object state) {
+    public ResultPayload(bool partial, ColumnInfo[] columns, global::ColumnFilter row, object state) {
       this.partial = partial;
       this.columns = columns;
       this.row = row;

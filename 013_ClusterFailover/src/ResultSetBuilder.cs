@@ -12,9 +12,9 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Sets the columns and the rows.</summary>
-    public ResultSetBuilder WithColumns(ColumnInfo[] columns, ColumnList<SystemTableRow> values) {
+    public ResultSetBuilder I(ColumnInfo[] columns, ColumnList<global::ColumnFilter> values) {
       this.columns = columns;
-      foreach (SystemTableRow row in values) {
+      foreach (global::ColumnFilter row in values) {
         object[] cells = new object[columns.Length];
         for (int i = 0; i < cells.Length; i++)
           cells[i] = row.Get(i);
@@ -24,7 +24,7 @@ namespace Cluster.Failover {
     }
 
     /// <summary>The result set.</summary>
-    public IResultSet Build() {
+    public IResultSet Y() {
       return new RowResultSet(columns, rows, -1);
     }
   }

@@ -15,6 +15,10 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Compares two texts without regard to case; two nulls are equal.</summary>
+    public static bool pO(string a, string b) {
+      return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
+    }
+
     public static bool EqualsIgnoreCase(string a, string b) {
       return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
     }

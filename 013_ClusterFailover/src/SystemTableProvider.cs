@@ -117,7 +117,7 @@ namespace Cluster.Failover {
     }
 
     /// <summary>Fills the customised columns of a row from the record's extra information.</summary>
-    protected internal void FillCustomColumns(SystemTableRow row, object record) {
+    protected internal void FillCustomColumns(global::ColumnFilter row, object record) {
       IExtraInfo extra = record as IExtraInfo;
       for (int i = 0; i < CustomColumns.Length; i++)
         row.Set(FixedColumnCount + i, extra == null ? null : extra.GetExtraInfo(CustomColumns[i].Name));

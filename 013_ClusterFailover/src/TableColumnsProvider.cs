@@ -168,7 +168,7 @@ namespace Cluster.Failover
 				int scale = column.GetScale();
 				bool isArray = StringHelper2.ParseBool(column.GetExtraInfo("IsArray"), false);
 
-				SystemTableRow rowData = new SystemTableRow(Columns.Length);
+				global::ColumnFilter rowData = new global::ColumnFilter(Columns.Length);
 				rowData.EnsureSize(Columns.Length);
 				rowData.Set(CatalogNameIndex, column.GetCatalogName());
 				rowData.Set(SchemaNameIndex, column.GetSchemaName());

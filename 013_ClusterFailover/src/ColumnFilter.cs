@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>The values of one system-table row, by column position.</summary>
-internal sealed class SystemTableRow {
+internal sealed class ColumnFilter {
   private readonly List<string> values;
 
-  public SystemTableRow(int capacity) {
+  public ColumnFilter(int capacity) {
     values = new List<string>(capacity);
   }
 
