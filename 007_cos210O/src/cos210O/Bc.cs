@@ -10,7 +10,7 @@ namespace cos210O {
 	/// </summary>
 	internal static class Bc {
 		/// <summary>The key under which a connection property is stored: lower case, no spaces.</summary>
-		public static string PropertyKey(string name) {
+		public static string hg(string name) {
 			return name == null ? null : name.Replace(" ", "").ToLowerInvariant();
 		}
 

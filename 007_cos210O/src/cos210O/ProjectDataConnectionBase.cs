@@ -59,17 +59,17 @@ namespace cos210O {
 		/// <summary>Takes the connection's properties.</summary>
 		public void p(gcY<string, object> values) {
 			foreach (KeyValuePair<string, object> entry in values) {
-				properties.T(Bc.PropertyKey(entry.Key), entry.Value == null ? null : Convert.ToString(entry.Value, CultureInfo.InvariantCulture));
+				properties.T(Bc.hg(entry.Key), entry.Value == null ? null : Convert.ToString(entry.Value, CultureInfo.InvariantCulture));
 			}
 		}
 
 		public string GetConnectionProperty(string name) {
-			string key = Bc.PropertyKey(name);
+			string key = Bc.hg(name);
 			return properties.ContainsKey(key) ? properties.n(key) : null;
 		}
 
 		public void SetConnectionProperty(string name, string value) {
-			properties.T(Bc.PropertyKey(name), value);
+			properties.T(Bc.hg(name), value);
 		}
 
 		public ItemList<string> ListConnectionPropertyNames() {

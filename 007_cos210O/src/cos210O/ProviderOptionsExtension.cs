@@ -39,7 +39,7 @@ internal class ProviderOptionsExtension : ProviderOptionsExtensionBase {
         this.H("odatav1", v1Options);
     }
     protected internal override string PS() {
-        string schema = Bc.PropertyKey(this.GetDataConnection().GetConnectionProperty("schema"));
+        string schema = Bc.hg(this.GetDataConnection().GetConnectionProperty("schema"));
         return schema;
     }
 }

@@ -470,7 +470,7 @@ namespace cos210O {
 			}
 			jeR slicer = (jeR)Activator.CreateInstance(slicerClass, true);
 			slicer.dx();
-			string[] keys = slicer.H.n(Bc.PropertyKey(select.GetTableName()));
+			string[] keys = slicer.H.n(Bc.hg(select.GetTableName()));
 			if (keys == null) {
 				return null;
 			}

@@ -30,7 +30,7 @@ namespace EvdeFen.Tabular {
 
 		/// <summary>Registers the option set of a schema.</summary>
 		public void H(string p0, EvdeFen.Sql.DbOptionBuilder p1) {
-			sets.T(Bc.PropertyKey(p0), p1);
+			sets.T(Bc.hg(p0), p1);
 		}
 
 		/// <summary>The option set of the connection's schema, or null.</summary>

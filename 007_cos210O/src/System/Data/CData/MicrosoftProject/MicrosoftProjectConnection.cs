@@ -575,11 +575,11 @@ namespace System.Data.CData.MicrosoftProject {
     /// <param name="name">The name of the passed in property.</param>
     /// <param name="value">The value of the passed in property.</param>
     public void SetConnectionProperty(string name, object value) {
-      avs.a(Bc.PropertyKey(name), value);
+      avs.a(Bc.hg(name), value);
       // Every property goes into the local store, but only names starting with "_modify_" are also
       // pushed to a live data connection; others wait for the next initialization.
       if (avq != null && name.StartsWith("_modify_"))
-        avq.SetConnectionProperty(Bc.PropertyKey(name), value + "");
+        avq.SetConnectionProperty(Bc.hg(name), value + "");
     }
 
     public override DataTable GetSchema() {
@@ -681,212 +681,212 @@ namespace System.Data.CData.MicrosoftProject {
       // Each setting is copied only when absent, so values already set with SetConnectionProperty
       // take precedence over the connection string.
       MicrosoftProjectConnectionStringBuilder connectionString = (MicrosoftProjectConnectionStringBuilder)this.ConnString;
-      if(!avs.ContainsKey(Bc.PropertyKey("AuthCookie"))) {
-        avs.a(Bc.PropertyKey("AuthCookie"), connectionString.AuthCookie.ToString());
+      if(!avs.ContainsKey(Bc.hg("AuthCookie"))) {
+        avs.a(Bc.hg("AuthCookie"), connectionString.AuthCookie.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("AuthScheme"))) {
-        avs.a(Bc.PropertyKey("AuthScheme"), connectionString.AuthScheme.ToString());
+      if(!avs.ContainsKey(Bc.hg("AuthScheme"))) {
+        avs.a(Bc.hg("AuthScheme"), connectionString.AuthScheme.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("AutoCache"))) {
-        avs.a(Bc.PropertyKey("AutoCache"), connectionString.AutoCache.ToString());
+      if(!avs.ContainsKey(Bc.hg("AutoCache"))) {
+        avs.a(Bc.hg("AutoCache"), connectionString.AutoCache.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("BrowsableSchemas"))) {
-        avs.a(Bc.PropertyKey("BrowsableSchemas"), connectionString.BrowsableSchemas.ToString());
+      if(!avs.ContainsKey(Bc.hg("BrowsableSchemas"))) {
+        avs.a(Bc.hg("BrowsableSchemas"), connectionString.BrowsableSchemas.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("CacheConnection"))) {
-        avs.a(Bc.PropertyKey("CacheConnection"), connectionString.CacheConnection.ToString());
+      if(!avs.ContainsKey(Bc.hg("CacheConnection"))) {
+        avs.a(Bc.hg("CacheConnection"), connectionString.CacheConnection.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("CacheLocation"))) {
-        avs.a(Bc.PropertyKey("CacheLocation"), connectionString.CacheLocation.ToString());
+      if(!avs.ContainsKey(Bc.hg("CacheLocation"))) {
+        avs.a(Bc.hg("CacheLocation"), connectionString.CacheLocation.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("CacheMetadata"))) {
-        avs.a(Bc.PropertyKey("CacheMetadata"), connectionString.CacheMetadata.ToString());
+      if(!avs.ContainsKey(Bc.hg("CacheMetadata"))) {
+        avs.a(Bc.hg("CacheMetadata"), connectionString.CacheMetadata.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("CacheProvider"))) {
-        avs.a(Bc.PropertyKey("CacheProvider"), connectionString.CacheProvider.ToString());
+      if(!avs.ContainsKey(Bc.hg("CacheProvider"))) {
+        avs.a(Bc.hg("CacheProvider"), connectionString.CacheProvider.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("CacheTolerance"))) {
-        avs.a(Bc.PropertyKey("CacheTolerance"), connectionString.CacheTolerance.ToString());
+      if(!avs.ContainsKey(Bc.hg("CacheTolerance"))) {
+        avs.a(Bc.hg("CacheTolerance"), connectionString.CacheTolerance.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("CallbackURL"))) {
-        avs.a(Bc.PropertyKey("CallbackURL"), connectionString.CallbackURL.ToString());
+      if(!avs.ContainsKey(Bc.hg("CallbackURL"))) {
+        avs.a(Bc.hg("CallbackURL"), connectionString.CallbackURL.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("ConnectionLifeTime"))) {
-        avs.a(Bc.PropertyKey("ConnectionLifeTime"), connectionString.ConnectionLifeTime.ToString());
+      if(!avs.ContainsKey(Bc.hg("ConnectionLifeTime"))) {
+        avs.a(Bc.hg("ConnectionLifeTime"), connectionString.ConnectionLifeTime.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("FirewallPassword"))) {
-        avs.a(Bc.PropertyKey("FirewallPassword"), connectionString.FirewallPassword.ToString());
+      if(!avs.ContainsKey(Bc.hg("FirewallPassword"))) {
+        avs.a(Bc.hg("FirewallPassword"), connectionString.FirewallPassword.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("FirewallPort"))) {
-        avs.a(Bc.PropertyKey("FirewallPort"), connectionString.FirewallPort.ToString());
+      if(!avs.ContainsKey(Bc.hg("FirewallPort"))) {
+        avs.a(Bc.hg("FirewallPort"), connectionString.FirewallPort.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("FirewallServer"))) {
-        avs.a(Bc.PropertyKey("FirewallServer"), connectionString.FirewallServer.ToString());
+      if(!avs.ContainsKey(Bc.hg("FirewallServer"))) {
+        avs.a(Bc.hg("FirewallServer"), connectionString.FirewallServer.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("FirewallType"))) {
-        avs.a(Bc.PropertyKey("FirewallType"), connectionString.FirewallType.ToString());
+      if(!avs.ContainsKey(Bc.hg("FirewallType"))) {
+        avs.a(Bc.hg("FirewallType"), connectionString.FirewallType.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("FirewallUser"))) {
-        avs.a(Bc.PropertyKey("FirewallUser"), connectionString.FirewallUser.ToString());
+      if(!avs.ContainsKey(Bc.hg("FirewallUser"))) {
+        avs.a(Bc.hg("FirewallUser"), connectionString.FirewallUser.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("InitiateOAuth"))) {
-        avs.a(Bc.PropertyKey("InitiateOAuth"), connectionString.InitiateOAuth.ToString());
+      if(!avs.ContainsKey(Bc.hg("InitiateOAuth"))) {
+        avs.a(Bc.hg("InitiateOAuth"), connectionString.InitiateOAuth.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("Location"))) {
-        avs.a(Bc.PropertyKey("Location"), connectionString.Location.ToString());
+      if(!avs.ContainsKey(Bc.hg("Location"))) {
+        avs.a(Bc.hg("Location"), connectionString.Location.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("Logfile"))) {
-        avs.a(Bc.PropertyKey("Logfile"), connectionString.Logfile.ToString());
+      if(!avs.ContainsKey(Bc.hg("Logfile"))) {
+        avs.a(Bc.hg("Logfile"), connectionString.Logfile.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("LogModules"))) {
-        avs.a(Bc.PropertyKey("LogModules"), connectionString.LogModules.ToString());
+      if(!avs.ContainsKey(Bc.hg("LogModules"))) {
+        avs.a(Bc.hg("LogModules"), connectionString.LogModules.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("MaxLogFileCount"))) {
-        avs.a(Bc.PropertyKey("MaxLogFileCount"), connectionString.MaxLogFileCount.ToString());
+      if(!avs.ContainsKey(Bc.hg("MaxLogFileCount"))) {
+        avs.a(Bc.hg("MaxLogFileCount"), connectionString.MaxLogFileCount.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("MaxLogFileSize"))) {
-        avs.a(Bc.PropertyKey("MaxLogFileSize"), connectionString.MaxLogFileSize.ToString());
+      if(!avs.ContainsKey(Bc.hg("MaxLogFileSize"))) {
+        avs.a(Bc.hg("MaxLogFileSize"), connectionString.MaxLogFileSize.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("MaxRows"))) {
-        avs.a(Bc.PropertyKey("MaxRows"), connectionString.MaxRows.ToString());
+      if(!avs.ContainsKey(Bc.hg("MaxRows"))) {
+        avs.a(Bc.hg("MaxRows"), connectionString.MaxRows.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("OAuthAccessToken"))) {
-        avs.a(Bc.PropertyKey("OAuthAccessToken"), connectionString.OAuthAccessToken.ToString());
+      if(!avs.ContainsKey(Bc.hg("OAuthAccessToken"))) {
+        avs.a(Bc.hg("OAuthAccessToken"), connectionString.OAuthAccessToken.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("OAuthClientId"))) {
-        avs.a(Bc.PropertyKey("OAuthClientId"), connectionString.OAuthClientId.ToString());
+      if(!avs.ContainsKey(Bc.hg("OAuthClientId"))) {
+        avs.a(Bc.hg("OAuthClientId"), connectionString.OAuthClientId.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("OAuthClientSecret"))) {
-        avs.a(Bc.PropertyKey("OAuthClientSecret"), connectionString.OAuthClientSecret.ToString());
+      if(!avs.ContainsKey(Bc.hg("OAuthClientSecret"))) {
+        avs.a(Bc.hg("OAuthClientSecret"), connectionString.OAuthClientSecret.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("OAuthExpiresIn"))) {
-        avs.a(Bc.PropertyKey("OAuthExpiresIn"), connectionString.OAuthExpiresIn.ToString());
+      if(!avs.ContainsKey(Bc.hg("OAuthExpiresIn"))) {
+        avs.a(Bc.hg("OAuthExpiresIn"), connectionString.OAuthExpiresIn.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("OAuthRefreshToken"))) {
-        avs.a(Bc.PropertyKey("OAuthRefreshToken"), connectionString.OAuthRefreshToken.ToString());
+      if(!avs.ContainsKey(Bc.hg("OAuthRefreshToken"))) {
+        avs.a(Bc.hg("OAuthRefreshToken"), connectionString.OAuthRefreshToken.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("OAuthSettingsLocation"))) {
-        avs.a(Bc.PropertyKey("OAuthSettingsLocation"), connectionString.OAuthSettingsLocation.ToString());
+      if(!avs.ContainsKey(Bc.hg("OAuthSettingsLocation"))) {
+        avs.a(Bc.hg("OAuthSettingsLocation"), connectionString.OAuthSettingsLocation.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("OAuthTokenTimestamp"))) {
-        avs.a(Bc.PropertyKey("OAuthTokenTimestamp"), connectionString.OAuthTokenTimestamp.ToString());
+      if(!avs.ContainsKey(Bc.hg("OAuthTokenTimestamp"))) {
+        avs.a(Bc.hg("OAuthTokenTimestamp"), connectionString.OAuthTokenTimestamp.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("OAuthVerifier"))) {
-        avs.a(Bc.PropertyKey("OAuthVerifier"), connectionString.OAuthVerifier.ToString());
+      if(!avs.ContainsKey(Bc.hg("OAuthVerifier"))) {
+        avs.a(Bc.hg("OAuthVerifier"), connectionString.OAuthVerifier.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("Offline"))) {
-        avs.a(Bc.PropertyKey("Offline"), connectionString.Offline.ToString());
+      if(!avs.ContainsKey(Bc.hg("Offline"))) {
+        avs.a(Bc.hg("Offline"), connectionString.Offline.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("Other"))) {
-        avs.a(Bc.PropertyKey("Other"), connectionString.Other.ToString());
+      if(!avs.ContainsKey(Bc.hg("Other"))) {
+        avs.a(Bc.hg("Other"), connectionString.Other.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("Pagesize"))) {
-        avs.a(Bc.PropertyKey("Pagesize"), connectionString.Pagesize.ToString());
+      if(!avs.ContainsKey(Bc.hg("Pagesize"))) {
+        avs.a(Bc.hg("Pagesize"), connectionString.Pagesize.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("Password"))) {
-        avs.a(Bc.PropertyKey("Password"), connectionString.Password.ToString());
+      if(!avs.ContainsKey(Bc.hg("Password"))) {
+        avs.a(Bc.hg("Password"), connectionString.Password.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("PoolIdleTimeout"))) {
-        avs.a(Bc.PropertyKey("PoolIdleTimeout"), connectionString.PoolIdleTimeout.ToString());
+      if(!avs.ContainsKey(Bc.hg("PoolIdleTimeout"))) {
+        avs.a(Bc.hg("PoolIdleTimeout"), connectionString.PoolIdleTimeout.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("PoolMaxSize"))) {
-        avs.a(Bc.PropertyKey("PoolMaxSize"), connectionString.PoolMaxSize.ToString());
+      if(!avs.ContainsKey(Bc.hg("PoolMaxSize"))) {
+        avs.a(Bc.hg("PoolMaxSize"), connectionString.PoolMaxSize.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("PoolMinSize"))) {
-        avs.a(Bc.PropertyKey("PoolMinSize"), connectionString.PoolMinSize.ToString());
+      if(!avs.ContainsKey(Bc.hg("PoolMinSize"))) {
+        avs.a(Bc.hg("PoolMinSize"), connectionString.PoolMinSize.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("PoolWaitTime"))) {
-        avs.a(Bc.PropertyKey("PoolWaitTime"), connectionString.PoolWaitTime.ToString());
+      if(!avs.ContainsKey(Bc.hg("PoolWaitTime"))) {
+        avs.a(Bc.hg("PoolWaitTime"), connectionString.PoolWaitTime.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("ProjectId"))) {
-        avs.a(Bc.PropertyKey("ProjectId"), connectionString.ProjectId.ToString());
+      if(!avs.ContainsKey(Bc.hg("ProjectId"))) {
+        avs.a(Bc.hg("ProjectId"), connectionString.ProjectId.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("ProxyAuthScheme"))) {
-        avs.a(Bc.PropertyKey("ProxyAuthScheme"), connectionString.ProxyAuthScheme.ToString());
+      if(!avs.ContainsKey(Bc.hg("ProxyAuthScheme"))) {
+        avs.a(Bc.hg("ProxyAuthScheme"), connectionString.ProxyAuthScheme.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("ProxyAutoDetect"))) {
-        avs.a(Bc.PropertyKey("ProxyAutoDetect"), connectionString.ProxyAutoDetect.ToString());
+      if(!avs.ContainsKey(Bc.hg("ProxyAutoDetect"))) {
+        avs.a(Bc.hg("ProxyAutoDetect"), connectionString.ProxyAutoDetect.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("ProxyExceptions"))) {
-        avs.a(Bc.PropertyKey("ProxyExceptions"), connectionString.ProxyExceptions.ToString());
+      if(!avs.ContainsKey(Bc.hg("ProxyExceptions"))) {
+        avs.a(Bc.hg("ProxyExceptions"), connectionString.ProxyExceptions.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("ProxyPassword"))) {
-        avs.a(Bc.PropertyKey("ProxyPassword"), connectionString.ProxyPassword.ToString());
+      if(!avs.ContainsKey(Bc.hg("ProxyPassword"))) {
+        avs.a(Bc.hg("ProxyPassword"), connectionString.ProxyPassword.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("ProxyPort"))) {
-        avs.a(Bc.PropertyKey("ProxyPort"), connectionString.ProxyPort.ToString());
+      if(!avs.ContainsKey(Bc.hg("ProxyPort"))) {
+        avs.a(Bc.hg("ProxyPort"), connectionString.ProxyPort.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("ProxyServer"))) {
-        avs.a(Bc.PropertyKey("ProxyServer"), connectionString.ProxyServer.ToString());
+      if(!avs.ContainsKey(Bc.hg("ProxyServer"))) {
+        avs.a(Bc.hg("ProxyServer"), connectionString.ProxyServer.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("ProxySSLType"))) {
-        avs.a(Bc.PropertyKey("ProxySSLType"), connectionString.ProxySSLType.ToString());
+      if(!avs.ContainsKey(Bc.hg("ProxySSLType"))) {
+        avs.a(Bc.hg("ProxySSLType"), connectionString.ProxySSLType.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("ProxyUser"))) {
-        avs.a(Bc.PropertyKey("ProxyUser"), connectionString.ProxyUser.ToString());
+      if(!avs.ContainsKey(Bc.hg("ProxyUser"))) {
+        avs.a(Bc.hg("ProxyUser"), connectionString.ProxyUser.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("PseudoColumns"))) {
-        avs.a(Bc.PropertyKey("PseudoColumns"), connectionString.PseudoColumns.ToString());
+      if(!avs.ContainsKey(Bc.hg("PseudoColumns"))) {
+        avs.a(Bc.hg("PseudoColumns"), connectionString.PseudoColumns.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("Readonly"))) {
-        avs.a(Bc.PropertyKey("Readonly"), connectionString.Readonly.ToString());
+      if(!avs.ContainsKey(Bc.hg("Readonly"))) {
+        avs.a(Bc.hg("Readonly"), connectionString.Readonly.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("RTK"))) {
-        avs.a(Bc.PropertyKey("RTK"), connectionString.RTK.ToString());
+      if(!avs.ContainsKey(Bc.hg("RTK"))) {
+        avs.a(Bc.hg("RTK"), connectionString.RTK.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("Schema"))) {
-        avs.a(Bc.PropertyKey("Schema"), connectionString.Schema.ToString());
+      if(!avs.ContainsKey(Bc.hg("Schema"))) {
+        avs.a(Bc.hg("Schema"), connectionString.Schema.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("Scope"))) {
-        avs.a(Bc.PropertyKey("Scope"), connectionString.Scope.ToString());
+      if(!avs.ContainsKey(Bc.hg("Scope"))) {
+        avs.a(Bc.hg("Scope"), connectionString.Scope.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("SSLServerCert"))) {
-        avs.a(Bc.PropertyKey("SSLServerCert"), connectionString.SSLServerCert.ToString());
+      if(!avs.ContainsKey(Bc.hg("SSLServerCert"))) {
+        avs.a(Bc.hg("SSLServerCert"), connectionString.SSLServerCert.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("SSODomain"))) {
-        avs.a(Bc.PropertyKey("SSODomain"), connectionString.SSODomain.ToString());
+      if(!avs.ContainsKey(Bc.hg("SSODomain"))) {
+        avs.a(Bc.hg("SSODomain"), connectionString.SSODomain.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("SSOLoginURL"))) {
-        avs.a(Bc.PropertyKey("SSOLoginURL"), connectionString.SSOLoginURL.ToString());
+      if(!avs.ContainsKey(Bc.hg("SSOLoginURL"))) {
+        avs.a(Bc.hg("SSOLoginURL"), connectionString.SSOLoginURL.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("SSOProperties"))) {
-        avs.a(Bc.PropertyKey("SSOProperties"), connectionString.SSOProperties.ToString());
+      if(!avs.ContainsKey(Bc.hg("SSOProperties"))) {
+        avs.a(Bc.hg("SSOProperties"), connectionString.SSOProperties.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("State"))) {
-        avs.a(Bc.PropertyKey("State"), connectionString.State.ToString());
+      if(!avs.ContainsKey(Bc.hg("State"))) {
+        avs.a(Bc.hg("State"), connectionString.State.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("SupportEnhancedSQL"))) {
-        avs.a(Bc.PropertyKey("SupportEnhancedSQL"), connectionString.SupportEnhancedSQL.ToString());
+      if(!avs.ContainsKey(Bc.hg("SupportEnhancedSQL"))) {
+        avs.a(Bc.hg("SupportEnhancedSQL"), connectionString.SupportEnhancedSQL.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("Tables"))) {
-        avs.a(Bc.PropertyKey("Tables"), connectionString.Tables.ToString());
+      if(!avs.ContainsKey(Bc.hg("Tables"))) {
+        avs.a(Bc.hg("Tables"), connectionString.Tables.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("Timeout"))) {
-        avs.a(Bc.PropertyKey("Timeout"), connectionString.Timeout.ToString());
+      if(!avs.ContainsKey(Bc.hg("Timeout"))) {
+        avs.a(Bc.hg("Timeout"), connectionString.Timeout.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("URL"))) {
-        avs.a(Bc.PropertyKey("URL"), connectionString.URL.ToString());
+      if(!avs.ContainsKey(Bc.hg("URL"))) {
+        avs.a(Bc.hg("URL"), connectionString.URL.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("UseConnectionPooling"))) {
-        avs.a(Bc.PropertyKey("UseConnectionPooling"), connectionString.UseConnectionPooling.ToString());
+      if(!avs.ContainsKey(Bc.hg("UseConnectionPooling"))) {
+        avs.a(Bc.hg("UseConnectionPooling"), connectionString.UseConnectionPooling.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("User"))) {
-        avs.a(Bc.PropertyKey("User"), connectionString.User.ToString());
+      if(!avs.ContainsKey(Bc.hg("User"))) {
+        avs.a(Bc.hg("User"), connectionString.User.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("UseSimpleNames"))) {
-        avs.a(Bc.PropertyKey("UseSimpleNames"), connectionString.UseSimpleNames.ToString());
+      if(!avs.ContainsKey(Bc.hg("UseSimpleNames"))) {
+        avs.a(Bc.hg("UseSimpleNames"), connectionString.UseSimpleNames.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("Verbosity"))) {
-        avs.a(Bc.PropertyKey("Verbosity"), connectionString.Verbosity.ToString());
+      if(!avs.ContainsKey(Bc.hg("Verbosity"))) {
+        avs.a(Bc.hg("Verbosity"), connectionString.Verbosity.ToString());
       }
-      if(!avs.ContainsKey(Bc.PropertyKey("Views"))) {
-        avs.a(Bc.PropertyKey("Views"), connectionString.Views.ToString());
+      if(!avs.ContainsKey(Bc.hg("Views"))) {
+        avs.a(Bc.hg("Views"), connectionString.Views.ToString());
       }
 
       // Undocumented properties are added last and without the presence test, so they replace any
       // value of the same name.
       foreach(KeyValuePair<string,string> entry in connectionString.UndocumentedProperties) {
-        avs.a(Bc.PropertyKey(entry.Key), entry.Value);
+        avs.a(Bc.hg(entry.Key), entry.Value);
       }
     }
   #endregion
