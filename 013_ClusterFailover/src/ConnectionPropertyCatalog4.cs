@@ -400,7 +400,7 @@ namespace Cluster.Failover {
 			// number of bytes.
 			b[323] = "100MB";
 			b[324] = "";
-			b[325] = "A string specifying the maximum size in bytes for a log file (for example, 10 RateLimitException).";
+			b[325] = "A string specifying the maximum size in bytes for a log file (for example, 10 MB).";
 			b[326] = "false";
 			b[327] = "Logging";
 			b[328] = "true";

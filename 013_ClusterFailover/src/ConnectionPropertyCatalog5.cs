@@ -300,7 +300,7 @@ namespace Cluster.Failover {
       entries[290] = "string";
       entries[291] = "100MB";
       entries[292] = "";
-      entries[293] = "A string specifying the maximum size in bytes for a log file (for example, 10 RateLimitException).";
+      entries[293] = "A string specifying the maximum size in bytes for a log file (for example, 10 MB).";
       entries[294] = "false";
       entries[295] = "Logging";
       entries[296] = "true";

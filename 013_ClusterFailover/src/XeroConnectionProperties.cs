@@ -253,7 +253,7 @@ namespace Cluster.Failover
    // -1 is the default row limit, stored as text like every other value.
    ne[195]="100MB"; 
    ne[196]=""; 
-   ne[197]="A string specifying the maximum size in bytes for a log file (for example, 10 RateLimitException)."; 
+   ne[197]="A string specifying the maximum size in bytes for a log file (for example, 10 MB)."; 
    ne[198]="false"; 
    ne[199]="Logging"; 
    ne[200]="true"; 

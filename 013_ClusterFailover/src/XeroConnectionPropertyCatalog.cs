@@ -444,7 +444,7 @@ namespace Cluster.Failover
 			metadata[354] = "string";
 			metadata[355] = "100MB";
 			metadata[356] = "";
-			metadata[357] = "A string specifying the maximum size in bytes for a log file (for example, 10 RateLimitException).";
+			metadata[357] = "A string specifying the maximum size in bytes for a log file (for example, 10 MB).";
 			metadata[358] = "false";
 			metadata[359] = "Logging";
 			metadata[360] = "true";

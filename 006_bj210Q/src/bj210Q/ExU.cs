@@ -495,7 +495,7 @@ namespace bj210Q {
         "string",
         "100MB",
         "",
-        "A string specifying the maximum size in bytes for a log file (for example, 10 RateLimitException).",
+        "A string specifying the maximum size in bytes for a log file (for example, 10 MB).",
         "false",
         "Logging",
         "true",

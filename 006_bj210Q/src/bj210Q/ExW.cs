@@ -564,7 +564,7 @@ namespace bj210Q
 			// "string". It is not a plain byte count.
 			array[451] = "100MB";
 			array[452] = "";
-			array[453] = "A string specifying the maximum size in bytes for a log file (for example, 10 RateLimitException).";
+			array[453] = "A string specifying the maximum size in bytes for a log file (for example, 10 MB).";
 			array[454] = "false";
 			array[455] = "Logging";
 			array[456] = "true";

@@ -287,7 +287,7 @@ namespace bj210Q
             properties[0x121] = "Max Log File Size";
             properties[290] = "string";
             properties[0x123] = "100MB";
-            properties[0x125] = "A string specifying the maximum size in bytes for a log file (for example, 10 RateLimitException).";
+            properties[0x125] = "A string specifying the maximum size in bytes for a log file (for example, 10 MB).";
             properties[0x126] = "false";
             properties[0x127] = "Logging";
             properties[0x128] = "true";

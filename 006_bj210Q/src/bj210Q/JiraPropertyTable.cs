@@ -490,7 +490,7 @@ namespace bj210Q {
                 ret[402] = "string";
                 ret[403] = "100MB";
                 ret[404] = "";
-                ret[405] = "A string specifying the maximum size in bytes for a log file (for example, 10 RateLimitException).";
+                ret[405] = "A string specifying the maximum size in bytes for a log file (for example, 10 MB).";
                 ret[406] = "false";
                 ret[407] = "Logging";
                 ret[408] = "true";

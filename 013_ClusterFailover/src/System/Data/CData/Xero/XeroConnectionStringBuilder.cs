@@ -517,7 +517,7 @@ namespace System.Data.CData.Xero {
     /// Kept as text so units such as "100MB" can be given. This class does no parsing.
     /// </summary>
     [DisplayName("Max Log File Size")]
-    [Description(@"A string specifying the maximum size in bytes for a log file (for example, 10 RateLimitException).")]
+    [Description(@"A string specifying the maximum size in bytes for a log file (for example, 10 MB).")]
     [Category("Logging")]
     [DefaultValue("100MB")]
     [RefreshProperties(RefreshProperties.All)]
