@@ -186,7 +186,7 @@ internal class DataHelper
  string grantMode ;
  grantMode = connection . GetConnectionProperty ( "oauthpasswordgrantmode" ) ;
  // Only the "Basic" grant mode adds an option. Any other value writes nothing.
- if ( StringUtil . EqualsIgnoreCase ( grantMode , "Basic" ) ) {
+ if ( StringUtil . EX ( grantMode , "Basic" ) ) {
    settings . Tr ( "other_options" , "useBasicAuthToGetToken" ) ;
  }
     }
@@ -264,7 +264,7 @@ internal class DataHelper
     string appName ;
     appName = connection . GetConnectionProperty ( "EvdeFenApp" ) ;
     // The app markers are set only for these four app names.
-    if ( StringUtil . EqualsIgnoreCase ( appName , "CloudHub" ) || StringUtil . EqualsIgnoreCase ( appName , "DataSync" ) || StringUtil . EqualsIgnoreCase ( appName , "ArcESB" ) || StringUtil . EqualsIgnoreCase ( appName , "APIServer" ) ) {
+    if ( StringUtil . EX ( appName , "CloudHub" ) || StringUtil . EX ( appName , "DataSync" ) || StringUtil . EX ( appName , "ArcESB" ) || StringUtil . EX ( appName , "APIServer" ) ) {
  settings . Tr ( "isEvdeFenApp" , "true" ) ;
  settings . Tr ( "EvdeFenApp" , appName ) ;
     }
@@ -683,7 +683,7 @@ internal class DataHelper
      for ( int i = 0 ;
  i < catalog . g ( ) ;
  i ++ ) {
-       if ( StringUtil . EqualsIgnoreCase ( catalog . P ( i ) . GetColumnName ( ) , column . GetColumnName ( ) ) ) {
+       if ( StringUtil . EX ( catalog . P ( i ) . GetColumnName ( ) , column . GetColumnName ( ) ) ) {
  found = true ;
  break ;
        }
@@ -1003,7 +1003,7 @@ column ) ;
       }
     }
     script . sK ( BuildMethodScript ( "GET" , getOperation ) ) ;
-    if ( !StringUtil . EqualsIgnoreCase ( table . GetTableType ( ) , "VIEW" ) ) {
+    if ( !StringUtil . EX ( table . GetTableType ( ) , "VIEW" ) ) {
       script . sK ( BuildMethodScript ( "POST" , postOperation ) ) ;
       script . sK ( BuildMethodScript ( "MERGE" , mergeOperation ) ) ;
       script . sK ( BuildMethodScript ( "DELETE" , deleteOperation ) ) ;
@@ -1185,7 +1185,7 @@ column ) ;
    string tableType )
   {
     string result = "";
-    if ( !StringUtil . EqualsIgnoreCase ( tableType , "VIEW" ) ) {
+    if ( !StringUtil . EX ( tableType , "VIEW" ) ) {
       result = column . GetIsReadonly ( ) ? "true" : "false";
     }
     return result ;
@@ -1364,7 +1364,7 @@ column ) ;
    tableName = parts [ 2 ] ;
  }
  string key ;
- key = StringUtil . ToPropertyKey ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( tableCatalog , tableSchema , tableName ) ) ) ;
+ key = StringUtil . Bp ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( tableCatalog , tableSchema , tableName ) ) ) ;
  map . S (
   ( object ) key , ( object ) pair . X ) ;
       }
@@ -1373,20 +1373,20 @@ column ) ;
     // Lookup runs from most to least qualified: catalog.schema.table, then schema.table, then
     // table alone. The first match wins.
     string lookupKey ;
-    lookupKey = StringUtil . ToPropertyKey (
+    lookupKey = StringUtil . Bp (
      builder . BuildTable ( new EvdeFen . Sql . SqlTable ( catalog , schema , table ) ) ) ;
     bool found = false ;
     if ( map . ContainsKey ( lookupKey ) ) {
       found = true ;
     }
     if ( !found ) {
-      lookupKey = StringUtil . ToPropertyKey ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( ( string ) null , schema , table ) ) ) ;
+      lookupKey = StringUtil . Bp ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( ( string ) null , schema , table ) ) ) ;
       if ( map . ContainsKey ( lookupKey ) ) {
  found = true ;
       }
     }
     if ( !found ) {
-      lookupKey = StringUtil . ToPropertyKey ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( table ) ) ) ;
+      lookupKey = StringUtil . Bp ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( table ) ) ) ;
       if ( map . ContainsKey ( lookupKey ) ) {
  found = true ;
       }
@@ -1707,7 +1707,7 @@ column ) ;
   sensitiveNames . ToString ( ) ) ;
  // Under basic authentication the Authorization header is added to the hidden list, so credentials
  // stay out of the log.
- if ( request . E ( ) != null && StringUtil . EqualsIgnoreCase ( request . E ( ) , "basic" ) ) {
+ if ( request . E ( ) != null && StringUtil . EX ( request . E ( ) , "basic" ) ) {
    request . Ey ( ) . Add ( "Authorization" ) ;
  }
       }
@@ -1840,25 +1840,25 @@ column ) ;
     try {
       HashComputer hasher;
       hasher = new HashComputer ( );
-      if ( StringUtil . EqualsIgnoreCase (
+      if ( StringUtil . EX (
       algorithm , "SHA-1" ) ) {
  algorithm = "SHA1" ;
-      } else if ( StringUtil . EqualsIgnoreCase ( algorithm , "SHA-256" ) ) {
+      } else if ( StringUtil . EX ( algorithm , "SHA-256" ) ) {
  algorithm = "SHA256" ;
-      } else if ( StringUtil . EqualsIgnoreCase ( algorithm , "SHA-384" ) ) {
+      } else if ( StringUtil . EX ( algorithm , "SHA-384" ) ) {
  algorithm = "SHA384" ;
-      } else if ( StringUtil . EqualsIgnoreCase ( algorithm , "SHA-512" ) ) {
+      } else if ( StringUtil . EX ( algorithm , "SHA-512" ) ) {
  algorithm = "SHA512" ;
-      } else if ( StringUtil . EqualsIgnoreCase ( algorithm , "SHA3-224" ) ) {
+      } else if ( StringUtil . EX ( algorithm , "SHA3-224" ) ) {
  hasher . D ( "SHA3Version=2" ) ;
  algorithm = "SHA3_224" ;
-      } else if ( StringUtil . EqualsIgnoreCase ( algorithm , "SHA3-256" ) ) {
+      } else if ( StringUtil . EX ( algorithm , "SHA3-256" ) ) {
  hasher . D ( "SHA3Version=2" ) ;
  algorithm = "SHA3_256" ;
-      } else if ( StringUtil . EqualsIgnoreCase ( algorithm , "SHA3-384" ) ) {
+      } else if ( StringUtil . EX ( algorithm , "SHA3-384" ) ) {
  hasher . D ( "SHA3Version=2" ) ;
  algorithm = "SHA3_384" ;
-      } else if ( StringUtil . EqualsIgnoreCase ( algorithm , "SHA3-512" ) ) {
+      } else if ( StringUtil . EX ( algorithm , "SHA3-512" ) ) {
  hasher . D ( "SHA3Version=2" ) ;
  algorithm = "SHA3_512" ;
       }

@@ -606,7 +606,7 @@ namespace ProviderMetadata
                         QualifiedName foreignKey = keys[keyIndex];
                         // The first reference whose column name matches is used, and the loop
                         // stops there. Columns without a match keep a null reference.
-                        if (StringUtil.EqualsIgnoreCase(foreignKey.Catalog, columnName))
+                        if (StringUtil.EX(foreignKey.Catalog, columnName))
                         {
                             SqlTextBuilder builder = new SqlTextBuilder();
                             builder.sK(db2Options.QuoteIdentifierWithDot(foreignKey.Schema));
@@ -756,7 +756,7 @@ namespace ProviderMetadata
                 if (expression is EvdeFen.Sql.SqlFormulaColumn)
                 {
                     EvdeFen.Sql.SqlFormulaColumn sqlFormulaColumn = (EvdeFen.Sql.SqlFormulaColumn)expression;
-                    if (StringUtil.EqualsIgnoreCase(sqlFormulaColumn.GetColumnName(), "INDEXOF"))
+                    if (StringUtil.EX(sqlFormulaColumn.GetColumnName(), "INDEXOF"))
                     {
                         EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlExpression> parameters = sqlFormulaColumn.GetParameters();
                         EvdeFen.Sql.SqlExpression first = parameters.Get(0);
@@ -781,7 +781,7 @@ namespace ProviderMetadata
                 if (column is EvdeFen.Sql.SqlFormulaColumn)
                 {
                     EvdeFen.Sql.SqlFormulaColumn sqlFormulaColumn = (EvdeFen.Sql.SqlFormulaColumn)column;
-                    if (StringUtil.EqualsIgnoreCase(sqlFormulaColumn.GetColumnName(), "INDEXOF"))
+                    if (StringUtil.EX(sqlFormulaColumn.GetColumnName(), "INDEXOF"))
                     {
                         EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlExpression> parameters = sqlFormulaColumn.GetParameters();
                         EvdeFen.Sql.SqlExpression first = parameters.Get(0);

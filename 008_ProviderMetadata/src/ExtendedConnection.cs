@@ -54,7 +54,7 @@ namespace ProviderMetadata
         internal void U(ArgumentDictionary values)
         {
             foreach (System.Collections.DictionaryEntry entry in values)
-                properties.Put(StringUtil.ToPropertyKey((string)entry.Key), entry.Value == null ? null : entry.Value.ToString());
+                properties.Put(StringUtil.Bp((string)entry.Key), entry.Value == null ? null : entry.Value.ToString());
         }
 
         internal void S(LogHandler handler)
@@ -372,14 +372,14 @@ namespace ProviderMetadata
         public override string GetConnectionProperty(string name)
         {
             string value;
-            if (name != null && properties.TryGetValue(StringUtil.ToPropertyKey(name), out value))
+            if (name != null && properties.TryGetValue(StringUtil.Bp(name), out value))
                 return value;
             return null;
         }
 
         public override void SetConnectionProperty(string name, string value)
         {
-            properties.Put(StringUtil.ToPropertyKey(name), value);
+            properties.Put(StringUtil.Bp(name), value);
         }
 
         public override CatalogInfo[] GetCatalogs()

@@ -9,7 +9,7 @@ namespace ProviderMetadata
 
         public void A(string setting)
         {
-            UseFipsCompliantApi = StringUtil.EqualsIgnoreCase(setting, "UseFIPSCompliantAPI=true");
+            UseFipsCompliantApi = StringUtil.EX(setting, "UseFIPSCompliantAPI=true");
         }
     }
 }

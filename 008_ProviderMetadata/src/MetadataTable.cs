@@ -197,7 +197,7 @@ namespace ProviderMetadata
                 return;
             }
             SqlCriteria comparison = node as SqlCriteria;
-            if (comparison == null || !(comparison.GetLeft() is SqlColumn) || !StringUtil.EqualsIgnoreCase(((SqlColumn)comparison.GetLeft()).GetColumnName(), columnName))
+            if (comparison == null || !(comparison.GetLeft() is SqlColumn) || !StringUtil.EX(((SqlColumn)comparison.GetLeft()).GetColumnName(), columnName))
                 return;
             switch (comparison.GetOperator())
             {

@@ -146,7 +146,7 @@ namespace ProviderMetadata
                 // When "mockname" appears more than once, the last value wins.
                 while ((urlProperties = connectionStringBuilder.b()) != null)
                 {
-                    if (ProviderMetadata.StringUtil.EqualsIgnoreCase("mockname", urlProperties.B))
+                    if (ProviderMetadata.StringUtil.EX("mockname", urlProperties.B))
                     {
                         value = urlProperties.X.ToLower();
                     }

@@ -218,7 +218,7 @@ namespace ProviderMetadata
                 mSession.t(anSshClientCertPassword);
                 // sshAuthMode was reset to null above, so when this runs from Configure the SSH
                 // password is always set.
-                if (StringUtil.BH(sshAuthMode) || StringUtil.EqualsIgnoreCase("Password", sshAuthMode))
+                if (StringUtil.BH(sshAuthMode) || StringUtil.EX("Password", sshAuthMode))
                 {
                     mSession.L(anSshPassword);
                 }
@@ -514,7 +514,7 @@ namespace ProviderMetadata
 
             if (useSSH)
             {
-                if (!StringUtil.BH(sshClientCert) && StringUtil.EqualsIgnoreCase("PUBLIC_KEY", sshAuthMode))
+                if (!StringUtil.BH(sshClientCert) && StringUtil.EX("PUBLIC_KEY", sshAuthMode))
                 {
                     mSession.I(sshClientCertType, sshClientCert, sshClientCertPassword, sshClientCertSubject);
                 }
@@ -925,7 +925,7 @@ namespace ProviderMetadata
 
                 PacketWriter cmd = new PacketWriter();
 				string json = mConnection.GetConnectionProperty("authscheme");
-                if (StringUtil.EqualsIgnoreCase(json, "AzureAD" ) || StringUtil.EqualsIgnoreCase(json, "AzurePassword") || StringUtil.EqualsIgnoreCase(json, "AzureMSI"))
+                if (StringUtil.EX(json, "AzureAD" ) || StringUtil.EX(json, "AzurePassword") || StringUtil.EX(json, "AzureMSI"))
                 {
                     // For these schemes an OAuth access token replaces the password before the
                     // response packet is built.
@@ -976,27 +976,27 @@ namespace ProviderMetadata
                         // The clear-password switch keeps the original challenge. Every other
                         // plugin rereads it from the switch packet and drops its final terminator
                         // byte.
-                        if (!StringUtil.EqualsIgnoreCase(PacketHelpers.j, authPluginType))
+                        if (!StringUtil.EX(PacketHelpers.j, authPluginType))
                         {
                             challenge = packetReader.sN(packetReader.vG() - 1);
                         }
-                        if (StringUtil.EqualsIgnoreCase(PacketHelpers.G, authPluginType))
+                        if (StringUtil.EX(PacketHelpers.G, authPluginType))
                         {
                             answer = AuthenticateOldPassword(password.m(), challenge, packetLen4);
                         }
-                        else if (StringUtil.EqualsIgnoreCase(PacketHelpers.b, authPluginType))
+                        else if (StringUtil.EX(PacketHelpers.b, authPluginType))
                         {
                             answer = AuthenticateNativePassword(password.m(), challenge, packetLen4);
                         }
-                        else if (StringUtil.EqualsIgnoreCase(PacketHelpers.o, authPluginType))
+                        else if (StringUtil.EX(PacketHelpers.o, authPluginType))
                         {
                             answer = AuthenticateCachingSha2Password(password.m(), challenge, packetLen4, 101, flag);
                         }
-                        else if (StringUtil.EqualsIgnoreCase(PacketHelpers.x, authPluginType))
+                        else if (StringUtil.EX(PacketHelpers.x, authPluginType))
                         {
                             answer = AuthenticateSha256Password(password.m(), challenge, packetLen4, flag);
                         }
-                        else if (StringUtil.EqualsIgnoreCase(PacketHelpers.j, authPluginType))
+                        else if (StringUtil.EX(PacketHelpers.j, authPluginType))
                         {
                             // This plugin sends the password unhashed, so it is refused unless TLS
                             // is active.
@@ -1009,7 +1009,7 @@ namespace ProviderMetadata
                             }
                             answer = AuthenticateClearPassword(password.m(), packetLen4);
                         }
-                        else if (StringUtil.EqualsIgnoreCase(PacketHelpers.f, authPluginType))
+                        else if (StringUtil.EX(PacketHelpers.f, authPluginType))
                         {
                             answer = AuthenticateWindows(ntlmVersion, domain.m() + "\\" + integratedSecurityUser.m(), password.m(), packetLen4);
                         }
@@ -1028,7 +1028,7 @@ namespace ProviderMetadata
                     // continues here, starting from the state byte read at offset 5.
                     if (firstByte == 1)
                     {
-                        if (StringUtil.EqualsIgnoreCase(PacketHelpers.o, authPluginType))
+                        if (StringUtil.EX(PacketHelpers.o, authPluginType))
                         {
                             PacketReader packetReader = new PacketReader(answer);
                             packetReader.si(5);
@@ -1570,7 +1570,7 @@ namespace ProviderMetadata
             // zone. Any other non-blank ServerTimeZone is used as given. Otherwise the server's
             // time_zone is used, and when it is "SYSTEM", system_time_zone is used instead. The
             // machine's zone is the last fallback.
-            if (StringUtil.EqualsIgnoreCase(aValue, "LOCAL" ))
+            if (StringUtil.EX(aValue, "LOCAL" ))
             {
                 fallbackTzName = tzname;
 
@@ -1581,7 +1581,7 @@ namespace ProviderMetadata
             else
             {
                 String variableTZ = connectionState.z("time_zone");
-                if (StringUtil.EqualsIgnoreCase("SYSTEM", variableTZ))
+                if (StringUtil.EX("SYSTEM", variableTZ))
                 {
                     string systemTZVariable = connectionState.z("system_time_zone");
                     mLog.Log(2, "Connection", "The system_time_zone is " + systemTZVariable );

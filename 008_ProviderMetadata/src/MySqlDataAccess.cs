@@ -191,13 +191,13 @@ namespace ProviderMetadata
 				// This uses the same Azure token rule as Connect. With no token and initiateoauth
 				// OFF, an empty result replaces the not-open error, so callers must accept an
 				// empty result here.
-				if (StringUtil.EqualsIgnoreCase(connectionProperty, "AzureAD") || StringUtil.EqualsIgnoreCase(connectionProperty, "AzurePassword") || StringUtil.EqualsIgnoreCase(connectionProperty, "AzureMSI"))
+				if (StringUtil.EX(connectionProperty, "AzureAD") || StringUtil.EX(connectionProperty, "AzurePassword") || StringUtil.EX(connectionProperty, "AzureMSI"))
 				{
 					string connectionProperty2 = this._dataConnection.GetConnectionProperty("initiateoauth");
 					string connectionProperty3 = this._dataConnection.GetConnectionProperty("oauthaccesstoken");
 					if (StringUtil.BH(connectionProperty3))
 					{
-						if (StringUtil.EqualsIgnoreCase(connectionProperty2, "OFF"))
+						if (StringUtil.EX(connectionProperty2, "OFF"))
 						{
 							result = new CatalogInfo[0];
 							return result;
@@ -229,13 +229,13 @@ namespace ProviderMetadata
 				string connectionProperty = this._dataConnection.GetConnectionProperty("authscheme");
 				// This uses the same Azure token rule as Connect. With no token and OFF, an empty
 				// array is returned.
-				if (StringUtil.EqualsIgnoreCase(connectionProperty, "AzureAD") || StringUtil.EqualsIgnoreCase(connectionProperty, "AzurePassword") || StringUtil.EqualsIgnoreCase(connectionProperty, "AzureMSI"))
+				if (StringUtil.EX(connectionProperty, "AzureAD") || StringUtil.EX(connectionProperty, "AzurePassword") || StringUtil.EX(connectionProperty, "AzureMSI"))
 				{
 					string connectionProperty2 = this._dataConnection.GetConnectionProperty("initiateoauth");
 					string connectionProperty3 = this._dataConnection.GetConnectionProperty("oauthaccesstoken");
 					if (StringUtil.BH(connectionProperty3))
 					{
-						if (StringUtil.EqualsIgnoreCase(connectionProperty2, "OFF"))
+						if (StringUtil.EX(connectionProperty2, "OFF"))
 						{
 							result = new SchemaInfo[0];
 							return result;
@@ -282,15 +282,15 @@ namespace ProviderMetadata
 			for (int i = 0; i < array2.Length; i++)
 			{
 				string text = array2[i];
-				if (StringUtil.EqualsIgnoreCase("TABLE", text))
+				if (StringUtil.EX("TABLE", text))
 				{
 					tables.Y(this.GetBaseTables(catalog, schema, table, "TABLE"));
 				}
-				else if (StringUtil.EqualsIgnoreCase("VIEW", text))
+				else if (StringUtil.EX("VIEW", text))
 				{
 					tables.Y(this.GetViews(catalog, schema, table));
 				}
-				else if (StringUtil.EqualsIgnoreCase("SYSTEM VIEW", text))
+				else if (StringUtil.EX("SYSTEM VIEW", text))
 				{
 					tables.Y(this.GetBaseTables(catalog, schema, table, "SYSTEM VIEW"));
 				}
@@ -315,11 +315,11 @@ namespace ProviderMetadata
 				text = this.Connection.GetDatabaseName();
 			}
 			string text2 = null;
-			if (StringUtil.EqualsIgnoreCase("TABLE", tableType))
+			if (StringUtil.EX("TABLE", tableType))
 			{
 				text2 = "(TABLE_TYPE='BASE TABLE' OR TABLE_TYPE='SYSTEM VERSIONED')";
 			}
-			else if (StringUtil.EqualsIgnoreCase("SYSTEM VIEW", tableType))
+			else if (StringUtil.EX("SYSTEM VIEW", tableType))
 			{
 				text2 = "TABLE_TYPE='SYSTEM VIEW'";
 			}
@@ -506,8 +506,8 @@ namespace ProviderMetadata
 					string text4 = text2;
 					text4 = text4.ToLower();
 					string columnName = (string)resultSet.GetValue(num3, 16);
-					bool isNullable = StringUtil.EqualsIgnoreCase("YES", (string)resultSet.GetValue(num6, 16));
-					bool isKey = StringUtil.EqualsIgnoreCase("PRI", (string)resultSet.GetValue(num7, 16));
+					bool isNullable = StringUtil.EX("YES", (string)resultSet.GetValue(num6, 16));
+					bool isKey = StringUtil.EX("PRI", (string)resultSet.GetValue(num7, 16));
 					string tableName = (string)resultSet.GetValue(num2, 16);
 					string text6 = (string)resultSet.GetValue(num, 16);
 					if (previousTable != null && previousTable != text6 + "." + tableName)
@@ -671,7 +671,7 @@ namespace ProviderMetadata
 						for (int i = 0; i < array3.Length; i++)
 						{
 							string extra = array3[i];
-							if (StringUtil.EqualsIgnoreCase("AUTO_INCREMENT", extra))
+							if (StringUtil.EX("AUTO_INCREMENT", extra))
 							{
 								isAutoIncrement = true;
 								break;
@@ -764,7 +764,7 @@ namespace ProviderMetadata
 					}
 					string indexName = (string)resultSet.GetValue(num6, 16);
 					bool isPrimaryKey = false;
-					if (StringUtil.EqualsIgnoreCase(indexName, "PRIMARY"))
+					if (StringUtil.EX(indexName, "PRIMARY"))
 					{
 						isPrimaryKey = true;
 					}
@@ -904,13 +904,13 @@ namespace ProviderMetadata
 				string connectionProperty = this._dataConnection.GetConnectionProperty("authscheme");
 				// This uses the same Azure token rule as Connect. With no token and OFF, the
 				// result is null, so callers must handle a null statement.
-				if (StringUtil.EqualsIgnoreCase(connectionProperty, "AzureAD") || StringUtil.EqualsIgnoreCase(connectionProperty, "AzurePassword") || StringUtil.EqualsIgnoreCase(connectionProperty, "AzureMSI"))
+				if (StringUtil.EX(connectionProperty, "AzureAD") || StringUtil.EX(connectionProperty, "AzurePassword") || StringUtil.EX(connectionProperty, "AzureMSI"))
 				{
 					string connectionProperty2 = this._dataConnection.GetConnectionProperty("initiateoauth");
 					string connectionProperty3 = this._dataConnection.GetConnectionProperty("oauthaccesstoken");
 					if (StringUtil.BH(connectionProperty3))
 					{
-						if (StringUtil.EqualsIgnoreCase(connectionProperty2, "OFF"))
+						if (StringUtil.EX(connectionProperty2, "OFF"))
 						{
 							result = null;
 							return result;
@@ -1220,7 +1220,7 @@ namespace ProviderMetadata
 			// NativeQuery rewriting applies only when QueryPassthrough is off and the SELECT reads
 			// from a table-valued function named NativeQuery. Every other query passes through
 			// unchanged.
-			bool flag = StringUtil.ParseBoolean(this._dataConnection.GetConnectionProperty("QueryPassthrough"), false) || A_0.GetQuery() == null || A_0.GetQuery().GetSelect() == null || A_0.GetQuery().GetSelect().GetTable() == null || !A_0.GetQuery().GetSelect().GetTable().IsFunctionValueTable() || !StringUtil.EqualsIgnoreCase(A_0.GetQuery().GetSelect().GetTable().GetName(), "NativeQuery");
+			bool flag = StringUtil.ParseBoolean(this._dataConnection.GetConnectionProperty("QueryPassthrough"), false) || A_0.GetQuery() == null || A_0.GetQuery().GetSelect() == null || A_0.GetQuery().GetSelect().GetTable() == null || !A_0.GetQuery().GetSelect().GetTable().IsFunctionValueTable() || !StringUtil.EX(A_0.GetQuery().GetSelect().GetTable().GetName(), "NativeQuery");
 			if (flag)
 			{
 				return;
@@ -1318,7 +1318,7 @@ namespace ProviderMetadata
 				// declared parameter must appear, or the count-mismatch error is thrown.
 				foreach (SqlColumn sqlColumn in A_1.GetColumns())
 				{
-					if (StringUtil.EqualsIgnoreCase(spParameterInfo.GetParameterName(), sqlColumn.GetColumnName()))
+					if (StringUtil.EX(spParameterInfo.GetParameterName(), sqlColumn.GetColumnName()))
 					{
 						sqlGeneralColumn = (SqlGeneralColumn)sqlColumn;
 						break;
@@ -1384,13 +1384,13 @@ namespace ProviderMetadata
 			// For the Azure schemes, an empty access token with initiateoauth OFF returns without
 			// opening anything and leaves Connection null. An empty token with any other setting
 			// throws.
-			if (StringUtil.EqualsIgnoreCase(connectionProperty, "AzureAD") || StringUtil.EqualsIgnoreCase(connectionProperty, "AzurePassword") || StringUtil.EqualsIgnoreCase(connectionProperty, "AzureMSI"))
+			if (StringUtil.EX(connectionProperty, "AzureAD") || StringUtil.EX(connectionProperty, "AzurePassword") || StringUtil.EX(connectionProperty, "AzureMSI"))
 			{
 				string connectionProperty2 = this._dataConnection.GetConnectionProperty("oauthaccesstoken");
 				string connectionProperty3 = this._dataConnection.GetConnectionProperty("initiateoauth");
 				if (StringUtil.BH(connectionProperty2))
 				{
-					if (StringUtil.EqualsIgnoreCase(connectionProperty3, "OFF"))
+					if (StringUtil.EX(connectionProperty3, "OFF"))
 					{
 						return;
 					}
@@ -1467,7 +1467,7 @@ namespace ProviderMetadata
 			// parameter sets.
 			ExecutionRequest request = (this.batches.Tr() > 0) ? this.batches.jC(this.batches.Tr() - 1) : null;
 			SqlParser sqlParser = (request == null) ? null : request.n();
-			if (sqlParser == null || !StringUtil.EqualsIgnoreCase(sqlParser.GetOriginal(), query.GetOriginal()))
+			if (sqlParser == null || !StringUtil.EX(sqlParser.GetOriginal(), query.GetOriginal()))
 			{
 				DataStatement dataStatement = null;
 				if (query.GetStatement() != null)
@@ -2492,15 +2492,15 @@ namespace ProviderMetadata
 		private int ParseParameterMode(string A_0)
 		{
 			int result;
-			if (StringUtil.EqualsIgnoreCase(A_0, "IN"))
+			if (StringUtil.EX(A_0, "IN"))
 			{
 				result = 1;
 			}
-			else if (StringUtil.EqualsIgnoreCase(A_0, "OUT"))
+			else if (StringUtil.EX(A_0, "OUT"))
 			{
 				result = 4;
 			}
-			else if (StringUtil.EqualsIgnoreCase(A_0, "INOUT"))
+			else if (StringUtil.EX(A_0, "INOUT"))
 			{
 				result = 2;
 			}

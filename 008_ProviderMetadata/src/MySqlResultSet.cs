@@ -218,7 +218,7 @@ namespace ProviderMetadata
       ColumnReaderBase reader;
       // The unsigned flag comes from the "IsUnsigned" extra info written by BuildColumnInfo, so
       // that writer and this reader must use the same key and value text.
-      bool isUnsigned = StringUtil.EqualsIgnoreCase("true", metaInfo.GetExtraInfo("IsUnsigned"));
+      bool isUnsigned = StringUtil.EX("true", metaInfo.GetExtraInfo("IsUnsigned"));
       switch (metaInfo.GetDataType())
       {
         case 14:
@@ -278,7 +278,7 @@ namespace ProviderMetadata
         case 12:
           // Type 12 tagged as BIT is read as binary; an unsigned 12 is read as text, because no
           // wider integer reader is used for it.
-          if (StringUtil.EqualsIgnoreCase("BIT", metaInfo.GetExtraInfo("SystemDataType")))
+          if (StringUtil.EX("BIT", metaInfo.GetExtraInfo("SystemDataType")))
           {
             reader = new BinaryColumnReader(charset.S(), metaInfo, this.proxyClient);
           }
@@ -321,7 +321,7 @@ namespace ProviderMetadata
         default:
           // Unknown types fall back to text unless the server type code is 16, which is read as
           // binary.
-          reader = !StringUtil.EqualsIgnoreCase(16.ToString(), metaInfo.GetExtraInfo("MySQLProviderType")) ? (ColumnReaderBase) new TextColumnReader(charset.S(), metaInfo, this.proxyClient) : (ColumnReaderBase) new BinaryColumnReader(charset.S(), metaInfo, this.proxyClient);
+          reader = !StringUtil.EX(16.ToString(), metaInfo.GetExtraInfo("MySQLProviderType")) ? (ColumnReaderBase) new TextColumnReader(charset.S(), metaInfo, this.proxyClient) : (ColumnReaderBase) new BinaryColumnReader(charset.S(), metaInfo, this.proxyClient);
           break;
       }
       return reader;

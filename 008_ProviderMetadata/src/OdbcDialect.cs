@@ -121,7 +121,7 @@ namespace ProviderMetadata {
         protected internal override SpInfo BuildSpInfo(ResultReader reader, string catalog, string schemaName) {
             string schema = reader.W("PROCEDURE_SCHEM", schemaName);
             SpInfo info;
-            if (StringUtil.EqualsIgnoreCase("sys", schema)) {
+            if (StringUtil.EX("sys", schema)) {
                 info = null;
             } else {
                 string procedureName = reader.J("PROCEDURE_NAME");
@@ -140,7 +140,7 @@ namespace ProviderMetadata {
             procedureName = procedureName.Trim().Substring(0, procedureName.Length - 2);
             string schema = reader.W("PROCEDURE_SCHEM", schemaName);
             SpParameterInfo info;
-            if (StringUtil.EqualsIgnoreCase("sys", schema)) {
+            if (StringUtil.EX("sys", schema)) {
                 info = null;
             } else {
                 string columnName = reader.J("COLUMN_NAME");
@@ -506,7 +506,7 @@ namespace ProviderMetadata {
                         // A direction-3 parameter named RETURN_VALUE becomes a leading "? = ";
                         // every other parameter adds one "?" placeholder.
                         if (parameters.Get(i).GetDirection() == 3 &&
-                            StringUtil.EqualsIgnoreCase(parameters.Get(i).GetName(), "RETURN_VALUE")) {
+                            StringUtil.EX(parameters.Get(i).GetName(), "RETURN_VALUE")) {
                             returnPart = "? = ";
                         } else {
                             argumentPart += "?,";
@@ -563,21 +563,21 @@ namespace ProviderMetadata {
         protected internal override int MapSqlTypeName(string typeName) {
             if (StringUtil.em(typeName, "varchar", true)) {
                 return 16;
-            } else if (StringUtil.EqualsIgnoreCase("decimal", typeName)) {
+            } else if (StringUtil.EX("decimal", typeName)) {
                 return 7;
-            } else if (StringUtil.EqualsIgnoreCase("date", typeName)) {
+            } else if (StringUtil.EX("date", typeName)) {
                 return 5;
-            } else if (StringUtil.EqualsIgnoreCase("time", typeName)) {
+            } else if (StringUtil.EX("time", typeName)) {
                 return 17;
-            } else if (StringUtil.EqualsIgnoreCase("timestamp", typeName)) {
+            } else if (StringUtil.EX("timestamp", typeName)) {
                 return 6;
-            } else if (StringUtil.EqualsIgnoreCase("binary", typeName) || StringUtil.EqualsIgnoreCase("container", typeName)) {
+            } else if (StringUtil.EX("binary", typeName) || StringUtil.EX("container", typeName)) {
                 return 1;
-            } else if (StringUtil.EqualsIgnoreCase("int", typeName)) {
+            } else if (StringUtil.EX("int", typeName)) {
                 return 11;
-            } else if (StringUtil.EqualsIgnoreCase("bigint", typeName)) {
+            } else if (StringUtil.EX("bigint", typeName)) {
                 return 12;
-            } else if (StringUtil.EqualsIgnoreCase("bit", typeName)) {
+            } else if (StringUtil.EX("bit", typeName)) {
                 return 3;
             } else {
                 return 16;

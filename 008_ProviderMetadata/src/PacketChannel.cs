@@ -75,7 +75,7 @@ namespace ProviderMetadata
         /// <summary>Applies a name=value setting of the channel.</summary>
         public void h(string setting)
         {
-            if (StringUtil.EqualsIgnoreCase(setting, "UseIPv6=true"))
+            if (StringUtil.EX(setting, "UseIPv6=true"))
                 useIPv6 = true;
         }
 
@@ -210,7 +210,7 @@ namespace ProviderMetadata
             if (certificate == null || StringUtil.BH(sslServerCert))
                 return false;
             X509Certificate2 cert = new X509Certificate2(certificate);
-            return StringUtil.EqualsIgnoreCase(cert.Thumbprint, sslServerCert.Replace(":", "").Replace(" ", "")) || StringUtil.EqualsIgnoreCase(cert.Subject, sslServerCert);
+            return StringUtil.EX(cert.Thumbprint, sslServerCert.Replace(":", "").Replace(" ", "")) || StringUtil.EX(cert.Subject, sslServerCert);
         }
 
         /// <summary>What the channel keeps about the statement in flight.</summary>

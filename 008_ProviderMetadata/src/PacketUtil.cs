@@ -105,11 +105,11 @@ namespace ProviderMetadata
 
         private static byte[] AuthData(string authPlugin, byte[] seed, string password)
         {
-            if (StringUtil.EqualsIgnoreCase(authPlugin, PacketHelpers.o))
+            if (StringUtil.EX(authPlugin, PacketHelpers.o))
                 return g(seed, password);
-            if (StringUtil.EqualsIgnoreCase(authPlugin, PacketHelpers.G))
+            if (StringUtil.EX(authPlugin, PacketHelpers.G))
                 return q(seed.Length > 8 ? Prefix(seed, 8) : seed, password);
-            if (StringUtil.EqualsIgnoreCase(authPlugin, PacketHelpers.b) || StringUtil.BH(authPlugin))
+            if (StringUtil.EX(authPlugin, PacketHelpers.b) || StringUtil.BH(authPlugin))
                 return Y(seed, password);
             return new byte[0];
         }

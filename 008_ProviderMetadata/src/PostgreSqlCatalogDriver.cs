@@ -431,7 +431,7 @@ namespace ProviderMetadata
 		protected internal override ColumnInfo BuildColumnInfo(ResultReader row, ExpressionList<string> primaryKeys, string catalog, string schema, string table)
 		{
 			ColumnInfo columnInfo = base.BuildColumnInfo(row, primaryKeys, catalog, schema, table);
-			bool flag = StringUtil.EqualsIgnoreCase(row.J("data_type"), "numeric");
+			bool flag = StringUtil.EX(row.J("data_type"), "numeric");
 			bool flag2 = StringUtil.em(row.J("column_default"), "nextval(", true);
 			bool flag3 = flag || flag2;
 			ColumnInfo result;

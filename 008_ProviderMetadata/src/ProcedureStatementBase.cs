@@ -302,7 +302,7 @@ namespace ProviderMetadata {
 				if (table != null) {
 					string[] names = LicenseProcedures;
 					for (int i = 0; i < names.Length; i++) {
-						if (StringUtil.EqualsIgnoreCase(names[i], table.GetName())) {
+						if (StringUtil.EX(names[i], table.GetName())) {
 							procedureKind = 0;
 						}
 					}

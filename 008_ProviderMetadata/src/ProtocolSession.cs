@@ -152,7 +152,7 @@ namespace ProviderMetadata
             if (StringUtil.BH(name))
                 return TimeZoneInfo.Local;
             string text = name.Trim();
-            if (StringUtil.EqualsIgnoreCase(text, "UTC") || StringUtil.EqualsIgnoreCase(text, "GMT"))
+            if (StringUtil.EX(text, "UTC") || StringUtil.EX(text, "GMT"))
                 return TimeZoneInfo.Utc;
             if (text.Length > 1 && (text[0] == '+' || text[0] == '-'))
             {

@@ -84,47 +84,47 @@ namespace ProviderMetadata
         }
 
         /// <summary>
-        /// Each key is tested in order with StringUtil.EqualsIgnoreCase, and the first match decides the value;
+        /// Each key is tested in order with StringUtil.EX, and the first match decides the value;
         /// an unrecognized key returns null.
         /// </summary>
         public static string GetInfoValue(string key)
         {
             string strOut;
-            if (StringUtil.EqualsIgnoreCase("Product", key))
+            if (StringUtil.EX("Product", key))
                 strOut = ProductName;
-            else if (StringUtil.EqualsIgnoreCase("Edition", key))
+            else if (StringUtil.EX("Edition", key))
                 strOut = EditionName;
-            else if (StringUtil.EqualsIgnoreCase("Version", key))
+            else if (StringUtil.EX("Version", key))
                 strOut = "21.0.8091.0";
-            else if (StringUtil.EqualsIgnoreCase("Datasource", key))
+            else if (StringUtil.EX("Datasource", key))
                 strOut = DatasourceName;
-            else if (StringUtil.EqualsIgnoreCase("NodeId", key))
+            else if (StringUtil.EX("NodeId", key))
                 strOut = NodeIdProvider.P();
-            else if (StringUtil.EqualsIgnoreCase("HelpURL", key))
+            else if (StringUtil.EX("HelpURL", key))
                 strOut = "https://docs.example/help/DMG/ado/default.htm";
-            else if (StringUtil.EqualsIgnoreCase("SKU", key))
+            else if (StringUtil.EX("SKU", key))
                 strOut = "DMG";
-            else if (StringUtil.EqualsIgnoreCase("Lang", key))
+            else if (StringUtil.EX("Lang", key))
                 strOut = "en";
-            else if (StringUtil.EqualsIgnoreCase("License", key))
+            else if (StringUtil.EX("License", key))
                 strOut = LicenseValidator.b();
-            else if (StringUtil.EqualsIgnoreCase("Location", key))
+            else if (StringUtil.EX("Location", key))
                 strOut = Assembly.GetExecutingAssembly().Location;
-            else if (StringUtil.EqualsIgnoreCase("Environment", key))
+            else if (StringUtil.EX("Environment", key))
                 strOut = Environment.Version.ToString();
-            else if (StringUtil.EqualsIgnoreCase("DataSyncVersion", key))
+            else if (StringUtil.EX("DataSyncVersion", key))
                 strOut = "Starter";
-            else if (StringUtil.EqualsIgnoreCase("DataSyncCategory", key))
+            else if (StringUtil.EX("DataSyncCategory", key))
                 strOut = "Source,Destination";
-            else if (StringUtil.EqualsIgnoreCase("AppCfg", key))
+            else if (StringUtil.EX("AppCfg", key))
                 strOut = "CHECK_COLUMN_SUPPORTED";
-            else if (StringUtil.EqualsIgnoreCase("DefaultLocation", key))
+            else if (StringUtil.EX("DefaultLocation", key))
                 strOut = GetDefaultLocation();
-            else if (StringUtil.EqualsIgnoreCase("RealDB", key))
+            else if (StringUtil.EX("RealDB", key))
                 strOut = "true";
-            else if (StringUtil.EqualsIgnoreCase("MarketingCategory", key))
+            else if (StringUtil.EX("MarketingCategory", key))
                 strOut = "database,relational";
-            else if (StringUtil.EqualsIgnoreCase("SNO", key))
+            else if (StringUtil.EX("SNO", key))
             {
                 // A failure reading the serial number is swallowed and reported as null, the same
                 // result as an unknown key.

@@ -46,7 +46,7 @@ namespace ProviderMetadata
             {
                 case 1: return Encoding.UTF8.GetBytes(text);
                 case 2: return byte.Parse(text, NumberStyles.Integer, culture);
-                case 3: return text == "1" || StringUtil.EqualsIgnoreCase(text, "true") || (text != "0" && !StringUtil.EqualsIgnoreCase(text, "false") && decimal.Parse(text, NumberStyles.Number, culture) != 0m);
+                case 3: return text == "1" || StringUtil.EX(text, "true") || (text != "0" && !StringUtil.EX(text, "false") && decimal.Parse(text, NumberStyles.Number, culture) != 0m);
                 case 5: return DateTime.Parse(text, culture, DateTimeStyles.None).Date;
                 case 6: return DateTime.Parse(text, culture, DateTimeStyles.None);
                 case 7: return decimal.Parse(text, NumberStyles.Float, culture);

@@ -279,7 +279,7 @@ namespace ProviderMetadata {
     protected internal virtual SchemaInfo BuildSchemaInfo(ResultReader reader, string catalog){
       string text = this.GetCatalogName2(reader);
       string text2=this.GetSchemaName2(reader);
-      if (catalog==null||StringUtil.EqualsIgnoreCase(catalog, text)){
+      if (catalog==null||StringUtil.EX(catalog, text)){
         return new SchemaInfo(text, text2, null);
       }
 
@@ -658,11 +658,11 @@ namespace ProviderMetadata {
       }
 
       for (int i=0;i<types.Length;i++){
-        if (StringUtil.EqualsIgnoreCase("TABLE", types[i])){
+        if (StringUtil.EX("TABLE", types[i])){
           tables=this.GetTablesOfType(catalog, schema, true);
         }
 
-        if (StringUtil.EqualsIgnoreCase("VIEW", types[i])){
+        if (StringUtil.EX("VIEW", types[i])){
           views=this.GetTablesOfType(catalog, schema, false);
         }
       }
@@ -672,7 +672,7 @@ namespace ProviderMetadata {
       // matches.
       if (!StringUtil.BH(table)){
         foreach (TableInfo tableInfo in all) {
-          if (StringUtil.EqualsIgnoreCase(tableInfo.GetTableName(), table)){
+          if (StringUtil.EX(tableInfo.GetTableName(), table)){
             TableInfo[] result=new TableInfo[1];
             result[0]=tableInfo;
             return result;
@@ -2214,7 +2214,7 @@ namespace ProviderMetadata {
             bool flag=false;
             for (int i=0;i<schemas.Tr();i++){
               SchemaInfo schemaInfo2=schemas.jC(i);
-              if (StringUtil.EqualsIgnoreCase(schemaInfo.GetCatalogName(), schemaInfo2.GetCatalogName()) && StringUtil.EqualsIgnoreCase(schemaInfo.GetSchemaName(), schemaInfo2.GetSchemaName())){
+              if (StringUtil.EX(schemaInfo.GetCatalogName(), schemaInfo2.GetCatalogName()) && StringUtil.EX(schemaInfo.GetSchemaName(), schemaInfo2.GetSchemaName())){
                 string format="SchemaInfo Catalog:{0}, Schema:{1}";
                 string[] array=new string[2];
                 array[0]=schemaInfo.GetCatalogName();
@@ -2324,7 +2324,7 @@ namespace ProviderMetadata {
             catalog=this.GetProcedureCatalog(reader);
             SpInfo spInfo=this.BuildSpInfo(reader, catalog, schema);
             // An empty procedure name keeps every row.
-            if (spInfo!=null && (StringUtil.BH(procedure)||StringUtil.EqualsIgnoreCase(spInfo.GetProcedureName(), procedure))){
+            if (spInfo!=null && (StringUtil.BH(procedure)||StringUtil.EX(spInfo.GetProcedureName(), procedure))){
               string format="SpInfo Catalog:{0}, Schema:{1}, Name:{2}";
               string[] array=new string[3];
               array[0]=spInfo.GetCatalogName();
@@ -2577,7 +2577,7 @@ namespace ProviderMetadata {
     }
 
     protected internal virtual bool IsSystemTable(string tableName){
-      return StringUtil.EqualsIgnoreCase(tableName, "sys_datatypes");
+      return StringUtil.EX(tableName, "sys_datatypes");
     }
 
     protected internal virtual IResultSet ExecuteMetadataQuery(SqlParser parser, QueryParameterCollection parameters, int behavior){
@@ -2613,7 +2613,7 @@ namespace ProviderMetadata {
           parser.GetOriginal()
         });
       }
-      if (StringUtil.EqualsIgnoreCase(table.GetName(), "sys_datatypes"))
+      if (StringUtil.EX(table.GetName(), "sys_datatypes"))
       {
         return BuildTypeInfoResultSet(this.typeInfos);
       }
@@ -2876,7 +2876,7 @@ namespace ProviderMetadata {
         }
 
         foreach (string alias in typeInfo.aun) {
-          if (StringUtil.EqualsIgnoreCase(alias, typeName)){
+          if (StringUtil.EX(alias, typeName)){
             result.Add(typeInfo);
             break;
           }
@@ -3131,7 +3131,7 @@ namespace ProviderMetadata {
 
       bool hasReturnValue=false;
       if (infos.Length>0){
-        hasReturnValue=StringUtil.EqualsIgnoreCase(infos[0].GetParameterName(), "RETURN_VALUE") && infos[0].GetParamType()==5;
+        hasReturnValue=StringUtil.EX(infos[0].GetParameterName(), "RETURN_VALUE") && infos[0].GetParamType()==5;
       }
 
       QueryParameterCollection result=new QueryParameterCollection();
@@ -3185,13 +3185,13 @@ namespace ProviderMetadata {
       for (int i=0;i<parameters.Size();i++){
         QueryParameter parameter=parameters.Get(i);
         string parameterName=parameter.GetName();
-        if (StringUtil.EqualsIgnoreCase(parameterName, name)){
+        if (StringUtil.EX(parameterName, name)){
           return parameter;
         }
 
         if (!StringUtil.BH(parameterName) && parameterName.StartsWith("@")){
           parameterName=StringUtil.Wr(parameterName, '@');
-          if (StringUtil.EqualsIgnoreCase(parameterName, name)){
+          if (StringUtil.EX(parameterName, name)){
             return parameter;
           }
         }
@@ -3220,7 +3220,7 @@ namespace ProviderMetadata {
           infoName=StringUtil.Wr(infoName, '@');
         }
 
-        if (StringUtil.EqualsIgnoreCase(infoName, key)){
+        if (StringUtil.EX(infoName, key)){
           return info;
         }
       }
@@ -3629,7 +3629,7 @@ namespace ProviderMetadata {
           reader=ExecuteReaderQuery(sql.ToString(), new QueryParameterCollection());
           while (reader.S()) {
             string target=reader.J("table");
-            if (referencedTable==null || StringUtil.EqualsIgnoreCase(target, referencedTable)){
+            if (referencedTable==null || StringUtil.EX(target, referencedTable)){
               ForeignKeyInfo key=new ForeignKeyInfo((short)(reader.F("seq") + 1), this.GetCatalogName2(reader), GetSchemaName2(reader), reader.J("table"), reader.J("to"), this.GetCatalogName2(reader), GetSchemaName2(reader), table, reader.J("from"), null, null, 5, null);
               keys.Add(key);
             }
@@ -3776,73 +3776,73 @@ namespace ProviderMetadata {
     }
 
     protected internal static int MapTypeNameToCode(string typeName){
-      if (StringUtil.EqualsIgnoreCase(typeName, "BINARY")){
+      if (StringUtil.EX(typeName, "BINARY")){
         return 1;
       }
 
-      if (StringUtil.EqualsIgnoreCase(typeName, "BIT")){
+      if (StringUtil.EX(typeName, "BIT")){
         return 3;
       }
 
-      if (StringUtil.EqualsIgnoreCase(typeName, "DATE")){
+      if (StringUtil.EX(typeName, "DATE")){
         return 5;
       }
 
-      if (StringUtil.EqualsIgnoreCase(typeName, "TIMESTAMP")){
+      if (StringUtil.EX(typeName, "TIMESTAMP")){
         return 6;
       }
 
-      // TIMESTAMP is checked before TIME. Whether order matters depends on how StringUtil.EqualsIgnoreCase
+      // TIMESTAMP is checked before TIME. Whether order matters depends on how StringUtil.EX
       // compares.
-      if (StringUtil.EqualsIgnoreCase(typeName, "TIME")){
+      if (StringUtil.EX(typeName, "TIME")){
         return 17;
       }
 
-      if (StringUtil.EqualsIgnoreCase(typeName, "DECIMAL")){
+      if (StringUtil.EX(typeName, "DECIMAL")){
         return 7;
       }
 
-      if (StringUtil.EqualsIgnoreCase(typeName, "DOUBLE")){
+      if (StringUtil.EX(typeName, "DOUBLE")){
         return 8;
       }
 
-      if (StringUtil.EqualsIgnoreCase(typeName, "SMALLINT")){
+      if (StringUtil.EX(typeName, "SMALLINT")){
         return 10;
       }
 
-      if (StringUtil.EqualsIgnoreCase(typeName, "INTEGER")){
+      if (StringUtil.EX(typeName, "INTEGER")){
         return 11;
       }
 
-      if (StringUtil.EqualsIgnoreCase(typeName, "BIGINT")){
+      if (StringUtil.EX(typeName, "BIGINT")){
         return 12;
       }
 
-      if (StringUtil.EqualsIgnoreCase(typeName, "FLOAT")){
+      if (StringUtil.EX(typeName, "FLOAT")){
         return 15;
       }
 
-      if (StringUtil.EqualsIgnoreCase(typeName, "UUID")){
+      if (StringUtil.EX(typeName, "UUID")){
         return 9;
       }
 
-      if (StringUtil.EqualsIgnoreCase(typeName, "VARCHAR")){
+      if (StringUtil.EX(typeName, "VARCHAR")){
         return 16;
       }
 
-      if (StringUtil.EqualsIgnoreCase(typeName, "UNSIGNED TINYINT")){
+      if (StringUtil.EX(typeName, "UNSIGNED TINYINT")){
         return 1002;
       }
 
-      if (StringUtil.EqualsIgnoreCase(typeName, "UNSIGNED SMALLINT")){
+      if (StringUtil.EX(typeName, "UNSIGNED SMALLINT")){
         return 1010;
       }
 
-      if (StringUtil.EqualsIgnoreCase(typeName, "UNSIGNED INTEGER")){
+      if (StringUtil.EX(typeName, "UNSIGNED INTEGER")){
         return 1011;
       }
 
-      if (StringUtil.EqualsIgnoreCase(typeName, "UNSIGNED BIGINT")){
+      if (StringUtil.EX(typeName, "UNSIGNED BIGINT")){
         return 1012;
       }
 
@@ -4298,7 +4298,7 @@ namespace ProviderMetadata {
           string sql=owner.BuildSqlText(parser.GetStatement());
           this.InitializeAdapter(sql, parameters);
         }
-        else if (!StringUtil.EqualsIgnoreCase(this.queryText, parser.GetOriginal())){
+        else if (!StringUtil.EX(this.queryText, parser.GetOriginal())){
           string format="The query string is different in the batch. Current:{0}, Previous:{1}";
           args=new string[2];
           args[0]=parser.GetOriginal();

@@ -104,7 +104,7 @@ namespace ProviderMetadata {
 		/// The value 3 matches C on the "bit" entry in BuildTypeInfoList. Keep the two in step.
 		/// </summary>
 		protected internal override int MapSqlTypeName(String providerType) {
-			if (StringUtil.EqualsIgnoreCase(providerType, "bit"))
+			if (StringUtil.EX(providerType, "bit"))
 				return 3;
 			return base.MapSqlTypeName(providerType);
 		}

@@ -96,7 +96,7 @@ namespace ProviderMetadata
 					string string2 = query.J("TABLE_SCHEMA");
 					// When a catalog is given, rows from other catalogs are skipped by comparing
 					// with EX.
-					if (catalog == null || StringUtil.EqualsIgnoreCase(catalog, @string))
+					if (catalog == null || StringUtil.EX(catalog, @string))
 					{
 						SchemaInfo schemaInfo = new SchemaInfo(@string, string2, null);
 						bool flag = false;
@@ -106,7 +106,7 @@ namespace ProviderMetadata
 							SchemaInfo schemaInfo2 = collection.jC(num);
 							// Duplicate catalog and schema pairs in the rows are added only once.
 							// A repeat is logged and then skipped.
-							if (StringUtil.EqualsIgnoreCase(schemaInfo.GetCatalogName(), schemaInfo2.GetCatalogName()) && StringUtil.EqualsIgnoreCase(schemaInfo.GetSchemaName(), schemaInfo2.GetSchemaName()))
+							if (StringUtil.EX(schemaInfo.GetCatalogName(), schemaInfo2.GetCatalogName()) && StringUtil.EX(schemaInfo.GetSchemaName(), schemaInfo2.GetSchemaName()))
 							{
 								this.LogMessage(StringUtil.Format("SchemaInfo Catalog:{0}, Schema:{1}", new string[]
 								{
@@ -543,7 +543,7 @@ namespace ProviderMetadata
 		protected internal override ProviderTypeInfo CreateDialect(string providerName, string name, ConnectionProperties<string, string> connectionProps)
 		{
 			ProviderTypeInfo result;
-			if (StringUtil.EqualsIgnoreCase(providerName, "Microsoft.Data.SqlClient"))
+			if (StringUtil.EX(providerName, "Microsoft.Data.SqlClient"))
 			{
 				result = ProviderTypeInfo.E("Microsoft.Data.SqlClient");
 			}
@@ -704,7 +704,7 @@ namespace ProviderMetadata
 		{
 			string result;
 			// xml columns are always reported as not searchable.
-			bool flag = StringUtil.EqualsIgnoreCase("xml", dataType);
+			bool flag = StringUtil.EX("xml", dataType);
 			if (flag)
 			{
 				result = "false";
@@ -827,7 +827,7 @@ namespace ProviderMetadata
 		protected internal override int MapClrTypeName(Type type)
 		{
 			int result;
-			if (StringUtil.EqualsIgnoreCase(type.Name, "sqlhierarchyid"))
+			if (StringUtil.EX(type.Name, "sqlhierarchyid"))
 			{
 				result = 1;
 			}
@@ -1564,7 +1564,7 @@ namespace ProviderMetadata
 				// 1, which turns on is_hidden in GetColumns.
 				reader.S();
 				var text = reader.J("edition");
-				if (StringUtil.EqualsIgnoreCase(text, SqlAzure))
+				if (StringUtil.EX(text, SqlAzure))
 				{
 					return 1;
 				}
@@ -1618,7 +1618,7 @@ namespace ProviderMetadata
 			string result;
 			// An empty argument (as opposed to null) yields a null catalog and filters the
 			// excluded names with "in". This query is ordered by catalog, then by schema.
-			if (StringUtil.EqualsIgnoreCase(schema, ""))
+			if (StringUtil.EX(schema, ""))
 			{
 				text4 += "null 'TABLE_CATALOG' ";
 			}
@@ -1645,7 +1645,7 @@ namespace ProviderMetadata
 				text4 += " END 'TABLE_CATALOG' ";
 			}
 			text4 = text4 + "   from " + text2;
-			if (StringUtil.EqualsIgnoreCase(schema, ""))
+			if (StringUtil.EX(schema, ""))
 			{
 				string text5 = text4;
 				text4 = string.Concat(new string[]
@@ -2023,7 +2023,7 @@ namespace ProviderMetadata
 						result = new SqlFormulaColumn(sqlFormulaColumn.GetColumnName(), sqlFormulaColumn.GetAlias(), parameters);
 						return result;
 					}
-					if (StringUtil.EqualsIgnoreCase(sqlFormulaColumn.GetColumnName(), "INDEXOF"))
+					if (StringUtil.EX(sqlFormulaColumn.GetColumnName(), "INDEXOF"))
 					{
 						SqlCollection<SqlExpression> parameters2 = sqlFormulaColumn.GetParameters();
 						SqlExpression first2 = parameters2.Get(0);
@@ -2215,7 +2215,7 @@ namespace ProviderMetadata
 				else if (expr is SqlFormulaColumn)
 				{
 					SqlFormulaColumn sqlFormulaColumn = (SqlFormulaColumn)expr;
-					if (StringUtil.EqualsIgnoreCase(sqlFormulaColumn.GetColumnName(), "INDEXOF"))
+					if (StringUtil.EX(sqlFormulaColumn.GetColumnName(), "INDEXOF"))
 					{
 						// The same INDEXOF rewrite as in Visit(SqlColumn), applied to expressions
 						// that appear outside the select list.

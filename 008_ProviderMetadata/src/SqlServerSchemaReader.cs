@@ -105,7 +105,7 @@ namespace ProviderMetadata
   protected internal override EvdeFen.Sql.SpInfo BuildSpInfo(ResultReader ah, string ap, string @as) {
     // Procedures in the sys schema are skipped by returning null.
     string ay = ah.W("PROCEDURE_SCHEM", @as);
-    bool bh = !ProviderMetadata.StringUtil.EqualsIgnoreCase("sys", ay);
+    bool bh = !ProviderMetadata.StringUtil.EX("sys", ay);
     if (!bh) {
       return null;
     }

@@ -26,7 +26,7 @@ namespace ProviderMetadata
                 if (equals < 0)
                     continue;
                 string tableName = part.Substring(0, equals).Trim();
-                if (tableName != "*" && !StringUtil.EqualsIgnoreCase(tableName, table))
+                if (tableName != "*" && !StringUtil.EX(tableName, table))
                     continue;
                 MetaEntry entry = new MetaEntry();
                 entry.Name = part.Substring(equals + 1).Trim();
@@ -39,7 +39,7 @@ namespace ProviderMetadata
         internal static bool ContainsColumn(ExpressionList<MetaEntry> entries, string column)
         {
             foreach (MetaEntry entry in entries)
-                if (entry.Name == "*" || StringUtil.EqualsIgnoreCase(entry.Name, column))
+                if (entry.Name == "*" || StringUtil.EX(entry.Name, column))
                     return true;
             return false;
         }

@@ -249,7 +249,7 @@ namespace ProviderMetadata {
 
 			SchemaInfo[] result;
 			// Check for this catalog
-			bool matches = catalog == null || StringUtil.EqualsIgnoreCase(catalog, "EvdeFen");
+			bool matches = catalog == null || StringUtil.EX(catalog, "EvdeFen");
 			if (!matches) {
 				// No schemas
 				result = new SchemaInfo[0];
@@ -694,7 +694,7 @@ namespace ProviderMetadata {
 				if (flag) {
 					formula = (SqlFormulaColumn)expression;
 					// instr(pcolumn,substring)-1 where 1 is the starting position.
-					flag = StringUtil.EqualsIgnoreCase(formula.GetColumnName(), "INDEXOF");
+					flag = StringUtil.EX(formula.GetColumnName(), "INDEXOF");
 					if (flag) {
 						instr = new SqlFormulaColumn("INSTR", formula.GetAlias(), formula.GetParameters(), formula.HasAlias(), formula.GetOverClause());
 						result = new SqlOperationExpression(SqlOperationType.MINUS, instr, new SqlValueExpression(SqlValueType.NUMBER, "1"));
@@ -713,7 +713,7 @@ namespace ProviderMetadata {
 				if (flag) {
 					formula = (SqlFormulaColumn)column;
 					// instr(pcolumn,substring)-1 where 1 is the starting position.
-					flag = StringUtil.EqualsIgnoreCase(formula.GetColumnName(), "INDEXOF");
+					flag = StringUtil.EX(formula.GetColumnName(), "INDEXOF");
 					if (flag) {
 						instr = new SqlFormulaColumn("INSTR", formula.GetAlias(), formula.GetParameters(), formula.HasAlias(), formula.GetOverClause());
 						result = new SqlOperationColumn(new SqlOperationExpression(SqlOperationType.MINUS, instr, new SqlValueExpression(SqlValueType.NUMBER, "1")));

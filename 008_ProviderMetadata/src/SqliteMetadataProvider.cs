@@ -41,7 +41,7 @@ namespace ProviderMetadata
             SchemaInfo[] schemas;
             // A null catalog, or the single fixed catalog name, yields the one schema. Any other
             // catalog yields an empty array.
-            if (catalog != null && !StringUtil.EqualsIgnoreCase(catalog, "EvdeFen")) {
+            if (catalog != null && !StringUtil.EX(catalog, "EvdeFen")) {
                schemas = new SchemaInfo[0];
             } else {
                this.LogMessage(StringUtil.Format("Single Schema. Catalog:{0}, Schema:{1}", new String[]{
@@ -560,7 +560,7 @@ null);
          // Both spellings of the key are checked, so a data source starting with a backslash is
          // detected whichever form the connection string uses.
          foreach (string key in builder.Keys) {
-            if (StringUtil.EqualsIgnoreCase("datasource", key) || StringUtil.EqualsIgnoreCase("data source", key)) {
+            if (StringUtil.EX("datasource", key) || StringUtil.EX("data source", key)) {
                string value = builder[key] as string;
                // A leading backslash marks a UNC network path. Only such paths switch on
                // ParseViaFramework.
@@ -603,7 +603,7 @@ null);
             // expression passes through the base visitor unchanged.
             if (expression is SqlFormulaColumn) {
                SqlFormulaColumn formula = (SqlFormulaColumn)expression;
-               if (StringUtil.EqualsIgnoreCase(formula.GetColumnName(), "INDEXOF")) {
+               if (StringUtil.EX(formula.GetColumnName(), "INDEXOF")) {
                   // INSTR in SQLite is 1-based and returns 0 when the substring is absent.
                   // Subtracting 1 gives INDEXOF a 0-based result that is -1 when nothing is found.
                   // For example, INSTR('abc','b') = 2 becomes 1, and INSTR('abc','z') = 0 becomes
@@ -621,7 +621,7 @@ null);
             SqlColumn result;
             if (column is SqlFormulaColumn) {
                SqlFormulaColumn formula = (SqlFormulaColumn)column;
-               if (StringUtil.EqualsIgnoreCase(formula.GetColumnName(), "INDEXOF")) {
+               if (StringUtil.EX(formula.GetColumnName(), "INDEXOF")) {
                   // This is the same INSTR-minus-1 rewrite as for expressions, wrapped as a column
                   // so INDEXOF is also translated in select lists. Keep both Visit overloads in
                   // step.

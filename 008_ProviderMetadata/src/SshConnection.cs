@@ -475,12 +475,12 @@ namespace ProviderMetadata {
         public void VerifyHostKey(byte[] hostKey, string serverFingerprint, string algorithm, string certificateSubject, string certificateIssuer, string status, bool[] accept) {
             if (((this.fingerprint != null) 
                         && (this.fingerprint.Length > 0))) {
-                if ((StringUtil.EqualsIgnoreCase(@"*", this.fingerprint) == true)) {
+                if ((StringUtil.EX(@"*", this.fingerprint) == true)) {
                     accept[0] = true;
                     return;
                 }
                 else {
-                    if ((StringUtil.EqualsIgnoreCase(this.fingerprint, serverFingerprint) == false)) {
+                    if ((StringUtil.EX(this.fingerprint, serverFingerprint) == false)) {
                         this.lastError = new SshException("SSHFingerprintCert", StringUtil.Wc("The sever’s host key does not match the RSA2 key fingerprint configured in the connection. The fingerprint of the key from the server is: <{0}>. Please set the fingerprint connection property appropriately to connect.", serverFingerprint));
                         accept[0] = false;
                         return;

@@ -44,7 +44,7 @@ namespace ProviderMetadata
                 for (int i = 0; i < parameters.Size(); i++)
                 {
                     QueryParameter parameter = parameters.Get(i);
-                    if (StringUtil.EqualsIgnoreCase(parameter.GetName(), output.ParameterName) || StringUtil.EqualsIgnoreCase("@" + parameter.GetName(), output.ParameterName))
+                    if (StringUtil.EX(parameter.GetName(), output.ParameterName) || StringUtil.EX("@" + parameter.GetName(), output.ParameterName))
                         parameter.SetValue(output.Value == System.DBNull.Value ? null : output.Value);
                 }
             }

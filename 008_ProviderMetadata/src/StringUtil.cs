@@ -23,13 +23,13 @@ namespace ProviderMetadata
         }
 
         /// <summary>Equality ignoring case; two nulls are equal.</summary>
-        internal static bool EqualsIgnoreCase(string a, string b)
+        internal static bool EX(string a, string b)
         {
             return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>The property name in the form the property bags keep: lower case.</summary>
-        internal static string ToPropertyKey(string name)
+        internal static string Bp(string name)
         {
             return name == null ? null : name.ToLowerInvariant();
         }
@@ -65,7 +65,7 @@ namespace ProviderMetadata
                 return -1;
             for (int i = 0; i < values.Length; i++)
             {
-                if (EqualsIgnoreCase(values[i], value))
+                if (EX(values[i], value))
                     return i;
             }
             return -1;
@@ -114,9 +114,9 @@ namespace ProviderMetadata
             if (value == null || BH(value.ToString()))
                 return defaultValue;
             string text = value.ToString().Trim();
-            if (EqualsIgnoreCase(text, "true") || EqualsIgnoreCase(text, "yes") || EqualsIgnoreCase(text, "on") || text == "1")
+            if (EX(text, "true") || EX(text, "yes") || EX(text, "on") || text == "1")
                 return true;
-            if (EqualsIgnoreCase(text, "false") || EqualsIgnoreCase(text, "no") || EqualsIgnoreCase(text, "off") || text == "0")
+            if (EX(text, "false") || EX(text, "no") || EX(text, "off") || text == "0")
                 return false;
             return defaultValue;
         }
@@ -182,7 +182,7 @@ namespace ProviderMetadata
             if (set == null)
                 return false;
             foreach (string item in set)
-                if (EqualsIgnoreCase(item, value))
+                if (EX(item, value))
                     return true;
             return false;
         }

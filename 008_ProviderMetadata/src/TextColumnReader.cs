@@ -896,7 +896,7 @@ namespace ProviderMetadata
 		{
 			// Provider type 13 is handled as year-only. Its value is formatted as just the year
 			// and wrapped with a "yyyy" pattern.
-			bool flag = StringUtil.EqualsIgnoreCase(13 + "", this.column.GetExtraInfo("MySQLProviderType"));
+			bool flag = StringUtil.EX(13 + "", this.column.GetExtraInfo("MySQLProviderType"));
 			string str;
 			if (isNull)
 			{
@@ -1233,7 +1233,7 @@ namespace ProviderMetadata
 			string text = "";
 			// Provider type 16 is rendered as a number read from the bytes. Other types are
 			// decoded as text.
-			if (!StringUtil.EqualsIgnoreCase(16 + "", column.GetExtraInfo("MySQLProviderType")))
+			if (!StringUtil.EX(16 + "", column.GetExtraInfo("MySQLProviderType")))
 			{
 				text = encoding.GetString(data, 0, data.Length);
 			}
@@ -1272,14 +1272,14 @@ namespace ProviderMetadata
 			string value = GetResourceUri(connection, source);
 			string connectionProperty = connection.GetConnectionProperty("authscheme");
 			// Managed identity needs only the resource, so every later step is skipped.
-			if (StringUtil.EqualsIgnoreCase(connectionProperty, "AzureMSI"))
+			if (StringUtil.EX(connectionProperty, "AzureMSI"))
 			{
 				settings.Tr("Resource", value);
 				handle.jN(new AzureResourceHandler(), settings);
 				return;
 			}
 			// Service principal sign-in cannot proceed without the tenant property.
-			if (StringUtil.EqualsIgnoreCase("AzureServicePrincipal", connectionProperty) && StringUtil.BH(connection.GetConnectionProperty(AzureRequest.S)))
+			if (StringUtil.EX("AzureServicePrincipal", connectionProperty) && StringUtil.BH(connection.GetConnectionProperty(AzureRequest.S)))
 			{
 				throw new DataAccessException("500", "When connecting with AzureServicePrincipal Authentication, the " + AzureRequest.S + " must be specified!");
 			}
@@ -1295,24 +1295,24 @@ namespace ProviderMetadata
 			{
 				grantType = connection.GetConnectionProperty("OAuthGrantType");
 			}
-			if (StringUtil.EqualsIgnoreCase(grantType, "CLIENT") && StringUtil.BH(connection.GetConnectionProperty(AzureRequest.S)))
+			if (StringUtil.EX(grantType, "CLIENT") && StringUtil.BH(connection.GetConnectionProperty(AzureRequest.S)))
 			{
 				throw new DataAccessException("", "When using CLIENT OAuthGrantType, the " + AzureRequest.S + " must be specified!");
 			}
 			AzureRequest request = new AzureRequest(value, settings);
 			// When the grant type is empty or not one of CLIENT, SAML_1 or password, default
 			// application credentials from the source are used.
-			if (StringUtil.BH(grantType) || !(StringUtil.EqualsIgnoreCase(grantType, "CLIENT") || StringUtil.EqualsIgnoreCase(grantType, "SAML_1") || StringUtil.EqualsIgnoreCase(grantType, "password")))
+			if (StringUtil.BH(grantType) || !(StringUtil.EX(grantType, "CLIENT") || StringUtil.EX(grantType, "SAML_1") || StringUtil.EX(grantType, "password")))
 			{
 				((AuthRequestBase)request).j = source.sw();
 				request.a = source.sN();
 			}
-			else if ((StringUtil.EqualsIgnoreCase(grantType, "SAML_1") || StringUtil.EqualsIgnoreCase(grantType, "password")) && StringUtil.BH(settings.BB("oauthclientid")) && StringUtil.BH(connection.GetConnectionProperty("oauthclientid")))
+			else if ((StringUtil.EX(grantType, "SAML_1") || StringUtil.EX(grantType, "password")) && StringUtil.BH(settings.BB("oauthclientid")) && StringUtil.BH(connection.GetConnectionProperty("oauthclientid")))
 			{
 				settings.Tr("oauthclientid", source.sA());
 			}
 			request.Q = StringUtil.ParseBoolean(settings.BB("iscdataapp"), StringUtil.ParseBoolean(settings.BB("UseEvdeFenCallback"), false));
-			if (StringUtil.EqualsIgnoreCase(grantType, "SAML_1"))
+			if (StringUtil.EX(grantType, "SAML_1"))
 			{
 				// User and password already in the settings take precedence over connection
 				// values.
@@ -1342,7 +1342,7 @@ namespace ProviderMetadata
 			};
 			// JWT client assertions apply when the scheme is OAUTHJWT, or when one of the listed
 			// schemes also has a certificate configured.
-			if (StringUtil.EqualsIgnoreCase(connectionProperty, "OAUTHJWT") || (StringUtil.EY(values2, connectionProperty) && !StringUtil.BH(connection.GetConnectionProperty("oauthjwtcert"))))
+			if (StringUtil.EX(connectionProperty, "OAUTHJWT") || (StringUtil.EY(values2, connectionProperty) && !StringUtil.BH(connection.GetConnectionProperty("oauthjwtcert"))))
 			{
 				ConfigureJwt(connection, settings);
 			}
@@ -1380,11 +1380,11 @@ namespace ProviderMetadata
 			};
 			// CLIENT grants and the service-principal or JWT schemes use client credentials. The
 			// code grant needs a callback URL.
-			if (StringUtil.EqualsIgnoreCase(text3, "CLIENT") || StringUtil.EY(values, text2))
+			if (StringUtil.EX(text3, "CLIENT") || StringUtil.EY(values, text2))
 			{
 				settings.Tr("param:grant_type", "client_credentials");
 			}
-			else if (StringUtil.EqualsIgnoreCase(text3, "code"))
+			else if (StringUtil.EX(text3, "code"))
 			{
 				string text4 = connection.GetConnectionProperty("CallbackUrl");
 				if (StringUtil.BH(text4))
@@ -1447,7 +1447,7 @@ namespace ProviderMetadata
 			AzureRequest request = new AzureRequest(value, settings);
 			string connectionProperty;
 			// Default application credentials are used unless the grant type is CLIENT.
-			if (StringUtil.BH(connection.GetConnectionProperty("OAuthGrantType")) || !StringUtil.EqualsIgnoreCase(connection.GetConnectionProperty("OAuthGrantType"), "CLIENT"))
+			if (StringUtil.BH(connection.GetConnectionProperty("OAuthGrantType")) || !StringUtil.EX(connection.GetConnectionProperty("OAuthGrantType"), "CLIENT"))
 			{
 				((AuthRequestBase)request).j = source.sw();
 				request.a = source.sN();

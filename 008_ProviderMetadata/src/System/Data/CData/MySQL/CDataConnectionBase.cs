@@ -114,7 +114,7 @@ namespace System.Data.CData.MySQL
         {
             LicenseRecord setting;
             while ((setting = parser.b()) != null)
-                DataConnection.SetConnectionProperty(StringUtil.ToPropertyKey(setting.r), setting.X);
+                DataConnection.SetConnectionProperty(StringUtil.Bp(setting.r), setting.X);
             return "OK";
         }
 

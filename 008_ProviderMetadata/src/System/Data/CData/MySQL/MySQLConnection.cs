@@ -88,7 +88,7 @@ namespace System.Data.CData.MySQL
                     for (; ; ) {
                         LicenseRecord ele;
                         if ((ele = builder.b()) == null) { break; }
-                        if (StringUtil.EqualsIgnoreCase("OEMKey", ele.r)) {
+                        if (StringUtil.EX("OEMKey", ele.r)) {
                             string oemKey = ele.X;
                             if (oemKey != null) {
                                 if (LicenseValidator.Y(oemKey)) {
@@ -454,9 +454,9 @@ namespace System.Data.CData.MySQL
         }
 
         public void SetConnectionProperty(String name, Object value) {
-            avh.S(StringUtil.ToPropertyKey(name), value);
+            avh.S(StringUtil.Bp(name), value);
             if (avf != null && name.StartsWith("_modify_")) {
-                avf.SetConnectionProperty(StringUtil.ToPropertyKey(name), ""+value);
+                avf.SetConnectionProperty(StringUtil.Bp(name), ""+value);
             }
         }
 
@@ -537,81 +537,81 @@ namespace System.Data.CData.MySQL
 
         private void InitializeProperties() {
             MySQLConnectionStringBuilder connectionString = (MySQLConnectionStringBuilder) ConnString;
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("AllowUserVariables"))) { avh.S(StringUtil.ToPropertyKey("AllowUserVariables"), connectionString.AllowUserVariables.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("AuthScheme"))) { avh.S(StringUtil.ToPropertyKey("AuthScheme"), connectionString.AuthScheme.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("AzureTenant"))) { avh.S(StringUtil.ToPropertyKey("AzureTenant"), connectionString.AzureTenant.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("BrowsableSchemas"))) { avh.S(StringUtil.ToPropertyKey("BrowsableSchemas"), connectionString.BrowsableSchemas.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("Characterset"))) { avh.S(StringUtil.ToPropertyKey("Characterset"), connectionString.Characterset.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("ConnectionLifeTime"))) { avh.S(StringUtil.ToPropertyKey("ConnectionLifeTime"), connectionString.ConnectionLifeTime.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("Database"))) { avh.S(StringUtil.ToPropertyKey("Database"), connectionString.Database.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("Domain"))) { avh.S(StringUtil.ToPropertyKey("Domain"), connectionString.Domain.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("FirewallPassword"))) { avh.S(StringUtil.ToPropertyKey("FirewallPassword"), connectionString.FirewallPassword.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("FirewallPort"))) { avh.S(StringUtil.ToPropertyKey("FirewallPort"), connectionString.FirewallPort.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("FirewallServer"))) { avh.S(StringUtil.ToPropertyKey("FirewallServer"), connectionString.FirewallServer.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("FirewallType"))) { avh.S(StringUtil.ToPropertyKey("FirewallType"), connectionString.FirewallType.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("FirewallUser"))) { avh.S(StringUtil.ToPropertyKey("FirewallUser"), connectionString.FirewallUser.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("InitiateOAuth"))) { avh.S(StringUtil.ToPropertyKey("InitiateOAuth"), connectionString.InitiateOAuth.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("IntegratedUser"))) { avh.S(StringUtil.ToPropertyKey("IntegratedUser"), connectionString.IntegratedUser.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("Location"))) { avh.S(StringUtil.ToPropertyKey("Location"), connectionString.Location.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("Logfile"))) { avh.S(StringUtil.ToPropertyKey("Logfile"), connectionString.Logfile.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("LogModules"))) { avh.S(StringUtil.ToPropertyKey("LogModules"), connectionString.LogModules.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("MaxLogFileCount"))) { avh.S(StringUtil.ToPropertyKey("MaxLogFileCount"), connectionString.MaxLogFileCount.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("MaxLogFileSize"))) { avh.S(StringUtil.ToPropertyKey("MaxLogFileSize"), connectionString.MaxLogFileSize.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("MaxRows"))) { avh.S(StringUtil.ToPropertyKey("MaxRows"), connectionString.MaxRows.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("NTLMVersion"))) { avh.S(StringUtil.ToPropertyKey("NTLMVersion"), connectionString.NTLMVersion.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("OAuthAccessToken"))) { avh.S(StringUtil.ToPropertyKey("OAuthAccessToken"), connectionString.OAuthAccessToken.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("OAuthClientId"))) { avh.S(StringUtil.ToPropertyKey("OAuthClientId"), connectionString.OAuthClientId.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("OAuthClientSecret"))) { avh.S(StringUtil.ToPropertyKey("OAuthClientSecret"), connectionString.OAuthClientSecret.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("OAuthExpiresIn"))) { avh.S(StringUtil.ToPropertyKey("OAuthExpiresIn"), connectionString.OAuthExpiresIn.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("OAuthSettingsLocation"))) { avh.S(StringUtil.ToPropertyKey("OAuthSettingsLocation"), connectionString.OAuthSettingsLocation.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("OAuthTokenTimestamp"))) { avh.S(StringUtil.ToPropertyKey("OAuthTokenTimestamp"), connectionString.OAuthTokenTimestamp.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("OAuthVerifier"))) { avh.S(StringUtil.ToPropertyKey("OAuthVerifier"), connectionString.OAuthVerifier.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("Other"))) { avh.S(StringUtil.ToPropertyKey("Other"), connectionString.Other.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("Password"))) { avh.S(StringUtil.ToPropertyKey("Password"), connectionString.Password.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("PoolIdleTimeout"))) { avh.S(StringUtil.ToPropertyKey("PoolIdleTimeout"), connectionString.PoolIdleTimeout.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("PoolMaxSize"))) { avh.S(StringUtil.ToPropertyKey("PoolMaxSize"), connectionString.PoolMaxSize.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("PoolMinSize"))) { avh.S(StringUtil.ToPropertyKey("PoolMinSize"), connectionString.PoolMinSize.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("PoolWaitTime"))) { avh.S(StringUtil.ToPropertyKey("PoolWaitTime"), connectionString.PoolWaitTime.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("Port"))) { avh.S(StringUtil.ToPropertyKey("Port"), connectionString.Port.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("ProxyAuthScheme"))) { avh.S(StringUtil.ToPropertyKey("ProxyAuthScheme"), connectionString.ProxyAuthScheme.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("ProxyAutoDetect"))) { avh.S(StringUtil.ToPropertyKey("ProxyAutoDetect"), connectionString.ProxyAutoDetect.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("ProxyExceptions"))) { avh.S(StringUtil.ToPropertyKey("ProxyExceptions"), connectionString.ProxyExceptions.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("ProxyPassword"))) { avh.S(StringUtil.ToPropertyKey("ProxyPassword"), connectionString.ProxyPassword.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("ProxyPort"))) { avh.S(StringUtil.ToPropertyKey("ProxyPort"), connectionString.ProxyPort.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("ProxyServer"))) { avh.S(StringUtil.ToPropertyKey("ProxyServer"), connectionString.ProxyServer.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("ProxySSLType"))) { avh.S(StringUtil.ToPropertyKey("ProxySSLType"), connectionString.ProxySSLType.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("ProxyUser"))) { avh.S(StringUtil.ToPropertyKey("ProxyUser"), connectionString.ProxyUser.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("QueryPassthrough"))) { avh.S(StringUtil.ToPropertyKey("QueryPassthrough"), connectionString.QueryPassthrough.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("Readonly"))) { avh.S(StringUtil.ToPropertyKey("Readonly"), connectionString.Readonly.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("RTK"))) { avh.S(StringUtil.ToPropertyKey("RTK"), connectionString.RTK.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("Server"))) { avh.S(StringUtil.ToPropertyKey("Server"), connectionString.Server.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("ServerTimeZone"))) { avh.S(StringUtil.ToPropertyKey("ServerTimeZone"), connectionString.ServerTimeZone.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("SSHAuthMode"))) { avh.S(StringUtil.ToPropertyKey("SSHAuthMode"), connectionString.SSHAuthMode.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("SSHClientCert"))) { avh.S(StringUtil.ToPropertyKey("SSHClientCert"), connectionString.SSHClientCert.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("SSHClientCertPassword"))) { avh.S(StringUtil.ToPropertyKey("SSHClientCertPassword"), connectionString.SSHClientCertPassword.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("SSHClientCertSubject"))) { avh.S(StringUtil.ToPropertyKey("SSHClientCertSubject"), connectionString.SSHClientCertSubject.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("SSHClientCertType"))) { avh.S(StringUtil.ToPropertyKey("SSHClientCertType"), connectionString.SSHClientCertType.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("SSHPassword"))) { avh.S(StringUtil.ToPropertyKey("SSHPassword"), connectionString.SSHPassword.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("SSHPort"))) { avh.S(StringUtil.ToPropertyKey("SSHPort"), connectionString.SSHPort.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("SSHServer"))) { avh.S(StringUtil.ToPropertyKey("SSHServer"), connectionString.SSHServer.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("SSHServerFingerprint"))) { avh.S(StringUtil.ToPropertyKey("SSHServerFingerprint"), connectionString.SSHServerFingerprint.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("SSHUser"))) { avh.S(StringUtil.ToPropertyKey("SSHUser"), connectionString.SSHUser.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("SSLClientCert"))) { avh.S(StringUtil.ToPropertyKey("SSLClientCert"), connectionString.SSLClientCert.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("SSLClientCertPassword"))) { avh.S(StringUtil.ToPropertyKey("SSLClientCertPassword"), connectionString.SSLClientCertPassword.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("SSLClientCertSubject"))) { avh.S(StringUtil.ToPropertyKey("SSLClientCertSubject"), connectionString.SSLClientCertSubject.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("SSLClientCertType"))) { avh.S(StringUtil.ToPropertyKey("SSLClientCertType"), connectionString.SSLClientCertType.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("SSLServerCert"))) { avh.S(StringUtil.ToPropertyKey("SSLServerCert"), connectionString.SSLServerCert.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("Tables"))) { avh.S(StringUtil.ToPropertyKey("Tables"), connectionString.Tables.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("Timeout"))) { avh.S(StringUtil.ToPropertyKey("Timeout"), connectionString.Timeout.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("UseConnectionPooling"))) { avh.S(StringUtil.ToPropertyKey("UseConnectionPooling"), connectionString.UseConnectionPooling.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("User"))) { avh.S(StringUtil.ToPropertyKey("User"), connectionString.User.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("UseSSH"))) { avh.S(StringUtil.ToPropertyKey("UseSSH"), connectionString.UseSSH.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("UseSSL"))) { avh.S(StringUtil.ToPropertyKey("UseSSL"), connectionString.UseSSL.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("Verbosity"))) { avh.S(StringUtil.ToPropertyKey("Verbosity"), connectionString.Verbosity.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("Views"))) { avh.S(StringUtil.ToPropertyKey("Views"), connectionString.Views.ToString());	}
-			if(!avh.ContainsKey(StringUtil.ToPropertyKey("ZeroDatesToNull"))) { avh.S(StringUtil.ToPropertyKey("ZeroDatesToNull"), connectionString.ZeroDatesToNull.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("AllowUserVariables"))) { avh.S(StringUtil.Bp("AllowUserVariables"), connectionString.AllowUserVariables.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("AuthScheme"))) { avh.S(StringUtil.Bp("AuthScheme"), connectionString.AuthScheme.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("AzureTenant"))) { avh.S(StringUtil.Bp("AzureTenant"), connectionString.AzureTenant.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("BrowsableSchemas"))) { avh.S(StringUtil.Bp("BrowsableSchemas"), connectionString.BrowsableSchemas.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("Characterset"))) { avh.S(StringUtil.Bp("Characterset"), connectionString.Characterset.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("ConnectionLifeTime"))) { avh.S(StringUtil.Bp("ConnectionLifeTime"), connectionString.ConnectionLifeTime.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("Database"))) { avh.S(StringUtil.Bp("Database"), connectionString.Database.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("Domain"))) { avh.S(StringUtil.Bp("Domain"), connectionString.Domain.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("FirewallPassword"))) { avh.S(StringUtil.Bp("FirewallPassword"), connectionString.FirewallPassword.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("FirewallPort"))) { avh.S(StringUtil.Bp("FirewallPort"), connectionString.FirewallPort.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("FirewallServer"))) { avh.S(StringUtil.Bp("FirewallServer"), connectionString.FirewallServer.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("FirewallType"))) { avh.S(StringUtil.Bp("FirewallType"), connectionString.FirewallType.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("FirewallUser"))) { avh.S(StringUtil.Bp("FirewallUser"), connectionString.FirewallUser.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("InitiateOAuth"))) { avh.S(StringUtil.Bp("InitiateOAuth"), connectionString.InitiateOAuth.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("IntegratedUser"))) { avh.S(StringUtil.Bp("IntegratedUser"), connectionString.IntegratedUser.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("Location"))) { avh.S(StringUtil.Bp("Location"), connectionString.Location.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("Logfile"))) { avh.S(StringUtil.Bp("Logfile"), connectionString.Logfile.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("LogModules"))) { avh.S(StringUtil.Bp("LogModules"), connectionString.LogModules.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("MaxLogFileCount"))) { avh.S(StringUtil.Bp("MaxLogFileCount"), connectionString.MaxLogFileCount.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("MaxLogFileSize"))) { avh.S(StringUtil.Bp("MaxLogFileSize"), connectionString.MaxLogFileSize.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("MaxRows"))) { avh.S(StringUtil.Bp("MaxRows"), connectionString.MaxRows.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("NTLMVersion"))) { avh.S(StringUtil.Bp("NTLMVersion"), connectionString.NTLMVersion.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("OAuthAccessToken"))) { avh.S(StringUtil.Bp("OAuthAccessToken"), connectionString.OAuthAccessToken.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("OAuthClientId"))) { avh.S(StringUtil.Bp("OAuthClientId"), connectionString.OAuthClientId.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("OAuthClientSecret"))) { avh.S(StringUtil.Bp("OAuthClientSecret"), connectionString.OAuthClientSecret.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("OAuthExpiresIn"))) { avh.S(StringUtil.Bp("OAuthExpiresIn"), connectionString.OAuthExpiresIn.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("OAuthSettingsLocation"))) { avh.S(StringUtil.Bp("OAuthSettingsLocation"), connectionString.OAuthSettingsLocation.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("OAuthTokenTimestamp"))) { avh.S(StringUtil.Bp("OAuthTokenTimestamp"), connectionString.OAuthTokenTimestamp.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("OAuthVerifier"))) { avh.S(StringUtil.Bp("OAuthVerifier"), connectionString.OAuthVerifier.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("Other"))) { avh.S(StringUtil.Bp("Other"), connectionString.Other.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("Password"))) { avh.S(StringUtil.Bp("Password"), connectionString.Password.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("PoolIdleTimeout"))) { avh.S(StringUtil.Bp("PoolIdleTimeout"), connectionString.PoolIdleTimeout.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("PoolMaxSize"))) { avh.S(StringUtil.Bp("PoolMaxSize"), connectionString.PoolMaxSize.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("PoolMinSize"))) { avh.S(StringUtil.Bp("PoolMinSize"), connectionString.PoolMinSize.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("PoolWaitTime"))) { avh.S(StringUtil.Bp("PoolWaitTime"), connectionString.PoolWaitTime.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("Port"))) { avh.S(StringUtil.Bp("Port"), connectionString.Port.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("ProxyAuthScheme"))) { avh.S(StringUtil.Bp("ProxyAuthScheme"), connectionString.ProxyAuthScheme.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("ProxyAutoDetect"))) { avh.S(StringUtil.Bp("ProxyAutoDetect"), connectionString.ProxyAutoDetect.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("ProxyExceptions"))) { avh.S(StringUtil.Bp("ProxyExceptions"), connectionString.ProxyExceptions.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("ProxyPassword"))) { avh.S(StringUtil.Bp("ProxyPassword"), connectionString.ProxyPassword.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("ProxyPort"))) { avh.S(StringUtil.Bp("ProxyPort"), connectionString.ProxyPort.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("ProxyServer"))) { avh.S(StringUtil.Bp("ProxyServer"), connectionString.ProxyServer.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("ProxySSLType"))) { avh.S(StringUtil.Bp("ProxySSLType"), connectionString.ProxySSLType.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("ProxyUser"))) { avh.S(StringUtil.Bp("ProxyUser"), connectionString.ProxyUser.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("QueryPassthrough"))) { avh.S(StringUtil.Bp("QueryPassthrough"), connectionString.QueryPassthrough.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("Readonly"))) { avh.S(StringUtil.Bp("Readonly"), connectionString.Readonly.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("RTK"))) { avh.S(StringUtil.Bp("RTK"), connectionString.RTK.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("Server"))) { avh.S(StringUtil.Bp("Server"), connectionString.Server.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("ServerTimeZone"))) { avh.S(StringUtil.Bp("ServerTimeZone"), connectionString.ServerTimeZone.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("SSHAuthMode"))) { avh.S(StringUtil.Bp("SSHAuthMode"), connectionString.SSHAuthMode.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("SSHClientCert"))) { avh.S(StringUtil.Bp("SSHClientCert"), connectionString.SSHClientCert.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("SSHClientCertPassword"))) { avh.S(StringUtil.Bp("SSHClientCertPassword"), connectionString.SSHClientCertPassword.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("SSHClientCertSubject"))) { avh.S(StringUtil.Bp("SSHClientCertSubject"), connectionString.SSHClientCertSubject.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("SSHClientCertType"))) { avh.S(StringUtil.Bp("SSHClientCertType"), connectionString.SSHClientCertType.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("SSHPassword"))) { avh.S(StringUtil.Bp("SSHPassword"), connectionString.SSHPassword.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("SSHPort"))) { avh.S(StringUtil.Bp("SSHPort"), connectionString.SSHPort.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("SSHServer"))) { avh.S(StringUtil.Bp("SSHServer"), connectionString.SSHServer.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("SSHServerFingerprint"))) { avh.S(StringUtil.Bp("SSHServerFingerprint"), connectionString.SSHServerFingerprint.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("SSHUser"))) { avh.S(StringUtil.Bp("SSHUser"), connectionString.SSHUser.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("SSLClientCert"))) { avh.S(StringUtil.Bp("SSLClientCert"), connectionString.SSLClientCert.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("SSLClientCertPassword"))) { avh.S(StringUtil.Bp("SSLClientCertPassword"), connectionString.SSLClientCertPassword.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("SSLClientCertSubject"))) { avh.S(StringUtil.Bp("SSLClientCertSubject"), connectionString.SSLClientCertSubject.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("SSLClientCertType"))) { avh.S(StringUtil.Bp("SSLClientCertType"), connectionString.SSLClientCertType.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("SSLServerCert"))) { avh.S(StringUtil.Bp("SSLServerCert"), connectionString.SSLServerCert.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("Tables"))) { avh.S(StringUtil.Bp("Tables"), connectionString.Tables.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("Timeout"))) { avh.S(StringUtil.Bp("Timeout"), connectionString.Timeout.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("UseConnectionPooling"))) { avh.S(StringUtil.Bp("UseConnectionPooling"), connectionString.UseConnectionPooling.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("User"))) { avh.S(StringUtil.Bp("User"), connectionString.User.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("UseSSH"))) { avh.S(StringUtil.Bp("UseSSH"), connectionString.UseSSH.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("UseSSL"))) { avh.S(StringUtil.Bp("UseSSL"), connectionString.UseSSL.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("Verbosity"))) { avh.S(StringUtil.Bp("Verbosity"), connectionString.Verbosity.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("Views"))) { avh.S(StringUtil.Bp("Views"), connectionString.Views.ToString());	}
+			if(!avh.ContainsKey(StringUtil.Bp("ZeroDatesToNull"))) { avh.S(StringUtil.Bp("ZeroDatesToNull"), connectionString.ZeroDatesToNull.ToString());	}
             foreach (KeyValuePair<string, string> kvp in connectionString.UndocumentedProperties) {
-                avh.S(StringUtil.ToPropertyKey(kvp.Key), kvp.Value);
+                avh.S(StringUtil.Bp(kvp.Key), kvp.Value);
             }
 		}
         #endregion
