@@ -15,6 +15,8 @@ namespace ConnectorMetadata
     {
         public static bool IsNullOrEmpty(string value) { return string.IsNullOrEmpty(value); }
 
+        public static bool jI(string a, string b) { return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
+
         public static bool EqualsIgnoreCase(string a, string b) { return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
 
         /// <summary>"true"/"yes"/"1" and "false"/"no"/"0" (any case); anything else gives the default.</summary>

@@ -225,7 +225,7 @@ namespace ConnectorMetadata
                         }
                         else
                         {
-                            bool flag4 = ConnectionUtils.EqualsIgnoreCase("NodeId", name);
+                            bool flag4 = ConnectionUtils.jI("NodeId", name);
                             if (flag4)
                             {
                                 result = NodeIdProvider.A();
@@ -253,7 +253,7 @@ namespace ConnectorMetadata
                                         }
                                         else
                                         {
-                                            bool flag8 = ConnectionUtils.EqualsIgnoreCase("License", name);
+                                            bool flag8 = ConnectionUtils.jI("License", name);
                                             if (flag8)
                                             {
                                                 result = LicenseKeyGenerator.t();
@@ -326,7 +326,7 @@ namespace ConnectorMetadata
                                                                             }
                                                                             else
                                                                             {
-                                                                                bool flag17 = ConnectionUtils.EqualsIgnoreCase("SNO", name);
+                                                                                bool flag17 = ConnectionUtils.jI("SNO", name);
                                                                                 if (flag17)
                                                                                 {
                                                                                     // Any exception from the serial lookup is swallowed
