@@ -1,6 +1,6 @@
 namespace ProviderMetadata
 {
-    internal sealed class CallStatement : TextCommand
+    internal sealed class CallStatement : SqlStatement2
     {
         public CallStatement()
         {

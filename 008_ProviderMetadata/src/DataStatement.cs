@@ -13,8 +13,8 @@ namespace ProviderMetadata
 		private MySqlConnection conn;
 		private SqlLogger cmdTimeout;
 		private MySqlResultSet dataReader;
-		private TextCommand cmd;
-		private TextCommand procCmd;
+		private SqlStatement2 cmd;
+		private SqlStatement2 procCmd;
 		private CallStatement bulkCmd;
 		private PreparedStatementResult prepStatement;
 		private ParameterBuilder userQuery = new ParameterBuilder();
@@ -180,7 +180,7 @@ namespace ProviderMetadata
 		}
 		
 		/// <summary>
-		/// Type 4 selects a CallStatement, anything else a TextCommand; the choice is fixed at
+		/// Type 4 selects a CallStatement, anything else a SqlStatement2; the choice is fixed at
 		/// first call, so changing cmdType afterwards through SetSqlText does not rebuild cmd.
 		/// </summary>
 		private void EnsureStatement() {
@@ -190,7 +190,7 @@ namespace ProviderMetadata
 					this.bulkCmd.Initialize(this.conn.GetSession(), this.userQuery.GetText(), this.cmdTimeout);
 					this.cmd = this.bulkCmd;
 				} else {
-					this.procCmd = new TextCommand();
+					this.procCmd = new SqlStatement2();
 					this.procCmd.Initialize(this.conn.GetSession(), this.userQuery.GetText(), this.cmdTimeout);
 					this.cmd = this.procCmd;
 				}

@@ -200,7 +200,7 @@ namespace ProviderMetadata
 			// Merging is refused before any catalog query runs when the server version check
 			// fails.
 			if (!IsServerVersionSupported()) {
-				throw new UnsupportedOperationException(CacheMessageFormatter.Format("The merge operation is not supported in {0} data base.", new object[] { GetProviderName() }));
+				throw new UnsupportedOperationException(ErrorFormatter2.Format("The merge operation is not supported in {0} data base.", new object[] { GetProviderName() }));
 			}
 			
 			SqlTable t2 = new SqlTable(NormalizeIdentifier(table2.GetCatalog()), NormalizeIdentifier(table2.GetSchema()), NormalizeIdentifier(table2.GetName()));

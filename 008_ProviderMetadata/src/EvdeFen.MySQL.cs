@@ -187,7 +187,7 @@ namespace ProviderMetadata
                 }
             }
             else
-                throw CacheMessageFormatter.Create("AccessDataAccess", "The Access only support the OleDbConnection.", new object[0]);
+                throw ErrorFormatter2.Create("AccessDataAccess", "The Access only support the OleDbConnection.", new object[0]);
             return ay;
         }
 

@@ -591,7 +591,7 @@ namespace ProviderMetadata
             // The list is cleared before loading, so a failure leaves it empty rather than partly
             // filled.
             aParams.Clear();
-            TextCommand command = new TextCommand();
+            SqlStatement2 command = new SqlStatement2();
             command.Initialize(connectionState, query.m(), GetLogger());
             MySqlResultSet reader = new MySqlResultSet(null, this);
             try
@@ -868,7 +868,7 @@ namespace ProviderMetadata
             try
             {
                 byte packetLen4 = 1;
-                PacketInputStream src = mSession.W();
+                PacketStream2 src = mSession.W();
                 byte[] startEvent = src.V(false);
                 int sourceLen = startEvent.Length;
 
@@ -1434,7 +1434,7 @@ namespace ProviderMetadata
             MySqlResultSet reader = new MySqlResultSet(null, this);
             try
             {
-                TextCommand command = new TextCommand();
+                SqlStatement2 command = new SqlStatement2();
                 command.Initialize(connectionState, "SHOW VARIABLES", mLog);
                 command.Execute(reader);
                 while (reader.Next())
@@ -1467,7 +1467,7 @@ namespace ProviderMetadata
             {
                 innerCharacterSetName.c(connectionState.a(serverCharsetIndex));
             }
-            TextCommand command = new TextCommand();
+            SqlStatement2 command = new SqlStatement2();
 
             ParameterBuilder str = new ParameterBuilder();
 
@@ -1488,7 +1488,7 @@ namespace ProviderMetadata
 
             command.ExecuteCore(null, false);
 
-            TextCommand command3 = new TextCommand();
+            SqlStatement2 command3 = new SqlStatement2();
 
             // This asks the server to send results without converting them.
             command3.Initialize(connectionState, "SET character_set_results=NULL", mLog);
@@ -1500,7 +1500,7 @@ namespace ProviderMetadata
             MySqlResultSet reader = new MySqlResultSet(null, this);
             try
             {
-                TextCommand command2 = new TextCommand();
+                SqlStatement2 command2 = new SqlStatement2();
                 command2.Initialize(connectionState, "SHOW COLLATION", mLog);
                 command2.Execute(reader);
                 while (reader.Next())
@@ -1526,7 +1526,7 @@ namespace ProviderMetadata
 
         private void ApplyServerTimeouts()
         {
-            TextCommand command = new TextCommand();
+            SqlStatement2 command = new SqlStatement2();
 
             SqlTextBuilder batchGenerator = new SqlTextBuilder();
             // The -1 defaults mean "not configured", so that setting is left out of the batch. The
@@ -1600,7 +1600,7 @@ namespace ProviderMetadata
 
         private void UseDatabase(string dbName)
         {
-            TextCommand command = new TextCommand();
+            SqlStatement2 command = new SqlStatement2();
             ParameterBuilder str = new ParameterBuilder();
             ParameterBuilder userSchema= new ParameterBuilder();
             userSchema.c(dbName);

@@ -1976,7 +1976,7 @@ namespace ProviderMetadata
 			{
 				PacketHelpers.dy(writer, A_0, A_1, session.b());
 				byte[] packet = PacketHelpers.t(writer.ve(), 0);
-				PacketInputStream response = channel.t(packet, true);
+				PacketStream2 response = channel.t(packet, true);
 				if (response == null)
 				{
 					throw new DataAccessException("Statement", "No expected response packet from server.");
@@ -2005,7 +2005,7 @@ namespace ProviderMetadata
 			{
 				PacketHelpers.dy(writer, A_0, A_1, session.b());
 				byte[] packet = PacketHelpers.t(writer.ve(), 0);
-				PacketInputStream response = channel.t(packet, true);
+				PacketStream2 response = channel.t(packet, true);
 				if (response == null)
 				{
 					throw new DataAccessException("Statement", "No expected response packet from server.");

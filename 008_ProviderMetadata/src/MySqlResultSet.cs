@@ -13,7 +13,7 @@ namespace ProviderMetadata
   {
     private ProxyClient proxyClient;
     protected internal ProtocolSession sessionInfo;
-    private PacketInputStream packetStream;
+    private PacketStream2 packetStream;
     /// <summary>
     /// State codes as this class uses them: 0 means no header has been read, 1 means an OK result
     /// with no rows, 2 means the server returned an error, and 3 means rows are being streamed.
@@ -48,7 +48,7 @@ namespace ProviderMetadata
     {
       // Starts in state 0 with no session or stream; Initialize must be called again with real
       // ones before any packet is read.
-      this.Initialize((ProtocolSession) null, (PacketInputStream) null);
+      this.Initialize((ProtocolSession) null, (PacketStream2) null);
       this.statement = stmt;
       this.commandContext = conn;
       this.proxyClient = this.commandContext != null ? this.commandContext.GetProxyClient() : (ProxyClient) null;
@@ -365,7 +365,7 @@ namespace ProviderMetadata
 
     public object GetLastInsertId() => this.lastInsertId;
 
-    public void Initialize(ProtocolSession conn, PacketInputStream qh)
+    public void Initialize(ProtocolSession conn, PacketStream2 qh)
     {
       this.sessionInfo = conn;
       this.packetStream = qh;

@@ -138,7 +138,7 @@ namespace ProviderMetadata {
         public override void MergeTables(SqlTable source, SqlTable target) {
 
             if (false == this.IsServerVersionSupported()) {
-                throw new UnsupportedOperationException(CacheMessageFormatter.Format("The merge operation is not supported in {0} data base.", GetProviderName()));
+                throw new UnsupportedOperationException(ErrorFormatter2.Format("The merge operation is not supported in {0} data base.", GetProviderName()));
             }
             // Column list and keys come from the target, so source must carry every target column
             // under the same name.
@@ -307,7 +307,7 @@ namespace ProviderMetadata {
             }
             catch (Exception ex) {
                 Exception el = ex;
-                throw CacheMessageFormatter.CreateException(GetProviderName(), "Failed to create the temp table '{0}'. Error message: [{1}].", ft == null ? "" : ft.GetFullName(), StringUtil.GetMessage(el));
+                throw ErrorFormatter2.CreateException(GetProviderName(), "Failed to create the temp table '{0}'. Error message: [{1}].", ft == null ? "" : ft.GetFullName(), StringUtil.GetMessage(el));
             }
             if (null == tempTableNames) {
                 tempTableNames = new ExpressionList<string>();

@@ -184,7 +184,7 @@ namespace ProviderMetadata {
             }
             catch (Exception ex2) {
                 Exception el2 = ex2;
-                throw CacheMessageFormatter.CreateException(GetProviderName(), "Failed to create the temp table '{0}'. Error message: [{1}].", ft == null ? "" : ft.GetFullName(), StringUtil.GetMessage(el2));
+                throw ErrorFormatter2.CreateException(GetProviderName(), "Failed to create the temp table '{0}'. Error message: [{1}].", ft == null ? "" : ft.GetFullName(), StringUtil.GetMessage(el2));
             }
             return ft;
         }

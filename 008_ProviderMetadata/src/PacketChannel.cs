@@ -19,7 +19,7 @@ namespace ProviderMetadata
         private int port;
         private TcpClient client;
         private Stream stream;
-        private PacketInputStream reader;
+        private PacketStream2 reader;
         private readonly ChannelContext context = new ChannelContext();
         private IDataConnection connection;
         private SqlLogger logger;
@@ -141,7 +141,7 @@ namespace ProviderMetadata
                 }
                 client.EndConnect(pending);
                 stream = client.GetStream();
-                reader = new PacketInputStream(this);
+                reader = new PacketStream2(this);
             }
             catch (SocketException e)
             {
@@ -155,7 +155,7 @@ namespace ProviderMetadata
         public void E()
         {
             if (reader == null && stream != null)
-                reader = new PacketInputStream(this);
+                reader = new PacketStream2(this);
         }
 
         /// <summary>True while the socket is open.</summary>
@@ -171,13 +171,13 @@ namespace ProviderMetadata
         }
 
         /// <summary>The stream of packets received.</summary>
-        public PacketInputStream W()
+        public PacketStream2 W()
         {
             return reader;
         }
 
         /// <summary>Sends a packet and returns the stream its reply comes on.</summary>
-        public PacketInputStream t(byte[] packet, bool flush)
+        public PacketStream2 t(byte[] packet, bool flush)
         {
             Stream output = GetStream();
             if (packet[3] == 0)

@@ -853,7 +853,7 @@ namespace ProviderMetadata {
       {
         if (StringUtil.BH(query.GetQuery().GetOriginal()))
         {
-          throw CacheMessageFormatter.S(this.GetProviderName(), "The query string is empty.", new object[0]);
+          throw ErrorFormatter2.S(this.GetProviderName(), "The query string is empty.", new object[0]);
         }
         text = query.GetQuery().GetOriginal();
       }
@@ -1355,7 +1355,7 @@ namespace ProviderMetadata {
         string format="The '{0}' connection is not opened";
         object[] array=new object[1];
         array[0]=this.GetProviderName();
-        throw CacheMessageFormatter.S(providerName, format, array);
+        throw ErrorFormatter2.S(providerName, format, array);
       }
 
       if (Connection==null){
@@ -1527,7 +1527,7 @@ namespace ProviderMetadata {
       string text="The merge operation is not supported in {0} data base.";
       object[] array=new object[1];
       array[0]=this.GetProviderName();
-      throw new UnsupportedOperationException(CacheMessageFormatter.E(text, array));
+      throw new UnsupportedOperationException(ErrorFormatter2.E(text, array));
     }
 
     public virtual void DropTable(SqlTable table, bool ifExists){
@@ -1792,7 +1792,7 @@ namespace ProviderMetadata {
       string text="The create temp table operation is not supported in {0} data base.";
       object[] array=new object[1];
       array[0]=this.GetProviderName();
-      throw new UnsupportedOperationException(CacheMessageFormatter.E(text, array));
+      throw new UnsupportedOperationException(ErrorFormatter2.E(text, array));
     }
 
     public virtual DbCommand PrepareUpsertCommand(SqlTable table, ColumnInfo[] columns, out System.Data.DataTable dataTable){
@@ -1805,7 +1805,7 @@ namespace ProviderMetadata {
       object[] array=new object[2];
       array[0]="Prepare Upsert Statement";
       array[1]=this.GetProviderName();
-      throw new UnsupportedOperationException(CacheMessageFormatter.E(text, array));
+      throw new UnsupportedOperationException(ErrorFormatter2.E(text, array));
     }
 
     public virtual void SetUpsertParameters(System.Data.DataTable dataTable, object[] values){
@@ -1819,7 +1819,7 @@ namespace ProviderMetadata {
       object[] array=new object[2];
       array[0]="Set Upsert Statement Parameters";
       array[1]=this.GetProviderName();
-      throw new UnsupportedOperationException(CacheMessageFormatter.E(text, array));
+      throw new UnsupportedOperationException(ErrorFormatter2.E(text, array));
     }
 
     public virtual string BuildSqlText(SqlStatement statement){
@@ -2584,7 +2584,7 @@ namespace ProviderMetadata {
       SqlQueryStatement select=parser.GetSelect();
       if (select == null)
       {
-        throw CacheMessageFormatter.S(this.GetProviderName(), "The '{0}' metadata query does not support. Such as SELECT * FROM sys_datatypes.", new object[]
+        throw ErrorFormatter2.S(this.GetProviderName(), "The '{0}' metadata query does not support. Such as SELECT * FROM sys_datatypes.", new object[]
         {
           parser.GetOriginal()
         });
@@ -2592,7 +2592,7 @@ namespace ProviderMetadata {
       SqlTable table=select.GetTable();
       if (table.IsNestedQueryTable() || table.GetJoin() != null)
       {
-        throw CacheMessageFormatter.S(this.GetProviderName(), "The '{0}' metadata query does not support. Such as SELECT * FROM sys_datatypes.", new object[]
+        throw ErrorFormatter2.S(this.GetProviderName(), "The '{0}' metadata query does not support. Such as SELECT * FROM sys_datatypes.", new object[]
         {
           parser.GetOriginal()
         });
@@ -2600,7 +2600,7 @@ namespace ProviderMetadata {
       SqlCollection<SqlColumn> columns=select.GetColumns();
       if (columns.Size()!=1)
       {
-        throw CacheMessageFormatter.S(this.GetProviderName(), "The '{0}' metadata query does not support. Such as SELECT * FROM sys_datatypes.", new object[]
+        throw ErrorFormatter2.S(this.GetProviderName(), "The '{0}' metadata query does not support. Such as SELECT * FROM sys_datatypes.", new object[]
         {
           parser.GetOriginal()
         });
@@ -2608,7 +2608,7 @@ namespace ProviderMetadata {
       SqlColumn column=columns.Get(0);
       if (!(column is SqlWildcardColumn))
       {
-        throw CacheMessageFormatter.S(this.GetProviderName(), "The '{0}' metadata query does not support. Such as SELECT * FROM sys_datatypes.", new object[]
+        throw ErrorFormatter2.S(this.GetProviderName(), "The '{0}' metadata query does not support. Such as SELECT * FROM sys_datatypes.", new object[]
         {
           parser.GetOriginal()
         });
@@ -2617,7 +2617,7 @@ namespace ProviderMetadata {
       {
         return BuildTypeInfoResultSet(this.typeInfos);
       }
-      throw CacheMessageFormatter.S(this.GetProviderName(), "The '{0}' system table does not support.", new object[]
+      throw ErrorFormatter2.S(this.GetProviderName(), "The '{0}' system table does not support.", new object[]
       {
         table.GetName()
       });

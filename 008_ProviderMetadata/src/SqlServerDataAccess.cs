@@ -254,7 +254,7 @@ namespace ProviderMetadata
 			bool flag = this.IsServerVersionSupported();
 			if (!flag)
 			{
-				throw new UnsupportedOperationException(CacheMessageFormatter.E("The merge operation is not supported in {0} data base.", new object[]
+				throw new UnsupportedOperationException(ErrorFormatter2.E("The merge operation is not supported in {0} data base.", new object[]
 				{
 					this.GetProviderName()
 				}));
@@ -1027,7 +1027,7 @@ namespace ProviderMetadata
 						}
 						else
 						{
-							throw CacheMessageFormatter.S("RealDbException", "Data time [{0}] does not fall within the expected range.", new object[]
+							throw ErrorFormatter2.S("RealDbException", "Data time [{0}] does not fall within the expected range.", new object[]
 							{
 								value.ToString()
 							});

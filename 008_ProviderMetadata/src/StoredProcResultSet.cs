@@ -56,7 +56,7 @@ namespace ProviderMetadata
           if (logger != null)
             logger.Log(2, "MySQLQuerySPResult", "Retrieve Stored Procedure Out Parameters");
           MySqlResultSet resultSet = new MySqlResultSet((DataStatement) null, this.commandContext);
-          TextCommand statement = new TextCommand();
+          SqlStatement2 statement = new SqlStatement2();
           statement.Initialize(session, sqlBuilder.ToString(), logger);
           statement.Execute(resultSet);
           rs = (IResultSet) resultSet;

@@ -319,14 +319,14 @@ namespace ProviderMetadata {
 
         /// <summary>
         /// Merges the rows of a staging (source) table into the target table. Both tables and both
-        /// names must be present. Every failure is rethrown through CacheMessageFormatter with both table
+        /// names must be present. Every failure is rethrown through ErrorFormatter2 with both table
         /// names.
         /// </summary>
         public override void MergeTables(SqlTable source, SqlTable target) {
             if (source == null || ProviderMetadata.StringUtil.BH(source.GetName()) || target == null || ProviderMetadata.StringUtil.BH(target.GetName())) {
                 string providerName = this.GetProviderName();
                 string message = "Both the source table name and the temp table name are required.";
-                throw CacheMessageFormatter.S(providerName, "Failed to merge temp table '{0}' to table '{1}'. Error message: [{2}].", "UNKNOWN", "UNKNOWN", message);
+                throw ErrorFormatter2.S(providerName, "Failed to merge temp table '{0}' to table '{1}'. Error message: [{2}].", "UNKNOWN", "UNKNOWN", message);
             }
 
             ColumnInfo[] columns = null;
@@ -350,7 +350,7 @@ namespace ProviderMetadata {
                     string format = "Failed to merge temp table '{0}' to table '{1}'. Error message: [{2}].";
                     string detail = error != null ? ProviderMetadata.StringUtil.ExceptionMessage(error) : errorText;
 
-                    throw CacheMessageFormatter.S(providerName, format, source.GetFullName(), this.BuildTableName(targetTable), detail);
+                    throw ErrorFormatter2.S(providerName, format, source.GetFullName(), this.BuildTableName(targetTable), detail);
                 }
             }
 
@@ -361,7 +361,7 @@ namespace ProviderMetadata {
                 string providerName = this.GetProviderName();
                 string format = "Failed to merge temp table '{0}' to table '{1}'. Error message: [{2}].";
                 string detail = ProviderMetadata.StringUtil.ExceptionMessage(caught);
-                throw CacheMessageFormatter.S(providerName, format, source.GetFullName(), this.BuildTableName(targetTable), detail);
+                throw ErrorFormatter2.S(providerName, format, source.GetFullName(), this.BuildTableName(targetTable), detail);
             }
         }
 

@@ -6,7 +6,7 @@ namespace SharePointDataProvider
 {
     /// <summary>
     /// The columns of a batch UPDATE fed by a SELECT: bep holds the source table's columns that
-    /// the SELECT's WHERE compares (the filter columns), so RestUpdateHandler can check that
+    /// the SELECT's WHERE compares (the filter columns), so BatchUpdateHandler can check that
     /// they are keys.
     /// </summary>
     internal class ColumnMapping

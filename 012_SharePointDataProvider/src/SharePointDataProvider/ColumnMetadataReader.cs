@@ -14,7 +14,7 @@ namespace SharePointDataProvider {
             try {
                 // A failed schema lookup becomes a connector exception, so later steps never run
                 // with half-filled request parameters.
-                TableInfoLookup x = this.connection.E(null, null, k, true);
+                ISchemaRecord x = this.connection.E(null, null, k, true);
                 if (x.ContainsTable(k)) {
                     requestParams.SetValue("list", x.GetExtraInfo(k, "internaltablename"));
                     requestParams.SetValue("query:table", x.GetExtraInfo(k, "internaltablename"));

@@ -262,17 +262,17 @@ namespace SharePointDataProvider
         }
 
         /// <summary>The tables named so, with their extra infos.</summary>
-        public TableInfoLookup E(string catalog, string schema, string table, bool includeViews)
+        public ISchemaRecord E(string catalog, string schema, string table, bool includeViews)
         {
             List<TableInfo> tables = new List<TableInfo>(GetTables(catalog, schema, table));
             if (includeViews)
             {
                 tables.AddRange(GetViews(catalog, schema, table));
             }
-            return new TableInfoLookup(tables.ToArray());
+            return new ISchemaRecord(tables.ToArray());
         }
 
-        public TableInfoLookup B(string catalog, string schema, string table)
+        public ISchemaRecord B(string catalog, string schema, string table)
         {
             return E(catalog, schema, table, false);
         }

@@ -26,7 +26,7 @@ namespace SharePointDataProvider
                 string listName = null;
                 try
                 {
-                    TableInfoLookup tables = new TableInfoLookup(this.connection.GetTables(null, null, null));
+                    ISchemaRecord tables = new ISchemaRecord(this.connection.GetTables(null, null, null));
                     if (tables.ContainsTable(tableName))
                     {
                         listName = tables.GetExtraInfo(tableName, "internaltablename");

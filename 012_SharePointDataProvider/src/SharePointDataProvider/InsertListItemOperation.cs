@@ -29,7 +29,7 @@ namespace SharePointDataProvider
                 string listname = null;
                 try
                 {
-                    TableInfoLookup tablesInfo = new TableInfoLookup(base.connection.GetTables(null, null, null));
+                    ISchemaRecord tablesInfo = new ISchemaRecord(base.connection.GetTables(null, null, null));
                     // If the table is not in the schema, listname stays null and the request is
                     // sent with a null list.
                     if (tablesInfo.ContainsTable(dataRequestTableName)) { listname = tablesInfo.GetExtraInfo(dataRequestTableName, "internaltablename"); }

@@ -15,7 +15,7 @@ namespace SharePointDataProvider
 
             ConnectionInfo connection = (ConnectionInfo)requestData.GetNamedObject("connection");
             string tableName = table.GetName();
-            TableInfoLookup tableList = connection.E(table.GetCatalog(), table.GetSchema(), tableName, true);
+            ISchemaRecord tableList = connection.E(table.GetCatalog(), table.GetSchema(), tableName, true);
             if (tableList.ContainsTable(tableName))
             {
                 bool isVersionView = StringHelper.ToBoolean(tableList.GetExtraInfo(tableName, "isversionview"), false);
@@ -58,7 +58,7 @@ namespace SharePointDataProvider
             }
 
             string tableName = table.GetName();
-            TableInfoLookup tablesInfo = base.connection.E(table.GetCatalog(), table.GetSchema(), tableName, true);
+            ISchemaRecord tablesInfo = base.connection.E(table.GetCatalog(), table.GetSchema(), tableName, true);
 
             if (tablesInfo.ContainsTable(tableName) && StringHelper.ToBoolean(tablesInfo.GetExtraInfo(tableName, "isversionview"), false))
             {

@@ -29,7 +29,7 @@ namespace SharePointDataProvider
             bool isExternalList = false;
             try
             {
-                TableInfoLookup schema = this.connection.B(table.GetCatalog(), table.GetSchema(), tableName);
+                ISchemaRecord schema = this.connection.B(table.GetCatalog(), table.GetSchema(), tableName);
                 if (schema.ContainsTable(tableName))
                 {
                     requestParams.SetValue("list", schema.GetExtraInfo(tableName, "internaltablename"));

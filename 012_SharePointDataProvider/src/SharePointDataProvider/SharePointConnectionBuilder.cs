@@ -1185,14 +1185,14 @@ namespace SharePointDataProvider {
         if (!StringHelper.IsNullOrEmpty(logFile)) {
           string connectionId = context.GetInputValue("ConnectionId");
           if (client.GetLevel() == AuthSchemeNegotiate) {
-            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
           if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.IsNullOrEmpty(client.Query("CurrentNTLMUser"))) {
-            ConnectionLogFile.j(logFile).w(3, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
+            TraceLogger2.j(logFile).w(3, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
           }
           string record = client.Query("RecordToString");
           if (!StringHelper.IsNullOrEmpty(record)) {
-            ConnectionLogFile.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
+            TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
         }
       } catch (Exception) {
@@ -1207,14 +1207,14 @@ namespace SharePointDataProvider {
         if (!StringHelper.IsNullOrEmpty(logFile)) {
           string connectionId = context.GetInputValue("ConnectionId");
           if (client.GetLevel() == AuthSchemeNegotiate) {
-            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
           if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.IsNullOrEmpty(client.Query("CurrentNTLMUser"))) {
-            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
           }
           string record = client.Query("RecordToString");
           if (!StringHelper.IsNullOrEmpty(record)) {
-            ConnectionLogFile.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
+            TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
         }
       } catch (Exception) {
@@ -1229,14 +1229,14 @@ namespace SharePointDataProvider {
         if (!StringHelper.IsNullOrEmpty(logFile)) {
           string connectionId = context.GetInputValue("ConnectionId");
           if (client.GetLevel() == AuthSchemeNegotiate) {
-            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
           if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.IsNullOrEmpty(client.Query("CurrentNTLMUser"))) {
-            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
           }
           string record = client.Query("RecordToString");
           if (!StringHelper.IsNullOrEmpty(record)) {
-            ConnectionLogFile.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
+            TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
         }
       } catch (Exception) {
@@ -1251,14 +1251,14 @@ namespace SharePointDataProvider {
         if (!StringHelper.IsNullOrEmpty(logFile)) {
           string connectionId = context.GetInputValue("ConnectionId");
           if (client.GetLevel() == AuthSchemeNegotiate) {
-            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
           if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.IsNullOrEmpty(client.Query("CurrentNTLMUser"))) {
-            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
           }
           string record = client.Query("RecordToString");
           if (!StringHelper.IsNullOrEmpty(record)) {
-            ConnectionLogFile.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
+            TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
         }
       } catch (Exception) {
@@ -1273,14 +1273,14 @@ namespace SharePointDataProvider {
         if (!StringHelper.IsNullOrEmpty(logFile)) {
           string connectionId = context.GetInputValue("ConnectionId");
           if (client.U() == AuthSchemeNegotiate) {
-            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Yp("KerberosLog"));
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Yp("KerberosLog"));
           }
           if ((client.U() == AuthSchemeNtlm || client.U() == AuthSchemeNegotiate) && !StringHelper.IsNullOrEmpty(client.Yp("CurrentNTLMUser"))) {
-            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Yp("CurrentNTLMUser"));
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Yp("CurrentNTLMUser"));
           }
           string record = client.Yp("RecordToString");
           if (!StringHelper.IsNullOrEmpty(record)) {
-            ConnectionLogFile.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
+            TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
         }
       } catch (Exception) {
@@ -1293,7 +1293,7 @@ namespace SharePointDataProvider {
         string logFile = context.GetInputValue("logfile");
         if (!StringHelper.IsNullOrEmpty(logFile)) {
           string connectionId = context.GetInputValue("ConnectionId");
-          ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nError returned:" + exception.Message);
+          TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nError returned:" + exception.Message);
         }
       } catch (Exception) {
       }
@@ -1306,14 +1306,14 @@ namespace SharePointDataProvider {
         if (!StringHelper.IsNullOrEmpty(logFile)) {
           string connectionId = context.GetInputValue("ConnectionId");
           if (client.GetStatus() == AuthSchemeNegotiate) {
-            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Translate("KerberosLog"));
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Translate("KerberosLog"));
           }
           if ((client.GetStatus() == AuthSchemeNtlm || client.GetStatus() == AuthSchemeNegotiate) && !StringHelper.IsNullOrEmpty(client.Translate("CurrentNTLMUser"))) {
-            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Translate("CurrentNTLMUser"));
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Translate("CurrentNTLMUser"));
           }
           string record = client.Translate("RecordToString");
           if (!StringHelper.IsNullOrEmpty(record)) {
-            ConnectionLogFile.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
+            TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
         }
       } catch (Exception) {

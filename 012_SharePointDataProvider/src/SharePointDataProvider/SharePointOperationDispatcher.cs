@@ -220,7 +220,7 @@ namespace SharePointDataProvider
                 {
                     // Find the internal names of the tables
                     // so that these can be used in the URI.
-                    TableInfoLookup tablesInfo = new TableInfoLookup(base.connection.GetTables(null, null, null));
+                    ISchemaRecord tablesInfo = new ISchemaRecord(base.connection.GetTables(null, null, null));
                     // The lookup key is lower-cased but the attribute reads use tableName as
                     // given.
                     if (tablesInfo.ContainsTable(tableName.ToLower()) && "DocumentLibrary".Equals(tablesInfo.GetExtraInfo(tableName, "basetemplate")) && !StringHelper.IsNullOrEmpty(tablesInfo.GetExtraInfo(tableName, "defaultviewurl")))
@@ -261,7 +261,7 @@ namespace SharePointDataProvider
                 {
                     // Find the internal names of the tables
                     // so that these can be used in the URI.
-                    TableInfoLookup tablesInfo = new TableInfoLookup(base.connection.GetTables(null, null, null));
+                    ISchemaRecord tablesInfo = new ISchemaRecord(base.connection.GetTables(null, null, null));
                     if (tablesInfo.ContainsTable(tableNameToQuery.ToLower())) { requestParams.SetValue("list", tablesInfo.GetExtraInfo(tableNameToQuery.ToLower(), "internaltablename")); requestParams.SetValue("ListDisplayName", tableNameToQuery); }
                 }
                 catch (System.Exception exp)

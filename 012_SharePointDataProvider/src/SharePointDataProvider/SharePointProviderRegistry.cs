@@ -82,9 +82,9 @@ namespace SharePointDataProvider
 			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.LISTTABLES", typeof(ListTableLoader));
 			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.LISTCOLUMNS", typeof(TableMetadataBuilder));
 			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.EXECUTESEARCH", typeof(SelectQueryHandler));
-			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.EXECUTEINSERT", typeof(RestInsertHandler));
-			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.EXECUTEUPDATE", typeof(RestUpdateHandler));
-			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.EXECUTEDELETE", typeof(RestDeleteHandler));
+			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.EXECUTEINSERT", typeof(OAuthHandler));
+			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.EXECUTEUPDATE", typeof(BatchUpdateHandler));
+			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.EXECUTEDELETE", typeof(ApiUrlHandler));
 			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.GETADMINOAUTHAUTHORIZATIONURL", typeof(AdminAuthHandler));
 
 			SqlParser.RegisterDialectProcessor(new SharePointDialectProcessor());

@@ -93,7 +93,7 @@ namespace SharePointDataProvider
                 {
                     // A display table name is mapped to the list's internal name when the table
                     // catalog knows it; otherwise the given name is used unchanged.
-                    TableInfoLookup tables = new TableInfoLookup(this.connection.GetTables(null, null, null));
+                    ISchemaRecord tables = new ISchemaRecord(this.connection.GetTables(null, null, null));
                     if (tables.ContainsTable(tableName))
                     {
                         tableName = tables.GetExtraInfo(tableName, "internaltablename");

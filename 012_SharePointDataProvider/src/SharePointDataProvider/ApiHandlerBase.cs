@@ -3,10 +3,10 @@ using EvdeFen.Sql;
 namespace SharePointDataProvider
 {
     /// <summary>
-    /// The REST DELETE handler's base (RestDeleteHandler): l() deletes each item the WHERE clause
+    /// The REST DELETE handler's base (ApiUrlHandler): l() deletes each item the WHERE clause
     /// picks and pushes one row an item.
     /// </summary>
-    internal abstract class RestDeleteHandlerBase : HandlerBase
+    internal abstract class ApiHandlerBase : HandlerBase
     {
         public override void l(RequestContext context)
         {

@@ -5,7 +5,7 @@ namespace ProviderMetadata
     /// <summary>
     /// Message formatting of the cache databases' data accesses.
     /// </summary>
-    internal static class CacheMessageFormatter
+    internal static class ErrorFormatter2
     {
         /// <summary>The format with its {n} places filled.</summary>
         internal static string E(string format, object[] args)

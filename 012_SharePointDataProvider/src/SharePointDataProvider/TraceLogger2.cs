@@ -8,25 +8,25 @@ namespace SharePointDataProvider
     /// <summary>
     /// The log file of the connection (Logfile setting): one logger per file, each line with its level.
     /// </summary>
-    internal class ConnectionLogFile
+    internal class TraceLogger2
     {
-        private static readonly Dictionary<string, ConnectionLogFile> loggers = new Dictionary<string, ConnectionLogFile>(StringComparer.OrdinalIgnoreCase);
+        private static readonly Dictionary<string, TraceLogger2> loggers = new Dictionary<string, TraceLogger2>(StringComparer.OrdinalIgnoreCase);
         private readonly string file;
 
-        private ConnectionLogFile(string file)
+        private TraceLogger2(string file)
         {
             this.file = file;
         }
 
         /// <summary>The logger of the file.</summary>
-        public static ConnectionLogFile j(string file)
+        public static TraceLogger2 j(string file)
         {
             lock (loggers)
             {
-                ConnectionLogFile logger;
+                TraceLogger2 logger;
                 if (!loggers.TryGetValue(file ?? "", out logger))
                 {
-                    logger = new ConnectionLogFile(file);
+                    logger = new TraceLogger2(file);
                     loggers[file ?? ""] = logger;
                 }
                 return logger;

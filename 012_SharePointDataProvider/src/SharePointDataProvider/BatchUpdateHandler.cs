@@ -1,7 +1,7 @@
 using System;
 using EvdeFen.Sql;
 namespace SharePointDataProvider {
-    class RestUpdateHandler : RestUpdateHandlerBase, IOperation {
+    class BatchUpdateHandler : BatchHandlerBase, IOperation {
         public void Execute(RequestContext f) {
             PrepareRequest(f);
             this.ddp = false;

@@ -8,11 +8,11 @@ namespace SharePointDataProvider
     /// The tables of a metadata lookup by name (case-insensitive), with their extra infos
     /// (internaltablename, basetemplate, isversionview...).
     /// </summary>
-    internal class TableInfoLookup
+    internal class ISchemaRecord
     {
         private readonly Dictionary<string, TableInfo> tables = new Dictionary<string, TableInfo>(StringComparer.OrdinalIgnoreCase);
 
-        public TableInfoLookup(TableInfo[] tableInfos)
+        public ISchemaRecord(TableInfo[] tableInfos)
         {
             if (tableInfos != null)
             {

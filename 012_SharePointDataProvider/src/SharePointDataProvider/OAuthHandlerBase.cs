@@ -4,10 +4,11 @@ using EvdeFen.Sql;
 namespace SharePointDataProvider
 {
     /// <summary>
-    /// The REST INSERT handler's base (RestInsertHandler): w() adds one item to the table's list a
-    /// VALUES row and pushes the ID the site gave it.
+    /// The REST INSERT handler's base (OAuthHandler): w() adds one item to the table's list a
+    /// VALUES row and pushes the ID the site gave it. Not 003's class of the same name: that one
+    /// handles OAuth tokens.
     /// </summary>
-    internal abstract class RestInsertHandlerBase : HandlerBase
+    internal abstract class OAuthHandlerBase : HandlerBase
     {
         public override void w(RequestContext context)
         {

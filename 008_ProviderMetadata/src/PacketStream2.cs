@@ -8,13 +8,13 @@ namespace ProviderMetadata
     /// Reads the packets the server sends on a channel, one whole packet (header included) at a
     /// time; a packet split at the 16 MB limit is joined into one.
     /// </summary>
-    internal class PacketInputStream
+    internal class PacketStream2
     {
         private readonly PacketChannel channel;
         private readonly List<byte[]> peeked = new List<byte[]>();
         private bool commandSent;
 
-        public PacketInputStream(PacketChannel channel)
+        public PacketStream2(PacketChannel channel)
         {
             this.channel = channel;
         }

@@ -1,6 +1,6 @@
 using EvdeFen.Sql;
 namespace SharePointDataProvider {
-    class RestDeleteHandler : RestDeleteHandlerBase, IOperation {
+    class ApiUrlHandler : ApiHandlerBase, IOperation {
         public void Execute(RequestContext f) {
             PrepareRequest(f);
             AuthSettingsProvider.ConfigureConnection(siteConnection, f, requestSettings);

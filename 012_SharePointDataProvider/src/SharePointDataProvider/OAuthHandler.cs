@@ -1,5 +1,5 @@
 namespace SharePointDataProvider {
-    class RestInsertHandler : RestInsertHandlerBase, IOperation {
+    class OAuthHandler : OAuthHandlerBase, IOperation {
         public void Execute(RequestContext f) {
             base.PrepareRequest(f);
             // These three flags are reset before the connection is configured and the call is

@@ -3,9 +3,9 @@ using EvdeFen.Sql;
 
 namespace ProviderMetadata
 {
-    internal class TextCommand
+    internal class SqlStatement2
     {
-        public TextCommand()
+        public SqlStatement2()
         {
             this.parameters = new ExpressionList<StatementParameter>();
         }
@@ -60,7 +60,7 @@ namespace ProviderMetadata
                 PacketUtil.m(this.statementBuilder.m(), charset, packetWriter);
                 byte[] msgBody = packetWriter.D(0);
                 protocol.t(msgBody, true);
-                PacketInputStream response = protocol.W();
+                PacketStream2 response = protocol.W();
                 byte[] packet = response.I(true, true);
                 int length = packet.Length;
                 if (PacketUtil.m(packet, length) == 251)
@@ -184,7 +184,7 @@ namespace ProviderMetadata
             PacketUtil.m(statement, charset, packetWriter);
             byte[] msgBody = packetWriter.D(0);
             PacketChannel channel = this.connection.E();
-            PacketInputStream response = channel.t(msgBody, true);
+            PacketStream2 response = channel.t(msgBody, true);
             if (response == null)
             {
                 throw new DataAccessException("Statement", "No expected response packet from server.");
@@ -270,7 +270,7 @@ namespace ProviderMetadata
             for (int i = 0; i < count; i++)
             {
                 Asn1Writer rowWriter = batch.O(i);
-                PacketInputStream response = channel.t(rowWriter.ve(), true);
+                PacketStream2 response = channel.t(rowWriter.ve(), true);
                 if (response == null)
                 {
                     throw new DataAccessException("Statement", "No expected response packet from server.");
@@ -307,7 +307,7 @@ namespace ProviderMetadata
             PreparedStatementResult prepared = (PreparedStatementResult)batch.m();
             Asn1Writer batchWriter = batch.I();
             PacketChannel channel = this.connection.E();
-            PacketInputStream response = channel.t(batchWriter.ve(), true);
+            PacketStream2 response = channel.t(batchWriter.ve(), true);
             if (response == null)
             {
                 throw new DataAccessException("Statement", "No expected response packet from server.");
@@ -359,7 +359,7 @@ namespace ProviderMetadata
                 Asn1ByteWriter writer = new Asn1ByteWriter();
                 PacketHelpers.V(writer, this.QuoteIdentifiers(this.sql), this.connection.b());
                 byte[] msgBody = PacketHelpers.t(writer.ve(), 0);
-                PacketInputStream response = channel.t(msgBody, true);
+                PacketStream2 response = channel.t(msgBody, true);
                 if (response == null)
                 {
                     throw new DataAccessException("Statement", "No expected response packet from server.");

@@ -4,10 +4,10 @@ using EvdeFen.Sql;
 namespace SharePointDataProvider
 {
     /// <summary>
-    /// The REST UPDATE handler's base (RestUpdateHandler): w() merges the SET values into each
+    /// The REST UPDATE handler's base (BatchUpdateHandler): w() merges the SET values into each
     /// item the WHERE clause picks and pushes one row an item.
     /// </summary>
-    internal abstract class RestUpdateHandlerBase : HandlerBase
+    internal abstract class BatchHandlerBase : HandlerBase
     {
         public override void w(RequestContext context)
         {
