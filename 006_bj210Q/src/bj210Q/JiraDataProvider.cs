@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using EvdeFen.Sql;
-using EvdeFen.Sql.Json;
 
 namespace bj210Q
 {

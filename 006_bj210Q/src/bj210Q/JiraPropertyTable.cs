@@ -1,5 +1,4 @@
 using System;
-using EvdeFen.Core;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 
