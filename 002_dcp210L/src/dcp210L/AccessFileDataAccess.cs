@@ -936,11 +936,11 @@ namespace dcp210L {
 				if (noError && affectedKeys != null) {
 					ColumnInfo[] ret = GetMetadata();
 					// Per-column properties are written only when the row holds fewer values than
-					// the view has columns and is not empty; each column's ordinal must then index
-					// into the row.
+					// the view has columns and is not empty; a column whose ordinal is past the
+					// row's end is written with no value.
 					if ((affectedKeys.Length > 0) && (affectedKeys.Length < ret.Length)) {
 						foreach (ColumnInfo column in ret) {
-							object v = affectedKeys[column.GetOrdinal()];
+							object v = column.GetOrdinal() < affectedKeys.Length ? affectedKeys[column.GetOrdinal()] : null;
 							String propName = tZ.JR(column.GetColumnName());
 							String value = null;
 							if (v != null) {

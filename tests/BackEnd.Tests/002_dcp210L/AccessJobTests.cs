@@ -267,6 +267,25 @@ namespace BackEnd.Tests.dcp210L
         }
 
         [Fact]
+        public void ViewBatchResultWritesTheColumnsOfAShortRow()
+        {
+            using (AccessFixture db = new AccessFixture())
+            using (AccessConnection connection = new AccessConnection(db.ConnectionString))
+            {
+                connection.Open();
+                AccessFileDataAccess access = (AccessFileDataAccess)connection.X().BD().GetNext();
+                EvdeFen.Sql.IResultSet customers = access.SELECT("Customers", new RtR<string[]> { new[] { "*", null } });
+                Type type = typeof(AccessFileDataAccess).GetNestedType("ViewResultSet", System.Reflection.BindingFlags.NonPublic);
+                object view = Activator.CreateInstance(type, connection.X().vY(), customers);
+                type.GetMethod("NotifyResult").Invoke(view, new object[] { null, new object[] { 5, "Eve" } });
+                System.Collections.Hashtable info = (System.Collections.Hashtable)connection.X().h()["LastResultInfo"];
+                Assert.Equal("True", info["Success"]);
+                Assert.Equal("Eve", info["Name"]);
+                Assert.True(info.ContainsKey("City"));
+            }
+        }
+
+        [Fact]
         public void CreateAndDropTable()
         {
             using (AccessFixture db = new AccessFixture())
