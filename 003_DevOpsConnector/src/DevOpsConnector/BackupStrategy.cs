@@ -142,8 +142,9 @@ namespace DevOpsConnector
 			// Drop the modified table.
 			try
 			{
-				// The modified table must be gone before the backup can take its name, so a
-				// failure here is rethrown rather than ignored.
+				// The modified table must be gone before the backup can take its name. A failure
+				// here is tolerated, since the table may never have been created; if it is still
+				// there, the rename below fails and rethrows.
 				SqlTableOperations.DropTable(Context, table); // Drop the destination.
 			}
 			catch (Exception e)
@@ -155,7 +156,6 @@ namespace DevOpsConnector
                                                                          "Transc"
                                                                      }, "SQL ", "Transc");
                 }
-				throw;
 			}
 
 			SqlTable backupTable = BackupStrategy.CreateBackupTable(table);
