@@ -15,6 +15,8 @@ namespace DevOpsConnector
         private int defaultTimeout = -1;
         private CacheDictionary<string, CacheEntry> entries = new CacheDictionary<string, CacheEntry>();
         private CacheCleaner cleaner = null;
+        /// <summary>The cache provider of the last statement run, which the cleaner's drops use.</summary>
+        private ISessionInfo sessionInfo = null;
         /// <summary>
         /// Shared by all instances, so a lock taken through one manager also blocks cache work in
         /// every other one.
@@ -220,11 +222,11 @@ namespace DevOpsConnector
             try
             {
                 Monitor.Enter(obj = CacheManager.syncLock, ref lockTaken);
-                // The argument is always cast to a statement here, before the switch. For
-                // operation 1, InvalidateTable passes a string, so this cast throws and
-                // InvalidateTable swallows the exception.
-                StatementBase statement = (StatementBase)e;
-                ISessionInfo sessionInfo = statement.GetContext().GetCacheProvider();
+                // Operation 1 gets the table name from InvalidateTable and drops it through the
+                // cache provider kept from the last statement; any other operation gets a statement.
+                if (a != 1)
+                    this.sessionInfo = ((StatementBase)e).GetContext().GetCacheProvider();
+                ISessionInfo sessionInfo = this.sessionInfo;
                 switch (a)
                 {
                     case 1:
