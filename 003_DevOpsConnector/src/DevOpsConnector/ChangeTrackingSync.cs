@@ -102,7 +102,7 @@ namespace DevOpsConnector
                     }
                     // The parsed change query replaces the original select, so the statement now
                     // reads from CHANGETABLE instead of the table.
-                    string changeSql = BuildChangeQuery(state, selectedColumns);
+                    string changeSql = BuildChangeQuery(state, selectedColumns, tableColumns);
                     SQLQuery changeQuery = new SQLQuery(SqlParser.Parse(changeSql), 1);
                     //将查询结果生成SQL的查询语句，替换当前表的操作语句
                     statement.SetQuery(changeQuery);
@@ -367,9 +367,10 @@ namespace DevOpsConnector
         /// <summary>
         /// Key columns are read from the change row [B], so deleted rows still carry their keys.
         /// Non-key columns come from the live table [A] through a LEFT JOIN, so they are NULL for
-        /// deletions. Deletions are flagged in _cdatasync_deleted.
+        /// deletions. Deletions are flagged in _cdatasync_deleted. The join matches on every key
+        /// column of the table, whether or not it is selected.
         /// </summary>
-        private string BuildChangeQuery(TableState info, ColumnInfo[] columns)
+        private string BuildChangeQuery(TableState info, ColumnInfo[] columns, ColumnInfo[] tableColumns)
         {
             SqlTextBuilder keyCondition = new SqlTextBuilder();
             //实际搜检的语句
@@ -388,6 +389,17 @@ namespace DevOpsConnector
                 if (columns[i].GetIsKey())
                 {
                     sql.Uj("[B].[").Uj(columnName).Uj("], ");
+                }
+                else
+                {
+                    sql.Uj("[A].[").Uj(columnName).Uj("], ");
+                }
+            }
+            foreach (ColumnInfo column in tableColumns)
+            {
+                if (column.GetIsKey())
+                {
+                    string columnName = Escape(column.GetColumnName(), "]");
                     if (keyCondition.L() > 0)
                     {
                         keyCondition.Uj(" AND ");
@@ -395,18 +407,13 @@ namespace DevOpsConnector
                     keyCondition.Uj("[A].[").Uj(columnName);
                     keyCondition.Uj("] = [B].[").Uj(columnName).Uj("]");
                 }
-                else
-                {
-                    sql.Uj("[A].[").Uj(columnName).Uj("], ");
-                }
             }
             // Removes the trailing ", " left by the column loop.
             sql.a(sql.L() - 2);
             sql.Uj(" FROM CHANGETABLE(CHANGES ");
             sql.Uj(info.TableKey).Uj(", ").Uj(info.MinValidVersion).Uj(") AS [B]");
             sql.Uj(" LEFT OUTER JOIN ").Uj(info.TableKey).Uj(" AS [A]");
-            // If there are no key columns, keyCondition is empty and the ON clause has nothing
-            // after it.
+            // Change tracking needs a primary key, so the table has key columns for the ON clause.
             sql.Uj(" ON ").Uj(keyCondition);
             string result = sql.ToString();
             return result;
