@@ -233,7 +233,7 @@ namespace DevOpsConnector
 
 			if (inclusive == true)
 			{
-				dt.Z(plusOne ? 1 : -1);
+				temp.Z(plusOne ? 1 : -1);
 			}
 
 			SqlTextBuilder strBldr = new SqlTextBuilder();

@@ -242,5 +242,15 @@ namespace BackEnd.Tests.DevOpsConnector
                 Assert.Equal(new[] { "Id\tTitle", "102\tbug102" }, Run(session.ConnectionString(), "SELECT Id, Title FROM WorkItems WHERE Id = 102"));
             }
         }
+
+        // The Lucene filter's range is inclusive, so a strict bound on a date moves the value one day past it.
+        [Fact]
+        public void AStrictDateBoundInTheLuceneFilterLeavesTheValueItselfOut()
+        {
+            var value = new ColumnDescriptor();
+            value.SetName("2026-01-01");
+            Assert.Equal("[20260102000000 TO *]", new LuceneQueryBuilder().BuildValueText(value, 6, EvdeFen.Sql.ComparisonType.BIGGER));
+            Assert.Equal("[* TO 20251231000000]", new LuceneQueryBuilder().BuildValueText(value, 6, EvdeFen.Sql.ComparisonType.SMALLER));
+        }
     }
 }
