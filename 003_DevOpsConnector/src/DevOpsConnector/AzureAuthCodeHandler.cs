@@ -21,8 +21,6 @@ namespace DevOpsConnector
             {
 				RequestAccessToken(exec);
 			}			
-
-        	RequestAccessToken(exec);
 		}
 
 		protected internal override void OnConfigured()

@@ -85,6 +85,24 @@ namespace BackEnd.Tests.DevOpsConnector
             }
         }
 
+        /// <summary>The authorization-code handler with its token request counted.</summary>
+        private sealed class CountingAuthCodeHandler : AzureAuthCodeHandler
+        {
+            internal int TokenRequests;
+            protected internal override void OnConfigured() { TokenRequests++; }
+        }
+
+        [Fact]
+        public void TheAuthorizationCodeHandlerRequestsTheTokenOnceOutsideAzureAD()
+        {
+            var context = new RequestContext();
+            context.SetObject("connection", DevOpsStart.Open("Organization=org;AuthScheme=OAuth;OAuthClientId=client;OAuthClientSecret=secret;OAuthAccessTokenUrl=http://127.0.0.1/token"));
+            context.SetInputItem(context.CreateItem());
+            var handler = new CountingAuthCodeHandler();
+            handler.Execute(context);
+            Assert.Equal(1, handler.TokenRequests);
+        }
+
         /// <summary>A self-signed certificate (made with openssl) in the folder: cert.pem, and the proxy's key in proxy.pfx.</summary>
         internal static X509Certificate2 Certificate(string folder)
         {
