@@ -84,8 +84,7 @@ namespace cos210O
                 }
                 catch (Exception ex1)
                 {
-                    throw RUj.E("SharePoint Exception", "Connection set property error, Property: {0} , Value: {1}", "_persist_authcookie",
-                        authCookie);
+                    throw RUj.E("SharePoint Exception", "Connection set property error, Property: {0}", "_persist_authcookie");
                 }
                 string expiration = GetExpiration(conn.GetConnectionProperty("_persist_expires"));
                 try
