@@ -86,7 +86,7 @@ namespace cos210O
                 {
                     throw RUj.E("SharePoint Exception", "Connection set property error, Property: {0}", "_persist_authcookie");
                 }
-                string expiration = GetExpiration(conn.GetConnectionProperty("_persist_expires"));
+                string expiration = GetExpiration(null);
                 try
                 {
                     request.RF("expires", expiration);

@@ -29,6 +29,18 @@ namespace BackEnd.Tests.cos210O {
     }
 
     [Fact]
+    public void CookieSignIn_TenMinutesBeforeItsExpiry_SignsInOnceMoreAndMovesTheExpiryOn() {
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        conn.TestConnection();
+        int signIns = f.Server.Requests.Count(r => r.Contains("_forms/default.aspx"));
+        ((ProjectDataConnectionBase)conn.DataConnection).SetConnectionProperty("_persist_expires", (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 60000 + 10).ToString());
+        conn.TestConnection();
+        conn.TestConnection();
+        Assert.Equal(signIns + 1, f.Server.Requests.Count(r => r.Contains("_forms/default.aspx")));
+      }
+    }
+
+    [Fact]
     public void OpenWithOAuthToken_TestConnection() {
       using (MicrosoftProjectConnection conn = f.Open("URL=" + f.Server.Url + ";AuthScheme=OAuth;OAuthAccessToken=" + f.Server.AccessToken)) {
         conn.TestConnection();
