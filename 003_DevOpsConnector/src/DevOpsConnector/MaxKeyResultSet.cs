@@ -117,6 +117,9 @@ namespace DevOpsConnector {
 		/// <returns>the count of the columns</returns>
 		public int GetColumnCount() {
 			int columnNum = result.GetColumnCount();
+			if (isMemory) {
+				columnNum--;
+			}
 			return columnNum;
 		}
 
