@@ -42,7 +42,7 @@ namespace DevOpsConnector
 			}
 			if (!StringUtil.QL(tID))
 			{
-				AzureTenant = dcr.GetConnectionProperty("AzureADTenant");
+				AzureTenant = tID;
 			}
 
 			GrantType = StringUtil.yG(dcn.Dz("OAuthGrantType"), dcr.GetConnectionProperty("OAuthGrantType"));

@@ -85,6 +85,15 @@ namespace BackEnd.Tests.DevOpsConnector
             }
         }
 
+        /// <summary>The tenant of the AzureTenant setting is the handlers' tenant when AzureADTenant is left empty.</summary>
+        [Fact]
+        public void TheAzureTenantSettingIsKeptWhenTheFallbackIsEmpty()
+        {
+            var handler = new OAuthHandlerBase { dcr = DevOpsStart.Open("Organization=org;AuthScheme=OAuth;AzureTenant=contoso"), dcn = new MutableRow() };
+            handler.LoadSettings();
+            Assert.Equal("contoso", handler.AzureTenant);
+        }
+
         /// <summary>A self-signed certificate (made with openssl) in the folder: cert.pem, and the proxy's key in proxy.pfx.</summary>
         internal static X509Certificate2 Certificate(string folder)
         {
