@@ -28,6 +28,10 @@ namespace DevOpsConnector
 				string right = this.BuildCondition(condition.GetRight(), invert);
 
 				SqlLogicalOperator Op = condition.GetLogicOp();
+				if (invert && Op != SqlLogicalOperator.Unknown)
+				{
+					Op = Op == SqlLogicalOperator.And ? SqlLogicalOperator.Or : SqlLogicalOperator.And;
+				}
 
 				if (Op == SqlLogicalOperator.And)
 				{

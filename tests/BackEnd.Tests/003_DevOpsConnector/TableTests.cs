@@ -242,5 +242,24 @@ namespace BackEnd.Tests.DevOpsConnector
                 Assert.Equal(new[] { "Id\tTitle", "102\tbug102" }, Run(session.ConnectionString(), "SELECT Id, Title FROM WorkItems WHERE Id = 102"));
             }
         }
+
+        /// <summary>The filter builder with each comparison written as it gives it: the column, the (inverted) operator, 1.</summary>
+        private sealed class PlainCriteria : WhereClauseBuilder
+        {
+            protected internal override EvdeFen.Sql.SqlTextBuilder BuildCriteria(EvdeFen.Sql.SqlCriteria criteria, bool invert)
+            {
+                return new EvdeFen.Sql.SqlTextBuilder().Append(criteria.GetResolvedLeftName() + " " + GetOperatorText(criteria.GetOperator(), invert) + " 1");
+            }
+        }
+
+        [Fact]
+        public void ANegatedAndOrOrFiltersByTheOtherOperatorBetweenTheInvertedConditions()
+        {
+            var a = new EvdeFen.Sql.SqlCriteria(new EvdeFen.Sql.SqlGeneralColumn("a"), EvdeFen.Sql.ComparisonType.EQUAL, null);
+            var b = new EvdeFen.Sql.SqlCriteria(new EvdeFen.Sql.SqlGeneralColumn("b"), EvdeFen.Sql.ComparisonType.EQUAL, null);
+            var builder = new PlainCriteria();
+            Assert.Equal("(a <> 1 OR b <> 1)", builder.BuildCondition(new EvdeFen.Sql.SqlConditionNot(new EvdeFen.Sql.SqlCondition(a, EvdeFen.Sql.SqlLogicalOperator.And, b)), false));
+            Assert.Equal("(a <> 1 AND b <> 1)", builder.BuildCondition(new EvdeFen.Sql.SqlConditionNot(new EvdeFen.Sql.SqlCondition(a, EvdeFen.Sql.SqlLogicalOperator.Or, b)), false));
+        }
     }
 }
