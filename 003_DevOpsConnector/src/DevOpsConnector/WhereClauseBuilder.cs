@@ -70,7 +70,7 @@ namespace DevOpsConnector
 			}
 			else if (criExpr is SqlConditionNot)
 			{
-				string COND = this.BuildCondition(((SqlConditionNot) criExpr).GetCondition(), true);
+				string COND = this.BuildCondition(((SqlConditionNot) criExpr).GetCondition(), !invert);
 
 				if (COND != null)
 				{

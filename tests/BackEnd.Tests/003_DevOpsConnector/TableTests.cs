@@ -260,6 +260,8 @@ namespace BackEnd.Tests.DevOpsConnector
             var builder = new PlainCriteria();
             Assert.Equal("(a <> 1 OR b <> 1)", builder.BuildCondition(new EvdeFen.Sql.SqlConditionNot(new EvdeFen.Sql.SqlCondition(a, EvdeFen.Sql.SqlLogicalOperator.And, b)), false));
             Assert.Equal("(a <> 1 AND b <> 1)", builder.BuildCondition(new EvdeFen.Sql.SqlConditionNot(new EvdeFen.Sql.SqlCondition(a, EvdeFen.Sql.SqlLogicalOperator.Or, b)), false));
+            // A NOT inside the negated condition turns its comparison back.
+            Assert.Equal("(a <> 1 OR b = 1)", builder.BuildCondition(new EvdeFen.Sql.SqlConditionNot(new EvdeFen.Sql.SqlCondition(a, EvdeFen.Sql.SqlLogicalOperator.And, new EvdeFen.Sql.SqlConditionNot(b))), false));
         }
     }
 }
