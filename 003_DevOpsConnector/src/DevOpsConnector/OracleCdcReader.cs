@@ -378,7 +378,7 @@ namespace DevOpsConnector
 
             buffer.Append("DBMS_LOGMNR.START_LOGMNR(OPTIONS => ");
             buffer.Append(dictFromOnlineCatalog + committedDataOnly);
-            buffer.Append(")").Append(start_scn).Append(");");
+            buffer.Append(", STARTSCN => ").Append(start_scn).Append(");");
 
             buffer.Append("END;");
             try
