@@ -28,6 +28,10 @@ namespace DevOpsConnector
 				string right = this.BuildCondition(condition.GetRight(), invert);
 
 				SqlLogicalOperator Op = condition.GetLogicOp();
+				if (invert && Op != SqlLogicalOperator.Unknown)
+				{
+					Op = Op == SqlLogicalOperator.And ? SqlLogicalOperator.Or : SqlLogicalOperator.And;
+				}
 
 				if (Op == SqlLogicalOperator.And)
 				{
@@ -66,7 +70,7 @@ namespace DevOpsConnector
 			}
 			else if (criExpr is SqlConditionNot)
 			{
-				string COND = this.BuildCondition(((SqlConditionNot) criExpr).GetCondition(), true);
+				string COND = this.BuildCondition(((SqlConditionNot) criExpr).GetCondition(), !invert);
 
 				if (COND != null)
 				{
