@@ -731,13 +731,13 @@ namespace ProviderMetadata {
 				if (type.ToLower().Equals("multiline") || type.ToLower().Equals("multi-line")) {
 					builder.sK("      <textarea cols=\"40\" rows=\"8\" name=\"").sK(name);
 					builder.sK("\" id=\"").sK(id).sK("\">");
-					builder.sK(value);
+					builder.sK(ODataTools.g(value));
 					builder.sK("</textarea>\n");
 				} else {
 					builder.sK("<input type=\"").sK(type);
 					builder.sK("\" name=\"").sK(name);
 					builder.sK("\" id=\"").sK(id);
-					builder.sK("\" value=\"").sK(value).sK("\" />\n");
+					builder.sK("\" value=\"").sK(ODataTools.g(value)).sK("\" />\n");
 				}
 			}
 			builder.sK("<p>").sK(ODataTools.g(description)).sK("</p>\n");
