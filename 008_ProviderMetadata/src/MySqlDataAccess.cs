@@ -1637,13 +1637,14 @@ namespace ProviderMetadata
 				throw new Exception("No database selected");
 			}
 			string identifier = name;
-			// A name already wrapped in backticks, and longer than one character, is used as is.
-			// Otherwise inner backticks are doubled and the name is wrapped, so my`db becomes
-			// `my``db`, and a lone "`" is wrapped too.
-			if (!(name.Length > 1 && name.StartsWith("`") && name.EndsWith("`")))
+			// A name already wrapped in backticks, and longer than one character, is unwrapped and
+			// its doubled backticks undone. Then inner backticks are doubled and the name is wrapped,
+			// so my`db and `my``db` both become `my``db`, and a lone "`" is wrapped too.
+			if (name.Length > 1 && name.StartsWith("`") && name.EndsWith("`"))
 			{
-				identifier = "`" + name.Replace("`", "``") + "`";
+				identifier = name.Substring(1, name.Length - 2).Replace("``", "`");
 			}
+			identifier = "`" + identifier.Replace("`", "``") + "`";
 			DataStatement dataStatement = new DataStatement("USE " + identifier, 1, this.Connection);
 			MySqlResultSet resultSet = null;
 			try

@@ -33,5 +33,27 @@ namespace BackEnd.Tests.ProviderMetadata
             Assert.Contains("Access denied", error.Message);
             Assert.False(session.P());
         }
+
+        /// <summary>
+        /// A database name in backticks is one name to ChangeCatalog, whatever backticks it
+        /// holds: the server refuses that whole name.
+        /// </summary>
+        [Fact]
+        public void ChangeCatalogTakesAQuotedNameWhole()
+        {
+            NativeSession session = MariaDbFixture.Session(MariaDbFixture.Password);
+            session.Open();
+            try
+            {
+                IRelationalDataAccess access = (IRelationalDataAccess)session.GetDataAccess();
+                access.ChangeCatalog("`" + MariaDbFixture.Database + "`");
+                Exception error = Assert.ThrowsAny<Exception>(() => access.ChangeCatalog("`" + MariaDbFixture.Database + "`x`"));
+                Assert.Contains("database '" + MariaDbFixture.Database + "`x'", error.Message);
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
     }
 }
