@@ -485,7 +485,7 @@ namespace SharePointConnector
 			public void CreateDirectory()
 			{
 				request.Method = "PUT";
-				request.Headers["x-amz-acl"] = "public-read";
+				request.Headers["x-amz-acl"] = "private";
 				request.ContentLength = 0L;
 				Send();
 			}
