@@ -2,6 +2,7 @@ using System;
 using System.Data.Common;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using EvdeFen.Sql;
 using SalesforceConnector;
@@ -2223,6 +2224,8 @@ namespace SalesforceConnector
                                 throw new ApiException("SFSQL", "The IN and NOT IN operators are supported with only string and number columns.");
                             }
                             builder.du(StringUtil.GetBoolean(value, false) ? "true" : "false");
+                        } else if (valueType.EndsWith("int") && !isList && !decimal.TryParse(value, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out _)) {
+                            builder.du(QuoteValue(value, condition.GetOperator()));
                         } else {
                             builder.du(value);
                         }

@@ -89,6 +89,18 @@ namespace BackEnd.Tests.Salesforce
         }
 
         [Fact]
+        public void AnIntegerConditionSendsANumberAsItIsAndOtherTextQuoted()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                Assert.Equal(1, SalesforceFixture.Query(connection, "SELECT Name FROM Account WHERE NumberOfEmployees = @n", "n", "45").Rows.Count);
+                Assert.Contains("NumberOfEmployees = 45", f.Service.Queries.Last());
+                Assert.Equal(0, SalesforceFixture.Query(connection, "SELECT Name FROM Account WHERE NumberOfEmployees = @n", "n", "O'Brien").Rows.Count);
+                Assert.Contains("NumberOfEmployees = 'O\\'Brien'", f.Service.Queries.Last());
+            }
+        }
+
+        [Fact]
         public void AConditionTheServiceCannotFilterIsAppliedToTheRowsRead()
         {
             f.Service.Seed("Account", "Name", "Hooli", "Industry", "Energy", "Description", "search engine");
