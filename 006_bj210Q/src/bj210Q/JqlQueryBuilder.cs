@@ -683,7 +683,7 @@ namespace bj210Q
 				char c = chars[i];
 				if (c == '+')
 				{
-					sb.BT("\\u004f");
+					sb.BT("\\u002b");
 				}
 				else if (c == '-')
 				{

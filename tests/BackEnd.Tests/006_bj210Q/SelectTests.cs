@@ -50,6 +50,18 @@ namespace BackEnd.Tests.bj210Q {
         }
 
         [Fact]
+        public void ALikeValueKeepsItsPlusSign() {
+            using (var site = new JiraStandIn()) {
+                var session = new JiraSession(JiraSession.Basic(site));
+
+                new SelectOperation().RunStep(session.Statement("Issues", "SELECT Key FROM Issues WHERE Summary LIKE '%C+%'"));
+
+                // The JQL gives the plus sign by its code.
+                Assert.Contains("\"C\\u002b*\"", System.Uri.UnescapeDataString(site.Requests.Last(r => r.Contains("/search"))));
+            }
+        }
+
+        [Fact]
         public void CommentsAreReadFromEachIssueWithTheIssuesFields() {
             using (var site = new JiraStandIn()) {
                 var first = site.AddIssue("PRJ", "one");
