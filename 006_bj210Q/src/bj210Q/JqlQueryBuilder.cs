@@ -687,7 +687,7 @@ namespace bj210Q
 				}
 				else if (c == '-')
 				{
-					sb.BT("\\u00ad");
+					sb.BT("\\u002d");
 				}
 				else if (c == '&')
 				{
@@ -711,7 +711,7 @@ namespace bj210Q
 				}
 				else if (c == '}')
 				{
-					sb.BT("\\u0079");
+					sb.BT("\\u007d");
 				}
 				else if (c == '[')
 				{
@@ -739,7 +739,7 @@ namespace bj210Q
 				}
 				else if (c == '"')
 				{
-					sb.BT("\\u005c");
+					sb.BT("\\u0022");
 				}
 				else if (c == '/')
 				{

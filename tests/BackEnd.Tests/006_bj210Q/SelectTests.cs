@@ -50,14 +50,17 @@ namespace BackEnd.Tests.bj210Q {
         }
 
         [Fact]
-        public void ALikeValueKeepsItsPlusSign() {
+        public void ALikeValueKeepsItsSigns() {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
 
                 new SelectOperation().RunStep(session.Statement("Issues", "SELECT Key FROM Issues WHERE Summary LIKE '%C+%'"));
+                new SelectOperation().RunStep(session.Statement("Issues", "SELECT Key FROM Issues WHERE Summary LIKE 'a-b}\"c'"));
 
-                // The JQL gives the plus sign by its code.
-                Assert.Contains("\"C\\u002b*\"", System.Uri.UnescapeDataString(site.Requests.Last(r => r.Contains("/search"))));
+                // The JQL gives each sign by its own code.
+                var searches = site.Requests.Where(r => r.Contains("/search")).Select(System.Uri.UnescapeDataString).ToList();
+                Assert.Contains("\"C\\u002b*\"", searches[0]);
+                Assert.Contains("\"a\\u002db\\u007d\\u0022c*\"", searches[1]);
             }
         }
 
