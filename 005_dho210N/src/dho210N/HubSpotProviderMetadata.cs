@@ -263,7 +263,7 @@ ByteCollector stream=new ByteCollector();
 try{stream.Write(ax.kY("------WebKitFormBoundaryrMEjIeGw54BEZCXncec1644ffcdf47ffbb51a537926680ea\r\n"+"Content-Disposition: form-data; name=\"file\"; filename=\""+fileName+"\"\r\n"+"Content-Type: application/octet-stream\r\n\r\n"));
 stream.Write(content);
 stream.Write(ax.kY(sb.ToString()));
-stream.Write(ax.kY(""));}
+stream.Write(ax.kY("\r\n------WebKitFormBoundaryrMEjIeGw54BEZCXncec1644ffcdf47ffbb51a537926680ea--\r\n"));}
 catch(System.IO.IOException ex){throw new VC("500",ax.kc(ex));}
 return stream.ToArray();}
 private void AppendFormField(TextBuilder sb,string key,string value){if(ax.LZ(value))return;

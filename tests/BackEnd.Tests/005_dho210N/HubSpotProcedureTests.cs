@@ -1,6 +1,8 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
+using System.Security.Cryptography.X509Certificates;
 using Xunit;
 
 namespace BackEnd.Tests.dho210N
@@ -241,6 +243,33 @@ namespace BackEnd.Tests.dho210N
                 Assert.Equal("hello hubspot", file["content"]);
                 Assert.Equal("PRIVATE", file["access"]);
                 Assert.ThrowsAny<Exception>(() => _f.Query(connection, "EXECUTE UploadFile FileName = 'x.txt', EncodedFileData = @data", "data", data));
+            }
+        }
+
+        [Fact]
+        public void UploadFileClosesTheMultipartBody()
+        {
+            using (var keeper = new BodyKeeper(_f.CertificateFile))
+            using (var connection = _f.OpenBehindLicence("APIKey=k;ProxyServer=127.0.0.1;ProxyPort=" + keeper.Port + ";SSLServerCert=" + _f.CertificateFile))
+            {
+                _f.Query(connection, "EXECUTE UploadFile FileName = 'hello.txt', EncodedFileData = 'aGk=', Access = 'PRIVATE', Overwrite = 'false'");
+                Assert.EndsWith("\r\n--" + keeper.ContentType.Split('=')[1] + "--\r\n", keeper.Body);
+            }
+        }
+
+        /// <summary>The HubSpot host, with the fixture's certificate, that keeps the last body sent to it and answers with a file.</summary>
+        private sealed class BodyKeeper : Stubs.Tls.TlsEndingProxy
+        {
+            public string Body, ContentType;
+
+            public BodyKeeper(string certificateFile)
+                : base(new X509Certificate2(Path.Combine(Path.GetDirectoryName(certificateFile), "server.pfx"), "pw")) { }
+
+            protected override Reply Answer(Request request)
+            {
+                Body = System.Text.Encoding.UTF8.GetString(request.Body);
+                request.Headers.TryGetValue("Content-Type", out ContentType);
+                return new Reply(200, "application/json", "{\"objects\":[{\"id\":1}]}");
             }
         }
     }
