@@ -682,7 +682,7 @@ public void  ProcessRow(FPF outer){
 				if(this.isBreakDownDate){
 					row.Set("breakdowndate",breakdownValue);
 				}
-				row.Set("FirstDrilldown",paramMap.Get(""));
+				row.Set("FirstDrilldown",paramMap.Get("firstdrilldown"));
 				row.Set("SecondDrilldown",paramMap.Get("seconddrilldown"));
 			}
 			ApplyAllProperties();
