@@ -271,7 +271,7 @@ sb.va("\r\n------WebKitFormBoundaryrMEjIeGw54BEZCXncec1644ffcdf47ffbb51a53792668
 sb.va(value);}
 private string BuildOptions(HubSpotOperationContext dB){Lt options=new Lt();options.g(true);
 options.L("/json/access",dB.GetInput("access"));
-options.L("/json/overwrite",dB.GetInput("overwrite").ToLower());
+options.L("/json/overwrite",dB.GetInput("overwrite").Le());
 if(!ax.LZ(dB.GetInput("timetolive")))options.L("/json/ttl",dB.GetInput("timetolive"));
 if(!ax.LZ(dB.GetInput("duplicatevalidationstrategy")))options.L("/json/duplicateValidationStrategy",dB.GetInput("duplicatevalidationstrategy"));
 if(!ax.LZ(dB.GetInput("duplicatevalidationscope")))options.L("/json/duplicateValidationScope",dB.GetInput("duplicatevalidationscope"));

@@ -243,6 +243,8 @@ namespace BackEnd.Tests.dho210N
                 Assert.Equal("hello hubspot", file["content"]);
                 Assert.Equal("PRIVATE", file["access"]);
                 Assert.ThrowsAny<Exception>(() => _f.Query(connection, "EXECUTE UploadFile FileName = 'x.txt', EncodedFileData = @data", "data", data));
+                // Overwrite may be left out.
+                Assert.Equal("True", _f.Query(connection, "EXECUTE UploadFile FileName = 'y.txt', EncodedFileData = @data, Access = 'PRIVATE'", "data", data).Rows[0]["Success"]);
             }
         }
 
