@@ -103,7 +103,7 @@ namespace ProviderMetadata
             }
 			else {
 				proxyClient = ProxyClient.v.n();
-				proxyClient.fL(((ExtendedConnection)mConnection).z().P());
+				proxyClient.fL(ProxyClient.v.P());
 			}
             
 			Configure(aServer, aPort, dbName, aUserID, pwd, useSsh, anSshClientCert, anSshClientCertType, anSshClientCertPassword, anSshPassword, anSshUser, value);

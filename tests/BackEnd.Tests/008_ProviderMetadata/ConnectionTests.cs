@@ -24,6 +24,32 @@ namespace BackEnd.Tests.ProviderMetadata
             Assert.False(session.P());
         }
 
+        /// <summary>
+        /// The data access opens over an engine connection that is not the extended one too:
+        /// its connection then converts values with a proxy client of its own.
+        /// </summary>
+        [Fact]
+        public void OpenOverAPlainEngineConnection()
+        {
+            ArgumentDictionary settings = new ArgumentDictionary();
+            settings.S("server", MariaDbFixture.Host);
+            settings.S("port", MariaDbFixture.Port);
+            settings.S("user", MariaDbFixture.User);
+            settings.S("password", MariaDbFixture.Password);
+            settings.S("database", MariaDbFixture.Database);
+            MySqlDataAccess access = new MySqlDataAccess(new ConnectionProxy(settings, null));
+            access.Connect();
+            try
+            {
+                access.TestConnection();
+                Assert.NotNull(access.Connection.GetProxyClient());
+            }
+            finally
+            {
+                access.Disconnect();
+            }
+        }
+
         [Fact]
         public void WrongPasswordReportsTheServerError()
         {
