@@ -608,8 +608,9 @@ namespace ProviderMetadata {
 			String infoUrl = EncodeValues(item.GetNode("rsb:infourl",true));
 			if (!ODataTools.F(infoUrl)) {
 				page.sK("        <h3 class=\"ui-li-heading\"><a href=\"").sK(infoUrl).sK("\" rel=\"external\">").sK(title).sK("</a>");
+			} else {
+				page.sK("        <h3 class=\"ui-li-heading\"><a href=\"#").sK(itemId).sK("\">").sK(title).sK("</a>");
 			}
-			page.sK("        <h3 class=\"ui-li-heading\"><a href=\"#").sK(itemId).sK("\">").sK(title).sK("</a>");
 
 			String shortDescription = EncodeValues(item.GetNode("phone:shortdesc",true));
 			if (!ODataTools.F(shortDescription)) {
