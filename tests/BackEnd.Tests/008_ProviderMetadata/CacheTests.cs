@@ -287,6 +287,31 @@ namespace BackEnd.Tests.ProviderMetadata
             }
         }
 
+        /// <summary>
+        /// The cache database's access reads the foreign keys of a table.
+        /// </summary>
+        [Fact]
+        public void CacheAccessReadsForeignKeys()
+        {
+            Postgres("CREATE TABLE notes (body VARCHAR(40) PRIMARY KEY); CREATE TABLE stock (id INT PRIMARY KEY, note VARCHAR(40) REFERENCES notes (body));");
+            NativeSession session = MariaDbFixture.Session(MariaDbFixture.Password);
+            session.SetConnectionProperty("CacheProvider", "Npgsql");
+            session.SetConnectionProperty("CacheConnection", CacheConnection(CacheDatabase));
+            RealDbDataAccess access = (RealDbDataAccess)session.CreateCacheDataAccess();
+            try
+            {
+                access.Connect();
+                EvdeFen.Sql.ForeignKeyInfo key = Assert.Single(access.GetForeignKeys(null, "public", "stock", 0));
+                Assert.Equal("note", key.GetFkColumnName());
+                Assert.Equal("notes", key.GetPkTableName());
+                Assert.Equal("body", key.GetPkColumnName());
+            }
+            finally
+            {
+                access.Disconnect();
+            }
+        }
+
         [Fact]
         public void CacheWithoutAProviderSaysWhichPropertyToSet()
         {
