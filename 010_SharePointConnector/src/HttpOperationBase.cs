@@ -689,12 +689,12 @@ namespace SharePointConnector
 				{
 					if (!rResults.Get("resultcodexpath").Get(0).ToLower().Equals(pContext.GetInput("resultsuccesscode").ToLower()))
 					{
-						throw new RSBException("JSONGetOps", rResults.Get("").Get(0));
+						throw new RSBException("JSONGetOps", rResults.Get("errormsgxpath").Get(0));
 					}
 				}
 				else if (rResults.ContainsKey("errormsgxpath"))
 				{
-					throw new RSBException("JSONGetOps", rResults.Get("").Get(0));
+					throw new RSBException("JSONGetOps", rResults.Get("errormsgxpath").Get(0));
 				}
 			}
 		}
