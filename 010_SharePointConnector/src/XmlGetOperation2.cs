@@ -61,10 +61,10 @@ namespace SharePointConnector {
       var results = this.G.p();
       if (results.ContainsKey("resultcodexpath")) {
         if (!results.X("resultcodexpath").s(0).ToLower().Equals(ctxt.GetInput("resultsuccesscode").ToLower())) {
-          throw new RSSBus.RSBException("XMLGetOps", results.X("").s(0));
+          throw new RSSBus.RSBException("XMLGetOps", results.X("errormsgxpath").s(0));
         }
       } else if (results.ContainsKey("errormsgxpath")) {
-        throw new RSSBus.RSBException("XMLGetOps", results.X("").s(0));
+        throw new RSSBus.RSBException("XMLGetOps", results.X("errormsgxpath").s(0));
       }
       if (ColumnNames != null) {
         popTypes(ctxt);
