@@ -61,7 +61,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 			  Consumer.dQ(StringUtil.ToBool(rssbContext.GetInput("pushrepeatelementorder"), false));
 			  Consumer.dX(StringUtil.ToBool(rssbContext.GetInput("pushrowifmissingsubrepeat"), true));
 			  HeaderMap elementMapping = new HeaderMap();
-			  flag = !((rssbContext.GetInputCount("elementmappath") == rssbContext.GetInputCount("elementmapname")));
+			  flag = !((rssbContext.GetInputCount("elementmappath") != rssbContext.GetInputCount("elementmapname")));
 			  if (!(flag)) {
 				  throw new RSBException("XMLGetOps", "You must specify an elementmappath for each elementmapname, and vice versa.");
 			  }
@@ -71,7 +71,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 				  elementMapping.D((object)rssbContext.GetInput("elementmappath", i), (object)rssbContext.GetInput("elementmapname", i));
 			  }
 			  HeaderMap elementArrayMapping = new HeaderMap();
-			  flag = !((rssbContext.GetInputCount("elementarraymappath") == rssbContext.GetInputCount("elementarraymapname")));
+			  flag = !((rssbContext.GetInputCount("elementarraymappath") != rssbContext.GetInputCount("elementarraymapname")));
 			  if (!(flag)) {
 				  throw new RSBException("XMLGetOps", "You must specify an elementarraymappath for each elementarraymapname, and vice versa.");
 			  }
@@ -82,7 +82,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 			  }
 			  Consumer.z(elementArrayMapping);
 			  AggregatePaths = new HeaderMap();
-			  flag = !((rssbContext.GetInputCount("aggregatepath") == rssbContext.GetInputCount("aggregatename")));
+			  flag = !((rssbContext.GetInputCount("aggregatepath") != rssbContext.GetInputCount("aggregatename")));
 			  if (!(flag)) {
 				  throw new RSBException("XMLGetOps", "You must specify an aggregatepath for each aggregatename, and vice versa.");
 			  }
@@ -94,7 +94,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 			  Consumer.dc(AggregatePaths);
 			  Consumer.dK(StringUtil.IfEmpty(rssbContext.GetInput("aggregateformat"), DatabaseWriter.M));
 			  HeaderMap delimitedCollection = new HeaderMap();
-			  flag = !((rssbContext.GetInputCount("delimitedpath") == rssbContext.GetInputCount("delimitedname")));
+			  flag = !((rssbContext.GetInputCount("delimitedpath") != rssbContext.GetInputCount("delimitedname")));
 			  if (!(flag)) {
 				  throw new RSBException("XMLGetOps", "You must specify a delimitedpath for each delimitedname, and vice versa.");
 			  }
@@ -106,7 +106,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 			  Consumer.dd(delimitedCollection);
 			  Consumer.dY(StringUtil.IfEmpty(rssbContext.GetInput("fielddelimiter"), ","));
 			  SplitAggregateMap = new StringMap<string, string>();
-			  flag = !((rssbContext.GetInputCount("splitaggregatepath") == rssbContext.GetInputCount("splitaggregatename")));
+			  flag = !((rssbContext.GetInputCount("splitaggregatepath") != rssbContext.GetInputCount("splitaggregatename")));
 			  if (!(flag)) {
 				  throw new RSBException("XMLGetOps", "You must specify a splitaggregatepath for each splitaggregatename, and vice versa.");
 			  }
