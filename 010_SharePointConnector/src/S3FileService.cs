@@ -137,6 +137,7 @@ namespace SharePointConnector
 						outputStream.Write(buffer, 0, len);
 				}
 			}
+			Delete(sSrcPath);
         }
 
         /// <summary>
