@@ -137,9 +137,9 @@ namespace SharePointDataProvider
 				
 				
 			} else {
-				string authscheme = ar.GetValue(@"");
+				string authscheme = conn.GetConnectionProperty("authscheme");
 
-				bool isOauth = StringHelper.qh(new string[] { @"OAUTH", @"AzureAD" }, @"OAUTH");
+				bool isOauth = StringHelper.qh(new string[] { @"OAUTH", @"AzureAD" }, authscheme);
 				bool isOauthJwt = StringHelper.EqualsIgnoreCase(authscheme, @"OAUTHJWT");
 				bool isAzureSP = StringHelper.EqualsIgnoreCase(authscheme, @"AzureServicePrincipal");
 

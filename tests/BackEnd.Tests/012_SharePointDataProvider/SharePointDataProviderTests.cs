@@ -340,6 +340,25 @@ namespace BackEnd.Tests.SharePointDataProvider
         }
 
         [Fact]
+        public void OnlineRestConnectionTakesOnlyTheOAuthSchemes()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                string online = "URL=" + site.Url + ";Schema=REST;SharePointEdition=SharePoint Online;OAuthClientId=app1;AzureTenant=contoso";
+                ConnectionInfo oauth = new SharePointConnection(online + ";AuthScheme=OAuth").CreateDataConnection();
+                Assert.StartsWith("https://login.microsoftonline.com/contoso/oauth2/v2.0/authorize?client_id=app1", Run(oauth, "GETOAUTHAUTHORIZATIONURL.RSB", "CallbackUrl", "http://127.0.0.1/cb").GetAttr("URL"));
+
+                ConnectionInfo ntlm = new SharePointConnection(online + ";AuthScheme=NTLM").CreateDataConnection();
+                global::SharePointDataProvider.ConnectorException refused = Assert.Throws<global::SharePointDataProvider.ConnectorException>(() => Run(ntlm, "GETOAUTHAUTHORIZATIONURL.RSB", "CallbackUrl", "http://127.0.0.1/cb"));
+                Assert.Contains("AuthScheme should be set to OAuth", refused.Message);
+
+                ConnectionInfo principal = new SharePointConnection(online + ";AuthScheme=AzureServicePrincipal;OAuthGrantType=CLIENT").CreateDataConnection();
+                refused = Assert.Throws<global::SharePointDataProvider.ConnectorException>(() => Run(principal, "GETOAUTHAUTHORIZATIONURL.RSB", "CallbackUrl", "http://127.0.0.1/cb"));
+                Assert.Contains("OAuthJWTCert", refused.Message);
+            }
+        }
+
+        [Fact]
         public void ExecGetAdminConsentUrlWithoutAScopeAsksForAllSitesManage()
         {
             // The connection's Scope keeps its default (NONE): the script's own default applies.
