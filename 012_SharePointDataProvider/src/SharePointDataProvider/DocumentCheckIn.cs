@@ -12,7 +12,7 @@ namespace SharePointDataProvider
 			string url = requestObject.GetInputValue("Url");
 			string relativeUrl = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.GetInputValue("RelativeUrl"), "'", "''")), "+", "%20"); 
 			string docName = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.GetInputValue("DocumentName"), "'", "''")), "+", "%20");
-			string comment = StringHelper.Replace(requestObject.GetInputValue("Comment"), "'", "''");
+			string comment = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.GetInputValue("Comment"), "'", "''")), "+", "%20");
 
 			this.urlTemplate = StringHelper.Format(this.urlTemplate, url, relativeUrl, docName, comment);
 			HttpRequest httpReq = new HttpRequest(requestObject.mx());

@@ -254,6 +254,20 @@ namespace BackEnd.Tests.SharePointDataProvider
         }
 
         [Fact]
+        public void CheckInKeepsACommentWithAHash()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddFile("/Shared Documents/report.txt", "v1");
+                ConnectionInfo connection = RestConnection(site);
+                Run(connection, "CHECKOUTDOCUMENT.RSB", "RelativeURL", "Shared Documents", "DocumentName", "report.txt");
+
+                Assert.Equal("Success", Run(connection, "CHECKINDOCUMENT.RSB", "RelativeURL", "Shared Documents", "DocumentName", "report.txt", "Comment", "Fixes #12").GetAttr("Status"));
+                Assert.Equal("Fixes #12", site.CheckInComment("/Shared Documents/report.txt"));
+            }
+        }
+
+        [Fact]
         public void CreateFolderReturnsItsId()
         {
             using (SharePointStandIn site = new SharePointStandIn())
