@@ -254,6 +254,20 @@ namespace BackEnd.Tests.SharePointDataProvider
         }
 
         [Fact]
+        public void CheckInKeepsACommentWithAHash()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddFile("/Shared Documents/report.txt", "v1");
+                ConnectionInfo connection = RestConnection(site);
+                Run(connection, "CHECKOUTDOCUMENT.RSB", "RelativeURL", "Shared Documents", "DocumentName", "report.txt");
+
+                Assert.Equal("Success", Run(connection, "CHECKINDOCUMENT.RSB", "RelativeURL", "Shared Documents", "DocumentName", "report.txt", "Comment", "Fixes #12").GetAttr("Status"));
+                Assert.Equal("Fixes #12", site.CheckInComment("/Shared Documents/report.txt"));
+            }
+        }
+
+        [Fact]
         public void CreateFolderReturnsItsId()
         {
             using (SharePointStandIn site = new SharePointStandIn())
@@ -336,6 +350,25 @@ namespace BackEnd.Tests.SharePointDataProvider
                 string user = Run(connection, "GETOAUTHAUTHORIZATIONURL.RSB", "CallbackUrl", "http://127.0.0.1/cb").GetAttr("URL");
                 Assert.StartsWith("https://login.microsoftonline.com/contoso/oauth2/v2.0/authorize?client_id=app1&response_type=code", user);
                 Assert.Empty(site.Requests);
+            }
+        }
+
+        [Fact]
+        public void OnlineRestConnectionTakesOnlyTheOAuthSchemes()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                string online = "URL=" + site.Url + ";Schema=REST;SharePointEdition=SharePoint Online;OAuthClientId=app1;AzureTenant=contoso";
+                ConnectionInfo oauth = new SharePointConnection(online + ";AuthScheme=OAuth").CreateDataConnection();
+                Assert.StartsWith("https://login.microsoftonline.com/contoso/oauth2/v2.0/authorize?client_id=app1", Run(oauth, "GETOAUTHAUTHORIZATIONURL.RSB", "CallbackUrl", "http://127.0.0.1/cb").GetAttr("URL"));
+
+                ConnectionInfo ntlm = new SharePointConnection(online + ";AuthScheme=NTLM").CreateDataConnection();
+                global::SharePointDataProvider.ConnectorException refused = Assert.Throws<global::SharePointDataProvider.ConnectorException>(() => Run(ntlm, "GETOAUTHAUTHORIZATIONURL.RSB", "CallbackUrl", "http://127.0.0.1/cb"));
+                Assert.Contains("AuthScheme should be set to OAuth", refused.Message);
+
+                ConnectionInfo principal = new SharePointConnection(online + ";AuthScheme=AzureServicePrincipal;OAuthGrantType=CLIENT").CreateDataConnection();
+                refused = Assert.Throws<global::SharePointDataProvider.ConnectorException>(() => Run(principal, "GETOAUTHAUTHORIZATIONURL.RSB", "CallbackUrl", "http://127.0.0.1/cb"));
+                Assert.Contains("OAuthJWTCert", refused.Message);
             }
         }
 
