@@ -643,7 +643,7 @@ namespace SalesforceConnector
 					{
 						if (q.RelationshipParts[r] == null && q.h[r] != null)
 						{
-							a.du("<ns:").du(q.FieldNames[r]).du(">").du(StringUtil.XmlEscape(FormatTimeValue(q.h[r], u, (ItemList<string>)null))).du("<").du(q.FieldNames[r]).du(">");
+							a.du("<ns:").du(q.FieldNames[r]).du(">").du(StringUtil.XmlEscape(FormatTimeValue(q.h[r], u, (ItemList<string>)null))).du("</ns:").du(q.FieldNames[r]).du(">");
 						}
 						else
 						{

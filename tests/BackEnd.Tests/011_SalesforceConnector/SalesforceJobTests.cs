@@ -122,6 +122,20 @@ namespace BackEnd.Tests.Salesforce
         }
 
         [Fact]
+        public void AnInsertFromATemporaryTableCreatesItsRows()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                DataRow2 row = new DataRow2();
+                row.SetValue("Name", "Hooli");
+                row.SetValue("Industry", "Tech");
+                ((IAuditContext)connection.DataConnection).Kd().x("Account#TEMP", row);
+                SalesforceFixture.Execute(connection, "INSERT INTO Account (Name, Industry) SELECT Name, Industry FROM [Account#TEMP]");
+            }
+            Assert.Contains(f.Service.Records("Account"), r => r["Name"] == "Hooli" && r["Industry"] == "Tech");
+        }
+
+        [Fact]
         public void CreateAlterAndDropTableGoThroughTheMetadataApi()
         {
             using (SalesforceConnection connection = f.Connect())
