@@ -23,10 +23,10 @@ internal class AttachmentDownloadCommand:ICommand,IExecutionContext {
       context.ExecuteCommand(new ContentVersionSaveCommand(),request);
     } else {
       do {
-        if (!StringUtil.IsNullOrEmpty(context.GetInput("Id"))) {
+        if (StringUtil.IsNullOrEmpty(nextPage)&&!StringUtil.IsNullOrEmpty(context.GetInput("Id"))) {
           request.SetValue("query","SELECT Name,Body FROM Attachment WHERE Id = '"+StringUtil.dL(context.GetInput("Id"))+"'");
           ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
-        } else if (!StringUtil.IsNullOrEmpty(context.GetInput("Name"))) {
+        } else if (StringUtil.IsNullOrEmpty(nextPage)&&!StringUtil.IsNullOrEmpty(context.GetInput("Name"))) {
           request.SetValue("query","SELECT Name,Body FROM Attachment WHERE Name = '"+StringUtil.dL(context.GetInput("Name"))+"' And ParentId='"+StringUtil.dL(context.GetInput("ObjectId"))+"'");
           ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
         } else if (StringUtil.IsNullOrEmpty(nextPage)) {

@@ -15,10 +15,10 @@ internal class ContentDownloadCommand:ICommand,IExecutionContext {
       localPath=context.GetInput("localpath");
     }
     do {
-      if (!StringUtil.IsNullOrEmpty(context.GetInput("Id"))) {
+      if (StringUtil.IsNullOrEmpty(nextPage)&&!StringUtil.IsNullOrEmpty(context.GetInput("Id"))) {
         request.SetValue("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE ContentDocumentId = '"+StringUtil.dL(context.GetInput("Id"))+"' AND IsLatest = true");
         ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
-      } else if (!StringUtil.IsNullOrEmpty(context.GetInput("Title"))) {
+      } else if (StringUtil.IsNullOrEmpty(nextPage)&&!StringUtil.IsNullOrEmpty(context.GetInput("Title"))) {
         request.SetValue("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE Title = '"+StringUtil.dL(context.GetInput("Title"))+"' AND IsLatest = true");
         ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
       } else if (StringUtil.IsNullOrEmpty(nextPage)) {

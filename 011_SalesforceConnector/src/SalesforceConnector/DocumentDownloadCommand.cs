@@ -16,17 +16,17 @@ internal class DocumentDownloadCommand:ICommand,IExecutionContext {
       localpath=context.GetInput("localpath");
     }
     do {
-      if (!StringUtil.IsNullOrEmpty(context.GetInput("Id"))) {
+      if (StringUtil.IsNullOrEmpty(nextPage)&&!StringUtil.IsNullOrEmpty(context.GetInput("Id"))) {
         request.SetValue("query","SELECT Name,Body FROM Document WHERE Id = '"+StringUtil.dL(context.GetInput("Id"))+"'");
         ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
-      } else if (!StringUtil.IsNullOrEmpty(context.GetInput("Name"))) {
+      } else if (StringUtil.IsNullOrEmpty(nextPage)&&!StringUtil.IsNullOrEmpty(context.GetInput("Name"))) {
         var folderClause="";
         if (!StringUtil.IsNullOrEmpty(context.GetInput("Folderid"))) {
           folderClause=" AND Folderid = '"+StringUtil.dL(context.GetInput("Folderid"))+"'";
         }
         request.SetValue("query","SELECT Name,Body FROM Document WHERE Name = '"+StringUtil.dL(context.GetInput("Name"))+"' "+folderClause);
         ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
-      } else if (!StringUtil.IsNullOrEmpty(context.GetInput("Folderid"))) {
+      } else if (StringUtil.IsNullOrEmpty(nextPage)&&!StringUtil.IsNullOrEmpty(context.GetInput("Folderid"))) {
         request.SetValue("query","SELECT Name,Body FROM Document WHERE Folderid = '"+StringUtil.dL(context.GetInput("Folderid"))+"'");
         ((IRequestExecutor)context).Execute(new QueryRequestHandler(),request,this);
       } else if (StringUtil.IsNullOrEmpty(nextPage)) {
