@@ -250,7 +250,7 @@ namespace SalesforceConnector {
         {
           headers = headers
               + "<AllOrNoneHeader><allOrNone>"
-              + StringUtil.GetBoolean(context.GetInput("AllOrNone"), false) + "</allOrNone></AllOrNoneHeader>";
+              + StringUtil.GetBoolean(context.GetInput("AllOrNone"), false).ToString().ToLower() + "</allOrNone></AllOrNoneHeader>";
         }
         if (!StringUtil.IsNullOrEmpty(context.GetInput("calloptionsclient")))
         {
