@@ -2161,7 +2161,7 @@ namespace SalesforceConnector
                                             if (SqlValueType.NUMBER == ((SqlValueExpression)condition.GetRight()).Evaluate().GetValueType()) {
                                                 listBuilder.du(itemValue);
                                             } else {
-                                                items.du(QuoteValue(itemValue, condition.GetOperator()));
+                                                listBuilder.du(QuoteValue(itemValue, condition.GetOperator()));
                                             }
                                         }
                                     }
