@@ -295,7 +295,7 @@ namespace SalesforceConnector {
                 string entry = batchId + ";" + batches.U(batchId);
                 builder.du(builder.x() == 0 ? jobId + "|Batches" + entry : "," + entry);
             }
-            builder.du(remainingResults);
+            builder.du(remainingResults.Length == 0 ? "" : (builder.x() == 0 ? jobId : "") + "|" + remainingResults);
             return builder.ToString();
         }
 
