@@ -128,10 +128,10 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
           return;
         }
         if (StringUtil.EqualsIgnoreCase(operation, "RefreshOAuthAccessToken")) {
-          ProviderSettings.RunTokenExchangeOperation(context, inputItem, outerCallback);
+          ProviderSettings.RunTokenRefreshOperation(context, inputItem, outerCallback);
         }
         else {
-          ProviderSettings.RunTokenRefreshOperation(context, inputItem, outerCallback);
+          ProviderSettings.RunTokenExchangeOperation(context, inputItem, outerCallback);
         }
         return;
       }

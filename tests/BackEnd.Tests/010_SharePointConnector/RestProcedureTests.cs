@@ -144,5 +144,19 @@ namespace BackEnd.Tests.SharePointConnector
                 Assert.ThrowsAny<Exception>(() => Exec(core, "EXEC RefreshOAuthAccessToken OAuthRefreshToken = @token", "token", token["OAuthRefreshToken"]));
             }
         }
+
+        [Fact]
+        public void DropboxTokenOperationsRunTheirOwnSteps()
+        {
+            // Dropbox has no service here: each of its token steps refuses under its own name.
+            var context = new RSSBus.RSBContext();
+            context.SetObject("connection", new CoreConnection("URI=dropbox://docs/people.json;OAuthClientId=client;OAuthClientSecret=secret"));
+            foreach (var step in new[] { new[] { "RefreshOAuthAccessToken", "DropboxRefreshOperation" }, new[] { "GetOAuthAccessToken", "DropboxExchangeOperation" } })
+            {
+                var input = new RSSBus.RSBItem();
+                input.SetAttr("operation", step[0]);
+                Assert.Equal(step[1], Assert.Throws<RSSBus.RSBException>(() => context.GetFeed(new ConnectOperation(), input)).Code);
+            }
+        }
     }
 }
