@@ -103,7 +103,7 @@ namespace SharePointConnector
         {
             string url = "https://" + oktaHost + "/api/v1/authn";
             AuthnResponse response = null;
-            string body = SendRequest(url, "{\"username\": \"" + user + "\",\"password\": \"" + password + "\",\"options\": {\"multiOptionalFactorEnroll\": true,\"warnBeforePasswordExpired\": true}}", "POST", config);
+            string body = SendRequest(url, "{\"username\": " + Newtonsoft.Json.JsonConvert.ToString(user) + ",\"password\": " + Newtonsoft.Json.JsonConvert.ToString(password) + ",\"options\": {\"multiOptionalFactorEnroll\": true,\"warnBeforePasswordExpired\": true}}", "POST", config);
             JsonReaderWrapper reader = new JsonReaderWrapper();
             reader.SetTrackComments(true);
             reader.SetKeyName(body);
