@@ -155,10 +155,10 @@ namespace SharePointConnector {
             } else if (Parser is JsonRowReader) {
               if (!StringUtil.IsNullOrEmpty(((JsonRowReader)Parser).LookupValue("resultcodexpath"))) {
                 if (!StringUtil.EqualsIgnoreCase(((JsonRowReader)Parser).LookupValue("resultcodexpath"), ((JsonRowReader)Parser).LookupValue("resultsuccesscode"))) {
-                  throw new RSSBus.RSBException("JSONGetOps", ((JsonRowReader)Parser).LookupValue(""));
+                  throw new RSSBus.RSBException("JSONGetOps", ((JsonRowReader)Parser).LookupValue("errormsgxpath"));
                 }
-              } else if (!StringUtil.IsNullOrEmpty(((JsonRowReader)Parser).LookupValue(""))) {
-                throw new RSSBus.RSBException("JSONGetOps", ((JsonRowReader)Parser).LookupValue(""));
+              } else if (!StringUtil.IsNullOrEmpty(((JsonRowReader)Parser).LookupValue("errormsgxpath"))) {
+                throw new RSSBus.RSBException("JSONGetOps", ((JsonRowReader)Parser).LookupValue("errormsgxpath"));
               }
             }
           }
