@@ -38,16 +38,16 @@ namespace DevOpsConnector
 		public virtual void Execute()
 		{
 			Prepare(); // Add specific info.
-			BuildColumnsJson(); // Add custom columns to the schema.
 			if (IncludeCustomFields)
 			{
-				// Add common info.
-				OpSettings.Gh(Url);
-				OpSettings.w(ResultPath);
-				OpSettings.P(this.Operation);
-
-				ApplyOpSettings(TypeRegistry, Settings, this, OpSettings);
+				BuildColumnsJson(); // Add custom columns to the schema.
 			}
+			// Add common info.
+			OpSettings.Gh(Url);
+			OpSettings.w(ResultPath);
+			OpSettings.P(this.Operation);
+
+			ApplyOpSettings(TypeRegistry, Settings, this, OpSettings);
 			GetApiVersion();
 		}
 

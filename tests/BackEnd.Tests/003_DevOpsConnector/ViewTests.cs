@@ -61,6 +61,19 @@ namespace BackEnd.Tests.DevOpsConnector
             }
         }
 
+        [Fact]
+        public void WithCustomFieldsTurnedOffAQueryViewStillListsItsColumns()
+        {
+            using (var session = new DevOpsSession())
+            {
+                session.Server.AddQuery(session.ProjectId, "Mine", new[] { "System.Id", "System.Title" }, "System.AssignedTo", "me");
+                var columns = new StringWriter();
+                DevOpsStart.Run(session.ConnectionString("ProjectId=" + session.ProjectId + ";IncludeCustomFields=false"), new[] { "schema", "Columns", "Query_Mine" }, columns);
+                Assert.Equal(new[] { "TableName\tColumnName\tDataType\tIsKey", "Query_Mine\tId\t16\tTrue", "Query_Mine\tTitle\t16\tFalse",
+                    "Query_Mine\tUrl\t16\tFalse", "Query_Mine\tProjectId\t16\tTrue" }, Lines(columns));
+            }
+        }
+
         private static void AddWorkItems(DevOpsSession session)
         {
             string[] states = { "Active", "Closed", "Active" };
