@@ -64,7 +64,7 @@ namespace DevOpsConnector
 				dcn.KU("param:resource", AzureResource);
 				if (!StringUtil.QL(AzureTenant))
 				{
-					dcn.KU("version", AzureTenant);
+					dcn.KU("tenant", AzureTenant);
 				}
 			}
 			dcn.KU("callbackurl", CallbackUrl);

@@ -112,6 +112,17 @@ namespace BackEnd.Tests.DevOpsConnector
             Assert.Equal("contoso", handler.AzureTenant);
         }
 
+        /// <summary>With an Azure resource, the tenant is handed on as the tenant and the OAuth version stays the version.</summary>
+        [Fact]
+        public void WithAResourceTheTenantIsHandedOnBesideTheOAuthVersion()
+        {
+            var handler = new OAuthHandlerBase { dcr = DevOpsStart.Open("Organization=org;AuthScheme=OAuth;OAuthVersion=2.0;AzureResource=https://resource;AzureTenant=contoso"), dcn = new MutableRow() };
+            handler.LoadSettings();
+            handler.ApplySettings();
+            Assert.Equal("2.0", handler.dcn.Dz("version"));
+            Assert.Equal("contoso", handler.dcn.Dz("tenant"));
+        }
+
         /// <summary>A self-signed certificate (made with openssl) in the folder: cert.pem, and the proxy's key in proxy.pfx.</summary>
         internal static X509Certificate2 Certificate(string folder)
         {
