@@ -123,7 +123,7 @@ namespace DevOpsConnector
 					throw new DataAccessException("300", "When connecting with Azure AD Certificate Authentication and CODE grant type, the Callback Url must be specified!");
 				}
 				doc.KU("param:redirect_uri", dataConnection.GetConnectionProperty("CallbackUrl"));
-				doc.KU("param:grant_type", "authorization_code ");
+				doc.KU("param:grant_type", "authorization_code");
 			}
 
 			string tenant = dataConnection.GetConnectionProperty(AuthSettings.J);
