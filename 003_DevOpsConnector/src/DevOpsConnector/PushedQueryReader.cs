@@ -139,6 +139,7 @@ namespace DevOpsConnector
                         table.GetTableValueFunction(), table.GetCrossApply(), null);
                     EvdeFen.Sql.IResultSet schemaResult = ExecutePushedQuery(command, unpivotedTable, columns, request, 2);
                     sourceColumns = schemaResult.GetMetadata();
+                    schemaResult.Close();
                 }
             }
 
