@@ -114,7 +114,7 @@ namespace SharePointDataProvider
           {
             sqlConditionNode = criteria.am(0);
             for (int index = 1; index < criteria.Hm(); ++index)
-              sqlConditionNode = (SqlConditionNode) new SqlCriteria((SqlExpression) sqlConditionNode, ComparisonType.EQUAL, (SqlExpression) criteria.am(index));
+              sqlConditionNode = (SqlConditionNode) new SqlCondition(sqlConditionNode, SqlLogicalOperator.And, (SqlConditionNode) criteria.am(index));
           }
           partitionTables.Add(sqlTable1);
           joinConditions.Add(sqlConditionNode);
