@@ -127,11 +127,10 @@ namespace DevOpsConnector
                         {
                             condition = criteria.ItemAt(0);
                             // Folds the criteria into one condition node pair by pair. With three
-                            // partition columns, this gives ((c1 EQ c2) EQ c3), built with the
-                            // EQUAL comparison type.
+                            // partition columns, this gives ((c1 AND c2) AND c3).
                             for (int index = 1; index < criteria.GetCount(); index++)
                             {
-                                condition = new SqlCriteria(condition, ComparisonType.EQUAL, criteria.ItemAt(index));
+                                condition = new SqlCondition(condition, SqlLogicalOperator.And, criteria.ItemAt(index));
                             }
                         }
                         partitionTables.Add(partitionTable);
