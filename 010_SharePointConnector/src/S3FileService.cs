@@ -309,6 +309,11 @@ namespace SharePointConnector
 				get { return contentType; }
 			}
 
+			public bool VirtualHosted
+			{
+				get { return virtualHosted; }
+			}
+
 			public string QueryString()
 			{
 				// This value is used both in the request URI and in the canonicalized resource, so
@@ -321,8 +326,8 @@ namespace SharePointConnector
 			}
 
 			/// <summary>
-			/// The copy keeps host, port, scheme, bucket and keys. It sets path to "/" and leaves
-			/// contentType and subResource unset.
+			/// The copy keeps host, port, scheme, bucket, virtual hosting and keys. It sets path to
+			/// "/" and leaves contentType and subResource unset.
 			/// </summary>
 			public S3Location GetBucketRoot()
 			{
@@ -333,6 +338,7 @@ namespace SharePointConnector
 				root.secretKey = secretKey;
 				root.accessKey = AccessKey;
 				root.host = host;
+				root.virtualHosted = virtualHosted;
 				root.path = "/";
 				return root;
 			}
@@ -551,12 +557,13 @@ namespace SharePointConnector
 			}
 
 			/// <summary>
-			/// Example: bucket "MyBucket" with path "/MyFile.txt" gives "/MyBucket/MyFile.txt",
-			/// plus "?comp=..." when a sub-resource is set.
+			/// Example: bucket "MyBucket" in the host with path "/MyFile.txt" gives
+			/// "/MyBucket/MyFile.txt", plus "?comp=..." when a sub-resource is set. A path-style
+			/// path already starts with the bucket, so it is taken as it is.
 			/// </summary>
 			private string GetCanonicalizedResource()
 			{
-				string resource = "/" + location.Bucket;
+				string resource = location.VirtualHosted ? "/" + location.Bucket : "";
 				string path = location.Path;
 				if (!string.IsNullOrEmpty(path))
 				{
