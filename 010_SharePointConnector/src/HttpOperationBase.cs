@@ -1045,12 +1045,12 @@ namespace SharePointConnector
 		}
 
 		// Build the array node joined path
-		// given 'a', 2 -> 'a[2]'
+		// given 'a' or 'a/', 2 -> 'a/[2]'
 		private static string BuildIndexPath(string sPath, int nIndex)
 		{
 			// Result
 			string sReturn;
-			if (sPath.EndsWith ("/") == false) {
+			if (sPath.EndsWith ("/")) {
 				sReturn = sPath + "[" + nIndex + "]";
 			} else {
 				sReturn = sPath + "/" + "[" + nIndex + "]";
