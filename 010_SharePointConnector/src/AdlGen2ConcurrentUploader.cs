@@ -178,8 +178,8 @@ namespace SharePointConnector
 
         public void OnFailed(JobContext ctx, Job job, Exception ex)
         {
-            System.Threading.Interlocked.Increment(ref completedCount);
             failure = ex;
+            System.Threading.Interlocked.Increment(ref completedCount);
         }
 
         public Exception GetFailure()
