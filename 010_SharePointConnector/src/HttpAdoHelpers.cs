@@ -63,20 +63,21 @@ namespace SharePointConnector
         {
             if ( context == null )
             {
-                // Only a null context raises here; a context without a parser yields null, which
+                // A null context raises here; a context without a parser yields null, which
                 // ApplySelectFilters ignores.
                 throw new RSSBus.RSBException("HttpAdoUtils", "RSBContext does not contain the SQl statement" );
             }
-            // Every exception from filter mapping, including a missing URI parameter, is swallowed
-            // here, so the request goes ahead unfiltered.
+            // An exception from filter mapping, such as a missing URI parameter, is raised again
+            // as an RSBException with its message, so no request goes ahead unfiltered.
             try 
             {
 
                 EvdeFen.Sql.SqlParser sqlParser = (SqlParser)context.GetObject("query");
                 ApplySelectFilters( sqlParser, ti, columns );
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                throw new RSSBus.RSBException("HttpAdoUtils", ex.Message, ex);
             }
         }
 

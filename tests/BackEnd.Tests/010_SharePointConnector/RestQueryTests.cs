@@ -422,6 +422,21 @@ namespace BackEnd.Tests.SharePointConnector
         }
 
         [Fact]
+        public void AUriPlaceholderWithoutAValueIsRefusedByTheFilterMapping()
+        {
+            var context = new RSSBus.RSBContext();
+            context.SetObject("query", new EvdeFen.Sql.SqlParser("SELECT * FROM people"));
+            var columns = new ColumnSet(new[] { new EvdeFen.Sql.ColumnInfo("id", 1, 10) });
+            var item = new RSSBus.RSBItem();
+            item.SetAttr("uri", "http://127.0.0.1:1/people/{id}");
+            var refusal = Assert.Throws<RSSBus.RSBException>(() => HttpAdoHelpers.ApplyFilterFromContext(context, columns, item));
+            Assert.Equal("The parameter id is required to be set for this operation.", refusal.Message);
+            item.SetAttr("id", "7");
+            HttpAdoHelpers.ApplyFilterFromContext(context, columns, item);
+            Assert.Equal("http://127.0.0.1:1/people/7", item.GetAttr("uri"));
+        }
+
+        [Fact]
         public void SelectFiltersSortsAndGroupsTheRowsItRead()
         {
             // The document applies no clause: WHERE, GROUP BY with its aggregates, HAVING and
