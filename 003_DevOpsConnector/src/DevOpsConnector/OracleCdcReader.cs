@@ -109,6 +109,8 @@ namespace DevOpsConnector
                 if (node != null)
                 {
                     QueryParameter param = ColumnLister.GetParameter(pc, (SqlValueExpression)ColumnLister.GetFilter(node, scn, false));
+                    // Once for each "SCN > ?" of the query: the changed rows and their newest versions.
+                    parameters.Add(param);
                     parameters.Add(param);
                 }
 
