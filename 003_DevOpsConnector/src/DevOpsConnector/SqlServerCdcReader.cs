@@ -26,8 +26,8 @@ namespace DevOpsConnector
 
         /// <summary>
         /// Uses the settings object as a holder. Catalog holds the start position, Schema holds the
-        /// end position, and TableName holds the capture instance. The result is null when capture
-        /// returns no row for the table, because nothing is cached then.
+        /// end position, and TableName holds the capture instance. When capture returns no row for
+        /// the table, nothing is cached and the result is the disabled settings, with no positions.
         /// </summary>
         public SyncSettings GetCdcInfo(string catalog, string schema, string table)
         {
@@ -124,7 +124,7 @@ namespace DevOpsConnector
                     statement.Close();
                 }
             }
-            SyncSettings result = (SyncSettings)cache.T(key);
+            SyncSettings result = (SyncSettings)cache.T(key) ?? settings;
             return result;
         }
 
@@ -238,8 +238,9 @@ namespace DevOpsConnector
                 string maxPosition = GetMaxPosition(catalog, schema, table);
                 string position = (string)state;
                 // All three values must carry the 0x prefix, so that comparing them as strings
-                // follows the hex order of uppercase values of equal length.
-                bool allHex = position.StartsWith("0x") && minPosition.StartsWith("0x") && maxPosition.StartsWith("0x");
+                // follows the hex order of uppercase values of equal length. A table without
+                // capture has no positions.
+                bool allHex = position.StartsWith("0x") && minPosition != null && minPosition.StartsWith("0x") && maxPosition != null && maxPosition.StartsWith("0x");
                 if (!allHex)
                 {
                     throw new DataAccessException("ReplicationCore", "Unsupported status value");
