@@ -180,7 +180,7 @@ namespace DevOpsConnector
 			// Save _odataserviceurl to the connection to ensure late-binding gets/sets work properly
 			if (!StringUtil.QL(resource.Dz("_odataserviceurl")))
 			{
-				dcr.SetConnectionProperty("_odataserviceurl", resource.Dz("odata:_odataserviceurl"));
+				dcr.SetConnectionProperty("_odataserviceurl", resource.Dz("_odataserviceurl"));
 			}
 
 			RequestHandlerBase.y(dcy, dcr, resource);
