@@ -661,7 +661,7 @@ namespace DevOpsConnector
 
         public int GetColumnCount()
         {
-            return 0;
+            return ci.Length;
         }
 
         public int GetRowsAffected()
