@@ -109,6 +109,8 @@ namespace DevOpsConnector
                 if (node != null)
                 {
                     QueryParameter param = ColumnLister.GetParameter(pc, (SqlValueExpression)ColumnLister.GetFilter(node, scn, false));
+                    // Once for each "SCN > ?" of the query: the changed rows and their newest versions.
+                    parameters.Add(param);
                     parameters.Add(param);
                 }
 
@@ -659,7 +661,7 @@ namespace DevOpsConnector
 
         public int GetColumnCount()
         {
-            return 0;
+            return ci.Length;
         }
 
         public int GetRowsAffected()
