@@ -113,6 +113,8 @@ namespace ConnectorMetadata {
             columnMap.Put("rowid", (object) rowIdIndex);
             output.SetColumnIndexes((Hashtable) columnMap);
             int rowCount = 0;
+            // The rows of earlier pages count toward the limit; the token carries their number.
+            int returned = ConnectionUtils.IsNullOrEmpty(next) ? 0 : ConnectionUtils.ToInt32(next.Substring(next.LastIndexOf(',') + 1), 0);
 
             try {
                 while (reader.Read()) {
@@ -188,11 +190,11 @@ namespace ConnectorMetadata {
 
                     output.AddRow(row);
 
-                    // Once the page is full, the token records the sheet and the last row emitted.
-                    // The method returns without closing the reader, so the next page can continue
-                    // from the same reader.
-                    if (rowCount == pageSize) {
-                        NextRowToken token = new NextRowToken(sheet, rowNumber);
+                    // Once the page is full before the limit, the token records the sheet, the last
+                    // row emitted and the rows returned so far. The method returns without closing
+                    // the reader, so the next page can continue from the same reader.
+                    if (rowCount == pageSize && (limit == -1 || returned + rowCount < limit)) {
+                        NextRowToken token = new NextRowToken(sheet, rowNumber, returned + rowCount);
                         context.SetValue("rows@next", token.ToToken());
                         context.WriteRow();
                         return;
@@ -200,7 +202,7 @@ namespace ConnectorMetadata {
 
                     context.WriteRow();
                     // A limit of -1 means no limit.
-                    if (limit != -1 && rowCount >= limit) {
+                    if (limit != -1 && returned + rowCount >= limit) {
                         break;
                     }
                 }
@@ -219,20 +221,23 @@ namespace ConnectorMetadata {
 
         public readonly string SheetName;
         public readonly int RowNumber;
+        public readonly int RowsReturned;
 
-        public NextRowToken(string sheetName, int rowNumber) {
+        public NextRowToken(string sheetName, int rowNumber, int rowsReturned) {
             this.SheetName = sheetName;
             RowNumber = rowNumber;
+            RowsReturned = rowsReturned;
         }
 
         /// <summary>
-        /// The token is "sheet,row", for example "Sheet1,2049".
+        /// The token is "sheet,row,rows returned", for example "Sheet1,2049,2048".
         /// </summary>
         public string ToToken() {
-            string format = "{0},{1}";
-            string[] args = new string[2];
+            string format = "{0},{1},{2}";
+            string[] args = new string[3];
             args[0] = this.SheetName;
             args[1] = string.Concat(RowNumber);
+            args[2] = string.Concat(RowsReturned);
             return ConnectionUtils.Format(format, args);
         }
     }

@@ -67,6 +67,21 @@ namespace BackEnd.Tests.ConnectorMetadata
         }
 
         [Fact]
+        public void A_limit_beyond_the_page_size_counts_the_rows_of_earlier_pages()
+        {
+            string path = Workbooks.People(Folder);
+            ConnectionAdapter connection = Connect("Excel File=" + path + ";Header=true");
+            SqlParser query = new SqlParser("SELECT * FROM Sheet1 LIMIT 3");
+            List<ConnectionProperties> first = connection.Run(new FastGetCommand(), Request("file", path, "sheet", "Sheet1", "internalcolumns", "A", "PageSize", "2"), query);
+            Assert.Equal(new List<string> { "Ann", "Bob" }, Column(first, "A"));
+
+            // The limit leaves one row for the second page, and no page after it.
+            List<ConnectionProperties> second = connection.Run(new FastGetCommand(), Request("file", path, "sheet", "Sheet1", "internalcolumns", "A", "PageSize", "2", "rows@next", first[1].GetValue("rows@next")), query);
+            Assert.Single(second);
+            Assert.Null(second[0].GetValue("rows@next"));
+        }
+
+        [Fact]
         public void Insert_update_and_delete_rows_save_the_workbook()
         {
             string path = Workbooks.People(Folder);
