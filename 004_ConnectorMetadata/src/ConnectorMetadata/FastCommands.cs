@@ -117,7 +117,8 @@ namespace ConnectorMetadata {
             int returned = ConnectionUtils.IsNullOrEmpty(next) ? 0 : ConnectionUtils.ToInt32(next.Substring(next.LastIndexOf(',') + 1), 0);
 
             try {
-                while (reader.Read()) {
+                // A limit reached before any row is read, as LIMIT 0 is, returns no row.
+                while ((limit == -1 || returned + rowCount < limit) && reader.Read()) {
                     object[] values = reader.GetCurrentRow();
                     // The first element of every row the reader returns is the worksheet row
                     // number; the column values follow it at the indexes taken from the internal

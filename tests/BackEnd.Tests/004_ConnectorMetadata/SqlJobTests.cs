@@ -67,7 +67,7 @@ namespace BackEnd.Tests.ConnectorMetadata
         }
 
         [Fact]
-        public void A_limit_beyond_the_page_size_counts_the_rows_of_earlier_pages()
+        public void A_limit_of_zero_returns_no_row_and_one_beyond_the_page_size_counts_earlier_pages()
         {
             string path = Workbooks.People(Folder);
             ConnectionAdapter connection = Connect("Excel File=" + path + ";Header=true");
@@ -79,6 +79,7 @@ namespace BackEnd.Tests.ConnectorMetadata
             List<ConnectionProperties> second = connection.Run(new FastGetCommand(), Request("file", path, "sheet", "Sheet1", "internalcolumns", "A", "PageSize", "2", "rows@next", first[1].GetValue("rows@next")), query);
             Assert.Single(second);
             Assert.Null(second[0].GetValue("rows@next"));
+            Assert.Empty(connection.Execute("SELECT Name FROM Sheet1 LIMIT 0").Rows);
         }
 
         [Fact]
