@@ -279,16 +279,17 @@ namespace Cluster.Failover
                 }
                 allColumnReplacementDictionary.Modify(sqlParser);
 
-                // Set the limit to 1.
+                // Set the limit to the query's own.
                 var incrementLimitOpc = new TableAliasModifier();
-                // The query against the cache returns at most one row. Both the limit rewrite and
-                // SetMaxRows enforce this.
-                incrementLimitOpc.SetLimit(1);
+                // The query against the cache returns the rows the query asks for. Both the limit
+                // rewrite and SetMaxRows keep the query's own limit, -1 when it has none.
+                int queryLimit = sqlParser.GetSelect() != null ? sqlParser.GetSelect().GetLimit() : -1;
+                incrementLimitOpc.SetLimit(queryLimit);
                 incrementLimitOpc.Modify(sqlParser);
 
                 popc.SetProvider(DataProvider);
                 popc.SetParser(sqlParser);
-                popc.SetMaxRows(1);
+                popc.SetMaxRows(queryLimit);
                 popc.Prepare();
                 // Passing false is assumed to get the execution context without creating a new
                 // one. This differs from the call used in the function-value path.
