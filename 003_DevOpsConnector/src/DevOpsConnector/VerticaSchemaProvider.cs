@@ -265,13 +265,13 @@ namespace DevOpsConnector {
           whereClause.Uj(" AND ");
         else
           whereClause.Uj(" WHERE ");
-        // foreignKeyType 2 (exported) filters the schema on the foreign-key side and the table on
-        // the primary-key side. Any other value filters the opposite sides, and the ordering
-        // switches to match.
+        // foreignKeyType 2 (exported) filters the schema and the table on the primary-key side.
+        // Any other value filters both on the foreign-key side, and the ordering switches to
+        // match.
         if (foreignKeyType == 2)
-          whereClause.Uj("foreign_keys.table_schema=@schema_name");
-        else
           whereClause.Uj("primary_keys.table_schema=@schema_name");
+        else
+          whereClause.Uj("foreign_keys.table_schema=@schema_name");
         queryParameters.Add(new QueryParameter("schema_name", schemaName));
       }
       if (!StringUtil.QL(tableName)) {
