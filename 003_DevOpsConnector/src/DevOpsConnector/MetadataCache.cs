@@ -700,16 +700,16 @@ namespace DevOpsConnector {
 			lock(this.GetLoader(CacheKind.CATALOGS, null, null, null))
 			{
 				// Everything is rebuilt only while X reports the loader still current for
-				// cacheTimeout. The LoadState below is replaced either way, which drops all
-				// completeness flags.
+				// cacheTimeout. The LoadState is replaced either way, which drops all
+				// completeness flags, and a rebuilt loader shares the new one.
+				loadState = new LoadState ();
 				if (loader.X(cacheTimeout)) {
-					loader = new MetadataLoader (this.connection, new LoadState ());
+					loader = new MetadataLoader (this.connection, loadState);
 					indexes = new CacheDictionary<string, CacheEntry2>();
 					columns = new CacheDictionary<string, CacheEntry2>();
 					parameters = new CacheDictionary<string, CacheEntry2>();
 					this.columnsComplete = false;
 				}
-				loadState = new LoadState ();
 			}
 		}
 
