@@ -103,7 +103,7 @@ namespace DevOpsConnector
 				string el = col.GetColumnInfo().GetExtraInfo("other:internalname");
 				string val1 = BuildValueText(val, columnType, cpOp);
 
-				if (columnType == 16)
+				if (columnType == 16 && cpOp == ComparisonType.EQUAL)
 				{
 					criteria.Uj(el).Uj(":").Uj("\"").Uj(val1).Uj("\"");
 				}
@@ -139,6 +139,7 @@ namespace DevOpsConnector
 			if (val.GetNames() != null) // ConditionList contains the inclusive values when the operator is IN.
 			{
 				bool gQuot = type == 6;
+				valStr.Uj("(");
 				for (int i = 0; i < val.GetNames().GetCount(); i++)
 				{
 					string filterVal = val.GetNames().ItemAt(i);
@@ -149,6 +150,7 @@ namespace DevOpsConnector
 					}
 					valStr.Uj("\"").Uj(gQuot ? FormatDateValue(filterVal, false, false) : filterVal).Uj("\"");
 				}
+				valStr.Uj(")");
 			}
 			else
 			{
