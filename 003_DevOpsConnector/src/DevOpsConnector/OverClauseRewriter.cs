@@ -446,7 +446,7 @@ namespace DevOpsConnector
         private IResultSet bottomResults;
         private SqlQueryStatement topQuery;
         private SqlQueryStatement bottomQuery;
-        private System.Collections.Generic.HashSet<int> seenRows;
+        private System.Collections.Hashtable seenRows;
         private ColumnInfo[] topColumns;
         private ColumnInfo[] bottomColumns;
         private bool readingBottom = true;
@@ -468,7 +468,7 @@ namespace DevOpsConnector
             // off in ReadRow.
             if (unionType == UnionType.UNION)
             {
-                seenRows = new System.Collections.Generic.HashSet<int>();
+                seenRows = new System.Collections.Hashtable(System.Collections.StructuralComparisons.StructuralEqualityComparer);
             }
             topQuery = union.GetLeft();
             bottomQuery = union.GetRight();
@@ -638,8 +638,8 @@ namespace DevOpsConnector
         }
 
         /// <summary>
-        /// Rewinding also moves the bottom cursor to before its first row and clears the seen-row
-        /// hashes; otherwise a second pass would skip every row as a duplicate.
+        /// Rewinding also moves the bottom cursor to before its first row and clears the seen
+        /// rows; otherwise a second pass would skip every row as a duplicate.
         /// </summary>
         protected override void RewindToFirstRow(IResultSet resultSet)
         {
@@ -681,15 +681,14 @@ namespace DevOpsConnector
         }
 
         /// <summary>
-        /// Runs UNION de-duplication: it keeps reading until it gets a row whose hash has not been
-        /// seen yet, or input runs out. When seenRows is null (UNION ALL), the first row read is
-        /// returned unchanged. Duplicates are found only by hash code, so two different rows with
-        /// equal hashes are treated as one.
+        /// Runs UNION de-duplication: it keeps reading until it gets a row whose values have not
+        /// been seen yet, or input runs out. When seenRows is null (UNION ALL), the first row read
+        /// is returned unchanged.
         /// </summary>
         protected override ReaderRequest ReadRow(IResultSet resultSet, ReaderRequest request)
         {
             ReaderRequest row;
-            int hash;
+            object[] hash;
             do
             {
                 request.Clear();
@@ -700,8 +699,8 @@ namespace DevOpsConnector
                 }
                 hash = GetRowHash(row);
             }
-            while (seenRows.Contains(hash));
-            seenRows.Add(hash);
+            while (seenRows.ContainsKey(hash));
+            seenRows[hash] = null;
             return row;
         }
 
@@ -724,9 +723,15 @@ namespace DevOpsConnector
             return result;
         }
 
-        private int GetRowHash(ReaderRequest row)
+        // The row's values, which seenRows compares one by one.
+        private object[] GetRowHash(ReaderRequest row)
         {
-            return row.GetHashCode();
+            object[] values = new object[row.GetCount()];
+            for (int index = 0; index < values.Length; index++)
+            {
+                values[index] = row.ItemAt(index).GetValue();
+            }
+            return values;
         }
 
         /// <summary>
