@@ -480,6 +480,10 @@ namespace SharePointConnector
 				{
 					request.ContentType = location.ContentType;
 				}
+				// The date and signature go on before the body is opened, as a request's headers
+				// may not change after that; Send then only asks for the response.
+				request.Headers["x-amz-date"] = DateTime.UtcNow.ToString("R");
+				Sign();
 				return request.GetRequestStream();
 			}
 
@@ -500,9 +504,13 @@ namespace SharePointConnector
 			public void Send()
 			{
 				// x-amz-date is set before Sign, so it is included in the canonicalized amz
-				// headers; the Date slot in the signed string stays empty.
-				request.Headers["x-amz-date"] = DateTime.UtcNow.ToString("R");
-				Sign();
+				// headers; the Date slot in the signed string stays empty. A write request has
+				// both already (OpenWriteStream).
+				if (request.Headers["x-amz-date"] == null)
+				{
+					request.Headers["x-amz-date"] = DateTime.UtcNow.ToString("R");
+					Sign();
+				}
 				try
 				{
 					response = (HttpWebResponse)request.GetResponse();
