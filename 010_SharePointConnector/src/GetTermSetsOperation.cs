@@ -120,11 +120,11 @@ namespace SharePointConnector {
       sb.mA("<soap12:Envelope xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" xmlns:soap12=\"http://www.w3.org/2003/05/soap-envelope\">");
       sb.mA("<soap12:Body>");
       sb.mA("<GetChildTermsInTerm xmlns=\"http://schemas.microsoft.com/sharepoint/taxonomy/soap/\">");
-      sb.mA("");
+      sb.mA("<sspId>");
       if (!StringUtil.IsNullOrEmpty(storeId)) {
         sb.mA(StringUtil.Bo(storeId));
       }
-      sb.mA("");
+      sb.mA("</sspId>");
       sb.mA("<termSetId>");
       if (!StringUtil.IsNullOrEmpty(termSetId)) {
         sb.mA(StringUtil.Bo(termSetId));
@@ -157,7 +157,7 @@ namespace SharePointConnector {
           if (StringSlicer.b(fieldName, "id")) {
             context.SetOutput("id", val.ToString());
           } else if (StringSlicer.b(fieldName, "nameInRequestedLang")) {
-            context.SetOutput("description", val.ToString());
+            context.SetOutput("nameinrequestedlang", val.ToString());
           } else if (StringSlicer.b(fieldName, "displayName")) {
             context.SetOutput("nameinrequestedlang", val.ToString());
           } else if (StringSlicer.b(fieldName, "isOpen")) {
