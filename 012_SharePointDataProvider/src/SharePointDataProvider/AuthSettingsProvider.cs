@@ -49,7 +49,7 @@ namespace SharePointDataProvider
 				}
 			} else {
 				// Then update the scope to include specific url.
-				oAuthReqInfo.SetValue("scope", connectionUrl + "/AllSites.Manage");
+				scope.JJ(connectionUrl).JJ("/AllSites.Manage");
 			}
 
 			if (StringHelper.EqualsIgnoreCase(this.authUrl, @"AuthURL") || StringHelper.EqualsIgnoreCase(this.authUrl, @"AccessToken"))
