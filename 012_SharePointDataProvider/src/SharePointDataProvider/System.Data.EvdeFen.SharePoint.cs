@@ -420,7 +420,7 @@ namespace SharePointDataProvider
     private IResultSet bottomResult;
     private SqlQueryStatement topQuery;
     private SqlQueryStatement bottomQuery;
-    private HashSet<int> seenRows;
+    private System.Collections.Hashtable seenRows;
     private ColumnInfo[] topColumns;
     private ColumnInfo[] bottomColumns;
     private bool readingBottom;
@@ -437,7 +437,7 @@ namespace SharePointDataProvider
       if (unionType == UnionType.EXCEPT || unionType == UnionType.INTERSECT)
         throw new Exception(string.Concat((object) unionType) + " is not supported.");
       if (unionType == UnionType.UNION)
-        this.seenRows = new HashSet<int>();
+        this.seenRows = new System.Collections.Hashtable(System.Collections.StructuralComparisons.StructuralEqualityComparer);
       this.topQuery = sqlSelectUnionStatement.GetLeft();
       this.bottomQuery = sqlSelectUnionStatement.GetRight();
     }
@@ -599,7 +599,7 @@ namespace SharePointDataProvider
       if (topRow != null)
       {
         if (this.seenRows != null)
-          this.seenRows.Add(this.GetRowKey(topRow));
+          this.seenRows[this.GetRowKey(iResultSet)] = null;
         return topRow;
       }
       bool flag;
@@ -616,9 +616,11 @@ namespace SharePointDataProvider
         int columnCount = this.bottomResult.GetColumnCount();
         for (int columnIndex = 0; columnIndex < columnCount; ++columnIndex)
           row.Vn(new DataValue(this.ConvertBottomValue(columnIndex, this.bottomResult.GetValue(columnIndex)), this.topColumns[columnIndex].GetDataType()));
-        // For UNION, bottom rows whose key matches a top row or an earlier bottom row are skipped. The key is the row's
-        // hash code, so two different rows with the same hash are also dropped.
-        flag = this.seenRows != null && !this.seenRows.Add(this.GetRowKey(row));
+        // For UNION, bottom rows whose values match a top row or an earlier bottom row are skipped.
+        object[] key = this.seenRows == null ? null : this.GetRowKey(this.bottomResult);
+        flag = key != null && this.seenRows.ContainsKey(key);
+        if (key != null)
+          this.seenRows[key] = null;
       }
       while (flag);
       return row;
@@ -633,9 +635,14 @@ namespace SharePointDataProvider
       return ValueConverter.h(true).N(ValueConverter.h(true).LK(value), this.topColumns[index].GetDataType(), this.topColumns[index].GetScale());
     }
 
-    private int GetRowKey(DataRow row)
+    // The values of the result's current row, the bottom ones converted as in the row; the seen-row set
+    // compares them value by value.
+    private object[] GetRowKey(IResultSet resultSet)
     {
-      return row.GetHashCode();
+      object[] key = new object[resultSet.GetColumnCount()];
+      for (int index = 0; index < key.Length; ++index)
+        key[index] = resultSet == this.bottomResult ? this.ConvertBottomValue(index, resultSet.GetValue(index)) : resultSet.GetValue(index);
+      return key;
     }
 
     protected override void AddPageWatchers(IResultSet iResultSet, INextPageWatcher nextPageWatcher)
