@@ -1417,6 +1417,7 @@ namespace ProviderMetadata
 				{
 					innerException = this.Connection.GetErrorInfo();
 					this.Connection.Close();
+					this.Connection = null;
 				}
 				if (innerException != null)
 				{

@@ -60,6 +60,17 @@ namespace BackEnd.Tests.ProviderMetadata
             Assert.False(session.P());
         }
 
+        [Fact]
+        public void AfterAWrongPasswordTheRightOneOpens()
+        {
+            NativeSession session = MariaDbFixture.Session("not-the-password");
+            Assert.ThrowsAny<Exception>(() => session.Open());
+            session.SetConnectionProperty("Password", MariaDbFixture.Password);
+            session.Open();
+            Assert.Equal(MariaDbFixture.Database, session.GetCatalogName());
+            session.Close();
+        }
+
         /// <summary>
         /// A database name in backticks is one name to ChangeCatalog, whatever backticks it
         /// holds: the server refuses that whole name.
