@@ -517,7 +517,7 @@ namespace SalesforceConnector
 				bool az = false;
 				while (u.mm())
 				{
-					if (w && ah >= 200)
+					if (w && u.mB() > 200)
 					{
 						throw new ConnectorException("The AllOrNone connection property cannot be used when " + m + "ing more than 200 records at a time. Please set AllOrNone to false.");
 					}

@@ -262,6 +262,23 @@ namespace BackEnd.Tests.Salesforce
         }
 
         [Fact]
+        public void AllOrNoneRefusesAnInsertOfMoreThan200RowsBeforeSendingAny()
+        {
+            using (SalesforceConnection connection = f.Connect("AllOrNone=true;"))
+            {
+                for (int i = 0; i < 201; i++)
+                {
+                    DataRow2 row = new DataRow2();
+                    row.SetValue("Name", "N" + i);
+                    ((IAuditContext)connection.DataConnection).Kd().x("Account#TEMP", row);
+                }
+                Exception error = Assert.ThrowsAny<Exception>(() => SalesforceFixture.Execute(connection, "INSERT INTO Account (Name) SELECT Name FROM [Account#TEMP]"));
+                Assert.Contains("AllOrNone", error.Message);
+            }
+            Assert.DoesNotContain("create", f.Service.SoapMethods);
+        }
+
+        [Fact]
         public void BulkJobProceduresLoadACsvFile()
         {
             string csv = Path.Combine(folder, "accounts.csv");
