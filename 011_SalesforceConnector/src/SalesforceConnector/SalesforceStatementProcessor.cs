@@ -1345,6 +1345,7 @@ namespace SalesforceConnector
 					while (ao.mm())
 					{
 						ck++;
+						cl = false;
 						if (ay.Equals("XML"))
 						{
 							aw.du("<sObject>");
@@ -1394,12 +1395,17 @@ namespace SalesforceConnector
 							bool cp = co == null && av.RelationshipParts[cn] != null && av.h[cn] == null;
 							if (cp)
 							{
+								// A CSV row keeps the field empty, so the fields after it stay under their header.
+								aw.du(ay.Equals("CSV") && cl ? "," : "");
+								cl = true;
 								continue;
 							}
 
 							bool cq = co == null && !av.h[cn].GetIsNullable() && av.h[cn].GetDataType() == 3;
 							if (cq)
 							{
+								aw.du(ay.Equals("CSV") && cl ? "," : "");
+								cl = true;
 								continue;
 							}
 

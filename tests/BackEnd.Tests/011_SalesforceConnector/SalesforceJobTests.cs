@@ -279,6 +279,28 @@ namespace BackEnd.Tests.Salesforce
         }
 
         [Fact]
+        public void ACsvBulkInsertKeepsEachRowsValuesUnderTheirHeader()
+        {
+            using (SalesforceConnection connection = f.Connect("UseBulkAPI=true;BulkAPIContentType=CSV;"))
+            {
+                // CreatedDate is read-only and not sent; the second row has no account to look up.
+                foreach (string[] values in new[] { new[] { "Doe", "A-1", "John" }, new[] { "Roe", null, "Jane" } })
+                {
+                    DataRow2 row = new DataRow2();
+                    row.SetValue("CreatedDate", "2020-01-01T00:00:00Z");
+                    row.SetValue("LastName", values[0]);
+                    if (values[1] != null) row.SetValue("Account.AccountNumber__c", values[1]);
+                    row.SetValue("FirstName", values[2]);
+                    ((IAuditContext)connection.DataConnection).Kd().x("Contact#TEMP", row);
+                }
+                SalesforceFixture.Execute(connection, "INSERT INTO Contact (CreatedDate, LastName, [Account.AccountNumber__c], FirstName) SELECT CreatedDate, LastName, [Account.AccountNumber__c], FirstName FROM [Contact#TEMP]");
+            }
+            var contacts = f.Service.Records("Contact");
+            Assert.Contains(contacts, r => r["LastName"] == "Doe" && r["FirstName"] == "John");
+            Assert.Contains(contacts, r => r["LastName"] == "Roe" && r["FirstName"] == "Jane");
+        }
+
+        [Fact]
         public void BulkJobProceduresLoadACsvFile()
         {
             string csv = Path.Combine(folder, "accounts.csv");
