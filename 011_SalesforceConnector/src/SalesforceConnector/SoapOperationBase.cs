@@ -420,19 +420,19 @@ namespace SalesforceConnector {
               soapClient.E("<ns:" + StringUtil.XmlEscape(relationshipName) + " xsi:type='ns:" + StringUtil.XmlEscape(fieldType) + "'> <ns:" + StringUtil.XmlEscape(externalFieldName)
                   + ">" + StringUtil.XmlEscape(fieldValue) + "</ns:" + StringUtil.XmlEscape(externalFieldName) + "></ns:" + StringUtil.XmlEscape(relationshipName) + ">");
             }
+            if (StringUtil.IsNullOrEmpty(context.GetInput("fileData")))
+            {
+              if (!StringUtil.IsNullOrEmpty(context.GetInput("file")))
+              {
+                soapClient.E("<ns:Body>" + EncodeAttachment(context, context.GetInput("file")) + "</ns:Body>");
+              }
+            }
+            else
+            {
+              soapClient.E("<ns:Body>" + context.GetInput("fileData") + "</ns:Body>");
+            }
             soapClient.E("</sObjects>");
           }
-        if (StringUtil.IsNullOrEmpty(context.GetInput("fileData")))
-        {
-          if (!StringUtil.IsNullOrEmpty(context.GetInput("file")))
-          {
-            soapClient.E("<ns:Body>" + EncodeAttachment(context, context.GetInput("file")) + "</ns:Body>");
-          }
-        }
-        else
-        {
-          soapClient.E("<ns:Body>" + context.GetInput("fileData") + "</ns:Body>");
-        }
       }
       public void AddCallOptions(SoapClient client, String callOptionsClient)
       {
