@@ -517,7 +517,7 @@ namespace SalesforceConnector
 				bool az = false;
 				while (u.mm())
 				{
-					if (w && ah >= 200)
+					if (w && u.mB() > 200)
 					{
 						throw new ConnectorException("The AllOrNone connection property cannot be used when " + m + "ing more than 200 records at a time. Please set AllOrNone to false.");
 					}
@@ -1345,6 +1345,7 @@ namespace SalesforceConnector
 					while (ao.mm())
 					{
 						ck++;
+						cl = false;
 						if (ay.Equals("XML"))
 						{
 							aw.du("<sObject>");
@@ -1394,12 +1395,17 @@ namespace SalesforceConnector
 							bool cp = co == null && av.RelationshipParts[cn] != null && av.h[cn] == null;
 							if (cp)
 							{
+								// A CSV row keeps the field empty, so the fields after it stay under their header.
+								aw.du(ay.Equals("CSV") && cl ? "," : "");
+								cl = true;
 								continue;
 							}
 
 							bool cq = co == null && !av.h[cn].GetIsNullable() && av.h[cn].GetDataType() == 3;
 							if (cq)
 							{
+								aw.du(ay.Equals("CSV") && cl ? "," : "");
+								cl = true;
 								continue;
 							}
 
