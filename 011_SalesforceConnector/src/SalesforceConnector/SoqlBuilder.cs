@@ -1784,12 +1784,14 @@ namespace SalesforceConnector
                 TextBuilder combined = new TextBuilder();
                 TextBuilder leftBuilder = new TextBuilder();
                 TextBuilder rightBuilder = new TextBuilder();
-                AppendCondition((SqlConditionNode)condition.GetLeft(), leftBuilder, select, false, having);
-                AppendCondition((SqlConditionNode)condition.GetRight(), rightBuilder, select, false, having);
+                // A negated WHERE group negates each side and turns AND into OR and OR into AND.
+                AppendCondition((SqlConditionNode)condition.GetLeft(), leftBuilder, select, negate, having);
+                AppendCondition((SqlConditionNode)condition.GetRight(), rightBuilder, select, negate, having);
+                bool isOr = (condition.GetLogicOp() == SqlLogicalOperator.Or) != (negate && !having);
                 string logicOp = "";
-                if (condition.GetLogicOp() == SqlLogicalOperator.And) {
+                if (!isOr) {
                     logicOp = "AND";
-                } else if (condition.GetLogicOp() == SqlLogicalOperator.Or) {
+                } else {
                     if (hasUnfilterableColumn) {
                         return;
                     }
@@ -1803,11 +1805,11 @@ namespace SalesforceConnector
                 if (!(leftBuilder.x() == 0 && rightBuilder.x() == 0)) {
                     combined.du("(").du(leftBuilder).du(logicOp).du(rightBuilder).du(")");
                 }
-                if (!(condition.GetLogicOp() == SqlLogicalOperator.Or && StringUtil.IsNullOrEmpty(logicOp))) {
+                if (!(isOr && StringUtil.IsNullOrEmpty(logicOp))) {
                     builder.du(combined);
                 }
             } else if (node is SqlConditionNot) {
-                AppendCondition((SqlConditionNode)((SqlConditionNot)node).GetCondition(), builder, select, true, having);
+                AppendCondition((SqlConditionNode)((SqlConditionNot)node).GetCondition(), builder, select, !negate, having);
             } else {
                 SqlCriteria criteriaNode = (SqlCriteria)node;
                 if (IsEmptyIdCriteria(criteriaNode)) {
@@ -2036,7 +2038,7 @@ namespace SalesforceConnector
             } else {
                 if (supported) {
                     builder.du("(");
-                    if (op.Equals("LIKE") && negate) {
+                    if ((op.Equals("LIKE") || op.Equals("NOT IN") || IsComparisonOperator(op)) && negate) {
                         builder.du("NOT ");
                     }
                     if ((op.Equals("IN") && negate) || op.Equals("NOT IN")) {

@@ -178,6 +178,18 @@ namespace BackEnd.Tests.Salesforce
         }
 
         [Fact]
+        public void ANotBeforeAComparisonOrAGroupSelectsTheOtherRows()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                DataTable single = SalesforceFixture.Query(connection, "SELECT Name FROM Account WHERE NOT NumberOfEmployees > 100 ORDER BY Name");
+                Assert.Equal(new[] { "Globex", "Umbrella" }, single.Rows.Cast<DataRow>().Select(r => (string)r["Name"]).ToArray());
+                DataTable group = SalesforceFixture.Query(connection, "SELECT Name FROM Account WHERE NOT (Industry = 'Energy' OR Name = 'Globex') ORDER BY Name");
+                Assert.Equal(new[] { "Umbrella" }, group.Rows.Cast<DataRow>().Select(r => (string)r["Name"]).ToArray());
+            }
+        }
+
+        [Fact]
         public void GetSchemaRefusesAnUnknownCollection()
         {
             using (SalesforceConnection connection = f.Connect())
