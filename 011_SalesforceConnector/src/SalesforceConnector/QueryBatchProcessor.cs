@@ -235,16 +235,16 @@ namespace SalesforceConnector {
                 batchPrefix = resultParts[0];
                 for (int index = 0; index < StringUtil.dL(resultParts[1], ",").Length; index++) {
                     if (index == 0) {
-                        resultId = resultParts[0];
+                        resultId = StringUtil.dL(resultParts[1], ",")[0];
                         parameters.SetValue("resultid", resultId);
                         parameters.SetValue("jobid", parts[0]);
                         parameters.SetValue("batchid", StringUtil.YQ(batchPrefix, "Results", ""));
                     }
                     else {
-                        remainingResults += remainingResults.Length == 0 ? "Results" + batchPrefix + "|" + resultParts[index] : "," + resultParts[index];
+                        remainingResults += remainingResults.Length == 0 ? "Results" + batchPrefix + "|" + StringUtil.dL(resultParts[1], ",")[index] : "," + StringUtil.dL(resultParts[1], ",")[index];
                     }
                 }
-                consumed = remainingResults.Length > 0 ? resultId + "," : "Results" + batchPrefix + "|" + resultId;
+                consumed = remainingResults.Length > 0 ? resultId + "," : (parts.Length == 3 ? "" : parts[0]) + "|" + batchPrefix + ";" + resultId;
                 nextPage = StringUtil.YQ(nextPage, consumed, "");
             }
             else {

@@ -190,6 +190,16 @@ namespace BackEnd.Tests.Salesforce
         }
 
         [Fact]
+        public void QueryBatchResumesFromANextPageTokenWithThreeResultsLeft()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                // The token names the job, then the batch and the ids of its results still to read.
+                Assert.Null(Record.Exception(() => SalesforceFixture.Procedure(connection, "QueryBatch", "Rows@Next", "750J|Results751B;752A,752B,752C")));
+            }
+        }
+
+        [Fact]
         public void GetSchemaRefusesAnUnknownCollection()
         {
             using (SalesforceConnection connection = f.Connect())
