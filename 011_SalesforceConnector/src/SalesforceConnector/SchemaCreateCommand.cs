@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using EvdeFen.Sql;
 namespace SalesforceConnector {
 internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecutionContext {
@@ -59,7 +60,7 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
     if (StringUtil.IsNullOrEmpty(schemaPath)) {
       throw new ConnectorException("Please set the Location connection string property. The Location is the folder where schema files are created; it must be specified to define new schemas.");
     }
-    var limitIndex=soql.ToLower().LastIndexOf("limit");
+    var limitIndex=Regex.Match(soql,"\\blimit\\b",RegexOptions.IgnoreCase|RegexOptions.RightToLeft).Index;
     RequestParams.SetValue("query",limitIndex>0?StringHelper.S(soql,0,limitIndex)+" LIMIT 1":soql+" LIMIT 1");
     ResultRows.Clear();
     ((IRequestExecutor)context).Execute(new QueryRequestHandler(),RequestParams,this);

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Data.CData.Salesforce;
 using SalesforceConnector;
@@ -186,6 +187,26 @@ namespace BackEnd.Tests.Salesforce
                 Assert.Equal(new[] { "Globex", "Umbrella" }, single.Rows.Cast<DataRow>().Select(r => (string)r["Name"]).ToArray());
                 DataTable group = SalesforceFixture.Query(connection, "SELECT Name FROM Account WHERE NOT (Industry = 'Energy' OR Name = 'Globex') ORDER BY Name");
                 Assert.Equal(new[] { "Umbrella" }, group.Rows.Cast<DataRow>().Select(r => (string)r["Name"]).ToArray());
+            }
+        }
+
+        [Fact]
+        public void CreateSchemaKeepsAFieldNamedWithLimitInAQueryWithoutALimit()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "sf011-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                using (SalesforceConnection connection = f.Connect("Location=" + folder + ";"))
+                {
+                    SalesforceFixture.Execute(connection, "ALTER TABLE Account ADD CreditLimit int");
+                    SalesforceFixture.Procedure(connection, "CreateSchema", "TableName", "Credit", "SOQL", "SELECT Name, CreditLimit__c FROM Account");
+                    Assert.Equal("SELECT Name, CreditLimit__c FROM Account LIMIT 1", f.Service.Queries.Last());
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
             }
         }
 
