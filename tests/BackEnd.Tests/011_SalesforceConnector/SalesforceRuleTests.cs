@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Data.CData.Salesforce;
 using SalesforceConnector;
@@ -174,6 +175,48 @@ namespace BackEnd.Tests.Salesforce
                 DataTable outside = SalesforceFixture.Query(connection, "SELECT LastName FROM Contact WHERE AccountId NOT IN (SELECT Id FROM Account WHERE Industry = 'Energy')");
                 Assert.Equal(new[] { "Roe" }, outside.Rows.Cast<DataRow>().Select(r => (string)r["LastName"]).ToArray());
                 Assert.Contains(" NOT IN (SELECT ", f.Service.Queries.Last());
+            }
+        }
+
+        [Fact]
+        public void ANotBeforeAComparisonOrAGroupSelectsTheOtherRows()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                DataTable single = SalesforceFixture.Query(connection, "SELECT Name FROM Account WHERE NOT NumberOfEmployees > 100 ORDER BY Name");
+                Assert.Equal(new[] { "Globex", "Umbrella" }, single.Rows.Cast<DataRow>().Select(r => (string)r["Name"]).ToArray());
+                DataTable group = SalesforceFixture.Query(connection, "SELECT Name FROM Account WHERE NOT (Industry = 'Energy' OR Name = 'Globex') ORDER BY Name");
+                Assert.Equal(new[] { "Umbrella" }, group.Rows.Cast<DataRow>().Select(r => (string)r["Name"]).ToArray());
+            }
+        }
+
+        [Fact]
+        public void CreateSchemaKeepsAFieldNamedWithLimitInAQueryWithoutALimit()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "sf011-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                using (SalesforceConnection connection = f.Connect("Location=" + folder + ";"))
+                {
+                    SalesforceFixture.Execute(connection, "ALTER TABLE Account ADD CreditLimit int");
+                    SalesforceFixture.Procedure(connection, "CreateSchema", "TableName", "Credit", "SOQL", "SELECT Name, CreditLimit__c FROM Account");
+                    Assert.Equal("SELECT Name, CreditLimit__c FROM Account LIMIT 1", f.Service.Queries.Last());
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void QueryBatchResumesFromANextPageTokenWithThreeResultsLeft()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                // The token names the job, then the batch and the ids of its results still to read.
+                Assert.Null(Record.Exception(() => SalesforceFixture.Procedure(connection, "QueryBatch", "Rows@Next", "750J|Results751B;752A,752B,752C")));
             }
         }
 
